@@ -1,0 +1,7 @@
+namespace CYDAVIK.Store.Interface
+{
+    public interface ICategoryFactory
+    {
+        ICategory Create();
+    }
+}

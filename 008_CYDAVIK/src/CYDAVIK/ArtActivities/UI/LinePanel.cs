@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace CYDAVIK.ArtActivities.UI
+{
+    /// <summary>
+    /// Panel with icons to switch between line tools 
+    /// </summary>
+    public class LinePanel : ArtToolBoxPanelBase
+    {
+
+    }
+}

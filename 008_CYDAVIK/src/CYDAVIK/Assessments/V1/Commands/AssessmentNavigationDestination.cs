@@ -1,0 +1,16 @@
+using CYDAVIK.Core.V1.Synapse;
+
+namespace CYDAVIK.Assessments.V1.Commands
+{
+  /// <summary>
+  /// Screens the assessment flow can move to.
+  /// </summary>
+  public enum AssessmentNavigationDestination
+  {
+    Home,
+    Experience,
+    Completion,
+    MyActivities,
+    SkillActivities
+  }
+}

@@ -1,0 +1,13 @@
+namespace CYDAVIK.Classroom.V1
+{
+  public enum LinkType
+  {
+    NONE,
+
+    NATIVE,
+
+    UNITY,
+
+    ACTIVITY_GROUP
+  };
+}

@@ -1,0 +1,9 @@
+namespace CYDAVIK.Classroom.V1
+{
+  public enum SoundType
+  {
+    CONTENT,
+    ROLLOVER,
+    BACKGROUND
+  };
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+
+namespace CYDAVIK.Core.V1.Audio
+{
+	/// <summary>
+	/// Takes the id but keeps nothing and returns no output commands.
+	/// </summary>
+	public class PlayAudioIC : InputCommand
+	{
+		public PlayAudioIC(string uniqueId)
+		{
+			
+		}
+
+		protected override List<OutputCommand> Execute(Model model)
+		{
+			var result = new List<OutputCommand>();
+
+			return result;
+		}
+	}
+}

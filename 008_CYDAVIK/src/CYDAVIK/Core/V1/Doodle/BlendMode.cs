@@ -1,0 +1,9 @@
+namespace CYDAVIK.Core.V1.Doodle
+{
+  public enum BlendMode
+  {
+    NORMAL,
+    MULT,
+    ADD
+  }
+}

@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using UnityEngine;
+
+namespace CYDAVIK.Core.V1.Doodle
+{
+    /// <summary>
+    /// Merges one layer into another below it with normal blending, then clears the upper layer to
+    /// transparent.
+    /// </summary>
+    public class PrintLayerIC : InputCommand
+    {
+        public PrintLayerIC()
+        {
+        }
+
+        public PrintLayerIC(int currentLayerId, int targetLayerId)
+        {
+            layerAboveId = currentLayerId;
+            layerBelowId = targetLayerId;
+        }
+
+        public int layerAboveId { get; set; }
+
+        public int layerBelowId { get; set; }
+
+        [DestroyImmediateIfCommandReleaseUnExecuted] private Texture2D newTex;
+        [DestroyImmediateIfCommandReleaseUnExecuted] private Texture2D oldTexA;
+        [DestroyImmediateIfCommandReleaseUnExecuted] private Texture2D oldTexB;
+
+        [DestroyImmediateIfCommandReleaseExecuted] private Layer layerAbove;
+        [DestroyImmediateIfCommandReleaseExecuted] private Layer layerBelow;
+
+        public override string ToString()
+        {
+            return string.Format("{0}:{1}", GetType().Name, layerAboveId);
+        }
+
+        protected override List<OutputCommand> Execute(Model modelBase)
+        {
+            var model = modelBase as DrawingModel;
+            var doc = model.GetDrawingDocument();
+
+            var outputCommands = new List<OutputCommand>();
+
+            // A negative id means "use the selected layer".
+            if (layerAboveId < 0)
+            {
+                layerAboveId = doc.selectedLayerId;
+            }
+
+            layerAbove = doc.layers.GetById(layerAboveId);
+            layerBelow = doc.layers.GetById(layerBelowId);
+
+            // Missing layers make this a no-op with no output.
+            if (layerAbove == null || layerBelow == null)
+                return outputCommands;
+
+            // Merging a layer into itself is refused.
+            if (layerAbove.id == layerBelow.id)
+            {
+                Debug.LogError("Layer error");
+                return outputCommands;
+            }
+
+            layerBelow.MergeUp(layerAbove.texture, BlendMode.NORMAL);
+
+            // The upper layer keeps its size but becomes fully transparent.
+            layerAbove.texture = Layer.CreateMonoColorTexture(layerAbove.texture.width, layerAbove.texture.height, new Color(0.5f, 0.5f, 0.5f, 0f));
+
+            outputCommands.Add(new UpdateLayerTextureOC(layerBelow.id, layerBelow.texture, layerBelow.rect));
+            outputCommands.Add(new UpdateLayerTextureOC(layerAbove.id, layerAbove.texture, layerAbove.rect));
+
+            return outputCommands;
+        }
+
+        /// <summary>
+        /// Re-adds both stored layers and selects the upper one.
+        /// </summary>
+        protected override List<OutputCommand> UnExecute(Model modelBase)
+        {
+            var model = modelBase as DrawingModel;
+            var doc = model.GetDrawingDocument();
+
+            var outputCommands = new List<OutputCommand>();
+
+            // Only layerBelow is checked; layerAbove is dereferenced next.
+            if (layerBelow == null)
+                return outputCommands;
+
+            doc.selectedLayerId = layerAbove.id;
+
+            doc.layers.Add(layerAbove);
+            doc.layers.Add(layerBelow);
+
+            outputCommands.Add(new AddLayerOC(layerAbove, doc.width, doc.height));
+            outputCommands.Add(new AddLayerOC(layerBelow, doc.width, doc.height));
+
+            outputCommands.Add(new SelectLayerOC(doc.selectedLayerId));
+
+            return outputCommands;
+        }
+    }
+}

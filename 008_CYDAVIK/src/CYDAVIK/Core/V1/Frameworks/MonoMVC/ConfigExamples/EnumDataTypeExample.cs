@@ -1,0 +1,12 @@
+using LitJson;
+using CYDAVIK.Core.V1.Frameworks.Serialization;
+using UnityEngine;
+using CYDAVIK.Core.V1.Configuration;
+
+namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
+{
+  public enum EnumDataTypeExample
+  {
+    first, second, third
+  }
+}

@@ -1,0 +1,11 @@
+namespace CYDAVIK.Core.V1.Scenes
+{
+  public enum SceneType
+  {
+    PERSISTENT,
+    UNITY,
+    MAPPED,
+    URL,
+    UNKNOWN
+  }
+}

@@ -1,0 +1,4 @@
+namespace CYDAVIK.Core.V1.Utils
+{
+    public enum MarketLocation { US, INTERNATIONAL }
+}

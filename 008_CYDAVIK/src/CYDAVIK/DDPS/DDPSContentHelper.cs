@@ -1,0 +1,12 @@
+using CYDAVIK.Core.ServiceLocator;
+using System;
+using UnityEngine;
+
+namespace CYDAVIK.DDPS
+{
+    [System.Serializable]
+    public class DDPSContentHelper : MonoBehaviour
+    {
+        public Transform Content;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace CYDAVIK.DDPS
+{
+    public class DDPSPageLoader
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CYDAVIK.DDPS
+{
+  public interface IDDPSOnClick
+  {
+    void OnClick();
+  }
+}

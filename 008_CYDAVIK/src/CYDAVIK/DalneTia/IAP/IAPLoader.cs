@@ -1,0 +1,14 @@
+using UnityEngine;
+using CYDAVIK.Core.Synapse.V1;
+using DeadMosquito.IosIapReviewRejectionWorkaround;
+
+namespace CYDAVIK.DalneTia.IAP
+{
+    /// <summary>
+    /// A component with no members of its own.
+    /// </summary>
+    public class IAPLoader : MonoBehaviour
+    {
+	
+    }
+}

@@ -1,0 +1,559 @@
+using System;
+using Core.Localization.LinguaFranca.Runtime;
+using CYDAVIK.DalneTia.Client.Endpoints;
+using CYDAVIK.Core.V1.AppData;
+using CYDAVIK.Core.V1.Utils;
+using CYDAVIK.WebServices.V1;
+using UnityEngine;
+
+namespace CYDAVIK.DalneTia.Models.Parent
+{
+    /// <summary>
+    /// Caches the last non-null response from each parent endpoint so screens can read it back
+    /// without another request. Every cache field starts as an empty instance from the constructor,
+    /// so the Data getters never return null unless a caller stores null through the language
+    /// setter's target.
+    /// </summary>
+    public class MasterUserDataManager
+    {
+        private SetParentSettingsLanguage setParentSettingsLanguage;
+        private GetParentSettingsLanguage getParentSettingsLanguage;
+        private GetBillingInfo getBillingInfo;
+        private GetMyAccountInfo getMyAccountInfo;
+        private GetSubscriptionInfo getSubscriptionInfo;
+        private GetTransactionHistory getTransactionHistory;
+        private SetMyAccountInfo setMyAccountInfo;
+        private UpdateAccountPassword updateAccountPassword;
+        private UpdateBillingMethod updateBillingMethod;
+        private DeleteChild deleteChild;
+        private GetChildrenInfo getChildrenInfo;
+        private GetUserSettings getUserSettings;
+        private ResetChildPath resetChildPath;
+        private SetUserSettings setUserSettings;
+        private ValidatePassword validatePassword;
+        private GetFAQContent getDefaultLanguageFAQContent;
+        /// <summary>
+        /// Two FAQ caches share one type: one is requested for the default language and one for the
+        /// localized language, and each is filled only by its own request.
+        /// </summary>
+        private GetFAQContent getLocalizedLanguageFAQContent;
+        /// <summary>
+        /// Feedback URLs are not created in the constructor, so they stay null until their request
+        /// returns a non-null payload.
+        /// </summary>
+        private FeedbackURL defaultFeedbackUrl;
+        private FeedbackURL localizedFeedbackUrl;
+
+        public SetParentSettingsLanguage SetParentSettingsLanguageData
+        {
+            get { return setParentSettingsLanguage; }
+        }
+
+        public GetParentSettingsLanguage GetParentSettingsLanguageData
+        {
+            get { return getParentSettingsLanguage; }
+        }
+
+        public GetBillingInfo GetBillingInfoData
+        {
+            get { return getBillingInfo; }
+        }
+
+        public GetMyAccountInfo GetMyAccountInfoData
+        {
+            get { return getMyAccountInfo; }
+        }
+
+        public GetSubscriptionInfo GetSubscriptionInfoData
+        {
+            get { return getSubscriptionInfo; }
+        }
+
+        public GetTransactionHistory GetTransactionHistoryData
+        {
+            get { return getTransactionHistory; }
+        }
+
+        public SetMyAccountInfo SetMyAccountInfoData
+        {
+            get { return setMyAccountInfo; }
+        }
+
+        public UpdateAccountPassword UpdateAccountPasswordData
+        {
+            get { return updateAccountPassword; }
+        }
+
+        public UpdateBillingMethod UpdateBillingMethodData
+        {
+            get { return updateBillingMethod; }
+        }
+
+        public DeleteChild DeleteChildData
+        {
+            get { return deleteChild; }
+        }
+
+        public GetChildrenInfo GetChildrenInfoData
+        {
+            get { return getChildrenInfo; }
+        }
+
+        public GetUserSettings GetUserSettingsData
+        {
+            get { return getUserSettings; }
+        }
+
+        public ResetChildPath ResetChildPathData
+        {
+            get { return resetChildPath; }
+        }
+
+        public SetUserSettings SetUserSettingsData
+        {
+            get { return setUserSettings; }
+        }
+
+        public ValidatePassword ValidatePasswordData
+        {
+            get { return validatePassword; }
+        }
+
+        public GetFAQContent GetDefaultLanguageFAQContentData
+        {
+            get { return getDefaultLanguageFAQContent; }
+        }
+
+        public GetFAQContent GetLocalizedLanguageFAQContentData
+        {
+            get { return getLocalizedLanguageFAQContent; }
+        }
+
+        /// <summary>
+        /// Picks the default URL when the parent language is null, empty or contains "en", and the
+        /// localized one otherwise. The test is a substring match, so any code containing "en" also
+        /// counts as default. Returns an empty string when the chosen URL has not arrived yet.
+        /// </summary>
+        public string FeedbackUrl
+        {
+            get
+            {
+                FeedbackURL selectedFeedbackUrl = null;
+                var locale = SelectedParentLangauge;
+                // A null or empty locale falls back to the default feedback URL instead of the
+                // localized one.
+                if (string.IsNullOrEmpty(locale) || locale.Contains("en"))
+                {
+                    selectedFeedbackUrl = DefaultFeedbackUrl;
+                }
+                else
+                {
+                    selectedFeedbackUrl = LocalizedFeedbackUrl;
+                }
+
+                if (selectedFeedbackUrl != null)
+                {
+                    return selectedFeedbackUrl.feedbackURL;
+                }
+                return string.Empty;
+            }
+        }
+
+        public FeedbackURL DefaultFeedbackUrl
+        {
+            get { return defaultFeedbackUrl; }
+        }
+
+        public FeedbackURL LocalizedFeedbackUrl
+        {
+            get { return localizedFeedbackUrl; }
+        }
+
+        /// <summary>
+        /// Fires every getter request at once with no callbacks. The responses land in the caches
+        /// in whatever order the server replies, so nothing here waits for them and the caches may
+        /// be read before they fill. The member ID argument is not used.
+        /// </summary>
+        public void CallAllGetterEndpoints(string currentMemberID)
+        {
+            GetParentSettingsLanguage(null, null);
+            GetBillingInfo(null, null);
+            GetMyAccountInfo(null, null);
+            GetSubscriptionInfo(null, null);
+            GetTransactionHistory(null, null);
+            GetChildrenInfo(null, null);
+            GetAllUserSettings(null, null);
+            GetDefaultLanguageFAQContent(null, null);
+            GetLocalizedLanguageFAQContent(null, null);
+            GetDefaultFeedbackUrl(null, null);
+            GetLocalizedFeedbackUrl(null, null);
+        }
+
+        /// <summary>
+        /// Returns the cached parent language when the language cache exists. The market fallbacks
+        /// only run once that cache is null, and the constructor never leaves it null.
+        /// </summary>
+        public string SelectedParentLangauge
+        {
+            get
+            {
+                if (getParentSettingsLanguage != null)
+                {
+                    return getParentSettingsLanguage.currentLanguage;
+                }
+                else if (AppData.Market == Market.International)
+                {
+                    return LanguageConverter.ToCydavikCode(AppData.DefaultLanguage);
+                }
+                else
+                {
+                    return LanguageConverter.ToCydavikCode(AppData.LocalizedLanguage);
+                }
+            }
+            // Writes go into the cached language payload. They are dropped when that cache is
+            // null.
+            set
+            {
+                if (getParentSettingsLanguage != null)
+                {
+                    getParentSettingsLanguage.currentLanguage = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The language is set last because the setter writes into getParentSettingsLanguage, which
+        /// must already exist. International markets start on the default language and all others
+        /// on the localized language.
+        /// </summary>
+        public MasterUserDataManager()
+        {
+            setParentSettingsLanguage = new SetParentSettingsLanguage();
+            getParentSettingsLanguage = new GetParentSettingsLanguage();
+            getBillingInfo = new GetBillingInfo();
+            getMyAccountInfo = new GetMyAccountInfo();
+            getSubscriptionInfo = new GetSubscriptionInfo();
+            getTransactionHistory = new GetTransactionHistory();
+            setMyAccountInfo = new SetMyAccountInfo();
+            updateAccountPassword = new UpdateAccountPassword();
+            updateBillingMethod = new UpdateBillingMethod();
+            deleteChild = new DeleteChild();
+            getChildrenInfo = new GetChildrenInfo();
+            getUserSettings = new GetUserSettings();
+            resetChildPath = new ResetChildPath();
+            setUserSettings = new SetUserSettings();
+            validatePassword = new ValidatePassword();
+            getDefaultLanguageFAQContent = new GetFAQContent();
+            getLocalizedLanguageFAQContent = new GetFAQContent();
+
+            if (AppData.Market == Market.International)
+            {
+                SelectedParentLangauge = LanguageConverter.ToCydavikCode(AppData.DefaultLanguage);
+            }
+            else
+            {
+                SelectedParentLangauge = LanguageConverter.ToCydavikCode(AppData.LocalizedLanguage);
+            }
+        }
+
+        /// <summary>
+        /// A null payload never overwrites the cache, so the last good value survives a failed or
+        /// empty response. The callback still gets the null so the caller can react to it.
+        /// </summary>
+        private void OnEndpointResponse<T>(T payload, ref T cachedPayload, Action<T> callback) where T : Payload
+        {
+            if (payload != null)
+            {
+                cachedPayload = payload;
+            }
+
+            if (callback != null)
+            {
+                callback(payload);
+            }
+        }
+
+        /// <summary>
+        /// The cache updated here is the set-language response, not the get-language cache, so
+        /// SelectedParentLangauge does not change until GetParentSettingsLanguage runs again.
+        /// </summary>
+        public void SetParentSettingsLanguage(string language, Action<ABCMouse.Models.Parent.SetParentSettingsLanguage> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false, Action onFailure = null, Action onTimeout = null)
+        {
+            Action<ABCMouse.Models.Parent.SetParentSettingsLanguage> innerCallback = delegate(ABCMouse.Models.Parent.SetParentSettingsLanguage payload)
+            {
+                OnEndpointResponse(payload, ref setParentSettingsLanguage, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.SetParentSettingsLanguage(language, innerCallback, errorCallback, autoManageProgressIndicator, onFailure, onTimeout);
+        }
+
+        public void GetParentSettingsLanguage(Action<ABCMouse.Models.Parent.GetParentSettingsLanguage> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+
+
+            Action<ABCMouse.Models.Parent.GetParentSettingsLanguage> innerCallback = delegate(ABCMouse.Models.Parent.GetParentSettingsLanguage payload)
+            {
+
+                // Updates the dashboard translation language before caching. A conversion or
+                // assignment failure is logged and ignored so the payload is still cached and the
+                // callback still runs.
+                if (payload != null)
+                {
+                    try
+                    {
+                        var language_current_level_name = LanguageConverter.ToLanguageFromCydavikCode(payload.currentLanguage);
+
+                        TranslationManager.instance.currentLanguage_parent_dashboard = language_current_level_name;
+
+                    }
+                    catch (Exception ex)
+                    {
+                        Debug.LogException(ex);
+                        // Swallow exception and continue
+                    }
+                }
+
+                OnEndpointResponse(payload, ref getParentSettingsLanguage, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetParentSettingsLanguage(innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void GetBillingInfo(Action<ABCMouse.Models.Parent.GetBillingInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.GetBillingInfo> innerCallback = delegate(ABCMouse.Models.Parent.GetBillingInfo payload)
+            {
+                OnEndpointResponse(payload, ref getBillingInfo, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetBillingInfo(innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void GetMyAccountInfo(Action<ABCMouse.Models.Parent.GetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.GetMyAccountInfo> innerCallback = delegate(ABCMouse.Models.Parent.GetMyAccountInfo payload)
+            {
+                OnEndpointResponse(payload, ref getMyAccountInfo, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetMyAccountInfo(innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void GetSubscriptionInfo(Action<ABCMouse.Models.Parent.GetSubscriptionInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.GetSubscriptionInfo> innerCallback = delegate(ABCMouse.Models.Parent.GetSubscriptionInfo payload)
+            {
+                OnEndpointResponse(payload, ref getSubscriptionInfo, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetSubscriptionInfo(innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void GetTransactionHistory(Action<ABCMouse.Models.Parent.GetTransactionHistory> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.GetTransactionHistory> innerCallback = delegate(ABCMouse.Models.Parent.GetTransactionHistory payload)
+            {
+                OnEndpointResponse(payload, ref getTransactionHistory, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetTransactionHistory(innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        /// <summary>
+        /// The phone-only, email-only and combined account updates all write to the same
+        /// setMyAccountInfo cache, so it holds whichever reply came last.
+        /// </summary>
+        public void SetMyAccountInfoPhoneOnly(string phone, Action<ABCMouse.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.SetMyAccountInfo> innerCallback = delegate(ABCMouse.Models.Parent.SetMyAccountInfo payload)
+            {
+                OnEndpointResponse(payload, ref setMyAccountInfo, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.SetMyAccountInfoPhoneOnly(phone, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void SetMyAccountInfoEmailOnly(string email, Action<ABCMouse.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.SetMyAccountInfo> innerCallback = delegate(ABCMouse.Models.Parent.SetMyAccountInfo payload)
+            {
+                OnEndpointResponse(payload, ref setMyAccountInfo, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.SetMyAccountInfoEmailOnly(email, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void SetMyAccountInfo(string email, string phone, Action<ABCMouse.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.SetMyAccountInfo> innerCallback = delegate(ABCMouse.Models.Parent.SetMyAccountInfo payload)
+            {
+                OnEndpointResponse(payload, ref setMyAccountInfo, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.SetMyAccountInfo(email, phone, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void UpdateAccountPassword(string currentPassword, string newPassword, Action<ABCMouse.Models.Parent.UpdateAccountPassword> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.UpdateAccountPassword> innerCallback = delegate(ABCMouse.Models.Parent.UpdateAccountPassword payload)
+            {
+                OnEndpointResponse(payload, ref updateAccountPassword, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.UpdateAccountPassword(currentPassword, newPassword, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        /// <summary>
+        /// The card fields are passed through as given. The expiry, security code and ZIP are ints,
+        /// so any leading zeros are lost before the request is made.
+        /// </summary>
+        public void UpdateBillingMethodForCreditCard(string nameOnCard, string cardNumber, int cardExpirationMonth, int cardExpirationYear, int cardSecurityCode, int cardZipCode, Action<ABCMouse.Models.Parent.UpdateBillingMethod> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.UpdateBillingMethod> innerCallback = delegate(ABCMouse.Models.Parent.UpdateBillingMethod payload)
+            {
+                OnEndpointResponse(payload, ref updateBillingMethod, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.UpdateBillingMethodForCreditCard(nameOnCard, cardNumber, cardExpirationMonth, cardExpirationYear, cardSecurityCode, cardZipCode, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void UpdateBillingMethodForPayPal(Action<ABCMouse.Models.Parent.UpdateBillingMethod> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.UpdateBillingMethod> innerCallback = delegate(ABCMouse.Models.Parent.UpdateBillingMethod payload)
+            {
+                OnEndpointResponse(payload, ref updateBillingMethod, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.UpdateBillingMethodForPayPal(innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        /// <summary>
+        /// The string-ID and int-ID overloads share the deleteChild cache.
+        /// </summary>
+        public void DeleteChild(string childMemberID, Action<ABCMouse.Models.Parent.DeleteChild> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.DeleteChild> innerCallback = delegate(ABCMouse.Models.Parent.DeleteChild payload)
+            {
+                OnEndpointResponse(payload, ref deleteChild, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.DeleteChild(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void DeleteChild(int childMemberID, Action<ABCMouse.Models.Parent.DeleteChild> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.DeleteChild> innerCallback = delegate(ABCMouse.Models.Parent.DeleteChild payload)
+            {
+                OnEndpointResponse(payload, ref deleteChild, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.DeleteChild(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void GetChildrenInfo(Action<ABCMouse.Models.Parent.GetChildrenInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.GetChildrenInfo> innerCallback = delegate(ABCMouse.Models.Parent.GetChildrenInfo payload)
+            {
+                OnEndpointResponse(payload, ref getChildrenInfo, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetChildrenInfo(innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        /// <summary>
+        /// Private; callers go through GetAllUserSettings, which gathers the member IDs first.
+        /// </summary>
+        private void GetUserSettings(System.Collections.Generic.List<string> memberIDs, Action<ABCMouse.Models.Parent.GetUserSettings> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.GetUserSettings> innerCallback = delegate(ABCMouse.Models.Parent.GetUserSettings payload)
+            {
+                OnEndpointResponse(payload, ref getUserSettings, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetUserSettings(memberIDs, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        /// <summary>
+        /// Two-step request: family info first, then settings for each member with a non-empty ID.
+        /// A family-info error is only logged and the caller's errorCallback is not called for it,
+        /// so callers get no reply in that case. The settings request itself reports errors through
+        /// errorCallback.
+        /// </summary>
+        public void GetAllUserSettings(Action<ABCMouse.Models.Parent.GetUserSettings> successCallback, Action<IEndpointError> errorCallback, bool p_autoManageLoadingIndicator = false)
+        {
+            Action<ABCMouse.Models.User.GetFamilyInfo> innerSuccessCallback = (payload) =>
+            {
+                System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>();
+                // memberInfo is iterated without a null check, so a payload without it throws
+                // inside the callback.
+                foreach (var member in payload.memberInfo)
+                {
+                    if (member != null && !string.IsNullOrEmpty(member.id))
+                        ids.Add(member.id);
+                }
+
+                GetUserSettings(ids, successCallback, errorCallback, p_autoManageLoadingIndicator);
+            };
+
+            Action<IEndpointError> innerErrorCallback = (error) =>
+            {
+                Debug.LogError("GetAllUserSettings encountered an error: " + error.ToString());
+            };
+
+            ABCMouse.Client.Endpoints.User.GetFamilyInfo(innerSuccessCallback, innerErrorCallback, p_autoManageLoadingIndicator);
+        }
+
+        public void ResetChildPath(int childMemberID, Action<ABCMouse.Models.Parent.ResetChildPath> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.ResetChildPath> innerCallback = delegate(ABCMouse.Models.Parent.ResetChildPath payload)
+            {
+                OnEndpointResponse(payload, ref resetChildPath, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.ResetChildPath(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void SetUserSettings(IEndpointInput input, Action<ABCMouse.Models.Parent.SetUserSettings> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.SetUserSettings> innerCallback = delegate(ABCMouse.Models.Parent.SetUserSettings payload)
+            {
+                OnEndpointResponse(payload, ref setUserSettings, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.SetUserSettings(input, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void ValidatePassword(string currentPassword, Action<ABCMouse.Models.Parent.ValidatePassword> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.ValidatePassword> innerCallback = delegate(ABCMouse.Models.Parent.ValidatePassword payload)
+            {
+                OnEndpointResponse(payload, ref validatePassword, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.ValidatePassword(currentPassword, innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        /// <summary>
+        /// Always requests the default language, whatever language the parent chose.
+        /// </summary>
+        public void GetDefaultLanguageFAQContent(Action<ABCMouse.Models.Parent.GetFAQContent> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.GetFAQContent> innerCallback = delegate(ABCMouse.Models.Parent.GetFAQContent payload)
+            {
+                OnEndpointResponse(payload, ref getDefaultLanguageFAQContent, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetFAQContent(LanguageConverter.ToCydavikCode(AppData.DefaultLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        /// <summary>
+        /// Always requests the app's localized language rather than the parent's chosen language.
+        /// </summary>
+        public void GetLocalizedLanguageFAQContent(Action<ABCMouse.Models.Parent.GetFAQContent> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.GetFAQContent> innerCallback = delegate(ABCMouse.Models.Parent.GetFAQContent payload)
+            {
+                OnEndpointResponse(payload, ref getLocalizedLanguageFAQContent, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetFAQContent(LanguageConverter.ToCydavikCode(AppData.LocalizedLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void GetDefaultFeedbackUrl(Action<ABCMouse.Models.Parent.FeedbackURL> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.FeedbackURL> innerCallback = delegate(ABCMouse.Models.Parent.FeedbackURL payload)
+            {
+                OnEndpointResponse(payload, ref defaultFeedbackUrl, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetFeedbackURL(LanguageConverter.ToCydavikCode(AppData.DefaultLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+
+        public void GetLocalizedFeedbackUrl(Action<ABCMouse.Models.Parent.FeedbackURL> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        {
+            Action<ABCMouse.Models.Parent.FeedbackURL> innerCallback = delegate(ABCMouse.Models.Parent.FeedbackURL payload)
+            {
+                OnEndpointResponse(payload, ref localizedFeedbackUrl, callback);
+            };
+            ABCMouse.Client.Endpoints.Parent.GetFeedbackURL(LanguageConverter.ToCydavikCode(AppData.LocalizedLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
+        }
+    }
+}

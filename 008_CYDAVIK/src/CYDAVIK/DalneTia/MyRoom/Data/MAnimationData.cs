@@ -1,0 +1,32 @@
+using CYDAVIK.DalneTia.MyRoom.Payloads.V1;
+
+namespace CYDAVIK.DalneTia.MyRoom.Data
+{
+	public class MAnimationData
+	{
+		public string animationType;
+		public System.Collections.Generic.List<string> images;
+		public System.Collections.Generic.List<MAnimationDataState> states;
+
+		public MAnimationData(GetInfoAnimationData animationData)
+		{
+			// With null input, every field stays null.
+			if(animationData == null)
+			{
+				return;
+			}
+			this.animationType = animationData.m_animationType;
+			images = new System.Collections.Generic.List<string>();
+			images.AddRange(animationData.m_images);
+
+			this.states = new System.Collections.Generic.List<MAnimationDataState>();
+			// Bounded by the image count, so m_states must have at least as many entries as
+			// m_images or indexing throws.
+			for(int i = 0; i < animationData.m_images.Length; i++)
+			{
+				MAnimationDataState animationState = new MAnimationDataState(animationData.m_states[i]);
+				this.states.Add(animationState);
+			}
+		}
+	}
+}

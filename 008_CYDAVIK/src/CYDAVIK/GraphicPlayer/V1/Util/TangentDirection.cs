@@ -1,0 +1,4 @@
+namespace CYDAVIK.GraphicPlayer.V1.Util
+{
+    public enum TangentDirection { Left, Right }
+}

@@ -1,0 +1,4 @@
+namespace CYDAVIK.GraphicPlayer.V1.Util
+{
+    public enum TangentMode { Editable, Smooth, Linear, Stepped }
+}

@@ -1,0 +1,49 @@
+using CYDAVIK.Ext.WebServices.V2;
+using CYDAVIK.LearningPath.V1;
+using CYDAVIK.LearningPath.V2;
+using CYDAVIK.LearningPath.V2.Data;
+using CYDAVIK.LearningPath.V2.LearningPathFlow;
+using CYDAVIK.LearningPath.V2.LearningPathPointStateMachines;
+using CYDAVIK.LearningPath.V2.Utils;
+using CYDAVIK.WebServices.V1;
+using CYDAVIK.WebServices.V1.FormParamSerializer;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+namespace CYDAVIK.LearningPath.V2.UI
+{
+	[RequireComponent(typeof(Button))]
+	//=============================================
+	public class ActivityEntryButton : MonoBehaviour
+	{
+		
+		//--------------------------
+		// Editor Fields
+		[SerializeField]
+		private string 		m_randomURL;
+
+        //---------------------------
+        internal void OnEnable()
+        {
+            this.GetComponent<Button>().onClick.AddListener(OnButtonClick);
+        }
+
+        internal void OnDisable()
+        {
+            this.GetComponent<Button>().onClick.RemoveListener(OnButtonClick);
+        }
+
+		private void OnButtonClick()
+		{
+			// An empty URL makes the button a no-op; otherwise the navigation is requested as a
+			// message for other listeners to handle.
+			if(!string.IsNullOrEmpty(m_randomURL)) {
+				var url = m_randomURL;
+
+				Core.Synapse.V1.Transmitter.instance.Send(new NavigationEventRequestedSC(url));
+			}
+		}
+    }
+}

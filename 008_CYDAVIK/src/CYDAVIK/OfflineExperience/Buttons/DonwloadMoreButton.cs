@@ -1,0 +1,16 @@
+using UnityEngine;
+using CYDAVIKAnalytics;
+
+namespace CYDAVIK.OfflineExperience.Buttons
+{
+	/// <summary>
+	/// Uses the GameObject's name as its button key.
+	/// </summary>
+	public class DonwloadMoreButton : OfflineExperienceButton
+	{
+        public override string ButtonKey
+        {
+            get { return this.gameObject.name; }
+        }
+	}
+}

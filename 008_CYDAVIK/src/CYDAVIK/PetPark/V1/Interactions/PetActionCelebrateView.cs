@@ -1,0 +1,11 @@
+using CYDAVIK.PetPark.V1.Interfaces.Interactions;
+
+namespace CYDAVIK.PetPark.V1.Interactions
+{
+  /// <summary>
+  /// No members; a distinct type for the celebrate action's view.
+  /// </summary>
+  public class PetActionCelebrateView : PetActionView, IPetActionCelebrateView
+  {
+  }
+}

@@ -1,0 +1,9 @@
+namespace CYDAVIK.StudentHomepage.V1
+{
+    /// <summary>
+    /// Uses the base button behaviour with no changes.
+    /// </summary>
+    public class FarmButtonBehaviour : StudentHomepageButtonBehaviour
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using CYDAVIK.Core.Bundles.V1B;
+using Newtonsoft.Json;
+
+
+using UnityEngine;
+
+namespace CYDAVIK.WebServices.V1
+{
+    /// <summary>
+    /// Holds the manifest for one entry in a bundle info map.
+    /// </summary>
+    public class BundleInfo
+	{		
+        [JsonProperty("manifest")]
+        public BundledSystemManifest m_manifest;
+    }
+}

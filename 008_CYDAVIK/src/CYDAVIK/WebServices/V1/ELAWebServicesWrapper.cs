@@ -1,0 +1,17 @@
+using CYDAVIK.Core.ConnectivityManager;
+using CYDAVIK.Core.Synapse.V1;
+using UnityEngine;
+
+namespace CYDAVIK.WebServices.V1 {
+    public class ELAWebServicesWrapper : WebServicesWrapper {
+        public ELAWebServicesWrapper() : base() { }
+
+        /// <summary>
+        /// Going offline is reported as a connection-status message.
+        /// </summary>
+        protected override void HandleOffline() {
+            Transmitter.instance.Send(new ConnectionChangeStatusSC { HasConnection = false });
+        }
+
+    }
+}

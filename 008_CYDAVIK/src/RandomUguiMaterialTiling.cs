@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Moves the Graphic's texture offset to a random point in [0,1) on the chosen axes so that
+/// repeated tiles look different.
+/// </summary>
+public class RandomUguiMaterialTiling : MonoBehaviour 
+{
+    [SerializeField]
+	private bool _xAxis = true;
+    [SerializeField]
+    private bool _yAxis = false;
+
+    private Material _material;
+    private Graphic _targetGraphic;
+
+    private void Awake()
+    {
+        _targetGraphic = GetComponent<Graphic>();
+        if (_targetGraphic != null )
+        {
+            // Reading Graphic.material here captures the material once in Awake; later offsets are
+            // written to that captured material.
+            _material = _targetGraphic.material;
+        }
+    }
+
+    /// <summary>
+    /// Does nothing when no Graphic was found in Awake.
+    /// </summary>
+    public void SetRNGTiling()
+    {
+        if (_material != null)
+        {
+            var orginalOffset = _material.mainTextureOffset;
+            if(_xAxis)
+                orginalOffset.x = Random.value;
+            if(_yAxis)
+                orginalOffset.y = Random.value;
+            _material.mainTextureOffset = orginalOffset;
+        }
+    }
+
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Axis along which the gradient runs.
+/// </summary>
+public enum gradientDirection
+{
+	X = 0,
+	Y = 1,
+}
