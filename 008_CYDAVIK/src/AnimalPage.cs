@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Core.Debug.V1;
 
 /// <summary>
 /// Animal page that registers the buttons under each listed child path of the page.

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Animations;
 
 /// <summary>
 /// Custom slider that can have its value passed by animations. 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYDAVIK.UIServices.V1.Coroutines;
 
 using DG.Tweening;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using CYDAVIK.Logger.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.UnityAudio.V1;

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
-using CYDAVIK.Core.V1.Navigation;
+using CYDAVIK.Classroom.SubjectPage;
 using CYDAVIK.WebServices.V1;
 
 /// <summary>

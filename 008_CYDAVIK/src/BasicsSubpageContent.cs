@@ -40,11 +40,11 @@ public class BasicsSubpageContent
 	public string GetSoundHover()
 	{
 		string sound = null;
-		if (MarketAndLanguage.GetLocalizationLanguage() == LanguageISO2Code.ENGLISH)
+		if (MarketAndLanguage.GetLocalizationLanguage() == Language.en_US)
 		{
 			sound = soundHover;
 		}
-		else if (MarketAndLanguage.GetLanguage() == LanguageISO2Code.ENGLISH)
+		else if (MarketAndLanguage.GetLanguage() == Language.en_US)
 		{
 			sound = soundHover;
 		}

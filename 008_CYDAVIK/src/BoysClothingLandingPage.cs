@@ -2,7 +2,6 @@ using CYDAVIK.Avatar.V1;
 using CYDAVIK.Avatar.V1.Interface;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Shopping.V1.Payloads;
-using CYDAVIK.Utility.V1;
 using DG.Tweening;
 using Store.Payloads;
 using Store.Payloads.Interface;

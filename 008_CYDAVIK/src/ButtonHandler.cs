@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using UIServices.V1.ButtonHandler;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -4,7 +4,6 @@ using TMPro;
 using System.Collections.Generic;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.Synapse.V1;
-using ELAUnityGizmos;
 using CYDAVIK.UnityAudio.V1;
 
 public class CloseButtonPopup : ELAWindow

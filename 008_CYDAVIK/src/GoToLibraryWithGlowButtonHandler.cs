@@ -1,9 +1,6 @@
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.Assets.Extensions;
 using CYDAVIK.Classroom.V1;
-using CYDAVIK.Core.Extensions;
-using CYDAVIK.Core.Locale;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Utils;
 using System.Collections;

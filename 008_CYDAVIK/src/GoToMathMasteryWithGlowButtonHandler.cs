@@ -159,7 +159,7 @@ public class GoToMathMasteryWithGlowButtonHandler : GlowButtonWithParametersHand
     {
         // Each failed check hides the parent object, not just this button, so the whole button
         // group disappears.
-        if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US_MARKET)
+        if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
         {
             gameObject.transform.parent.gameObject.SetActive(false);
             return;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.Core.V1.Forms;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.SubjectPagesKeyboard.V1.JSON;
 using CYDAVIK.Analytics.V1;

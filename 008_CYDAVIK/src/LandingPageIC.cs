@@ -1,8 +1,6 @@
 using CYDAVIK.BasicsLandingPage.MonoMVC.V1;
 using CYDAVIK.BasicsSubpages.MonoMVC.V1;
 using CYDAVIK.BasicsSubpages.Utils;
-using CYDAVIK.Core.V1.Enums;
-using CYDAVIK.Scripts.MonoMVC.V1;
 using CYDAVIK.Core.Synapse.V1;
 
 using System;

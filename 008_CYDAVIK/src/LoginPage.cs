@@ -12,8 +12,6 @@ using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Pages.V1;
 using Core.Localization.LinguaFranca.Runtime;
-using GAF.Event;
-using KrakenIoc;
 using TMPro;
 
 using CustomAnalyticsEvent = CYDAVIK.Analytics.V1.CustomAnalyticsEvent;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Analytics.V1.GoogleAnalytics.Targets;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.WebServices.V1;

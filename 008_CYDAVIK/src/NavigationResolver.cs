@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
-using GAF.Extensions;
 using System.Text.RegularExpressions;
 using CYDAVIK.Classroom.V1;
 using CYDAVIK.Core.V1.Scenes;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.OfflineExperience.Data;
-using CYDAVIK.OfflineExperience.Data.DefaultOfflineActivitiesInfoJson;
+using static CYDAVIK.OfflineExperience.Data.DefaultOfflineActivitiesInfoJson;
 using CYDAVIK.UnityAudio.V1;
 using Newtonsoft.Json;
 using TMPro;

@@ -5,11 +5,9 @@ using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Core;
 using CYDAVIK.Core.ConnectivityManager;
-using CYDAVIK.Core.Logging;
 using CYDAVIK.Core.Platforms.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.AppData;
-using CYDAVIK.Media.V1;
 using CYDAVIK.OfflineExperience;
 using CYDAVIK.OfflineExperience.Data;
 using CYDAVIK.UI.V1;
@@ -233,9 +231,20 @@ public class OfflineExperienceWebServices : MonoBehaviour
 		return MASTER_ID;
 	}
     
+    /// <summary>
+    /// Shows the expired popup (repeated while offline) when the subscription ended more than
+    /// subscriptionBufferDays ago. User data without a subscription tells nothing, so it does not
+    /// count as expired.
+    /// </summary>
     public bool CheckForExpiredSubscription(UserDataModel userData)
     {
-      return false;
+      ClearSubscriptionCoroutine();
+      if (userData == null || userData.m_subscription == null || !HasOfflineSubscriptionExpired(userData))
+      {
+        return false;
+      }
+      PopUpUtils.ShowSubscriptionExpiredPopUp(OnSubscriptionExpiredPopUpClosed);
+      return true;
     }
 
     private void ClearSubscriptionCoroutine()

@@ -2,16 +2,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Mobile.Core.V1;
 using CYDAVIK.AppSession.V1;
 using Core.Localization.LinguaFranca;
 using System.Collections.Generic;
-using CYDAVIK.DalneTia.Metrics.V1;
 using CYDAVIK.DalneTia.Popups;
-using CYDAVIK.ExitDialog.V1;
 using CYDAVIK.UnityAudio.V1;
-using CYDAVIK.Core.V1.Analytics;
-using CYDAVIK.Core.V1.Manifest;
 
 /// <summary>
 /// Offline warning popup.

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Mobile.Core.V1;
 using CYDAVIK.AppSession.V1;
 using Core.Localization.LinguaFranca;
 using CYDAVIK.DalneTia.UserData;
@@ -10,7 +9,6 @@ using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.Core.V1.Analytics;
 using CYDAVIK.ResourceEnumerate;
 using CYDAVIK.WebServices.V1;
 

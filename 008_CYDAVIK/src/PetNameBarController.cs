@@ -237,7 +237,7 @@ public class PetNameBarController : ViewController<IPetNameBarView>, IPetNameBar
     /// </summary>
     private void OnBadgeClicked()
     {
-        _modalService.ShowActivityBadgeModal(_model.ActivePet, OnBadgeModalAccepted, OnBadgeModalCanceled);
+        _modalService.ShowActivityBadgeModal(_model.ActivePet, OnBadgeModalAccepted, OnBadgeModalCanceled, View.Transform.root);
     }
 
     /// <summary>

@@ -4,9 +4,6 @@ using CYDAVIK;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Shell;
-using CYDAVIK.DalneTia.Purchase.V2;
-using CYDAVIK.DalneTia.Services;
-using CYDAVIK.Store.V1;
 
 /// <summary>
 /// Page behaviour comes entirely from the base class; the loader supplies the type.

@@ -10,18 +10,15 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Reflection;
-using CYDAVIK.Core.V1.Standard.SceneTransition;
 using MovementEffects;
 using SRF.Service;
 using SRDebugger.Services;
 using SRDebugger;
 using UnityEngine;
 using UnityEngine.Networking;
-using CYDAVIK.DalneTia.Activity;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.BookPlayer;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Preferences.V1;
 using BestHTTP;
 using CYDAVIK.Core.V1;
 

@@ -1,5 +1,4 @@
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.DesignKit.V1.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

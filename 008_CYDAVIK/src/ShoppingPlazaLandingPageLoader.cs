@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core.State.Loader.V1;
 
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.AvatarService.V2;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.Core.V1.Utils;
 
@@ -29,7 +27,7 @@ public class ShoppingPlazaLandingPageLoader : BasePageLoader
 
 		// Only the US market gets the standard additional content; every other market uses the
 		// international set.
-		if (MarketAndLanguage.GetMarketLocation() == MarketAndLanguage.MarketLocation.US)
+		if (MarketAndLanguage.GetMarketLocation() == MarketLocation.US)
 		{
 			// This is set before InitControllerOfType, so the controller reads the market-specific
 			// content.

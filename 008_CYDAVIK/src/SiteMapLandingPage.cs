@@ -1,6 +1,5 @@
 using CYDAVIK.Pages.V1;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Utility.V1;
 using CYDAVIK.WebServices.V1;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.WebServices.V1;
@@ -29,7 +30,7 @@ public class SiteMapLandingPageLoader : BasePageLoader
     {
         m_localizedPrefabName = PREFAB_NAME;
 
-        if (MarketAndLanguage.GetMarketLocation() != Market.Location.USA)
+        if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
         {
             m_localizedPrefabName += "_CN";
         }

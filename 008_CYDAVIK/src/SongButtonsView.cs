@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CYDAVIK.Core.V1.Forms;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.SubjectPagesKeyboard.V1.JSON;
 using CYDAVIK.SubjectPagesKeyboard.V1.Audio;

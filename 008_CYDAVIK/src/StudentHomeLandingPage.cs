@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CYDAVIK.Pages.Shared.V1;
 using CYDAVIK.Pages.V1;
 
 /// <summary>

@@ -3,8 +3,6 @@ using DG.Tweening;
 using BestHTTP.JSON;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.PooledUI.V1;
-using CYDAVIK.Animations.V1;
 
 /// <summary>
 /// Input command with no data of its own; running it is the whole signal.

@@ -84,13 +84,13 @@ public class SubpageView : BindedObject, IMonoListener<LandingPageOC>, ISubpage
 			{
 				// The content header title replaces the label text only when the localization
 				// language is not English.
-				if (MarketAndLanguage.GetLocalizationLanguage() != LanguageISO2Code.ENGLISH)
+				if (MarketAndLanguage.GetLocalizationLanguage() != Language.en_US)
 				{
 					var title = subpage.headerTitle;
 					instance.GetComponentInChildren<Text>().text = title[0].ToString().ToUpper() + title.Substring(1, title.Length - 1);
 				}
 
-				if (language != Language.ENGLISH)
+				if (language != Language.en_US)
 				{
 					// Also needs a SubpageLanguageText on the same child as the Text.
 					instance.GetComponentInChildren<SubpageLanguageText>().Translate();

@@ -58,7 +58,7 @@ public class TestTicketMachine : MonoBehaviour
     public void ChangeLanguage()
     {
         // The first call selects Chinese Simplified, and the calls alternate from then on.
-        TranslationManager.instance.SelectLanguage(m_languageFlag ? Language.AmericanEnglish : Language.ChineseSimplified);
+        TranslationManager.instance.SelectLanguage(m_languageFlag ? Language.en_US : Language.zh_CN);
 
         m_languageFlag = !m_languageFlag;
     }

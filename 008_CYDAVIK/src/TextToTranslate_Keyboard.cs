@@ -8,6 +8,6 @@ using UnityEngine;
 public class TextToTranslate_Keyboard : TextToTranslate
 {
     [SerializeField]
-    [TranslationKeyIsValueInInspector("Keyboard", lockButton: true)]
+    [TranslationKeyIsValueInInspector("Keyboard")]
     private TextMeshProUGUI text;
 }

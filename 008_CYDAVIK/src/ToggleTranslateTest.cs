@@ -16,7 +16,7 @@ public class ToggleTranslateTest : UnityEngine.MonoBehaviour
 	{
 		if (Input.GetKeyDown(KeyCode.L))
 		{
-			var lang = TranslationManager.instance.currentLanguage == Language.English ? Language.Espanol : Language.English;
+			var lang = TranslationManager.instance.currentLanguage == Language.en_US ? Language.es_US : Language.en_US;
 			// Passes true as the second argument to SelectLanguage.
 			TranslationManager.instance.SelectLanguage(lang, true);
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using CYDAVIK.Core.V1.Forms;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 
 /// <summary>

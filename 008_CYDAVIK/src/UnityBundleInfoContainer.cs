@@ -6,7 +6,6 @@ using CYDAVIK.Bundles.V2;
 using CYDAVIK.DalneTia.UserData;
 using Object = System.Object;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.ServiceUtils;
 
 /// <summary>
 /// Deserialized with Newtonsoft.Json; the property names must match the JSON keys "bundle_paths"

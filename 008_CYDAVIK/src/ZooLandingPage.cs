@@ -1,15 +1,11 @@
-using Kraken.IoC;
 using Spine.Unity;
 using UnityEngine;
 
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Logger.V1;
-using CYDAVIK.Localization.V1;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Pages.V1;
-using CYDAVIK.Controller.V1;
 
 /// <summary>
 /// Landing page showing the zoo keeper: plays her intro with the voice-over, then loops the idle
@@ -96,7 +92,7 @@ public class ZooLandingPage : BasePageWithParameters
         UnityAudioPlayerController.instance.PlaySoundById(AUDIO_PREFIX + KEEPER_VO, null, null, false);
     }
 
-    void AnimationState_Complete(TrackEntry trackEntry)
+    void AnimationState_Complete(Spine.TrackEntry trackEntry)
     {
         Debug.Log(string.Format("<color=#00faff>{0}</color>", "trackEntry name is :" + trackEntry.Animation.Name + ":"));
 

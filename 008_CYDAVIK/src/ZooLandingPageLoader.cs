@@ -2,10 +2,10 @@ using System.Collections;
 using UnityEngine;
 
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Logger.V1;
 using CYDAVIK.WebServices.V1;
 
 /// <summary>

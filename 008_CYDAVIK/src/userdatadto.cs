@@ -1,6 +1,4 @@
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Auth.V1;
-using CYDAVIK.Core.V1.DataModels.Users;
 
 /// <summary>
 /// Request user time left sc.

@@ -17,5 +17,6 @@ namespace CYDAVIK.CoroutineServices.V1.Core {
         FixedUpdate,
         LateUpdate,
         SlowUpdate,
+        RealtimeUpdate,
     }
 }

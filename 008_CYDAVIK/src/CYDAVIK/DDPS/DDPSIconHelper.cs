@@ -1,4 +1,3 @@
-using CYDAVIK.Core.ServiceLocator;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using UnityEngine;
 using Newtonsoft.Json;
 using UnityEngine.UI;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Core.ServiceLocator;
 
 namespace CYDAVIK.DDPS
 {

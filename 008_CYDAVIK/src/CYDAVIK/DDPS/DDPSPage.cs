@@ -1,10 +1,8 @@
 using UnityEngine;
 using Newtonsoft.Json;
 using System;
-using ExtensionMethods;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Core.ServiceLocator;
 
 namespace CYDAVIK.DDPS
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using ExtensionMethods;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

@@ -3,10 +3,8 @@ using UnityEngine;
 using Newtonsoft.Json.Linq;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Core.ServiceLocator;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.ConnectivityManager;
-using ExtensionMethods;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

@@ -1,7 +1,6 @@
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.WebServices.V1;
-using MyLessons;
 using Newtonsoft.Json;
 using UnityEngine;
 

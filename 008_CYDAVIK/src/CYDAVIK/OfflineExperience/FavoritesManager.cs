@@ -1,7 +1,6 @@
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.OfflineExperience.Data;
 using Newtonsoft.Json;
-using reflex.Constants;
 using UnityEngine;
 
 namespace CYDAVIK.OfflineExperience

@@ -1,31 +1,18 @@
 using System.Collections;
 using System.Collections.Generic;
-using CYDAVIK.DalneTia.Partner;
 using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.AppSession.V1;
-using CYDAVIK.Asset.V1;
-using CYDAVIK.Asset.V1.Assets;
-using CYDAVIK.Cache.V1;
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.LessonEnumerate.V1;
-using CYDAVIK.LessonLoad.V1;
-using CYDAVIK.Log.V1;
 using CYDAVIK.ResourceEnumerate;
-using CYDAVIK.ResourceLoad.V1;
-using CYDAVIK.Utils;
 using CYDAVIK.WebServices.V1;
-using ForegroundServices.V1;
-using MyLessons;
 using Newtonsoft.Json;
-using UIServices.V1;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using CacheCommands = CYDAVIK.Cache.V1.Commands;
 
 namespace CYDAVIK.OfflineExperience
 {

@@ -17,7 +17,6 @@ using System.Text.RegularExpressions;
 using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.Assets.V2;
 using System;
-using CYDAVIK.Classroom.V1.ActivityCompletionStatus;
 
 namespace CYDAVIK.SubjectPage
 {

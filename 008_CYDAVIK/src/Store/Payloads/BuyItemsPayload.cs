@@ -1,7 +1,5 @@
 using System;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V2.WebServicePayload;
-using JsonKeys;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Store.Payloads.Interface;

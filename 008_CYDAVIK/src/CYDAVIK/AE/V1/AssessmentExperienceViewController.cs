@@ -3,7 +3,6 @@ using System.Linq;
 using CYDAVIK.Assessments.V1;
 using CYDAVIK.Assessments.V1.Commands;
 using CYDAVIK.Assessments.V1.Core;
-using CYDAVIK.Assessments.V1.Events;
 using CYDAVIK.Assessments.V1.UI;
 using CYDAVIK.Assessments.V1.WebService;
 using CYDAVIK.Assessments.V1.WebService.Payloads;

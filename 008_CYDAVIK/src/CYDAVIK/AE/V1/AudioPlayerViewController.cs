@@ -10,6 +10,7 @@ using CYDAVIK.IOC.V1.WebServices;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.UnityAudio.V1;
+using CYDAVIK.UIServices.V1.Interfaces;
 using CYDAVIK.UIServices.V1.Core;
 using UnityEngine;
 

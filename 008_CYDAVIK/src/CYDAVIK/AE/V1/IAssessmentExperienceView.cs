@@ -1,4 +1,3 @@
-using CYDAVIK.UIServices.V1.Views;
 
 
 using UnityEngine;

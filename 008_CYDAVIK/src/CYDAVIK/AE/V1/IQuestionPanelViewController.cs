@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.UIServices.V1.Interfaces;
 using static CYDAVIK.AE.V1.QuestionPanelViewController;
-using CYDAVIK.AE.Piwik.V1;
 
 namespace CYDAVIK.AE.V1
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using System.Collections.Generic;
 
 namespace CYDAVIK.AE.V1

@@ -1,5 +1,4 @@
 using CYDAVIK.AE.V1;
-using CYDAVIK.Assessments.Serialization;
 using CYDAVIK.Assessments.UI;
 using CYDAVIK.Assessments.V1;
 using CYDAVIK.Assessments.V1.Commands;

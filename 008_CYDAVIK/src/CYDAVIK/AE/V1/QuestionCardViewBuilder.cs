@@ -3,7 +3,6 @@ using CYDAVIK.AE.V1.Commands;
 using CYDAVIK.AE.V1.Models;
 using CYDAVIK.Assessments.V1;
 using CYDAVIK.Assessments.V1.Commands;
-using CYDAVIK.Assessments.V1.Serialization.Definitions;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
@@ -175,7 +174,7 @@ namespace CYDAVIK.AE.V1
             // options list.
             for (var i = 0; i < _assessmentPayloadData.QuestionsNumber; ++i)
             {
-                QuestionDisplayModelOptionsContainer optionsContainer = ((QuestionDisplayModelMultiQuestionDisplayContainer)card).optionsContainer[i];
+                QuestionDisplayModelOptionsContainer optionsContainer = (QuestionDisplayModelOptionsContainer)((QuestionDisplayModelMultiQuestionDisplayContainer)card).optionsContainer[i];
                 
                 // The sub-cards go into the first layout group found in the outer card.
                 var layoutGroup = _currentQuestionCard.GetComponentInChildren<LayoutGroup>();

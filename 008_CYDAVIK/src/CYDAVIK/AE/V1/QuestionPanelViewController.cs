@@ -10,7 +10,6 @@ using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.UIServices.V1.Interfaces;
 using DG.Tweening;
-using UIComponents.V1;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using CYDAVIK.AE.V1;
 using CYDAVIK.Assessments.V1;
 using CYDAVIK.Assessments.V1.Commands;
-using CYDAVIK.Assessments.V1.Models;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 

@@ -2,7 +2,6 @@ using CYDAVIK.Assessments.V1.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using CYDAVIK.Assessments.V1.Legacy;
 
 namespace CYDAVIK.AE.V1
 {

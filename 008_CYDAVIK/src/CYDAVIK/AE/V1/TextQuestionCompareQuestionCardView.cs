@@ -1,4 +1,3 @@
-using CYDAVIK.Assessments.V1.Legacy;
 using CYDAVIK.AE.V1;
 using CYDAVIK.Assessments.V1.Utils;
 using TMPro;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using CYDAVIK.Core;
 using CYDAVIK.Core.ConnectivityManager;
-using CYDAVIK.Core.Logger.V1;
 using CYDAVIK.Core.V1.AppData;
 using Newtonsoft.Json;
 using UnityEngine;

@@ -47,7 +47,7 @@ namespace CYDAVIK.AppSession.V1
 
         public override void LoadOfflineContentWithRotation()
         {
-            if(MarketAndLanguage.GetMarketLocation() == BuildConstants.MarketLocation.US) 
+            if(MarketAndLanguage.GetMarketLocation() == MarketLocation.US) 
             {
                 Transmitter.instance.Send(new NavigationEventRequestedSC(OFFLINE_EXPERIENCE_SCENE_NAME));
                 CYDAVIK.DalneTia.Shell.Shell.instance.SetShellToOfflineMode();

@@ -7,7 +7,6 @@ using CYDAVIK.Assessments.V1.WebService;
 using CYDAVIK.Assessments.V1.WebService.Payloads;
 
 using CYDAVIK.UIServices.V1;
-using CYDAVIK.Host.V1;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.WebServices.V1;

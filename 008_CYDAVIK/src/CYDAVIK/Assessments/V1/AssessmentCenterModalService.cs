@@ -1,6 +1,5 @@
 using CYDAVIK.Core.Utils.V1;
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Host.V1;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.PA.V1.UI;
 using CYDAVIK.PA.V2;

@@ -4,7 +4,6 @@ using CYDAVIK.Assessments.V1.WebService.Payloads;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
-using CYDAVIK.Managers.LoggingLib;
 using CYDAVIK.WebServices.V1;
 
 namespace CYDAVIK.Assessments.V1

@@ -465,7 +465,7 @@ namespace CYDAVIK.Assessments.V1
         {
             // The stack is cleared on a return to the zone only when the flow came from the
             // assessment player.
-            if (command.Status == AssessmentLifecycleStatus.ReturnToZone && Origin == AssessmentCenterConstants.ORIGIN_ASSESSMENT_PLAYER)
+            if (command.Status == AssessmentLifecycleStatus.ReturnFromCompletion && Origin == AssessmentCenterConstants.ORIGIN_ASSESSMENT_PLAYER)
             {
                 ClearAssessmentsStack();
             }

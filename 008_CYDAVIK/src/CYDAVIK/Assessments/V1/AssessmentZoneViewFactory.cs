@@ -5,7 +5,6 @@ using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.UIServices.V1.Interfaces;
-using CYDAVIK.UIServices.V1.Models;
 using UnityEngine;
 
 namespace CYDAVIK.Assessments.V1

@@ -9,7 +9,6 @@ using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.Assessments.V1.WebService.Payloads;
 using UnityEngine;
 using CYDAVIK.Assessments.V1.Completion;
-using CYDAVIK.AssessmentEngine.V1.StateHandlers;
 
 namespace CYDAVIK.Assessments.V1
 {

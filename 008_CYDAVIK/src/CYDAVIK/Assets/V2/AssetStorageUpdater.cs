@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using CYDAVIK.Bundles.V2;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.ServiceUtils;
 
 namespace CYDAVIK.Assets.V2
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYDAVIK.Core.V1.Configuration;
 
 namespace CYDAVIK.Assets.V2
 {

@@ -6,7 +6,6 @@ using CYDAVIK.WebServices.V1.Network;
 using UnityEngine;
 using Object = System.Object;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.ServiceUtils;
 
 namespace CYDAVIK.Assets.V2
 {

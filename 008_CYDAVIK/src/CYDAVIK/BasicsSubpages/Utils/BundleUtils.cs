@@ -1,7 +1,6 @@
 namespace CYDAVIK.BasicsSubpages.Utils
 {
     using UnityEngine;
-    using GAFEngine.Internal;
     using System;
     using CYDAVIK.Core.Bundles.V1B;
 

@@ -1,5 +1,3 @@
-using CYDAVIK.Core.V1.DMS;
-using CYDAVIK.Core.V1.IO;
 using CYDAVIK.UnityAudio.V1;
 
 using UnityEngine;

@@ -8,8 +8,6 @@ using CYDAVIK.Core.V1.Forms;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.BasicsSubpages.MonoMVC.V1;
 using CYDAVIK.BasicsSubpages.Utils;
-using CYDAVIK.DynamicSubpages.V1.Animations;
-using CYDAVIK.Background.Utils;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.Sprites;
 using Core.Localization.LinguaFranca.Runtime;

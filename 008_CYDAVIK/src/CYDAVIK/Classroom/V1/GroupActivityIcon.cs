@@ -1,6 +1,4 @@
-using CYDAVIK.Audio.V1;
 using CYDAVIK.Classroom.SubjectPage;
-using CYDAVIK.Subject.V1;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;

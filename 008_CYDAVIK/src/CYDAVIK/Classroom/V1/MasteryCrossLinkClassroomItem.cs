@@ -104,7 +104,7 @@ namespace CYDAVIK.Classroom.V1
         {
             // The early returns leave the button hidden from Awake, since SetVisible is called
             // only at the end.
-            if (MarketAndLanguage.GetMarketLocation() != MarketLocation.AMERICAS)
+            if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
             {
                 _isVisible = false;
                 return;

@@ -1,11 +1,9 @@
-using MyLessons.Common.Util;
 using System;
 using System.Text;
 using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Core.V1.AppLifeCycle;
 using Debug = UnityEngine.Debug;
 using CYDAVIK.UI.V1;
 

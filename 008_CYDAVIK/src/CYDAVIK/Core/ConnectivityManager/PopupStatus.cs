@@ -1,5 +1,4 @@
 using CYDAVIK.Core.V1.AppData;
-using CYDAVIK.Core.V1.Prompts;
 using CYDAVIK.Core.V1.Utils;
 
 namespace CYDAVIK.Core.ConnectivityManager

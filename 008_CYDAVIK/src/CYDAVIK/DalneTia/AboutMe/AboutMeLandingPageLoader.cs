@@ -36,7 +36,7 @@ namespace CYDAVIK.DalneTia.AboutMe
             {
                 // Only the NA market uses the default content; every other market gets the
                 // international variant.
-                m_additionalContentJson = MarketAndLanguage.GetMarketLocation() == MarketAndLanguage.MarketLocations.NA ? ASSET_ADDITIONAL_CONTENT : ASSET_ADDITIONAL_CONTENT_INTERNATIONAL;
+                m_additionalContentJson = MarketAndLanguage.GetMarketLocation() == MarketLocation.US ? ASSET_ADDITIONAL_CONTENT : ASSET_ADDITIONAL_CONTENT_INTERNATIONAL;
 
                 Debug.Log("AboutMe DeviceType: " + QualityManager.GetDeviceType());
 

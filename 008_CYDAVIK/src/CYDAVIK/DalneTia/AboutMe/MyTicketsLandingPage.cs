@@ -13,8 +13,8 @@ using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.DalneTia.UsageStatistics;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.DalneTia.Core;
 using CYDAVIK.UI.V1;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.AboutMe
 {

@@ -1,5 +1,4 @@
 using CYDAVIK.DalneTia.AnimalPages;
-using CYDAVIK.DalneTia.Application.UI;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UnityAudio.V1;
 using UnityEngine;

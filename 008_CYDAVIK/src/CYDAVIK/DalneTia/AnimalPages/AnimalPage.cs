@@ -1,14 +1,12 @@
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Events.V1;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 using System.Collections.Generic;
 using UnityEngine;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.DalneTia.Webview;
-using CYDAVIK.DalneTia.FWSearchAndPlay;
 using CYDAVIK.Classroom.V1;
 using Newtonsoft.Json;
 using CYDAVIK.DalneTia.Popups;
@@ -18,11 +16,10 @@ using CYDAVIK.Pages.V1;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.UI.V1;
 using System.Linq;
-using CYDAVIK.Logging.V1;
 using System;
 using System.Text;
-using CYDAVIK.Store.V1;
 using System.Runtime.CompilerServices;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.AnimalPages
 {

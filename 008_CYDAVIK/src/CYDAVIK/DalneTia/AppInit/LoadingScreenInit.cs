@@ -44,7 +44,7 @@ namespace CYDAVIK.DalneTia.AppInit
 
         void Initialize()
 	    {
-			string inUSorIG = (CYDAVIK.Core.V1.Utils.MarketAndLanguage.GetMarketLocation() == CYDAVIK.Core.V1.Utils.BuildConstants.MarketLocation.US) ? "US" : "INTL";
+			string inUSorIG = (CYDAVIK.Core.V1.Utils.MarketAndLanguage.GetMarketLocation() == CYDAVIK.Core.V1.Utils.MarketLocation.US) ? "US" : "INTL";
             string prefabName = "load_screen_" + inUSorIG;
 
 			Object loadingScreen = Resources.Load(prefabName);

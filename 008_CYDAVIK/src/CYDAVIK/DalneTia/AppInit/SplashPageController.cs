@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine.SceneManagement;
 using CYDAVIK.AppSession.V1;
-using CYDAVIK.DalneTia.RT.Utils;
 
 namespace CYDAVIK.DalneTia.AppInit
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CYDAVIK.Core.Synapse.V1;
-using DeadMosquito.IosIapReviewRejectionWorkaround;
 
 namespace CYDAVIK.DalneTia.IAP
 {

@@ -1,4 +1,3 @@
-using DeadMosquito.IosIapReviewRejectionWorkaround;
 using UnityEngine;
 
 namespace CYDAVIK.DalneTia.IAP

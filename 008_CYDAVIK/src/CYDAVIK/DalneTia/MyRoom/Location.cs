@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using CYDAVIK.DalneTia.MyRoom.Data;
-using CYDAVIK.DalneTia.MyRoom.Data.MModel;
+using static CYDAVIK.DalneTia.MyRoom.Data.MModel;
 using CYDAVIK.DalneTia.MyRoom.UI;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.Core.Synapse.V1;

@@ -1,11 +1,9 @@
 namespace CYDAVIK.DalneTia.MyRoom
 {
-	using KLib;
-	using KLib.ResourcesManager;
-	using CYDAVIK.DalneTia.MyRoom.AirGap;
 	using CYDAVIK.Assets.V2;
 	using CYDAVIK.Core.V1.Settings;
 	using UnityEngine;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 	public class MyRoomLandingPageLoader : BasePageLoader
 	{

@@ -148,7 +148,7 @@ namespace CYDAVIK.DalneTia.MyStats
 		private void GetAssets()
 		{
 			Dictionary<string, string> headers = new Dictionary<string, string>();
-			WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<Models.V1.UserUsageStatisticsPayload>>(USER_USAGE_STATISTICS_KEY, headers, OnReceivedStatistics);
+			WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<CYDAVIK.Models.V1.UserUsageStatisticsPayload>>(USER_USAGE_STATISTICS_KEY, headers, OnReceivedStatistics);
 		}
 
 		/// <summary>
@@ -175,7 +175,7 @@ namespace CYDAVIK.DalneTia.MyStats
 			StartCoroutine(PreloadAudios(assets));
 			// Non-US markets also fetch a language-specific bucket; its clips are keyed with the
 			// _INT object names and never mix with the English playlists.
-			if (MarketAndLanguage.GetMarketLocation() != MarketAndLanguage.MarketLocation.US)
+			if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
 			{
 				GetAudioAssets_INT();
 			}
@@ -386,7 +386,7 @@ namespace CYDAVIK.DalneTia.MyStats
 			UnityAudioPlayerController.instance.StopAllSounds(AudioGroupType.CONTENT_AUDIO);
 			// The English branch uses the plain object name; any other language appends _INT to
 			// reach the localized playlists.
-			if (MarketAndLanguage.GetLanguage() == MarketAndLanguage.Language.ENGLISH)
+			if (MarketAndLanguage.GetLanguage() == Language.en_US)
 			{
 				if (m_configs.ContainsKey(key))
 				{
@@ -431,9 +431,9 @@ namespace CYDAVIK.DalneTia.MyStats
 		/// <param name="response">
 		/// Holds the payload.
 		/// </param>
-		private void OnReceivedStatistics(CYDAVIKWebServicesResponse<Models.V1.UserUsageStatisticsPayload> response)
+		private void OnReceivedStatistics(CYDAVIKWebServicesResponse<CYDAVIK.Models.V1.UserUsageStatisticsPayload> response)
 		{
-			Models.V1.UserUsageStatisticsPayload payload = response.m_payload;
+			CYDAVIK.Models.V1.UserUsageStatisticsPayload payload = response.m_payload;
 			// Each missing section of the payload is skipped, leaving those counts and their audio
 			// unset.
 			if (payload != null)

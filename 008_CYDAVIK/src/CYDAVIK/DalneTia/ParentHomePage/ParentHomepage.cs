@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CYDAVIK.DalneTia.Engine.Singleton;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.UnityAudio.V1;

@@ -1,7 +1,6 @@
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.DalneTia.AnimalPages;
-using CYDAVIK.DalneTia.Application.UI;
 using CYDAVIK.Classroom.V1;
 using CYDAVIK.WebServices.V1;
 using Newtonsoft.Json;
@@ -11,6 +10,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.Popups
 {

@@ -1,9 +1,7 @@
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.DalneTia.AnimalPages;
-using CYDAVIK.DalneTia.Application.UI;
 using CYDAVIK.Classroom.V1;
-using CYDAVIK.Core.Logger;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Logger.V1;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 

@@ -6,13 +6,11 @@ using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.UnityAudio.V1;
-using ELAStudent.HomepageMessageBox;
 
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.WebServices;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.StudentHomepage.V1;
-using ELAStudent;
 
 using CYDAVIK.DalneTia.Scenes;
 using CYDAVIK.DalneTia.Webview;
@@ -21,9 +19,6 @@ using System;
 using CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.DalneTia.TeacherLanding;
-using CYDAVIK.WebServices.NewModules;
-using CYDAVIK.WebServices.NewModules.HttpClient.Apis;
-using CYDAVIK.WebServices.NewModules.HttpClient;
 
 namespace CYDAVIK.DalneTia.Popups
 {

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Utils;
 using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using CYDAVIK.Analytics.V1;

@@ -5,20 +5,17 @@ using System;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.UnityJson.V1;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Promises.V1;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Core.V1.Time;
 
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Core.Localization.LinguaFranca.Runtime;
 
-using Core.ElectronicLearningActivities.V1.Components;
 using Newtonsoft.Json;
 namespace CYDAVIK.DalneTia.Popups {
     public class NewLevelAnnouncement : ELAWindow {
@@ -363,7 +360,7 @@ namespace CYDAVIK.DalneTia.Popups {
             System.GC.Collect();
             // English picks the default-language set, anything else the localization-language set;
             // a set still empty because its response has not arrived plays nothing.
-            if (MarketAndLanguage.GetLanguage() == Language.ENGLISH) {
+            if (MarketAndLanguage.GetLanguage() == Language.en_US) {
                 currentSoundConfigs.AddRange(UnityAudioPlayerController.instance.PlayPlaylist(m_configs_announcement));
             } else {
                 currentSoundConfigs.AddRange(UnityAudioPlayerController.instance.PlayPlaylist(m_configs_announcement_int));
@@ -435,7 +432,7 @@ namespace CYDAVIK.DalneTia.Popups {
         IEnumerator PlayRollOverSound()
         {
             yield return new WaitForSeconds(ROLLOVER_TIME);
-            if (MarketAndLanguage.GetLanguage() == Language.ENGLISH)
+            if (MarketAndLanguage.GetLanguage() == Language.en_US)
             {
                 // Index 0 exists only after the matching asset response has arrived; the rollover
                 // lists are filled in OnReceivedData and OnReceivedData_Int.

@@ -11,7 +11,6 @@ using Core.Localization.LinguaFranca.Runtime;
 
 using CYDAVIK.DalneTia;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Manifest;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.WebServices.V1;
@@ -437,7 +436,7 @@ namespace CYDAVIK.DalneTia.Popups
             CleanDynamiteAudioClip();
             System.GC.Collect(); //Hate to put this here, but seems to be no other way.
 
-            if (MarketAndLanguage.GetLanguage() == Language.EN_US)
+            if (MarketAndLanguage.GetLanguage() == Language.en_US)
             {
                 // AddRange after CleanDynamiteAudioClip means the list holds only the playlist
                 // that was just started.
@@ -514,7 +513,7 @@ namespace CYDAVIK.DalneTia.Popups
             // narration plays.
             yield return new WaitForSeconds(ROLLOVER_TIME);
 
-            if (MarketAndLanguage.GetLanguage() == Language.EN_US)
+            if (MarketAndLanguage.GetLanguage() == Language.en_US)
             {
                 // If the rollover audio has not arrived yet, the list is empty and this index
                 // throws.

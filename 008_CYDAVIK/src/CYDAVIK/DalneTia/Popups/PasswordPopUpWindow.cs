@@ -14,7 +14,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Utils;
 
 namespace CYDAVIK.DalneTia.Popups
 {

@@ -86,7 +86,7 @@ namespace CYDAVIK.DalneTia.Popups
 			var user = new SetUserSettingsInput.UserSettings(required, optional);
 			var setUserSettingsInput = new SetUserSettingsInput(new List<SetUserSettingsInput.UserSettings> { user });
 			
-			Parent.SetUserSettings(setUserSettingsInput,
+			Client.Endpoints.Parent.SetUserSettings(setUserSettingsInput,
 				OnSetUserSettingsSuccess,
 				OnSetUserSettingsError);
 			

@@ -1,10 +1,7 @@
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.DalneTia.VO;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Games;
-using CYDAVIK.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using System;
@@ -12,7 +9,6 @@ using UnityEngine;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Analytics.V1;
-using UIComponents;
 using CYDAVIK.WebServices.V1;
 
 namespace CYDAVIK.DalneTia.Popups
@@ -205,7 +201,7 @@ namespace CYDAVIK.DalneTia.Popups
 
             // In the China market no warning is shown; the app is flagged offline and offline
             // content is loaded directly.
-            if (MarketAndLanguage.GetMarketLocation() == MarketManager.Location.CHINA)
+            if (MarketAndLanguage.GetMarketInfoString() == "CN")
             {
                 ConnectivityManager.Instance.m_isOffline = true;
                 appSession.LoadOfflineContentWithRotation();

@@ -1,6 +1,5 @@
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Video.V1;
-using Core.State.Loader.V1;
 using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.DalneTia.UserData;

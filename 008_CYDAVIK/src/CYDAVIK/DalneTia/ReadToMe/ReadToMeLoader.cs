@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core.State.Loader.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine.Assertions;
 using CYDAVIK.Assets.V2;

@@ -16,12 +16,10 @@ using CYDAVIK.Core.Utils.V2;
 
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Settings;
-using CYDAVIK.Core.V1.Root;
 using CYDAVIK.Core.V1.Scenes;
 
 using CYDAVIK.Pages.V1;
 
-using CYDAVIK.Logs.V1;
 
 using CYDAVIK.WebServices.V1;
 
@@ -32,14 +30,12 @@ using CYDAVIK.UI.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.DalneTia.Scenes;
-using CYDAVIK.DalneTia.MasterIncentives.Patches;
 using CYDAVIK.DalneTia.Client.Endpoints;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.Models.UserDataPayload;
 
 using CYDAVIK.DalneTia.Models.Homepage;
 using CYDAVIK.ResourceEnumerate;
-using CYDAVIK.WebServices.V1.Cms;
 using CYDAVIK.DalneTia.Models.Parent;
 
 using CYDAVIK.Core.ConnectivityManager;
@@ -881,7 +877,7 @@ namespace CYDAVIK.DalneTia.Shell
 			{
 				AnalyticsReceiver.instance.LogClickEvent("native shell:native language toggle disabled");
 
-				if (TranslationManager.instance.currentLanguage == Language.Native)
+				if (TranslationManager.instance.currentLanguage == Language.en_US)
 				{
 					AnalyticsReceiver.instance.LogEvent(new CustomAnalyticsEvent("@languageTogglePop", null, null, null, false));
 					WindowsManager.instance.OpenLanguageTogglePopup();

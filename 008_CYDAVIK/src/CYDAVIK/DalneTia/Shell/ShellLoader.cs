@@ -3,6 +3,7 @@ using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.UI.V1;
 using UnityEngine;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 public class ShellLoader : BasePageLoader
 {
@@ -35,7 +36,7 @@ public class ShellLoader : BasePageLoader
 
         // The China market gets the regional extra content; every other market gets the
         // international asset.
-        m_additionalContentJson = MarketAndLanguage.GetMarketLocation() == MarketLocation.CHINA ? ASSET_ADDITIONAL_CONTENT : ASSET_ADDITIONAL_CONTENT_INTERNATIONAL;
+        m_additionalContentJson = MarketAndLanguage.GetMarketInfoString() == "CN" ? ASSET_ADDITIONAL_CONTENT : ASSET_ADDITIONAL_CONTENT_INTERNATIONAL;
 
         BundleStorage.instance.GetInstantiatedGameObject(
             ShellLoader.PREFAB_NAME,

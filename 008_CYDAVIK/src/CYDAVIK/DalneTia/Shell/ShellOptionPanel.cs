@@ -335,7 +335,7 @@ namespace CYDAVIK.DalneTia.Shell
 
         IEnumerator SwitchLanguageImage()
         {
-            if (MarketAndLanguage.GetMarketLocation() != Market.National)
+            if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
             {
                 m_shellLanguageIconImg = m_languageButton.transform.
                     Find("Icon").GetComponent<Image>();
@@ -708,7 +708,7 @@ namespace CYDAVIK.DalneTia.Shell
             {
                 AnalyticsReceiver.instance.LogClickEvent("native shell:native language toggle disabled");
 
-                if (TranslationManager.instance.currentLanguage == Language.InternationalEnglish)
+                if (TranslationManager.instance.currentLanguage == Language.en_US)
                 {
                     AnalyticsReceiver.instance.LogEvent(new CustomAnalyticsEvent("@languageTogglePop"));
                     WindowsManager.instance.OpenLanguageTogglePopup();
@@ -738,7 +738,7 @@ namespace CYDAVIK.DalneTia.Shell
         {
             // The icon that matches the other language is shown, so each child name must equal a
             // Language enum name exactly.
-            if (TranslationManager.instance.currentLanguage == Language.InternationalEnglish)
+            if (TranslationManager.instance.currentLanguage == Language.en_US)
             {
                 m_USlanguageButton.transform.
                     Find(TranslationManager.instance.defaultLanguage.ToString()).gameObject.SetActive(false);

@@ -1,19 +1,9 @@
 using CYDAVIK.Assets.V2;
-using CYDAVIK.DalneTia.Assets.V2;
-using CYDAVIK.DalneTia.Booster.V1;
-using CYDAVIK.DalneTia.Dialog.V1;
-using CYDAVIK.DalneTia.Pages.V1;
-using CYDAVIK.Api.V1;
 using CYDAVIK.Avatar.V1.Interface;
 using CYDAVIK.Core.V1.AppData;
-using CYDAVIK.Core.V1.Results;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.Debugging.V1;
-using CYDAVIK.Localization.V1;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Utility.V1;
-using CYDAVIK.Services.V1.LOCA;
 using CYDAVIK.WebServices.V1;
 using DG.Tweening;
 using Store.Payloads;
@@ -59,7 +49,7 @@ public class BoysClothingLandingPageLoader : BasePageLoader
 
             // The USA market uses the standard additional content; every other market uses the
             // international set.
-            if (MarketAndLanguage.GetMarketLocation() == CYDAVIK.Core.V1.Utils.Market.Location.USA)
+            if (MarketAndLanguage.GetMarketLocation() == CYDAVIK.Core.V1.Utils.MarketLocation.US)
             {
                 m_additionalContentJson = ASSET_ADDITIONAL_CONTENT;
             } else {

@@ -1,17 +1,7 @@
 using CYDAVIK.Assets.V2;
-using CYDAVIK.DalneTia.Assets.V2;
-using CYDAVIK.DalneTia.Booster.V1;
-using CYDAVIK.DalneTia.Dialog.V1;
-using CYDAVIK.DalneTia.Pages.V1;
-using CYDAVIK.Api.V1;
-using CYDAVIK.Core.V1.Results;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.Debugging.V1;
-using CYDAVIK.Localization.V1;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Utility.V1;
-using CYDAVIK.Services.V1.LOCA;
 using CYDAVIK.WebServices.V1;
 using DG.Tweening;
 using UnityEngine;
@@ -54,7 +44,7 @@ namespace CYDAVIK.DalneTia.Shopping
                 
                 // The USA market uses the standard additional content; every other market uses the
                 // international set.
-                if (MarketAndLanguage.GetMarketLocation() == CYDAVIK.Core.V1.Utils.Market.Location.USA)
+                if (MarketAndLanguage.GetMarketLocation() == CYDAVIK.Core.V1.Utils.MarketLocation.US)
                 {
                     m_additionalContentJson = ASSET_ADDITIONAL_CONTENT;
                 } else {

@@ -7,7 +7,6 @@ using CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.SplashScreen.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.StudentHomepage.V1;

@@ -4,6 +4,7 @@ using UnityEngine;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.TeacherLanding
 {

@@ -2,6 +2,7 @@ using CYDAVIK.Assets.V2;
 using CYDAVIK.UI.V1;
 
 using UnityEngine;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.TimeLimitWarning
 {

@@ -1,9 +1,7 @@
 using CYDAVIK.UnityAudio.V1;
-using CYDAVIK.UnityAudio.V1.Sound2D;
-using CYDAVIK.UnityAudio.V1.SoundSwitch;
+using static CYDAVIK.UnityAudio.V1.Sound2D;
 using System.Collections;
 using UnityEngine;
-using Electron2DHelpers;
 using GAF.Core;
 using UnityEngine.EventSystems;
 

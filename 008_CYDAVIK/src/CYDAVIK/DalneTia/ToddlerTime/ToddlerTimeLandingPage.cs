@@ -1,10 +1,7 @@
-using CYDAVIK.DalneTia.Pages.ABCKidsMainHome;
-using CYDAVIK.DalneTia.Pages.ToddlerTimeLandingPage;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.ClassroomEntertainment.Assets.ClassroomEntertainment.Scripts.API.Geoinformation;
 using CYDAVIK.UI.V1;
 using CYDAVIK.UnityAudio.V1;
-using CYDAVIK.UnityAudio.V1.Sound2D;
+using static CYDAVIK.UnityAudio.V1.Sound2D;
 using CYDAVIK.WebServices.V1;
 using GAF.Core;
 using System.Collections.Generic;

@@ -93,7 +93,7 @@ namespace CYDAVIK.DalneTia.UserData
             // names shorter than two characters are returned whole.
             country = languageString.Substring(Math.Max(0, languageString.Length - 2));
             // Outside the NA market the localized language is used instead of the default one.
-            if (AppData.Market == Market.NA)
+            if (AppData.Market == MarketInfo.US)
             {
                 selectedUserLanguage = LanguageConverter.ToCydavikCode(AppData.DefaultLanguage);
             }
@@ -735,7 +735,7 @@ namespace CYDAVIK.DalneTia.UserData
             // escaping, and the token is always empty here.
             args.Add("arguments", "[" + "\"" + m_userData.m_userInfo.m_id + "\"" + "," + "\"" + token + "\"" + "]");
 
-            WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<UserDataModel>>("user_change", args, OnChangeUser, request : ApiRequestType.Post);
+            WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<UserDataModel>>("user_change", args, OnChangeUser);
         }
 
 
@@ -801,7 +801,7 @@ namespace CYDAVIK.DalneTia.UserData
                     return m_userData.m_userInfo.m_languageInfo.m_userLang;
                 }
 
-                if (AppData.Market == Market.NA)
+                if (AppData.Market == MarketInfo.US)
                 {
                     return LanguageConverter.ToCydavikCode(AppData.DefaultLanguage);
                 }

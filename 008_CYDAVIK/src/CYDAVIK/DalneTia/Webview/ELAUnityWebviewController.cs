@@ -10,16 +10,14 @@ using CYDAVIK.WebServices.V1;
 using CYDAVIK.Video.V1;
 using CYDAVIK.DalneTia.Webview.Components;
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.DalneTia.WebServices;
-using CYDAVIK.DalneTia.Activities.V1.StartActivityArgument;
-using CYDAVIK.DalneTia.Activities.V1.EndActivityArgument;
+using static CYDAVIK.DalneTia.Activities.V1.StartActivityArgument;
+using static CYDAVIK.DalneTia.Activities.V1.EndActivityArgument;
 using CYDAVIK.DalneTia.Activities;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Shell;
 using System.Collections;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.DalneTia.Extensions;
 
 namespace CYDAVIK.DalneTia.Webview
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYDAVIK.Store.Common.V2.Entitlements;
 using CYDAVIK.UnityAudio.V1;
 using System.Collections.Generic;
 using System;

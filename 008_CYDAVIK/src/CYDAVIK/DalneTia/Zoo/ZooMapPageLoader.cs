@@ -3,10 +3,9 @@ using UnityEngine;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Localization.V1;
-using CYDAVIK.Logger.V1;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.WebServices.V1;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.Zoo
 {

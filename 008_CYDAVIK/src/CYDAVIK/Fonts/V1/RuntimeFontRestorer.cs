@@ -1,14 +1,9 @@
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Tracking.V1;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using CYDAVIK.Loading.V1;
 using TMPro;
-using CYDAVIK.Utils.V1;
-using CYDAVIK.Extensions.V1;
-using CYDAVIK.DalneTia.ContentData;
 using CYDAVIK.Core.V1;
 
 namespace CYDAVIK.Fonts.V1 {

@@ -1,5 +1,3 @@
-using CYDAVIK.Tutorial.V1;
-using CYDAVIK.Other.V1;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Video.V1;
 using CYDAVIK.WebServices.V1;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using CYDAVIK.UnityAudio.V1;
 using UnityEngine.UI;
 using CYDAVIK.WebServices.V1;
-using Promises;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Deeplink.V1;
 using CYDAVIK;

@@ -1,17 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using CYDAVIK.DalneTia.AppStart;
 using CYDAVIK.DalneTia.AssetLoader;
-using CYDAVIK.DalneTia.MemberApp.User;
-using CYDAVIK.DalneTia.MemberApp.User.UserData;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.V1.Bundles;
-using CYDAVIK.Core.V1.Login;
-using CYDAVIK.Core.V1.Util;
-using CYDAVIK.OfflineAccess.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.WebServices.V1.Network;
@@ -21,9 +15,7 @@ using CYDAVIK.IOC.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.ResourceEnumerate;
-using CYDAVIK.LearningPath.V1;
 using CYDAVIK.LearningPath;
-using CYDAVIK.LearningPath.User.V1;
 using UnityEngine.SceneManagement;
 using CYDAVIK.LearningPath.V2;
 

@@ -1,5 +1,4 @@
 using System;
-using CYDAVIK.IOC.Module.V1;
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.LearningPath.V2.Data;
 using CYDAVIK.LearningPath.V2.Utils;

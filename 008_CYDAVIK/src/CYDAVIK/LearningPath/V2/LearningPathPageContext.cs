@@ -6,8 +6,6 @@ using CYDAVIK.LearningPath.V2.Audio;
 using CYDAVIK.LearningPath.V2.Core;
 using CYDAVIK.LearningPath.V2.Utils;
 using UnityEngine;
-using Promises;
-using CYDAVIK.IOC.V1.Core;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Analytics.V1;
 using System.Collections.Generic;

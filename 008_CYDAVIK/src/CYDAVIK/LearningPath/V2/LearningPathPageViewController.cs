@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CYDAVIK.IOC.V1.Assets;
-using CYDAVIK.IOC.V1.Core;
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
@@ -10,11 +9,8 @@ using CYDAVIK.LearningPath.V2.Core;
 using CYDAVIK.LearningPath.V2.Data;
 using CYDAVIK.LearningPath.V2.Payload;
 using CYDAVIK.LearningPath.V2.Utils;
-using CYDAVIK.ServiceProxy.V6.StdRequestModels.CYDAVIK;
 using CYDAVIK.UI.V1;
-using Promises;
 using UnityEngine;
-using Logger = CYDAVIK.CYDAVIKLogger.Logger;
 
 namespace CYDAVIK.LearningPath.V2
 {

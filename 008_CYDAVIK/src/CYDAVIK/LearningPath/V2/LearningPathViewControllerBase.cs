@@ -1,5 +1,4 @@
 using CYDAVIK.IOC.V1.Assets;
-using CYDAVIK.IOC.V1.ServiceCommunicator;
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.LearningPath.V2.Core;

@@ -1,6 +1,4 @@
-using CYDAVIK.IOC.V1.ContextServices;
 using DG.Tweening;
-using KrakenIocExtensions.MediatorEventHandling;
 using UnityEngine;
 
 namespace CYDAVIK.LearningPath.V2

@@ -6,14 +6,12 @@ using UnityEngine;
 
 using CYDAVIK.IOC.V1.UI;
 
-using CYDAVIK.Bundles.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.LearningPath.V2.Data;
 using CYDAVIK.LearningPath.V2.Payload;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Utils.V1;
 using CYDAVIK.WebServices.V1;
 
 namespace CYDAVIK.LearningPath.V2

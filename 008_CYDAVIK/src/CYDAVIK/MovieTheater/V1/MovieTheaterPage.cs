@@ -216,7 +216,7 @@ namespace CYDAVIK.MovieTheater.V1
                                 {
                                     LoadWebAssetRequest<Texture2DReadable> request = new LoadWebAssetRequest<Texture2DReadable>();
                                     request.m_url = WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.RealCdnRootUrl) + "/" + kvp.Value.icon;
-                                    request.AddCallbackParams("id", kvp.Value.id);
+                                    request.AddCallbackParams("id", new object[] { kvp.Value.id });
                                     request.m_callback = delegate (bool isSuccess, Texture2DReadable assetLoaded, LoadWebAssetRequest<Texture2DReadable> assetLoadRequest)
                                     {
                                         // The id travels with the request because the callback is
@@ -524,7 +524,7 @@ namespace CYDAVIK.MovieTheater.V1
             Texture2D nonreadableTexture = new Texture2D(2,2,TextureFormat.RGBA32,false);
             if (this.m_isLowMemDevice == true)
             {
-                TextureScale.Bilinear(t, t.width >> 1, t.height >> 1);
+                CYDAVIK.Core.V1.Doodle.TextureScale.Bilinear(t, t.width >> 1, t.height >> 1);
             }
 
             nonreadableTexture.LoadImage(t.EncodeToPNG(), true);

@@ -21,12 +21,12 @@ namespace CYDAVIK.MovieTheater.V1
             base.Awake();
             // Only the US market uses the default additional content; every other market uses the
             // international file.
-            m_additionalContentJson = MarketAndLanguage.GetMarketLocation() == VersionInfoMarketType.US ? ASSET_ADDITIONAL_CONTENT : ASSET_ADDITIONAL_CONTENT_INTERNATIONAL;
+            m_additionalContentJson = MarketAndLanguage.GetMarketLocation() == MarketLocation.US ? ASSET_ADDITIONAL_CONTENT : ASSET_ADDITIONAL_CONTENT_INTERNATIONAL;
 
             BundleStorage.instance.GetInstantiatedGameObject(PREFAB_NAME, OnGetInstantiatedGameObject);
         }
 
-        public void OnGetInstantiatedGameObject(bool isSuccess, GameObject obj, AssetBundleRequest info)
+        public void OnGetInstantiatedGameObject(bool isSuccess, GameObject obj, CYDAVIK.Assets.V2.AssetBundleRequest info)
         {
             if (!isSuccess || obj == null)
             {

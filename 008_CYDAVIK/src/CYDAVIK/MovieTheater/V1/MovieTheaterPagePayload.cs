@@ -1,4 +1,3 @@
-using CYDAVIK.Core.V1.Helpers;
 using CYDAVIK.WebServices.V1;
 using Newtonsoft.Json;
 using System.Collections.Generic;

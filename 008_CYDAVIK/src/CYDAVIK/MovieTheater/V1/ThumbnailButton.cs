@@ -30,7 +30,7 @@ namespace CYDAVIK.MovieTheater.V1 {
         /// </summary>
         public void OnPointerClick(PointerEventData eventData) {
             if (type == ButtonType.ORDINARY) {
-                Debug.Log("Button Id: " + buttonInfo.buttonStruct.id);
+                Debug.Log("Button Id: " + buttonInfo.buttonStruct.url);
             } else {
                 Debug.Log("Play All");
                 if (mvDynGridMenu != null) {

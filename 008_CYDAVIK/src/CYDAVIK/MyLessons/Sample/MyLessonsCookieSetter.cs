@@ -1,13 +1,7 @@
 using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.MyLessons.V1;
-using CYDAVIK.Rest.REST.Requests;
-using CYDAVIK.Rest.REST.Responses;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.WebServiceCommands;
-using Core.Json;
-using CYDAVIK.Rest;
-using CYDAVIK.Utils;
 using System;
 
 namespace CYDAVIK.MyLessons.Sample

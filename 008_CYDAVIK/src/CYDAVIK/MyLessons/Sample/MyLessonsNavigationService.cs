@@ -7,16 +7,7 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using Newtonsoft.Json;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.WebServiceCommands;
-using CYDAVIK.Utils;
-using CYDAVIK.Rest;
-using CYDAVIK.Rest.REST.Requests;
-using CYDAVIK.Rest.REST.Responses;
 using CYDAVIK.UI.V1;
-using CYDAVIK.UI.V1.Services;
-using CYDAVIK.UI.V1.Navigation;
-using CYDAVIK.UI.V1.Validation;
-using CYDAVIK.DalneTia.Security;
 using TMPro;
 
 namespace CYDAVIK.MyLessons.Sample

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia;
-using CYDAVIK.Environments.V1;
 
 namespace CYDAVIK.MyLessons.V1
 {

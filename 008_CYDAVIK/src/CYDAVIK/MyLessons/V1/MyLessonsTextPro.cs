@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ABCMouse.Localize;
 using Core.Localization.LinguaFranca.Runtime;
 using TMPro;
 using CYDAVIK.MyLessons.V1.Interfaces;

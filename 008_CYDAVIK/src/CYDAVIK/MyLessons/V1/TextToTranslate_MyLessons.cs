@@ -8,7 +8,7 @@ namespace CYDAVIK.MyLessons.V1
   /// </summary>
   public class TextToTranslate_MyLessons : TextToTranslate
   {
-    [TranslationKeyIsValueInInspector(nameSpace: "MyLessons", withData: true)]
+    [TranslationKeyIsValueInInspector(context: "MyLessons")]
     [UnityEngine.SerializeField]
     private TextMeshProUGUI text;
   }

@@ -8,7 +8,7 @@ namespace CYDAVIK.MyLessons.V1
   /// </summary>
   public class TextToTranslate_MyLessonsTab : TextToTranslate
   {
-    [TranslationKeyIsValueInInspector(nameSpace: "MyLessonsTab", withData: true)]
+    [TranslationKeyIsValueInInspector(context: "MyLessonsTab")]
     [UnityEngine.SerializeField]
     private TextMeshProUGUI text;
   }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using CYDAVIK.Network;
-using CYDAVIKAnalytics;
 
 namespace CYDAVIK.OfflineExperience.Buttons
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYDAVIKAnalytics;
 
 namespace CYDAVIK.OfflineExperience.Buttons
 {

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Network;
 using CYDAVIK.OfflineExperience;
 
 using Newtonsoft.Json;
-using SqliteDBProject;
 
 namespace CYDAVIK.OfflineExperience.Data
 {

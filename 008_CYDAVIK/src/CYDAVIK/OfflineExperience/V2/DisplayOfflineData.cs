@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.ConnectivityManager;
-using CYDAVIK.Core.AppVersion;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.OfflineExperience.Data;
@@ -91,7 +90,7 @@ namespace CYDAVIK.OfflineExperience.V2
 			{
 				Debug.Log("exiting video");
 				_tracker.EndActivity(command.ActivityId, gameInstance);
-			});
+			}, false);
 		}
 
 		private void HandleVideoBackPressed(NativeOfflineContentBackButtonPressedSC obj)
@@ -109,8 +108,8 @@ namespace CYDAVIK.OfflineExperience.V2
 			{
 				Transmitter.instance.Send(new NavigationEventRequestedSC(UserDataManager.instance.GetUserGoToLocation()));
 				_isValidatingUser = false;
-				ABCMouse.Shell.Shell.instance.m_doNotRegenerate = false;
-				ABCMouse.Shell.Shell.instance.Regenerate();
+				CYDAVIK.DalneTia.Shell.Shell.instance.m_doNotRegenerate = false;
+				CYDAVIK.DalneTia.Shell.Shell.instance.Regenerate();
 			}
 		}
 		
@@ -124,8 +123,8 @@ namespace CYDAVIK.OfflineExperience.V2
 			{
 				_waitNextResourceEnumerate = false;
 				ConnectivityManager.Instance.m_isOffline = false;
-				ABCMouse.Shell.Shell.instance.m_doNotRegenerate = false;
-				ABCMouse.Shell.Shell.instance.Regenerate();
+				CYDAVIK.DalneTia.Shell.Shell.instance.m_doNotRegenerate = false;
+				CYDAVIK.DalneTia.Shell.Shell.instance.Regenerate();
 				Transmitter.instance.Send(new RestoreSessionSC());
 			}
 		}
@@ -161,7 +160,7 @@ namespace CYDAVIK.OfflineExperience.V2
 				// Payload already present, so the shell can go back online and regenerate
 				// immediately.
 				ConnectivityManager.Instance.m_isOffline = false;
-				ABCMouse.Shell.Shell.instance.Regenerate();
+				CYDAVIK.DalneTia.Shell.Shell.instance.Regenerate();
 				// A user is validated only when a session token exists; ValidatedSessionSC is
 				// ignored otherwise.
 				if (!String.IsNullOrEmpty(AppSessionManager.instance.GetToken()))

@@ -2,7 +2,7 @@ using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.OfflineExperience.Data;
-using CYDAVIK.OfflineExperience.Data.DefaultOfflineActivitiesInfoJson;
+using static CYDAVIK.OfflineExperience.Data.DefaultOfflineActivitiesInfoJson;
 using CYDAVIK.OfflineExperience.Synapse.V1;
 using CYDAVIK.WebServices.V1;
 using Newtonsoft.Json;
@@ -58,7 +58,7 @@ namespace CYDAVIK.OfflineExperience.V2
       _hasLoggedIn = command.success;
       // Outside the Home market the downloader removes itself, so later connection or restart
       // commands no longer reach it.
-      if (MarketAndLanguage.GetMarketLocation() == MarketAndLanguage.ELocation.Home)
+      if (MarketAndLanguage.GetMarketLocation() == MarketLocation.US)
       {
         DownloadManifest();
       }

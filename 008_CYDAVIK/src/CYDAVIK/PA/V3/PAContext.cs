@@ -8,7 +8,6 @@ using CYDAVIK.UIServices.V1.Interfaces;
 using UnityEngine;
 using System.Collections.Generic;
 using CYDAVIK.IOC.V1.WebServices;
-using CYDAVIK.Logging.V1;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.PA.V4.Center;
 

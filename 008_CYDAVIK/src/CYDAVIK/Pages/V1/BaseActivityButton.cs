@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CYDAVIK.WebServices.V2;
 using UnityEngine.Events;
 
 namespace CYDAVIK.Pages.V1

@@ -1,8 +1,5 @@
 using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Assets.V1;
-using CYDAVIK.Audio.V1;
-using CYDAVIK.Core.V1.Analytics;
 using CYDAVIK.WebServices.V1;
 using GAF.Core;
 using System.Collections;

@@ -5,7 +5,7 @@ using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.UnityAudio.V1;
-using CYDAVIK.UnityAudio.V1.Sound2D;
+using static CYDAVIK.UnityAudio.V1.Sound2D;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
 using Newtonsoft.Json;

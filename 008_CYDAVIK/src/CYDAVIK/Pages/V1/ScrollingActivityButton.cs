@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYDAVIK.WebServices.V2;
 
 namespace CYDAVIK.Pages.V1
 {

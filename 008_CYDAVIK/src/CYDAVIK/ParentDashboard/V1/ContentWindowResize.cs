@@ -1,15 +1,10 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using CYDAVIK.Core.Settings.V1;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Core.V1.AppData;
-using CYDAVIK.Core.AnalyticsHelpers.V1;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Core.REST.V1;
-using CYDAVIK.Core.Utility.V1;
-using CYDAVIK.Database.V1;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;

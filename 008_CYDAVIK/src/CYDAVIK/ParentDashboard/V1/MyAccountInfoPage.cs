@@ -1104,7 +1104,7 @@ namespace CYDAVIK.ParentDashboard.V1
             // The text is assigned in English after the translator component may already have run.
             // For other languages it is re-keyed and translated again here. The same applies in
             // the email and phone setters.
-            if (TranslationManager.instance.currentLanguage_parent_dashboard != MarketLocalization.en_GLOBAL)
+            if (TranslationManager.instance.currentLanguage_parent_dashboard != Language.en_US)
             {
                 //this didn't get set so force it
                 TextToTranslate_ParentDashboard ttt = m_passwordErrorText.gameObject.GetComponent<TextToTranslate_ParentDashboard>();
@@ -1125,7 +1125,7 @@ namespace CYDAVIK.ParentDashboard.V1
             m_emailErrorText.gameObject.SetActive(true);
             m_emailErrorText.text = p_text;
    
-            if (TranslationManager.instance.currentLanguage_parent_dashboard != MarketLocalization.en_GLOBAL)
+            if (TranslationManager.instance.currentLanguage_parent_dashboard != Language.en_US)
             {
                 //this didn't get set so force it
                 TextToTranslate_ParentDashboard ttt = m_emailErrorText.gameObject.GetComponent<TextToTranslate_ParentDashboard>();
@@ -1144,7 +1144,7 @@ namespace CYDAVIK.ParentDashboard.V1
         {
             m_phoneNumberErrorText.gameObject.SetActive(true);
             m_phoneNumberErrorText.text = p_text;
-            if(TranslationManager.instance.currentLanguage_parent_dashboard != MarketLocalization.en_GLOBAL)
+            if(TranslationManager.instance.currentLanguage_parent_dashboard != Language.en_US)
             {
                 //this didn't get set so force it
                 TextToTranslate_ParentDashboard ttt = m_phoneNumberErrorText.gameObject.GetComponent<TextToTranslate_ParentDashboard>();

@@ -1,13 +1,11 @@
 using UnityEngine;
 
 using CYDAVIK.UI.V1;
-using CYDAVIK.Assets.V1;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Pages.V1;
 using System.Collections.Generic;
 using CYDAVIK.Core.Synapse.V1;
 using System;
-using CYDAVIK.UI.V2;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.WebServices.V1;
 
@@ -94,7 +92,7 @@ namespace CYDAVIK.ParentDashboard.V1
 				"native member" + "::" + "native parents" + "::" + "native curriculum overview" + "::" + "native curriculum overview main",
 				"native member" + "::" + "native parents",
 				"native member" + "::" + "native parents" + "::" + "native curriculum overview" + "::" + "native curriculum overview main",
-				isTrackNewVisit: false);
+				forceSend: false);
 
 			AnalyticsReceiver.instance.LogEvent(viewEvent);
 		}

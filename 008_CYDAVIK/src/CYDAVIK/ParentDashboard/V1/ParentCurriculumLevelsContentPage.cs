@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using CYDAVIK.UI.V1;
-using CYDAVIK.Assets.V1;
 using System.Collections.Generic;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.Synapse.V1;

@@ -1,11 +1,8 @@
 using UnityEngine;
 
-using CYDAVIK.Assets.V1;
 using CYDAVIK.UI.V1;
-using CYDAVIK.BackendServices.V1;
-using CYDAVIK.Preferences.V1;
-using CYDAVIK.ClientServices.V1;
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Core.Synapse.V1;
 using DG.Tweening;

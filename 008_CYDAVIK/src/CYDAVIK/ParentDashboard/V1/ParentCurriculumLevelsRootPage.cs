@@ -1,11 +1,9 @@
 using UnityEngine;
 
 using CYDAVIK.UI.V1;
-using CYDAVIK.Assets.V1;
 using DG.Tweening;
 using System.Collections.Generic;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.UI.V2;
 using CYDAVIK.Analytics.V1;
 using System;
 using CYDAVIK.WebServices.V1;
@@ -360,7 +358,7 @@ namespace CYDAVIK.ParentDashboard.V1
 				"native member" + "::" + "native curriculum overview" + "::" + "native curriculum overview level" + "::" + m_currentPage,
 				"native member" + "::" + "native parents",
 				"native member" + "::" + "native curriculum overview" + "::" + "native curriculum overview level" + "::" + m_currentPage,
-				isTrackNewVisit: false);
+				forceSend: false);
 
 			AnalyticsReceiver.instance.LogEvent(viewEvent);
 

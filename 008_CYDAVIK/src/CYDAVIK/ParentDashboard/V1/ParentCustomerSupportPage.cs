@@ -47,7 +47,7 @@ namespace CYDAVIK.ParentDashboard.V1
 				"native member" + "::" + "native parents" + "::" + "native customer support" + "::" + "native customer support main",
 				"native member" + "::" + "native parents",
 				"native member" + "::" + "native parents" + "::" + "native customer support" + "::" + "native customer support main",
-				isTrackNewVisit: false);
+				forceSend: false);
 			
 			AnalyticsReceiver.instance.LogEvent(viewEvent);
 
@@ -147,7 +147,7 @@ namespace CYDAVIK.ParentDashboard.V1
 					"native member" + "::" + "native parents" + "::" + "native customer support" + "::" + "native customer support main",
 					"native member" + "::" + "native parents",
 					"native member" + "::" + "native parents" + "::" + "native customer support" + "::" + "native customer support main",
-					isTrackNewVisit: false);
+					forceSend: false);
 
 				AnalyticsReceiver.instance.LogEvent(viewEvent);
 			}

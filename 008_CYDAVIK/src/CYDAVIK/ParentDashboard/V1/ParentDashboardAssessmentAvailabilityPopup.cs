@@ -1,5 +1,4 @@
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Assets.V1;
 using UnityEngine;
 using UnityEngine.UI;
 

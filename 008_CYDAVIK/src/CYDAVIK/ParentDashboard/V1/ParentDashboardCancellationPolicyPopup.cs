@@ -4,7 +4,6 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.UserData;
 using UnityEngine;
 using TMPro;
-using CYDAVIK.Core.V1.Assets;
 using CYDAVIK.Core.V1.Settings;
 
 namespace CYDAVIK.ParentDashboard.V1

@@ -711,7 +711,7 @@ namespace CYDAVIK.ParentDashboard.V1
             // User data is refreshed before reading subscription info so the access check uses
             // current data.
             UserDataManager.instance.RefreshUserDataModel();
-            UserDataManager.instance.MasterUserData.GetSubscriptionInfo(CheckAssessments);
+            UserDataManager.instance.MasterUserData.GetSubscriptionInfo(CheckAssessments, null);
         }
         
         /// <summary>

@@ -1,12 +1,11 @@
 using CYDAVIK.Assets.V2;
 using CYDAVIK.DalneTia.Client.Endpoints;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.DalneTia.Models.Homepage;
 using CYDAVIK.DalneTia.Models.Popup;
-using CYDAVIK.DalneTia.v2_0_1.Girlfriend;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Settings;
-using CYDAVIK.Store.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
@@ -175,7 +174,7 @@ namespace CYDAVIK.ParentDashboard.V1
 		/// </summary>
 		public void SaveSeenIntro()
 		{
-			Popup.Respond(PARENT_ANNOUNCEMENT_API_PARAM);
+			CYDAVIK.DalneTia.Client.Endpoints.Popup.Respond(PARENT_ANNOUNCEMENT_API_PARAM);
 		}
 
 		private void OnGetLocalizedIntroGraphics(bool isSuccess, GameObject obj, AssetBundleRequest info)

@@ -1,5 +1,4 @@
 using System;
-using CYDAVIK.DalneTia.v2_0_1.Girlfriend;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Assets.V2;

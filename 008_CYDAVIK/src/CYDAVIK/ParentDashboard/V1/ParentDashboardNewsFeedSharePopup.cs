@@ -1,4 +1,3 @@
-using CYDAVIK.MessageBox.V1;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -187,7 +187,7 @@ namespace CYDAVIK.ParentDashboard.V1
 		{
 			// The indicator is turned off in FinishOnPasswordValidated on both the success and the
 			// error path.
-			LoadingIndicatorHandler.instance.ShowProgressIndicator();
+			LoadingIndicatorHandler.instance.ShowProgressIndicator(true);
 			UserDataManager.instance.MasterUserData.ValidatePassword(p_password, OnPasswordValidated, OnPasswordValidatedError);
 		}
 

@@ -1,6 +1,6 @@
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using UnityEngine;
-using CYDAVIK.Audio;
 using CYDAVIK.UI.V1;
 
 namespace CYDAVIK.ParentDashboard.V1

@@ -118,7 +118,7 @@ namespace CYDAVIK.ParentDashboard.V1
             Debug.Log("Setting default learning path level to: " + optionalUserSettings.learningPathID);
             SetUserSettingsInput.UserSettings newUserSettings = new SetUserSettingsInput.UserSettings(reqUserSettings, optionalUserSettings);
             SetUserSettingsInput newUserSettingsInput = new SetUserSettingsInput(new List<SetUserSettingsInput.UserSettings>() { newUserSettings });
-            UserDataManager.instance.MasterUserData.SetUserSettings(newUserSettingsInput);
+            UserDataManager.instance.MasterUserData.SetUserSettings(newUserSettingsInput, null, null);
         }
 
         private void SetCurrentLevel()
@@ -301,7 +301,7 @@ namespace CYDAVIK.ParentDashboard.V1
             // loads next.
             initialPage = level;
             // The indicator is shown here and hidden by the levels pages once their assets arrive.
-            LoadingIndicatorHandler.instance.ShowProgressIndicatorWithTimeout("ParentLearningPathLevels");
+            LoadingIndicatorHandler.instance.ShowProgressIndicatorWithTimeout("ParentLearningPathLevels", 10f);
             Transmitter.instance.Send<NavigationEventRequestedSC>(new NavigationEventRequestedSC("ParentLearningPathLevels"));
         }
 

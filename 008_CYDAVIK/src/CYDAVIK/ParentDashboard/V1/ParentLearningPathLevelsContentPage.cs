@@ -5,7 +5,6 @@ using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.ApplicationLifetime.V1.Events;
 using CYDAVIK.UI.V1;
 using TMPro;
 

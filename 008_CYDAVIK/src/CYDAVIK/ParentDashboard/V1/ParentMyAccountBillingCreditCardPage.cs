@@ -532,7 +532,7 @@ namespace CYDAVIK.ParentDashboard.V1
             {
                 prefabName = TRANSACTION_HISTORY_POPUP_PREFAB_NAME_PREFIX + TRANSACTION_HISTORY_POPUP_PREFAB_NAME_SUFFIX_TABLET;
             }
-            BundleStorage.instance.GetInstantiatedGameObject(prefabName, OnInstantiatedTransactionHistoryPopup, onRequestComplete: null, owner: this);
+            BundleStorage.instance.GetInstantiatedGameObject(prefabName, OnInstantiatedTransactionHistoryPopup, null, this);
         }
 
         /// <summary>
@@ -568,7 +568,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 prefabName = CVV_POPUP_PREFAB_NAME_PREFIX + CVV_POPUP_PREFAB_NAME_SUFFIX_TABLET;
             }
 
-            BundleStorage.instance.GetInstantiatedGameObject(prefabName, OnInstantiatedCVVPopup, onRequestComplete: null, owner: this);
+            BundleStorage.instance.GetInstantiatedGameObject(prefabName, OnInstantiatedCVVPopup, null, this);
         }
 
         private void OnInstantiatedCVVPopup(bool isSuccess, UnityEngine.GameObject obj, CYDAVIK.Assets.V2.AssetBundleRequest info)
@@ -772,7 +772,7 @@ namespace CYDAVIK.ParentDashboard.V1
             // After a successful update, billing info is fetched again so the shared data holds
             // the new card before the change is broadcast.
             CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetBillingInfo(OnGetBillingInfoAfterUpdateSubscriptionSuccess, OnGetBillingInfoAfterUpdateSubscriptionError);
-            CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetSubscriptionInfo();
+            CYDAVIK.DalneTia.UserData.UserDataManager.instance.MasterUserData.GetSubscriptionInfo(null, null);
         }
 
         /// <summary>

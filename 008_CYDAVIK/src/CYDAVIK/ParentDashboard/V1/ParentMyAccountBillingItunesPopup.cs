@@ -2,11 +2,9 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using CYDAVIK.Analytics.V1;
-using Assets.CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
-using CYDAVIK.DalneTia.Audio;
 
 namespace CYDAVIK.ParentDashboard.V1 {
     public class ParentMyAccountBillingItunesPopup : MonoBehaviour {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.CYDAVIK.Assets.V2;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Core.V1.Scenes;

@@ -4,16 +4,12 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.UI;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Assets.Interface.V1;
 using CYDAVIK.Assets.V2;
-using Assets.CYDAVIK.Assets.V2;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Framework.V2;
 using CYDAVIK.UI.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.DalneTia.Audio;
 
 namespace CYDAVIK.ParentDashboard.V1 {
     /// <summary>

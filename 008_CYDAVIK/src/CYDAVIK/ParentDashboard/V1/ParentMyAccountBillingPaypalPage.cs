@@ -9,7 +9,6 @@ using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;
-using CYDAVIK.Utilities;
 using CYDAVIK.WebServices.V1;
 
 //This class is supposed to handle Paypal in My Account Billing

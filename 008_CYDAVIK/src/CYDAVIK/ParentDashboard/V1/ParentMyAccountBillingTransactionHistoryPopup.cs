@@ -42,7 +42,7 @@ namespace CYDAVIK.ParentDashboard.V1
             if (command.m_page == "MyAccountTransactionHistory")
             {
                 // Non-US markets log this view as membership, US as billing.
-                if (MarketAndLanguage.GetMarketLocation() != MarketAndLanguage.MarketLocation.US)
+                if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
                 {
                     ViewAnalyticsEvent viewAnalyticsEvent = new ViewAnalyticsEvent("native member::native parents::native my account::native membership - transaction history", "native member::native parents",
             "native member::native parents::native my account::native membership - transaction history");
@@ -97,7 +97,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 m_customerSupportButton.onClick.AddListener(OnCustomerSupportButton);
             }
 
-            if (MarketAndLanguage.GetMarketLocation() != MarketAndLanguage.MarketLocation.US)
+            if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
             {
                 ViewAnalyticsEvent viewAnalyticsEvent = new ViewAnalyticsEvent("native member::native parents::native my account::native membership - transaction history", "native member::native parents",
         "native member::native parents::native my account::native membership - transaction history");

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CYDAVIK.Assets.V2;
-using CYDAVIK.Assets.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.DalneTia.UserData;
 namespace CYDAVIK.ParentDashboard.V1
@@ -21,7 +20,7 @@ namespace CYDAVIK.ParentDashboard.V1
         {
             // The indicator is keyed to the My Account page name with a timeout, so it hides even
             // when a load stalls.
-            LoadingIndicatorHandler.instance.ShowProgressIndicatorWithTimeout(MY_ACCOUNT_PAGE_NAME);
+            LoadingIndicatorHandler.instance.ShowProgressIndicatorWithTimeout(MY_ACCOUNT_PAGE_NAME, 10f);
             InstantiatePrefabs();
 
             UserDataManager.instance.MasterUserData.GetMyAccountInfo(null,null,false);

@@ -121,7 +121,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 // at once, then requests fresh data and applies it again when the callback
                 // arrives.
                 SetupCancellationButton(UserDataManager.instance.MasterUserData.GetSubscriptionInfoData);
-                UserDataManager.instance.MasterUserData.GetSubscriptionInfo(SetupCancellationButton);
+                UserDataManager.instance.MasterUserData.GetSubscriptionInfo(SetupCancellationButton, null);
             }
             
             var notificationTransform = transform.Find(NOTIFICATION_NUMBER_PATH);
@@ -320,7 +320,7 @@ namespace CYDAVIK.ParentDashboard.V1
         {
             // Back from a subpage may follow a membership change, so subscription info is fetched
             // again to refresh the cancellation button.
-            UserDataManager.instance.MasterUserData.GetSubscriptionInfo(SetupCancellationButton);
+            UserDataManager.instance.MasterUserData.GetSubscriptionInfo(SetupCancellationButton, null);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace CYDAVIK.ParentDashboard.V1
         {
             if (command.m_page == "MyAccountTransactionHistory")
             {
-                if (MarketAndLanguage.GetMarketLocation() != Market.US)
+                if (MarketAndLanguage.GetMarketLocation() != MarketLocation.US)
                 {
                     ViewAnalyticsEvent myAccountTransactionsHistoryMembershipEvent = new ViewAnalyticsEvent("native member::native parents::native my account::native membership - transaction history", "native member::native parents", "native member::native parents::native my account::native membership - transaction history");
                     AnalyticsReceiver.instance.LogEvent(myAccountTransactionsHistoryMembershipEvent);
@@ -66,7 +66,7 @@ namespace CYDAVIK.ParentDashboard.V1
             // OnEnable also requests the history. When the page is active at start the request is
             // issued twice, and the count check in OnReceivedTransactionInfo keeps the second
             // result from adding duplicate rows.
-            UserDataManager.instance.MasterUserData.GetTransactionHistory(OnReceivedTransactionInfo);
+            UserDataManager.instance.MasterUserData.GetTransactionHistory(OnReceivedTransactionInfo, null);
         }
 
         private void OnCustomerSupportButton()
@@ -89,7 +89,7 @@ namespace CYDAVIK.ParentDashboard.V1
             Transmitter.instance.AddListener<NativeBackButtonPressedSC>(HandleSC);
             Transmitter.instance.AddListener<LoadPageSC>(HandleSC);
             
-            UserDataManager.instance.MasterUserData.GetTransactionHistory(OnReceivedTransactionInfo);
+            UserDataManager.instance.MasterUserData.GetTransactionHistory(OnReceivedTransactionInfo, null);
         }
 
         protected override void OnDisable()
@@ -211,7 +211,7 @@ namespace CYDAVIK.ParentDashboard.V1
             Debug.Log("Back button pressed");
             // Re-fetches on leaving so new charges appear next time. The count check prevents rows
             // from being duplicated.
-            UserDataManager.instance.MasterUserData.GetTransactionHistory(OnReceivedTransactionInfo);
+            UserDataManager.instance.MasterUserData.GetTransactionHistory(OnReceivedTransactionInfo, null);
             
             if (sendEvent)
             {

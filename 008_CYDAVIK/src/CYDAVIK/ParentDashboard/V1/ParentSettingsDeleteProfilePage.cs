@@ -5,7 +5,6 @@ using CYDAVIK.UI.V1;
 using CYDAVIK.Core.Synapse.V1;
 using UnityEngine;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1_3.Payloads;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
 namespace CYDAVIK.ParentDashboard.V1

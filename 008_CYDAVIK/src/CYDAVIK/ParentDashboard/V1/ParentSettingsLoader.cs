@@ -1,11 +1,10 @@
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.AppData;
-using CYDAVIK.Core.V1.Commands;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.UI.V1;
-using Scenes.UI.UI.ParentPage;
 using UnityEngine;
 
 namespace CYDAVIK.ParentDashboard.V1
@@ -85,7 +84,7 @@ namespace CYDAVIK.ParentDashboard.V1
 		{
 			// pages is filled by the base class; a name with no entry throws KeyNotFoundException
 			// here.
-			pages[pageName].ShowPage(show: true);
+			pages[pageName].ShowPage(true);
 		}
 
 		public override void HandleSC(LoadPageSC command)

@@ -4,6 +4,7 @@ using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Models.Parent;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.V1.Scenes;
@@ -225,7 +226,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
 			// In these branches the transforms are dereferenced without a null check, so the three
 			// panel paths have to exist in the prefab.
-			if (AppData.Market == MarketInfo.Default_COM)
+			if (AppData.Market == MarketInfo.US)
 			{
 				spendingTicketsTransform.gameObject.SetActive(true);
 			}
@@ -357,7 +358,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
 		private void PreloadAudioButtons()
 		{
-			LoadingIndicatorHandler.instance.ShowProgressIndicator();
+			LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
 
 			if (_audioAssets == null)
 			{

@@ -200,7 +200,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
             if (UserDataManager.instance.IsAllUsersAccount())
             {
-                if (AppData.Market == MarketInfo.NA || AppData.Market == MarketInfo.JP)
+                if (AppData.Market == MarketInfo.US || AppData.Market == MarketInfo.JP)
                 {
                     if (transform.Find(TITLE_PATH) != null)
                     {

@@ -7,11 +7,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Models.Parent;
-using CYDAVIK.DalneTia.Models.Common;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.DalneTia.WebServices.AssetKeys;
-using CYDAVIK.DalneTia.Storage;
 
 namespace CYDAVIK.ParentDashboard.V1
 {
@@ -321,7 +318,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 bool isActive = UserDataManager.instance.CurrentMasterUserSettings.siteTimeLimitActive;
 
                 //Show as active or inactive
-                ToggleButtonAnimatorController.ToggleStateValues state = isActive ? ToggleButtonAnimatorController.ToggleStateValues.left : ToggleButtonAnimatorController.ToggleStateValues.right;
+                ToggleButtonAnimatorController.ToggleStateValues state = isActive ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off;
                 // Left is the "on" position and right is "off". The same mapping is read back in
                 // UpdateAPI.
                 TimeLimitToggle.SetToggleState(state, false);  // Param 2: drawAnimation - Immediately update the toggle position animation.
@@ -507,7 +504,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 // Refresh all user settings when no target child is set.
                 if (!UserDataManager.instance.TargetChildSet)
                 {
-                    UserDataManager.instance.MasterUserData.GetAllUserSettings();
+                    UserDataManager.instance.MasterUserData.GetAllUserSettings(null, null);
                 }
             }
         }
@@ -571,7 +568,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 if (TimeLimitToggle.gameObject.activeInHierarchy)
                 {
                     // Left is "on", matching the state set in SetPickerActiveStateCoroutine.
-                    bool isActive = ((int)TimeLimitToggle.ToggleState) == (int)ToggleButtonAnimatorController.ToggleStateValues.left ? true : false;
+                    bool isActive = ((int)TimeLimitToggle.ToggleState) == (int)ToggleButtonAnimatorController.ToggleStateValues.On ? true : false;
 
                     // Set false if 'right' is the highlighted state.
                     // "left" = On. Set true.

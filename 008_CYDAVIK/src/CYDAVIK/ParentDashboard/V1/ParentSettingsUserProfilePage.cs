@@ -6,6 +6,7 @@ using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.UI;
@@ -17,8 +18,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.StudentHomepage.V1;
-using Core.Routine;
-using Core.Services.Base.V1;
 
 namespace CYDAVIK.ParentDashboard.V1
 {
@@ -497,7 +496,7 @@ namespace CYDAVIK.ParentDashboard.V1
                             // The argument is a JSON array of the member id and an empty saved
                             // user name.
                             keyValues.Add(ARGUMENTS, "[" + "\"" + member.m_id + "\"" + "," + "\"" + savedUserName + "\"" + "]");
-                            WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<ABCMouse.Models.UserDataPayload.UserDataModel>>(
+                            WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<CYDAVIK.DalneTia.Models.UserDataPayload.UserDataModel>>(
                                 CHANGE_USER_ENDPOINT, keyValues, OnChangeUser, null, null, (int)RequestTypes.RAPID_RESPONSE);
                         }
                     }
@@ -516,7 +515,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 Debug.LogError("Delete none current user");
             }
         }
-        private void OnChangeUser(CYDAVIKWebServicesResponse<ABCMouse.Models.UserDataPayload.UserDataModel> p_type)
+        private void OnChangeUser(CYDAVIKWebServicesResponse<CYDAVIK.DalneTia.Models.UserDataPayload.UserDataModel> p_type)
         {
             // ChangeUser runs before the success check, so it happens even when the change failed.
             LastSessionControl.instance.ChangeUser();

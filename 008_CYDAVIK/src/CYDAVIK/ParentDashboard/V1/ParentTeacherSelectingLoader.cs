@@ -1,12 +1,11 @@
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.WebServices.V1;
-using SampleClassLibrary;
 using UnityEngine;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Analytics.V1;
-using Promises;
 
 namespace CYDAVIK.ParentDashboard.V1
 {

@@ -1,6 +1,6 @@
 using System.Collections;
 using CYDAVIK.Assets.V2;
-using SampleClassLibrary;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using UnityEngine;
 
 namespace CYDAVIK.ParentDashboard.V1
@@ -72,7 +72,7 @@ namespace CYDAVIK.ParentDashboard.V1
             while (m_page == null)
                 yield return null;
 
-            m_page.ShowPage();
+            m_page.ShowPage(true);
         }
     }
 }

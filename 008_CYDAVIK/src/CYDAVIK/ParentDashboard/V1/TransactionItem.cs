@@ -31,7 +31,7 @@ namespace CYDAVIK.ParentDashboard.V1
             // {2}=day. This overwrites it, so Initialize must run only once per instance.
             m_dateText.text = string.Format(m_dateText.text, dt.ToString(YEAR_FORMAT), dt.ToString(MONTH_FORMAT), dt.ToString(DAY_FORMAT));
 
-            if (MarketAndLanguage.GetMarketLocation() == Market.US)
+            if (MarketAndLanguage.GetMarketLocation() == MarketLocation.US)
             {
                 // The US template is forced to "${0}". Other markets keep the prefab's own
                 // template, for example "$12.99" in the US.

@@ -1,4 +1,5 @@
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.V1.Settings;
 using UnityEngine;
 

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UIServices.V1.Core;
+using CYDAVIK.UIServices.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces;
 using CYDAVIK.KrakenIoc.Core.V1;
 using DG.Tweening;

@@ -1,7 +1,6 @@
 using CYDAVIK.AnimationLayer.V1;
 using CYDAVIK.AnimationLayer.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces;
-using CYDAVIK.PetPark.V1.Models.Enums;
 using CYDAVIK.UIServices.V1.Core;
 using UnityEngine;
 using UnityEngine.UI;

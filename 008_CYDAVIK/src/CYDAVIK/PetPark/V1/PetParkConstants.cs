@@ -1,4 +1,3 @@
-using CYDAVIK.AssetService.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces;
 using System;
 using System.Collections.Generic;

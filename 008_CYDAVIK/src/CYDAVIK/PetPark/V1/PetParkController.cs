@@ -613,7 +613,7 @@ namespace CYDAVIK.PetPark.V1
             if (_model.BadgeInfo.DidLevelUp(pet.BadgeInfo.Level, pet.BadgeInfo.ActivityCount))
             {
                 _petNameBarController.Refresh();
-                _modalService.ShowPetLevelUpModal(pet, OnPetLevelUpAccepted, FinishLearnInteraction);
+                _modalService.ShowPetLevelUpModal(pet, OnPetLevelUpAccepted, FinishLearnInteraction, View.Transform.parent);
             }
             else
             {

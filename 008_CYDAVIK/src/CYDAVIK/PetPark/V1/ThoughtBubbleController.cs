@@ -3,8 +3,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.UIServices.V1.Core;
+using CYDAVIK.UIServices.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces;
-using CYDAVIK.Utils.V1;
 
 using DG.Tweening;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.DalneTia.Activities.V1;
-using UIServices.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.WebServices.V1;

@@ -1,12 +1,6 @@
 using CYDAVIK.Analytics;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.DateTime.Services;
-using CYDAVIK.DateTime.Services.Interface;
 using CYDAVIK.IOC.V1.Data;
-using CYDAVIK.IOC.V1.Data.Interface;
-using CYDAVIK.IOC.V1.Storage;
-using CYDAVIK.Logging.V1;
-using CYDAVIK.Services.Data.Wrapper.V1;
 using CYDAVIK.Shopping.V1.Payloads;
 using CYDAVIK.Store;
 using CYDAVIK.Store.IOC.Interface;

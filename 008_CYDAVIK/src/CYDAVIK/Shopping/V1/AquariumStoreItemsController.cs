@@ -1,8 +1,5 @@
-using CYDAVIK.Animation.V1;
-using CYDAVIK.Core.Compatibilities.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.IOC.V1.UI;
-using CYDAVIK.Logging.V1;
 using CYDAVIK.Shopping.V1.Interface;
 using CYDAVIK.Store.IOC.Interface;
 using CYDAVIK.UIServices.V1;

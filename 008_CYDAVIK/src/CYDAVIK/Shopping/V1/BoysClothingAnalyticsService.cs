@@ -1,4 +1,3 @@
-using CYDAVIK.AnalyticsClient.V1;
 using CYDAVIK.Store;
 using UnityEngine;
 

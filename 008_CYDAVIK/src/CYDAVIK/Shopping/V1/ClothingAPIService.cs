@@ -1,4 +1,3 @@
-using CYDAVIK.Core.Log.V1;
 using CYDAVIK.WebServices.V1;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

@@ -3,7 +3,6 @@ using CYDAVIK.Shopping.V1.Interface;
 using System.Collections.Generic;
 using UnityEngine;
 using CYDAVIK.IOC.V1;
-using CYDAVIK.Shopping.V1.View;
 using CYDAVIK.Store.Interface;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

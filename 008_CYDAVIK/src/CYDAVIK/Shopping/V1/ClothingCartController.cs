@@ -8,8 +8,6 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.IOC.V1;
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.KrakenIoc.Core.V1;
-using CYDAVIK.Signal.V1;
-using CYDAVIK.Signal.V1.Interface;
 using CYDAVIK.Store.Interface;
 using CYDAVIK.Avatar.V1;
 using CYDAVIK.Shopping.V1.Interface;

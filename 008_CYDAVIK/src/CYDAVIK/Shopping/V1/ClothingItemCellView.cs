@@ -1,8 +1,6 @@
 using CYDAVIK.Avatar.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.Shopping.V1.Interface;
-using CYDAVIK.Core.Net;
-using CYDAVIK.Avatar.Data.V1;
 using CYDAVIK.Store;
 using CYDAVIK.Store.Interface;
 using Store.Payloads.Interface;

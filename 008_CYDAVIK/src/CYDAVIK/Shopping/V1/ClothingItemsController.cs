@@ -1,13 +1,9 @@
-using CYDAVIK.Core.Loggers.V1.Interface;
-using CYDAVIK.Core.UI.SkullAnim.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.Shopping.V1.Interface;
 using CYDAVIK.Store;
 using CYDAVIK.Store.Interface;
-using UIServices.V1.Interface;
-using CYDAVIK.Store.Models.Interface;
 using CYDAVIK.Store.IOC.Interface;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using CYDAVIK.IOC.V1;
 using CYDAVIK.Shopping.V1.Interface;
-using CYDAVIK.Shopping.V1.View;
 using CYDAVIK.Store.Interface;
 using UnityEngine;
 using System;

@@ -8,7 +8,6 @@ namespace CYDAVIK.Shopping.V1
 	using UnityEngine;
 	using UnityEngine.UI;
 	using KrakenIoc.Core.V1;
-	using CYDAVIK.Bundles.Services.V1;
 
 	public class ClothingStoreController<T> : GenericStoreController<T>, IClothingStoreController where T : IClothingStoreView
 	{

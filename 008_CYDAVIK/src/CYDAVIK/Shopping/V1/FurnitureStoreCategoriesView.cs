@@ -1,6 +1,5 @@
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.Shopping.V1.Interface;
-using MyLessons.Scroller;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.IOC.V1.Data;
-using CYDAVIK.IOC.V1.macaw;
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.Shopping.V1.Interface;

@@ -1,4 +1,3 @@
-using LookAtMyWall.Interface;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

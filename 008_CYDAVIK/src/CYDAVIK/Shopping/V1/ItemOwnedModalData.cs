@@ -1,5 +1,4 @@
 using CYDAVIK.UnityAudio.V1;
-using LookAtMyWall.Interface;
 using CYDAVIK.Shopping.V1.Interface;
 
 namespace CYDAVIK.Shopping.V1

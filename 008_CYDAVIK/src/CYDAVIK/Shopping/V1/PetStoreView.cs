@@ -1,13 +1,10 @@
-using General.System.V1;
 using CYDAVIK.IOC.V1.UI;
-using UIServices.V2;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using CYDAVIK.Shopping.V1.Interface;
 using CYDAVIK.Store.Interface;
-using CYDAVIK.Store.EventCommands;
 
 namespace CYDAVIK.Shopping.V1
 {

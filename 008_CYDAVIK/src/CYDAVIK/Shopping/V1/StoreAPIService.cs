@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using CYDAVIK.Services.V1;
 using CYDAVIK.Store.Interface;
 using CYDAVIK.Shopping.V1.Interface;
 using CYDAVIK.WebServices.V1;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using CYDAVIK.Services.V1;
 using CYDAVIK.Store.Interface;
 
 namespace CYDAVIK.Shopping.V1

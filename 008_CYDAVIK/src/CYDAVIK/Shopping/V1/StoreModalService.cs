@@ -6,8 +6,6 @@ using CYDAVIK.IOC.V1.Data;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Store.IOC.Interface;
 using CYDAVIK.KrakenIoc.Core.V1;
-using CYDAVIK.Store.Accounts.Availability.V1.Interface;
-using CYDAVIK.Store.Accounts.Availability.V1.Schema;
 
 namespace CYDAVIK.Shopping.V1
 {

@@ -1,7 +1,6 @@
 using CYDAVIK.Shopping.V1.Interface;
 using CYDAVIK.Store.Interface;
 using System.Collections.Generic;
-using NavigationEventRequestedSC = CYDAVIK.IOC.V1.Services.Commands.NavigationEventRequestedSC;
 using CYDAVIK.Core.Synapse.V1;
 
 namespace CYDAVIK.Shopping.V1

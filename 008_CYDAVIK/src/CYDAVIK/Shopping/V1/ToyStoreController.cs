@@ -1,7 +1,6 @@
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.Shopping.V1.Interface;
-using NativeBackButtonPressedSC = CYDAVIK.IOC.V1.Services.Commands.NativeBackButtonPressedSC;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Store.Interface;
 using CYDAVIK.Shopping.V1.Payloads;

@@ -6,7 +6,6 @@ using TMPro;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.Shopping.V1.Interface;
 using CYDAVIK.Core.Synapse.V1;
-using NativeBackButtonPressedSC = CYDAVIK.IOC.V1.Services.Commands.NativeBackButtonPressedSC;
 
 namespace CYDAVIK.Shopping.V1
 {

@@ -1,12 +1,10 @@
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Audio.ABCMouse.V1;
 using CYDAVIK.UI.V1;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace CYDAVIK.StudentHomepage.V1
 {

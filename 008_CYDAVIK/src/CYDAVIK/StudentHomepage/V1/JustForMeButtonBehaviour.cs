@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using CYDAVIK.Avatar.V1;
-using CYDAVIK.Avatar.V1.Container;
 using CYDAVIK.Avatar.V1.Interface;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Utils;

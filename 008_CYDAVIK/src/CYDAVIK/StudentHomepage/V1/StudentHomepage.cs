@@ -5,7 +5,6 @@ namespace CYDAVIK.StudentHomepage.V1
     using System.Collections;
     using System.Collections.Generic;
     using UIServices.V1;
-    using UIServices.V1.Popups;
     using Pages.V1;
     using Core.V1.Utils;
     using DG.Tweening;

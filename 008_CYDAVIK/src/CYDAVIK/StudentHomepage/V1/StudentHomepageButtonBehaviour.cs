@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UnityAudio.V1;
-using Promises;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
@@ -13,7 +12,6 @@ using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Classroom.V1;
 using CYDAVIK.Core.Utils.V2;
-using CYDAVIK.Core.V1.Proxies;
 
 namespace CYDAVIK.StudentHomepage.V1
 {

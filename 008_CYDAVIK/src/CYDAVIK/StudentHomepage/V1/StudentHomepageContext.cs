@@ -37,43 +37,43 @@ namespace CYDAVIK.StudentHomepage.V1
             this.Container.Bind<UIServices.V1.Interfaces.IViewInjector>().To<UIServices.V1.Core.ViewInjector>().AsSingleton();
 
             // Setup Bindings for App
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IStudentHomepageView>().To<StudentHomepageView>();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageView>().To<StudentHomepageView>();
             // Controllers and models are singletons in this context, so each view type gets one
             // shared controller and one shared model.
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IStudentHomepageController>().To<StudentHomepageController>().AsSingleton();
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IStudentHomepageModel>().To<StudentHomepageModel>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageController>().To<StudentHomepageController>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageModel>().To<StudentHomepageModel>().AsSingleton();
 
             // Setup Bindings for My Lessons Button Component
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IMyLessonsButtonView>().To<UI.MyLessonsButtonView>();
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IMyLessonsButtonController>().To<StudentHomepage.V1.Interfaces.MyLessonsButtonController>().AsSingleton();
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IMyLessonsButtonModel>().To<StudentHomepage.V1.UI.MyLessonsButtonModel>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IMyLessonsButtonView>().To<UI.MyLessonsButtonView>();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IMyLessonsButtonController>().To<CYDAVIK.StudentHomepage.V1.Interfaces.MyLessonsButtonController>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IMyLessonsButtonModel>().To<CYDAVIK.StudentHomepage.V1.UI.MyLessonsButtonModel>().AsSingleton();
 
             // Setup Bindings for My Tickets Button Component
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IMyTicketsButtonView>().To<UI.MyTicketsButtonView>();
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IMyTicketsButtonController>().To<StudentHomepage.V1.Interfaces.MyTicketsButtonController>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IMyTicketsButtonView>().To<UI.MyTicketsButtonView>();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IMyTicketsButtonController>().To<CYDAVIK.StudentHomepage.V1.Interfaces.MyTicketsButtonController>().AsSingleton();
 
             // Setup service
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IStudentHomepageAPIService>().To<StudentHomepage.V1.StudentHomepageAPIService>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageAPIService>().To<CYDAVIK.StudentHomepage.V1.StudentHomepageAPIService>().AsSingleton();
 
             // Setup service for web services
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IStudentWebServicesProvider>().To<StudentHomepage.V1.Services.StudentWebServicesProvider>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentWebServicesProvider>().To<CYDAVIK.StudentHomepage.V1.Services.StudentWebServicesProvider>().AsSingleton();
 
             // Setup service for analytics
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IStudentHomepageAnalyticsService>().To<StudentHomepage.V1.StudentHomepageAnalyticsService>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageAnalyticsService>().To<CYDAVIK.StudentHomepage.V1.StudentHomepageAnalyticsService>().AsSingleton();
 
             // Setup service for audio
-            this.Container.Bind<StudentHomepage.V1.Interfaces.IStudentHomepageAudioService>().To<StudentHomepage.V1.StudentHomepageAudioService>().AsSingleton();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageAudioService>().To<CYDAVIK.StudentHomepage.V1.StudentHomepageAudioService>().AsSingleton();
 
             // Setup handler for long press for audio
-            this.Container.Bind<StudentHomepage.V1.Interfaces.ITapAndHoldSoundHandler>().To<UI.TapAndHoldSoundHandler>();
+            this.Container.Bind<CYDAVIK.StudentHomepage.V1.Interfaces.ITapAndHoldSoundHandler>().To<UI.TapAndHoldSoundHandler>();
 
             // Link all views (prefabs) and controllers
             UIServices.V1.Interfaces.IViewFactory viewFactory = this.Container.Resolve<UIServices.V1.Interfaces.IViewFactory>();
             // Linking pairs each controller with its view so that viewFactory.Create on a
             // controller interface also builds the matching view.
-            viewFactory.Link<StudentHomepage.V1.Interfaces.IStudentHomepageController, StudentHomepage.V1.Interfaces.IStudentHomepageView>();
-            viewFactory.Link<StudentHomepage.V1.Interfaces.IMyLessonsButtonController, StudentHomepage.V1.Interfaces.IMyLessonsButtonView>();
-            viewFactory.Link<StudentHomepage.V1.Interfaces.IMyTicketsButtonController, StudentHomepage.V1.Interfaces.IMyTicketsButtonView>();
+            viewFactory.Link<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageController, CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageView>();
+            viewFactory.Link<CYDAVIK.StudentHomepage.V1.Interfaces.IMyLessonsButtonController, CYDAVIK.StudentHomepage.V1.Interfaces.IMyLessonsButtonView>();
+            viewFactory.Link<CYDAVIK.StudentHomepage.V1.Interfaces.IMyTicketsButtonController, CYDAVIK.StudentHomepage.V1.Interfaces.IMyTicketsButtonView>();
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace CYDAVIK.StudentHomepage.V1
         private void Setup()
         {
             UIServices.V1.Interfaces.IViewFactory viewFactory = this.Container.Resolve<UIServices.V1.Interfaces.IViewFactory>();
-            studentHomepageController = viewFactory.Create<StudentHomepage.V1.Interfaces.IStudentHomepageController>(this._centerGameObject);
+            studentHomepageController = viewFactory.Create<CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageController>(this._centerGameObject);
 
             // The background handler may not exist in every scene, so it is only touched when an
             // instance is present.

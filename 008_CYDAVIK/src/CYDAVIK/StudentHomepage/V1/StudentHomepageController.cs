@@ -9,8 +9,8 @@ namespace CYDAVIK.StudentHomepage.V1
     using CYDAVIK.UIServices.V1.Interfaces;
     using CYDAVIK.WebServices.V1;
     using global::Core.Localization.LinguaFranca.Runtime;
-    using StudentHomepage.V1.Interfaces;
-    using StudentHomepage.V1.UI;
+    using CYDAVIK.StudentHomepage.V1.Interfaces;
+    using CYDAVIK.StudentHomepage.V1.UI;
     using UnityEngine.Events;
     using UnityEngine.UI;
 
@@ -21,19 +21,19 @@ namespace CYDAVIK.StudentHomepage.V1
     {
         // Analytic Service
         [Inject]
-        protected StudentHomepage.V1.Interfaces.IStudentHomepageAnalyticsService _analyticsService;
+        protected CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageAnalyticsService _analyticsService;
         // Sound Service
         [Inject]
-        protected StudentHomepage.V1.Interfaces.IStudentHomepageAudioService _audioService;
+        protected CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageAudioService _audioService;
         // API Service
         [Inject]
-        protected StudentHomepage.V1.Interfaces.IStudentHomepageAPIService _apiService;
+        protected CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageAPIService _apiService;
         // View Factory
         [Inject]
         protected UIServices.V1.Interfaces.IViewFactory viewFactory;
         // Model
         [Inject]
-        protected StudentHomepage.V1.Interfaces.IStudentHomepageModel _model;
+        protected CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageModel _model;
 
         // MyLesson controller
         private ITapAndHoldSoundHandler controllerMyLessonsButton;

@@ -1,6 +1,6 @@
 namespace CYDAVIK.StudentHomepage.V1
 {
-    using StudentHomepage.V1.Interfaces;
+    using CYDAVIK.StudentHomepage.V1.Interfaces;
     using UnityEngine;
     using UnityEngine.UI;
     using UIServices.V1.Core;

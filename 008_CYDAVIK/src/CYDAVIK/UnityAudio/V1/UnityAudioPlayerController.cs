@@ -923,7 +923,7 @@ namespace CYDAVIK.UnityAudio.V1
             // Background music is blocked when the current master user has turned it off. A null
             // sound is never playable.
             if (sound == null ||
-                (sound.audioGroupType == AudioGroupType.BACKGROUND && UserDataManager.instance.CurrentMasterUserSettings != null && UserDataManager.instance.CurrentMasterUserSettings.audioNoBackgroundMusic))
+                (sound.audioGroupType == AudioGroupType.BACKGROUND_AUDIO && UserDataManager.instance.CurrentMasterUserSettings != null && UserDataManager.instance.CurrentMasterUserSettings.audioNoBackgroundMusic))
             {
                 return false;
             }

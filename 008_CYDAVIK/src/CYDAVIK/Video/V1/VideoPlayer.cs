@@ -14,11 +14,8 @@ using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Pages.V1;
-using CYDAVIK.DalneTia.Assets;
 using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.Core.V1.Utils;
-using ABCMouse;
-using CYDAVIK.UI.V1.PointerEventHandlers;
 
 namespace CYDAVIK.Video.V1 {
     /// <summary>

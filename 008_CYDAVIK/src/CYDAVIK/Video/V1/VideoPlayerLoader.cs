@@ -6,13 +6,10 @@ using UnityEngine;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Pages.V1;
-using ABCMouse.Analytics.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Analytics.V1;
-using NetMessages.Activity.Response;
 using static CYDAVIK.WebServices.V1.ServicesWrapperBase;
-using ABCMouse;
 
 namespace CYDAVIK.Video.V1 {
     /// <summary>
@@ -61,7 +58,7 @@ namespace CYDAVIK.Video.V1 {
         /// <summary>
         /// This override only logs a failed load or a null object.
         /// </summary>
-        protected virtual void OnGetInstantiatedGameObject(bool isSuccess, GameObject obj, AssetBundleRequest info) {
+        protected virtual void OnGetInstantiatedGameObject(bool isSuccess, GameObject obj, CYDAVIK.Assets.V2.AssetBundleRequest info) {
             if (!isSuccess || obj == null) {
                 Debug.LogError("Can not load object " + (info != null ? info.bundleName : "null") + "in class " + GetType().Name);
                 return;

@@ -1,6 +1,5 @@
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.Core.V1.Logger;
 using CYDAVIK.Core.Synapse.V1;
 using System.Collections.Generic;
 using System.Linq;

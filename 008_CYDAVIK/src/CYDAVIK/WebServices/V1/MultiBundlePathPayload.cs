@@ -1,4 +1,4 @@
-using CYDAVIK.Core.Bundles.V1B;
+using CYDAVIK.Core.V1.Bundles;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Debug.Logger.V1;
 using CYDAVIK.UnityAudio.V1;
 using Constellation.Utils.V1;
 using System.Collections;

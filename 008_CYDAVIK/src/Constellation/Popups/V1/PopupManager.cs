@@ -6,8 +6,8 @@ namespace Constellation.Popups.V1
 	using CYDAVIK.Core.Synapse.V1;
 	using CYDAVIK.DalneTia.Popups;
 	using CYDAVIK.Core.V1.Scenes;
-	using GAFI.App;
 	using CYDAVIK.Assets.V2;
+	using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 	using CYDAVIK.UI.V1;
 
 	/// <summary>

@@ -1,3 +1,4 @@
+using CYDAVIK.UIComponents.PooledScrollRect.V1.Interfaces;
 namespace CYDAVIK.UIServices.V1.Interfaces.Components.PooledScrollRect
 {
     public interface IPooledScrollRectDataModelProvider 

@@ -1,6 +1,4 @@
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.Core.V1.Commands;
-using CYDAVIK.Core.V1.Common.AbstractClasses;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Settings;
@@ -8,7 +6,6 @@ using CYDAVIK.Core.Synapse.V1;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace CYDAVIK.Art.V1.Dots
 {

@@ -1,6 +1,5 @@
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Art.V1.PaintingPages;
-using CYDAVIK.Core.V1.Common.MonoBehaviours;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using UnityEngine;

@@ -9,9 +9,7 @@ using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.Remote.V1;
 using UnityEngine.UI;
-using CYDAVIK.Core.V1.Animations;
 using Newtonsoft.Json;
 
 namespace CYDAVIK.Art.V1.EndDialog

@@ -1,9 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using CYDAVIK.Plugin.V1;
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Core.V1.Animations;
-using CYDAVIK.Core.V1.Assets;
 
 
 namespace CYDAVIK.Art.V1.EndDialog

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using CYDAVIK.Art.V1.PaintByMVC;
 using System;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Utilities.Timing;
 using CYDAVIK.Core.Synapse.V1;
 using static CYDAVIK.Core.V1.Doodle.Drawing;
 

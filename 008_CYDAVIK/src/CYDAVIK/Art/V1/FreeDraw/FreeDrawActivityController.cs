@@ -2,12 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.DalneTia.APIClasses;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Core.Various;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
 

@@ -1,10 +1,7 @@
 using CYDAVIK.ArtActivities.UI;
-using CYDAVIK.Core.V1.Colorization;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.HintSystem;
 using CYDAVIK.Core.V1.Settings;
-using CYDAVIK.Core.Various;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using UnityEngine.EventSystems;
 using CYDAVIK.Core.V1.Doodle;
-using CYDAVIK.Core.Various;
 
 namespace CYDAVIK.Art.V1.FreeDraw
 {

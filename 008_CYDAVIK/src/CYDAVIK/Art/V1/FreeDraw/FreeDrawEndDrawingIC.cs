@@ -2,8 +2,6 @@ using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using System.Collections.Generic;
 using UnityEngine;
-using CYDAVIK.Task.V1.Bookkeeping;
-using CYDAVIK.Core.Services.V1;
 using CYDAVIK.Core.V1.Settings;
 
 namespace CYDAVIK.Art.V1.FreeDraw

@@ -1,8 +1,6 @@
 using UnityEngine;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Core.V1.Core.V1.Analytics;
-using CYDAVIK.Core.V1.NotificationSystem;
 using CYDAVIK.Core.V1.Doodle;
 
 namespace CYDAVIK.Art.V1.FreeDraw

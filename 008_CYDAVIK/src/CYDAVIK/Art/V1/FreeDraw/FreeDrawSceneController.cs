@@ -4,11 +4,9 @@ using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Core.V1.Doodle;
-using CYDAVIK.Core.V1.Core.V1.Analytics;
 using CYDAVIK.Core.V1.Audio;
 using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.DalneTia.Drawing;
 
 namespace CYDAVIK.Art.V1.FreeDraw
 {

@@ -1,5 +1,3 @@
-using CYDAVIK.Art.V1.DrawDotHome;
-using CYDAVIK.Art.V1.DrawDotHome.PaintHome;
 using CYDAVIK.Art.V1.Dots;
 using CYDAVIK.Art.V1.EndDialog;
 using CYDAVIK.ArtActivities.UI;

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.Bundles.V1B;
-using MyLessons.V2;
 using UnityEngine;
-using CYDAVIK.LessonData.V2;
 
 namespace CYDAVIK.Art.V1.PaintByMVC
 {

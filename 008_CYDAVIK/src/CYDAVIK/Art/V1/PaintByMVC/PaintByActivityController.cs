@@ -5,23 +5,15 @@ using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Art.V1.UI;
 using CYDAVIK.ArtActivities.UI;
-using CYDAVIK.ComparableImage.V1;
 using CYDAVIK.Core.V1.Audio;
-using CYDAVIK.Core.V1.Bundles.V1B;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.LessonData.V2;
 using CYDAVIK.WebServices.V1;
 using DG.Tweening;
 using UnityEngine;
-using Kraken;
 using UnityEngine.UI;
 using CYDAVIK.Core.V1.Frameworks;
-using GameAnalyticsSDK;
-using CYDAVIK.Core.V4.StartActivity.ViewController;
-using CYDAVIK.DalneTia.Activities.V1.MomoState;
-using CYDAVIK.Core.V1.ReferenceCounting;
 
 namespace CYDAVIK.Art.V1.PaintByMVC
 {

@@ -1,7 +1,6 @@
 using CYDAVIK.Core.V1.Doodle;
 using UnityEngine.EventSystems;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.Bundles.V1B;
 using CYDAVIK.Core.V1.Audio;
 using System.Collections.Generic;
 using CYDAVIK.DalneTia.Activities.V1;

@@ -2,7 +2,6 @@ using CYDAVIK.DalneTia.Activities.V1;
 using Newtonsoft.Json;
 using UnityEngine;
 using System.Collections.Generic;
-using ABCMouse.Evnt;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Doodle;
 

@@ -5,10 +5,8 @@ using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using UnityEngine;
-using MyLessons.V2;
 using CYDAVIK.WebServices.V1;
 using UnityEngine.UI;
-using CYDAVIK.Core.V1.UI.ActionButtons;
 
 namespace CYDAVIK.Art.V1.PaintByMVC
 {

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.DalneTia.Activities.V1;
-using ABCMouse.Evnt;
 using UnityEngine;
-using CYDAVIK.StoreService.V1.MV;
 
 namespace CYDAVIK.Art.V1.PaintByMVC
 {

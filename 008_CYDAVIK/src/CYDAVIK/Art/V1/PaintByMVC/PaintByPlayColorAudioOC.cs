@@ -1,5 +1,4 @@
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.StoreService.V1.MV;
 using UnityEngine;
 
 namespace CYDAVIK.Art.V1.PaintByMVC

@@ -2,14 +2,11 @@ using System.Collections.Generic;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Audio;
-using CYDAVIK.Core.V1.Bundles.V1B;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.UnityAudio.V1;
 using UnityEngine;
 using UnityEngine.UI;
-using Kraken;
-using CYDAVIK.LessonData.V2;
 using CYDAVIK.DalneTia.Activities.V1;
 
 namespace CYDAVIK.Art.V1.PaintByMVC

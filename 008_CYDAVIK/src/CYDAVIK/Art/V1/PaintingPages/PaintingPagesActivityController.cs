@@ -1,5 +1,4 @@
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.DalneTia.V1;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Art.V1.InstructionDialog;
 using CYDAVIK.Core.V1.Doodle;

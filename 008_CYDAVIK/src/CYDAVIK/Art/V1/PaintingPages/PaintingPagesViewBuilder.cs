@@ -8,7 +8,6 @@ using CYDAVIK.Core.V1.UI;
 using UnityEngine;
 using System;
 using CYDAVIK.Art.V1.Dots;
-using CYDAVIK.Core.V1.React.Own;
 using CYDAVIK.DalneTia.Activities.V1;
 
 namespace CYDAVIK.Art.V1.PaintingPages

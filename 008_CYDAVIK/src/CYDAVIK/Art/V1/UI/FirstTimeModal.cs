@@ -1,5 +1,4 @@
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Bundles.V1E;
 using DG.Tweening;
 using GAF.Core;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;

@@ -1,5 +1,4 @@
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.Art.V1.DrawDotHome;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.UI;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using CYDAVIK.Core.V1.Synapse;
 
 namespace CYDAVIK.Assessments.V1.Commands
 {

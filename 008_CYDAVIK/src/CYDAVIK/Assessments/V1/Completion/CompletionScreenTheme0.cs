@@ -544,7 +544,7 @@ namespace CYDAVIK.Assessments.V1.Completion
                 }
                 else
                 {
-                    _servicesWrapper.AssessmentNavigationService.NavigateToMyActivityHome();
+                    _servicesWrapper.AssessmentNavigationService.NavigateToMyActivityHome(null);
                 }
             }
             else

@@ -15,7 +15,7 @@ namespace CYDAVIK.Assessments.V1.Completion
     /// </summary>
     public class CompletionScreenTheme0View : View, ICompletionScreenTheme0
     {
-		[ChildReference(Id = Const.Viewport, ControllerType = Const.CompletionScreenTheme0)]
+		[ChildReference("Viewport")]
 		private CompletionScreenTheme0 _completionScreenTheme0;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using ABCTools.Pool.Interface;
 using CYDAVIK.UIServices.V1.Interfaces;
 
 namespace CYDAVIK.Assessments.V1.Completion

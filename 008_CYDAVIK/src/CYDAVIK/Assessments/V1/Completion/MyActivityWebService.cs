@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CYDAVIK.Assessments.V1.WebService.Decoders;
 using CYDAVIK.Assessments.V1.WebService.Payloads;
 using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.IOC.V1.WebServices;

@@ -1,6 +1,4 @@
 using CYDAVIK.Assessments.Utils;
-using CYDAVIK.DataPackageLoader.V1;
-using CYDAVIK.IOC.V1.MyLessons.Manager;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;

@@ -7,8 +7,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using CYDAVIK.IOC.V1.Assets;
 using System.Collections.Generic;
-using CYDAVIK.KrakenIoc.Core.V2.Patterns.Factories;
-using Tuple = System.Tuple<System.Action, string>;
+using Tuple = CYDAVIK.Tuple<System.Action, string>;
 
 namespace CYDAVIK.Assessments.V1.MyActivity
 {
@@ -106,7 +105,7 @@ namespace CYDAVIK.Assessments.V1.MyActivity
                 if (data[i].AssessmentCenterDataType == AssessmentCenterDataType.Group)
                 {
                     var group = (GroupData) data[i];
-                    if(group.GroupType == AssessmentCenterGroupType.Grade)
+                    if(group.GroupType == AssessmentCenterGroupType.GradeLevel)
                     {
                         this.BuildGroup(group);   
                     }

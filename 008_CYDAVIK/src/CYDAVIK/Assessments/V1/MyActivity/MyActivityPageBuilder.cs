@@ -1,9 +1,7 @@
-using CYDAVIK.Assessments.V1.Services;
 using CYDAVIK.Assessments.Utils;
 using CYDAVIK.KrakenIoc.Core.V1;
 using UnityEngine;
-using Tuple = System.Tuple<System.Action, string>;
-using CYDAVIK.KrakenIoc.Core.V2.Patterns.Factories;
+using Tuple = CYDAVIK.Tuple<System.Action, string>;
 using CYDAVIK.UIServices.V1.Interfaces;
 using UnityEngine.Events;
 

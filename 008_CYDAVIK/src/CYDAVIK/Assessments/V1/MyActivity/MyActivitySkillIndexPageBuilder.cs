@@ -3,7 +3,7 @@ using CYDAVIK.Assessments.Utils;
 using CYDAVIK.Core.Utils.V2;
 using UnityEngine;
 using UnityEngine.Events;
-using Tuple = System.Tuple<System.Action, string>;
+using Tuple = CYDAVIK.Tuple<System.Action, string>;
 
 namespace CYDAVIK.Assessments.V1.MyActivity
 {

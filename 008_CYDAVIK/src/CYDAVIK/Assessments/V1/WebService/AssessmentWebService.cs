@@ -42,7 +42,7 @@ namespace CYDAVIK.Assessments.V1.WebService
           CYDAVIKLog.Log(AssessmentLogCat.WebServices, "GetFamily");
           // No arguments are sent, so the server picks the member from the session.
           _webServicesProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<GetAssessmentFamilyPayload>>(
-              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "assessment_get_member_info", null, callback, method: HttpMethod.POST);
+              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "assessment_get_member_info", null, callback);
       }
 
       public void GetAssessmentCenterData(Action<CYDAVIKWebServicesResponse<AssessmentCenterPayload>> callback)
@@ -54,8 +54,7 @@ namespace CYDAVIK.Assessments.V1.WebService
               AssessmentCenterConstants.ASMT_ENDPOINT_KEY, 
               "user_get_assessment_center_home_info",
               GenerateParameters(_servicesWrapper.ProfileService.CurrentMember.m_id, AssessmentCenterConstants.SUPPORTED_TEMPLATES), 
-              callback, 
-              method: HttpMethod.POST);
+              callback);
       }
 
       public void GetUserSubscriptionInfo(Action<CYDAVIKWebServicesResponse<UserGetSubscriptionPayload>> callback)
@@ -65,8 +64,7 @@ namespace CYDAVIK.Assessments.V1.WebService
               AssessmentCenterConstants.ASMT_ENDPOINT_KEY, 
               "user_get_subscription_info",
               null,
-              callback, 
-              method: HttpMethod.POST);
+              callback);
       }
 
       public void StartAssessment(string memberId, int assessmentId, int? formId, Action<CYDAVIKWebServicesResponse<AssessmentExperienceInfoPayload>> callback)
@@ -84,8 +82,7 @@ namespace CYDAVIK.Assessments.V1.WebService
               parameters = GenerateParameters(memberId, assessmentId, null, _navigationService.Origin);
           }
           _webServicesProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<AssessmentExperienceInfoPayload>>(
-              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "user_start_assessment", parameters, callback, 
-              method: HttpMethod.POST);
+              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "user_start_assessment", parameters, callback);
       }
 
       public void ResumeAssessment(int instanceId, Action<CYDAVIKWebServicesResponse<AssessmentExperienceInfoPayload>> callback)
@@ -95,8 +92,7 @@ namespace CYDAVIK.Assessments.V1.WebService
               AssessmentCenterConstants.ASMT_ENDPOINT_KEY, 
               "user_resume_assessment",
               GenerateParameters(instanceId, _navigationService.Origin),
-              callback, 
-              method: HttpMethod.POST);
+              callback);
       }
 
       public void RestartAssessment(string memberId, int assessmentId, int? formId, Action<CYDAVIKWebServicesResponse<AssessmentExperienceInfoPayload>> callback)
@@ -112,8 +108,7 @@ namespace CYDAVIK.Assessments.V1.WebService
           }
           parameters = GenerateParameters(memberId, assessmentId, formIdString, _navigationService.Origin, AssessmentCenterConstants.SUPPORTED_TEMPLATES);
           _webServicesProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<AssessmentExperienceInfoPayload>>(
-              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "user_restart_assessment", parameters, callback, 
-              method: HttpMethod.POST);
+              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "user_restart_assessment", parameters, callback);
       }
 
       /// <summary>
@@ -127,8 +122,7 @@ namespace CYDAVIK.Assessments.V1.WebService
               "assessment_get_lesson_recommendations", 
               GenerateParameters(assessmentIds, memberId),
               callback, 
-              onFailure, 
-              method: HttpMethod.POST);
+              onFailure);
       }
 
       /// <summary>
@@ -138,8 +132,7 @@ namespace CYDAVIK.Assessments.V1.WebService
       {
           CYDAVIKLog.Log(AssessmentLogCat.WebServices, "ResetAssessment");
           _webServicesProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<Payload>>(
-              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "user_cancel_assessment_instance", GenerateParameters(instanceId), callback, 
-              method: HttpMethod.POST);
+              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "user_cancel_assessment_instance", GenerateParameters(instanceId), callback);
       }
 
       public void AssignLessons(string memberId, int[] lessonIds, Action<CYDAVIKWebServicesResponse<Payload>> callback)
@@ -148,8 +141,7 @@ namespace CYDAVIK.Assessments.V1.WebService
           // Argument order here is member then lessons, the reverse of GetRecommendedLessons,
           // which sends ids first.
           _webServicesProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<Payload>>(
-              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "user_assign_lesson", GenerateParameters(memberId, lessonIds), callback, 
-              method: HttpMethod.POST);
+              AssessmentCenterConstants.ASMT_ENDPOINT_KEY, "user_assign_lesson", GenerateParameters(memberId, lessonIds), callback);
       }
 
       /// <summary>

@@ -1,16 +1,12 @@
 namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
 {
     using Analytics.V1;
-    using Analytics.V1.Payload;
-    using ABCMouse.UserData;
+    using DalneTia.UserData;
     using Assets.V2;
     using BasicsLandingPage.V1.Payload;
     using BasicsSubpages.MonoMVC.V1;
-    using Tutorials.MonoMVC.V1;
     using global::Core.Localization.LinguaFranca.Runtime;
     using Core.Synapse.V1;
-    using Core.V1.Browsers;
-    using Core.V1.Enums;
     using Core.V1.Scenes;
     using Core.V1.Utils;
     using UI.V1;
@@ -20,7 +16,6 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
     using UnityEngine;
     using UnityEngine.UI;
     using WebServices.V1;
-    using UnityEngine.SocialPlatforms.Impl;
     using System;
     using TMPro;
     using Newtonsoft.Json;

@@ -3,7 +3,7 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
     using Core.V1.Frameworks.MonoMVC;
     using Core.V1.Utils;
     using UI.V1;
-    using ABCMouse.Webview;
+    using DalneTia.Webview;
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;

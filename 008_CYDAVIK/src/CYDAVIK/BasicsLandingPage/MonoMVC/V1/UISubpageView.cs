@@ -12,7 +12,6 @@ using CYDAVIK.BasicsSubpages.Utils;
 using CYDAVIK.BasicsSubpages.MonoMVC.V1;
 using CYDAVIK.BasicsSubpages.V1;
 using CYDAVIK.BasicsLandingPage.V1.Payload;
-using CYDAVIK.TMPProHelpers.V1;
 using Core.Localization.LinguaFranca.Runtime;
 using TMPro;
 

@@ -1,7 +1,6 @@
 namespace CYDAVIK.BasicsLandingPage.V1.Payload
 {
     using System.Collections.Generic;
-    using Analytics.V1.Payload;
 
     /// <summary>
     /// Root of the downloaded landing JSON; the page reads sections[0], sections[1] and

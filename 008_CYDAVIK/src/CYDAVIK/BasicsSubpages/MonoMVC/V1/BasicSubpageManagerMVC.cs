@@ -563,7 +563,7 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 
 			// Outside the domestic market, sight-word pages use a separate prefab; for example
 			// subpageName "sightwords" becomes "sightwords_INTpage_monoMVC_prefab_basicssubpages".
-			if ( MarketAndLanguage.GetMarketLocation() != Market.DOMESTIC && m_payload.subpageName.Contains("sightwords"))
+			if ( MarketAndLanguage.GetMarketLocation() != MarketLocation.US && m_payload.subpageName.Contains("sightwords"))
 			{
 				prefabName += "_INT";
 				Debug.Log("Loading the sightwords main landing page for international version");

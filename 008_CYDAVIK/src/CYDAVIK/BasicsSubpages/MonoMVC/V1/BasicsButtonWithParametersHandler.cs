@@ -3,10 +3,8 @@ using UnityEngine;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.Core.V1.Utils;
 using UnityEngine.EventSystems;
-using CYDAVIK.UI.V1.UIComponents;
 using BestHTTP.JSON;
 using CYDAVIK.BasicsSubpages.V1;
-using CYDAVIK.Platform.Analytics.V1;
 using UnityEngine.UI;
 
 namespace CYDAVIK.BasicsSubpages.MonoMVC.V1

@@ -6,7 +6,6 @@ using CYDAVIK.BookPlayer.V1.Utils;
 using CYDAVIK.BookPlayerUI.V1.UI;
 using CYDAVIK.Bundles.V2;
 using CYDAVIK.Glossary.V1.Core;
-using CYDAVIK.Resolutions.V1.Utils;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 using System;
@@ -14,7 +13,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Video;
-using CYDAVIK.Utils.V2;
 using System.Linq;
 using UnityEngine.UI;
 
@@ -138,7 +136,7 @@ namespace CYDAVIK.BookPlayer.V1.AssetBundle
                 });
 
                 Bundles.V2.BundleLoadTool.Instance.LoadAllBundles(mani, okCallback, errorCallback, null, forceDataReload: false);
-            }, toolNameHeaderParam: 2);
+            });
 
             // Shown after the request is issued; each load callback must hide it.
             LoadingSpinner.Show();
@@ -195,7 +193,7 @@ namespace CYDAVIK.BookPlayer.V1.AssetBundle
                 });
 
                 Bundles.V2.BundleLoadTool.Instance.LoadAllBundles(mani, okCallback, errorCallback, null, forceDataReload: false);
-            }, toolNameHeaderParam: 2);
+            });
 
             LoadingSpinner.Show();
         }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using CYDAVIKLogger;
 using CYDAVIK.BookPlayer.V1.Audio;
 using CYDAVIK.BookPlayer.V1.Highlight;
 using CYDAVIK.BookPlayer.V1.JSON;
@@ -13,7 +12,6 @@ using CYDAVIK.BookPlayer.V1.Animation;
 using CYDAVIK.BookPlayerUI.V1.UI;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.DalneTia.Utils;
 using CYDAVIK.Glossary.V1.Core;
 using CYDAVIK.Glossary.V1.JSON;
 using CYDAVIK.Glossary.V1.Payload;
@@ -466,7 +464,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 			// failed to load leads to the button being turned off.
 			if (m_payload.engine_info.content_info.has_glossary_info)
 			{
-				AssetBundle bundle = BookContentManager.instance.GlossaryBundle;
+				UnityEngine.AssetBundle bundle = BookContentManager.instance.GlossaryBundle;
 				JsonGlossary json = GlossaryManager.ParsePayloadToData (m_glossaryPayload);
 				
 				m_mainUI.m_footer.m_glossary = GlossaryManager.Create (bundle, json);

@@ -38,7 +38,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
         /// </summary>
         public void LoadFowardCover(int p_flipCount, PageFlipAnimator.ePageDirection direction)
         {
-            if (direction == PageFlipAnimator.ePageDirection.NEXT)
+            if (direction == PageFlipAnimator.ePageDirection.FOWARD)
             {
                 if (p_flipCount == 0)
                 {
@@ -112,7 +112,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
             LoadPageImage(m_pageRightAnimated, null);
             if (p_flipCount == 0)
             {
-                if (direction == PageFlipAnimator.ePageDirection.NEXT)
+                if (direction == PageFlipAnimator.ePageDirection.FOWARD)
                 {
                     LoadPageImage(m_pageLeft, null);
                     LoadPageImage(m_pageRight, null);
@@ -131,7 +131,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
             }
             else
             {
-                if (direction == PageFlipAnimator.ePageDirection.NEXT)
+                if (direction == PageFlipAnimator.ePageDirection.FOWARD)
                 {
                     LoadPageImage(m_pageRightAnimated, m_bookData.GetPageByPageNumber(p_flipCount * 2 - 1));
                     LoadPageImage(m_pageRightNew, m_bookData.GetPageByPageNumber(p_flipCount * 2));

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using CYDAVIK.BookPlayer.V1.Book;
-using CYDAVIK.BookPlayer.V1.Book.Management;
 using CYDAVIK.Core.Synapse.V1;
 using DG.Tweening;
 using UnityEngine;

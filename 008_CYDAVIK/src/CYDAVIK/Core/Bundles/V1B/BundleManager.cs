@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using CYDAVIK.Core.V1.Bundles;
 
 namespace CYDAVIK.Core.Bundles.V1B
 {

@@ -1,4 +1,3 @@
-using UnityEngine.Purchasing;
 
 namespace CYDAVIK.Core.Synapse.V1
 {

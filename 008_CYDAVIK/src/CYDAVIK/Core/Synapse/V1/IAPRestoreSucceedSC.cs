@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Purchasing;
 
 namespace CYDAVIK.Core.Synapse.V1
 {

@@ -1,4 +1,3 @@
-using CYDAVIK.Collections.V1.Utils;
 using CYDAVIK.Core.V1.Utils;
 using Newtonsoft.Json;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using CYDAVIK.Core.V1.Bundles;
 
 namespace CYDAVIK.Core.V1.Bundles
 {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CYDAVIK.Core.V1.Util;
-using CYDAVIK.Core.V1.Services.tools;
-using CYDAVIK.Core.V1.Services.doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 
 namespace CYDAVIK.Core.V1.Doodle

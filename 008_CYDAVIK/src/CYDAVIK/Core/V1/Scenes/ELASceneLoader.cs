@@ -1,11 +1,9 @@
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Content.V1.Resource;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.Utils;
-using CYDAVIK.MainMenu.V1.BasePanel;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;

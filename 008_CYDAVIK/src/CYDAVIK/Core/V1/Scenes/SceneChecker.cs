@@ -1,5 +1,4 @@
 using CYDAVIK.Core.Synapse.V1;
-using GAF.Extensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using CYDAVIK.Core.V1.UI;
-using CYDAVIK.Core.V1.UserData;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
 

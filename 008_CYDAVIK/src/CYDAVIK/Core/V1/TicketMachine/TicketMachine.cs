@@ -14,7 +14,6 @@ using TMPro;
 using System.Globalization;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Core.V1.Settings;
-using CYDAVIK.Core.V1.Interactive;
 using CYDAVIK.UnityAudio.V1;
 using CYDAVIK.WebServices.V1;
 

@@ -5,14 +5,11 @@ using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.Synapse.V1.Classroom;
-using CYDAVIK.Core.Synapse.V1.KeyboardControl;
 using CYDAVIK.Analytics.V1;
-using CYDAVIK.Audio.V1;
 
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
-using CYDAVIK.Core.V1.RumbleReward;
 using TMPro;
 
 namespace CYDAVIK.Core.V1.UI

@@ -1,4 +1,4 @@
 namespace CYDAVIK.Core.V1.Utils
 {
-    public enum MarketLocation { US, INTERNATIONAL }
+    public enum MarketLocation { US, INTERNATIONAL, CA }
 }

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using CYDAVIK.Core.V1.WebServices;
-using CYDAVIK.Localization.Core;
 using CYDAVIK.WebServices.V1;
 
 namespace CYDAVIK.DalneTia.Activities.V1

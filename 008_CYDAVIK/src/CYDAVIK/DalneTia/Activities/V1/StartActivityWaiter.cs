@@ -5,7 +5,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
     using UnityEngine;
 
     using CYDAVIK.Core.Synapse.V1;
-    using CYDAVIK.Core.V1.Extensions;
+    using static CYDAVIK.Core.V1.Extensions;
     using CYDAVIK.Core.V1.Frameworks.MonoMVC;
     /// <summary>
     /// Sends ArtActivityStartedSC only after the view has no queued commands and its last command

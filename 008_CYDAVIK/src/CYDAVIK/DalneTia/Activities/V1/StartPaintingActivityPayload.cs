@@ -1,5 +1,4 @@
 using CYDAVIK.Core.V1.WebServices;
-using CYDAVIK.Localization.Core;
 using CYDAVIK.WebServices.V1;
 using Newtonsoft.Json;
 

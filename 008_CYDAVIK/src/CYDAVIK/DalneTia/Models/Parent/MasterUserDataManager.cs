@@ -201,7 +201,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
                 {
                     return getParentSettingsLanguage.currentLanguage;
                 }
-                else if (AppData.Market == Market.International)
+                else if (AppData.Market != MarketInfo.US)
                 {
                     return LanguageConverter.ToCydavikCode(AppData.DefaultLanguage);
                 }
@@ -246,7 +246,7 @@ namespace CYDAVIK.DalneTia.Models.Parent
             getDefaultLanguageFAQContent = new GetFAQContent();
             getLocalizedLanguageFAQContent = new GetFAQContent();
 
-            if (AppData.Market == Market.International)
+            if (AppData.Market != MarketInfo.US)
             {
                 SelectedParentLangauge = LanguageConverter.ToCydavikCode(AppData.DefaultLanguage);
             }
@@ -277,20 +277,20 @@ namespace CYDAVIK.DalneTia.Models.Parent
         /// The cache updated here is the set-language response, not the get-language cache, so
         /// SelectedParentLangauge does not change until GetParentSettingsLanguage runs again.
         /// </summary>
-        public void SetParentSettingsLanguage(string language, Action<ABCMouse.Models.Parent.SetParentSettingsLanguage> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false, Action onFailure = null, Action onTimeout = null)
+        public void SetParentSettingsLanguage(string language, Action<CYDAVIK.DalneTia.Models.Parent.SetParentSettingsLanguage> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false, Action onFailure = null, Action onTimeout = null)
         {
-            Action<ABCMouse.Models.Parent.SetParentSettingsLanguage> innerCallback = delegate(ABCMouse.Models.Parent.SetParentSettingsLanguage payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.SetParentSettingsLanguage> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.SetParentSettingsLanguage payload)
             {
                 OnEndpointResponse(payload, ref setParentSettingsLanguage, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.SetParentSettingsLanguage(language, innerCallback, errorCallback, autoManageProgressIndicator, onFailure, onTimeout);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.SetParentSettingsLanguage(language, innerCallback, errorCallback, autoManageProgressIndicator, onFailure, onTimeout);
         }
 
-        public void GetParentSettingsLanguage(Action<ABCMouse.Models.Parent.GetParentSettingsLanguage> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetParentSettingsLanguage(Action<CYDAVIK.DalneTia.Models.Parent.GetParentSettingsLanguage> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
 
 
-            Action<ABCMouse.Models.Parent.GetParentSettingsLanguage> innerCallback = delegate(ABCMouse.Models.Parent.GetParentSettingsLanguage payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetParentSettingsLanguage> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetParentSettingsLanguage payload)
             {
 
                 // Updates the dashboard translation language before caching. A conversion or
@@ -314,147 +314,147 @@ namespace CYDAVIK.DalneTia.Models.Parent
 
                 OnEndpointResponse(payload, ref getParentSettingsLanguage, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetParentSettingsLanguage(innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetParentSettingsLanguage(innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void GetBillingInfo(Action<ABCMouse.Models.Parent.GetBillingInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetBillingInfo(Action<CYDAVIK.DalneTia.Models.Parent.GetBillingInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.GetBillingInfo> innerCallback = delegate(ABCMouse.Models.Parent.GetBillingInfo payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetBillingInfo> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetBillingInfo payload)
             {
                 OnEndpointResponse(payload, ref getBillingInfo, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetBillingInfo(innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetBillingInfo(innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void GetMyAccountInfo(Action<ABCMouse.Models.Parent.GetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetMyAccountInfo(Action<CYDAVIK.DalneTia.Models.Parent.GetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.GetMyAccountInfo> innerCallback = delegate(ABCMouse.Models.Parent.GetMyAccountInfo payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetMyAccountInfo> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetMyAccountInfo payload)
             {
                 OnEndpointResponse(payload, ref getMyAccountInfo, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetMyAccountInfo(innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetMyAccountInfo(innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void GetSubscriptionInfo(Action<ABCMouse.Models.Parent.GetSubscriptionInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetSubscriptionInfo(Action<CYDAVIK.DalneTia.Models.Parent.GetSubscriptionInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.GetSubscriptionInfo> innerCallback = delegate(ABCMouse.Models.Parent.GetSubscriptionInfo payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetSubscriptionInfo> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetSubscriptionInfo payload)
             {
                 OnEndpointResponse(payload, ref getSubscriptionInfo, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetSubscriptionInfo(innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetSubscriptionInfo(innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void GetTransactionHistory(Action<ABCMouse.Models.Parent.GetTransactionHistory> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetTransactionHistory(Action<CYDAVIK.DalneTia.Models.Parent.GetTransactionHistory> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.GetTransactionHistory> innerCallback = delegate(ABCMouse.Models.Parent.GetTransactionHistory payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetTransactionHistory> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetTransactionHistory payload)
             {
                 OnEndpointResponse(payload, ref getTransactionHistory, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetTransactionHistory(innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetTransactionHistory(innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
         /// <summary>
         /// The phone-only, email-only and combined account updates all write to the same
         /// setMyAccountInfo cache, so it holds whichever reply came last.
         /// </summary>
-        public void SetMyAccountInfoPhoneOnly(string phone, Action<ABCMouse.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void SetMyAccountInfoPhoneOnly(string phone, Action<CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.SetMyAccountInfo> innerCallback = delegate(ABCMouse.Models.Parent.SetMyAccountInfo payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo payload)
             {
                 OnEndpointResponse(payload, ref setMyAccountInfo, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.SetMyAccountInfoPhoneOnly(phone, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.SetMyAccountInfoPhoneOnly(phone, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void SetMyAccountInfoEmailOnly(string email, Action<ABCMouse.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void SetMyAccountInfoEmailOnly(string email, Action<CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.SetMyAccountInfo> innerCallback = delegate(ABCMouse.Models.Parent.SetMyAccountInfo payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo payload)
             {
                 OnEndpointResponse(payload, ref setMyAccountInfo, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.SetMyAccountInfoEmailOnly(email, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.SetMyAccountInfoEmailOnly(email, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void SetMyAccountInfo(string email, string phone, Action<ABCMouse.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void SetMyAccountInfo(string email, string phone, Action<CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.SetMyAccountInfo> innerCallback = delegate(ABCMouse.Models.Parent.SetMyAccountInfo payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.SetMyAccountInfo payload)
             {
                 OnEndpointResponse(payload, ref setMyAccountInfo, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.SetMyAccountInfo(email, phone, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.SetMyAccountInfo(email, phone, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void UpdateAccountPassword(string currentPassword, string newPassword, Action<ABCMouse.Models.Parent.UpdateAccountPassword> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void UpdateAccountPassword(string currentPassword, string newPassword, Action<CYDAVIK.DalneTia.Models.Parent.UpdateAccountPassword> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.UpdateAccountPassword> innerCallback = delegate(ABCMouse.Models.Parent.UpdateAccountPassword payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.UpdateAccountPassword> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.UpdateAccountPassword payload)
             {
                 OnEndpointResponse(payload, ref updateAccountPassword, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.UpdateAccountPassword(currentPassword, newPassword, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.UpdateAccountPassword(currentPassword, newPassword, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
         /// <summary>
         /// The card fields are passed through as given. The expiry, security code and ZIP are ints,
         /// so any leading zeros are lost before the request is made.
         /// </summary>
-        public void UpdateBillingMethodForCreditCard(string nameOnCard, string cardNumber, int cardExpirationMonth, int cardExpirationYear, int cardSecurityCode, int cardZipCode, Action<ABCMouse.Models.Parent.UpdateBillingMethod> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void UpdateBillingMethodForCreditCard(string nameOnCard, string cardNumber, int cardExpirationMonth, int cardExpirationYear, int cardSecurityCode, int cardZipCode, Action<CYDAVIK.DalneTia.Models.Parent.UpdateBillingMethod> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.UpdateBillingMethod> innerCallback = delegate(ABCMouse.Models.Parent.UpdateBillingMethod payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.UpdateBillingMethod> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.UpdateBillingMethod payload)
             {
                 OnEndpointResponse(payload, ref updateBillingMethod, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.UpdateBillingMethodForCreditCard(nameOnCard, cardNumber, cardExpirationMonth, cardExpirationYear, cardSecurityCode, cardZipCode, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.UpdateBillingMethodForCreditCard(nameOnCard, cardNumber, cardExpirationMonth, cardExpirationYear, cardSecurityCode, cardZipCode, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void UpdateBillingMethodForPayPal(Action<ABCMouse.Models.Parent.UpdateBillingMethod> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void UpdateBillingMethodForPayPal(Action<CYDAVIK.DalneTia.Models.Parent.UpdateBillingMethod> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.UpdateBillingMethod> innerCallback = delegate(ABCMouse.Models.Parent.UpdateBillingMethod payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.UpdateBillingMethod> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.UpdateBillingMethod payload)
             {
                 OnEndpointResponse(payload, ref updateBillingMethod, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.UpdateBillingMethodForPayPal(innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.UpdateBillingMethodForPayPal(innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
         /// <summary>
         /// The string-ID and int-ID overloads share the deleteChild cache.
         /// </summary>
-        public void DeleteChild(string childMemberID, Action<ABCMouse.Models.Parent.DeleteChild> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void DeleteChild(string childMemberID, Action<CYDAVIK.DalneTia.Models.Parent.DeleteChild> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.DeleteChild> innerCallback = delegate(ABCMouse.Models.Parent.DeleteChild payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.DeleteChild> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.DeleteChild payload)
             {
                 OnEndpointResponse(payload, ref deleteChild, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.DeleteChild(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.DeleteChild(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void DeleteChild(int childMemberID, Action<ABCMouse.Models.Parent.DeleteChild> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void DeleteChild(int childMemberID, Action<CYDAVIK.DalneTia.Models.Parent.DeleteChild> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.DeleteChild> innerCallback = delegate(ABCMouse.Models.Parent.DeleteChild payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.DeleteChild> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.DeleteChild payload)
             {
                 OnEndpointResponse(payload, ref deleteChild, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.DeleteChild(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.DeleteChild(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void GetChildrenInfo(Action<ABCMouse.Models.Parent.GetChildrenInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetChildrenInfo(Action<CYDAVIK.DalneTia.Models.Parent.GetChildrenInfo> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.GetChildrenInfo> innerCallback = delegate(ABCMouse.Models.Parent.GetChildrenInfo payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetChildrenInfo> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetChildrenInfo payload)
             {
                 OnEndpointResponse(payload, ref getChildrenInfo, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetChildrenInfo(innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetChildrenInfo(innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
         /// <summary>
         /// Private; callers go through GetAllUserSettings, which gathers the member IDs first.
         /// </summary>
-        private void GetUserSettings(System.Collections.Generic.List<string> memberIDs, Action<ABCMouse.Models.Parent.GetUserSettings> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        private void GetUserSettings(System.Collections.Generic.List<string> memberIDs, Action<CYDAVIK.DalneTia.Models.Parent.GetUserSettings> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.GetUserSettings> innerCallback = delegate(ABCMouse.Models.Parent.GetUserSettings payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetUserSettings> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetUserSettings payload)
             {
                 OnEndpointResponse(payload, ref getUserSettings, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetUserSettings(memberIDs, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetUserSettings(memberIDs, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
         /// <summary>
@@ -463,9 +463,9 @@ namespace CYDAVIK.DalneTia.Models.Parent
         /// so callers get no reply in that case. The settings request itself reports errors through
         /// errorCallback.
         /// </summary>
-        public void GetAllUserSettings(Action<ABCMouse.Models.Parent.GetUserSettings> successCallback, Action<IEndpointError> errorCallback, bool p_autoManageLoadingIndicator = false)
+        public void GetAllUserSettings(Action<CYDAVIK.DalneTia.Models.Parent.GetUserSettings> successCallback, Action<IEndpointError> errorCallback, bool p_autoManageLoadingIndicator = false)
         {
-            Action<ABCMouse.Models.User.GetFamilyInfo> innerSuccessCallback = (payload) =>
+            Action<CYDAVIK.DalneTia.Models.User.GetFamilyInfo> innerSuccessCallback = (payload) =>
             {
                 System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>();
                 // memberInfo is iterated without a null check, so a payload without it throws
@@ -484,76 +484,76 @@ namespace CYDAVIK.DalneTia.Models.Parent
                 Debug.LogError("GetAllUserSettings encountered an error: " + error.ToString());
             };
 
-            ABCMouse.Client.Endpoints.User.GetFamilyInfo(innerSuccessCallback, innerErrorCallback, p_autoManageLoadingIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.User.GetFamilyInfo(innerSuccessCallback, innerErrorCallback, p_autoManageLoadingIndicator);
         }
 
-        public void ResetChildPath(int childMemberID, Action<ABCMouse.Models.Parent.ResetChildPath> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void ResetChildPath(int childMemberID, Action<CYDAVIK.DalneTia.Models.Parent.ResetChildPath> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.ResetChildPath> innerCallback = delegate(ABCMouse.Models.Parent.ResetChildPath payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.ResetChildPath> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.ResetChildPath payload)
             {
                 OnEndpointResponse(payload, ref resetChildPath, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.ResetChildPath(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.ResetChildPath(childMemberID, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void SetUserSettings(IEndpointInput input, Action<ABCMouse.Models.Parent.SetUserSettings> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void SetUserSettings(IEndpointInput input, Action<CYDAVIK.DalneTia.Models.Parent.SetUserSettings> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.SetUserSettings> innerCallback = delegate(ABCMouse.Models.Parent.SetUserSettings payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.SetUserSettings> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.SetUserSettings payload)
             {
                 OnEndpointResponse(payload, ref setUserSettings, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.SetUserSettings(input, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.SetUserSettings(input, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void ValidatePassword(string currentPassword, Action<ABCMouse.Models.Parent.ValidatePassword> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void ValidatePassword(string currentPassword, Action<CYDAVIK.DalneTia.Models.Parent.ValidatePassword> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.ValidatePassword> innerCallback = delegate(ABCMouse.Models.Parent.ValidatePassword payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.ValidatePassword> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.ValidatePassword payload)
             {
                 OnEndpointResponse(payload, ref validatePassword, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.ValidatePassword(currentPassword, innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.ValidatePassword(currentPassword, innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
         /// <summary>
         /// Always requests the default language, whatever language the parent chose.
         /// </summary>
-        public void GetDefaultLanguageFAQContent(Action<ABCMouse.Models.Parent.GetFAQContent> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetDefaultLanguageFAQContent(Action<CYDAVIK.DalneTia.Models.Parent.GetFAQContent> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.GetFAQContent> innerCallback = delegate(ABCMouse.Models.Parent.GetFAQContent payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetFAQContent> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetFAQContent payload)
             {
                 OnEndpointResponse(payload, ref getDefaultLanguageFAQContent, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetFAQContent(LanguageConverter.ToCydavikCode(AppData.DefaultLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetFAQContent(LanguageConverter.ToCydavikCode(AppData.DefaultLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
         /// <summary>
         /// Always requests the app's localized language rather than the parent's chosen language.
         /// </summary>
-        public void GetLocalizedLanguageFAQContent(Action<ABCMouse.Models.Parent.GetFAQContent> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetLocalizedLanguageFAQContent(Action<CYDAVIK.DalneTia.Models.Parent.GetFAQContent> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.GetFAQContent> innerCallback = delegate(ABCMouse.Models.Parent.GetFAQContent payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.GetFAQContent> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.GetFAQContent payload)
             {
                 OnEndpointResponse(payload, ref getLocalizedLanguageFAQContent, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetFAQContent(LanguageConverter.ToCydavikCode(AppData.LocalizedLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetFAQContent(LanguageConverter.ToCydavikCode(AppData.LocalizedLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void GetDefaultFeedbackUrl(Action<ABCMouse.Models.Parent.FeedbackURL> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetDefaultFeedbackUrl(Action<CYDAVIK.DalneTia.Models.Parent.FeedbackURL> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.FeedbackURL> innerCallback = delegate(ABCMouse.Models.Parent.FeedbackURL payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.FeedbackURL> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.FeedbackURL payload)
             {
                 OnEndpointResponse(payload, ref defaultFeedbackUrl, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetFeedbackURL(LanguageConverter.ToCydavikCode(AppData.DefaultLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetFeedbackURL(LanguageConverter.ToCydavikCode(AppData.DefaultLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
         }
 
-        public void GetLocalizedFeedbackUrl(Action<ABCMouse.Models.Parent.FeedbackURL> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
+        public void GetLocalizedFeedbackUrl(Action<CYDAVIK.DalneTia.Models.Parent.FeedbackURL> callback, Action<IEndpointError> errorCallback, bool autoManageProgressIndicator = false)
         {
-            Action<ABCMouse.Models.Parent.FeedbackURL> innerCallback = delegate(ABCMouse.Models.Parent.FeedbackURL payload)
+            Action<CYDAVIK.DalneTia.Models.Parent.FeedbackURL> innerCallback = delegate(CYDAVIK.DalneTia.Models.Parent.FeedbackURL payload)
             {
                 OnEndpointResponse(payload, ref localizedFeedbackUrl, callback);
             };
-            ABCMouse.Client.Endpoints.Parent.GetFeedbackURL(LanguageConverter.ToCydavikCode(AppData.LocalizedLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
+            CYDAVIK.DalneTia.Client.Endpoints.Parent.GetFeedbackURL(LanguageConverter.ToCydavikCode(AppData.LocalizedLanguage), innerCallback, errorCallback, autoManageProgressIndicator);
         }
     }
 }

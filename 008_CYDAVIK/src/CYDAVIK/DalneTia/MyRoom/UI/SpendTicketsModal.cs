@@ -1,7 +1,5 @@
 using System;
-using CYDAVIK.Asset.V1;
 using CYDAVIK.DalneTia.UserData;
-using CYDAVIK.Extension.V1;
 using CYDAVIK.UnityAudio.V1;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYDAVIK.Core.V1.Frameworks.Injectable;
 using CYDAVIK.Adjust.V1;
 using CYDAVIK.DalneTia.Facebook;
 using CYDAVIK.Core.Synapse.V1;
@@ -8,8 +7,6 @@ using System;
 using CYDAVIK.DalneTia.Scenes;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.Core.V1.Session.V1;
-using CYDAVIK.Core.V1.Persistence.V1;
 using Newtonsoft.Json;
 using System.Collections;
 using CYDAVIK.Core.V1.Utils;

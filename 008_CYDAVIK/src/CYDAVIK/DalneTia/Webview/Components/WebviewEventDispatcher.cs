@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CYDAVIK.KrakenIoc.V1;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.Synapse.V1;

@@ -1,4 +1,3 @@
-using SceneConfig.V1.SceneEntries.Payloads;
 using UnityEngine;
 
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;

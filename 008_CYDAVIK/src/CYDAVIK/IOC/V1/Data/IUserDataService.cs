@@ -1,4 +1,4 @@
-using CYDAVIK.DalneTia.Models;
+using UserDataPayload = CYDAVIK.DalneTia.Models.UserDataPayload;
 
 namespace CYDAVIK.IOC.V1.Data
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CYDAVIK.DalneTia.Models;
 using CYDAVIK.DalneTia.UserData;
 
-using static CYDAVIK.DalneTia.Models.UserDataPayload;
+using CYDAVIK.DalneTia.Models.UserDataPayload;
 
 namespace CYDAVIK.IOC.V1.Data
 {

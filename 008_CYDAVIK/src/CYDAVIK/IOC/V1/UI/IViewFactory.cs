@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using Object = System.Object;
 
-using SceneConfig.V1.SceneEntries.Payloads;
 
 namespace CYDAVIK.IOC.V1.UI
 {

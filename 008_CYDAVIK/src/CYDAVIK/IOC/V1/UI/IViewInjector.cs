@@ -2,7 +2,6 @@ using CYDAVIK.IOC.V1.UI;
 using System;
 using UnityEngine;
 
-using SceneConfig.V1.SceneEntries.Payloads;
 
 namespace CYDAVIK.IOC.V1.UI
 {

@@ -6,7 +6,6 @@ using CYDAVIK.LearningPath.V2.Payloads;
 using CYDAVIK.UnityAudio.V1;
 using DG.Tweening;
 using UnityEngine;
-using UIComponents.PooledScrollRect;
 using CYDAVIK.IOC.V1.UI;
 using CYDAVIK.WebServices.V1;
 

@@ -1,4 +1,3 @@
-using CYDAVIK.CYDAVIKLogger;
 using UnityEngine;
 
 namespace CYDAVIK.LearningPath.V2.Navigation

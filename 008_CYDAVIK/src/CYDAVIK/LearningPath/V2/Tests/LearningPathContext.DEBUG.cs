@@ -1,12 +1,8 @@
 using CYDAVIK.IOC.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
-using CYDAVIK.KrakenIoc.V1;
-using CYDAVIK.KrakenIoc.V1.ExtensionMethods;
 using CYDAVIK.LearningPath.V2.Data;
 using CYDAVIK.LearningPath.V2.Tests;
 using CYDAVIK.LearningPath.V2.Utils;
-using CYDAVIK.Services;
-using CYDAVIK.Utils.V1;
 using DG.Tweening;
 using UIIntegratedComponents.Planar.Core.V1.Adapters;
 using UIIntegratedComponents.Planar.Core.V1.DataLayer.V1.Core;

@@ -2,7 +2,6 @@ using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.IOC.V1;
-using CYDAVIK.LearningPath.User.V1;
 using CYDAVIK.LearningPath.V2;
 using CYDAVIK.LearningPath.V2.Utils;
 using CYDAVIK.WebServices.V1;

@@ -2,7 +2,6 @@ using System.Collections;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.AppData;
-using CYDAVIK.LearningPath.V1;
 using CYDAVIK.LearningPath.V2.UI;
 using CYDAVIK.LearningPath.V2.Utils;
 using CYDAVIK.UI.V1;

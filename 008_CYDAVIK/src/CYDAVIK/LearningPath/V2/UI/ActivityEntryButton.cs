@@ -1,12 +1,7 @@
-using CYDAVIK.Ext.WebServices.V2;
-using CYDAVIK.LearningPath.V1;
 using CYDAVIK.LearningPath.V2;
 using CYDAVIK.LearningPath.V2.Data;
-using CYDAVIK.LearningPath.V2.LearningPathFlow;
-using CYDAVIK.LearningPath.V2.LearningPathPointStateMachines;
 using CYDAVIK.LearningPath.V2.Utils;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.FormParamSerializer;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;

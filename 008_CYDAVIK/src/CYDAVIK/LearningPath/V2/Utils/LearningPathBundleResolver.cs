@@ -5,7 +5,6 @@ using System.Linq;
 using CYDAVIK.Bundles.V2;
 using CYDAVIK.IOC.V1;
 using CYDAVIK.IOC.V1.Assets;
-using CYDAVIK.IOC.V1.DeviceUtils;
 using CYDAVIK.IOC.V1.WebServices;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;

@@ -6,7 +6,6 @@ using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.LearningPath.V2.Data;
 using CYDAVIK.LearningPath.V2.Payload;
-using CYDAVIK.Store.V1.Interfaces;
 using CYDAVIK.WebServices.V1;
 using Ionic.Zlib;
 using UnityEngine;

@@ -5,7 +5,6 @@ using BestHTTP;
 using CYDAVIK.MyLibrary.V1.Payloads;
 using CYDAVIK.MyLibrary.V1.Payloads.Interfaces;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.Json;
 using CYDAVIK.MyLibrary.V1.Services.Interfaces;
 using CYDAVIK.IOC.V1.WebServices;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BestHTTP;
 using CYDAVIK.WebServices.V1;
-using CYDAVIK.WebServices.V1.Account;
 using UnityEngine;
 using CYDAVIK.IOC.V1.WebServices;
 using System.Security.Cryptography;

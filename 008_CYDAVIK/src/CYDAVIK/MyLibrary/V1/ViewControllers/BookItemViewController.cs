@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CYDAVIK.Core.V1.Extensions;
-using CYDAVIK.Core.V1.Services.Interfaces;
+using static CYDAVIK.Core.V1.Extensions;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.MyLibrary.V1.DataProviders.Interfaces;
 using CYDAVIK.MyLibrary.V1.Models.Interfaces;

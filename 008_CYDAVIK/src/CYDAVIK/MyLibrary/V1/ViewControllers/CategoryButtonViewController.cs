@@ -1,4 +1,4 @@
-using CYDAVIK.Core.V1.Extensions;
+using static CYDAVIK.Core.V1.Extensions;
 using CYDAVIK.MyLibrary.V1.Models.Interfaces;
 using CYDAVIK.MyLibrary.V1.ViewControllers.Interfaces;
 using CYDAVIK.MyLibrary.V1.Services.Interfaces;

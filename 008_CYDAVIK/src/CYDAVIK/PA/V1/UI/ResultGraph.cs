@@ -112,7 +112,7 @@ namespace CYDAVIK.PA.V1.UI
         {
             string suffix = string.Empty;
 
-            suffix = Settings.HandheldType.TABLET.ToString();
+            suffix = CYDAVIK.Core.V1.Settings.HandheldType.TABLET.ToString();
 
             string fullPath = suffix + Path.AltDirectorySeparatorChar + prefabPath;
 

@@ -13,7 +13,6 @@ using CYDAVIK.PA.V1.UI;
 using CYDAVIK.PA.V2;
 using CYDAVIK.PA.V3.Notifications;
 using CYDAVIK.PA.V4.Center;
-using CYDAVIK.Telemetry.V2.Service;
 using CYDAVIK.UIServices.V1.Interfaces;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;

@@ -113,7 +113,7 @@ namespace CYDAVIK.PA.V3.Center
             for (int i = 0; i < itemsList.Length; i++)
             {
                 itemsList[i].text = 
-                    Extensions.ParseMarkup(itemsList[i].text, 
+                    CYDAVIK.Assessments.V1.Utils.Extensions.ParseMarkup(itemsList[i].text, 
                         new HtmlTextParser.HtmlTextParserOverride[0]);                
             }
 

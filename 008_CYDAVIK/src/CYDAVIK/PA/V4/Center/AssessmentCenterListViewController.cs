@@ -155,7 +155,7 @@ namespace CYDAVIK.PA.V4.Center
 
         private void HandleNavigation(AssessmentNavigationCommand command)
         {
-            if(command.Destination == ViewDestination.AssessmentCenterListView)
+            if(command.Destination == AssessmentNavigationDestination.Home)
             {
                 CYDAVIKLog.Log(AssessmentLogCat.PACenter, "Navigated to Assessment Center");
                 _isVisible = true;
@@ -221,7 +221,7 @@ namespace CYDAVIK.PA.V4.Center
 
             for (int i = 0; i < data.Count; i++)
             {
-                if(data[i].AssessmentCenterDataType == AssessmentCenterDataType.Group_Data)
+                if(data[i].AssessmentCenterDataType == AssessmentCenterDataType.Group)
                 {
                     // Groups already exist after the first build. Rebuilding them would throw on
                     // duplicate dictionary keys.
@@ -229,7 +229,7 @@ namespace CYDAVIK.PA.V4.Center
                         continue;
 
                     GroupData d = data[i] as GroupData;
-                    if (d.GroupType == AssessmentCenterDataGroupType.Grade)
+                    if (d.GroupType == AssessmentCenterGroupType.GradeLevel)
                     {
                         BuildGroup(d);
                         currentGroup = d.Id;

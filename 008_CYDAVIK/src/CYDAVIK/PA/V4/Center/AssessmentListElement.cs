@@ -6,11 +6,8 @@ using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.PA.V1;
 using CYDAVIK.PA.V3;
 using CYDAVIK.PA.V4.Center;
-using ColorServices.V1;
-using ColorServices.V1.ColorScheme;
 using MovementEffects;
 using TMPro;
-using UIComponents.V1.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
 

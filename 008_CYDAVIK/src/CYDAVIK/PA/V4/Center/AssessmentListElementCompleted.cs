@@ -3,7 +3,6 @@ using CYDAVIK.Assessments.V1;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.PA.V1;
 using CYDAVIK.PA.V3;
-using ColorServices.V1;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

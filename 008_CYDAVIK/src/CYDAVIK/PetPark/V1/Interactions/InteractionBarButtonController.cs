@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.PetPark.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces.Interactions;
-using CYDAVIK.PetPark.V1.Signals;
 using CYDAVIK.UIServices.V1.Core;
 using CYDAVIK.UIServices.V1.Interfaces;
 using DG.Tweening;

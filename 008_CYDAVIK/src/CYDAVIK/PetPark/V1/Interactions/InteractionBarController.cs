@@ -4,7 +4,6 @@ using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.PetPark.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces.Interactions;
 using CYDAVIK.UIServices.V1.Interfaces;
-using CYDAVIK.PetPark.V1.Systems;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;

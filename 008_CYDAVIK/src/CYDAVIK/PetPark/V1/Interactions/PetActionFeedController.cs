@@ -1,7 +1,6 @@
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.PetPark.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces.Interactions;
-using CYDAVIK.BootScene.V1.Interactions;
 using MovementEffects;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,10 +1,10 @@
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UIServices.V1.Core;
+using CYDAVIK.UIServices.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces;
 using CYDAVIK.PetPark.V1.Interfaces.Modals;
 using CYDAVIK.KrakenIoc.Core.V1;
 using UnityEngine;
-using Promises;
 
 namespace CYDAVIK.PetPark.V1.Modals
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CYDAVIK.IOC.V1.Core;
 using CYDAVIK.IOC.V1.WebServices;
 using CYDAVIK.PetPark.V1.Interfaces;
 using System.Collections.Generic;

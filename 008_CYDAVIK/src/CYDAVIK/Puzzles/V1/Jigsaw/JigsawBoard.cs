@@ -4,7 +4,6 @@ using CYDAVIK.Core.V1.UI;
 using CYDAVIK.Puzzles.V1.DataTypes;
 using DG.Tweening;
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.Core.V1.Diagnostics;
 using CYDAVIK.Core.V1.Settings;
 using UnityEngine;
 using UnityEngine.UI;

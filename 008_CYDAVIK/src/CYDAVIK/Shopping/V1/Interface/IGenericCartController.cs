@@ -4,7 +4,7 @@ using CYDAVIK.Store.Interface;
 
 namespace CYDAVIK.Shopping.V1.Interface
 {
-    public interface IGenericCartController : ICartController
+    public interface IGenericCartController : ICartController, IViewController
     {
         Action OnCartInteraction { get; set; }
         Action OnCartContentsUpdate { get; set; }

@@ -2,7 +2,7 @@ using CYDAVIK.Store.Interface;
 
 namespace CYDAVIK.Shopping.V1.Interface
 {
-    public interface IGenericCategoriesController : ICategoriesController
+    public interface IGenericCategoriesController : ICategoriesController, CYDAVIK.IOC.V1.UI.IViewController
     {
         void OnCategoriesShow();
         void OnCategoriesHide();

@@ -4,7 +4,7 @@ using CYDAVIK.Store.Interface;
 
 namespace CYDAVIK.Shopping.V1.Interface
 {
-    public interface IGenericCategoryController : IStoreCategory
+    public interface IGenericCategoryController : IStoreCategory, IViewController
     {
         /// <summary>
         /// Index into the category configuration.

@@ -16,11 +16,11 @@ namespace CYDAVIK.StudentHomepage.V1.Interfaces
     {
         // Model
         [Inject]
-        protected StudentHomepage.V1.Interfaces.IMyLessonsButtonModel _model;
+        protected CYDAVIK.StudentHomepage.V1.Interfaces.IMyLessonsButtonModel _model;
 
         // API Service
         [Inject]
-        protected StudentHomepage.V1.Interfaces.IStudentHomepageAPIService _apiService;
+        protected CYDAVIK.StudentHomepage.V1.Interfaces.IStudentHomepageAPIService _apiService;
 
         // Lesson Banner
         private const string LESSON_BANNER_LABEL = "{0} NEW";

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CYDAVIK.Core.V1.Tools.Common;
 using CYDAVIK.SubjectPagesKeyboard.V1.JSON;
 
 namespace CYDAVIK.SubjectPagesKeyboard.V1.Highlight

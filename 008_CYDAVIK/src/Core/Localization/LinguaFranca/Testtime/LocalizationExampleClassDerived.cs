@@ -24,11 +24,11 @@ namespace Core.Localization.LinguaFranca.Testtime
         [Translation("publicPropertyDerived")]
         public string publicPropertyDerived { get; set; }
 
-        [SerializeField]
+        [field: SerializeField]
         [Translation("protectedPropertyDerived")]
         public string protectedPropertyDerived { get; set; }
 
-        [SerializeField]
+        [field: SerializeField]
         [Translation("privatePropertyDerived")]
         string privatePropertyDerived { get; set; }
 

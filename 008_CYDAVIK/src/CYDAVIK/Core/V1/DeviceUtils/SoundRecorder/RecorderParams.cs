@@ -7,7 +7,6 @@ public enum DocumentFolderType
 {
 }
 #else
-using DocumentFolderType = CYDAVIK.Core.V1.Frameworks.MonoMVC.DocumentFolderType;
 #endif
 namespace CYDAVIK.Core.V1.DeviceUtils.SoundRecorder 
 {

@@ -9,7 +9,6 @@ public enum DocumentFolderType
 {
 }
 #else
-using DocumentFolderType = CYDAVIK.Core.V1.Frameworks.MonoMVC.DocumentFolderType;
 #endif
 using FileSystem = CYDAVIK.Core.V1.Frameworks.MonoMVC.FileSystem;
 

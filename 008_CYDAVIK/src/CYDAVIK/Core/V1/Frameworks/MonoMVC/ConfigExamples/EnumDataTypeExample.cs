@@ -1,7 +1,6 @@
 using LitJson;
 using CYDAVIK.Core.V1.Frameworks.Serialization;
 using UnityEngine;
-using CYDAVIK.Core.V1.Configuration;
 
 namespace CYDAVIK.Core.V1.Frameworks.MonoMVC.ConfigExamples
 {

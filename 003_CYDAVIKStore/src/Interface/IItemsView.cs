@@ -1,0 +1,9 @@
+namespace CYDAVIK.Store.Interface
+{
+    /// <summary>
+    /// Marker for an item list view; the shop views add their own members.
+    /// </summary>
+    public interface IItemsView
+    {
+    }
+}

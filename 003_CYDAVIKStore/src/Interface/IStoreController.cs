@@ -1,0 +1,9 @@
+namespace CYDAVIK.Store.Interface
+{
+    /// <summary>
+    /// Marker for a store controller.
+    /// </summary>
+    public interface IStoreController
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using CYDAVIK.UIServices.V1.Interfaces;
+
+namespace CYDAVIK.MyLessons.V1.Interfaces
+{
+    public interface INoLessonsAvailableView : IView
+    {
+    }
+}

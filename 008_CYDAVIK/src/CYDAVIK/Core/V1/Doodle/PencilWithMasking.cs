@@ -1,0 +1,16 @@
+namespace CYDAVIK.Core.V1.Doodle
+{
+	/// <summary>
+	/// A round drawing tool that paints only inside the region mask the controller gives it.
+	/// </summary>
+	public class PencilWithMasking : CircleBrushTool
+	{
+		public PencilWithMasking()
+		{
+		}
+
+		public PencilWithMasking(int id, int size, float hardness, bool isSoft) : base(id, size, hardness, isSoft)
+		{
+		}
+	}
+}

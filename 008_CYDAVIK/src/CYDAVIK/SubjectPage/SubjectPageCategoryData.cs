@@ -1,0 +1,17 @@
+namespace CYDAVIK.SubjectPage
+{
+	/// <summary>
+	/// One entry of Resources Categories/SubjectPageCategories; field names match the json keys.
+	/// m_apiKeys is the navigation key the entry belongs to.
+	/// </summary>
+	[System.Serializable]
+	public class SubjectPageCategoryData
+	{
+		public string m_label;
+		public string m_id;
+		public string m_apiKeys;
+		public string m_analyticsKeys;
+		public string m_selectedIcon;
+		public string m_deselectedIcon;
+	}
+}

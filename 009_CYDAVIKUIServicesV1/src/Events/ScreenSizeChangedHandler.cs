@@ -1,0 +1,4 @@
+namespace CYDAVIK.UIServices.V1.Events
+{
+    public delegate void ScreenSizeChangedHandler(object sender, ScreenSizeChangedEventArgs e);
+}

@@ -1,0 +1,2 @@
+// The engine stand-in is static: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
