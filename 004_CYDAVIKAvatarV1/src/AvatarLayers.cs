@@ -11,6 +11,8 @@ namespace CYDAVIK.Avatar.V1
 		MOUTH=250,
 		NOSE=300,
 		HAIR=350,
+		AvatarEarringL=375,
+		AvatarEarringR=380,
 		GLASSES=400,
 		LEGGINGS=500,
 		SOCKS=550,
@@ -22,6 +24,8 @@ namespace CYDAVIK.Avatar.V1
 		SWEATER=775,
 		COSTUME=800,
 		GOWN=825,
-		PET=850
+		PET=850,
+		AvatarHatCustomMask=860,
+		AvatarLayerHat=875
 	}
 }

@@ -1,4 +1,5 @@
 using CYDAVIK.DalneTia.Models;
+using UserDataPayload = CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Analytics.V1;
@@ -133,7 +134,7 @@ public class GoToMathMasteryWithGlowButtonHandler : GlowButtonWithParametersHand
     {
         yield return null;
 
-        LoadingIndicatorHandler.instance.ShowProgressIndicator();
+        LoadingIndicatorHandler.instance.ShowProgressIndicator(true);
 
         // The final true argument is assumed to request an immediate send, which is why the loop
         // below waits for sending to end.
@@ -179,7 +180,7 @@ public class GoToMathMasteryWithGlowButtonHandler : GlowButtonWithParametersHand
             return;
         }
 
-        UserDataPayload.AccountData currentUser = userDataManager.GetCurrentUser();
+        CYDAVIK.DalneTia.Models.UserDataPayload.AccountData currentUser = userDataManager.GetCurrentUser();
         if (currentUser == null)
         {
             Debug.LogWarning("AccountData has not been set");

@@ -6,6 +6,7 @@ using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.WebServices.V1;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Frees unused assets when the OS reports low memory, and runs at most one cleanup at a time.

@@ -356,7 +356,7 @@ public class OfflineExperienceWebServices : MonoBehaviour
 		args.Add(p_appId);
 		parameters.Add(ARGUMENTS, JsonConvert.SerializeObject(args));
 
-		WebServicesWrapper.instance.ApiRequestWithEndpoint<GetAvailableDownloadsResponse>(GET_AVAILABLE_DOWNLOADS_ENDPOINT, parameters, p_onComplete: p_onComplete, p_onFailure: p_onFailure);
+		WebServicesWrapper.instance.ApiRequestWithEndpoint<GetAvailableDownloadsResponse>(GET_AVAILABLE_DOWNLOADS_ENDPOINT, parameters, onComplete: p_onComplete, onFailure: p_onFailure);
 	}
 
     public void AddDownload(string p_appId, Action<GetAvailableDownloadsResponse> p_onComplete = null)

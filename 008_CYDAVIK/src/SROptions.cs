@@ -655,7 +655,7 @@ public class SROptions
     private IEnumerator<float> UnloadResourcesCO()
     {
         Debug.Log("<color=magenta>Unloading unused assets...</color>");
-        AsyncOperation async = Resources.UnloadUnusedAssets();
+        UnityEngine.AsyncOperation async = Resources.UnloadUnusedAssets();
         // This yields once per frame until Unity reports the unload is finished.
         while (!async.isDone)
         {

@@ -1,6 +1,6 @@
 // Stand-in for the app's server: a plain HTTP server on 127.0.0.1 (a free port) that answers each request path from a
 // JSON file named after the path (under stubs/Server/data, or an answer a test set), and records the requests it got.
-// It computes no results of its own.
+// "{server}" in an answer stands for the stand-in's own address. It computes no results of its own.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,7 +83,7 @@ namespace Server
             string file = Path.Combine(m_dataDir, request.Path + ".json");
             if (body == null && File.Exists(file))
                 body = File.ReadAllText(file);
-            byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+            byte[] bytes = Encoding.UTF8.GetBytes((body ?? "").Replace("{server}", Url));
             context.Response.StatusCode = body == null ? 404 : 200;
             context.Response.ContentType = "application/json";
             context.Response.ContentLength64 = bytes.Length;

@@ -208,23 +208,25 @@ namespace Spine
             {
                 TrackEntry current = tracks[i];
                 if (current == null) continue;
+                float step = delta;
                 if (current.delay > 0f)
                 {
-                    current.delay -= delta;
+                    current.delay -= step;
                     if (current.delay > 0f) continue;
-                    delta = -current.delay; current.delay = 0f;
+                    step = -current.delay; current.delay = 0f;
                 }
-                current.trackLast = current.trackTime;
-                current.trackTime += delta;
+                current.trackTime += step;
                 Fire(current);
+                current.trackLast = current.trackTime;
                 TrackEntry next = current.next;
                 if (next != null && current.trackTime >= next.delay)
                 {
                     float over = current.trackTime - next.delay;
                     next.delay = 0f;
                     SetCurrent(i, next);
-                    next.trackLast = -1f; next.trackTime = over;
+                    next.trackTime = over;
                     Fire(next);
+                    next.trackLast = next.trackTime;
                 }
                 else if (next == null && current.trackTime >= current.trackEnd) tracks[i] = null;
             }

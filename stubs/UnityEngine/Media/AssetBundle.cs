@@ -13,15 +13,19 @@ namespace UnityEngine
         internal AssetBundle m_Bundle;
         public AssetBundle assetBundle => m_Bundle;
     }
-    public partial class AssetBundleRequest : AsyncOperation
-    {
-        internal Object[] m_Assets = new Object[0];
-        public Object asset => m_Assets.FirstOrDefault();
-        public Object[] allAssets => m_Assets;
-    }
-
     public partial class AssetBundle : Object
     {
+        /// <summary>
+        /// What LoadAssetAsync gives. Nested here rather than in UnityEngine itself, because the app holds a class of the same
+        /// name (CYDAVIK.Assets.V2) that files importing both namespaces mean.
+        /// </summary>
+        public partial class AssetBundleRequest : AsyncOperation
+        {
+            internal Object[] m_Assets = new Object[0];
+            public Object asset => m_Assets.FirstOrDefault();
+            public Object[] allAssets => m_Assets;
+        }
+
         static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
         static AssetBundle() { EngineLoop.Resetting += () => s_Loaded.Clear(); }
         /// <summary>Asset name (lower case, '/'-separated) → its bytes.</summary>

@@ -55,7 +55,7 @@ namespace TACo.OfflineExperience
             WWW w = new WWW("http://icons.example/" + icon_original_path);
             // Waits until the download finishes before building the texture.
             yield return w;
-            Texture2D texture = w.CreateTexture(usemipmaps: false, textureFormat: TextureFormat.ARGB32);
+            Texture2D texture = w.CreateTexture(false, TextureFormat.ARGB32);
             // The pivot is bottom-left at 1 pixel per unit. The samplers read this sprite's
             // texture.
             Sprite sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 1f);

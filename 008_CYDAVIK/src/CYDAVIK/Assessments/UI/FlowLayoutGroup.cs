@@ -237,7 +237,7 @@ namespace CYDAVIK.Assessments.UI
         private void SetLayoutByRow(int axis, bool moveChildren)
         {
             // Local variable for our vertical offset, needs to know a few things
-            var yOffset = IsLowerAlign ? this.padding.bottom : this.padding.top;
+            float yOffset = IsLowerAlign ? this.padding.bottom : this.padding.top;
 
             // The forced width of the layout, this is used to overflow items that don't fit in a single row 
             var finalLayoutWidth = 0f;
@@ -368,7 +368,7 @@ namespace CYDAVIK.Assessments.UI
         private void SetLayoutByColumn(int axis, bool moveChildren)
         {
             // Local variable for our horizontal offset, needs to know a few things
-            var horizontalOffset =
+            float horizontalOffset =
                 this.IsRightAlign ? this.padding.left : this.padding.right;
 
             // The forced height of the layout, this is used to overflow items that don't fit in a single column 

@@ -2,7 +2,7 @@ namespace CYDAVIK.BasicsSubpages.Utils
 {
     using UnityEngine;
     using System;
-    using CYDAVIK.Core.Bundles.V1B;
+    using CYDAVIK.Core.V1.Bundles;
 
 	public class BundleUtils
 	{

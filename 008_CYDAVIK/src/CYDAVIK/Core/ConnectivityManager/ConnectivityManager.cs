@@ -182,7 +182,7 @@ namespace CYDAVIK.Core.ConnectivityManager
 		{
             // Closes any open message windows first, so only the new popup is visible.
             Transmitter.instance.Send<HideAllMessageWindowsSC>(new HideAllMessageWindowsSC());
-            Transmitter.instance.Send<ABCMouse.Popups.OpenPopupSC>(new ABCMouse.Popups.OpenPopupSC(p_popup));
+            Transmitter.instance.Send<CYDAVIK.DalneTia.Popups.OpenPopupSC>(new CYDAVIK.DalneTia.Popups.OpenPopupSC(p_popup));
 		}
 	}
 }

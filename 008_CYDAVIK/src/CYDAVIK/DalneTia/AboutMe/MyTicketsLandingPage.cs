@@ -403,7 +403,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 					currentSoundConfigs.Clear();
 
 					//creating a playlist of spoken numbers
-					currentSoundConfigs.AddRange(UnityAudioPlayerController.instance.PlayPlaylist(GetTicketNumberParamObjects(ticketNumber, true, AudioGroupType.EFFECT_AUDIO), CountByAudioFinished, overrideExisting: true));
+					currentSoundConfigs.AddRange(UnityAudioPlayerController.instance.PlayPlaylist(GetTicketNumberParamObjects(ticketNumber, true, AudioGroupType.EFFECT_AUDIO), CountByAudioFinished));
 
 					yieldCountBy = true;
 					// Waits for the spoken number to finish. If no finish callback arrives,
@@ -800,7 +800,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 					spokenTickets.Add(numberTickets);
 
 					//creating a playlist of spoken numbers
-					currentSoundConfigs.AddRange(UnityAudioPlayerController.instance.PlayPlaylist(spokenTickets, OnPlaylistFinished, overrideExisting: true));
+					currentSoundConfigs.AddRange(UnityAudioPlayerController.instance.PlayPlaylist(spokenTickets, OnPlaylistFinished));
 				}
 			}
 		}

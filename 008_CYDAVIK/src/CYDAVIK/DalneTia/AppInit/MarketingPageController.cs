@@ -14,7 +14,7 @@ namespace CYDAVIK.DalneTia.AppInit
         void Start()
         {
             // No call in this class hides the indicator.
-            LoadingIndicatorHandler.instance.ShowProgressIndicator();
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(true);
         }
 
         void OnGUI()

@@ -126,7 +126,7 @@ namespace CYDAVIK.DalneTia.AppInit
         // Use this for initialization
         void Start()
         {
-            LoadingIndicatorHandler.instance.ShowProgressIndicator();
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(true);
             m_mediaPlayerController.OnReady += OnVideoReady;
             m_mediaPlayerController.OnEnd += OnVideoEnd;
             SendFirstRequestToServer();

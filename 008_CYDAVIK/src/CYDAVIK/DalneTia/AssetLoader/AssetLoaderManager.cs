@@ -5,22 +5,6 @@ using CYDAVIK.Core.V1;
 
 namespace CYDAVIK.DalneTia.AssetLoader
 {
-	public enum AssetSource
-	{
-		LOCAL,
-		WEB,
-		CDN
-	}
-
-	public enum AssetLifeCycleType
-	{
-		SESSION,
-		SCENE,
-		LOCAL,
-		REMOTE,
-		READONLY
-
-	}
 	/// <summary>
 	/// Describes a single asset load: where it comes from, how long it lives, and which bundle and
 	/// variant hold it.

@@ -673,7 +673,7 @@ namespace CYDAVIK.DalneTia.MyRoom
 		private void AudioVoWelcome()
 		{
 			bool queueSound = true;
-			UnityAudioPlayerController.instance.PlaySoundById(SOUND_WELCOME, queue: queueSound);
+			UnityAudioPlayerController.instance.PlaySoundById(SOUND_WELCOME);
 		}
         
         /// <summary>

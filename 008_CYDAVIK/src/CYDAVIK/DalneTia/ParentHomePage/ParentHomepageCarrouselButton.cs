@@ -9,6 +9,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.ParentHomePage
 {
@@ -123,7 +124,7 @@ namespace CYDAVIK.DalneTia.ParentHomePage
             {
                 if (m_parentHomepageButtonHandler != null)
                 {
-                    m_parentHomepageButtonHandler.OnHold();
+                    m_parentHomepageButtonHandler.OnHold(gameObject);
                     m_havePlayedRollOverSound = true;
                 }
             }

@@ -171,7 +171,7 @@ namespace CYDAVIK.DalneTia.Popups
         private bool SendAnalyticsForAnimalPage()
         {
             // Returns false and logs nothing when no AnimalPage is in the scene.
-            AnimalPage animalPage = FindObjectOfType<AnimalPage>();
+            AnimalPages.AnimalPage animalPage = FindObjectOfType<AnimalPages.AnimalPage>();
             if (animalPage != null)
             {
                 string payload = animalPage.CreateStringForActivityPopupButton("close");

@@ -212,7 +212,7 @@ namespace CYDAVIK.DalneTia.Popups
         /// <returns>True if can send event to receiver, false otherwise</returns>
         private bool SendAnalyticsForAnimalPage()
         {
-            AnimalPage animalPage = FindObjectOfType<AnimalPage>();
+            AnimalPages.AnimalPage animalPage = FindObjectOfType<AnimalPages.AnimalPage>();
             if (animalPage != null)
             {
                 string payload = animalPage.CreateStringForActivityPopupButton("activity interaction");

@@ -103,7 +103,7 @@ namespace CYDAVIK.DalneTia.Popups
             // The expiry popup is shown only when the webview is ready and not loading, no
             // time-limit dialog is already open, and the user is outside the parent section;
             // otherwise the event is dropped.
-            if (UnityWebviewController.instance.GetWebviewStatus() == UnityWebviewController.WebViewState.READY &&
+            if (UnityWebviewController.instance.GetWebviewStatus() != WebviewStatus.WebviewVideo &&
                 !UnityWebviewController.instance.isLoading &&
                 !WindowsManager.instance.ContainsOpenWindow(typeof(UserTimeLimitExtendTimePopup)) &&
                 !WindowsManager.instance.ContainsOpenWindow(typeof(UserTimeLimitDisableTimeLimitConfirmationPopup)) &&

@@ -216,7 +216,7 @@ namespace CYDAVIK.DalneTia.Popups
                 string index = buttonName.Replace("Level", string.Empty).Replace("Button", string.Empty);
                 int rowIndex = int.Parse(index);
                 int levelIndex = rowIndex - ROW_START_INDEX;
-                LoadingIndicatorHandler.instance.ShowProgressIndicator();
+                LoadingIndicatorHandler.instance.ShowProgressIndicator(true);
                 Dictionary<string, string> dictionary = new Dictionary<string, string>();
                 // Adding 1 back turns the index into the one-based level number, so the argument
                 // equals the row number.

@@ -41,6 +41,7 @@ using CYDAVIK.DalneTia.Models.Parent;
 using CYDAVIK.Core.ConnectivityManager;
 
 using Core.Localization.LinguaFranca.Runtime;
+using CYDAVIK.AppSession.V1;
 
 namespace CYDAVIK.DalneTia.Shell
 {

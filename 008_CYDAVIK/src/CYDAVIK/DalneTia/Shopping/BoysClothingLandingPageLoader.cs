@@ -100,7 +100,7 @@ namespace CYDAVIK.DalneTia.Shopping
             string fullurl = WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.CdnContentRootUrl) + url;
             request.m_url = fullurl;
             request.m_callback = OnTextureReceived;
-            request.AddCallbackParams("textureCallback", callback);
+            request.AddCallbackParams("textureCallback", new object[] { callback });
             WebServicesWrapper.instance.GetAsset(request);
         }
 

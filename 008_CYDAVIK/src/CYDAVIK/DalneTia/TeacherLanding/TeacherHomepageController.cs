@@ -50,8 +50,7 @@ namespace CYDAVIK.DalneTia.TeacherLanding
 					OnUserChanged(payload);
 				}, 
 				null, 
-				null,
-				Models.API.ABCMouseApi.VersionId.V2);
+				null);
 		}
 
 		/// <summary>

@@ -74,8 +74,8 @@ namespace CYDAVIK.Fonts.V1 {
 		/// </summary>
 		public int GetUpdatedElementAfterServerInitCount() {
 			int result = 2;
-			if( ( ( ABCMouse.UserData.UserDataManager.instance.nativeUserLanguage == ENG_LANG_CODE ) ||
-			      ABCMouse.UserData.UserDataManager.instance.isSameFontsSetForAllLanguages ) )
+			if( ( ( CYDAVIK.DalneTia.UserData.UserDataManager.instance.nativeUserLanguage == ENG_LANG_CODE ) ||
+			      CYDAVIK.DalneTia.UserData.UserDataManager.instance.isSameFontsSetForAllLanguages ) )
 			{
 				result = 1;
 			}
@@ -139,7 +139,7 @@ namespace CYDAVIK.Fonts.V1 {
 		private void CreateFontHoldersDict() {
 			m_fontHolders = new Dictionary<int, FontHolder>();
 
-			if( !ABCMouse.UserData.UserDataManager.instance.isSameFontsSetForAllLanguages ) {
+			if( !CYDAVIK.DalneTia.UserData.UserDataManager.instance.isSameFontsSetForAllLanguages ) {
 				var foreignFontHolder = new FontHolder( FOREIGN_FONTS_NAME, FOREIGN_FONTS_FOLDER );
 				m_fontHolders.Add( FOREIGN_FONT_KEY, foreignFontHolder );
 
@@ -156,7 +156,7 @@ namespace CYDAVIK.Fonts.V1 {
 		/// An explicit language wins over the user's stored selection; nativeLanguage is not used.
 		/// </summary>
 		private void SetLangNames( string selectedLanguage = null, string nativeLanguage = null ) {
-			m_selectedLanguageName = ABCMouse.UserData.UserDataManager.instance.selectedUserLanguage;
+			m_selectedLanguageName = CYDAVIK.DalneTia.UserData.UserDataManager.instance.selectedUserLanguage;
 			if( !string.IsNullOrEmpty( selectedLanguage ) ) {
 				m_selectedLanguageName = selectedLanguage;
 			}

@@ -134,7 +134,7 @@ namespace CYDAVIK.LearningPath.V2
                 View.SetIcon(m_pathIconViewController);
             }
 
-            SetProgressState(isReachable ? EPathDotProgressState.Unlocked : EPathDotProgressState.Unreachable);
+            SetProgressState(isReachable ? EPathDotProgressState.Current : EPathDotProgressState.Unreachable);
         }
 
         #region Commands

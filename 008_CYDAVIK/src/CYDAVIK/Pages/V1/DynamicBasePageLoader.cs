@@ -4,6 +4,7 @@ using UnityEngine;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Frameworks.Serialization;
 using CYDAVIK.Assets.V2;
+using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.DalneTia.AssetLoader;
 using Newtonsoft.Json;
 using System.Linq;

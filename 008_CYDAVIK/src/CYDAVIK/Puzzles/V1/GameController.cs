@@ -1,4 +1,5 @@
 using UnityEngine;
+using CYDAVIK.Art.V1.UI;
 using UnityEngine.UI;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Core.Synapse.V1;

@@ -415,7 +415,7 @@ namespace CYDAVIK.Shopping.V1
 			
 			ItemSwatchCell itemSwatchCell = swatchCell.AddComponent<ItemSwatchCell>();
 			string imagePath = paramData.itemSku.item.skus[index].swatchImage;
-			itemSwatchCell.LoadImage(_imageService, imagePath, index, OnSwatchSelected);
+			itemSwatchCell.LoadImage(_imageService, imagePath, index, OnSwatchSelected, null);
 
 			// Only the cell for the current variant starts out selected.
 			if (index == paramData.itemSku.item.currentSku)

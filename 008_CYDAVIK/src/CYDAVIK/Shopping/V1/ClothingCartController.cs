@@ -746,7 +746,7 @@ namespace CYDAVIK.Shopping.V1
 
 			// Hair and skin tone layers can't be empty. Removing their default sku is ignored, and
 			// removing any other sku selects the default instead.
-			if (layer.Equals(AvatarLayers.AvatarHair) || layer.Equals(AvatarLayers.AvatarShape))
+			if (layer.Equals(AvatarLayers.HAIR) || layer.Equals(AvatarLayers.SKIN))
 			{
 				if (sku == itemSku.sku)
 				{
@@ -1042,15 +1042,15 @@ namespace CYDAVIK.Shopping.V1
             ticketTops = _ticketFactory.Create(View.TicketTops, this);
             
 			ticketControllers = new Dictionary<string, IClothingCartTicketController>();
-			ticketControllers.Add (AvatarLayers.AvatarBottoms.ToString(), ticketBottom);
-			ticketControllers.Add (AvatarLayers.AvatarGlasses.ToString(), ticketGlasses);
-			ticketControllers.Add (AvatarLayers.AvatarHair.ToString(), ticketHair);
-			ticketControllers.Add (AvatarLayers.AvatarJacket.ToString(), ticketJacket);
-			ticketControllers.Add (AvatarLayers.AvatarLeggings.ToString(), ticketLeggings);
-			ticketControllers.Add (AvatarLayers.AvatarShoes.ToString(), ticketShoes);
-			ticketControllers.Add (AvatarLayers.AvatarShape.ToString(), ticketSkintones);
-			ticketControllers.Add (AvatarLayers.AvatarSocks.ToString(), ticketSocks);
-			ticketControllers.Add (AvatarLayers.AvatarTop.ToString(), ticketTops);
+			ticketControllers.Add (AvatarLayers.PANTS.ToString(), ticketBottom);
+			ticketControllers.Add (AvatarLayers.GLASSES.ToString(), ticketGlasses);
+			ticketControllers.Add (AvatarLayers.HAIR.ToString(), ticketHair);
+			ticketControllers.Add (AvatarLayers.JACKET.ToString(), ticketJacket);
+			ticketControllers.Add (AvatarLayers.LEGGINGS.ToString(), ticketLeggings);
+			ticketControllers.Add (AvatarLayers.SHOES.ToString(), ticketShoes);
+			ticketControllers.Add (AvatarLayers.SKIN.ToString(), ticketSkintones);
+			ticketControllers.Add (AvatarLayers.SOCKS.ToString(), ticketSocks);
+			ticketControllers.Add (AvatarLayers.SHIRT.ToString(), ticketTops);
 			// Earrings and the hat mask are charged on the tops ticket. The hat below is charged
 			// on the jacket ticket.
 			ticketControllers.Add (AvatarLayers.AvatarEarringL.ToString(), ticketTops);
@@ -1298,7 +1298,7 @@ namespace CYDAVIK.Shopping.V1
 			var layer = AvatarLayersUtil.LayerForType(itemCategory.Type);
 			if (!result)
 			{
-				if (layer.Equals(AvatarLayers.AvatarHair) || layer.Equals(AvatarLayers.AvatarShape))
+				if (layer.Equals(AvatarLayers.HAIR) || layer.Equals(AvatarLayers.SKIN))
 				{
 					// The default counts only when no other item of the same category is in the
 					// cart.

@@ -2,6 +2,7 @@ namespace CYDAVIK.StudentHomepage.V1
 {
     using UnityEngine;
     using CYDAVIK.Core.Bundles.V1B;
+    using CYDAVIK.Core.V1.Bundles;
 
     public class ResourceLoader
     {

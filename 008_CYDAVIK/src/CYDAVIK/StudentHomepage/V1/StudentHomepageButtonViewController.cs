@@ -4,6 +4,8 @@ namespace CYDAVIK.StudentHomepage.V1
     using System.Collections;
     using System.Collections.Generic;
     using CYDAVIK.Core.V1.Utils;
+    using CYDAVIK.Classroom.V1;
+    using CYDAVIK.WebServices.V1;
 
     /// <summary>
     /// Binds a view to its behaviour and picks the sprites for its button type and school.

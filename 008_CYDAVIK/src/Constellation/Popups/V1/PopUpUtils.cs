@@ -69,7 +69,7 @@ namespace Constellation.Popups.V1
             // Turns off the progress indicator before the prompt opens and again when it is closed
             // below.
             LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
-            GenericSingleButtonPopUp.GenericSingleButtonPopUpArgs popupArgs = new GenericSingleButtonPopUp.GenericSingleButtonPopUpArgs(inButtonCallback);
+            GenericSingleButtonPopUp.GenericSingleButtonPopUpArgs popupArgs = new GenericSingleButtonPopUp.GenericSingleButtonPopUpArgs(inButtonCallback, null, null, null);
             Transmitter.instance.Send(new OpenPopupSC(AppPopups.OFFLINEPOPUP, popupArgs));
         }
 

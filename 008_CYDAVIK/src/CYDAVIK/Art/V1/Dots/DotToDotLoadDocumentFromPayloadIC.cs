@@ -209,7 +209,7 @@ namespace CYDAVIK.Art.V1.Dots
             Debug.Log("Placing dots");
             DotInfoContainer dots = new DotInfoContainer();
 
-            List<ABCMouse.Activities.V1.DotInfo> sourceDots = payload.m_engineInfo.m_contentInfo.m_dots;
+            List<CYDAVIK.DalneTia.Activities.V1.DotInfo> sourceDots = payload.m_engineInfo.m_contentInfo.m_dots;
             foreach (var sourceDot in sourceDots)
             {
                 // Flips Y to a bottom-up origin: with a height of 600, a source Y of 100 becomes
@@ -240,7 +240,7 @@ namespace CYDAVIK.Art.V1.Dots
             Debug.Log("Placing labels");
             LabelContainer labelsContainer = new LabelContainer();
 
-            List<ABCMouse.Activities.V1.DotInfo> sourceLabels = payload.m_engineInfo.m_contentInfo.m_dots;
+            List<CYDAVIK.DalneTia.Activities.V1.DotInfo> sourceLabels = payload.m_engineInfo.m_contentInfo.m_dots;
             foreach (var sourceLabel in sourceLabels)
             {
                 labelsContainer.Add(new Label(sourceLabel.m_label, new Vector2(sourceLabel.m_labelX, ((int)docSize.y - sourceLabel.m_labelY))));

@@ -365,7 +365,7 @@ namespace CYDAVIK.Art.V1.Dots
             }
         }
 
-        private IEnumerator ShowGameOverMessage(GameOverModal gmModal)
+        private IEnumerator ShowGameOverMessage(CYDAVIK.Puzzles.V1.UI.GameOverModal gmModal)
         {
             yield return new WaitForSeconds(0.3f);
             UILayer.Find().modalCanvas.SetActive(true);

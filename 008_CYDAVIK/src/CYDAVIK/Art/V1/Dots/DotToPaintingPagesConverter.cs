@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using CYDAVIK.ArtActivities.UI;
-using CYDAVIK.Core.Bundles.V1B;
+using CYDAVIK.Core.V1.Bundles;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Art.V1.PaintingPages;

@@ -1,5 +1,5 @@
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.Core.Bundles.V1B;
+using CYDAVIK.Core.V1.Bundles;
 using System;
 using System.Collections.Generic;
 using System.IO;

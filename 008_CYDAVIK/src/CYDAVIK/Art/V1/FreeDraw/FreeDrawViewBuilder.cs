@@ -68,7 +68,7 @@ namespace CYDAVIK.Art.V1.FreeDraw
             Facade.instance.Run(dialogClosed);
         }
         
-        private System.Collections.IEnumerator ShowGameOverMessage(GameOverModal gmModal)
+        private System.Collections.IEnumerator ShowGameOverMessage(CYDAVIK.Puzzles.V1.UI.GameOverModal gmModal)
         {
             yield return new WaitForSeconds(.3f);
             UILayer.Find().modalCanvas.SetActive(true);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.Core.Bundles.V1B;
+using CYDAVIK.Core.V1.Bundles;
 using UnityEngine;
 
 namespace CYDAVIK.Art.V1.PaintByMVC

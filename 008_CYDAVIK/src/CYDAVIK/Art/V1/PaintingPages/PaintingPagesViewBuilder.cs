@@ -187,7 +187,7 @@ namespace CYDAVIK.Art.V1.PaintingPages
             m_parentToScale.localPosition = position;
         }
 
-        private System.Collections.IEnumerator ShowGameOverMessage(Art.V1.Dots.GameOverModal gmModal)
+        private System.Collections.IEnumerator ShowGameOverMessage(Puzzles.V1.UI.GameOverModal gmModal)
         {
             yield return new WaitForSeconds(0.3f);
             UILayer.Find().modalCanvas.SetActive(true);

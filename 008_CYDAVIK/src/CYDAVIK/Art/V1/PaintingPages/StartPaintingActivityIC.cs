@@ -1,5 +1,5 @@
 using CYDAVIK.DalneTia.Activities.V1;
-using CYDAVIK.Core.Bundles.V1B;
+using CYDAVIK.Core.V1.Bundles;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using System.Collections.Generic;

@@ -12,6 +12,15 @@ namespace CYDAVIK.Art.V1.UI
     {
         public static readonly string PREFAB_NAME = "FirstTimeModal";
 
+        public static FirstTimeModal Create(UILayer uiLayer)
+        {
+            var modal = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>(PREFAB_NAME));
+            modal.transform.SetParent(uiLayer.modalCanvas.transform, false);
+            var component = modal.GetComponent<FirstTimeModal>();
+            component.Hide();
+            return component;
+        }
+
         public static bool NeedsToShow()
         {
             // Always returns true.

@@ -81,6 +81,10 @@ namespace CYDAVIK.Art.V1.UI
             return levelSelectorView;
         }
 
+        public enum PuzzleType { JIGSAW, CUTOUT }
+
+        public void SetPuzzleType(PuzzleType puzzleType, int levelIndex) { SelectButton(levelIndex); }
+
         public void SetLevels(int levels)
         {
             m_levels = levels;

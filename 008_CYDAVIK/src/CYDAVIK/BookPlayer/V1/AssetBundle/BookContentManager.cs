@@ -135,7 +135,7 @@ namespace CYDAVIK.BookPlayer.V1.AssetBundle
                     LoadingSpinner.Hide();
                 });
 
-                Bundles.V2.BundleLoadTool.Instance.LoadAllBundles(mani, okCallback, errorCallback, null, forceDataReload: false);
+                Bundles.V2.BundleLoadTool.Instance.LoadAllBundles(mani, okCallback, errorCallback, null, false);
             });
 
             // Shown after the request is issued; each load callback must hide it.
@@ -192,7 +192,7 @@ namespace CYDAVIK.BookPlayer.V1.AssetBundle
                     LoadingSpinner.Hide();
                 });
 
-                Bundles.V2.BundleLoadTool.Instance.LoadAllBundles(mani, okCallback, errorCallback, null, forceDataReload: false);
+                Bundles.V2.BundleLoadTool.Instance.LoadAllBundles(mani, okCallback, errorCallback, null, false);
             });
 
             LoadingSpinner.Show();

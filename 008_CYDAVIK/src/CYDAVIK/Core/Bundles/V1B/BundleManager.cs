@@ -75,7 +75,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 
 				WWW www = null;
 				
-				if (data.m_packageType == BundlePackageType.TEMPORARY)
+				if (data.m_packageType == CYDAVIK.Core.V1.Bundles.PackageType.TEMPORARY)
 				{
 					// load isn't server caching, so ignore version and crc
 					www = new WWW(data.m_url);
@@ -109,7 +109,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 
 			if (m_pendingObjects.ContainsKey(data.m_url))
 			{
-				switch (data.m_bundleType)
+				switch ((BundledContentType)data.m_bundleType)
 				{
 					case BundledContentType.AUDIO:
 						yield return StartCoroutine(ExtractMainAsset(bundle, data));

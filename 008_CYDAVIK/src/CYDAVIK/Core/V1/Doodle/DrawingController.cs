@@ -179,6 +179,58 @@ namespace CYDAVIK.Core.V1.Doodle
 		}
 
 		/// <summary>
+		/// A stroke given in texture pixels (the shape frame draws this way).
+		/// </summary>
+		public void StartDrawInTextureCoord(Vector2 pixel)
+		{
+			if (activeTool == null || m_document == null)
+			{
+				return;
+			}
+			PrepareTool();
+			m_pointerDown = true;
+			activeTool.OnDrawingBegin(pixel);
+			m_drawingTexture.Apply();
+		}
+
+		public void DragDrawInTextureCoord(Vector2 pixel)
+		{
+			if (!m_pointerDown || activeTool == null)
+			{
+				return;
+			}
+			activeTool.OnDraw(pixel);
+			m_drawingTexture.Apply();
+		}
+
+		public void EndDrawInTextureCoord(Vector2 pixel)
+		{
+			if (!m_pointerDown || activeTool == null)
+			{
+				return;
+			}
+			m_pointerDown = false;
+			CommitStroke(activeTool.OnDrawingEnd(pixel));
+		}
+
+		private void PrepareTool()
+		{
+			var layer = m_document.GetActiveLayer();
+			var mask = currentMaskLayer != null && drawingMode != DrawingMode.NORMAL ? currentMaskLayer.texture : null;
+			activeTool.Prepare(m_drawingTexture, layer != null ? layer.texture : null, layer != null ? layer.id : -1, primaryColor, mask);
+		}
+
+		private void CommitStroke(Texture2D texture)
+		{
+			if (texture != null)
+			{
+				var rect = new Rect(0, 0, texture.width, texture.height);
+				Facade.instance.Run(new UpdateLayerTextureIC(texture, activeTool.origLayerId, rect, rect));
+			}
+			ClearDrawingSurface();
+		}
+
+		/// <summary>
 		/// Gives the tool the scratch texture, the active layer, the colour and the mask, then
 		/// begins the stroke.
 		/// </summary>
@@ -188,9 +240,7 @@ namespace CYDAVIK.Core.V1.Doodle
 			{
 				return;
 			}
-			var layer = m_document.GetActiveLayer();
-			var mask = currentMaskLayer != null && drawingMode != DrawingMode.NORMAL ? currentMaskLayer.texture : null;
-			activeTool.Prepare(m_drawingTexture, layer != null ? layer.texture : null, layer != null ? layer.id : -1, primaryColor, mask);
+			PrepareTool();
 			m_pointerDown = true;
 			activeTool.OnDrawingBegin(ConvertScreenToTextureCoord(data.position));
 			m_drawingTexture.Apply();
@@ -213,13 +263,7 @@ namespace CYDAVIK.Core.V1.Doodle
 				return;
 			}
 			m_pointerDown = false;
-			var texture = activeTool.OnDrawingEnd(ConvertScreenToTextureCoord(data.position));
-			if (texture != null)
-			{
-				var rect = new Rect(0, 0, texture.width, texture.height);
-				Facade.instance.Run(new UpdateLayerTextureIC(texture, activeTool.origLayerId, rect, rect));
-			}
-			ClearDrawingSurface();
+			CommitStroke(activeTool.OnDrawingEnd(ConvertScreenToTextureCoord(data.position)));
 		}
 
 		public virtual float HandleOC(StartActivityOC command)

@@ -131,6 +131,14 @@ namespace CYDAVIK.Core.V1.Doodle
 		}
 
 		/// <summary>
+		/// Blends the texture (of the layer's size) over this layer's texture.
+		/// </summary>
+		public void MergeUp(Texture2D textureAbove, BlendMode blendMode)
+		{
+			MergeTwoTextureByShader(textureAbove, texture, blendMode, texture);
+		}
+
+		/// <summary>
 		/// Blends source over destination pixel by pixel and writes the result into output (all of
 		/// the same size; output may be the destination itself).
 		/// </summary>

@@ -64,6 +64,11 @@ namespace CYDAVIK.Core.V1.Doodle
 			}
 		}
 
+		public void SetTexture(Texture2D newTexture)
+		{
+			texture = newTexture;
+		}
+
 		public Color GetColor()
 		{
 			return m_color;

@@ -18,7 +18,17 @@ namespace CYDAVIK.Core.V1.Doodle
 			this.isVisibleDotHelper = isVisibleDotHelper;
 		}
 
+		public LevelInfo(int id, bool isClickNeeded, bool isVisibleDotHelper, int toolId) : this(id, isClickNeeded, isVisibleDotHelper)
+		{
+			this.toolId = toolId;
+		}
+
 		public bool isClickNeeded { get; set; }
+
+		/// <summary>
+		/// The drawing tool the level uses.
+		/// </summary>
+		public int toolId { get; set; }
 
 		public bool isVisibleDotHelper { get; set; }
 	}

@@ -9,6 +9,11 @@ namespace CYDAVIK.Core.V1.Doodle
 	{
 		public int selectedToolContainerId { get; set; }
 
+		public ToolContainer GetCurrentTools()
+		{
+			return GetSelectedToolContainer();
+		}
+
 		public ToolContainer GetSelectedToolContainer()
 		{
 			return GetById(selectedToolContainerId);

@@ -83,7 +83,7 @@ namespace CYDAVIK.Core.V1.Settings
                     Screen.autorotateToPortraitUpsideDown = false;
                     // Keeps a device already held landscape-right on that side instead of turning
                     // it 180 degrees.
-                    if (Input.deviceOrientation == DeviceOrientation.LandscapeRight)
+                    if (UnityEngine.Input.deviceOrientation == DeviceOrientation.LandscapeRight)
                     {
                         Screen.orientation = ScreenOrientation.LandscapeRight;
                     }

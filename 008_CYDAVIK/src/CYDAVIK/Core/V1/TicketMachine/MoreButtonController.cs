@@ -192,7 +192,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
                         break;
 
                     case "Basics":
-                        LandingPageIC command = new LandingPageIC(m_key_ALPHABET_ID_INT);
+                        LandingPageIC command = new LandingPageIC(m_key_ALPHABET_ID_INT, null);
                         Facade.instance.Run(command);
                         // Return skips every navigation request below.
                         return;
@@ -271,7 +271,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
                             break;
 
                         case "Basics":
-                            LandingPageIC command = new LandingPageIC(ALPHABET_ID);
+                            LandingPageIC command = new LandingPageIC(ALPHABET_ID, null);
                             Facade.instance.Run(command);
                             return;
 

@@ -23,8 +23,10 @@ namespace CYDAVIK.Core.V1.UI
 			OUT_TO_BOTTOM
 		}
 
-		private const string CLOSE_BUTTON_NAME = "CloseButton";
 		private const float SLIDE_DURATION = 0.5f;
+
+		[SerializeField]
+		protected Button m_closeButton;
 
 		protected Direction m_inDirection = Direction.IN_FROM_RIGHT;
 		protected Direction m_outDirection = Direction.OUT_TO_RIGHT;
@@ -38,16 +40,13 @@ namespace CYDAVIK.Core.V1.UI
 
 		public bool isShown { get { return m_isShown; } }
 
+		public Button CloseButton { get { return m_closeButton; } }
+
 		protected virtual void Awake()
 		{
-			if (m_isCloseButtonRequired)
+			if (m_isCloseButtonRequired && m_closeButton != null)
 			{
-				Transform closeButton = transform.Find(CLOSE_BUTTON_NAME);
-				Button button = closeButton != null ? closeButton.GetComponent<Button>() : null;
-				if (button != null)
-				{
-					button.onClick.AddListener(Hide);
-				}
+				m_closeButton.onClick.AddListener(Hide);
 			}
 		}
 

@@ -195,7 +195,7 @@ namespace CYDAVIK.Core.V1.UI
         void Start()
         {
             //don't want multitouch
-            Input.multiTouchEnabled = false;
+            UnityEngine.Input.multiTouchEnabled = false;
         }
 
         public void Initialize(GameObject target)

@@ -307,7 +307,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
         {
             if (m_loadedAssetBundles != null && m_loadedAssetBundles.ContainsKey(bundleId))
             {
-                AssetBundleRequest request = m_loadedAssetBundles[bundleId].LoadAssetAsync(assetName);
+                var request = m_loadedAssetBundles[bundleId].LoadAssetAsync(assetName);
                 yield return request;
             }
         }

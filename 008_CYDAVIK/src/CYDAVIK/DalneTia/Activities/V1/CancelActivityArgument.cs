@@ -27,7 +27,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
             if(baseEventLogPayload == null) {
                 return CYDAVIK.Analytics.V1.AnalyticsTranslator.instance.AddActivitiesAnalytics((int)CancelActivityArgumentIndex.ANALYTICS,
                     new List<object>(args),
-                    gameResultIdOverride: gameResultId);
+                    playid: gameResultId);
             }
             // With a payload the result is a two-element JSON array: the id as a string, then the
             // payload.

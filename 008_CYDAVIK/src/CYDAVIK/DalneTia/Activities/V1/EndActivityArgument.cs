@@ -33,7 +33,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
                 // args is already a string.
                 return CYDAVIK.Analytics.V1.AnalyticsTranslator.instance.AddActivitiesAnalytics((int)EndActivityArgumentIndex.ANALYTICS,
                     new List<object>(args),
-                    gameResultIdOverride: gameResultId);
+                    playid: gameResultId);
             }
             args[(int)EndActivityArgumentIndex.ANALYTICS] = baseEventLogPayload;
             return JsonConvert.SerializeObject(args);

@@ -50,9 +50,9 @@ namespace CYDAVIK.DalneTia.Activities.V1
                 return CYDAVIK.Analytics.V1.AnalyticsTranslator.instance.AddActivitiesAnalytics((int)StartActivityArgumentIndex.ANALYTICS,
                 new List<object>(args),
                     cid.ToString(),
-                    customNode1: pathId.ToString(),
-                    customNode2: lessonId.ToString(),
-                    optional: optInfo);
+                    pathid: pathId.ToString(),
+                    lessonId: lessonId.ToString(),
+                    parameters: optInfo);
             }
             // With a caller payload the slot is filled directly and the whole array is serialized
             // as one JSON array.

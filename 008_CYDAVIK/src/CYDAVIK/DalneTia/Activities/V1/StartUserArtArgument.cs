@@ -52,9 +52,9 @@ namespace CYDAVIK.DalneTia.Activities.V1
                 return CYDAVIK.Analytics.V1.AnalyticsTranslator.instance.AddActivitiesAnalytics((int)StartUserArtArgumentIndex.ANALYTICS,
                 new List<object>(args),
                 CID_MAKE_PUZZLE.ToString(),
-                    customNode1: pathId.ToString(),
-                    customNode2: lessonId.ToString(),
-                    optional: optInfo);
+                    pathid: pathId.ToString(),
+                    lessonId: lessonId.ToString(),
+                    parameters: optInfo);
             }
 
             args[(int)StartUserArtArgumentIndex.ANALYTICS] = baseEventLogPayload;

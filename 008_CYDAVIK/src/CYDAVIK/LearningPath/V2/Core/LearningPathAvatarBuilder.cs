@@ -53,7 +53,7 @@ namespace CYDAVIK.LearningPath.V2.Core
             // path branch.
             if(_resourceManager.GetType() == typeof(LearningPathResourceManager))
             {
-                var suffix = UserDataManager.instance.GetUserGender() == UserDataPayload.Gender.FEMALE ? "Girl" : "Boy";
+                var suffix = UserDataManager.instance.GetUserGender() == CYDAVIK.DalneTia.Models.UserDataPayload.Gender.FEMALE ? "Girl" : "Boy";
                 path = $"Avatar{suffix}";
                 prefab = _resourceManager.LoadEnvironmentAsset<GameObject>(path);
             }

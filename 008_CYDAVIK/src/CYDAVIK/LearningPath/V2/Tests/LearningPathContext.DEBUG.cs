@@ -4,16 +4,8 @@ using CYDAVIK.LearningPath.V2.Data;
 using CYDAVIK.LearningPath.V2.Tests;
 using CYDAVIK.LearningPath.V2.Utils;
 using DG.Tweening;
-using UIIntegratedComponents.Planar.Core.V1.Adapters;
-using UIIntegratedComponents.Planar.Core.V1.DataLayer.V1.Core;
-using UIIntegratedComponents.Planar.DataLayer.Adapters;
-using UIIntegratedComponents.Planar.Global.Components;
-using UIIntegratedComponents.Planar.Global.Core.V1;
-using UIIntegratedComponents.Planar.Global.Core.V1.Adapters;
 using UnityEngine;
 using UnityEngine.UI;
-using ZcoApp.Adapters;
-using UIIntegratedComponents.Planar.Global.Core;
 
 namespace CYDAVIK.LearningPath.V2.Tests
 {

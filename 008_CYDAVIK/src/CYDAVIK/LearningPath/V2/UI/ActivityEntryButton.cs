@@ -37,7 +37,7 @@ namespace CYDAVIK.LearningPath.V2.UI
 			if(!string.IsNullOrEmpty(m_randomURL)) {
 				var url = m_randomURL;
 
-				Core.Synapse.V1.Transmitter.instance.Send(new NavigationEventRequestedSC(url));
+				CYDAVIK.Core.Synapse.V1.Transmitter.instance.Send(new NavigationEventRequestedSC(url));
 			}
 		}
     }

@@ -41,7 +41,7 @@ namespace CYDAVIK.LearningPath.V2.Utils
 
 			Debug.Log(LogColorExtensions.LC1(string.Format("APIProxy.BuildPathPayload - Send Request frame: {0}", Time.frameCount)));
 
-			_wsProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<LearningPathBuildPathPayload>>("biome_build_path", args, onComplete, onFailure, onTimeout, version : 2);
+			_wsProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<LearningPathBuildPathPayload>>("biome_build_path", args, onComplete, onFailure, onTimeout, attempts : 2);
 			
         }
                 		
@@ -56,7 +56,7 @@ namespace CYDAVIK.LearningPath.V2.Utils
 				{ ARGUMENTS, JsonConvert.SerializeObject(new string[] { groupId.ToString() } ) }
 			};
 
-			_wsProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<GetActivityGroupPayload>>("activitygroup_getactivityinfo", args, onComplete, onFailure, onTimeout, version : 2);
+			_wsProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<GetActivityGroupPayload>>("activitygroup_getactivityinfo", args, onComplete, onFailure, onTimeout, attempts : 2);
 		}
 
 		/// <summary>
@@ -72,7 +72,7 @@ namespace CYDAVIK.LearningPath.V2.Utils
 			Dictionary<string, string> args = new Dictionary<string, string> {
 				{ ARGUMENTS, JsonConvert.SerializeObject(new string[] { factId, pathLevel }) }
 			};
-			_wsProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<CYDAVIK.WebServices.V1.Payload>>("complete_biome_fact", args, OnWebRequestComplete, OnWebServiceRequestFailure, OnWebServiceTimeout, version : 2);
+			_wsProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<CYDAVIK.WebServices.V1.Payload>>("complete_biome_fact", args, OnWebRequestComplete, OnWebServiceRequestFailure, OnWebServiceTimeout, attempts : 2);
 		}
 
 		public void CompleteBiomeLesson(ILessonInfo lessonInfo, ILessonPrizeInfo prizeInfo, Action<CYDAVIKWebServicesResponse<CompleteBiomeLessonPayload>> onComplete, Action onFailure, Action onTimeout)
@@ -87,7 +87,7 @@ namespace CYDAVIK.LearningPath.V2.Utils
                 { ARGUMENTS, args}
             };
 
-			_wsProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<CompleteBiomeLessonPayload>>("complete_biome_lesson", parms, onComplete, onFailure, onTimeout, version : 2);
+			_wsProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<CompleteBiomeLessonPayload>>("complete_biome_lesson", parms, onComplete, onFailure, onTimeout, attempts : 2);
 		}
 
         private void OnWebRequestComplete(CYDAVIKWebServicesResponse<CYDAVIK.WebServices.V1.Payload> payload)

@@ -303,7 +303,7 @@ namespace CYDAVIK.PA.V4.Center
 
                     if (goodChildren <= 0)
                     {
-                        Destroy(le.SkillGroupsParent.parent.gameObject);
+                        GameObject.Destroy(le.SkillGroupsParent.parent.gameObject);
                     }
                     else
                     {
@@ -314,13 +314,13 @@ namespace CYDAVIK.PA.V4.Center
                     // skill groups are empty.
                     if (destroyMe)
                     {
-                        Destroy(le.gameObject);
+                        GameObject.Destroy(le.gameObject);
                     }
                 }
 
                 for(int i = 0; i < emptyObjects.Count; i++)
                 {
-                    Destroy(emptyObjects[i]);
+                    GameObject.Destroy(emptyObjects[i]);
                 }
 
                 emptyObjects.Clear();
@@ -473,7 +473,7 @@ namespace CYDAVIK.PA.V4.Center
                 return;
             }
 
-            GameObject g = Instantiate(_prefabGradeLevel);
+            GameObject g = GameObject.Instantiate(_prefabGradeLevel);
 
             g.transform.SetParent(View.Container.transform, false);
             AssessmentListElementGradeLevel gs = g.GetComponent<AssessmentListElementGradeLevel>();
@@ -495,7 +495,7 @@ namespace CYDAVIK.PA.V4.Center
             // would throw in ValidateSkill before this point.
             Transform parent = _groups[data.ParentId.Value].SkillGroupsParent;
 
-            GameObject o = Instantiate(_prefabSkillGroup);
+            GameObject o = GameObject.Instantiate(_prefabSkillGroup);
             o.transform.SetParent(parent, false);
             AssessmentListElementSkillGroup s = o.GetComponent<AssessmentListElementSkillGroup>();
 
@@ -537,11 +537,11 @@ namespace CYDAVIK.PA.V4.Center
                     // group.
                     if(skillParent.childCount > 0)
                     {
-                        GameObject spacer = Instantiate(_prefabListSpacer);
+                        GameObject spacer = GameObject.Instantiate(_prefabListSpacer);
                         spacer.transform.SetParent(skillParent, false);
                     }
 
-                    GameObject pp = Instantiate(_prefabAssessmentPlaceholder);
+                    GameObject pp = GameObject.Instantiate(_prefabAssessmentPlaceholder);
                     t = pp.transform;
                     pp.transform.SetParent(skillParent, false);
                 }
@@ -549,7 +549,7 @@ namespace CYDAVIK.PA.V4.Center
                 _assessments.Add(data.Id, t);
             }
 
-            p = Instantiate(AssessmentPrefab(data));
+            p = GameObject.Instantiate(AssessmentPrefab(data));
             p.transform.SetParent(t, false);
             
             AssessmentListElement ale = p.GetComponent<AssessmentListElement>();

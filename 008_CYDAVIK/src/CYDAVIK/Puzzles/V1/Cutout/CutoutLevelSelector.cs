@@ -1,4 +1,5 @@
 using UnityEngine;
+using CYDAVIK.Art.V1.UI;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Puzzles.V1.UI;
 

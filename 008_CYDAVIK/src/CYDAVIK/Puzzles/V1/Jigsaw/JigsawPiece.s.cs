@@ -63,7 +63,7 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
             var uiLayer = UILayer.Find();
             if (uiLayer != null
                 && !m_isPlaced 
-                && board.activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotation == true)
+                && board.activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotation == true)
             {
                 PlacePieceOnTop();
                 uiLayer.rotationGizmo.transform.SetParent(uiLayer.transform, true);
@@ -182,7 +182,7 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
             var pieceFocus = SetupPiecePreview();
 
             var angle = 0f;
-            if (board.activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotation == true)
+            if (board.activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotation == true)
             {
                 // Picks one of the four right angles with two coin flips, so each of 0, 90, 180
                 // and 270 comes up with chance one in four.
@@ -242,14 +242,14 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
             m_gameDragItem.DropFail += OnDropGameItemFail;
             m_gameDragItem.StartDrag += OnStartDrag;
 
-            if (board.activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotation == true)
+            if (board.activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotation == true)
             {
                 m_gameDragItem.SetAngle(angle);
                 m_previewDragItem.SetAngle(angle);
             }
 
-            m_clickToSnap = board.activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_clickToSnap;
-            m_amountToSnap = (m_ownerBoard as JigsawBoard).activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_amountToSnap;
+            m_clickToSnap = board.activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_clickToSnap;
+            m_amountToSnap = (m_ownerBoard as JigsawBoard).activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_amountToSnap;
 
             // The board piece stays hidden until the preview is dropped or clicked; the tray
             // preview stands in for it until then.
@@ -377,12 +377,12 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
             // The snap radius shrinks as m_amountToSnap grows: with a piece width of 200 and
             // m_amountToSnap of 0.75 a drop within 50 units of the board slot snaps, and at 1 only
             // an exact drop snaps.
-            var threshold = m_pieceWidth - (board.activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_amountToSnap * m_pieceWidth);
+            var threshold = m_pieceWidth - (board.activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_amountToSnap * m_pieceWidth);
             var angle = gameObject.transform.localRotation.eulerAngles.z;
 
             PlacePieceOnTop();
 
-            bool useRotation = board.activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotation;
+            bool useRotation = board.activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotation;
 
             if (m_clickToSnap || distance <= threshold)
             {
@@ -847,7 +847,7 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
             // Distance and angle are read before rounding, so the upright check uses the angle the
             // player left.
             var distance = Vector2.Distance(transform.position, worldPosition);
-            var threshold = m_pieceWidth - (board.activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_amountToSnap * m_pieceWidth);
+            var threshold = m_pieceWidth - (board.activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_amountToSnap * m_pieceWidth);
             var angle = transform.localRotation.eulerAngles.z;
 
             float newRotationZ = GetNewRotationZ(angle);
@@ -857,7 +857,7 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
             gizmoTransform.localRotation = Quaternion.Euler(0.0f, 0.0f, newRotationZGizmo);
 
-            float threshold2 = board.activity.GetLevel<ABCMouse.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotationAngle;
+            float threshold2 = board.activity.GetLevel<CYDAVIK.DalneTia.Activities.V1.JigsawLevel>(m_ownerBoard.levelIndex).m_rotationAngle;
             if (distance <= threshold)
             {
                 // The piece counts as upright when its angle before rounding lies within

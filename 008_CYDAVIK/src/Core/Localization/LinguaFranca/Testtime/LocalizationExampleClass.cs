@@ -84,11 +84,11 @@ namespace Core.Localization.LinguaFranca.Testtime
         [Translation("publicProperty")]
         public string publicProperty { get; set; }
 
-        [field: SerializeField]
+        [SerializeField]
         [Translation("protectedProperty")]
         public string protectedProp { get; set; }
 
-        [field: SerializeField]
+        [SerializeField]
         [Translation("privateProperty")]
         string privateProp { get; set; }
 
@@ -100,7 +100,7 @@ namespace Core.Localization.LinguaFranca.Testtime
         [Translation("test_key_for_private_static_property_3")]
         static string localizedProperty3 { get; set; }
 
-        [field: SerializeField]
+        [SerializeField]
         public static string notLocalizedProperty4 { get; set; }
 
         [Translation("test_key_for_public_static_property_4")]

@@ -24,11 +24,11 @@ namespace Core.Localization.LinguaFranca.Testtime
         [Translation("publicPropertyDerived")]
         public string publicPropertyDerived { get; set; }
 
-        [field: SerializeField]
+        [SerializeField]
         [Translation("protectedPropertyDerived")]
         public string protectedPropertyDerived { get; set; }
 
-        [field: SerializeField]
+        [SerializeField]
         [Translation("privatePropertyDerived")]
         string privatePropertyDerived { get; set; }
 

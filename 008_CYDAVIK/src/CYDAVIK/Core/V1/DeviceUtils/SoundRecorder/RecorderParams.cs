@@ -43,7 +43,7 @@ namespace CYDAVIK.Core.V1.DeviceUtils.SoundRecorder
         {
 			get
 			{
-				string[] m_devices = Microphone.devices;
+				string[] m_devices = UnityEngine.Microphone.devices;
 				List<String> m_micros = new List<String>();
 				for(int idx = 0; idx < m_devices.Length; idx++)
 				{
