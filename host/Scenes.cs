@@ -1,13 +1,16 @@
 // The scene list: each scene the code loads by name, with the root objects and components the engine would create for it
 // from the scene file. Components are named by class, so a scene holds whatever of them is in the build.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using Server;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -17,28 +20,46 @@ namespace Host
 
         static readonly Assembly App = Assembly.Load("CYDAVIK");
 
-        /// <summary>Scene name → root objects, each "ObjectName: Component, Component…".</summary>
+        /// <summary>
+        /// Scene name → root objects, each "ObjectName: Component, Component…" in the order the engine adds them (a component
+        /// that looks up another in its Awake comes after it). "RectTransform" first makes the root a UI object.
+        /// </summary>
         public static readonly (string scene, string[] roots)[] List =
         {
             (First, new[]
             {
-                "RequiredComponents: RequiredComponents, CYDAVIKCoreContext, ActionStack, ELASceneLoader, SceneMapper, ELASceneChecker, " +
-                "ELAWindowsManager, UserDataManager, OrientationManager, LoadingIndicatorHandler, ELAUnityWebviewController, " +
+                // RequiredComponents keeps its object across scenes (DontDestroyOnLoad), so the services the chain reaches by
+                // their static instance live on it. ActionStack before ELASceneLoader (its Awake takes it from the same object);
+                // ELAAppCallParser before ELAUnityWebviewController (RequireComponent of the abstract AppCallParser).
+                "RequiredComponents: RequiredComponents, CYDAVIKCoreContext, FacebookManager, ActionStack, ELASceneLoader, SceneMapper, ELASceneChecker, " +
+                "ELAWindowsManager, UserDataManager, OrientationManager, LoadingIndicatorHandler, ELAAppCallParser, ELAUnityWebviewController, " +
                 "UnityWebviewSessionHandler, ELADeepLinkReceiver, ELAMWSDataCache, ELAWebServicesWrapper, MarketingServicesWrapper, " +
                 "WebServicesController, ELAAppSessionManager, MobilePluginControl, ComponentUpdater, KillSwitch, BundleStorage, " +
                 "ConnectivityManager, RotationHandler, AnalyticsReceiver, ELAAnalyticsTranslator, AnalyticsReporter, MemoryManager, " +
-                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, ShellLoader, TimeLimitWarningLoader, " +
-                "LoginPopupSystem",
+                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem",
+                // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
+                "ShellLoader: ShellLoader",
+                "TimeLimitWarningLoader: TimeLimitWarningLoader",
+                "UnityAudioPlayerController: UnityAudioPlayerController",
             }),
-            ("InitBeforeLoginSplashPage", new[] { "SplashPage: SplashPageController" }),
+            // The splash sizes its video player from the CanvasScaler of the player's parent (this object).
+            ("InitBeforeLoginSplashPage", new[] { "SplashPage: RectTransform, CanvasScaler, SplashPageController" }),
             ("LoginPage", new[] { "LoginPage: LoginPageLoader" }),
             ("InitAfterLogin", new[] { "InitAfterLogin: InitAfterLoginController" }),
             ("EmptySceneForLoading", new string[0]),
+            // The scene under every webview page (UnityWebviewController loads it before a page).
+            ("GenericEmptyWebview", new string[0]),
             ("StudentHomepageMain", new[] { "StudentHomepage: StudentHomeLandingPageLoader" }),
         };
 
+        /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
+        public static readonly string[] LoginPrefabs = { "Pages/LoginUI_Phone", "Pages/LoginUI_Tablet" };
+
         /// <summary>The server stand-in the program talks to, once started.</summary>
         public static ServerStandIn Server { get; private set; }
+
+        static Type Find(string name) =>
+            App.GetTypes().Where(t => t.Name == name && typeof(Component).IsAssignableFrom(t)).OrderBy(t => t.IsAbstract).FirstOrDefault();
 
         /// <summary>Registers every scene with the engine stand-in.</summary>
         public static void Register()
@@ -46,20 +67,90 @@ namespace Host
             foreach (var (scene, roots) in List)
                 SceneManager.RegisterScene(scene, () =>
                 {
+                    // Every scene has its camera (Camera.main), as a new Unity scene does.
+                    new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
                     foreach (string root in roots)
                     {
                         string[] parts = root.Split(':');
-                        var go = new GameObject(parts[0].Trim());
-                        foreach (string name in parts[1].Split(',').Select(n => n.Trim()))
+                        List<string> names = parts[1].Split(',').Select(n => n.Trim()).ToList();
+                        var go = names.Remove("RectTransform") ? new GameObject(parts[0].Trim(), typeof(RectTransform)) : new GameObject(parts[0].Trim());
+                        foreach (string name in names)
                         {
-                            Type type = App.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
+                            Type type = Find(name);
                             if (type == null)
                                 Debug.LogWarning("[host] " + scene + ": " + name + " is not in the build");
                             else if (go.GetComponent(type) == null)
                                 go.AddComponent(type);
                         }
+                        Wire(go);
                     }
                 });
+            foreach (string prefab in LoginPrefabs)
+                Resources.RegisterPrefab(VariantPath(prefab), LoginUI);
+        }
+
+        /// <summary>
+        /// The references the scene file would hold to a component on the same object, where the field's type is abstract
+        /// (the engine stand-in leaves those empty), e.g. UnityWebviewController.m_appCallParser.
+        /// </summary>
+        static void Wire(GameObject go)
+        {
+            foreach (Component c in go.GetComponents<Component>())
+                for (Type t = c.GetType(); t != null && t.Assembly == App && t != typeof(MonoBehaviour); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.FieldType.IsAbstract && typeof(Component).IsAssignableFrom(f.FieldType)
+                            && f.GetValue(c) as Component == null && go.GetComponent(f.FieldType) != null)
+                            f.SetValue(c, go.GetComponent(f.FieldType));
+        }
+
+        /// <summary>
+        /// Where the asset storage looks for a bundle prefab in the build (Resources/!PrefabsForBundlesOnly/&lt;variant&gt;/&lt;bundle&gt;/&lt;asset&gt;),
+        /// for this machine's variant: any platform, language en, country US, sdpi, no event, no rotation.
+        /// </summary>
+        public static string VariantPath(string bundle) =>
+            "!PrefabsForBundlesOnly/AnyPlatform/en/US/sdpi/NoEvent/NoRotation/" + bundle + "/" + bundle.Substring(bundle.LastIndexOf('/') + 1);
+
+        static GameObject LoginUI()
+        {
+            var page = new GameObject("LoginUI", typeof(RectTransform));
+            Child(page, "InputFieldEmail").AddComponent<InputField>();
+            Child(page, "InputFieldPassword").AddComponent<InputField>();
+            Child(page, "LoginButton").AddComponent<Button>();
+            Child(page, "ErrorText").AddComponent<TextMeshProUGUI>();
+            return page;
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>The folders holding the parts: beside the program, else the source tree.</summary>
+        static List<string> PartRoots()
+        {
+            var dirs = new List<string> { AppContext.BaseDirectory };
+            for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+                if (File.Exists(Path.Combine(d.FullName, "CYDAVIK.csproj"))) { dirs.Add(d.FullName); break; }
+            return dirs;
+        }
+
+        /// <summary>The parts' StreamingAssets copied where the app reads them.</summary>
+        static void CopyStreamingAssets()
+        {
+            foreach (string dir in PartRoots())
+                foreach (string part in Directory.GetDirectories(dir, "0*_*"))
+                {
+                    string src = Path.Combine(part, "StreamingAssets");
+                    if (!Directory.Exists(src)) continue;
+                    foreach (string file in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
+                    {
+                        string dst = Path.Combine(Application.streamingAssetsPath, Path.GetRelativePath(src, file));
+                        Directory.CreateDirectory(Path.GetDirectoryName(dst));
+                        if (!File.Exists(dst)) File.Copy(file, dst);
+                    }
+                }
         }
 
         /// <summary>
@@ -71,11 +162,13 @@ namespace Host
             Server?.Dispose();
             Server = new ServerStandIn(Path.Combine(AppContext.BaseDirectory, "ServerData"));
             string settings = Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "Resources");
-            var config = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "008_CYDAVIK", "Resources", "AppDataConfig.json")));
+            string file = PartRoots().Select(d => Path.Combine(d, "008_CYDAVIK", "Resources", "AppDataConfig.json")).First(File.Exists);
+            var config = JObject.Parse(File.ReadAllText(file));
             config["uri"] = Server.Url;
             config["mobileConfigPath"] = Server.Url + new Uri((string)config["mobileConfigPath"]).PathAndQuery;
             Directory.CreateDirectory(settings);
             File.WriteAllText(Path.Combine(settings, "AppDataConfig.json"), config.ToString());
+            CopyStreamingAssets();
             Register();
             SceneManager.LoadScene(First);
             return Server;

@@ -15,7 +15,7 @@ public class BasicSubpageManagerSC : SynapseCommand, ISynapseReversalCommand
 	public BasicSubpageManagerSC() : this(null)
 	{ }
 
-	public BasicSubpageManagerSC(Action actionBack) : this(actionBack, BasicSubpageManagerMVC.BasicsSubpageTypes.UNKNOWN)
+	public BasicSubpageManagerSC(Action actionBack) : this(actionBack, BasicSubpageManagerMVC.BasicsSubpageTypes.NONE)
 	{
 	}
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.V1.Scenes;
 using System.Collections;
 using CYDAVIK.UI.V1;

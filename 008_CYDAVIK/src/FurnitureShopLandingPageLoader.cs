@@ -2,7 +2,6 @@ using UnityEngine;
 
 using CYDAVIK;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.V1.Utils;
 
 /// <summary>

@@ -233,13 +233,12 @@ public class OfflineExperienceWebServices : MonoBehaviour
     
     /// <summary>
     /// Shows the expired popup (repeated while offline) when the subscription ended more than
-    /// subscriptionBufferDays ago. User data without a subscription tells nothing, so it does not
-    /// count as expired.
+    /// subscriptionBufferDays ago.
     /// </summary>
     public bool CheckForExpiredSubscription(UserDataModel userData)
     {
       ClearSubscriptionCoroutine();
-      if (userData == null || userData.m_subscription == null || !HasOfflineSubscriptionExpired(userData))
+      if (!HasOfflineSubscriptionExpired(userData))
       {
         return false;
       }

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.Scenes;

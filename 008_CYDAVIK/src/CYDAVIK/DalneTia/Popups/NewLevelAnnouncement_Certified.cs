@@ -552,8 +552,7 @@ namespace CYDAVIK.DalneTia.Popups
                 jsonArguments, 
                 OnResponseCalled,
                 null, 
-                null,
-                ServicesWrapperBase.APIKeyChoice.PopupKey);
+                null);
         }
 
         void OnResponseCalled(CYDAVIKWebServicesResponse<object> obj)

@@ -263,7 +263,7 @@ namespace CYDAVIK.DalneTia.Popups
             Transmitter.instance.Send(message);
 
             // Every announcement open also fires this request, with no parameters and no callback.
-            WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<Payload>>("popup_respond_shopping_promo",null,null,null,null,WebServicesWrapper.RequestType.Normal);
+            WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<Payload>>("popup_respond_shopping_promo",null,onComplete: null);
         }
 
         public static void OpenFeedback(this WindowsManager wndManager)

@@ -5,7 +5,6 @@ using CYDAVIK.Core.Synapse.V1;
 using UnityEngine.SceneManagement;
 using UnityEngine.Profiling;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using Newtonsoft.Json;
 
 namespace CYDAVIK.Memory.V1

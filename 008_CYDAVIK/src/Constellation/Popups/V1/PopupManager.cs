@@ -7,7 +7,6 @@ namespace Constellation.Popups.V1
 	using CYDAVIK.DalneTia.Popups;
 	using CYDAVIK.Core.V1.Scenes;
 	using CYDAVIK.Assets.V2;
-	using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 	using CYDAVIK.UI.V1;
 
 	/// <summary>

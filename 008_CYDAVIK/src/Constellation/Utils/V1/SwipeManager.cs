@@ -61,7 +61,7 @@ namespace Constellation.Utils.V1
         /// <summary>
         /// The cardinal or diagonal direction closest to the given movement.
         /// </summary>
-        public static Swipe GetDirection(Vector2 delta)
+        private static Swipe GetDirection(Vector2 delta)
         {
             Vector2 normal = delta.normalized;
             Swipe[] swipes = { Swipe.Up, Swipe.Down, Swipe.Right, Swipe.Left, Swipe.UpRight, Swipe.UpLeft, Swipe.DownRight, Swipe.DownLeft };

@@ -175,7 +175,7 @@ namespace CYDAVIK.Art.V1.Dots
 
         void OnBundlesLoadComplete(ActivityBundleLoader.DownloadStatus downloadStatus)
         {
-            if (downloadStatus == ActivityBundleLoader.DownloadStatus.Failed)
+            if (downloadStatus == ActivityBundleLoader.DownloadStatus.FAILED)
             {
                 OnErrorOccured("BundleDownloadFailed");
                 return;

@@ -230,7 +230,7 @@ namespace CYDAVIK.Art.V1.Dots
             {
                 // All dots of one document share one shape, taken from m_dotShape, so it must be
                 // set before BuildDots runs.
-                GameObject prefab = (m_dotShape == DotToDotDocument.DotShapes.Dot) ? m_dotPrefab : m_starPrefab;
+                GameObject prefab = (m_dotShape == DotToDotDocument.DotShapes.DOT) ? m_dotPrefab : m_starPrefab;
                 GameObject dotInstance = Instantiate(prefab);
                 DotView dotView = dotInstance.AddComponent<DotView>();
                 m_dots.Add(dotView);

@@ -141,19 +141,19 @@ namespace CYDAVIK.Art.V1.Dots
             // upward they are turned off.
             if (m_levelDifficulty < 2)
             {
-                m_artToolBox.SetDrawingModeForDrawTool(isOpacityMode: true, isEraseEnabled: true, isBgModeEnabled: true);
-                m_artToolBox.SetDrawingModeForLineTool(isOpacityMode: false, isEraseEnabled: true, isBgModeEnabled: true);
+                m_artToolBox.SetDrawingModeForDrawTool(true, true, true);
+                m_artToolBox.SetDrawingModeForLineTool(false, true, true);
             }
             else
             {
-                m_artToolBox.SetDrawingModeForDrawTool(isOpacityMode: false, isEraseEnabled: true, isBgModeEnabled: false);
-                m_artToolBox.SetDrawingModeForLineTool(isOpacityMode: false, isEraseEnabled: true, isBgModeEnabled: false);
+                m_artToolBox.SetDrawingModeForDrawTool(false, true, false);
+                m_artToolBox.SetDrawingModeForLineTool(false, true, false);
             }
 
-            m_artToolBox.SetDrawingModeForTextTool(isOpacityMode: false, isEraseEnabled: false, isBgModeEnabled: false);
-            m_artToolBox.SetDrawingModeForShapeTool(isOpacityMode: false, isEraseEnabled: true, isBgModeEnabled: false);
+            m_artToolBox.SetDrawingModeForTextTool(false, false, false);
+            m_artToolBox.SetDrawingModeForShapeTool(false, true, false);
 
-            m_artToolBox.InitToolModes(hasDrawTool: true, hasTextTool: false, hasLineTool: true, hasShapeTool: true);
+            m_artToolBox.InitToolModes(true, false, true, true);
             m_artToolBox.doneButtonEnable = true;
             m_monoUIBridge.ChangeUItoPaintingPages(artToolboxHolder.GetComponent<RectTransform>(), OnArtToolboxCreated);
         }

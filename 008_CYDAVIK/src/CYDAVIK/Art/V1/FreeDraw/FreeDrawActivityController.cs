@@ -88,7 +88,7 @@ namespace CYDAVIK.Art.V1.FreeDraw
         /// </summary>
         private void OnBundlesLoadComplete(ActivityBundleLoader.DownloadStatus downloadStatus)
         {
-            if (downloadStatus == ActivityBundleLoader.DownloadStatus.BundleDownloadFailed)
+            if (downloadStatus == ActivityBundleLoader.DownloadStatus.FAILED)
             {
                 OnErrorOccured("BundleDownloadFailed");
                 return;
@@ -163,7 +163,7 @@ namespace CYDAVIK.Art.V1.FreeDraw
                 m_navigateParameters["imgurl"] = country;
             }
 
-            m_apiHandler.StartFreeDrawFromUserArt(m_navigateParameters, OnUserArtPayloadReceived);
+            m_apiHandler.StartFreeDrawFromUserArt<CYDAVIKWebServicesResponse<StartPaintingActivityPayload>>(m_navigateParameters, OnUserArtPayloadReceived);
         }
 
         /// <summary>

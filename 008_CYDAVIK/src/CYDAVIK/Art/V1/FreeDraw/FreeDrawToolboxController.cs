@@ -25,7 +25,7 @@ namespace CYDAVIK.Art.V1.FreeDraw
         {
             // All mode and visibility settings must be applied before Initialize runs.
             ArtToolBox artToolBox = ArtToolBox.Create(m_parentToolbox.transform);
-            artToolBox.InitToolModes(penVisible: true, lineVisible: false, shapeVisible: true, toolContainerVisible: true);
+            artToolBox.InitToolModes(true, false, true, true);
             artToolBox.SetDrawingModeForDrawTool(false, true, false);
             artToolBox.SetDrawingModeForTextTool(false, false, false);
             artToolBox.SetDrawingModeForLineTool(false, true, false);

@@ -132,7 +132,7 @@ namespace CYDAVIK.Art.V1.PaintByMVC
 
         void OnBundlesLoadComplete(ActivityBundleLoader.DownloadStatus downloadStatus)
         {
-            if (downloadStatus == ActivityBundleLoader.DownloadStatus.Failed)
+            if (downloadStatus == ActivityBundleLoader.DownloadStatus.FAILED)
             {
                 OnErrorOccured("Bundle download failed");
                 return;

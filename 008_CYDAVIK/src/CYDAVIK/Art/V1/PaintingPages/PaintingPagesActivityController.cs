@@ -105,7 +105,7 @@ namespace CYDAVIK.Art.V1.PaintingPages
 
         private void OnBundlesLoadComplete(ActivityBundleLoader.DownloadStatus downloadStatus)
         {
-            if (downloadStatus == ActivityBundleLoader.DownloadStatus.FAIL)
+            if (downloadStatus == ActivityBundleLoader.DownloadStatus.FAILED)
             {
                 OnErrorOccured("Bundle download failed");
                 return;

@@ -90,7 +90,7 @@ namespace CYDAVIK.BookPlayer.V1.Audio
 			{
 				m_originalAudio = info;
 				OnTrackLoaded (info);
-				m_originalAudioTotalTime = info.Length;
+				m_originalAudioTotalTime = info.IsReadyToPlay ? info.Length : 0f;
 				if (isPlaying && !m_useSlowerAudio)
 				{
 					Play ();
@@ -130,7 +130,7 @@ namespace CYDAVIK.BookPlayer.V1.Audio
 				{
 					m_slowerAudio = info;
 					OnTrackLoaded (info);
-					m_slowerAudioTotalTime = info.Length;
+					m_slowerAudioTotalTime = info.IsReadyToPlay ? info.Length : 0f;
 					switchTo (info);
 				});
 			}
@@ -299,10 +299,13 @@ namespace CYDAVIK.BookPlayer.V1.Audio
 			}
 		}
 
+		/// <summary>
+		/// A track whose preload failed has no id and stays not ready.
+		/// </summary>
 		private void OnTrackLoaded (AudioInfo p_info)
 		{
-			p_info.IsReadyToPlay = true;
-			Sound2D sound = UnityAudioPlayerController.instance.GetSound2D (p_info.Id);
+			p_info.IsReadyToPlay = !string.IsNullOrEmpty (p_info.Id);
+			Sound2D sound = p_info.IsReadyToPlay ? UnityAudioPlayerController.instance.GetSound2D (p_info.Id) : null;
 			if (sound != null)
 			{
 				sound.m_finishedPlayingCallback += OnFinishedAudio;

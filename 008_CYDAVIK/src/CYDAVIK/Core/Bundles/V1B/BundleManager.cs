@@ -166,7 +166,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 				yield break;
 			}
 			// load the main asset
-			AssetBundleRequest request = bundle.LoadAssetAsync(metadata.m_packageName, typeof(GameObject));
+			AssetBundle.AssetBundleRequest request = bundle.LoadAssetAsync(metadata.m_packageName, typeof(GameObject));
 			yield return request;
 
 			if (request != null && request.asset != null)

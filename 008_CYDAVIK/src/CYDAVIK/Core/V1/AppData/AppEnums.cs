@@ -32,6 +32,7 @@ namespace CYDAVIK.Core.V1.AppData
     AMAZON_TW,
     GOOGLE_TW,
     SAMSUNG_TW,
-    WINDOWS
+    WINDOWS,
+    ABC_SHOP
   }
 }

@@ -4,15 +4,23 @@ namespace CYDAVIK.Core.V1.Doodle
 {
 	/// <summary>
 	/// The layers of a drawing document by id; the views keep them in the order they are added.
+	/// Ids of added layers are reserved, so layers made later never reuse them.
 	/// </summary>
 	public class LayerContainer : SerializableContainer<Layer>
 	{
+		public new void Add(Layer layer)
+		{
+			Layer.ReserveId(layer.id);
+			base.Add(layer);
+		}
+
 		public override void Add(SerializableObject child)
 		{
 			var layer = child as Layer;
 			if (layer != null)
 			{
-				Layer.ReserveId(layer.id);
+				Add(layer);
+				return;
 			}
 			base.Add(child);
 		}
@@ -22,7 +30,7 @@ namespace CYDAVIK.Core.V1.Doodle
 		/// </summary>
 		public void InsertLayerAboveLayer(Layer layer, int layerId)
 		{
-			Add((SerializableObject)layer);
+			Add(layer);
 		}
 	}
 }

@@ -49,8 +49,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
 				parameters,
 				OnFavoriteAdded,
 				null,
-				null,
-				WebServicesWrapper.ApiRequestMode.SINGLE
+				null
 			);
 		}
 

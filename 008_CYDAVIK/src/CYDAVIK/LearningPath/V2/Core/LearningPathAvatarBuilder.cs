@@ -1,6 +1,7 @@
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.IOC.V1.Assets;
 using CYDAVIK.DalneTia.Models;
+using UserDataPayload = CYDAVIK.DalneTia.Models.UserDataPayload;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
 using CYDAVIK.LearningPath.V2.Utils;
@@ -53,7 +54,7 @@ namespace CYDAVIK.LearningPath.V2.Core
             // path branch.
             if(_resourceManager.GetType() == typeof(LearningPathResourceManager))
             {
-                var suffix = UserDataManager.instance.GetUserGender() == CYDAVIK.DalneTia.Models.UserDataPayload.Gender.FEMALE ? "Girl" : "Boy";
+                var suffix = UserDataManager.instance.GetUserGender() == UserDataPayload.Gender.FEMALE ? "Girl" : "Boy";
                 path = $"Avatar{suffix}";
                 prefab = _resourceManager.LoadEnvironmentAsset<GameObject>(path);
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 
 namespace CYDAVIK.DalneTia.Farm
