@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using CYDAVIK.Sprites;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Settings;

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using Debug = UnityEngine.Debug;
 using CYDAVIK.UI.V1;
 

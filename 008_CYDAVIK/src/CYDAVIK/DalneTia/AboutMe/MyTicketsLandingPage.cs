@@ -14,7 +14,6 @@ using CYDAVIK.WebServices.V1;
 using CYDAVIK.DalneTia.UsageStatistics;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.UI.V1;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.AboutMe
 {

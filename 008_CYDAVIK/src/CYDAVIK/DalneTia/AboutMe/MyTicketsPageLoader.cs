@@ -2,7 +2,6 @@ using UnityEngine;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.WebServices.V1;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.AboutMe
 {

@@ -19,7 +19,6 @@ using System.Linq;
 using System;
 using System.Text;
 using System.Runtime.CompilerServices;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.AnimalPages
 {

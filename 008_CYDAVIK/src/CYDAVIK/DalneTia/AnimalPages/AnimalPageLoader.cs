@@ -5,7 +5,6 @@ using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.WebServices.V1;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 
 namespace CYDAVIK.DalneTia.AnimalPages {

@@ -3,7 +3,6 @@ using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Pages.V1;
 using UnityEngine;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.ClassroomLinkedHomepage
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1.Scenes;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 
 namespace CYDAVIK.DalneTia.ClassroomLinkedHomepage {

@@ -3,7 +3,6 @@ namespace CYDAVIK.DalneTia.MyRoom
 	using CYDAVIK.Assets.V2;
 	using CYDAVIK.Core.V1.Settings;
 	using UnityEngine;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 	public class MyRoomLandingPageLoader : BasePageLoader
 	{

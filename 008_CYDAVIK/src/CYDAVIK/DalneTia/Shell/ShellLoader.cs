@@ -3,7 +3,6 @@ using CYDAVIK.Assets.V2;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.UI.V1;
 using UnityEngine;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 public class ShellLoader : BasePageLoader
 {

@@ -12,7 +12,6 @@ using CYDAVIK.DalneTia.Models.UserDataPayload;
 using DG.Tweening;
 using System;
 using TMPro;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.TeacherLanding
 {

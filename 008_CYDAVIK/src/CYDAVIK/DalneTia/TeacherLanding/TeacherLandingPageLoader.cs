@@ -4,7 +4,6 @@ using UnityEngine;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.UI.V1;
 using CYDAVIK.WebServices.V1;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.TeacherLanding
 {

@@ -2,7 +2,6 @@ using CYDAVIK.Assets.V2;
 using CYDAVIK.UI.V1;
 
 using UnityEngine;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.TimeLimitWarning
 {

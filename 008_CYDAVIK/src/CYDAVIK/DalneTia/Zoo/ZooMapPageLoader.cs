@@ -5,7 +5,6 @@ using CYDAVIK.Core.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.WebServices.V1;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 
 namespace CYDAVIK.DalneTia.Zoo
 {

@@ -8,7 +8,6 @@ using CYDAVIK.WebServices.V1;
 using UnityEngine.UI;
 using CYDAVIK.DalneTia.Client.Endpoints;
 using CYDAVIK.DalneTia.Models.Popup;
-using CYDAVIK.WebServices.V1.Popup;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.HolidayCard.V1.Payloads;
 using UnityEngine;
@@ -76,7 +75,7 @@ namespace CYDAVIK.HolidayCard.V1
             {
                 holidayCardData = response.m_payload;
                 Debug.LogError(holidayCardData.RespondKey);
-                Popup.Respond(holidayCardData.RespondKey, RespondKeyCallback, OnErrorCallback, false,
+                CYDAVIK.DalneTia.Client.Endpoints.Popup.Respond(holidayCardData.RespondKey, RespondKeyCallback, OnErrorCallback, false,
                  OnRespondKeyFailure,
                  OnRespondKeyTimeout);
             }

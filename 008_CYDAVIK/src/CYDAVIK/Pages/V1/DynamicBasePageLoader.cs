@@ -4,7 +4,6 @@ using UnityEngine;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.Frameworks.Serialization;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.DalneTia.AssetLoader;
 using Newtonsoft.Json;
 using System.Linq;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using CYDAVIK.UI.V1;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.Core.Synapse.V1;
 using DG.Tweening;

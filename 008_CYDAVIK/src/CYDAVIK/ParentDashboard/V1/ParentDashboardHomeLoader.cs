@@ -1,6 +1,5 @@
 using CYDAVIK.Assets.V2;
 using CYDAVIK.DalneTia.Client.Endpoints;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.DalneTia.Models.Homepage;
 using CYDAVIK.DalneTia.Models.Popup;
 using CYDAVIK.Analytics.V1;

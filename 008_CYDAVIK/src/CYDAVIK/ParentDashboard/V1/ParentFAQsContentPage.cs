@@ -7,7 +7,6 @@ using TMPro;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.DalneTia.Models.Parent;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Core.V1.Settings;

@@ -7,7 +7,6 @@ using CYDAVIK.Analytics.V1;
 using CYDAVIK.DalneTia.Models.Parent;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UI.V1;

@@ -1,5 +1,4 @@
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.UI.V1;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using System.Collections.Generic;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.Synapse.V1;

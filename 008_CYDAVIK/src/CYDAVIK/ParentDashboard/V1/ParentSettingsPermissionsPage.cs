@@ -4,7 +4,6 @@ using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.DalneTia.Models.Parent;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.V1.Scenes;

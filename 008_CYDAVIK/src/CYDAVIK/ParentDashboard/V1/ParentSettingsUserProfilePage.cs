@@ -6,7 +6,6 @@ using CYDAVIK.DalneTia.Shell;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Settings;
 using CYDAVIK.Core.V1.UI;

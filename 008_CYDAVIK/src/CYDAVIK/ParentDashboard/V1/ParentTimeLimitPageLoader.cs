@@ -1,6 +1,5 @@
 using System.Collections;
 using CYDAVIK.Assets.V2;
-using AssetBundleRequest = CYDAVIK.Assets.V2.AssetBundleRequest;
 using UnityEngine;
 
 namespace CYDAVIK.ParentDashboard.V1

@@ -293,7 +293,7 @@ namespace CYDAVIK.StudentHomepage.V1
             var contentUrl = WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.CdnContentRootUrl) + url;
             properties.m_url = contentUrl;
             properties.m_callback = OnTextureReceived;
-            properties.AddCallbackParams("textureCallback", callback);
+            properties.AddCallbackParams("textureCallback", new object[] { callback });
 
             WebServicesWrapper.instance.GetAsset(properties);
         }

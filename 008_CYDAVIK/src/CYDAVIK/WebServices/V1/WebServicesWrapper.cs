@@ -10,6 +10,9 @@ namespace CYDAVIK.WebServices.V1
     /// </summary>
     public class WebServicesWrapper: ServicesWrapperBase
 	{
+		/// <summary>Passed as the attempts argument; HIGH is the default of two attempts.</summary>
+		public enum RequestPriority { HIGH = 2 }
+
 	    private static WebServicesWrapper m_instance;
 
 		public WebServicesWrapper()

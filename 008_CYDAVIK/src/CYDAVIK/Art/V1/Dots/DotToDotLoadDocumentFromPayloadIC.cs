@@ -168,7 +168,7 @@ namespace CYDAVIK.Art.V1.Dots
 
         public void InitDotToDotDocument(DotToDotDocument doc, int width, int height)
         {
-            ClearChildren();
+            doc.layers.ClearChildren();
 
             InitTestDrawingDocument(doc, width, height);
 

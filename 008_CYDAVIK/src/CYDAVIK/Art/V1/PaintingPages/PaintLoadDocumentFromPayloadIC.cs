@@ -86,7 +86,7 @@ namespace CYDAVIK.Art.V1.PaintingPages
 
         public void InitDotToDotDocument(PaintingPagesDocument doc, int width, int height)
         {
-            ClearChildren();
+            doc.layers.ClearChildren();
 
             InitTestDrawingDocument(doc, width, height);
             doc.palette = CreateTestPallet();

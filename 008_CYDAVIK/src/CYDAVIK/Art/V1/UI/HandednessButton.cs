@@ -1,4 +1,5 @@
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using TMPro;
 using UnityEngine;

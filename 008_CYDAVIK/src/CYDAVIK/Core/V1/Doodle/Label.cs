@@ -21,7 +21,7 @@ namespace CYDAVIK.Core.V1.Doodle
 
 		public string text { get; set; }
 
-		public Vector2 position { get; set; }
+		public Vector3 position { get; set; }
 
 		public Color color { get; set; }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using CYDAVIK.WebServices.V1;
 using CYDAVIK.Core.Bundles.V1B;
+using CYDAVIK.Core.V1.Bundles;
 using UnityEngine;
 
 namespace CYDAVIK.Core.V1.TicketMachine

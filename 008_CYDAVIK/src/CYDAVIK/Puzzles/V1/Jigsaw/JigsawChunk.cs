@@ -1,6 +1,7 @@
 using System.Linq;
 using CYDAVIK.Core.V1.UI;
 using UnityEngine;
+using CYDAVIK.DalneTia.Activities.V1;
 using UnityEngine.EventSystems;
 
 namespace CYDAVIK.Puzzles.V1.Jigsaw
