@@ -200,7 +200,7 @@ public class ButtonWithParametersHandler : ButtonHandlerAdditionalContentParamet
     }
     /// <summary>
     /// The popup type name is resolved by prefixing POPUP_TYPE_NAMESPACE, so settings give only the
-    /// short class name. For example "Foo" resolves to CYDAVIK.ABCMouse.Popups.Foo.
+    /// short class name. For example "Foo" resolves to CYDAVIK.DalneTia.Popups.Foo.
     /// </summary>
     private void ShowPopup()
     {

@@ -39,9 +39,8 @@ namespace UnityEngine
 
         static object Make(Type ft, string fieldName, Component owner)
         {
-            if (ft.IsArray) return IsObjectType(ft.GetElementType()) ? Array.CreateInstance(ft.GetElementType(), 0) : null;
-            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-                return IsObjectType(ft.GetGenericArguments()[0]) ? Activator.CreateInstance(ft) : null;
+            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
             if (!IsObjectType(ft) || ft.IsAbstract || ft.IsInterface || ft.ContainsGenericParameters) return null;
             if (ft == typeof(Object) || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || ft == typeof(ScriptableObject)) return null;
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))

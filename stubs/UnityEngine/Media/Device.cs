@@ -55,7 +55,9 @@ namespace UnityEngine
         public static int width => s_Width;
         public static int height => s_Height;
         public static float dpi => 160f;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        static ScreenOrientation s_Orientation = ScreenOrientation.LandscapeLeft;
+        /// <summary>The screen's current side; AutoRotation lets the device turn within the autorotate flags (it keeps its side here).</summary>
+        public static ScreenOrientation orientation { get => s_Orientation; set { if (value != ScreenOrientation.AutoRotation) s_Orientation = value; } }
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
@@ -214,7 +216,7 @@ namespace UnityEngine
             }
         }
         public static DeviceType deviceType => DeviceType.Handheld;
-        public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+        public static string operatingSystem => "Android OS 8.1.0 / API-27 (OPM1.171019.011/4448085)";
         public static OperatingSystemFamily operatingSystemFamily =>
             OperatingSystem.IsWindows() ? OperatingSystemFamily.Windows : OperatingSystem.IsMacOS() ? OperatingSystemFamily.MacOSX : OperatingSystem.IsLinux() ? OperatingSystemFamily.Linux : OperatingSystemFamily.Other;
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));

@@ -1,0 +1,200 @@
+using System;
+using System.Linq;
+using CYDAVIK.AppSession.V1;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.DalneTia.Killswitch;
+using CYDAVIK.DalneTia.Popups;
+using CYDAVIK.DalneTia.Webview;
+using Server;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Start
+{
+    /// <summary>The app's start as the host runs it: the first scene, the splash, the session, the pages.</summary>
+    public class StartTests : IDisposable
+    {
+        const string NonMemberPage = "/home_page.php";
+
+        public StartTests()
+        {
+            EngineLoop.Reset();
+        }
+
+        public void Dispose()
+        {
+            // A restrictive kill switch lasts until the app restarts; each test is a fresh start.
+            KillSwitch.hasRestrictive = false;
+            typeof(KillSwitch).GetField("m_restrictivePrompt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            EngineLoop.Reset();
+        }
+
+        static ServerStandIn Boot() => Host.Scenes.Start();
+
+        static string Scene => SceneManager.GetActiveScene().name;
+
+        static bool OnNonMemberPage() =>
+            UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
+            && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains(NonMemberPage)
+            && !SceneLoader.instance.IsLoadingProcessActive;
+
+        static void Run(Func<bool> done, string what, int frames = 1500) =>
+            Assert.True(EngineLoop.RunUntil(done, frames), what + " (scene " + Scene + ")");
+
+        static Transform Find(string name) =>
+            UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name);
+
+        static void GoToLoginPage()
+        {
+            Run(OnNonMemberPage, "the non-member page");
+            // The page's login link: the webview app-call goLogin.
+            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
+            Run(() => Scene == "LoginPage" && UnityEngine.Object.FindObjectOfType<LoginPage>() != null, "the login page");
+            EngineLoop.RunFrames(2);
+        }
+
+        static void Login(string user, string password)
+        {
+            Find("InputFieldEmail").GetComponent<InputField>().text = user;
+            Find("InputFieldPassword").GetComponent<InputField>().text = password;
+            Find("LoginButton").GetComponent<Button>().onClick.Invoke();
+        }
+
+        static void LoginToStudentHomepage()
+        {
+            GoToLoginPage();
+            Login("kid@example.test", "secret");
+            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
+        }
+
+        [Fact]
+        public void BootEndsOnTheNonMemberPageWithoutASession()
+        {
+            ServerStandIn server = Boot();
+            Run(OnNonMemberPage, "the non-member page");
+            Assert.Contains(server.Requests, r => r.Method == "GET" && r.Path == "mobile_config");
+            Assert.Contains(server.Requests, r => r.Method == "POST" && r.Path == "ws/default/Resource/Enumerate/init");
+            Assert.Equal("", PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS));
+        }
+
+        [Fact]
+        public void LoginGoesThroughInitAfterLoginToTheStudentHomepage()
+        {
+            ServerStandIn server = Boot();
+            GoToLoginPage();
+            Login("kid@example.test", "secret");
+            Run(() => Scene == "StudentHomepageMain", "the student homepage");
+            ServerStandIn.Request login = server.Requests.Single(r => r.Path == "api/member_login");
+            Assert.Equal("[\"kid@example.test\",\"secret\"]", login.Form["arguments"]);
+            Assert.Equal("token-1001", PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS));
+            Assert.NotEqual("", PlayerPrefs.GetString(AppSessionManager.CONTENT_HASH_PLAYER_PREFS));
+        }
+
+        [Fact]
+        public void AWrongPasswordShowsTheErrorAndStaysOnTheLoginPage()
+        {
+            ServerStandIn server = Boot();
+            server.SetAnswer("api/member_login", "{ \"success\": false, \"payload\": { \"error\": { \"code\": 100000 } } }");
+            GoToLoginPage();
+            Login("kid@example.test", "wrong");
+            TextMeshProUGUI error = Find("ErrorText").GetComponent<TextMeshProUGUI>();
+            Run(() => error.text != "", "the error text");
+            EngineLoop.RunFrames(30);
+            Assert.Equal("The email address or password you have entered is incorrect.", error.text);
+            Assert.Equal("LoginPage", Scene);
+            Assert.Equal("", PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS));
+        }
+
+        [Fact]
+        public void EmptyFieldsAreRefusedBeforeAnyRequest()
+        {
+            ServerStandIn server = Boot();
+            GoToLoginPage();
+            Login("", "");
+            EngineLoop.RunFrames(10);
+            Assert.Equal("Please enter an email address and password.", Find("ErrorText").GetComponent<TextMeshProUGUI>().text);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/member_login");
+        }
+
+        [Fact]
+        public void ASavedSessionIsRestoredPastTheLoginPage()
+        {
+            PlayerPrefs.SetString(AppSessionManager.TOKEN_PLAYER_PREFS, "token-1001");
+            PlayerPrefs.SetString(AppSessionManager.CONTENT_HASH_PLAYER_PREFS, "saved-hash");
+            ServerStandIn server = Boot();
+            Run(() => Scene == "StudentHomepageMain", "the student homepage");
+            Assert.Equal("[[\"token-1001\"]]", server.Requests.First(r => r.Path == "api/member_get_valid_login").Form["arguments"]);
+            ServerStandIn.Request revalidate = server.Requests.First(r => r.Path == "api/member_revalidate");
+            Assert.Equal("token-1001", revalidate.Form["token"]);
+            Assert.Equal("saved-hash", revalidate.Form["content_hash"]);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/member_login");
+        }
+
+        [Fact]
+        public void AnInvalidSavedTokenIsDroppedAndTheAppRestsOnTheNonMemberPage()
+        {
+            PlayerPrefs.SetString(AppSessionManager.TOKEN_PLAYER_PREFS, "old-token");
+            PlayerPrefs.SetString(AppSessionManager.CONTENT_HASH_PLAYER_PREFS, "old-hash");
+            ServerStandIn server = Boot();
+            server.SetAnswer("api/member_get_valid_login", "{ \"success\": false, \"payload\": { \"error\": { \"code\": 100200 } } }");
+            Run(OnNonMemberPage, "the non-member page");
+            Assert.Equal("", PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS));
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/member_revalidate");
+        }
+
+        [Fact]
+        public void LogoutClearsTheSessionAndReturnsToTheNonMemberPage()
+        {
+            ServerStandIn server = Boot();
+            LoginToStudentHomepage();
+            int enumerates = server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init");
+            Transmitter.instance.Send(new LogoutSC());
+            Run(() => OnNonMemberPage() && Scene == "GenericEmptyWebview", "the non-member page");
+            Assert.Equal("", PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS));
+            Assert.Equal(enumerates + 1, server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init"));
+        }
+
+        [Fact]
+        public void AnUnknownNameOpensAPopupInsteadOfAScene()
+        {
+            Boot();
+            Run(OnNonMemberPage, "the non-member page");
+            OpenPopupSC opened = null;
+            Transmitter.instance.AddListener<OpenPopupSC>(c => opened = c);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("POPUP_NOT_A_SCENE"));
+            EngineLoop.RunFrames(10);
+            Assert.Equal("POPUP_NOT_A_SCENE", opened.m_popup);
+            Assert.Equal("GenericEmptyWebview", Scene);
+        }
+
+        [Fact]
+        public void AParentSceneAsksForThePasswordFirst()
+        {
+            Boot();
+            LoginToStudentHomepage();
+            LoadSceneRequiresPasswordSC asked = null;
+            Transmitter.instance.AddListener<LoadSceneRequiresPasswordSC>(c => asked = c);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("ParentHomepage"));
+            EngineLoop.RunFrames(30);
+            Assert.Equal("ParentHomepage", asked.m_navigationEventRequestedSC.m_scene);
+            Assert.Equal("StudentHomepageMain", Scene);
+        }
+
+        [Fact]
+        public void ARestrictiveKillSwitchStopsTheStartAtTheSplash()
+        {
+            ServerStandIn server = Boot();
+            string enumerate = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ws", "default", "Resource", "Enumerate", "init.json"));
+            server.SetAnswer("ws/default/Resource/Enumerate/init", enumerate.Replace("\"restrict\": []",
+                "\"restrict\": [ { \"identifier\": \"update\", \"title\": \"Update\", \"message\": \"Please update\" } ]"));
+            Run(() => KillSwitch.hasRestrictive, "the restrictive kill switch");
+            EngineLoop.RunFrames(200);
+            Assert.Equal("InitBeforeLoginSplashPage", Scene);
+            Assert.False(OnNonMemberPage());
+        }
+    }
+}
