@@ -36,7 +36,7 @@ namespace Host
                 "UnityWebviewSessionHandler, ELADeepLinkReceiver, ELAMWSDataCache, ELAWebServicesWrapper, MarketingServicesWrapper, " +
                 "WebServicesController, ELAAppSessionManager, MobilePluginControl, ComponentUpdater, KillSwitch, BundleStorage, " +
                 "ConnectivityManager, RotationHandler, AnalyticsReceiver, ELAAnalyticsTranslator, AnalyticsReporter, MemoryManager, " +
-                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem",
+                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",
@@ -50,6 +50,19 @@ namespace Host
             // The scene under every webview page (UnityWebviewController loads it before a page).
             ("GenericEmptyWebview", new string[0]),
             ("StudentHomepageMain", new[] { "StudentHomepage: StudentHomeLandingPageLoader" }),
+            // Shell and landing pages (issue 7)
+            ("ParentHomepage", new[] { "ParentHomepage: ParentHomepageLoader" }),
+            // Stores (issue 8)
+            // No store scene name is in the code (the plaza's buttons are prefab data); MyTicketsLandingPage names "AquariumShop".
+            ("AquariumShop", new[] { "AquariumStore: AquariumStoreContext" }),
+            // Assessments and parent dashboard (issue 9)
+            // Student homepage, learning path, lessons (issue 10)
+            ("MyLessons", new[] { "MyLessons: RectTransform, MyLessonsContext" }),
+            // Art and puzzles (issue 11)
+            // Pet park, offline, classroom (issue 12)
+            // Books, library, movies, video (issue 13)
+            ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader" }),
+            ("readtome", new[] { "ReadToMe: ReadToMeLoader" }),
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
@@ -87,6 +100,8 @@ namespace Host
                 });
             foreach (string prefab in LoginPrefabs)
                 Resources.RegisterPrefab(VariantPath(prefab), LoginUI);
+            foreach (var (path, root, children) in Prefabs)
+                Resources.RegisterPrefab(path, () => Tree(root, children));
         }
 
         /// <summary>
@@ -109,6 +124,68 @@ namespace Host
         /// </summary>
         public static string VariantPath(string bundle) =>
             "!PrefabsForBundlesOnly/AnyPlatform/en/US/sdpi/NoEvent/NoRotation/" + bundle + "/" + bundle.Substring(bundle.LastIndexOf('/') + 1);
+
+        /// <summary>
+        /// Prefabs (art) as blank UI holding the children their controllers find by path: "Parent/Child:Component,Component".
+        /// </summary>
+        public static readonly (string path, string root, string[] children)[] Prefabs =
+        {
+            // Shell: the nav bar's buttons (each in a ShellButtonHandler group that the shell's content names; avatar and home
+            // two levels under their container, the navigation panel's buttons one level), the options panel and the content parent.
+            (VariantPath("ShellUI"), "ShellUI:Canvas,CanvasGroup", new[]
+            {
+                // The options panel stays closed (inactive) until the options button opens it.
+                "options:Inactive",
+                "NavBar/NavBarButtonSet/AvatarContainer/ShellButtonHandler/AvatarButton:Image,Button", "NavBar/NavBarButtonSet/AvatarContainer/ShellButtonHandler/AvatarButton/AvatarNameText:Text",
+                "NavBar/NavBarButtonSet/AvatarContainer/ShellButtonHandler/AvatarButton/TicketsText:TextMeshProUGUI", "NavBar/NavBarButtonSet/AvatarContainer/ShellButtonHandler/AvatarButton/DefaultAvatar:Image",
+                "NavBar/NavBarButtonSet/AvatarContainer/ShellButtonHandler/AvatarButton/UserAvatarMask/UserAvatar:Image",
+                "NavBar/NavBarButtonSet/HomeContainer/ShellButtonHandler/HomeButton:Image,Button", "NavBar/NavBarButtonSet/Search/ShellButtonHandler/SearchButton:Image,Button",
+                "NavBar/NavBarButtonSet/Back/ShellButtonHandler/BackButton:Image,Button", "NavBar/NavBarButtonSet/Options/ShellButtonHandler/OptionsButton:Image,Button",
+                "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/ChangeUser/ChangeUserButton:Image,Button",
+                "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/Language/LanguageButton:Image,Button",
+                "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/Language/LanguageButton/Icon:Image",
+                "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/NewSession/NewSessionButton:Image,Button",
+                "Content",
+            }.Concat(new[] { "Teacher", "ParentDashboard", "ParentHomepage", "Assessments", "Language", "Language_US", "ChangeUser_Phone",
+                "Settings", "ImageSettings_INTL", "Privacy", "NewSession_Option", "TimeLimit", "Printables" }
+                .Select(b => "options/NavbarOptionsVertical/ShellButtonHandler/" + b.Replace("_", "Button_") + (b.Contains('_') ? "" : "Button") + ":Image,Button")).ToArray()),
+            (VariantPath("TimeLimitWarningUI"), "TimeLimitWarningUI:Canvas", new[] { "Buttons/ShellButtonHandler/TimeLeftButton:Image,Button" }),
+            // The password popup (Resources): the input, its texts and the window's buttons, named as OnWindowButtonPressed reads them.
+            ("Popup_Password", "Popup_Password", new[]
+            {
+                "Content/SectionText:TextMeshProUGUI", "Content/ErrorText:TextMeshProUGUI", "Content/PasswordInput:InputField",
+                "Content/SendButton:Image,Button", "Content/CloseButton:Image,Button", "Content/ForgotPasswordButton:Image,Button",
+            }),
+        };
+
+        /// <summary>A UI object "Name:Component,…" with its children, each made once along its path.</summary>
+        static GameObject Tree(string root, string[] children)
+        {
+            GameObject page = Node(null, root);
+            foreach (string path in children)
+            {
+                GameObject at = page;
+                string[] steps = path.Split('/');
+                for (int i = 0; i < steps.Length; i++)
+                {
+                    Transform found = at.transform.Find(steps[i].Split(':')[0]);
+                    at = found != null ? found.gameObject : Node(at, i == steps.Length - 1 ? steps[i] : steps[i].Split(':')[0]);
+                }
+            }
+            return page;
+        }
+
+        static GameObject Node(GameObject parent, string spec)
+        {
+            string[] parts = spec.Split(':');
+            GameObject go = parent == null ? new GameObject(parts[0], typeof(RectTransform)) : Child(parent, parts[0]);
+            if (parts.Length > 1)
+                foreach (string name in parts[1].Split(','))
+                    if (name == "Inactive") go.SetActive(false);
+                    else go.AddComponent(typeof(Canvas).Assembly.GetType("UnityEngine." + name) ?? typeof(Button).Assembly.GetType("UnityEngine.UI." + name)
+                        ?? typeof(TextMeshProUGUI).Assembly.GetType("TMPro." + name));
+            return go;
+        }
 
         static GameObject LoginUI()
         {

@@ -86,6 +86,7 @@ namespace Server
             byte[] bytes = Encoding.UTF8.GetBytes((body ?? "").Replace("{server}", Url));
             context.Response.StatusCode = body == null ? 404 : 200;
             context.Response.ContentType = "application/json";
+            context.Response.KeepAlive = false;
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();

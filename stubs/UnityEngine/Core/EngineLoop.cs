@@ -32,7 +32,10 @@ namespace UnityEngine
 
         public static bool RunUntil(Func<bool> done, int maxFrames)
         {
-            for (int i = 0; i < maxFrames; i++)
+            // The budget is frames, but never less than 4 ms of real time a frame, so that work on other threads (HTTP)
+            // has the same chance on a loaded machine.
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < maxFrames * 4L; i++)
             {
                 if (done()) return true;
                 RunFrame();

@@ -30,6 +30,7 @@ namespace CYDAVIK.Tests.Start
             // A restrictive kill switch lasts until the app restarts; each test is a fresh start.
             KillSwitch.hasRestrictive = false;
             typeof(KillSwitch).GetField("m_restrictivePrompt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            typeof(KillSwitch).GetField("m_infoPrompts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new InformativePromptPayload());
             EngineLoop.Reset();
         }
 
@@ -195,6 +196,42 @@ namespace CYDAVIK.Tests.Start
             EngineLoop.RunFrames(200);
             Assert.Equal("InitBeforeLoginSplashPage", Scene);
             Assert.False(OnNonMemberPage());
+        }
+
+        [Fact]
+        public void BackReturnsToTheSceneTheNavigationCameFrom()
+        {
+            Boot();
+            LoginToStudentHomepage();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("EmptySceneForLoading"));
+            Run(() => Scene == "EmptySceneForLoading" && !SceneLoader.instance.IsLoadingProcessActive, "the next scene");
+            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage again");
+            // The bottom entry is the floor: a further back only reports the stack empty.
+            ActionStackIsEmptySC empty = null;
+            Transmitter.instance.AddListener<ActionStackIsEmptySC>(c => empty = c);
+            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            EngineLoop.RunFrames(30);
+            Assert.NotNull(empty);
+            Assert.Equal("StudentHomepageMain", Scene);
+        }
+
+        [Fact]
+        public void AnInformativeKillSwitchPromptsAndTheStartGoesOn()
+        {
+            ServerStandIn server = Boot();
+            string enumerate = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ws", "default", "Resource", "Enumerate", "init.json"));
+            server.SetAnswer("ws/default/Resource/Enumerate/init", enumerate.Replace("\"inform\": []",
+                "\"inform\": [ { \"identifier\": \"new-version\", \"title\": \"New\", \"message\": \"A new version\", \"repeat_freq\": 24, \"display_max\": 3 } ]"));
+            var prompts = new System.Collections.Generic.List<ShowMessageSC>();
+            Transmitter.instance.AddListener<ShowMessageSC>(c => { if (c.windowStyle == "Popup_KillSwitchInformative") prompts.Add(c); });
+            Run(OnNonMemberPage, "the non-member page");
+            Assert.Equal("A new version", Assert.Single(prompts).message);
+            Assert.Contains("\"display_count\":1", PlayerPrefs.GetString(KillSwitch.PROMPT_STORE_KEY));
+            // The next enumeration (a logout) finds the prompt shown within its 24 hours: no second prompt.
+            Transmitter.instance.Send(new LogoutSC());
+            Run(() => server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init") == 2 && OnNonMemberPage(), "the second enumeration");
+            Assert.Single(prompts);
         }
     }
 }

@@ -322,6 +322,10 @@ namespace CYDAVIK.DalneTia.Killswitch
                     }
                 }
             }
+
+            // With no restrictive prompt, the informative prompt that is due is shown.
+            if (!hasRestrictive)
+                DisplayNextPrompt();
         }
 
         public bool ShouldExclude(KillSwitchPromptData payloadData)

@@ -19,10 +19,17 @@ namespace CYDAVIK.DalneTia.Popups
 
         delegate void m_delegatePopup();
         /// <summary>
-        /// Read-only and never assigned in this class; unless it is set elsewhere,
-        /// HandleSC(OpenPopupSC) throws on its ContainsKey call.
+        /// The popup keys that OpenPopupSC senders use, each to the WindowsManagerExtensions opener.
         /// </summary>
-        readonly Dictionary<string, m_delegatePopup> m_popupMap;
+        readonly Dictionary<string, m_delegatePopup> m_popupMap = new Dictionary<string, m_delegatePopup> {
+            { "POPUP_OFFLINE_WARNING", () => instance.OpenOfflineWarning() },
+            { "POPUP_ONLINE_WARNING", () => instance.OpenOnlineWarning() },
+            { "POPUP_ERROR_OCCURED", () => instance.OpenErrorOccured() },
+            { "POPUP_FEATURE_UNAVAILABLE", () => instance.OpenFeatureUnavailable() },
+            { "POPUP_FEATURE_UNAVAILABLE_DEVICE", () => instance.OpenFeatureUnavailableDevice() },
+            { "POPUP_ACCOUNT_UNAVAILABLE", () => instance.OpenAccountUnavailable() },
+            { "POPUP_END_SESSION_CONFIRM", () => instance.OpenEndSessionConfirmation() }
+        };
 
         private bool IsWebViewScene
         {

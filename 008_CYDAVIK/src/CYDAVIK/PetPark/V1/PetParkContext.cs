@@ -46,6 +46,7 @@ namespace CYDAVIK.PetPark.V1
             Container.Bind<IPetParkAPIService>().To<PetParkAPIService>().AsSingleton();
             Container.Bind<IQualityService>().To<QualityService>().AsSingleton();
             Container.Bind<IPetParkWebViewService>().To<PetParkWebViewService>().AsSingleton();
+            Container.Bind<IOC.V1.Data.IUserDataService>().To<IOC.V1.Data.UserDataService>().AsSingleton();
 
             //bind animation factory
             Container.Bind<IAnimatedObjectFactory>().To<SpineAnimatedObjectFactory>().AsSingleton();

@@ -28,6 +28,7 @@ namespace CYDAVIK.Shopping.V1
             // Services and factories are singletons so that CleanUp can resolve the same instances
             // that the store used and release them.
             Container.Bind<IStoreWebServicesProvider>().To<StoreWebServicesProvider>().AsSingleton();
+            Container.Bind<IClothingWebServicesProvider>().To<ClothingWebServicesProvider>().AsSingleton();
             Container.Bind<IUserDataService>().To<UserDataService>().AsSingleton();
             Container.Bind<Interface.IStoreAssetService>().To<StoreAssetService>().AsSingleton();
             Container.Bind<Interface.IStoreImageService>().To<StoreImageService>().AsSingleton();

@@ -40,6 +40,7 @@ namespace CYDAVIK.Shopping.V1
             IViewFactory viewFactory = Container.Resolve<IViewFactory>();
 
             Container.Bind<IStoreWebServicesProvider>().To<StoreWebServicesProvider>().AsSingleton();
+            Container.Bind<IClothingWebServicesProvider>().To<ClothingWebServicesProvider>().AsSingleton();
             Container.Bind<IOC.V1.Data.IUserDataService>().To<IOC.V1.Data.UserDataService>().AsSingleton();
 
             Container.Bind<IStoreAssetService>().To<StoreAssetService>().AsSingleton();

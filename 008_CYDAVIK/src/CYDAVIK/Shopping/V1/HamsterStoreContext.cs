@@ -29,6 +29,7 @@ namespace CYDAVIK.Shopping.V1
             IViewFactory viewFactory = Container.Resolve<IViewFactory>();
 
             Container.Bind<IStoreWebServicesProvider>().To<StoreWebServicesProvider>().AsSingleton();
+            Container.Bind<IClothingWebServicesProvider>().To<ClothingWebServicesProvider>().AsSingleton();
             Container.Bind<IUserDataService>().To<UserDataService>().AsSingleton();
             Container.Bind<IStoreAssetService>().To<StoreAssetService>().AsSingleton();
             Container.Bind<IStoreImageService>().To<StoreImageService>().AsSingleton();

@@ -47,6 +47,7 @@ namespace CYDAVIK.Shopping.V1
             // Services and factories are singletons so that CleanUp resolves and releases the same
             // instances the store used.
             Container.Bind<IStoreWebServicesProvider>().To<StoreWebServicesProvider>().AsSingleton();
+            Container.Bind<IClothingWebServicesProvider>().To<ClothingWebServicesProvider>().AsSingleton();
             Container.Bind<IUserDataService>().To<UserDataService>().AsSingleton();
             Container.Bind<IStoreAssetService>().To<StoreAssetService>().AsSingleton();
             Container.Bind<IStoreImageService>().To<StoreImageService>().AsSingleton();

@@ -35,6 +35,7 @@ namespace CYDAVIK.Shopping.V1
             // Services are singletons so that CleanUp below resolves and releases the same
             // instances the store used.
             Container.Bind<IStoreWebServicesProvider>().To<StoreWebServicesProvider>().AsSingleton();
+            Container.Bind<IClothingWebServicesProvider>().To<ClothingWebServicesProvider>().AsSingleton();
             Container.Bind<IUserDataService>().To<UserDataService>().AsSingleton();
             Container.Bind<IStoreAssetService>().To<StoreAssetService>().AsSingleton();
             Container.Bind<IStoreImageService>().To<StoreImageService>().AsSingleton();

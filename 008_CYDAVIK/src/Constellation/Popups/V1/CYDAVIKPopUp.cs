@@ -179,6 +179,7 @@ namespace Constellation.Popups.V1
         {
             m_UIObject.SetActive(true);
             animator.Play(POPUP_OPEN_ANIMATION);
+            Transmitter.instance.AddListener<NativeBackButtonPressedSC>(HandleSC);
         }
 
         public virtual void ClosePopup()
@@ -186,6 +187,7 @@ namespace Constellation.Popups.V1
             // The manager is told before the close animation plays, so it stops tracking this
             // popup while it is still animating out.
             PopupManager.Instance.OnPopupClose(this);
+            Transmitter.instance.RemoveListener<NativeBackButtonPressedSC>(HandleSC);
 
             animator.Play(POPUP_CLOSE_ANIMATION);
 

@@ -63,11 +63,13 @@ namespace Constellation.Popups.V1
 
 			// Navigation requests close every open popup.
 			Transmitter.instance.AddListener<NavigationEventRequestedSC>(HandleSC);
+			Transmitter.instance.AddListener<OpenPopupSC>(HandleSC);
 		}
 
 		private void OnDestroy()
 		{
 			Transmitter.instance.RemoveListener<NavigationEventRequestedSC>(HandleSC);
+			Transmitter.instance.RemoveListener<OpenPopupSC>(HandleSC);
 		}
 
 		//========================================================================

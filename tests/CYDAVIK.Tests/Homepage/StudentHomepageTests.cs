@@ -1,0 +1,143 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.DalneTia.Webview;
+using CYDAVIK.StudentHomepage.V1;
+using Server;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Homepage
+{
+    /// <summary>The student homepage as the start reaches it after login: the payload, the tile page, a tile press.</summary>
+    public class StudentHomepageTests : IDisposable
+    {
+        public StudentHomepageTests()
+        {
+            EngineLoop.Reset();
+            // The US layout prefab (art): the page with one Map tile leading to the site map.
+            Resources.RegisterPrefab("Views/Layouts/StudentHomepageLayoutUI", Layout);
+        }
+
+        public void Dispose() => EngineLoop.Reset();
+
+        static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.FlattenHierarchy).SetValue(target, value);
+
+        static GameObject Layout()
+        {
+            var page = new GameObject("StudentHomepageLayoutUI", typeof(RectTransform));
+            page.AddComponent<StudentHomepage.V1.StudentHomepage>();
+            var tile = new GameObject("MapButton", typeof(RectTransform));
+            tile.transform.SetParent(page.transform, false);
+            var behaviour = tile.AddComponent<MapButtonBehaviour>();
+            Set(behaviour, "m_propetries", new StudentHomepageItemPropetries { m_navigationId = "SiteMap", m_linkType = LinkType.NATIVE, m_analyticsId = "shp_map" });
+            var view = tile.AddComponent<StudentHomepageButtonView>();
+            Set(view, "m_buttonBehaviour", behaviour);
+            var controller = tile.AddComponent<StudentHomepageButtonViewController>();
+            Set(controller, "m_view", view);
+            Set(controller, "m_behaviour", behaviour);
+            Set(controller, "m_buttonType", StudentHomepageButtonType.MAP);
+            return page;
+        }
+
+        static void Run(Func<bool> done, string what) =>
+            Assert.True(EngineLoop.RunUntil(done, 3000), what + " (scene " + SceneManager.GetActiveScene().name + ")");
+
+        static void LoginToStudentHomepage()
+        {
+            Run(() => UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
+                && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php") && !SceneLoader.instance.IsLoadingProcessActive, "the non-member page");
+            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
+            Run(() => UnityEngine.Object.FindObjectOfType<LoginPage>() != null, "the login page");
+            EngineLoop.RunFrames(2);
+            Field("InputFieldEmail").GetComponent<InputField>().text = "kid@example.test";
+            Field("InputFieldPassword").GetComponent<InputField>().text = "secret";
+            Field("LoginButton").GetComponent<Button>().onClick.Invoke();
+        }
+
+        static Transform Field(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name);
+
+        /// <summary>After login the homepage asks the server for its payload, builds the tile page for the learner's
+        /// school (a path level past pre-K is first grade), and a tap on the Map tile asks for the site map.</summary>
+        [Fact]
+        public void ThePayloadBuildsTheTilePageAndATileTapNavigates()
+        {
+            ServerStandIn server = Host.Scenes.Start();
+            server.SetAnswer("api/homepage_build_student",
+                "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 8, \"name\": \"First\" }, \"teacher\": \"TEACHER_INTERNATIONAL\" } }");
+            LoginToStudentHomepage();
+            Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady, "the homepage control");
+            Assert.Contains(server.Requests, r => r.Path == "api/homepage_build_student");
+            StudentHomepage.V1.StudentHomepage page = StudentHomepageControl.homepageInstance;
+            Assert.Equal(StudentHomepage.V1.StudentHomepage.School.FIRST_GRADE, page.m_schoolType);
+            Assert.Equal(8, StudentHomepageControl.homepagePayload.m_pathInfo.m_level);
+
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            EngineLoop.RunFrames(2);
+            page.GetComponentInChildren<StudentHomepageButtonView>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Assert.Equal("SiteMap", asked.m_scene);
+        }
+
+        /// <summary>A refused homepage request leaves no payload and no tile page, but the homepage still reports ready.</summary>
+        [Fact]
+        public void ARefusedPayloadLeavesNoTilePageButTheHomepageGoesOn()
+        {
+            ServerStandIn server = Host.Scenes.Start();
+            server.SetAnswer("api/homepage_build_student", "{ \"success\": false, \"payload\": { \"error\": { \"code\": 100000 } } }");
+            LoginToStudentHomepage();
+            Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady, "the homepage control");
+            Assert.Null(StudentHomepageControl.homepagePayload);
+            Assert.Null(StudentHomepageControl.homepageInstance);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<StudentHomepage.V1.StudentHomepage>());
+        }
+
+        /// <summary>The lesson page's layout (scene art) under the context's center object, as the scene file holds it.</summary>
+        static void LessonsLayout(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != "MyLessons") return;
+            Transform center = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "centerGameObject");
+            Path(center, "Content/Buttons/BackButton").gameObject.AddComponent<Button>();
+            Path(center, "Content/MyLessonsUI/NoLessonsAvailable").gameObject.SetActive(false);
+            Path(center, "Content/MyLessonsUI/LessonsList/FilterButtons");
+        }
+
+        static Transform Path(Transform parent, string path)
+        {
+            foreach (string name in path.Split('/'))
+            {
+                Transform child = parent.Find(name);
+                if (child == null)
+                {
+                    child = new GameObject(name, typeof(RectTransform)).transform;
+                    child.SetParent(parent, false);
+                }
+                parent = child;
+            }
+            return parent;
+        }
+
+        /// <summary>My Lessons opened from the homepage asks the lessons service (api key sws) for the learner's lessons;
+        /// with none assigned it shows the no-lessons view and hides the filter buttons.</summary>
+        [Fact]
+        public void MyLessonsWithoutLessonsShowsTheNoLessonsView()
+        {
+            ServerStandIn server = Host.Scenes.Start();
+            LoginToStudentHomepage();
+            Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady && !SceneLoader.instance.IsLoadingProcessActive, "the homepage");
+            SceneManager.sceneLoaded += LessonsLayout;
+            Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            Func<Transform> noLessons = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "NoLessonsAvailable");
+            Run(() => noLessons() != null, "the lessons page");
+            SceneManager.sceneLoaded -= LessonsLayout;
+            Assert.Equal("[\"1001\"]", server.Requests.Single(r => r.Path == "api/student_get_lessons").Form["arguments"]);
+            Assert.False(Path(noLessons().parent, "LessonsList/FilterButtons").gameObject.activeSelf);
+        }
+    }
+}

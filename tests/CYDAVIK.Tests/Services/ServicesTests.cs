@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using CYDAVIK.Core.ConnectivityManager;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.DalneTia.Killswitch;
+using CYDAVIK.DalneTia.Popups;
+using CYDAVIK.DalneTia.Webview;
+using CYDAVIK.Deeplink.V1;
+using CYDAVIK.WebServices.V1;
+using Constellation.Popups.V1;
+using Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Services
+{
+    /// <summary>The services other parts call, as the start joins them: web services, popups, connectivity, deep links.</summary>
+    public class ServicesTests : IDisposable
+    {
+        public ServicesTests() { EngineLoop.Reset(); }
+
+        public void Dispose()
+        {
+            KillSwitch.hasRestrictive = false;
+            EngineLoop.Reset();
+        }
+
+        static string Scene => SceneManager.GetActiveScene().name;
+
+        static void Run(Func<bool> done, string what, int frames = 1500) =>
+            Assert.True(EngineLoop.RunUntil(done, frames), what + " (scene " + Scene + ")");
+
+        static bool OnNonMemberPage() =>
+            UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
+            && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php")
+            && !SceneLoader.instance.IsLoadingProcessActive;
+
+        static ServerStandIn BootToNonMemberPage()
+        {
+            ServerStandIn server = Host.Scenes.Start();
+            Run(OnNonMemberPage, "the non-member page", 6000);
+            return server;
+        }
+
+        static void LoginToStudentHomepage()
+        {
+            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
+            Run(() => Scene == "LoginPage" && UnityEngine.Object.FindObjectOfType<LoginPage>() != null, "the login page");
+            EngineLoop.RunFrames(2);
+            Transform[] all = UnityEngine.Object.FindObjectsOfType<Transform>();
+            all.First(t => t.name == "InputFieldEmail").GetComponent<InputField>().text = "kid@example.test";
+            all.First(t => t.name == "InputFieldPassword").GetComponent<InputField>().text = "secret";
+            all.First(t => t.name == "LoginButton").GetComponent<Button>().onClick.Invoke();
+            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
+        }
+
+        class Answer : CYDAVIKWebServicesResponse<Dictionary<string, object>> { }
+
+        [Fact]
+        public void AnApiCallPostsTheFormWithTokenPlatformAndPidvToTheEndpointsPath()
+        {
+            ServerStandIn server = BootToNonMemberPage();
+            LoginToStudentHomepage();
+            Answer answer = null;
+            WebServicesWrapper.instance.ApiRequestWithEndpoint<Answer>("store_get",
+                new Dictionary<string, string> { { "arguments", "[]" } }, a => answer = a);
+            Run(() => answer != null, "the answer");
+            Assert.True(answer.m_success);
+            ServerStandIn.Request sent = server.Requests.Last(r => r.Path == "api/store_get");
+            Assert.Equal("[]", sent.Form["arguments"]);
+            Assert.Equal("token-1001", sent.Form["token"]);
+            Assert.Equal(CYDAVIK.Core.V1.AppData.AppData.Platform, sent.Form["platform"]);
+            Assert.Equal(Application.version, sent.Form["platform_version"]);
+            string pidv = BitConverter.ToString(SHA512.HashData(Encoding.UTF8.GetBytes("store_getpurebred"))).Replace("-", "").ToLower();
+            Assert.Equal(pidv, sent.Form["pidv"]);
+            Assert.False(sent.Form.ContainsKey("pid"));
+        }
+
+        [Fact]
+        public void AFailingEndpointIsTriedAttemptsTimesThenOnlyTheFailureCallbackRuns()
+        {
+            ServerStandIn server = Host.Scenes.Start();
+            // An endpoint the server lists but has no document for: it answers 404.
+            string enumerate = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ws", "default", "Resource", "Enumerate", "init.json"));
+            server.SetAnswer("ws/default/Resource/Enumerate/init", enumerate.Replace("\"api_endpoints\": {", "\"api_endpoints\": { \"no_document\": \"api/no_document\","));
+            Run(OnNonMemberPage, "the non-member page", 6000);
+            int completes = 0, failures = 0, timeouts = 0;
+            WebServicesWrapper.instance.ApiRequestWithEndpoint<Answer>("no_document", null,
+                a => completes++, () => failures++, () => timeouts++, 2);
+            Run(() => failures > 0, "the failure");
+            EngineLoop.RunFrames(30);
+            Assert.Equal((0, 1, 0), (completes, failures, timeouts));
+            Assert.Equal(2, server.Requests.Count(r => r.Path == "api/no_document"));
+        }
+
+        [Fact]
+        public void AnUnknownEndpointKeyFailsWithoutARequest()
+        {
+            ServerStandIn server = BootToNonMemberPage();
+            int count = server.Requests.Count;
+            bool failed = false;
+            WebServicesWrapper.instance.ApiRequestWithEndpoint<Answer>("no_such_endpoint", null, a => { }, () => failed = true);
+            Assert.True(failed);
+            EngineLoop.RunFrames(10);
+            Assert.Equal(count, server.Requests.Count);
+        }
+
+        [Fact]
+        public void OpenPopupSCOpensTheMappedWindow()
+        {
+            BootToNonMemberPage();
+            Transmitter.instance.Send(new OpenPopupSC("POPUP_ERROR_OCCURED"));
+            Run(() => UnityEngine.Object.FindObjectOfType<ErrorOccuredPopup>() != null, "the error popup");
+            Assert.True(WindowsManager.instance.ContainsOpenWindow(typeof(ErrorOccuredPopup)));
+        }
+
+        static void OpenOopsPopup()
+        {
+            // The popup's prefab (art): a root holding the popup script and its UI child.
+            Resources.RegisterPrefab(Host.Scenes.VariantPath(AppPopups.OOPSPOPUP), () =>
+            {
+                var root = new GameObject(AppPopups.OOPSPOPUP, typeof(RectTransform));
+                new GameObject("UI", typeof(RectTransform)).transform.SetParent(root.transform, false);
+                root.AddComponent<GenericSingleButtonPopUp>();
+                return root;
+            });
+            BootToNonMemberPage();
+            bool opened = false;
+            Transmitter.instance.AddListener<PopupInstantiatedSC>(c => opened = true);
+            Transmitter.instance.Send(new OpenPopupSC(AppPopups.OOPSPOPUP));
+            Run(() => opened, "the popup");
+        }
+
+        [Fact]
+        public void PopupManagerOpensAnAppPopupFromItsPrefab()
+        {
+            OpenOopsPopup();
+            Assert.True(PopupManager.Instance.HasOpenPopups);
+            Assert.NotNull(PopupManager.Instance.GetActivePopupOfType(AppPopups.OOPSPOPUP));
+        }
+
+        [Fact]
+        public void TheBackButtonClosesTheOpenAppPopup()
+        {
+            OpenOopsPopup();
+            bool allClosed = false;
+            Transmitter.instance.AddListener<AllPopupsDestroyedSC>(c => allClosed = true);
+            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            EngineLoop.RunFrames(5);
+            Assert.True(allClosed);
+            Assert.False(PopupManager.Instance.HasOpenPopups);
+        }
+
+        [Fact]
+        public void LosingTheConnectionOpensTheOfflineWarning()
+        {
+            BootToNonMemberPage();
+            // The native plug-in's connectivity callback.
+            ConnectivityManager.Instance.OnConnectivityEvent("false");
+            Run(() => UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>() != null, "the offline warning");
+            Assert.False(ConnectivityManager.Instance.IsNetworkConnected());
+        }
+
+        [Fact]
+        public void ADeepLinkWaitsForTheSessionAndTheHubThenNavigates()
+        {
+            BootToNonMemberPage();
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            DeepLinkReceiver.Instance.OnDeepLinkMessage("app://open?{\"actionName\":\"LoadSceneDeeplinkMessage\",\"sceneToLoad\":\"MyTicketsLandingPage\"}");
+            EngineLoop.RunFrames(5);
+            Assert.DoesNotContain("MyTicketsLandingPage", asked);
+            LoginToStudentHomepage();
+            Run(() => asked.Contains("MyTicketsLandingPage"), "the deep link's navigation");
+        }
+    }
+}
