@@ -56,9 +56,13 @@ namespace Host
             // No store scene name is in the code (the plaza's buttons are prefab data); MyTicketsLandingPage names "AquariumShop".
             ("AquariumShop", new[] { "AquariumStore: AquariumStoreContext" }),
             // Assessments and parent dashboard (issue 9)
+            // The assessment scene: its context, its loader, and the UILayer the zone views go under.
+            ("AssessmentsMain", new[] { "UILayer: RectTransform, UILayer", "AssessmentsMain: AssessmentContext, AssessmentSceneLoader" }),
             // Student homepage, learning path, lessons (issue 10)
             ("MyLessons", new[] { "MyLessons: RectTransform, MyLessonsContext" }),
             // Art and puzzles (issue 11)
+            // GameController.instance finds its object by name (GameController.CONTAINER_NAME).
+            ("JigsawMain", new[] { "GameControl: JigsawGameControl" }),
             // Pet park, offline, classroom (issue 12)
             // Books, library, movies, video (issue 13)
             ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader" }),
