@@ -50,6 +50,7 @@ namespace Host
             // The scene under every webview page (UnityWebviewController loads it before a page).
             ("GenericEmptyWebview", new string[0]),
             ("StudentHomepageMain", new[] { "StudentHomepage: StudentHomeLandingPageLoader" }),
+            // Services (issue 6)
             // Shell and landing pages (issue 7)
             ("ParentHomepage", new[] { "ParentHomepage: ParentHomepageLoader" }),
             // Stores (issue 8)
@@ -160,6 +161,14 @@ namespace Host
                 "Content/SectionText:TextMeshProUGUI", "Content/ErrorText:TextMeshProUGUI", "Content/PasswordInput:InputField",
                 "Content/SendButton:Image,Button", "Content/CloseButton:Image,Button", "Content/ForgotPasswordButton:Image,Button",
             }),
+            // Services (issue 6)
+            // Shell and landing pages (issue 7)
+            // Stores (issue 8)
+            // Assessments and parent dashboard (issue 9)
+            // Student homepage, learning path, lessons (issue 10)
+            // Art and puzzles (issue 11)
+            // Pet park, offline, classroom (issue 12)
+            // Books, library, movies, video (issue 13)
         };
 
         /// <summary>A UI object "Name:Component,…" with its children, each made once along its path.</summary>
