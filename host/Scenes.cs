@@ -40,7 +40,7 @@ namespace Host
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",
-                "UnityAudioPlayerController: UnityAudioPlayerController",
+                "UnityAudioPlayerController: Sound2dChannelController, UnityAudioPlayerController, UnityAudioPlayerLocalized",
             }),
             // The splash sizes its video player from the CanvasScaler of the player's parent (this object).
             ("InitBeforeLoginSplashPage", new[] { "SplashPage: RectTransform, CanvasScaler, SplashPageController" }),
@@ -52,22 +52,90 @@ namespace Host
             ("StudentHomepageMain", new[] { "StudentHomepage: StudentHomeLandingPageLoader" }),
             // Services (issue 6)
             // Shell and landing pages (issue 7)
+            // Scene names as the code and the pages' button data name them (SiteMap, ShoppingPlaza, FurnitureShopLanding, ZooMap
+            // are literals; Zoo, Farm and AnimalPage are the names the site map's and the zoo's button data use).
+            ("SiteMap", new[] { "SiteMap: SiteMapLandingPageLoader" }),
+            ("Zoo", new[] { "Zoo: ZooLandingPageLoader" }),
+            ("Farm", new[] { "Farm: FarmLandingPageLoader" }),
+            ("ShoppingPlaza", new[] { "ShoppingPlaza: ShoppingPlazaLandingPageLoader" }),
+            ("FurnitureShopLanding", new[] { "FurnitureShopLanding: FurnitureShopLandingPageLoader" }),
+            ("PetsShopLanding", new[] { "PetsShopLanding: PetsShopLandingPageLoader" }),
+            ("ToyStoreLanding", new[] { "ToyStoreLanding: ToyStoreLandingPageLoader" }),
+            // The animal page hides the scene's background while it shows, and its activity's end brings the ticket machine.
+            ("AnimalPage", new[] { "Background: BackgroundHandler", "AnimalPage: AnimalPageLoader", "TicketMachineManager: RectTransform, Canvas, TicketMachineManager" }),
+            ("ZooMap", new[] { "ZooMap: ZooMapPageLoader" }),
+            // A teacher's go-to (LOCATION_CLASS_LOGIN): pick a student.
+            ("TeacherLanding", new[] { "TeacherLanding: TeacherLandingPageLoader" }),
+            // A classroom-linked parent's go-to (LOCATION_LIMITED_PARENT).
+            ("ClassroomLinkedHomepage", new[] { "ClassroomLinkedHomepage: ClassroomLinkedHomepageLoader" }),
+            ("ToddlerTime", new[] { "ToddlerTime: ToddlerTimeLandingPageLoader" }),
+            ("MyRoom", new[] { "MyRoom: MyRoomLandingPageLoader" }),
+            // The nav bar's avatar opens AboutMe; its buttons (data) open MyTickets and MyStats.
+            ("AboutMe", new[] { "AboutMe: AboutMeLandingPageLoader" }),
+            ("MyTickets", new[] { "MyTickets: MyTicketsPageLoader" }),
+            ("MyStats", new[] { "MyStats: MyStatsLandingPageLoader" }),
             ("ParentHomepage", new[] { "ParentHomepage: ParentHomepageLoader" }),
             // Stores (issue 8)
             // No store scene name is in the code (the plaza's buttons are prefab data); MyTicketsLandingPage names "AquariumShop".
             ("AquariumShop", new[] { "AquariumStore: AquariumStoreContext" }),
+            // MyTicketsLandingPage names "HamsterShop"; the other stores' names are their buttons' data, named alike.
+            ("HamsterShop", new[] { "HamsterStore: HamsterStoreContext" }),
+            ("FurnitureShop", new[] { "FurnitureStore: FurnitureStoreContext" }),
+            ("PetShop", new[] { "PetStore: PetStoreContext" }),
+            ("ToyShop", new[] { "ToyStore: ToyStoreContext" }),
+            ("BoysClothingShop", new[] { "BoysClothingStore: BoysClothingStoreContext" }),
+            // The clothing landing pages (the plaza's and MyTickets' buttons name them) with the avatar and the store entry.
+            ("BoysClothing", new[] { "BoysClothing: BoysClothingLandingPageLoader" }),
+            ("GirlsClothing", new[] { "GirlsClothing: GirlsClothingLandingPageLoader" }),
             // Assessments and parent dashboard (issue 9)
             // The assessment scene: its context, its loader, and the UILayer the zone views go under.
             ("AssessmentsMain", new[] { "UILayer: RectTransform, UILayer", "AssessmentsMain: AssessmentContext, AssessmentSceneLoader" }),
+            // The parent dashboard home: its loader (instantiating the ParentsHome_<device> bundle prefab) and the web-popup service.
+            // Each parent scene holds the password re-prompt: its loader (the Password_<device> prefab) and the idle timer.
+            ("ParentDashHome", new[] { "ParentDashHome: ParentDashboardHomeLoader, ParentWebviewPopupLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            ("ParentLearningPathLanding", new[] { "ParentLearningPathLanding: ParentLearningPathLandingLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            ("ParentSelectChildPage", new[] { "ParentSelectChildPage: ParentSelectChildPageLoader, ParentWebviewPopupLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            ("ParentTimeLimitPage", new[] { "ParentTimeLimitPage: ParentTimeLimitPageLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            ("ParentTeacherSelecting", new[] { "ParentTeacherSelecting: ParentTeacherSelectingLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
             // Student homepage, learning path, lessons (issue 10)
             ("MyLessons", new[] { "MyLessons: RectTransform, MyLessonsContext" }),
+            // Just For Me: the scene the homepage tile's server link names.
+            ("JustForMe", new[] { "JustForMe: RectTransform, JustForMePageLoader" }),
+            // Basics landing: the page and its subpages go under the object named SceneController; the subpages' item buttons
+            // read the EventSystem's selected object.
+            ("BasicsLandingMain", new[] { "EventSystem: EventSystem", "SceneController: RectTransform, MainController" }),
+            // Subject pages: the page's controller finds the session manager in its scene.
+            ("SubjectPageMain", new[] { "SubjectPageMain: SessionManager, SubjectPageController" }),
+            // The learning path: the name the homepage tile and my room's door send.
+            ("LearningPath", new[] { "LearningPath: LearningPathPageContext" }),
             // Art and puzzles (issue 11)
             // GameController.instance finds its object by name (GameController.CONTAINER_NAME).
-            ("JigsawMain", new[] { "GameControl: JigsawGameControl" }),
+            ("JigsawMain", new[] { "GameControl: JigsawGameControl", "ActivityCamera: ActivityCameraController" }),
+            ("CutoutMain", new[] { "GameControl: CutoutGameControl", "ActivityCamera: ActivityCameraController" }),
+            ("PaintByMain", new[] { "PaintBy: PaintByActivityController, ActivityCameraController" }),
+            // LoginPopupSystem's holiday popup opens it.
+            ("HolidayCard", new[] { "HolidayCard: HolidayCardLoader" }),
             // Pet park, offline, classroom (issue 12)
+            ("MyPetPark", new[] { "PetPark: PetParkContext" }),
+            // The offline screen (the Just For Me button's offline link), its video player and the activity log it writes.
+            ("OfflineContentInit", new[] { "OfflineContent: DisplayOfflineData", "VideoController: VideoController",
+                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter" }),
+            // No code names the classroom's scene: named after the context of its audio and texts.
+            ("ClassroomMain", new[] { "ClassroomControl: RectTransform, ClassroomControl" }),
             // Books, library, movies, video (issue 13)
             ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader" }),
             ("readtome", new[] { "ReadToMe: ReadToMeLoader" }),
+            // No code names the theater's scene (the scene map reaches it); named after its loader.
+            ("MovieTheater", new[] { "MovieTheater: MovieTheaterPageLoader" }),
+            // The library: a book opened from it comes back with continueTo = "LibraryExperience" (BookItemViewController).
+            ("LibraryExperience", new[] { "MyLibrary: RectTransform, MyLibraryContext" }),
+            // The book player puts its book under the scene's "Canvas" (GameObject.Find).
+            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas", "BookPlayerMain: BookPlayerMainController" }),
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
@@ -163,12 +231,171 @@ namespace Host
             }),
             // Services (issue 6)
             // Shell and landing pages (issue 7)
+            // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
+            (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
+                "Buttons/GlowButtonWithParameters/ShoppingPlaza:Image,Button", "Buttons/GoToScene/ToddlerTime:Image" }),
+            (VariantPath("Pages/ZooUI"), "ZooUI", new[] { "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper:Image",
+                "Buttons/ButtonWithParameters/Lion:Image" }),
+            (VariantPath("Pages/FarmUI"), "FarmUI", new[] { "Buttons/AnimationButtonWithParameters/Farmer/Farmer:Image", "Buttons/ButtonWithParameters/Cow:Image" }),
+            // The plaza's art is chosen by season (AssetEventSelector), so it is registered under each season's variant.
+            (VariantPath("Pages/ShoppingPlazaLandingUI"), "ShoppingPlazaLandingUI", new[] { "BoysClothing", "GirlsClothing", "Furniture", "PetsShop", "ToyStore" }
+                .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
+            (VariantPath("Pages/ShoppingPlazaLandingUI").Replace("NoEvent", "Winter"), "ShoppingPlazaLandingUI", new[] { "BoysClothing", "GirlsClothing", "Furniture", "PetsShop", "ToyStore" }
+                .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
+            (VariantPath("Pages/ShoppingPlazaLandingUI").Replace("NoEvent", "Spring"), "ShoppingPlazaLandingUI", new[] { "BoysClothing", "GirlsClothing", "Furniture", "PetsShop", "ToyStore" }
+                .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
+            (VariantPath("Pages/ShoppingPlazaLandingUI").Replace("NoEvent", "Autumn"), "ShoppingPlazaLandingUI", new[] { "BoysClothing", "GirlsClothing", "Furniture", "PetsShop", "ToyStore" }
+                .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
+            (VariantPath("Pages/FurnitureShopLandingUI"), "FurnitureShopLandingUI", new[] { "Buttons/GlowButtonWithParameters/Bedroom:Image,Button" }),
+            (VariantPath("Pages/PetsShopUI"), "PetsShopUI", new[] { "Buttons/GlowButtonWithParameters/Hamsters:Image,Button", "Buttons/GlowButtonWithParameters/Fish:Image,Button",
+                "Buttons/GlowButtonWithParameters/Pets:Image,Button" }),
+            (VariantPath("Pages/ToyStoreUI"), "ToyStoreUI", new[] { "Buttons/GlowButtonWithParameters/Toys:Image,Button" }),
+            // The zoo map: its animals' buttons (loaded content, with their handler and parameters in the data) go under Map.
+            (VariantPath("Pages/ZooMapUI"), "ZooMapUI", new[] { "Map" }),
+            // Teacher landing: the containers the roster's avatar buttons go into.
+            (VariantPath("Pages/TeacherLandingUI"), "TeacherLandingUI", new[] { "Content/UIPanel/Body/StudentContainer/BottomPanel/ScrollView_Student/Viewport/Content",
+                "Content/UIPanel/Body/TeacherContainer/BottomPanel/ScrollView_Teacher/Viewport/Content" }),
+            // Classroom-linked homepage: its buttons, and the two upsell popups with their confirm and close buttons.
+            (VariantPath("Pages/ClassroomLinkedAccountUI"), "ClassroomLinkedAccountUI", new[] { "Content/UIPanel/BottomRow/ButtonHandler/ButtonLearningPath:Image",
+                "Content/UIPanel/BottomRow/ButtonHandler/ButtonClassroom:Image", "Content/UIPanel/TopRow/ButtonHandler/ButtonMyLessons:Image" }),
+            (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_LearningPathPopup"), "ClassroomLinkedAccount_LearningPathPopup",
+                new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
+            (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_ClassroomPopup"), "ClassroomLinkedAccount_ClassroomPopup",
+                new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
+            // Toddler time: the crank and the animated toys (each an AnimationTrigger button holding its animation), the ladybug slider.
+            (VariantPath("Pages/ToddlerTimeCompoundUI"), "ToddlerTimeCompoundUI", new[] { "Buttons/AnimationTrigger/Crank:Image", "LadybugSlider:Slider" }
+                .Concat(new[] { "Monkey", "Train", "Balloon" }.Select(t => "Buttons/AnimationTrigger/" + t + "/Animation:Animator")).ToArray()),
+            // Parent homepage (always-in-build art): the bottom section's button group that the what's-new carousel (loaded content,
+            // its component named in the page's data) goes into; the carousel's panels and arrows, its thumbnails and page dots.
+            ("!PrefabsForBuildOnly/UIComponents/ParentHomepageUI", "ParentHomepageUI", new[] { "Content/UIPanel/BottomSection/ParentHomepageButtonHandler" }),
+            ("!PrefabsForBuildOnly/UIComponents/WhatsNew", "WhatsNew:Image,Button", new[] { "ImagePanel/Mask/ScrollablePanel:ScrollRect,EventSystems.EventTrigger",
+                "LabelBG/ArrowButtonL:Image,Button", "LabelBG/ArrowButtonR:Image,Button", "LabelBG/Carousel" }),
+            ("!PrefabsForBuildOnly/UIComponents/WhatsNew_Thumbnail", "WhatsNew_Thumbnail", new[] { "Image:Image" }),
+            ("!PrefabsForBuildOnly/UIComponents/WhatsNew_Dot", "WhatsNew_Dot:Image", new string[0]),
+            // My room: the drawer, item manager, current location and location selector the room's manager finds.
+            (VariantPath("Pages/MyRoomUI_4x3"), "MyRoomUI:Canvas", new[] { "Drawer", "Item_Manager", "Current_Location", "Location_Selector" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            (VariantPath("Pages/MyRoomUI_16x9"), "MyRoomUI:Canvas", new[] { "Drawer", "Item_Manager", "Current_Location", "Location_Selector" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // About me: the user's name and avatar (found by name) and the links to the ticket and stats pages.
+            (VariantPath("Pages/AboutMeUI_Tablet"), "AboutMeUI", new[] { "Content/Username:TextMeshProUGUI", "Content/Avatar:Image",
+                "Buttons/ButtonWithParameters/MyTickets:Image", "Buttons/ButtonWithParameters/MyStats:Image" }),
+            (VariantPath("Pages/AboutMeUI_Phone"), "AboutMeUI", new[] { "Content/Username:TextMeshProUGUI", "Content/Avatar:Image",
+                "Buttons/ButtonWithParameters/MyTickets:Image", "Buttons/ButtonWithParameters/MyStats:Image" }),
+            // My tickets: the totals, the count-by areas and buttons, the shop links.
+            (VariantPath("Pages/MyTicketsUI"), "MyTicketsUI", new[] { "TopBarUI/ButtonWithParameters/TotalTickets/Tickets:TextMeshProUGUI",
+                "MainPageUI/CountByUI/TicketsToday/TicketsLabel:TextMeshProUGUI", "MainPageUI/CountByUI/MainContainer/TicketCount/TicketArea",
+                "MainPageUI/CountByUI/MainContainer/TicketCount/TicksArea", "MainPageUI/CountByUI/PagesCount",
+                "MainPageUI/CountByUI/CountBy/ButtonWithParameters/Count By (1):Image,Button", "MainPageUI/CountByUI/CountBy/ButtonWithParameters/Count By (5):Image,Button",
+                "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/BoysClothing:Image", "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/FurnitureShopLanding:Image",
+                "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/AquariumShop:Image" }.Select(c => "Content/MainContainer/" + c).ToArray()),
+            // My stats: each count's text is "<Stat>Amount".
+            (VariantPath("Pages/MyStatsUI"), "MyStatsUI", new[] { "BooksRead", "ArtCompletions", "PuzzlesCompleted", "SongsPlayed", "TotalActivities", "GamesPlayed",
+                "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
             // Stores (issue 8)
+            // The clothing landing pages: the toggle to the other store, the store entry and the platform the avatar stands on.
+            (VariantPath("Pages/BoysClothingUI"), "BoysClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
+                "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
+                "Content/ClothingStore/Avatar_Platform:Image" }),
+            (VariantPath("Pages/GirlsClothingUI"), "GirlsClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
+                "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
+                "Content/ClothingStore/Avatar_Platform:Image" }),
             // Assessments and parent dashboard (issue 9)
+            // The parent dashboard home (tablet): the tiles in their button groups, the badges, the language toggle's icons.
+            (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet", new[] { "BackButton", "LanguageToggle/Container/Button/ImageBG_EN:Image",
+                "LanguageToggle/Container/Button/ImageBG_ES:Image", "LanguageToggle/Container/Button/ImageBG_CN:Image", "LanguageToggle/Container/Button/ImageBG_TW:Image",
+                "LanguageToggle/Container/Button/ImageBG_JP:Image" }.Select(b => "Content/UIPanel/ButtonWithParameters/" + b)
+                .Concat(new[] { "ProgressTracker", "Assessments", "Curriculum", "Settings", "Feedback", "MyAccount/NotificationIcon/Image/number:TextMeshProUGUI",
+                "Assessments/NotificationIcon/Image/number:TextMeshProUGUI" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/" + b))
+                .Concat(new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView:ScrollRect", "Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook" }).ToArray()),
+            // The parent password re-prompt (tablet): shown through its canvas and content camera.
+            (VariantPath("Password_tablet"), "Password_tablet:Canvas,CanvasScaler,GraphicRaycaster", new[] { "ContentCamera:Camera", "BackButton:Image,Button",
+                "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" }),
+            // The teacher choice (kindergarten levels, tablet): the five teacher cards with their animators, and the back button.
+            (VariantPath("SettingsSelectTeacher_Kindergarten_Tablet"), "SettingsSelectTeacher_Kindergarten_Tablet", new[] { "Teacher1", "Teacher2", "Teacher3",
+                "Teacher4", "Random" }.Select(t => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/TeacherSelect_" + t + ":Animator")
+                .Concat(new[] { "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
+            // The learning path levels (tablet): five level buttons, each with its current-level mark, the subheader and the back button.
+            (VariantPath("SettingsLearningPathLevelLanding_Tablet"), "SettingsLearningPathLevelLanding_Tablet", Enumerable.Range(1, 5)
+                .SelectMany(n => new[] { "Level" + n + ":Image,Button", "Level" + n + "/Text/CurrentLevel" })
+                .Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/" + b)
+                .Concat(new[] { "Content/UIPanel/SubHeader/Levels:TextMeshProUGUI", "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
+            // Customer support (tablet): contact us and the FAQs in the content's button group, the back button.
+            (VariantPath("CustomerSupport_Tablet"), "CustomerSupport_Tablet:CanvasGroup", new[] { "Content/UIPanel/ButtonWithParameters/BackButton",
+                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/ButtonWithParameters/ContactUsButton:Image,Button",
+                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/ButtonWithParameters/FAQ:Image,Button" }),
+            // The assessment pages' header (My Activity): the breadcrumbs' row with the back button, and the home button.
+            ("Header/AssessmentHeader", "AssessmentHeader", new[] { "BottomBar/Left/BackButton:Image,Button", "TopBar/HomeButton:Image,Button" }),
+            // My Activity's skill page: its container and its content list.
+            ("MyActivitySkillIndex", "MyActivitySkillIndex", new string[0]),
+            ("MyActivitySkillIndexContent", "MyActivitySkillIndexContent", new[] { "Content" }),
+            // My account (tablet): membership, billing with its badge, the cancellation policy and customer support in their button group.
+            (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
+                "CancellationPolicy", "CustomerSupport" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + b)
+                .Concat(new[] { "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
+            // Choosing a child (tablet): the cards' grid and the back button; a card: its button, name, avatar and icons.
+            (VariantPath("SettingsSelectChild_Tablet"), "SettingsSelectChild_Tablet", new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content",
+                "Content/UIPanel/ButtonWithParameters/BackButton" }),
+            ("ChildTile_Tablet", "ChildTile_Tablet:Image,Button", new[] { "TextContainer/Text:Text", "IconContainer/UserAvatarOutline/UserAvatarMask/UserAvatarIcon:Image",
+                "IconContainer/AllUsers", "IconContainer/AddChild", "ParentIcon:Inactive" }),
+            // The settings' frame (tablet): its camera, the pages' strip, the subheaders' strip and the back button.
+            (VariantPath("SettingsRoot_Tablet"), "SettingsRoot_Tablet:CanvasGroup", new[] { "ContentCamera:Camera", "Content/UIPanel/CenterPanel/Content",
+                "Content/UIPanel/SubHeader/GroupedPageButton/ContentMask/Content/Audio",
+                "Content/UIPanel/SubHeader/GroupedPageButton/ContentMask/Content/Permissions", "Content/UIPanel/ButtonWithParameters/BackButton" }),
+            // Billing (tablet): its frame (camera, pages' strip, subheaders' strip, back button) and the PayPal page's three panels.
+            (VariantPath("MyAccountBilling_Root_Tablet"), "MyAccountBilling_Root_Tablet:CanvasGroup", new[] { "ContentCamera:Camera", "Content/UIPanel/CenterPanel/Content",
+                "Content/UIPanel/SubHeader/GroupedPageButton/ContentMask/Content/PayPal", "Content/UIPanel/ButtonWithParameters/BackButton" }),
+            (VariantPath("MyAccountBilling_PayPal_Tablet"), "MyAccountBilling_PayPal_Tablet:CanvasGroup", new[] {
+                "MyAccountBilling_PayPal_Landing/Viewport/GroupedPageButton/PayPalButton:Image,Button",
+                "MyAccountBilling_PayPal_Landing/Viewport/GroupedPageButton/PayPalText/Container/TextPanel/Text:TextMeshProUGUI", "MyAccountBilling_PayPal_Confirmation",
+                "MyAccountBilling_PayPal_Error/UIPanel/ButtonWithParameters/Error_Text_Body:TextMeshProUGUI" }),
+            // The FAQs (tablet): the questions' list, a question row, the answer page with its question and text rows.
+            (VariantPath("CustomerSupport_FAQ_Main_Tablet"), "CustomerSupport_FAQ_Main_Tablet:CanvasGroup", new[] {
+                "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content", "Content/UIPanel/ButtonWithParameters/BackButton" }),
+            (VariantPath("CustomerSupport_FAQ_Question_Tablet"), "CustomerSupport_FAQ_Question_Tablet", new[] {
+                "GroupedPageButton/QuestionButton:Image,Button", "GroupedPageButton/QuestionButton/TextPanel/Text:TextMeshProUGUI" }),
+            (VariantPath("CustomerSupport_FAQ_Content_Tablet"), "CustomerSupport_FAQ_Content_Tablet:CanvasGroup", new[] { "Content/UIPanel/SubHeader/TextPanel/Text:TextMeshProUGUI",
+                "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content", "Content/UIPanel/ButtonWithParameters/BackButton" }),
+            (VariantPath("CustomerSupport_FAQ_Element_Text_Tablet"), "CustomerSupport_FAQ_Element_Text_Tablet", new[] { "Text:TextMeshProUGUI" }),
+            // The assessment center's breadcrumbs: a button with its title.
+            ("Header/Crumb", "Crumb:Image,Button", new[] { "Text:TextMeshProUGUI" }),
+            ("Header/CrumbDivider", "CrumbDivider", new string[0]),
             // Student homepage, learning path, lessons (issue 10)
+            // Just For Me: the page (scroll list, app tray, header buttons) and its templates for a related video, an activity, an app.
+            (VariantPath("Pages/JustForMe"), "JustForMe", new[]
+            {
+                "Content/UIPanel/Scroll View/Viewport/Content", "Content/UIPanel/AppTray/Container/Tray/ScrollContainer/Scroll View/Viewport/Content",
+                "Content/UIPanel/Header/TrayContainer/ButtonPanel/MyFavorites/Container/Button:Image,Button",
+                "Content/UIPanel/Header/TrayContainer/ButtonPanel/MyLessons/Container/Button:Image,Button",
+                "Content/UIPanel/Header/TrayContainer/AppTrayButtonContainer/Button:Image,Button", "Content/UIPanel/BackButtonContainer/Button:Image,Button",
+            }),
+            (VariantPath("Pages/JustForMe/Panel"), "Panel", new[] { "VideoContainer/VideoButton/ActivityContainer/Icon:Image",
+                "VideoContainer/VideoButton/ActivityContainer/Label:TextMeshProUGUI", "VideoContainer/CurriculumButton", "ActivityGridContainer" }),
+            (VariantPath("Pages/JustForMe/Activity"), "Activity", new[] { "ActivityContainer/Icon:Image", "ActivityContainer/Label:TextMeshProUGUI", "ActivityContainer/CheckToggle:Toggle" }),
+            (VariantPath("Pages/JustForMe/AppButton"), "AppButton:Button", new[] { "Container/Button/Icon:Image", "Container/Button/Label:TextMeshProUGUI" }),
+            // A carousel tile's page background (Resources): the frame and the picture inside it.
+            ("Views/Button/Components/BackgroundUsBlank", "BackgroundUsBlank:Image", new[] { "Picture:Image" }),
             // Art and puzzles (issue 11)
+            // The puzzles' background behind the board, for each device.
+            ("Tablet/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
+            ("Phone/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             // Pet park, offline, classroom (issue 12)
+            // The pet park's card and modals (Resources), with the children their views find by path.
+            ("!PrefabsForBuildOnly/PetSelectionCard", "PetSelectionCard", new[] { "ABCSpinner", "Data/Name:TextMeshProUGUI", "Data/Pet:Image",
+                "Data/Mood/good", "Data/Mood/meh", "Data/Mood/bad", "Data/Badges" }),
+            ("FirstPetModal", "FirstPetModal", new[] { "BG_Overlay:Image,Button", "Modal/panel/Accept:Image", "Modal/panel/Cancel:Image", "Modal/panel/CloseTab:Image,Button",
+                "Modal/panel/Content/ItemGroup/Pet0:Toggle",
+                "Modal/panel/Content/ItemGroup/Pet0/Image:Image", "Modal/panel/Content/ItemGroup/Pet1:Toggle", "Modal/panel/Content/ItemGroup/Pet1/Image:Image", "Modal/panel/Content/NameInputField:TMP_InputField" }),
+            ("BadgeModal", "BadgeModal", new[] { "BG_Overlay:Image,Button", "Modal/panel/PetName/PetName:TextMeshProUGUI", "Modal/panel/PetName/BadgeLevel:TextMeshProUGUI",
+                "Modal/panel/PetName/Badges", "Modal/panel/ActivitiesCompleted:TextMeshProUGUI", "Modal/panel/ActivitiesNeeded:TextMeshProUGUI",
+                "Modal/panel/Badges/BadgeList", "Modal/panel/Accept:Image", "Modal/panel/Cancel:Image", "Modal/panel/CloseTab:Image,Button" }),
+            ("PopupBadge", "PopupBadge", new[] { "Content/BG_Overlay:Image,Button", "Content/UIPanel/PopupContent/Badges", "Content/UIPanel/Footer/GotoButton:Image",
+                "Content/UIPanel/Footer/CTAButtonLeft:Image", "Content/UIPanel/CloseButton:Image,Button" }),
             // Books, library, movies, video (issue 13)
+            // The theater: category toggles (named after the pages), the thumbnail template and play-all, the scroll handle.
+            (VariantPath("Pages/MovieTheaterUI"), "MovieTheaterUI", new[] { "Theater A-Z Songs", "Theater Classic Songs", "Theater Original Songs", "Theater More Videos" }
+                .Select(c => "Header/ButtonWithParameters/" + c + ":Image,Toggle").Concat(new[] { "Mask/Content/ButtonWithParameters/PlayButton:Image",
+                "Mask/Content/ButtonWithParameters/PlayButton/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail:Image",
+                "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
+                "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
         };
 
         /// <summary>A UI object "Name:Component,…" with its children, each made once along its path.</summary>

@@ -82,7 +82,7 @@ namespace EnhancedUI.EnhancedScroller
 
         private void Setup()
         {
-            if (_scrollRect != null) return;
+            if ((object)_scrollRect != null) return;
             _scrollRect = GetComponent<ScrollRect>();
             if (_scrollRect.content != null) Destroy(_scrollRect.content.gameObject);
             var container = new GameObject("Container", typeof(RectTransform));
@@ -150,7 +150,7 @@ namespace EnhancedUI.EnhancedScroller
         /// <summary>Keeps active exactly the cells that overlap the view; a view with no size shows the first cell.</summary>
         private void RefreshVisible()
         {
-            float start = _scrollPosition - PadStart, end = start + Mathf.Max(ViewSize, 0.001f);
+            float start = _scrollPosition - PadStart, end = ViewSize > 0f ? start + ViewSize : Mathf.Max(start, 0f) + 0.001f;
             foreach (int i in new List<int>(_active.Keys))
                 if (!Overlaps(i, start, end)) Recycle(i);
             for (int i = 0; i < _sizes.Count; i++)

@@ -25,6 +25,8 @@ namespace Server
 
         readonly HttpListener m_listener = new HttpListener();
         readonly Dictionary<string, string> m_answers = new Dictionary<string, string>();
+        readonly Dictionary<string, byte[]> m_files = new Dictionary<string, byte[]>();
+        readonly Dictionary<string, Func<Request, byte[]>> m_made = new Dictionary<string, Func<Request, byte[]>>();
         readonly List<Request> m_requests = new List<Request>();
         readonly string m_dataDir;
 
@@ -49,6 +51,12 @@ namespace Server
 
         /// <summary>Answers every later request for this path (no leading slash) with this text instead of the data file.</summary>
         public void SetAnswer(string path, string body) { lock (m_answers) m_answers[path.TrimStart('/')] = body; }
+
+        /// <summary>Answers every later request for this path with these bytes (an image or sound file on the CDN).</summary>
+        public void SetAnswer(string path, byte[] body) { lock (m_answers) m_files[path.TrimStart('/')] = body; }
+
+        /// <summary>Answers every later request for this path with the bytes the test makes from that request (an answer per argument).</summary>
+        public void SetAnswer(string path, Func<Request, byte[]> answer) { lock (m_answers) m_made[path.TrimStart('/')] = answer; }
 
         void Serve()
         {
@@ -84,6 +92,10 @@ namespace Server
             if (body == null && File.Exists(file))
                 body = File.ReadAllText(file);
             byte[] bytes = Encoding.UTF8.GetBytes((body ?? "").Replace("{server}", Url));
+            lock (m_answers) if (m_files.TryGetValue(request.Path, out byte[] data)) { bytes = data; body = ""; }
+            Func<Request, byte[]> made;
+            lock (m_answers) m_made.TryGetValue(request.Path, out made);
+            if (made != null) { bytes = made(request); body = ""; }
             context.Response.StatusCode = body == null ? 404 : 200;
             context.Response.ContentType = "application/json";
             context.Response.KeepAlive = false;

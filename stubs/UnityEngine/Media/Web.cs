@@ -119,7 +119,7 @@ namespace UnityEngine
             catch (HttpRequestException e) { Finish(null, "Cannot connect to destination host" + (e.InnerException != null ? ": " + e.InnerException.Message : "")); }
             catch (Exception e) { Finish(null, e.Message); }
         }
-        void Finish(byte[] bytes, string error) { m_Bytes = bytes ?? new byte[0]; m_Error = error; m_Progress = 1f; m_Done = true; }
+        void Finish(byte[] bytes, string error) { m_Bytes = bytes ?? new byte[0]; m_Error = error; m_Progress = 1f; FillStreamedClips(); m_Done = true; }
 
         public string url { get; }
         public bool isDone => m_Done;
@@ -142,7 +142,7 @@ namespace UnityEngine
         public AudioClip GetAudioClip() => GetAudioClip(true, false, AudioType.UNKNOWN);
         public AudioClip GetAudioClip(bool threeD) => GetAudioClip(threeD, false, AudioType.UNKNOWN);
         public AudioClip GetAudioClip(bool threeD, bool stream) => GetAudioClip(threeD, stream, AudioType.UNKNOWN);
-        public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) => ArtFiles.Audio(bytes, Path.GetFileNameWithoutExtension(url ?? ""));
+        public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) => m_Done ? ArtFiles.Audio(bytes, Path.GetFileNameWithoutExtension(url ?? "")) : StreamedClip();
         public AudioClip GetAudioClipCompressed() => GetAudioClip(false);
         public AudioClip GetAudioClipCompressed(bool threeD) => GetAudioClip(threeD);
         public AudioClip GetAudioClipCompressed(bool threeD, AudioType audioType) => GetAudioClip(threeD, false, audioType);

@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.DalneTia.Webview;
+using CYDAVIK.Puzzles.V1.Cutout;
 using CYDAVIK.Puzzles.V1.Jigsaw;
 using Server;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>A puzzle reached from the student homepage by the app's navigation.</summary>
+    /// <summary>Puzzles and paint-by reached from the student homepage by the app's navigation.</summary>
     public class PuzzleStartTests : IDisposable
     {
         public PuzzleStartTests()
@@ -26,39 +23,56 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        static string Scene => SceneManager.GetActiveScene().name;
+        static string Start(string activity, string type) =>
+            "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { \"activity_info\": { \"id\": 4321, \"type\": \"" + type + "\" }, " +
+            "\"unity_bundle_info\": { \"bundle_info\": { \"" + activity + "\": {} } }, \"content_info\": { \"background_music_paths\": [\"music/bg.mp3\"] } } } }";
 
-        static void Run(Func<bool> done, string what) =>
-            Assert.True(EngineLoop.RunUntil(done, 1500), what + " (scene " + Scene + ")");
+        /// <summary>The bundle keys the activity asked for, in order (a failed request is sent again).</summary>
+        static List<string> BundleKeys(ServerStandIn server) => server.Requests.Where(r => r.Path == "api/unity_get_bundles")
+            .Select(r => r.Form["arguments"]).Select(a => a.Substring(a.IndexOf("bundle_key\":\"") + 13).Split('"')[0]).Distinct().ToList();
 
-        static Transform Find(string name) =>
-            UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name);
+        static ServerStandIn Open(string scene, string activity, string type)
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", Start(activity, type));
+            Transmitter.instance.Send(new NavigationEventRequestedSC(scene, new Dictionary<string, string> { { "cid", "4321" } }));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/unity_get_bundles"), "the activity's bundle request");
+            Assert.Equal(scene, App.Scene);
+            return server;
+        }
+
+        static string StartArguments(ServerStandIn server) => server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"];
 
         [Fact]
         public void TheJigsawSceneStartsItsActivityAndAsksForThePayloadsBundle()
         {
-            ServerStandIn server = Host.Scenes.Start();
-            Run(() => UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
-                && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php") && !SceneLoader.instance.IsLoadingProcessActive, "the non-member page");
-            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
-            Run(() => Scene == "LoginPage" && UnityEngine.Object.FindObjectOfType<LoginPage>() != null, "the login page");
-            EngineLoop.RunFrames(2);
-            Find("InputFieldEmail").GetComponent<InputField>().text = "kid@example.test";
-            Find("InputFieldPassword").GetComponent<InputField>().text = "secret";
-            Find("LoginButton").GetComponent<Button>().onClick.Invoke();
-            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
-
-            server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { \"activity_info\": { \"id\": 4321, \"type\": \"jigsaw\" }, \"unity_bundle_info\": { \"bundle_info\": { \"jigsaw4321\": {} } } } } }");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", "4321" } }));
-            // The payload's first bundle is fetched in the puzzle's content variant.
-            Run(() => server.Requests.Any(r => r.Path == "api/unity_get_bundles"), "the puzzle's bundle request");
-
-            Assert.Equal("JigsawMain", Scene);
+            ServerStandIn server = Open("JigsawMain", "jigsaw4321", "jigsaw");
             Assert.Same(JigsawGameControl.instance, UnityEngine.Object.FindObjectOfType<JigsawGameControl>());
-            string start = server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"];
-            Assert.Contains("4321", start);
-            Assert.Contains("native member::native activities::native jigsaw puzzle", start);
+            Assert.Contains("4321", StartArguments(server));
+            Assert.Contains("native member::native activities::native jigsaw puzzle", StartArguments(server));
+            // The payload's first bundle is fetched in the puzzle's content variant.
             Assert.Contains("\"bundle_key\":\"jigsaw4321\", \"variant\":\"sdpi\"", server.Requests.First(r => r.Path == "api/unity_get_bundles").Form["arguments"]);
+        }
+
+        [Fact]
+        public void TheCutoutSceneStartsItsActivityAndAsksForThePayloadsBundle()
+        {
+            ServerStandIn server = Open("CutoutMain", "cutout4321", "cutout");
+            Assert.Same(CutoutGameControl.instance, UnityEngine.Object.FindObjectOfType<CutoutGameControl>());
+            Assert.Contains("native member::native activities::native cutout puzzle", StartArguments(server));
+            Assert.Equal(new[] { "cutout4321" }, BundleKeys(server));
+        }
+
+        [Fact]
+        public void PaintByStartsAndAsksForItsCommonBundlesItsUIAndItsContent()
+        {
+            ServerStandIn server = Open("PaintByMain", "paintby4321", "paint_by");
+            App.Run(() => BundleKeys(server).Count == 6, "the six bundle requests");
+            Assert.Contains("native member::native activities::native paint by", StartArguments(server));
+            // Background, end dialog, tool masks and level selector, its UI (no variant), and the content in its variant.
+            Assert.Equal(new[] { "activitiesbg", "levelselector", "paintby4321", "paintbyui", "savingdialogui", "toolmasks" }, BundleKeys(server).OrderBy(k => k));
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("\"bundle_key\":\"paintbyui\", \"variant\":\"NoVariant\""));
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("\"bundle_key\":\"paintby4321\", \"variant\":\"sdpi\""));
         }
     }
 }

@@ -1,51 +1,108 @@
-using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using CYDAVIK.Assessments.V1.MyActivity;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.DalneTia.Webview;
 using Server;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Assessments
 {
-    /// <summary>The assessment scene from the student homepage: its loader, the "asm" endpoints, the first zone view.</summary>
-    public class AssessmentEntryTests : IDisposable
+    /// <summary>The assessment scene from the student homepage: its loader, the "asm" endpoints, the first zone view its parameters pick.</summary>
+    public class AssessmentEntryTests : System.IDisposable
     {
         public AssessmentEntryTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        static string Scene => SceneManager.GetActiveScene().name;
+        static bool Exists(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
 
-        static void Run(Func<bool> done, string what, int frames = 1500) =>
-            Assert.True(EngineLoop.RunUntil(done, frames), what + " (scene " + Scene + ")");
-
-        static T Find<T>(string name) where T : Component =>
-            UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(t => t.name == name);
+        static ServerStandIn Enter(string key, string value)
+        {
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/assessment_get_member_info",
+                "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"avatar\": \"avatar.png\" } ] } }");
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            var parameters = new Dictionary<string, string>();
+            if (key != null) parameters[key] = value;
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain", parameters, false));
+            return server;
+        }
 
         [Fact]
         public void WithoutParametersTheAssessmentSceneOpensTheAssessmentCenterHome()
         {
-            ServerStandIn server = Host.Scenes.Start();
-            server.SetAnswer("api/assessment_get_member_info",
-                "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"avatar\": \"avatar.png\" } ] } }");
-            Run(() => UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null && !SceneLoader.instance.IsLoadingProcessActive
-                && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php"), "the non-member page");
-            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
-            Run(() => Scene == "LoginPage" && Find<Button>("LoginButton") != null, "the login page");
-            EngineLoop.RunFrames(2);
-            Find<InputField>("InputFieldEmail").text = "kid@example.test";
-            Find<InputField>("InputFieldPassword").text = "secret";
-            Find<Button>("LoginButton").onClick.Invoke();
-            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
-
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain"));
-            Run(() => Find<Transform>("ParentAssessmentCenter") != null, "the assessment center home view", 3000);
-            Assert.Equal("AssessmentsMain", Scene);
+            ServerStandIn server = Enter(null, null);
+            App.Run(() => Exists("ParentAssessmentCenter"), "the assessment center home view");
+            Assert.Equal("AssessmentsMain", App.Scene);
             Assert.Contains(server.Requests, r => r.Path == "ws/asm/Resource/Enumerate/init");
             Assert.Contains(server.Requests, r => r.Path == "api/assessment_get_member_info");
+        }
+
+        [Fact]
+        public void AnAssessmentIdStartsThatAssessmentForTheMember()
+        {
+            ServerStandIn server = Enter("AssessmentId", "7");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_assessment"), "the assessment's start");
+            Assert.StartsWith("[\"1001\",7", server.Requests.First(r => r.Path == "api/user_start_assessment").Form["arguments"]);
+            Assert.True(Exists("AssessmentExperience"));
+            Assert.False(Exists("ParentAssessmentCenter"));
+        }
+
+        [Fact]
+        public void ACidStartsTheAssessmentActivity()
+        {
+            ServerStandIn server = Enter("cid", "4321");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_activity"), "the activity's start");
+            Assert.Contains("4321", server.Requests.First(r => r.Path == "api/user_start_activity").Form["arguments"]);
+            Assert.False(Exists("ParentAssessmentCenter"));
+        }
+
+        /// <summary>The child's results: "Letters" (a skill of the Reading group in Kindergarten) taken once, 8 of 10 right.</summary>
+        const string Activity = "{ \"success\": true, \"payload\": { \"master_group_ids\": [10], \"group_ids\": [10, 11], \"assessment_ids\": [8], " +
+            "\"group_info\": { \"10\": { \"assessment_group_name\": \"Kindergarten\", \"children\": [11] }, \"11\": { \"assessment_group_name\": \"Reading\", \"children\": [] } }, " +
+            "\"group_assessments\": { \"11\": [8] }, \"assessment_info\": { \"8\": { \"assessment_id\": 8, \"assessment_scope\": \"skill\", \"assessment_name\": \"Letters\", " +
+            "\"assessment_instance_status\": \"COMPLETED\", \"assessment_instance_id\": 55 } }, \"skill_results\": { \"assessment_instances\": { \"8\": [55] }, " +
+            "\"instance_info\": { \"55\": { \"assessment_instance_id\": 55, \"assessment_id\": 8, \"skill_results\": { \"300\": { \"total_questions\": 10, " +
+            "\"total_correct_responses\": 8, \"percentage\": 80, \"proficiency_level\": 3 } } } } }, \"recommended_lessons\": { \"assessment_skills\": { \"8\": [\"300\"] } }, " +
+            "\"activity_data\": {} } }";
+
+        [Fact]
+        public void ASkillIndexOpensMyActivityForThatAssessmentWithItsScore()
+        {
+            // The score's art: its medallions (one per proficiency level) and its texts.
+            Resources.RegisterPrefab("ScoreContainer", () =>
+            {
+                var score = new GameObject("ScoreContainer", typeof(RectTransform), typeof(MyActivityActivityScoreElement));
+                void Set(string field, object value) => typeof(MyActivityActivityScoreElement).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(score.GetComponent<MyActivityActivityScoreElement>(), value);
+                Set("_medallionImages", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToList());
+                Set("_percenText", App.Child(score.transform, "Percent").AddComponent<TMPro.TextMeshProUGUI>());
+                Set("_correctText", App.Child(score.transform, "Correct").AddComponent<TMPro.TextMeshProUGUI>());
+                return score;
+            });
+            ServerStandIn server = Enter("SkillIndex", "8");
+            server.SetAnswer("api/user_get_assessment_activity_info", Activity);
+            App.Run(() => Object.FindObjectOfType<MyActivityActivityScoreElement>() != null, "the my activity skill page");
+            Assert.StartsWith("[\"1001\",", server.Requests.First(r => r.Path == "api/user_get_assessment_activity_info").Form["arguments"]);
+            Assert.Equal("80%", Object.FindObjectOfType<MyActivityActivityScoreElement>().transform.Find("Percent").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal(new[] { "Parent Home", "Assessment Center", "My Activities", "Letters" },
+                App.Find("MyActivityMain").GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(t => t.transform.parent.parent.name == "Left").Select(t => t.text).ToArray());
+            Assert.False(Exists("ParentAssessmentCenter"));
+        }
+
+        [Fact]
+        public void APhoneIsSentToTheParentDashboardInstead()
+        {
+            App.StartAsStudent();
+            Screen.SetResolution(640, 360, true);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain"));
+            // The parent dashboard asks for the parent password first.
+            App.Run(() => Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the parent password for the dashboard");
+            Assert.Equal("StudentHomepageMain", App.Scene);
         }
     }
 }

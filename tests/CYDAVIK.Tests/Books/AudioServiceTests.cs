@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UnityAudio.V1;
@@ -29,6 +30,62 @@ namespace CYDAVIK.Tests.Books
 
             Assert.True(audio.IsSoundReady("kept"));
             Assert.False(audio.IsSoundReady("dropped"));
+        }
+
+        [Fact]
+        public void AContentSoundStopsAPlayingRolloverAndKeepsNewRolloversFromPlaying()
+        {
+            // On a native page (a webview page sets its own rules).
+            Server.ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("sounds/rollover.wav", BookPlayerTests.Narration(2));
+            server.SetAnswer("sounds/content.wav", BookPlayerTests.Narration(2));
+            UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+            foreach (var (id, group) in new[] { ("rollover", AudioGroupType.ROLLOVER_AUDIO), ("content", AudioGroupType.CONTENT_AUDIO) })
+                audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = server.Url + "/sounds/" + id + ".wav", m_uniqueId = id, m_groupType = group, m_isPlayOnAwake = false });
+            App.Run(() => audio.IsSoundReady("rollover") && audio.IsSoundReady("content"), "the sounds loaded");
+
+            audio.PlaySoundById("rollover");
+            EngineLoop.RunFrames(2);
+            Assert.True(audio.IsPlaying("rollover"));
+
+            audio.PlaySoundById("content");
+            EngineLoop.RunFrames(2);
+            Assert.False(audio.IsPlaying("rollover"));
+            Assert.True(audio.IsPlaying("content"));
+
+            audio.PlaySoundById("rollover");
+            EngineLoop.RunFrames(2);
+            Assert.False(audio.IsPlaying("rollover"));
+        }
+    
+        [Fact]
+        public void CountingSaysANumberAsItsClipsInOrder()
+        {
+            Server.ServerStandIn server = App.Boot();
+            var clips = Enumerable.Range(0, 100).Concat(Enumerable.Range(1, 10).Select(h => h * 100)).SelectMany(n => new[] { n + "", n + "t" })
+                .Concat(new[] { "hundred", "million1", "million2", "million3", "thousand" });
+            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"counting_audio\": { " +
+                string.Join(", ", clips.Select(c => "\"" + c + "\": \"counting/" + c + ".mp3\"")) + " } } } }");
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            Counting counting = new GameObject("Counting").AddComponent<Counting>();
+            App.Run(() => counting.GetOrderedNumber(0)[0].m_pathToClip != null, "the number clips");
+
+            string[] Said(int number, bool daily) => counting.GetOrderedNumber(number, daily).Select(c => c.m_pathToClip.Substring(c.m_pathToClip.LastIndexOf('/') + 1)).ToArray();
+            Assert.Equal(new[] { "2.mp3", "million1.mp3", "300.mp3", "45.mp3", "thousand.mp3", "67.mp3" }, Said(2345067, false));
+            Assert.Equal(new[] { "100t.mp3", "5t.mp3" }, Said(105, true));
+        }
+    
+        [Fact]
+        public void ALocalizedSoundPlaysFromItsContextsAssetsInTheChildsLanguage()
+        {
+            Server.ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"songs_en-US\": { \"hello\": \"audio/hello.wav\" } } } }");
+            server.SetAnswer("audio/hello.wav", BookPlayerTests.Narration(2));
+
+            UnityAudioPlayerLocalized.instance.PlaySound(new SoundConfigParamObject { m_localizedKey = "hello", m_localizationContext = "songs", m_groupType = AudioGroupType.CONTENT_AUDIO });
+
+            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("hello_songs_en-US"), "the localized sound playing", 300);
+            Assert.Equal("[[\"songs_en-US\"]]", server.Requests.Last(r => r.Path == "api/unity_get_assets").Form["arguments"]);
         }
     }
 }

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.DalneTia.Webview;
 using Server;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -19,10 +16,6 @@ namespace CYDAVIK.Tests.Books
         public ReadToMeTests() { EngineLoop.Reset(); }
 
         public void Dispose() { EngineLoop.Reset(); }
-
-        static string Scene => SceneManager.GetActiveScene().name;
-
-        static void Run(Func<bool> done, string what, int frames = 1500) => Assert.True(EngineLoop.RunUntil(done, frames), what + " (scene " + Scene + ")");
 
         /// <summary>The read-to-me page prefab (art): the overlay, the player, its scrubber, time labels and lyrics line.</summary>
         static GameObject ReadToMeUI()
@@ -44,25 +37,24 @@ namespace CYDAVIK.Tests.Books
         /// in ms) to its end, and gives the arguments of the end-of-activity request.</summary>
         static string WatchAndEnd(int skipToMs)
         {
-            ServerStandIn server = Host.Scenes.Start();
+            ServerStandIn server = App.Boot();
             Resources.RegisterPrefab(Host.Scenes.VariantPath("ReadToMeUI"), ReadToMeUI);
             server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 88, \"engine_info\": { " +
                 "\"activity_info\": { \"id\": 6001, \"type\": \"read to me\", \"name\": \"Story\" }, \"content_info\": { \"name\": \"Story\", " +
                 "\"video_path\": { \"mp4\": \"videos/story.mp4\" }, \"foreground_image_path\": \"images/story.png\" } } } }");
             server.SetAnswer("videos/story.mp4", "not a real mp4");
             server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 103, \"meta_type\": \"read to me\" } }");
-            Run(() => UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
-                && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php") && !SceneLoader.instance.IsLoadingProcessActive, "the non-member page");
+            App.Run(App.OnNonMemberPage, "the non-member page");
 
             Transmitter.instance.Send(new NavigationEventRequestedSC("readtome", new Dictionary<string, string> { { "cid", "6001" } }));
             MediaPlayerCtrl player = null;
-            Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
+            App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
                 && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
             Assert.EndsWith("/story.mp4", player.m_strFileName);
             player.SeekTo(skipToMs);
-            Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity", 600);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity", 600);
 
-            Assert.Equal("readtome", Scene);
+            Assert.Equal("readtome", App.Scene);
             Assert.StartsWith("[\"6001\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"]);
             return server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"];
         }

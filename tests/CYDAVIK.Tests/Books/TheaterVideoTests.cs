@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.DalneTia.Webview;
 using Server;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -19,10 +16,6 @@ namespace CYDAVIK.Tests.Books
         public TheaterVideoTests() { EngineLoop.Reset(); }
 
         public void Dispose() { EngineLoop.Reset(); }
-
-        static string Scene => SceneManager.GetActiveScene().name;
-
-        static void Run(Func<bool> done, string what, int frames = 1500) => Assert.True(EngineLoop.RunUntil(done, frames), what + " (scene " + Scene + ")");
 
         /// <summary>The video page prefab (art): the player, its scrubber, time labels and lyrics line.</summary>
         static GameObject VideoPlayerUI()
@@ -43,14 +36,13 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void ATheaterVideoPlaysToItsEndAndGivesItsTickets()
         {
-            ServerStandIn server = Host.Scenes.Start();
+            ServerStandIn server = App.Boot();
             Resources.RegisterPrefab(Host.Scenes.VariantPath("Pages/VideoPlayerUI"), VideoPlayerUI);
             server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { " +
                 "\"activity_info\": { \"id\": 5001, \"type\": \"animation\", \"name\": \"Clip\" }, \"content_info\": { \"activity_id\": 5001, \"video_path\": \"videos/clip.mp4\" } } } }");
             server.SetAnswer("videos/clip.mp4", "not a real mp4");
             server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105, \"meta_type\": \"video\" } }");
-            Run(() => UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
-                && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php") && !SceneLoader.instance.IsLoadingProcessActive, "the non-member page");
+            App.Run(App.OnNonMemberPage, "the non-member page");
             TicketMachineData tickets = null;
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
 
@@ -58,12 +50,12 @@ namespace CYDAVIK.Tests.Books
             Transmitter.instance.Send(new NavigationEventRequestedSC("TheaterVideo", new Dictionary<string, string> {
                 { "cids", "[\"5001\"]" }, { "types", "[\"animation\"]" }, { "videoCategory", "Theater More Videos" }, { "videoLocation", "movie theater" } }));
             MediaPlayerCtrl player = null;
-            Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
+            App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
                 && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
             Assert.EndsWith("/clip.mp4", player.m_strFileName);
-            Run(() => tickets != null, "the tickets", 600);
+            App.Run(() => tickets != null, "the tickets", 600);
 
-            Assert.Equal("TheaterVideo", Scene);
+            Assert.Equal("TheaterVideo", App.Scene);
             Assert.Contains("\"cid\":\"5001\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"].Replace(" ", ""));
             Assert.Contains("77", server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"]);
             Assert.Equal(5, tickets.numberOfTickets);

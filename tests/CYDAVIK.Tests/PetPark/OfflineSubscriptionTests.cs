@@ -5,15 +5,11 @@ using System.Linq;
 using Constellation.Popups.V1;
 using CYDAVIK.AppSession.V1;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.DalneTia.Popups;
-using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.OfflineExperience;
 using Newtonsoft.Json.Linq;
 using Server;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.PetPark
@@ -25,30 +21,10 @@ namespace CYDAVIK.Tests.PetPark
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        static string Scene => SceneManager.GetActiveScene().name;
-
-        static void Run(Func<bool> done, string what) => Assert.True(EngineLoop.RunUntil(done, 1500), what + " (scene " + Scene + ")");
-
-        static ServerStandIn LoginToStudentHomepage()
-        {
-            ServerStandIn server = Host.Scenes.Start();
-            Run(() => UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
-                && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php") && !SceneLoader.instance.IsLoadingProcessActive, "the non-member page");
-            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
-            Run(() => Scene == "LoginPage" && UnityEngine.Object.FindObjectOfType<LoginPage>() != null, "the login page");
-            EngineLoop.RunFrames(2);
-            Transform[] all = UnityEngine.Object.FindObjectsOfType<Transform>();
-            all.First(t => t.name == "InputFieldEmail").GetComponent<InputField>().text = "kid@example.test";
-            all.First(t => t.name == "InputFieldPassword").GetComponent<InputField>().text = "secret";
-            all.First(t => t.name == "LoginButton").GetComponent<Button>().onClick.Invoke();
-            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
-            return server;
-        }
-
         /// <summary>Whether the program asks for the expired popup after it restores the session with the offline pieces alive; the revalidated subscription ended this many days ago.</summary>
         static bool RestoreAsksForExpiredPopup(double endedDaysAgo)
         {
-            ServerStandIn server = LoginToStudentHomepage();
+            ServerStandIn server = App.StartAsStudent();
             JObject doc = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_revalidate.json")));
             doc["payload"]["subscription_info"]["current_subscription_ends_timestamp"] = (long)(DateTimeOffset.UtcNow.AddDays(-endedDaysAgo).ToUnixTimeSeconds());
             server.SetAnswer("api/member_revalidate", doc.ToString());
@@ -63,7 +39,7 @@ namespace CYDAVIK.Tests.PetPark
             // The reconnect restores the session (OfflineContentManager sends this after the next resource enumeration; the
             // shell it regenerates first has no art here).
             Transmitter.instance.Send(new RestoreSessionSC());
-            Run(() => server.Requests.Count(r => r.Path == "api/member_revalidate") > before, "the revalidation");
+            App.Run(() => server.Requests.Count(r => r.Path == "api/member_revalidate") > before, "the revalidation");
             EngineLoop.RunFrames(30);
             return opened.Contains(AppPopups.MEMBERSHIPVERIFICATIONPOPUP);
         }

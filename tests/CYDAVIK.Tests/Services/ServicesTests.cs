@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Text;
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.DalneTia.Killswitch;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.Webview;
@@ -14,8 +13,6 @@ using CYDAVIK.WebServices.V1;
 using Constellation.Popups.V1;
 using Server;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Services
@@ -31,33 +28,11 @@ namespace CYDAVIK.Tests.Services
             EngineLoop.Reset();
         }
 
-        static string Scene => SceneManager.GetActiveScene().name;
-
-        static void Run(Func<bool> done, string what, int frames = 1500) =>
-            Assert.True(EngineLoop.RunUntil(done, frames), what + " (scene " + Scene + ")");
-
-        static bool OnNonMemberPage() =>
-            UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
-            && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php")
-            && !SceneLoader.instance.IsLoadingProcessActive;
-
         static ServerStandIn BootToNonMemberPage()
         {
-            ServerStandIn server = Host.Scenes.Start();
-            Run(OnNonMemberPage, "the non-member page", 6000);
+            ServerStandIn server = App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
             return server;
-        }
-
-        static void LoginToStudentHomepage()
-        {
-            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
-            Run(() => Scene == "LoginPage" && UnityEngine.Object.FindObjectOfType<LoginPage>() != null, "the login page");
-            EngineLoop.RunFrames(2);
-            Transform[] all = UnityEngine.Object.FindObjectsOfType<Transform>();
-            all.First(t => t.name == "InputFieldEmail").GetComponent<InputField>().text = "kid@example.test";
-            all.First(t => t.name == "InputFieldPassword").GetComponent<InputField>().text = "secret";
-            all.First(t => t.name == "LoginButton").GetComponent<Button>().onClick.Invoke();
-            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
         }
 
         class Answer : CYDAVIKWebServicesResponse<Dictionary<string, object>> { }
@@ -66,11 +41,13 @@ namespace CYDAVIK.Tests.Services
         public void AnApiCallPostsTheFormWithTokenPlatformAndPidvToTheEndpointsPath()
         {
             ServerStandIn server = BootToNonMemberPage();
-            LoginToStudentHomepage();
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
             Answer answer = null;
             WebServicesWrapper.instance.ApiRequestWithEndpoint<Answer>("store_get",
                 new Dictionary<string, string> { { "arguments", "[]" } }, a => answer = a);
-            Run(() => answer != null, "the answer");
+            App.Run(() => answer != null, "the answer");
             Assert.True(answer.m_success);
             ServerStandIn.Request sent = server.Requests.Last(r => r.Path == "api/store_get");
             Assert.Equal("[]", sent.Form["arguments"]);
@@ -85,15 +62,15 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void AFailingEndpointIsTriedAttemptsTimesThenOnlyTheFailureCallbackRuns()
         {
-            ServerStandIn server = Host.Scenes.Start();
+            ServerStandIn server = App.Boot();
             // An endpoint the server lists but has no document for: it answers 404.
             string enumerate = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ws", "default", "Resource", "Enumerate", "init.json"));
             server.SetAnswer("ws/default/Resource/Enumerate/init", enumerate.Replace("\"api_endpoints\": {", "\"api_endpoints\": { \"no_document\": \"api/no_document\","));
-            Run(OnNonMemberPage, "the non-member page", 6000);
+            App.Run(App.OnNonMemberPage, "the non-member page");
             int completes = 0, failures = 0, timeouts = 0;
             WebServicesWrapper.instance.ApiRequestWithEndpoint<Answer>("no_document", null,
                 a => completes++, () => failures++, () => timeouts++, 2);
-            Run(() => failures > 0, "the failure");
+            App.Run(() => failures > 0, "the failure");
             EngineLoop.RunFrames(30);
             Assert.Equal((0, 1, 0), (completes, failures, timeouts));
             Assert.Equal(2, server.Requests.Count(r => r.Path == "api/no_document"));
@@ -116,7 +93,7 @@ namespace CYDAVIK.Tests.Services
         {
             BootToNonMemberPage();
             Transmitter.instance.Send(new OpenPopupSC("POPUP_ERROR_OCCURED"));
-            Run(() => UnityEngine.Object.FindObjectOfType<ErrorOccuredPopup>() != null, "the error popup");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ErrorOccuredPopup>() != null, "the error popup");
             Assert.True(WindowsManager.instance.ContainsOpenWindow(typeof(ErrorOccuredPopup)));
         }
 
@@ -134,7 +111,7 @@ namespace CYDAVIK.Tests.Services
             bool opened = false;
             Transmitter.instance.AddListener<PopupInstantiatedSC>(c => opened = true);
             Transmitter.instance.Send(new OpenPopupSC(AppPopups.OOPSPOPUP));
-            Run(() => opened, "the popup");
+            App.Run(() => opened, "the popup");
         }
 
         [Fact]
@@ -163,7 +140,7 @@ namespace CYDAVIK.Tests.Services
             BootToNonMemberPage();
             // The native plug-in's connectivity callback.
             ConnectivityManager.Instance.OnConnectivityEvent("false");
-            Run(() => UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>() != null, "the offline warning");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>() != null, "the offline warning");
             Assert.False(ConnectivityManager.Instance.IsNetworkConnected());
         }
 
@@ -176,8 +153,10 @@ namespace CYDAVIK.Tests.Services
             DeepLinkReceiver.Instance.OnDeepLinkMessage("app://open?{\"actionName\":\"LoadSceneDeeplinkMessage\",\"sceneToLoad\":\"MyTicketsLandingPage\"}");
             EngineLoop.RunFrames(5);
             Assert.DoesNotContain("MyTicketsLandingPage", asked);
-            LoginToStudentHomepage();
-            Run(() => asked.Contains("MyTicketsLandingPage"), "the deep link's navigation");
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            App.Run(() => asked.Contains("MyTicketsLandingPage"), "the deep link's navigation");
         }
     }
 }

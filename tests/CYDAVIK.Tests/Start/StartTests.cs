@@ -25,14 +25,7 @@ namespace CYDAVIK.Tests.Start
             EngineLoop.Reset();
         }
 
-        public void Dispose()
-        {
-            // A restrictive kill switch lasts until the app restarts; each test is a fresh start.
-            KillSwitch.hasRestrictive = false;
-            typeof(KillSwitch).GetField("m_restrictivePrompt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            typeof(KillSwitch).GetField("m_infoPrompts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new InformativePromptPayload());
-            EngineLoop.Reset();
-        }
+        public void Dispose() => EngineLoop.Reset();
 
         static ServerStandIn Boot() => Host.Scenes.Start();
 

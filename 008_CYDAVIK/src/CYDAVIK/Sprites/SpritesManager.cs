@@ -88,7 +88,7 @@ namespace CYDAVIK.Sprites
         {
             if (instances != null)
             {
-                if (instances.ContainsKey(gameObject.name))
+                if (instances.ContainsKey(gameObject.name) && instances[gameObject.name] == this)
                 {
                     instances.Remove(gameObject.name);
                 }

@@ -67,7 +67,7 @@ namespace CYDAVIK.Puzzles.V1
             get { return m_gameControl; }
         }
 
-        protected virtual void Start()
+        protected virtual void Awake()
         {
             if (m_uiLayer == null)
             {

@@ -820,7 +820,7 @@ namespace CYDAVIK.UnityAudio.V1
                 Sound2D sound = pair.Value;
 
                 //Sound was created without an audio clip, should never be here.
-                if (tempClips.TryGetValue(sound.clipKey, out clip) == false)
+                if (tempClips.TryGetValue(sound.clipKey, out clip) == false && this.ShouldReleaseSound(sound) == true)
                 {
                     Debug.LogWarning("Sound was created without an audio clip. This is inconsistent and should be fixed.");
                     continue;
@@ -842,7 +842,7 @@ namespace CYDAVIK.UnityAudio.V1
                     }
 
                     // Several kept sounds can share one clip key, so the clip is added only once.
-                    if (m_clips.ContainsKey(sound.clipKey) == false)
+                    if (m_clips.ContainsKey(sound.clipKey) == false && clip != null)
                     {
                         m_clips.Add(sound.clipKey, clip);
                     }

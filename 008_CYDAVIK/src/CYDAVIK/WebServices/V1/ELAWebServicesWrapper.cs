@@ -10,7 +10,7 @@ namespace CYDAVIK.WebServices.V1 {
         /// Going offline is reported as a connection-status message.
         /// </summary>
         protected override void HandleOffline() {
-            Transmitter.instance.Send(new ConnectionChangeStatusSC { HasConnection = false });
+            ConnectivityManager.Instance.OnConnectivityEvent("false");
         }
 
     }

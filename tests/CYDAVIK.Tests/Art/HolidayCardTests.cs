@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using CYDAVIK.Video.V1;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace CYDAVIK.Tests.Art
+{
+    /// <summary>The holiday card, opened by the login popup of a revalidated session.</summary>
+    public class HolidayCardTests : IDisposable
+    {
+        public HolidayCardTests()
+        {
+            EngineLoop.Reset();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+        }
+
+        /// <summary>The card's bundle prefab (art): the card with its video player.</summary>
+        static GameObject Card()
+        {
+            var card = new GameObject("holidaycard", typeof(RectTransform));
+            GameObject video = App.Child(card.transform, "Video");
+            video.AddComponent<MediaPlayerCtrl>();
+            video.AddComponent<BaseVideoPlayer>();
+            card.AddComponent<CYDAVIK.HolidayCard.V1.HolidayCardUI>();
+            return card;
+        }
+
+        [Fact]
+        public void TheHolidayPopupOpensTheCardAnswersItsKeyPlaysItsVideoAndClosesBackHome()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            Resources.RegisterPrefab(Host.Scenes.VariantPath("holidaycard"), Card);
+            string revalidate = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_revalidate.json"));
+            server.SetAnswer("api/member_revalidate", revalidate.Replace("\"popup\": \"\"", "\"popup\": \"holiday\""));
+            // The app comes back from the background: the session is revalidated and its popup shown.
+            EngineLoop.SetPaused(true);
+            EngineLoop.SetPaused(false);
+            App.Run(() => server.Requests.Any(r => r.Path == "holiday/holidaycard.mp4"), "the card's video download");
+
+            Assert.Equal("HolidayCard", App.Scene);
+            Assert.Contains("holidaycard", server.Requests.Single(r => r.Path == "api/popup_response").Form["arguments"]);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<CYDAVIK.HolidayCard.V1.HolidayCardPlayer>());
+
+            // Closing the card goes back to the homepage.
+            UnityEngine.Object.FindObjectOfType<CYDAVIK.HolidayCard.V1.HolidayCardUI>().transform.Find("m_closeButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.RunTo("StudentHomepageMain");
+        }
+    }
+}

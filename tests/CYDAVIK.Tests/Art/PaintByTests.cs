@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CYDAVIK.Art.V1.EndDialog;
+using CYDAVIK.Art.V1.PaintByMVC;
+using CYDAVIK.Art.V1.UI;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Doodle;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.DalneTia.Activities.V1;
+using Server;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Art
+{
+    /// <summary>Paint-by-colour from the start: two regions of a 40 x 30 picture, the left one red (key 1), the right one blue (key 2).</summary>
+    public class PaintByTests : IDisposable
+    {
+        const string Start = "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { \"activity_info\": { \"id\": 4321, \"type\": \"paint_by\" }, " +
+            "\"unity_bundle_info\": { \"bundle_info\": { \"paintby4321\": {} } }, \"content_info\": { \"background_music_paths\": [\"music/bg.mp3\"], " +
+            "\"background_image_path\": \"bg.png\", \"background_image_outline_path\": \"outline.png\", " +
+            "\"painting_pieces\": [ { \"color_key\": 1, \"image_path\": \"left.png\" }, { \"color_key\": 2, \"image_path\": \"right.png\" } ], " +
+            "\"color_keys\": { \"1\": { \"value\": 16711680, \"label\": \"red\" }, \"2\": { \"value\": 255, \"label\": \"blue\" } }, " +
+            "\"level_info\": { \"1\": { \"allow_incorrect_fill\": false }, \"2\": { \"allow_incorrect_fill\": true } } } } } }";
+
+        public PaintByTests()
+        {
+            EngineLoop.Reset();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+        }
+
+        static readonly Dictionary<string, byte[]> Content = new Dictionary<string, byte[]>
+        {
+            { "offsets.json", ArtContent.Text("{ \"OriginalSize\": { \"x\": 40, \"y\": 30 }, \"bg\": { \"x\": 0, \"y\": 0 }, \"outline\": { \"x\": 0, \"y\": 0 }, \"left\": { \"x\": 0, \"y\": 0 }, \"right\": { \"x\": 20, \"y\": 0 } }") },
+            { "bg.png", ArtContent.Png(40, 30, Color.white) }, { "outline.png", ArtContent.Png(40, 30, Color.clear) },
+            { "left.png", ArtContent.Png(20, 30, Color.black) }, { "right.png", ArtContent.Png(20, 30, Color.black) },
+        };
+
+        static GameObject Node(Transform parent, string name, params Type[] components)
+        {
+            var go = parent == null ? new GameObject(name, typeof(RectTransform)) : App.Child(parent, name);
+            foreach (Type t in components) go.AddComponent(t);
+            return go;
+        }
+
+        /// <summary>The activity's UI (art): the UI layer with the drawing board, its controllers and the level selector's holder.</summary>
+        static GameObject PaintByUI()
+        {
+            GameObject ui = Node(null, "PaintByUI", typeof(Canvas), typeof(ActivityUILayer));
+            Node(ui.transform, "BackButton");
+            GameObject board = Node(ui.transform, "Board", typeof(LayerViewParent));
+            Node(board.transform, "LayerViewSet", typeof(LayerViewSet));
+            Node(board.transform, "Surface", typeof(PaintByDrawingController));
+            Node(ui.transform, "ActiveTool", typeof(ActiveToolView));
+            GameObject controller = Node(ui.transform, "Controller", typeof(View), typeof(PaintBySceneController), typeof(PaintByViewBuilder));
+            typeof(PaintByViewBuilder).GetField("m_LayerViewParent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(controller.GetComponent<PaintByViewBuilder>(), board.transform);
+            return ui;
+        }
+
+        static GameObject SideTrayUI()
+        {
+            GameObject tray = Node(null, "PaintByToolboxPanel", typeof(SideTray));
+            Node(tray.transform, "Colors", typeof(ToggleGroup), typeof(VerticalLayoutGroup));
+            return tray;
+        }
+
+        internal static GameObject LevelButton()
+        {
+            GameObject button = Node(null, "LevelSelectButton", typeof(Toggle));
+            Node(button.transform, "Label", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>().fontSharedMaterial = new Material(Shader.Find("TextMeshPro/Distance Field"));
+            button.AddComponent<LevelSelectButton>();
+            return button;
+        }
+
+        /// <summary>A finger over the texture pixel: the tool's hot spot follows it, and lifting it ends the drawing there.</summary>
+        static void Tap(PaintByDrawingController drawing, Vector2 pixel)
+        {
+            RectTransform rect = drawing.GetComponent<Image>().rectTransform;
+            Rect r = rect.rect;
+            Vector3 at = rect.TransformPoint(new Vector3(r.x + pixel.x * r.width / drawing.width, r.y + pixel.y * r.height / drawing.height));
+            var data = new PointerEventData(null) { position = at };
+            ActiveToolView.instance.OnPointerDown(data);
+            drawing.OnPointerDown(data);
+            ActiveToolView.instance.OnPointerUp(data);
+            drawing.OnPointerUp(data);
+            EngineLoop.RunFrames(3);
+        }
+
+        /// <summary>From the homepage to the paint-by board, ready for taps.</summary>
+        static ServerStandIn Open()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", Start);
+            ArtContent.ServeBundles(server, "paintby4321", Content);
+            Resources.RegisterPrefab("PaintByUI", PaintByUI);
+            Resources.RegisterPrefab("PaintByToolboxPanel", SideTrayUI);
+            Resources.RegisterPrefab("ColorButtonWords", () => Node(null, "ColorButtonWords", typeof(Button), typeof(ColorButton)));
+            Resources.RegisterPrefab("LevelSelector", () => Node(null, "LevelSelector", typeof(LevelSelectorView)));
+            Resources.RegisterPrefab("LevelSelectButton", LevelButton);
+            Resources.RegisterPrefab(ArtActivityEndDilaog.PREFAB_NAME, EndDialogTests.EndModal);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("PaintByMain", new Dictionary<string, string> { { "cid", "4321" } }));
+            App.Run(() => UnityEngine.Object.FindObjectOfType<PaintByDrawingController>() != null && !UnityEngine.Object.FindObjectOfType<PaintByDrawingController>().isBlocked, "the paint-by board");
+            return server;
+        }
+
+        [Fact]
+        public void TappingARegionFillsItOnlyWithItsOwnColour()
+        {
+            ServerStandIn server = Open();
+            var drawing = UnityEngine.Object.FindObjectOfType<PaintByDrawingController>();
+            var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+            // The palette from the payload's colour keys, the first one (red) chosen.
+            Assert.Equal(new[] { Color.red, Color.blue }, doc.palette.children.Values.Select(c => ((ColorInfo)c).color));
+            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
+            Layer scratch = doc.layers.GetById(PaintByActivityController.ID_DRAWING_LAYER);
+
+            Tap(drawing, new Vector2(30, 15));
+            Assert.False(doc.layers.GetById(1).isPaintedCorrectly);
+            Assert.Equal(0f, scratch.texture.GetPixel(30, 15).a);
+
+            Tap(drawing, new Vector2(5, 15));
+            Assert.True(doc.layers.GetById(0).isPaintedCorrectly);
+            Assert.Equal(Color.red, scratch.texture.GetPixel(5, 15));
+            Assert.Equal(0f, scratch.texture.GetPixel(30, 15).a);
+
+            // The side tray's blue button, then the right region.
+            UnityEngine.Object.FindObjectsOfType<ColorButton>().Single(b => b.color == Color.blue).GetComponent<Button>().onClick.Invoke();
+            Tap(drawing, new Vector2(30, 15));
+            Assert.True(doc.layers.GetById(1).isPaintedCorrectly);
+            Assert.Equal(Color.blue, scratch.texture.GetPixel(30, 15));
+            Assert.Equal(Color.red, scratch.texture.GetPixel(5, 15));
+
+            // Done (the tray's button, live since the first fill) ends the activity: the end dialog opens, the result goes to the
+            // server, the tickets show.
+            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105, \"meta_type\": \"Art\" } }");
+            TicketMachineDataSC tickets = null;
+            Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c);
+            App.Find<Button>("m_done").onClick.Invoke();
+            App.Run(() => tickets != null, "the ticket machine");
+            Assert.StartsWith("[\"77\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
+            Assert.Equal(5, tickets.TicketMachineData.numberOfTickets);
+            Assert.Equal(4321, tickets.TicketMachineData.currentCid);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
+        }
+
+        [Fact]
+        public void AnotherLevelCancelsTheActivityAndStartsItAgainAtThatLevel()
+        {
+            ServerStandIn server = Open();
+            server.SetAnswer("api/user_cancel_activity", "{ \"success\": true, \"payload\": {} }");
+            UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).OnPointerClick(new PointerEventData(null));
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the second start");
+
+            Assert.StartsWith("[\"77\"", server.Requests.Single(r => r.Path == "api/user_cancel_activity").Form["arguments"]);
+            Assert.StartsWith("[\"4321\",\"\",\"2\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
+        }
+    }
+}

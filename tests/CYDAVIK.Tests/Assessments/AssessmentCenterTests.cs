@@ -1,0 +1,218 @@
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.PA.V1.UI;
+using CYDAVIK.PA.V3;
+using CYDAVIK.Core.V1.UI;
+using CYDAVIK.Assessments.V1.UI;
+using CYDAVIK.PA.V2.Notifications;
+using CYDAVIK.PA.V3.Center;
+using CYDAVIK.PA.V4.Center;
+using Server;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Assessments
+{
+    /// <summary>The parent assessment center (PAContext on the ParentAssessmentCenter prefab) opened from the student homepage.</summary>
+    public class AssessmentCenterTests : System.IDisposable
+    {
+        public AssessmentCenterTests() { EngineLoop.Reset(); PlayerPrefs.DeleteKey("isAssessmentFirstTime"); }
+        public void Dispose() => EngineLoop.Reset();
+
+        const string Members = "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"avatar\": \"avatar.png\", \"type_of_user\": \"child\" } ] } }";
+
+        static Transform Center;
+
+        /// <summary>
+        /// The prefab's art (what the scene file holds under the PAContext's center object): the children the center's views find by path.
+        /// </summary>
+        static void BuildCenterArt(GameObject home)
+        {
+            var context = home.AddComponent<PAContext>();
+            var center = (GameObject)typeof(PAContext).GetField("_assessmentCenterGameObject", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(context);
+            Center = center.transform;
+            center.AddComponent<CanvasGroup>();
+            App.Child(Center, "NavigationContainer").AddComponent<ScrollRect>();
+            App.Child(Center, "NavigationContainer/Content");
+            App.Child(Center, "NavigationBar").AddComponent<BannerNotification>();
+            App.Child(Center, "NavigationBar/RightSide/TabMenu").AddComponent<TabMenu>();
+            App.Child(Center, "NavigationBar/Centered/Profile/Avatar/Image/AvatarPicture").AddComponent<Image>();
+            App.Child(Center, "NavigationBar/Centered/Profile/ChildSelector").AddComponent<AssessmentChildSelector>();
+            foreach (string button in new[] { "Header/BottomBar/Right/ParentNotificationsHeaderBadge", "Header/BottomBar/Right/TakeTourButton",
+                "Header/BottomBar/Left/BackButton", "Header/TopBar/HomeButton" })
+                App.Child(Center, button).AddComponent<Button>();
+        }
+
+        /// <summary>Logs in and opens the center, with this test's answers ("endpoint", json, …).</summary>
+        static ServerStandIn OpenCenter(params string[] answers)
+        {
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/assessment_get_member_info", Members);
+            for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain"));
+            App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name == "ParentAssessmentCenter"), "the assessment center view");
+            BuildCenterArt(App.Find("ParentAssessmentCenter").gameObject);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_messages"), "the center's messages");
+            EngineLoop.RunFrames(10);
+            return server;
+        }
+
+        [Fact]
+        public void TheCenterAsksForTheChildsWarningsMessagesAndAssessmentsAndShowsTheBanner()
+        {
+            ServerStandIn server = OpenCenter("user_get_assessment_center_messages", "{ \"success\": true, \"payload\": { \"notifications\": { \"banner\": [ { \"title\": \"New\", \"body\": \"A reading test\", " +
+                "\"locations\": [ { \"name\": \"banner-header\", \"id\": 1 } ] } ] } } }");
+            Assert.Equal("[\"1001\"]", server.Requests.Last(r => r.Path == "api/user_get_assessment_modal_warnings").Form["arguments"]);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_home_info"), "the center's assessments");
+            Assert.StartsWith("[\"1001\",", server.Requests.Last(r => r.Path == "api/user_get_assessment_center_home_info").Form["arguments"]);
+            Assert.Equal("New", App.Child(Center, "NavigationBar/_titleText").GetComponent<Text>().text);
+            Assert.Equal("A reading test", App.Child(Center, "NavigationBar/_bodyText").GetComponent<Text>().text);
+            Assert.Equal(new[] { "Parent Home", "Assessment Center" },
+                App.Child(Center, "Header/BottomBar/Left").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToArray());
+        }
+
+        [Fact]
+        public void TheTourOpensOnlyTheFirstTime()
+        {
+            OpenCenter();
+            Assert.Equal(0, PlayerPrefs.GetInt("isAssessmentFirstTime", 1));
+        }
+
+        [Fact]
+        public void TheParentHomeCrumbLeavesForTheParentHomepage()
+        {
+            OpenCenter();
+            App.Child(Center, "Header/BottomBar/Left").GetComponentsInChildren<TextMeshProUGUI>().First(t => t.text == "Parent Home").GetComponentInParent<Button>().onClick.Invoke();
+            // The parent homepage asks for the parent password first.
+            App.Run(() => Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the parent password for the parent homepage");
+            Assert.Equal("AssessmentsMain", App.Scene);
+        }
+
+        [Fact]
+        public void TheBellListsTheNotificationsAndAClickDismissesOne()
+        {
+            // The popup's art: the modal with its item template, whose button dismisses the item.
+            Resources.RegisterPrefab(ParentAssessmentNotificationPopupView.PREFAB_NAME, () =>
+            {
+                var popup = new GameObject("ParentAssessmentNotificationPopup", typeof(RectTransform), typeof(ParentAssessmentNotificationPopupView));
+                var item = popup.GetComponentInChildren<ParentAssessmentNotificationItemView>(true);
+                typeof(ParentAssessmentNotificationItemView).GetField("m_clickableListeners", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(item, new[] { App.Child(item.transform, "DismissButton").AddComponent<Button>() });
+                return popup;
+            });
+            ServerStandIn server = OpenCenter("user_get_assessment_notifications", "{ \"success\": true, \"payload\": { \"notification_info\": { " +
+                "\"5\": { \"id\": 5, \"user_id\": 1001, \"assessment_id\": 7, \"type\": \"IN_PROGRESS\" }, \"6\": { \"id\": 6, \"type\": \"TOUR\" } }, " +
+                "\"assessment_info\": { \"7\": { \"assessment_id\": 7, \"assessment_name\": \"Reading\" } }, \"user_info\": { \"1001\": { \"id\": 1001, \"username\": \"Student\" } } } }");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_notifications"), "the notifications");
+            EngineLoop.RunFrames(10);
+            App.Child(Center, "Header/BottomBar/Right/ParentNotificationsHeaderBadge").GetComponent<Button>().onClick.Invoke();
+            var items = Object.FindObjectsOfType<ParentAssessmentNotificationItemView>().Where(i => i.gameObject.activeInHierarchy).ToList();
+            Assert.Equal(new[] { "Student has not finished the Reading assessment.", "Take a tour of the Assessment Center." },
+                items.OrderBy(i => i.notificatonId).Select(i => i.labelTMP.text).ToArray());
+            items.First(i => i.notificatonId == 5).transform.Find("DismissButton").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_dismiss_assessment_notifications"), "the dismissal");
+            Assert.Equal("[[5]]", server.Requests.Single(r => r.Path == "api/user_dismiss_assessment_notifications").Form["arguments"]);
+        }
+
+        /// <summary>One grade with its full assessment and one skill group with one assessment, none started yet.</summary>
+        const string Home = "{ \"success\": true, \"payload\": { \"master_group_ids\": [10], \"group_ids\": [10, 11], \"assessment_ids\": [7, 8], " +
+            "\"group_info\": { \"10\": { \"assessment_group_name\": \"Kindergarten\", \"assessment_group_teaser\": \"\", \"children\": [11] }, " +
+            "\"11\": { \"assessment_group_name\": \"Reading\", \"assessment_group_teaser\": \"\", \"children\": [] } }, " +
+            "\"group_assessments\": { \"10\": [7], \"11\": [8] }, \"assessment_info\": { " +
+            "\"7\": { \"assessment_id\": 7, \"assessment_scope\": \"full\", \"assessment_name\": \"Kindergarten Full\", \"assessment_short_description\": \"All skills\", \"assessment_instance_status\": \"NEW\" }, " +
+            "\"8\": { \"assessment_id\": 8, \"assessment_scope\": \"skill\", \"assessment_name\": \"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"NEW\" } }, " +
+            "\"skill_results\": { \"assessment_instances\": {} }, \"recommended_lessons\": { \"assessment_skills\": {} } } }";
+
+        /// <summary>The list's row prefabs and the confirm popup (art): each its component, whose serialized children the engine fills.</summary>
+        static void RegisterListArt()
+        {
+            foreach (var (name, type) in new[] { ("ALEGradeLevel", typeof(AssessmentListElementGradeLevel)), ("ALESkillGroup", typeof(AssessmentListElementSkillGroup)),
+                ("ALEUnStarted", typeof(AssessmentListElementUnStarted)), ("ALEUnStartedFull", typeof(AssessmentListElementUnStarted)),
+                ("ALEInProgress", typeof(AssessmentListElementInProgress)), ("ALECompleted", typeof(AssessmentListElementCompleted)) })
+                Resources.RegisterPrefab("AssessmentCenter/AssessmentsList/" + name, () => new GameObject(name, typeof(RectTransform), type));
+            Resources.RegisterPrefab(ConfirmPopup.PREFAB_NAME, () => new GameObject("ConfirmPopup", typeof(RectTransform), typeof(ConfirmPopup)));
+        }
+
+        static string Text(Component row, string label) => row.transform.Find(label).GetComponent<TextMeshProUGUI>().text;
+
+        [Fact]
+        public void TheCenterListsTheChildsAssessmentsAndTakingOneStartsIt()
+        {
+            RegisterListArt();
+            ServerStandIn server = OpenCenter("user_get_assessment_center_home_info", Home);
+            App.Run(() => Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the center's rows");
+            Assert.Equal("Kindergarten", Text(Object.FindObjectOfType<AssessmentListElementGradeLevel>(), "_gradeLevelName"));
+            var rows = Object.FindObjectsOfType<AssessmentListElementUnStarted>();
+            Assert.Equal(new[] { "1. Letters", "Kindergarten Full" }, rows.Select(r => Text(r, "_assessmentTitleLabel")).OrderBy(t => t).ToArray());
+            var letters = rows.First(r => Text(r, "_assessmentTitleLabel") == "1. Letters");
+            letters.transform.Find("_takeAssessmentButton").GetComponent<Button>().onClick.Invoke();
+            var confirm = Object.FindObjectOfType<ConfirmPopup>();
+            Assert.Equal("Are you sure you want to do this assessment with Student?", confirm.transform.Find("m_message").GetComponent<Text>().text);
+            confirm.transform.Find("m_acceptButton").GetComponent<CYDAVIK.Core.V1.UI.TextButton>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_assessment"), "the assessment's start");
+            Assert.StartsWith("[\"1001\",8", server.Requests.First(r => r.Path == "api/user_start_assessment").Form["arguments"]);
+        }
+
+        [Fact]
+        public void ResettingAnAssessmentInProgressCancelsItsInstanceAndShowsItUnstarted()
+        {
+            RegisterListArt();
+            string started = Home.Replace("\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"NEW\"",
+                "\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"START\", \"assessment_instance_id\": 55, \"progress\": 40");
+            ServerStandIn server = OpenCenter("user_get_assessment_center_home_info", started, "user_cancel_assessment_instance", "{ \"success\": true, \"payload\": {} }");
+            App.Run(() => Object.FindObjectOfType<AssessmentListElementInProgress>() != null, "the row in progress");
+            Object.FindObjectOfType<AssessmentListElementInProgress>().transform.Find("_resetButton").GetComponent<Button>().onClick.Invoke();
+            server.SetAnswer("api/user_get_assessment_center_home_info", Home);
+            Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<CYDAVIK.Core.V1.UI.TextButton>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_cancel_assessment_instance"), "the reset");
+            Assert.Equal("[55]", server.Requests.First(r => r.Path == "api/user_cancel_assessment_instance").Form["arguments"]);
+            App.Run(() => Object.FindObjectOfType<AssessmentListElementInProgress>() == null && Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the row not started");
+        }
+
+        [Fact]
+        public void WithoutASubscriptionTheHomeButtonStaysHidden()
+        {
+            ServerStandIn server = OpenCenter();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_subscription_info"), "the subscription");
+            EngineLoop.RunFrames(10);
+            Assert.False(App.Child(Center, "Header/TopBar/HomeButton").activeSelf);
+        }
+
+        [Fact]
+        public void ASubscriberGoesHomeByTheHomeButton()
+        {
+            OpenCenter("user_get_subscription_info", "{ \"success\": true, \"payload\": { \"is_subscribed\": true } }");
+            App.Run(() => App.Child(Center, "Header/TopBar/HomeButton").activeSelf, "the home button");
+            App.Child(Center, "Header/TopBar/HomeButton").GetComponent<Button>().onClick.Invoke();
+            App.RunTo("StudentHomepageMain");
+        }
+
+        static AssessmentCenterWarningModal[] Warnings(string title) => Object.FindObjectsOfType<AssessmentCenterWarningModal>()
+            .Where(m => m.transform.Find("m_title").GetComponent<Text>().text == title).ToArray();
+
+        [Fact]
+        public void TheCenterShowsItsWarningsOneAfterAnotherAndALockingOneCannotBeClosed()
+        {
+            Resources.RegisterPrefab("AssessmentCenterWarningModal", () =>
+                new GameObject("AssessmentCenterWarningModal", typeof(RectTransform), typeof(AssessmentCenterWarningModal)));
+            OpenCenter("user_get_assessment_modal_warnings", "{ \"success\": true, \"payload\": { \"modal_warnings\": [ " +
+                "{ \"assessment_warning_name\": \"Heads up\", \"assessment_warning_message\": \"New tests\", \"assessment_warning_lock_center\": false }, " +
+                "{ \"assessment_warning_name\": \"Closed\", \"assessment_warning_message\": \"Come back later\", \"assessment_warning_lock_center\": true } ] } }");
+            App.Run(() => Warnings("Heads up").Length > 0, "the first warning");
+            Assert.Empty(Warnings("Closed"));
+            foreach (var warning in Warnings("Heads up")) warning.transform.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => Warnings("Heads up").Length == 0 && Warnings("Closed").Length > 0, "the second warning");
+            var locking = Warnings("Closed");
+            Assert.False(locking[0].transform.Find("_closeButton").gameObject.activeSelf);
+            foreach (var warning in locking) warning.transform.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(30);
+            Assert.Equal(locking.Length, Warnings("Closed").Length);
+        }
+    }
+}

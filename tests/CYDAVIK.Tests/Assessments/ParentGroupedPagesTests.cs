@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.DalneTia.Models.Parent;
+using CYDAVIK.ParentDashboard.V1;
+using Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace CYDAVIK.Tests.Assessments
+{
+    /// <summary>
+    /// The parent scenes whose loader is a GroupedPagesLoader: the scene file gives the loader its page list (a serialized TextAsset),
+    /// shipped beside the loader as &lt;Loader&gt;.json; these tests build such a scene as the scene file would.
+    /// </summary>
+    public class ParentGroupedPagesTests : System.IDisposable
+    {
+        public ParentGroupedPagesTests() { EngineLoop.Reset(); }
+        public void Dispose() => EngineLoop.Reset();
+
+        /// <summary>The scene: its loader holding the page list, the web-popup service and the password re-prompt.</summary>
+        static void RegisterScene<TLoader>(string scene) where TLoader : GroupedPagesLoader
+        {
+            string dir = System.AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "CYDAVIK.csproj"))) dir = Path.GetDirectoryName(dir);
+            string json = File.ReadAllText(Path.Combine(dir, "008_CYDAVIK/src/CYDAVIK/ParentDashboard/V1", typeof(TLoader).Name + ".json"));
+            SceneManager.RegisterScene(scene, () =>
+            {
+                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                var root = new GameObject(scene);
+                root.SetActive(false);
+                var loader = root.AddComponent<TLoader>();
+                typeof(GroupedPagesLoader).GetField("m_jsonPrefabData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, new TextAsset(json));
+                root.AddComponent<ParentWebviewPopupLoader>();
+                root.SetActive(true);
+                new GameObject("ParentDashboardPasswordContainer", typeof(ParentDashboardPasswordLoader), typeof(ParentDashboardPasswordTimer));
+            });
+        }
+
+        [Fact]
+        public void CustomerSupportOpensContactUsAndTheFaqs()
+        {
+            RegisterScene<ParentCustomerSupportLoader>("ParentCustomerSupport");
+            ParentDashboardTests.EnterParentScene("ParentCustomerSupport");
+            App.Run(() => Object.FindObjectOfType<ParentCustomerSupportPage>() != null && App.Find("FAQ").GetComponent<PointerEventHandler>() != null, "the customer support page");
+            var urls = new List<string>();
+            var scenes = new List<string>();
+            Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => scenes.Add(c.m_scene));
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("ContactUsButton"));
+            App.Run(() => urls.Count > 0, "the contact us page");
+            Assert.StartsWith("/html5/customer_support?no_frame=1", urls[0]);
+            ParentDashboardTests.Tap(App.Find("FAQ"));
+            Assert.Equal(new[] { "ParentFAQs" }, scenes);
+        }
+
+        const string CardPayer = "{ \"success\": true, \"payload\": { \"subscription_info\": { \"current_payment_type\": \"credit_card\", \"opt_out\": false, " +
+            "\"opt_out_available\": false }, \"assessment_info\": [] } }";
+
+        static Transform MyAccount(string path) =>
+            Object.FindObjectOfType<ParentMyAccountPage>().transform.Find("Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + path);
+
+        static List<string> OpenMyAccount(string subscription)
+        {
+            RegisterScene<ParentMyAccountLoader>("ParentMyAccount");
+            ParentDashboardTests.EnterParentScene("ParentMyAccount", "parent_get_subscription_info", subscription, "homepage_build_parent", ParentDashboardTests.Build(3, 0));
+            App.Run(() => Object.FindObjectOfType<ParentMyAccountPage>() != null && MyAccount("Billing").GetComponent<PointerEventHandler>() != null, "my account");
+            var scenes = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => scenes.Add(c.m_scene));
+            EngineLoop.RunFrames(20);
+            return scenes;
+        }
+
+        [Fact]
+        public void MyAccountShowsTheBillingBadgeAndSendsACardPayerToBilling()
+        {
+            List<string> scenes = OpenMyAccount(CardPayer);
+            Assert.Equal("3", MyAccount("Billing/NotificationIcon/Image/number").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.False(MyAccount("CancellationPolicy").gameObject.activeSelf);
+            ParentDashboardTests.Tap(MyAccount("Billing"));
+            Assert.Equal(new[] { "ParentDashMyAccountBilling" }, scenes);
+        }
+
+        [Fact]
+        public void AnITunesPayerGetsTheCancellationPolicyAndTheITunesBillingPopup()
+        {
+            List<string> scenes = OpenMyAccount(CardPayer.Replace("credit_card", "itunes"));
+            App.Run(() => MyAccount("CancellationPolicy").gameObject.activeSelf, "the cancellation policy");
+            ParentDashboardTests.Tap(MyAccount("Billing"));
+            App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name.StartsWith("MyAccount_Billing_Itunes_Tablet")), "the iTunes billing popup");
+            Assert.Empty(scenes);
+        }
+
+        [Fact]
+        public void TurningOffTheBackgroundMusicSavesItForTheChild()
+        {
+            // The audio page's art: its two toggles in their button groups.
+            Resources.RegisterPrefab(Host.Scenes.VariantPath("SettingsAudio_Tablet"), () =>
+            {
+                var page = new GameObject("SettingsAudio_Tablet", typeof(RectTransform), typeof(CanvasGroup));
+                foreach (string toggle in new[] { "BackgroundMusic/ButtonWithParameters/BackgroundMusicButton", "TicketMachineSoundEffects/ButtonWithParameters/TicketMachineSoundEffectsButton" })
+                    App.Child(page.transform, "Viewport/Content/" + toggle).AddComponent<ToggleButtonAnimatorController>();
+                return page;
+            });
+            RegisterScene<ParentSettingsLoader>("ParentSettings");
+            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings");
+            App.Run(() => Object.FindObjectOfType<ParentSettingsAudioPage>() != null
+                && App.Find("BackgroundMusicButton").GetComponent<PointerEventHandler>() != null, "the audio settings");
+            var music = App.Find("BackgroundMusicButton").GetComponent<ToggleButtonAnimatorController>();
+            // The child's settings play the background music.
+            App.Run(() => music.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On, "the music toggle on");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("BackgroundMusicButton"));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/parent_set_user_settings"), "the saved setting");
+            Assert.Equal(ToggleButtonAnimatorController.ToggleStateValues.Off, music.ToggleState);
+            Assert.Equal("[[{\"member_id\":1001,\"audio_no_background_music\":True}]]", server.Requests.First(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
+        }
+
+        [Fact]
+        public void ForbiddingTicketSpendingSavesItForTheChild()
+        {
+            // The permissions page's art: its three rows, each toggle in its button group.
+            Resources.RegisterPrefab(Host.Scenes.VariantPath("SettingsPermissions_Tablet"), () =>
+            {
+                var page = new GameObject("SettingsPermissions_Tablet", typeof(RectTransform), typeof(CanvasGroup));
+                foreach (string toggle in new[] { "LanguageToggle/GroupedPageButton/LanguageToggleButton", "SpendingTickets/GroupedPageButton/SpendingTicketsButton" })
+                    App.Child(page.transform, "Viewport/Content/" + toggle).AddComponent<ToggleButtonAnimatorController>();
+                App.Child(page.transform, "Viewport/Content/TimeLimit/GroupedPageButton/TimeLimitButton");
+                return page;
+            });
+            RegisterScene<ParentSettingsLoader>("ParentSettings");
+            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings");
+            App.Run(() => Object.FindObjectOfType<ParentSettingsPermissionsPage>() != null
+                && App.Find("SpendingTicketsButton").GetComponent<PointerEventHandler>() != null, "the permissions");
+            var spending = App.Find("SpendingTicketsButton").GetComponent<ToggleButtonAnimatorController>();
+            // The child's settings allow spending tickets.
+            App.Run(() => spending.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On, "the spending toggle on");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("SpendingTicketsButton"));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/parent_set_user_settings"), "the saved permission");
+            Assert.Equal("[[{\"member_id\":1001,\"allow_spend_tickets\":False}]]", server.Requests.First(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
+        }
+
+        [Fact]
+        public void PayingByPayPalOpensThePayPalSiteWithTheServersHash()
+        {
+            RegisterScene<ParentMyAccountBillingLoader>("ParentDashMyAccountBilling");
+            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentDashMyAccountBilling",
+                "parent_update_billing_method", "{ \"success\": true, \"payload\": { \"update\": \"1\", \"type\": \"paypal\", \"hash\": \"h42\" } }");
+            App.Run(() => Object.FindObjectOfType<ParentMyAccountBillingPaypalPage>() != null
+                && App.Find("PayPalButton").GetComponent<PointerEventHandler>() != null, "the PayPal page");
+            var urls = new List<string>();
+            Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("PayPalButton"));
+            App.Run(() => urls.Count > 0, "the PayPal site");
+            Assert.Equal("[\"paypal\"]", server.Requests.Single(r => r.Path == "api/parent_update_billing_method").Form["arguments"]);
+            Assert.StartsWith("/html5/paypal/h42", urls[0]);
+        }
+
+        [Fact]
+        public void TheFaqsListTheQuestionsAndAQuestionOpensItsAnswer()
+        {
+            RegisterScene<ParentFAQsLoader>("ParentFAQs");
+            ParentDashboardTests.EnterParentScene("ParentFAQs", "parent_get_faq_content", "{ \"success\": true, \"payload\": { \"faqs\": [ { \"question_tx\": \"How do I add a child?\", " +
+                "\"analytics_id\": \"add child\", \"elements\": [ { \"element_type\": \"TEXT\", \"body_tx\": \"Open Settings and choose Add Child.\" } ] } ] } }");
+            App.Run(() => Object.FindObjectsOfType<FaqContainer>().Length == 1, "the questions");
+            Transform question = Object.FindObjectOfType<FaqContainer>().transform;
+            Assert.Equal("How do I add a child?", question.Find("GroupedPageButton/QuestionButton/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+            var pages = new List<string>();
+            Transmitter.instance.AddListener<LoadPageSC>(c => pages.Add(c.m_page));
+            question.Find("GroupedPageButton/QuestionButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(new[] { "ParentFAQsContainer" }, pages);
+            Transform answer = Object.FindObjectOfType<ParentFAQsContentPage>().transform;
+            Assert.Equal("How do I add a child?", answer.Find("Content/UIPanel/SubHeader/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal(new[] { "Open Settings and choose Add Child." }, answer.Find("Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content")
+                .GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).ToArray());
+        }
+    }
+}

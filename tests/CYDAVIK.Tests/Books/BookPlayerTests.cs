@@ -1,0 +1,259 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using CYDAVIK.BookPlayer.V1.Audio;
+using CYDAVIK.BookPlayer.V1.Book;
+using CYDAVIK.BookPlayerUI.V1.UI;
+using BookHighlight = CYDAVIK.BookPlayer.V1.Highlight.Highlight;
+using CYDAVIK.Core.Synapse.V1;
+using Server;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Books
+{
+    /// <summary>The book player: a book read page by page, its highlights following the narration.</summary>
+    public class BookPlayerTests : IDisposable
+    {
+        public BookPlayerTests() { EngineLoop.Reset(); }
+
+        public void Dispose() { EngineLoop.Reset(); }
+
+        static readonly Dictionary<string, Type> s_types = new[] { typeof(PageFlipAnimator).Assembly, typeof(Image).Assembly, typeof(TextMeshProUGUI).Assembly, typeof(GameObject).Assembly }
+            .SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType)
+            .OrderBy(t => (t.Namespace ?? "").StartsWith("CYDAVIK.BookPlayer") ? 0 : 1).GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
+
+        /// <summary>
+        /// A UI prefab (art) "Root:Comp,…" with children "Path/Child:Comp,…". The root's serialized references to its own children
+        /// (named after the fields, as the engine stand-in makes them) are pointed at the first child of that name, so that two
+        /// components naming the same field (a page, a border) share one object, as in the prefab.
+        /// </summary>
+        static GameObject Ui(string root, params string[] children)
+        {
+            string[] parts = root.Split(':');
+            var go = new GameObject(parts[0], typeof(RectTransform));
+            foreach (string name in parts.Length > 1 ? parts[1].Split(',') : new string[0])
+                go.AddComponent(s_types[name]);
+            foreach (Component c in go.GetComponents<Component>())
+                for (Type t = c.GetType(); t != null && t.Assembly == typeof(PageFlipAnimator).Assembly; t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var placeholder = (f.GetValue(c) as GameObject) ?? (f.GetValue(c) as Component)?.gameObject;
+                        Transform first = go.transform.Find(f.Name);
+                        if (placeholder == null || placeholder.transform.parent != go.transform || first == null || first == placeholder.transform) continue;
+                        f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)first.gameObject : first.GetComponent(f.FieldType) ?? first.gameObject.AddComponent(f.FieldType));
+                        placeholder.transform.SetParent(null, false);
+                        UnityEngine.Object.Destroy(placeholder);
+                    }
+            foreach (string spec in children)
+            {
+                string[] p = spec.Split(':');
+                GameObject child = App.Child(go.transform, p[0]);
+                foreach (string name in p.Length > 1 ? p[1].Split(',') : new string[0])
+                    if (child.GetComponent(s_types[name]) == null) child.AddComponent(s_types[name]);
+            }
+            return go;
+        }
+
+        static string UiPath(string asset) => Host.Scenes.VariantPath("BookPlayerUI").Replace("BookPlayerUI/BookPlayerUI", "BookPlayerUI/" + asset);
+
+        /// <summary>The book player's UI bundle (art): the prefabs with the children and components the code finds.</summary>
+        static void RegisterBookPlayerUI()
+        {
+            string[] pages = { "m_pageLeft", "m_pageLeftNew", "m_pageLeftAnimated", "m_pageRight", "m_pageRightNew", "m_pageRightAnimated" };
+            Resources.RegisterPrefab(UiPath("pageflipanimator_prefab_bookplayer"), () => Ui("PageFlipAnimator:PageFlipAnimator,PagesLoader,PageInput,BookBorderAnimator,ShadowAnimator,BookResizer",
+                pages.SelectMany(p => new[] { p + ":RawImage", p + "/PageTxt:RawImage" }).Concat(new[] { "m_coverBorderMiddle:Image,Skew", "m_coverEdge:Image,Skew",
+                "m_coverSpineMiddle:Image", "m_userName:Text", "m_pageContainer:Image,Mask", "m_coverContentsFront:RawImage", "m_coverContentsFront/PageTxt:RawImage",
+                "m_FrontCoverController:Image", "m_BackCoverController:Image", "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage" }).ToArray()));
+            var buttons = new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead", "ButtonSlower", "ButtonSettings" };
+            Resources.RegisterPrefab(UiPath("footer_prefab_bookplayerUI"), () => Ui("Footer:UIFooterManager",
+                buttons.Select(b => "Buttons/" + b + "/Button:Image,Toggle").Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()));
+            Resources.RegisterPrefab(UiPath("audioslider_prefab_bookplayerUI"), () => Ui("AudioSlider:Slider,AudioSlider"));
+            Resources.RegisterPrefab(UiPath("settingspanelui_prefab_bookplayerUI"), () => Ui("SettingsPanel:UISettingsPanelManager",
+                Enumerable.Range(1, 5).Select(i => "ColorButton" + i).Concat(new[] { "ColorButtonOff" })
+                .SelectMany(b => new[] { "Components/HighlightColors/HighlightColorButtons/" + b + ":Image,Toggle", "Components/HighlightColors/HighlightColorButtons/" + b + "/Border:Image" })
+                .Concat(new[] { "Components/HighlightColors/HighlightColorButtons/Checkers" }).ToArray()));
+            Resources.RegisterPrefab(UiPath("mainui_prefab_bookplayerUI"), () => Ui("MainUI:UIMainManager", "SettingsContainerPanel"));
+            Resources.RegisterPrefab(UiPath("backbutton_prefab_bookplayerUI"), () => Ui("BackButton:UIBackButtonManager", "Button:Image,Button"));
+            Resources.RegisterPrefab(UiPath("repeatbutton_prefab_bookplayerUI"), () => Ui("RepeatButton:UIReadAgainButtonManager", "Button:Image,Button"));
+            Resources.RegisterPrefab(UiPath("highlightPlayer_prefab_bookPlayer"), () => Ui("HighlightPlayer:HighlightPlayer"));
+            Resources.RegisterPrefab(UiPath("highlight_prefab_bookplayer"), () => Ui("Highlight:Image,Highlight", "m_highlightForeground:Image"));
+            Resources.RegisterPrefab(UiPath("animationManager_prefab_bookplayer"), () => Ui("AnimationManager:AnimationManager"));
+            Resources.RegisterPrefab(UiPath("glossarycell_prefab_bookplayer").Replace("BookPlayerUI", "GlossaryUI"), () => Ui("Cell:Image,Button", "Word:Text"));
+            Resources.RegisterPrefab(UiPath("bookcontainer_prefab_bookplayer"), () => Ui("BookContainer"));
+            Resources.RegisterPrefab(UiPath("background_prefab_bookplayer"), () => Ui("Background:Image"));
+        }
+
+        /// <summary>A silent 16-bit mono WAV of about that length whose bytes are all ASCII (the server stand-in answers text).</summary>
+        internal static string Narration(float seconds)
+        {
+            const int rate = 1024;
+            for (int n = (int)(seconds * rate); ; n++)
+            {
+                var bytes = new List<byte>();
+                void Add(string s) => bytes.AddRange(Encoding.ASCII.GetBytes(s));
+                void Int(int v, int size) { for (int i = 0; i < size; i++) bytes.Add((byte)(v >> (8 * i))); }
+                Add("RIFF"); Int(36 + 2 * n, 4); Add("WAVEfmt "); Int(16, 4); Int(1, 2); Int(1, 2); Int(rate, 4); Int(rate * 2, 4); Int(2, 2); Int(16, 2);
+                Add("data"); Int(2 * n, 4);
+                if (bytes.All(b => b < 0x80))
+                    return Encoding.ASCII.GetString(bytes.ToArray()) + new string('\0', 2 * n);
+            }
+        }
+
+        /// <summary>A page: its highlighted word (at that narration time, 1 s long) and the time the spread turns after it.</summary>
+        static string Page(int index, float? word, float? turn) =>
+            "{ \"image_path\": \"p" + index + ".png\", \"image_text_path\": \"t" + index + ".png\", \"highlight\": [" + (word == null ? "" :
+            "{ \"boxes\": [ { \"x\": 10, \"y\": 20, \"width\": 50, \"height\": 20 } ], \"sound_length\": 1, \"sound_position\": " + word + " }") +
+            "], \"break_position\": " + (turn == null ? "null" : turn.ToString()) + ", \"animations\": [] }";
+
+        /// <summary>Eight pages (covers included), turned at 1.5 s, 4 s and 6.5 s of an 8 s narration.</summary>
+        static string Book(bool glossary) => "{ \"success\": true, \"payload\": { \"game_result_id\": 99, \"engine_info\": { \"activity_info\": { \"id\": 21645, \"type\": \"book\" }, " +
+            "\"content_info\": { \"has_glossary_info\": " + (glossary ? "true" : "false") + ", \"name\": \"The Cat\", \"book_color\": \"ff8800\", \"highlight_color\": \"FDF558\", \"book_plate\": \"\", " +
+            "\"highlight_brightness\": 1, \"sound_path\": { \"mp3\": \"books/21645.mp3\" }, \"sound_slow_path\": { \"mp3\": \"books/21645_slow.mp3\" }, \"pages\": [" +
+            string.Join(",", Page(0, null, 1.5f), Page(1, 2f, null), Page(2, 3f, 4f), Page(3, 4.5f, null), Page(4, 5.5f, 6.5f), Page(5, 7f, null), Page(6, null, null), Page(7, null, null)) +
+            "] } } } }";
+
+        /// <summary>The answer of unity_get_bundles for the book's bundle and its glossary's.</summary>
+        static readonly string Bundles = "{ \"success\": true, \"payload\": { \"bundle_paths\": { \"Book_21645\": \"bundles/Book_21645\", \"Glossary_21645\": \"bundles/Glossary_21645\" }, " +
+            "\"bundle_info\": { " + string.Join(", ", new[] { "Book_21645", "Glossary_21645" }.Select(k => "\"" + k + "\": { \"manifest\": { \"Name\": \"" + k + "\", \"Key\": \"" + k + "\", \"PackageType\": 0 } }")) + " } } }";
+
+        [Fact]
+        public void ABookIsReadPageByPageWithItsHighlightsFollowingTheNarration()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 4, \"total_points\": 104, \"meta_type\": \"book\" } }");
+            TicketMachineData tickets = null;
+            Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
+            BookplayerAudioPlayer narration = OpenBook(server, false);
+            PageFlipAnimator book = UnityEngine.Object.FindObjectsOfType<PageFlipAnimator>().First(a => a.name == PageFlipAnimator.INSTANCE_NAME);
+            Assert.Contains("Book_21645", server.Requests.Single(r => r.Path == "api/unity_get_bundles").Form["arguments"]);
+
+            // The cover until the first break (1.5 s), no words lit.
+            ReadTo(narration, 1f);
+            Assert.Equal(0, book.CurrentFlip);
+            Assert.Empty(LitWords());
+
+            // Pages 1-2 (turned at 1.5 s), halfway through the word that starts at 3 s.
+            ReadTo(narration, 3.5f);
+            Assert.Equal(1, book.CurrentFlip);
+            Assert.InRange(Assert.Single(LitWords()), 0.3f, 0.8f);
+
+            // Pages 3-4 (turned at 4 s): page 4's word (5.5 s) not yet reached, page 3's (4.5 s) half lit.
+            ReadTo(narration, 5f);
+            Assert.Equal(2, book.CurrentFlip);
+            Assert.Contains(LitWords(), f => f > 0.3f && f < 0.8f);
+
+            ReadTo(narration, 7f);
+            Assert.Equal(3, book.CurrentFlip);
+
+            App.Run(() => tickets != null, "the tickets at the end of the book");
+            Assert.StartsWith("[\"99\"", server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"]);
+            Assert.Equal(4, tickets.numberOfTickets);
+        }
+
+        /// <summary>Opens the book (cid 21645) as a navigation to its scene does, and waits for its narration.</summary>
+        static BookplayerAudioPlayer OpenBook(ServerStandIn server, bool glossary)
+        {
+            RegisterBookPlayerUI();
+            server.SetAnswer("api/user_start_activity", Book(glossary));
+            server.SetAnswer("api/unity_get_bundles", Bundles);
+            server.SetAnswer("bundles/Book_21645", "not a real bundle");
+            server.SetAnswer("bundles/Glossary_21645", "not a real bundle");
+            server.SetAnswer("books/21645.mp3", Narration(8));
+            server.SetAnswer("books/21645_slow.mp3", Narration(12));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("BookPlayerMain", new Dictionary<string, string> { { "cid", "21645" } }));
+            BookplayerAudioPlayer narration = null;
+            App.Run(() => (narration = UnityEngine.Object.FindObjectsOfType<BookplayerAudioPlayer>().FirstOrDefault(a => a.name == "AudioPlayer")) != null
+                && narration.IsAudioPlaying(), "the narration playing");
+            return narration;
+        }
+
+        [Fact]
+        public void ABookWhoseGlossaryCannotBeHadIsReadWithoutItsGlossaryButton()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/activity_get_glossary_info", "{ \"success\": false }");
+            OpenBook(server, true);
+
+            Assert.Equal("[21645,\"android\" ]", server.Requests.Single(r => r.Path == "api/activity_get_glossary_info").Form["arguments"]);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("Glossary_"));
+            Assert.False(App.Find("FooterInstance").Find("Buttons/ButtonGlossary/Button").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WithPauseAfterPageTheNarrationWaitsAtTheEndOfEachPageUntilPlay()
+        {
+            BookplayerAudioPlayer narration = OpenBook(App.StartAsStudent(), false);
+            PageFlipAnimator book = UnityEngine.Object.FindObjectsOfType<PageFlipAnimator>().First(a => a.name == PageFlipAnimator.INSTANCE_NAME);
+            ReadTo(narration, 2f);
+            var footer = App.Find<UIFooterManager>(UIFooterManager.INSTANCE_NAME);
+            footer.transform.Find("Buttons/ButtonPauseToRead/Button").GetComponent<Toggle>().isOn = true;
+            footer.PauseAfterPage();
+
+            EngineLoop.RunFrames(120);
+            Assert.False(narration.IsAudioPlaying());
+            Assert.Equal(1, book.CurrentFlip);
+            Assert.InRange(narration.GetCurrentAudioTime(), 3.9f, 4.2f);
+
+            footer.Play();
+            App.Run(() => book.CurrentFlip == 2 && narration.IsAudioPlaying(), "the next page read");
+        }
+
+        [Fact]
+        public void TheGlossaryOpensOverThePausedBookAndPlaysAWord()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/activity_get_glossary_info", "{ \"success\": true, \"payload\": { \"unity_bundle_info\": { \"bundle_key\": \"Glossary_21645\" }, " +
+                "\"words\": [ { \"word\": \"cat\", \"definition\": \"a small furry animal\", \"image\": \"cat\", \"sound\": \"glossary/cat.mp3\" } ] } }");
+            BookplayerAudioPlayer narration = OpenBook(server, true);
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("Glossary_21645"));
+
+            App.Find<UIFooterManager>(UIFooterManager.INSTANCE_NAME).OpenGlossary();
+            EngineLoop.RunFrames(2);
+            Assert.True(App.Find("GlossaryPanel").gameObject.activeSelf);
+            Assert.False(narration.IsAudioPlaying());
+
+            App.Find("GlossaryPanel").Find("cat").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "glossary/cat.mp3"), "the word's sound");
+        }
+
+        [Fact]
+        public void AMemoryReleaseWhileABookIsReadKeepsItsNarration()
+        {
+            BookplayerAudioPlayer narration = OpenBook(App.StartAsStudent(), false);
+            ReadTo(narration, 1f);
+
+            Transmitter.instance.Send(new ReleaseMemorySC(true, true, true));
+
+            ReadTo(narration, 2f);
+            Assert.True(narration.IsAudioPlaying());
+        }
+
+        [Fact]
+        public void PlayAgainOpensTheSameBookAnewWithoutStackingIt()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            OpenBook(server, false);
+            var asked = new List<NavigationEventRequestedSC>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(asked.Add);
+
+            Transmitter.instance.Send(new PlayAgainSC());
+
+            NavigationEventRequestedSC again = Assert.Single(asked, c => c.m_scene == "BookPlayerMain");
+            Assert.Equal("21645", again.m_parameters["cid"]);
+            Assert.True(again.m_doNotStack);
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity" && r.Form["arguments"].StartsWith("[\"21645\"")) == 2, "the book started again");
+        }
+
+        static void ReadTo(BookplayerAudioPlayer narration, float seconds) =>
+            App.Run(() => narration.GetCurrentAudioTime() >= seconds, "the narration at " + seconds + " s");
+
+        /// <summary>How far each shown word highlight is filled.</summary>
+        static float[] LitWords() => UnityEngine.Object.FindObjectsOfType<BookHighlight>().Where(h => h.gameObject.activeInHierarchy)
+            .Select(h => h.m_highlightForeground.fillAmount).ToArray();
+    }
+}

@@ -1,0 +1,111 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.MovieTheater.V1;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.UnityAudio.V1;
+using Server;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace CYDAVIK.Tests.Books
+{
+    /// <summary>The movie theater: its category pages from the navigation build, thumbnails, a tap and Play All.</summary>
+    public class MovieTheaterTests : IDisposable
+    {
+        public MovieTheaterTests()
+        {
+            EngineLoop.Reset();
+            // The chosen category page outlives the theater (a static), as in the app; each test starts as a fresh launch.
+            typeof(MovieTheaterPage).GetField("m_currentPage", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+        }
+
+        public void Dispose() { EngineLoop.Reset(); }
+
+        static string Page(string id, string name, params string[] videos) =>
+            "{ \"id\": \"" + id + "\", \"name\": \"" + name + "\", \"activity_ids\": [" + string.Join(",", videos.Select(v => "\"" + v + "\"")) +
+            "], \"activity_info\": {" + string.Join(",", videos.Select(v => "\"" + v + "\": { \"id\": \"" + v + "\", \"name\": \"Video " + v +
+            "\", \"icon_original\": \"icons/" + v + ".png\", \"icontext\": \"Title " + v + "\", \"type\": \"music video\", \"sound\": \"sounds/" + v + ".mp3\" }")) + "} }";
+
+        /// <summary>A finger's quick tap on a button's pointer handler.</summary>
+        internal static void Tap(GameObject button)
+        {
+            var handler = button.GetComponent<PointerEventHandler>();
+            var data = new PointerEventData(EventSystem.current);
+            handler.OnPointerDown(data);
+            handler.OnPointerUp(data);
+        }
+
+        /// <summary>Opens the theater (its two category pages on the CDN) and waits for that thumbnail.</summary>
+        static Transform OpenTheater(ServerStandIn server, string thumbnail)
+        {
+            server.SetAnswer("theater/az_songs", Page("1", "Theater A-Z Songs", "12", "11"));
+            server.SetAnswer("theater/more_videos", Page("4", "Theater More Videos", "40", "41"));
+            foreach (string icon in new[] { "11", "12", "40", "41" })
+                server.SetAnswer("icons/" + icon + ".png", "not a real png");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("MovieTheater"));
+            Transform list = null;
+            App.Run(() => (list = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "ButtonWithParameters" && t.Find(thumbnail) != null)) != null, thumbnail);
+            EngineLoop.RunFrames(5);
+            return list;
+        }
+
+        [Fact]
+        public void TheTheaterShowsItsFirstPageAndPlayAllStartsItsVideosInOrder()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            Transform list = OpenTheater(server, "Video 11");
+
+            Assert.StartsWith("[\"en-th-az-al\"", server.Requests.Single(r => r.Path == "api/get_navigation_build_by_key").Form["arguments"]);
+            Assert.Null(list.Find("Video 40"));
+            Assert.Equal("Title 12", list.Find("Video 12").GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.Equal(new[] { "Video 12", "Video 11" }, Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).name).Where(n => n.StartsWith("Video ")).ToArray());
+
+            Tap(list.Find("Video 11").gameObject);
+            Assert.Equal("TheaterVideo", asked.m_scene);
+            Assert.Equal("[\"11\"]", asked.m_parameters["cids"]);
+
+            asked = null;
+            Tap(list.Find("PlayButton").gameObject);
+            Assert.Equal("TheaterVideo", asked.m_scene);
+            Assert.Equal("[\"12\",\"11\"]", asked.m_parameters["cids"]);
+            Assert.Equal("Theater A-Z Songs", asked.m_parameters["videoCategory"]);
+            Assert.Equal("movie theater", asked.m_parameters["videoLocation"]);
+        }
+
+        [Fact]
+        public void AChosenCategoryShowsItsPageAndIsStillChosenWhenTheTheaterIsOpenedAgain()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            Transform list = OpenTheater(server, "Video 11");
+
+            Tap(App.Find("Theater More Videos").gameObject);
+            EngineLoop.RunFrames(5);
+            Assert.NotNull(list.Find("Video 40"));
+            Assert.Null(list.Find("Video 11"));
+            Assert.True(App.Find<UnityEngine.UI.Toggle>("Theater More Videos").isOn);
+            Assert.False(App.Find<UnityEngine.UI.Toggle>("Theater A-Z Songs").isOn);
+
+            Transmitter.instance.Send(new NavigationEventRequestedSC("StudentHomepageMain"));
+            App.RunTo("StudentHomepageMain");
+            list = OpenTheater(server, "Video 40");
+            Assert.Null(list.Find("Video 11"));
+        }
+    
+        [Fact]
+        public void HoldingAThumbnailPlaysItsPreviewSound()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("sounds/11.mp3", BookPlayerTests.Narration(2));
+            Transform list = OpenTheater(server, "Video 11");
+
+            list.Find("Video 11").GetComponent<PointerEventHandler>().OnPointerDown(new PointerEventData(EventSystem.current));
+
+            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("Video 11"), "the preview playing", 300);
+        }
+    }
+}

@@ -1,0 +1,179 @@
+using System.Linq;
+using CYDAVIK.BasicsLandingPage.MonoMVC.V1;
+using CYDAVIK.BasicsSubpages.V1;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.StudentHomepage.V1;
+using CYDAVIK.UI.V1;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Homepage
+{
+    /// <summary>The Basics landing page from its homepage tile, and a Basics subpage opened from it.</summary>
+    public class BasicsTests
+    {
+        // The assets answer: where the landing page and the alphabet subpage documents lie on the CDN.
+        const string Assets = "{ \"success\": true, \"payload\": { \"asset_info\": { \"landing_page_es_US_payload\": " +
+            "{ \"landing_page_payload\": \"basics/landing\", \"alphabet_payload\": \"basics/alphabet\", \"actividades_en_espanol_payload\": \"basics/espanol\" } } } }";
+        const string Landing = "{ \"analyticsPageView\": [ { \"url\": \"/basics\", \"area\": \"basics\", \"page_detail\": \"landing\" } ], \"sections\": [" +
+            " { \"sectionName\": \"Reading\", \"subpages\": [ { \"id\": \"1\", \"name\": \"Alphabet\", \"pageType\": \"ALPHABET\", \"linkType\": \"UNITY\" } ] }," +
+            " { \"sectionName\": \"Fun\", \"subpages\": [ { \"id\": \"2\", \"name\": \"Games\", \"pageType\": \"GAMES\", \"linkType\": \"NATIVE\", \"navigationId\": \"html5/abc/games\" }," +
+            " { \"id\": \"3\", \"name\": \"Actividades\", \"pageType\": \"ACTIVIDADES_EN_ESPANOL\", \"linkType\": \"UNITY\" } ] } ] }";
+        const string Alphabet = "{ \"subpageName\": \"alphabet\", \"subpageType\": \"ALPHABET\", \"analyticsPageView\": [ { \"url\": \"/basics/alphabet\", \"area\": \"basics\" } ]," +
+            " \"content\": [ { \"id\": \"a\", \"title\": \"a\", \"headerTitle\": \"letter a\", \"linkType\": \"NATIVE\", \"URL\": \"html5/abc/letter_a\", \"buttonImage\": \"a.png\" } ] }";
+
+        // The Spanish activities: the subpage document, the navigation build naming the section pages, and two of those pages.
+        const string Espanol = "{ \"subpageName\": \"actividades_en_espanol\", \"subpageType\": \"ACTIVIDADES_EN_ESPANOL\", \"analyticsPageView\": [ { \"url\": \"/basics/es\" } ], \"content\": [] }";
+        const string SpanishBuild = "{ \"success\": true, \"payload\": { \"page_files\": { " +
+            "\"1\": { \"page_id\": 1, \"page_name\": \"en_Basics_Spanish Books_Books\", \"url\": \"basics/libros\" }, " +
+            "\"2\": { \"page_id\": 2, \"page_name\": \"en_Basics_Spanish Books_Puzzles\", \"url\": \"basics/rompecabezas\" } } } }";
+        const string Libros = "{ \"id\": \"1\", \"activity_info\": { \"10\": { \"id\": 10, \"type\": \"book\", \"icontext\": \"El Gato\", \"icon_original\": \"art/gato.png\" }, " +
+            "\"11\": { \"id\": 11, \"type\": \"book\", \"icontext\": \"El Perro\", \"icon_original\": \"art/perro.png\" } } }";
+        const string Rompecabezas = "{ \"id\": \"2\", \"activity_info\": { \"20\": { \"id\": 20, \"type\": \"puzzle\", \"icontext\": \"La Casa\", \"icon_original\": \"art/casa.png\" } } }";
+
+        static string BundlePrefab(string asset) => Host.Scenes.VariantPath("BasicsUI").Replace("BasicsUI/BasicsUI", "BasicsUI/" + asset);
+
+        public BasicsTests()
+        {
+            EngineLoop.Reset();
+            // The localized audio player the subpages speak their titles through: a persistent service no scene of the host holds yet.
+            new GameObject("UnityAudioPlayerLocalized").AddComponent<CYDAVIK.UnityAudio.V1.UnityAudioPlayerLocalized>();
+            Tiles.Layout<BasicsButtonBehaviour>(StudentHomepageButtonType.BASICS, "BasicsLandingMain", LinkType.NATIVE);
+            // The landing page (bundle art): one subpage button in each of its two sections.
+            Resources.RegisterPrefab(BundlePrefab("landingpage_US_MVC_prefab_basicslandingpage"), () =>
+            {
+                var page = new GameObject("Landing", typeof(RectTransform), typeof(CanvasGroup));
+                var manager = page.AddComponent<BasicLandingPageManagerMVC>();
+                manager.m_firstSectionActivities = new[] { SubpageButton(page, "First") };
+                manager.m_secondSectionActivities = new[] { SubpageButton(page, "Second"), SubpageButton(page, "Third") };
+                return page;
+            });
+            // The alphabet subpage (bundle art): a grid filled from an item template.
+            Resources.RegisterPrefab(BundlePrefab("alphabetpage_monoMVC_prefab_basicssubpages"), () => Subpage("AlphabetPage"));
+            // The Spanish activities subpage (bundle art): its section buttons, its scrolling activity grid.
+            Resources.RegisterPrefab(BundlePrefab("actividades_en_espanolpage_monoMVC_prefab_basicssubpages"), () =>
+            {
+                var page = Subpage("EspanolPage");
+                foreach (string button in new[] { "Libros_Button", "ActividadesArtisticas_Button", "Rompecabezas_Button" })
+                {
+                    var go = App.Child(page.transform, "Nav/" + button);
+                    go.AddComponent<BasicsSpanishButton>();
+                    App.Child(go.transform, "Text").AddComponent<TextMeshProUGUI>();
+                }
+                var scroll = App.Child(page.transform, "SA Scroll View").AddComponent<ScrollRect>();
+                App.Child(scroll.transform, "SA Content/ActivityGrid").AddComponent<GridLayoutGroup>();
+                page.AddComponent<BasicsSpanishActivitiesManager>();
+                return page;
+            });
+            Resources.RegisterPrefab(BundlePrefab("BasicsSpanishActivity"), () =>
+            {
+                var activity = new GameObject("BasicsSpanishActivity", typeof(RectTransform));
+                activity.AddComponent<BasicsSpanishActivity>();
+                return activity;
+            });
+        }
+
+        static GameObject Subpage(string name)
+        {
+            var page = new GameObject(name, typeof(RectTransform));
+            var view = page.AddComponent<DynamicSubpageView>();
+            view.m_container = App.Child(page.transform, "Grid");
+            view.m_itemPrefab = new GameObject("ItemTemplate", typeof(RectTransform), typeof(Button), typeof(UIItemCell));
+            App.Child(view.m_itemPrefab.transform, "Image").AddComponent<Image>();
+            App.Child(view.m_itemPrefab.transform, "Title").AddComponent<Text>();
+            return page;
+        }
+
+        static GameObject SubpageButton(GameObject page, string name)
+        {
+            var button = App.Child(page.transform, name);
+            App.Child(button.transform, "Activity").AddComponent<Button>();
+            button.AddComponent<UISubpageView>();
+            return button;
+        }
+
+        static string Text(string name) => App.Find(name).GetComponentInChildren<TextMeshProUGUI>().text;
+
+        static void Press(string path) => App.Find(path).Find("Activity").GetComponent<Button>().onClick.Invoke();
+
+        static Server.ServerStandIn Start()
+        {
+            var server = Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }",
+                "api/unity_get_assets", Assets, "basics/landing", Landing, "basics/alphabet", Alphabet, "basics/espanol", Espanol,
+                "api/get_navigation_build", SpanishBuild, "basics/libros", Libros, "basics/rompecabezas", Rompecabezas);
+            Tiles.Tap();
+            App.RunTo("BasicsLandingMain");
+            App.Run(() => BasicLandingPageManagerMVC.Instance != null && BasicLandingPageManagerMVC.Instance.m_txtSectionTwo.text == "Fun", "the landing page");
+            EngineLoop.RunFrames(2);
+            return server;
+        }
+
+        /// <summary>The tile opens the Basics landing page: it asks for the learner's language's assets, loads the landing
+        /// document from the CDN and names its sections and subpages; a web subpage navigates to its page.</summary>
+        [Fact]
+        public void TheTileOpensTheLandingPageFromItsCdnDocument()
+        {
+            var server = Start();
+            Assert.Equal("[[\"basics_payload_es-US\"]]", server.Requests.First(r => r.Path == "api/unity_get_assets").Form["arguments"]);
+            Assert.Equal("Reading", BasicLandingPageManagerMVC.Instance.m_txtSectionOne.text);
+            Assert.Equal(new[] { "Alphabet", "Games" }, new[] { Text("First"), Text("Second") });
+
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            Press("Second");
+            Assert.Equal("/html5/abc/games", asked.m_scene);
+        }
+
+        /// <summary>A Basics subpage: the landing page's Alphabet button sets the webview's return cookie, loads the subpage
+        /// document and fills the grid; an item opens its activity and the visited subpages are kept for the way back.</summary>
+        [Fact]
+        public void ASubpageFillsItsGridAndRemembersItselfWhenAnActivityOpens()
+        {
+            Start();
+            SetWebviewCookieSC cookie = null;
+            Transmitter.instance.AddListener<SetWebviewCookieSC>(c => cookie = c);
+            Press("First");
+            App.Run(() => Object.FindObjectOfType<DynamicSubpageView>()?.m_container.transform.childCount == 1, "the alphabet subpage");
+            Assert.Equal("/html5/abc/basics/menu_alphabet", cookie.m_cookie);
+            var item = Object.FindObjectOfType<DynamicSubpageView>().m_container.transform.GetChild(0);
+            Assert.Equal("Letter a", item.GetComponentInChildren<Text>().text);
+
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            item.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("/html5/abc/letter_a", asked.m_scene);
+            Assert.Equal("[0]", PlayerPrefs.GetString("SUBPAGE_PLAYER_PREFS"));
+        }
+    
+        /// <summary>Basics Spanish activities: the subpage asks for the Basics navigation build in English, lays out the books page's
+        /// activities, and its Puzzles button loads that section's page.</summary>
+        [Fact]
+        public void TheSpanishActivitiesShowEachSectionsPage()
+        {
+            var server = Start();
+            Press("Third");
+            App.Run(() => Names().Count == 2, "the books");
+            Assert.Equal("[\"Basics\",\"\",\"en\",\"\"]", server.Requests.Single(r => r.Path == "api/get_navigation_build").Form["arguments"]);
+            Assert.Equal(new[] { "El Gato", "El Perro" }, Names().OrderBy(n => n));
+            Tap("Rompecabezas_Button");
+            App.Run(() => server.Requests.Any(r => r.Path == "basics/rompecabezas"), "the puzzles");
+            Tap("Libros_Button");
+        }
+
+        /// <summary>A tap on a section button: the finger down, the click, the finger up.</summary>
+        static void Tap(string button)
+        {
+            var b = App.Find<BasicsSpanishButton>(button);
+            var e = new UnityEngine.EventSystems.PointerEventData(null);
+            b.OnPointerDown(e); b.OnPointerClick(e); b.OnPointerUp(e);
+        }
+
+        /// <summary>The activities' names as shown (the page breaks them into centred lines).</summary>
+        static System.Collections.Generic.List<string> Names() =>
+            Object.FindObjectsOfType<BasicsSpanishActivity>().Select(a => string.Join(" ", a.GetComponentInChildren<TextMeshProUGUI>().text
+                .Split(new[] { ' ', '\n' }, System.StringSplitOptions.RemoveEmptyEntries))).ToList();
+    }
+}

@@ -1,0 +1,59 @@
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.JustForMe.V1;
+using CYDAVIK.StudentHomepage.V1;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Homepage
+{
+    /// <summary>Just For Me: the homepage tile the server switches on, its page and the learner's related activities.</summary>
+    public class JustForMeTests
+    {
+        const string Shown = "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"teacher\": \"TEACHER_RANDOM\", " +
+            "\"just_for_me_info\": { \"show_button\": true, \"button_text\": \"Just for {0}\", \"button_link\": \"JustForMe\" } } }";
+
+        public JustForMeTests()
+        {
+            EngineLoop.Reset();
+            Tiles.Layout<JustForMeButtonBehaviour>(StudentHomepageButtonType.JUST_FOR_ME, "", LinkType.NATIVE, "CharacterPlaceholder/FallbackCharacter",
+                "CharacterPlaceholder/Mask/CharacterLimiter/Character", "ButtonPlaceholder/ButtonBordersBackgroundLimiter/OfflineBackground");
+        }
+
+        /// <summary>The tile leads to the page the server names; the page lays out each related video with its activities
+        /// (labels without bracketed notes), a read-to-me activity opens the book reader with its id, the header's My Lessons
+        /// button the learner's lessons.</summary>
+        [Fact]
+        public void TheTileOpensThePageOfRelatedActivities()
+        {
+            var server = Tiles.Start(Shown);
+            Tiles.Tap();
+            App.Run(() => Object.FindObjectsOfType<JustForMeActivity>().Length == 3, "the related activities");
+            Assert.Equal("JustForMe", App.Scene);
+            Assert.Single(server.Requests, r => r.Path == "api/user_get_related_activity_info");
+            var activities = Object.FindObjectsOfType<JustForMeActivity>();
+            Assert.Contains(activities, a => Label(a) == "Pig Song ");
+
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            // A tap: the finger goes down (a hold would play the sound instead), the button (its serialized reference) clicks.
+            var farm = activities.Single(a => Label(a).StartsWith("Farm"));
+            farm.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            foreach (Button b in farm.GetComponentsInChildren<Button>()) b.onClick.Invoke();
+            Assert.Equal("ReadToMe", asked.m_scene);
+            App.Find("MyLessons").Find("Container/Button").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("MyLessons", asked.m_scene);
+        }
+
+        static string Label(JustForMeActivity a) => a.transform.Find("ActivityContainer/Label").GetComponent<TMPro.TextMeshProUGUI>().text;
+
+        /// <summary>Switched off by the server (show_button false), the tile hides itself.</summary>
+        [Fact]
+        public void TheServerCanHideTheTile()
+        {
+            Tiles.Start(Shown.Replace("\"show_button\": true", "\"show_button\": false"));
+            Assert.False(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "JUST_FOR_METile").gameObject.activeSelf);
+        }
+    }
+}

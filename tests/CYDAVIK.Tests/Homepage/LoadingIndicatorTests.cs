@@ -1,0 +1,38 @@
+using CYDAVIK.UI.V1;
+using UnityEngine;
+using Xunit;
+
+namespace CYDAVIK.Tests.Homepage
+{
+    /// <summary>The loading indicator the pages share: each page's lock keeps it on until that page lets go.</summary>
+    public class LoadingIndicatorTests
+    {
+        public LoadingIndicatorTests() { EngineLoop.Reset(); new GameObject("RequiredComponents").AddComponent<LoadingIndicatorHandler>(); }
+
+        /// <summary>Two locks: the indicator stays while either holds, a hide without a lock does not override them.</summary>
+        [Fact]
+        public void TheIndicatorStaysOnWhileAnyLockHolds()
+        {
+            var indicator = LoadingIndicatorHandler.instance;
+            indicator.ShowProgressIndicator(true, "StudentHomepage");
+            indicator.ShowProgressIndicator(true, "MyLessons");
+            indicator.ShowProgressIndicator(false, "StudentHomepage");
+            indicator.ShowProgressIndicator(false);
+            Assert.True(indicator.IsShowing());
+            indicator.ShowProgressIndicator(false, "MyLessons");
+            Assert.False(indicator.IsShowing());
+        }
+
+        /// <summary>A lock taken with a timeout lets go by itself once the time has passed.</summary>
+        [Fact]
+        public void ATimedLockLetsGoByItself()
+        {
+            var indicator = LoadingIndicatorHandler.instance;
+            indicator.ShowProgressIndicatorWithTimeout("page", 1f);
+            EngineLoop.RunFrames(20);
+            Assert.True(indicator.IsShowing());
+            EngineLoop.RunFrames(20);
+            Assert.False(indicator.IsShowing());
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.Linq;
+using SessionManager = CYDAVIK.Classroom.V1.SessionManager;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.StudentHomepage.V1;
+using CYDAVIK.SubjectPage;
+using CYDAVIK.Pages.V1;
+using UnityEngine;
+using Xunit;
+
+namespace CYDAVIK.Tests.Homepage
+{
+    /// <summary>Subject pages, opened from the homepage's Things To Do carousel.</summary>
+    public class SubjectPageTests
+    {
+        const string Homepage = "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"things_to_do_info\": [ { \"display_method\": \"subject_pages\", \"image_path\": \"art/math.png\", " +
+            "\"url\": \"en-tk-ma-kind,[\\\"math\\\",\\\"tk\\\",\\\"2017\\\",\\\"Kindergarten\\\"]\" } ] } }";
+        const string Navigation = "{ \"success\": true, \"payload\": { \"navigation_grade_level_info\": [ \"Kindergarten\" ], \"page_files\": { \"9\": { \"page_id\": 9, \"page_name\": \"Counting\", \"url\": \"sp/counting\" } }, " +
+            "\"navigation_nodes\": [ { \"key\": \"en-tk-ma-kind\", \"label\": \"Math\", \"child_nodes\": [ { \"key\": \"en-tk-ma-count\", \"label\": \"Counting\", \"page_id\": \"9\" } ] } ] } }";
+
+        // The category's page of activities (on the CDN).
+        const string Counting = "{ \"id\": \"9\", \"name\": \"Counting\", \"activity_ids\": [ 31, 32 ], \"activity_info\": {} }";
+
+        public SubjectPageTests()
+        {
+            EngineLoop.Reset();
+            Resources.RegisterPrefab(Host.Scenes.VariantPath("subject_page-ui-prefab").Replace("prefab/subject_page-ui-prefab", "prefab/SubjectPage"), Page);
+            Tiles.Layout<ThingsToDoUnitedStatesButtonBehaviour, StudentHomepageScrollableButtonView>(StudentHomepageButtonType.THINGS_TO_DO, "", LinkType.NATIVE);
+        }
+
+        static T Get<T>(object target, string field) where T : class
+        {
+            var t = target.GetType();
+            while (t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public) == null) t = t.BaseType;
+            return (T)t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>The subject page (bundle art): the builder with its parts; it finds the scene's controller itself.</summary>
+        static GameObject Page()
+        {
+            var page = new GameObject("SubjectPage", typeof(RectTransform));
+            page.AddComponent<SpriteStorage>();
+            var builder = page.AddComponent<SubjectPageBuilder>();
+            Object.DestroyImmediate(Get<Component>(builder, "m_subjectPageController").gameObject);
+            Tiles.Set(builder, "m_subjectPageController", null);
+            Get<Component>(builder, "m_activitiesScrollRect").gameObject.AddComponent<ScrollCallbacks>();
+            Get<Component>(builder, "m_activityParent").gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+            Tiles.Set(builder, "m_gradeIconSprites", new Sprite[5]);
+            foreach (string button in new[] { "m_gradeSelectButton", "m_gradeSelectButtonPrefab" })
+            {
+                var b = Get<UnityEngine.UI.Button>(builder, button);
+                b.image = b.gameObject.AddComponent<UnityEngine.UI.Image>();
+            }
+            return page;
+        }
+
+        /// <summary>The carousel page that shows a subject keeps the subject's key and parameters for the subject page and asks
+        /// for the subject pages' address.</summary>
+        [Fact]
+        public void TheThingsToDoTileOpensTheSubjectPagesWithItsSubject()
+        {
+            Tiles.Start(Homepage);
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            Tiles.Tap();
+            Assert.Equal("html5/abc/subject_pages", asked.m_originalSceneName);
+            var session = new GameObject("session").AddComponent<SessionManager>();
+            Assert.Equal("en-tk-ma-kind", session.GetSubjectPageKey());
+            Assert.Equal("[\"math\",\"tk\",\"2017\",\"Kindergarten\"]", session.GetSubjectPageParams());
+        }
+
+        /// <summary>The subject page scene opened with a subject's key and parameters (as the classroom opens it) asks the server
+        /// for that subject's navigation, takes the grade and the classroom from the answer, heads the page with the subject and
+        /// lists its category, loads the category's page of activities and asks for their play counts.</summary>
+        [Fact]
+        public void TheSubjectPageLoadsTheNavigationOfItsSubject()
+        {
+            var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new Dictionary<string, string>
+                { { "SUBJECT_PAGE_KEY", "en-tk-ma-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"math\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
+            App.RunTo("SubjectPageMain");
+            var page = Object.FindObjectOfType<SubjectPageController>();
+            App.Run(() => page.classroomKey != null, "the navigation answer");
+            Assert.Equal("[\"math\",\"tk\",\"2017\",\"Kindergarten\"]", server.Requests.Single(r => r.Path == "api/get_navigation_build").Form["arguments"]);
+            Assert.Equal("en-tk-ma-kind", page.navigationId);
+            Assert.Equal("Kindergarten", page.gradeKey);
+            Assert.Equal(SubjectPageController.KINDERGARTEN_CLASSROOM_ID, page.classroomKey);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/stats_activity_plays"), "the activities' play counts");
+            Assert.Equal("Math", Get<TMPro.TextMeshProUGUI>(SubjectPageBuilder.Instance, "m_categoryText").text);
+            Assert.Contains(Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>(), c => c.CategoryName == "Counting");
+            Assert.Equal("[[31,32]]", server.Requests.First(r => r.Path == "api/stats_activity_plays").Form["arguments"]);
+        }
+    }
+}

@@ -1,0 +1,153 @@
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.MyLessons.V1;
+using CYDAVIK.StudentHomepage.V1;
+using CYDAVIK.Tests.Homepage;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.MyLessons
+{
+    /// <summary>My Lessons with a lesson assigned: its row, its activity, and opening the activity.</summary>
+    public class OpenLessonTests
+    {
+        // Two lessons: "Shapes" (new, open) and "Colors" (completed), one activity each.
+        const string Lessons = "{ \"success\": true, \"payload\": { \"member_lesson_ids\": [ \"77\", \"78\" ], " +
+            "\"member_lesson_info\": { \"77\": { \"member_lessons_id\": \"77\", \"name\": \"Shapes\", \"assigned_timestamp\": \"1600000000\", \"new_lesson\": true }, " +
+            "\"78\": { \"member_lessons_id\": \"78\", \"name\": \"Colors\", \"assigned_timestamp\": \"1500000000\", \"completed_timestamp\": \"1500100000\" } }, " +
+            "\"member_activity_ids\": { \"77\": [ \"5\" ], \"78\": [ \"6\" ] }, " +
+            "\"activity_info\": { \"77\": { \"5\": { \"id\": \"5\", \"description\": \"Circle Song\", \"url\": \"/html5/abc/activity?cid=5\", \"icon\": \"art/circle.png\", \"completion_count\": 2 } }, " +
+            "\"78\": { \"6\": { \"id\": \"6\", \"description\": \"Red Game\", \"url\": \"/html5/abc/activity?cid=6\", \"completed\": true } } } } }";
+
+        public OpenLessonTests()
+        {
+            EngineLoop.Reset();
+            Tiles.Layout<MapButtonBehaviour>(StudentHomepageButtonType.MAP, "SiteMap", LinkType.NATIVE);
+            Resources.RegisterPrefab("MyLessons/LessonGroup", () =>
+            {
+                var row = Node(null, "LessonGroup", new Vector2(800, 300));
+                Text(row, "Header/LessonTitle"); Text(row, "Header/CompletionDate/AssignedTime");
+                foreach (string part in new[] { "Header/NewLessonRibbon", "Header/CompleteLessonIcon", "NormalBackground", "CompletedBackground" }) App.Child(row.transform, part);
+                Scroll(App.Child(row.transform, "Activities"), true, "ActivityContent", new Vector2(800, 200));
+                return row;
+            });
+            Resources.RegisterPrefab("MyLessons/MyLessonsActivity", () =>
+            {
+                var item = Node(null, "MyLessonsActivity", new Vector2(150, 150));
+                item.AddComponent<Button>();
+                Text(item, "Title"); Text(item, "CompleteCount/CompleteCountText");
+                App.Child(item.transform, "Thumbnail").AddComponent<RawImage>();
+                App.Child(item.transform, "Background"); App.Child(item.transform, "CompletedBackground");
+                return item;
+            });
+        }
+
+        static GameObject Node(Transform parent, string name, Vector2 size)
+        {
+            var go = parent == null ? new GameObject(name, typeof(RectTransform)) : App.Child(parent, name);
+            ((RectTransform)go.transform).sizeDelta = size;
+            return go;
+        }
+
+        static void Text(GameObject parent, string path)
+        {
+            var go = App.Child(parent.transform, path);
+            go.AddComponent<TextMeshProUGUI>();
+            go.AddComponent<MyLessonsTextPro>();
+        }
+
+        /// <summary>A scroll view that scrolls one way, its viewport of <paramref name="size"/> holding the content.</summary>
+        static void Scroll(GameObject go, bool horizontal, string content, Vector2 size)
+        {
+            var scroll = go.AddComponent<ScrollRect>();
+            scroll.horizontal = horizontal; scroll.vertical = !horizontal;
+            scroll.viewport = (RectTransform)Node(go.transform, "Viewport", size).transform;
+            scroll.content = (RectTransform)Node(scroll.viewport, content, size).transform;
+        }
+
+        /// <summary>The lesson page's layout (scene art) under the context's center object.</summary>
+        static void LessonsLayout(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != "MyLessons") return;
+            Transform center = App.Find("centerGameObject");
+            App.Child(center, "Content/Buttons/BackButton").AddComponent<Button>();
+            App.Child(center, "Content/MyLessonsUI/NoLessonsAvailable").SetActive(false);
+            GameObject list = App.Child(center, "Content/MyLessonsUI/LessonsList");
+            App.Child(list.transform, "TitleBackground");
+            foreach (string tab in new[] { "MyLessons", "CompletedLessons" })
+            {
+                App.Child(list.transform, "FilterButtons/" + tab).AddComponent<Toggle>();
+                Text(list, "FilterButtons/" + tab + "/TextMeshPro Text");
+            }
+            Scroll(App.Child(list.transform, "Scroll View"), false, "LessonsContent", new Vector2(800, 1000));
+        }
+
+        /// <summary>The page's own back button (the shell's nav bar has another of that name).</summary>
+        static void Back() => App.Find("centerGameObject").Find("Content/Buttons/BackButton").GetComponent<Button>().onClick.Invoke();
+
+        static bool Shows(string activity) =>
+            Object.FindObjectsOfType<ActivityViewController>().Any(a => a.GetComponentInChildren<TextMeshProUGUI>().text == activity);
+
+        /// <summary>Logs in and opens My Lessons as the homepage's button does, until the first open lesson's activity shows.</summary>
+        static void Open()
+        {
+            Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }", "api/student_get_lessons", Lessons);
+            SceneManager.sceneLoaded += LessonsLayout;
+            try
+            {
+                Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+                App.Run(() => Shows("Circle Song"), "the lesson's activity");
+            }
+            finally { SceneManager.sceneLoaded -= LessonsLayout; }
+        }
+
+        /// <summary>The assigned lesson shows as a row with its name and its activity (title, times completed); tapping the
+        /// activity opens it framelessly for that lesson, with the way back to My Lessons in the cookies.</summary>
+        [Fact]
+        public void AnAssignedLessonsActivityOpensForThatLesson()
+        {
+            Open();
+            var row = Object.FindObjectOfType<LessonGroupViewController>().transform;
+            Assert.Equal("Shapes", row.Find("Header/LessonTitle").GetComponent<TextMeshProUGUI>().text);
+            Assert.True(row.Find("Header/NewLessonRibbon").gameObject.activeSelf);
+            Assert.False(Shows("Red Game"));
+            var activity = Object.FindObjectOfType<ActivityViewController>().transform;
+            Assert.Equal("2", activity.Find("CompleteCount/CompleteCountText").GetComponent<TextMeshProUGUI>().text);
+
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            activity.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("/html5/abc/activity?cid=5&member_lesson_id=77&frameless=true&continueTo=/html5/abc/myactivities", asked.m_originalSceneName);
+            Assert.Equal("77", asked.m_parameters["member_lesson_id"]);
+        }
+
+        /// <summary>The Completed tab lists the finished lessons instead, marked done; the page remembers the tab until the
+        /// learner goes back.</summary>
+        [Fact]
+        public void TheCompletedTabListsTheFinishedLessons()
+        {
+            Open();
+            App.Find<Toggle>("CompletedLessons").isOn = true;
+            try
+            {
+                App.Run(() => Shows("Red Game"), "the completed lesson");
+                Transform title = Object.FindObjectsOfType<TextMeshProUGUI>().Single(t => t.text == "Colors").transform;
+                Assert.True(title.parent.Find("CompleteLessonIcon").gameObject.activeSelf);
+                Assert.False(Shows("Circle Song"));
+            }
+            finally { Back(); }
+        }
+
+        /// <summary>The page's back button leads back to the homepage.</summary>
+        [Fact]
+        public void BackLeavesForTheHomepage()
+        {
+            Open();
+            Back();
+            App.RunTo("StudentHomepageMain");
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using CYDAVIK.Core.ConnectivityManager;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.OfflineExperience.V2;
+using Server;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace CYDAVIK.Tests.Offline
+{
+    /// <summary>The offline screen: the downloaded content as tiles, a video played from its file, its use logged.</summary>
+    public class OfflineScreenTests : IDisposable
+    {
+        const string Tiles = "!PrefabsForBundlesOnly/AnyPlatform/international/AnyCountry/sdpi/NoEvent/NoRotation/";
+
+        public OfflineScreenTests()
+        {
+            EngineLoop.Reset();
+            OfflineDownloadTests.Clear();
+            if (Directory.Exists(Events)) Directory.Delete(Events, true);
+            PlayerPrefs.DeleteKey("processeventstartingfileindexkey");
+        }
+
+        public void Dispose() { SceneManager.sceneLoaded -= PlaceLyricsButton; EngineLoop.Reset(); }
+
+        /// <summary>The tile prefabs (art): an app tile holding its activities, an activity tile that is its own button.</summary>
+        static void RegisterTiles()
+        {
+            Resources.RegisterPrefab(Tiles + "MyVideo_OfflineExperience/MyVideo_OfflineExperience",
+                () => new GameObject("MyVideo_OfflineExperience", typeof(RectTransform), typeof(OfflineAppActivityContainer)));
+            Resources.RegisterPrefab(Tiles + "MyVideoItem_OfflineExperience/MyVideoItem_OfflineExperience",
+                () => new GameObject("MyVideoItem_OfflineExperience", typeof(RectTransform), typeof(OfflineActivityDataContainer), typeof(OfflineExperienceAnimatedButton)));
+        }
+
+        /// <summary>The player as the scene holds it: the lyrics button in its own container (the player hides the container), its easing curve.</summary>
+        static void PlaceLyricsButton(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != "OfflineContentInit") return;
+            var player = UnityEngine.Object.FindObjectOfType<VideoController>();
+            player.lyricsButton.transform.SetParent(App.Child(player.transform, "Controls/LyricsContainer").transform, false);
+            player.localLerpCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+        }
+
+        static string Events => Path.Combine(Application.persistentDataPath, "ProcessEvent");
+
+        static string Logged() => string.Concat(Directory.GetFiles(Events).Select(File.ReadAllText));
+
+        static ServerStandIn OpenOfflineScreen()
+        {
+            ServerStandIn server = OfflineDownloadTests.LogInWithDownloader();
+            RegisterTiles();
+            // (GetHierarchy drops what is still downloading, so the files are awaited first.)
+            App.Run(() => new[] { "101/icon.png", "101/sound.mp3", "101/video.mp4", "categories/Songs/icon.png" }
+                .All(f => File.Exists(Path.Combine(OfflineDownloadTests.Root, f))), "the downloads");
+            SceneManager.sceneLoaded += PlaceLyricsButton;
+            Transmitter.instance.Send(new NavigationEventRequestedSC("OfflineContentInit"));
+            App.RunTo("OfflineContentInit");
+            return server;
+        }
+
+        [Fact]
+        public void TheScreenShowsTheDownloadsAndPlaysAVideoFromItsFile()
+        {
+            ServerStandIn server = OpenOfflineScreen();
+            Transform activity = App.Find("ABC Song");
+            Assert.Equal("Songs ", activity.GetComponentsInParent<OfflineAppActivityContainer>().Single().name);
+            var button = activity.GetComponent<OfflineExperienceAnimatedButton>();
+            var e = new PointerEventData(null);
+            button.OnPointerDown(e);
+            button.OnPointerClick(e);
+            MediaPlayerCtrl player = VideoController.Instance.videoCtrl;
+            Assert.Equal("file://" + Path.Combine(OfflineDownloadTests.Root, "101", "video.mp4"), player.m_strFileName);
+            App.Run(() => player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the playing video");
+            // The start and, once the video has played to its end, the end are logged under the data root for the event log.
+            App.Run(() => Logged().Contains("\"event_type\":\"end_activity\""), "the video's end");
+            Assert.Contains("\"event_type\":\"start_activity\"", Logged());
+            Assert.Contains("\"activity_id\":\"101\"", Logged());
+        }
+
+        [Fact]
+        public void BackOnlineTheScreenRestoresTheSessionAndGoesBackToTheStudentsPlace()
+        {
+            ServerStandIn server = OpenOfflineScreen();
+            int revalidations = server.Requests.Count(r => r.Path == "api/member_revalidate");
+            ConnectivityManager.Instance.OnConnectivityEvent("false");
+            EngineLoop.RunFrames(2);
+            ConnectivityManager.Instance.OnConnectivityEvent("true");
+            App.Run(() => server.Requests.Count(r => r.Path == "api/member_revalidate") > revalidations, "the revalidated session");
+            App.RunTo("StudentHomepageMain");
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.DalneTia.AnimalPages;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Zoo;
+using Server;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Pages
+{
+    using AnimalPage = CYDAVIK.DalneTia.AnimalPages.AnimalPage;
+
+    /// <summary>The zoo's animal pages: from the zoo's button to the lion's page, its map button to the zoo map and back.</summary>
+    public class AnimalPagesTests : IDisposable
+    {
+        public AnimalPagesTests() { EngineLoop.Reset(); }
+        public void Dispose() => EngineLoop.Reset();
+
+        /// <summary>The animal page's art: the movie player (a plug-in component the host's prefab list can't name), the
+        /// placeholders and the HUD's map and back buttons in their handler groups.</summary>
+        internal static GameObject AnimalPageUI()
+        {
+            var page = new GameObject("AnimalPageUI", typeof(RectTransform));
+            GameObject movie = App.Child(page.transform, "Content/BG_Placeholder/MovieTexture");
+            movie.AddComponent<RawImage>();
+            movie.AddComponent<MediaPlayerCtrl>();
+            App.Child(page.transform, "Content/BG_Placeholder/Thumbnail").AddComponent<Image>();
+            App.Child(page.transform, "Content/PopUpsPlaceholder");
+            App.Child(page.transform, "Content/FactsPlayerPlaceholder");
+            App.Child(page.transform, "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap").AddComponent<Image>();
+            App.Child(page.transform, "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton").AddComponent<Image>();
+            App.Child(page.transform, "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow").AddComponent<Image>();
+            return page;
+        }
+
+        /// <summary>The lion's facts player (its prefab holds the player component, its play button's image).</summary>
+        static GameObject LionFactsUI()
+        {
+            var popup = new GameObject("CommonAnimalPagePopupFactsLion", typeof(RectTransform));
+            var player = popup.AddComponent<FactsPlayer>();
+            var play = (Button)typeof(FactsPlayer).GetField("m_play", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player);
+            play.image = play.gameObject.AddComponent<Image>();
+            return popup;
+        }
+
+        /// <summary>Boots with one zoo and one farm animal (the enumerations and their info come after login), and the page's audio list.</summary>
+        internal static ServerStandIn BootWithAnimals()
+        {
+            ServerStandIn server = App.Boot();
+            Resources.RegisterPrefab(Host.Scenes.VariantPath("Pages/AnimalPageUI"), AnimalPageUI);
+            Resources.RegisterPrefab("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsLion", LionFactsUI);
+            server.SetAnswer("api/animal_enumerate_zoo_animals", "{ \"success\": true, \"payload\": { \"animal_info\": [\"lion\"] } }");
+            server.SetAnswer("api/animal_enumerate_farm_animals", "{ \"success\": true, \"payload\": { \"animal_info\": [\"cow\"] } }");
+            server.SetAnswer("api/animal_get_info", "{ \"success\": true, \"payload\": { \"animal_info\": {" +
+                " \"lion\": { \"name\": \"lion\", \"section\": \"zoo\", \"mobile_movie_path\": \"\", \"sound_paths\": [], \"related_activities\": {}, \"facts\": [" +
+                " { \"id\": \"1\", \"text\": \"Lions live in prides.\", \"sound_path\": \"facts/lion1.mp3\" }, { \"id\": \"2\", \"text\": \"Lions can roar.\", \"sound_path\": \"facts/lion2.mp3\" } ] }," +
+                " \"cow\": { \"name\": \"cow\", \"section\": \"farm\", \"mobile_movie_path\": \"\", \"sound_paths\": [], \"facts\": [], \"related_activities\": {} } } } }");
+            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"animal_pages_lion\": { \"ZooMap\": \"audio/lion_zoomap.mp3\", \"facts\": \"audio/lion_facts.mp3\", \"more_facts\": \"audio/lion_more.mp3\" }," +
+                " \"TicketMachine_en-US\": { \"playagain\": \"audio/tm_playagain.mp3\" } } } }");
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/animal_get_info"), "the animals' info");
+            EngineLoop.RunFrames(5);
+            return server;
+        }
+
+        internal static AnimalPage WaitForAnimalPage(string id)
+        {
+            App.RunTo("AnimalPage");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<AnimalPage>()?.GetPageID() == id
+                && UnityEngine.Object.FindObjectOfType<AnimalPage>().GetMapName() != "", "the " + id + "'s page with its map button");
+            return UnityEngine.Object.FindObjectOfType<AnimalPage>();
+        }
+
+        [Fact]
+        public void TheZoosLionOpensItsPageWhoseMapButtonOpensTheZooMap()
+        {
+            ServerStandIn server = BootWithAnimals();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("Zoo"));
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ZooLandingPage>() != null, "the zoo");
+            EngineLoop.RunFrames(3);
+            UnityEngine.Object.FindObjectOfType<ZooLandingPage>().transform.Find("Buttons/ButtonWithParameters/Lion").GetComponent<PointerEventHandler>().OnTapAction();
+            AnimalPage page = WaitForAnimalPage("lion");
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"].Contains("animal_pages_lion"));
+            Assert.Equal("zoo", page.GetMapNameForAnalysis());
+            page.transform.Find("Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap").GetComponent<PointerEventHandler>().OnTapAction();
+            App.RunTo("ZooMap");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ZooMapPage>()?.transform.Find("Map/Lion")?.GetComponent<PointerEventHandler>() != null, "the zoo map's buttons");
+            EngineLoop.RunFrames(3);
+            UnityEngine.Object.FindObjectOfType<ZooMapPage>().transform.Find("Map/Lion").GetComponent<PointerEventHandler>().OnTapAction();
+            WaitForAnimalPage("lion");
+        }
+
+        [Fact]
+        public void TheFactsPlayerShowsTheFirstFactAndTheFactsButtonTheNext()
+        {
+            BootWithAnimals();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" } }));
+            AnimalPage page = WaitForAnimalPage("lion");
+            App.Run(() => page.transform.Find("Content/FactsPlayerPlaceholder").GetComponentInChildren<FactsPlayer>() != null, "the facts player");
+            TMPro.TextMeshProUGUI text = page.transform.Find("Content/FactsPlayerPlaceholder").GetComponentInChildren<FactsPlayer>().transform.Find("m_textField").GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal("Lions live in prides.", text.text);
+            page.transform.Find("Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton").GetComponent<PointerEventHandler>().OnTapAction();
+            Assert.Equal("Lions can roar.", text.text);
+            // Past the last fact the player starts over.
+            page.transform.Find("Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton").GetComponent<PointerEventHandler>().OnTapAction();
+            Assert.Equal("Lions live in prides.", text.text);
+        }
+
+        [Fact]
+        public void AnActivitysLastFactEndsItAndHandsTheTicketsToTheTicketMachine()
+        {
+            ServerStandIn server = BootWithAnimals();
+            server.SetAnswer("facts/lion1.mp3", "sound");
+            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 125 } }");
+            TicketMachineData tickets = null;
+            Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" } }));
+            WaitForAnimalPage("lion");
+            // The first fact plays on its own; when it ends, the activity ends.
+            App.Run(() => tickets != null, "the ticket machine's data");
+            Assert.Contains(server.Requests, r => r.Path == "api/user_end_activity");
+            Assert.Equal(3, tickets.numberOfTickets);
+            Assert.Equal(125, tickets.totalNumOfTickets);
+            Assert.Equal(77, tickets.currentCid);
+        }
+
+        [Fact]
+        public void AnAnimalPageOpenedAsAnActivityStartsTheActivity()
+        {
+            ServerStandIn server = BootWithAnimals();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" } }));
+            WaitForAnimalPage("lion");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_activity"), "the activity's start");
+        }
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using CYDAVIK.Core.Synapse.V1;
+using UnityEngine;
+using Xunit;
+
+namespace CYDAVIK.Tests.Pages
+{
+    /// <summary>The landing pages the site map opens, each button driven by its page's content data.</summary>
+    public class LandingPagesTests : IDisposable
+    {
+        public LandingPagesTests() { EngineLoop.Reset(); }
+        public void Dispose() => EngineLoop.Reset();
+
+        /// <summary>Waits for the page controller <typeparamref name="T"/> and taps the button at <paramref name="path"/> under it.</summary>
+        static T Tap<T>(string path) where T : Component
+        {
+            App.Run(() => UnityEngine.Object.FindObjectOfType<T>() != null, typeof(T).Name);
+            EngineLoop.RunFrames(3);
+            T page = UnityEngine.Object.FindObjectOfType<T>();
+            page.transform.Find(path).GetComponent<PointerEventHandler>().OnTapAction();
+            return page;
+        }
+
+        [Fact]
+        public void TheSiteMapsButtonsOpenTheZooAndTheShoppingPlazasOpenTheFurnitureShop()
+        {
+            App.StartAsStudent();
+            // What the homepage's Map tile sends.
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
+            App.RunTo("SiteMap");
+            Tap<SiteMapLandingPage>("Buttons/ButtonWithParameters/Zoo");
+            App.RunTo("Zoo");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ZooLandingPage>() != null, "the zoo page");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
+            App.RunTo("SiteMap");
+            Tap<SiteMapLandingPage>("Buttons/GlowButtonWithParameters/ShoppingPlaza");
+            App.RunTo("ShoppingPlaza");
+            Tap<ShoppingPlazaLandingPage>("Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/Furniture");
+            App.RunTo("FurnitureShopLanding");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>() != null, "the furniture shop landing page");
+        }
+
+        [Fact]
+        public void ThePlazasPetShopLeadsToTheAquariumAndItsToyStoreToTheToyShop()
+        {
+            App.StartAsStudent();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("ShoppingPlaza"));
+            App.RunTo("ShoppingPlaza");
+            Tap<ShoppingPlazaLandingPage>("Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/PetsShop");
+            App.RunTo("PetsShopLanding");
+            Tap<PetsShopLandingPage>("Buttons/GlowButtonWithParameters/Fish");
+            App.RunTo("AquariumShop");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("ShoppingPlaza"));
+            App.RunTo("ShoppingPlaza");
+            Tap<ShoppingPlazaLandingPage>("Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/ToyStore");
+            App.RunTo("ToyStoreLanding");
+            Tap<ToyStoreLandingPage>("Buttons/GlowButtonWithParameters/Toys");
+            App.RunTo("ToyShop");
+        }
+
+        [Fact]
+        public void AGlowButtonForAnotherAccountTypeOpensTheFeatureUnavailablePopupAndStays()
+        {
+            App.StartAsStudent();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
+            App.RunTo("SiteMap");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>() != null, "the site map");
+            EngineLoop.RunFrames(3);
+            Transform button = UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>().transform.Find("Buttons/GlowButtonWithParameters/ShoppingPlaza");
+            button.GetComponent<GlowButtonWithParametersHandler>().HandleParameters(new Dictionary<string, string> { { "check_account_type", "ACCOUNT_TYPE_LIBRARY" } });
+            string popup = null;
+            Transmitter.instance.AddListener<CYDAVIK.DalneTia.Popups.OpenPopupSC>(c => popup = c.m_popup);
+            button.GetComponent<PointerEventHandler>().OnTapAction();
+            EngineLoop.RunFrames(30);
+            Assert.Equal("POPUP_FEATURE_UNAVAILABLE", popup);
+            Assert.Equal("SiteMap", App.Scene);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using CYDAVIK.DalneTia.AppInit;
+using Server;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace CYDAVIK.Tests.Pages
+{
+    /// <summary>The loading screen after login: its fun facts, refreshed from the server's Loading_Scene file and kept for next time.</summary>
+    public class LoadingScreenTests : IDisposable
+    {
+        public LoadingScreenTests() { EngineLoop.Reset(); }
+
+        public void Dispose()
+        {
+            SceneManager.sceneLoaded -= AddLoadingScreen;
+            EngineLoop.Reset();
+        }
+
+        /// <summary>What the InitAfterLogin scene file holds: the loading screen's initializer (the host's scene list names the
+        /// scene's controller only).</summary>
+        static void AddLoadingScreen(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name == "InitAfterLogin") new GameObject("LoadingScreen").AddComponent<LoadingScreenInit>();
+        }
+
+        /// <summary>The loading screen's art: the progress bar (its facts text) inside the screen it closes when done.</summary>
+        static GameObject LoadScreenUI()
+        {
+            var screen = new GameObject("load_screen_US", typeof(RectTransform));
+            App.Child(screen.transform, "ProgressBar").AddComponent<UpdaterProgressBar>();
+            return screen;
+        }
+
+        [Fact]
+        public void TheFactsAreRefreshedFromTheServerAndKeptAndTheScreenClosesAfterTheUpdate()
+        {
+            const string Facts = "{ \"max_facts\": 1, \"seconds_per_fact\": 5, \"facts\": [\"Owls can turn their heads almost all the way around.\"] }";
+            PlayerPrefs.DeleteKey("LoadingSceneFacts");
+            ServerStandIn server = App.Boot();
+            Resources.RegisterPrefab("load_screen_US", LoadScreenUI);
+            SceneManager.sceneLoaded += AddLoadingScreen;
+            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Loading_Scene\": { \"LoadingSceneFacts\": \"facts/loading_facts.json\" } } } }");
+            server.SetAnswer("facts/loading_facts.json", Facts);
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.Run(() => UpdaterProgressBar.instance != null, "the loading screen");
+            UpdaterProgressBar bar = UpdaterProgressBar.instance;
+            // A built-in fact shows while the server's file is fetched.
+            Assert.False(string.IsNullOrEmpty(bar.GetComponentInChildren<TextMeshProUGUI>().text));
+            App.Run(() => PlayerPrefs.GetString("LoadingSceneFacts", "") == Facts, "the facts kept for next time");
+            App.RunTo("StudentHomepageMain");
+            Assert.False(bar.transform.parent.gameObject.activeSelf);
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.TicketMachine;
+using GAF.Core;
+using GAFInternal.Core;
+using Server;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Pages
+{
+    /// <summary>The ticket machine at an animal activity's end: it slides in, counts the tickets up, and its buttons act.</summary>
+    public class TicketMachineTests : IDisposable
+    {
+        public TicketMachineTests() { EngineLoop.Reset(); }
+        public void Dispose() => EngineLoop.Reset();
+
+        /// <summary>The machine's prefab (art): the buttons with their labels and controllers, and its animation with one
+        /// sequence per ticket count, as the scene file holds them.</summary>
+        static GameObject TicketMachineUI()
+        {
+            var root = new GameObject("TicketMachine", typeof(RectTransform), typeof(Canvas));
+            var machine = root.AddComponent<TicketMachine>();
+            foreach (Button b in new[] { machine.tab, machine.playAgain, machine.favorite, machine.shopping, machine.learningPath, machine.morePuzzles, machine.continueButton })
+                App.Child(b.transform, "Label").AddComponent<TextMeshProUGUI>();
+            machine.playAgain.gameObject.AddComponent<PlayAgainButtonController>();
+            machine.favorite.gameObject.AddComponent<FavoritesButtonController>();
+            machine.continueButton.gameObject.AddComponent<ContinueButtonController>();
+            var clip = (GAFMovieClip)typeof(TicketMachine).GetField("m_gafMovieClip", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(machine);
+            var icons = new TicketMachineMoreButtonIconSet();
+            icons.OnAfterDeserialize();
+            typeof(TicketMachine).GetField("m_MoreButtonIcons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(machine, icons);
+            clip.asset.sequences = Enumerable.Range(0, 7).Select(i => new GAFSequenceData("Tickets" + i, 1, 10)).ToList();
+            return root;
+        }
+
+        /// <summary>Opens the lion's page as an activity and sends what an activity sends at its end; waits for the count-up.</summary>
+        static TicketMachine EndActivity(ServerStandIn server)
+        {
+            Resources.RegisterPrefab("TicketMachine", TicketMachineUI);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" } }));
+            AnimalPagesTests.WaitForAnimalPage("lion");
+            // What an activity sends at its end, with its More button (as a puzzle's end sends it).
+            Transmitter.instance.Send(new TicketMachineDataSC(new TicketMachineData { numberOfTickets = 3, totalNumOfTickets = 125, continueUrl = "ZooMap",
+                currentCid = 77, activityType = string.Empty, moreText = "More puzzles", moreType = "puzzle", continueImg = string.Empty, continueSound = string.Empty,
+                moreImage = "puzzle", moreSound = string.Empty, moreUrl = string.Empty }));
+            App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown, "the machine sliding in");
+            TicketMachine machine = TicketMachine.Find();
+            // The earned tickets count up one by one on the ticket icon, the total from 122 to 125.
+            App.Run(() => !machine.awardingTickets && machine.ticketsText.text == "125" && machine.iconText.text == "3", "the count-up");
+            return machine;
+        }
+
+        [Fact]
+        public void TheMachineCountsTheTicketsUpAndItsButtonsAddTheFavoriteAndContinue()
+        {
+            ServerStandIn server = AnimalPagesTests.BootWithAnimals();
+            int total = -1;
+            Transmitter.instance.AddListener<TicketSC>(c => total = c.m_points);
+            TicketMachine machine = EndActivity(server);
+            Assert.Equal(125, total);
+            Assert.True(machine.playAgain.gameObject.activeSelf);
+            Assert.True(machine.morePuzzles.gameObject.activeSelf);
+            machine.favorite.GetComponent<FavoritesButtonController>().OnTapAction();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_add_favorite_activity"), "the favorite's request");
+            Assert.Equal("[1001, [{\"activity_id\":77}]]", server.Requests.Last(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
+            machine.continueButton.GetComponent<ContinueButtonController>().OnTapAction();
+            App.RunTo("ZooMap");
+        }
+
+        [Fact]
+        public void PlayAgainRestartsTheAnimalActivity()
+        {
+            ServerStandIn server = AnimalPagesTests.BootWithAnimals();
+            TicketMachine machine = EndActivity(server);
+            int starts = server.Requests.Count(r => r.Path == "api/user_start_activity");
+            machine.playAgain.GetComponent<PlayAgainButtonController>().OnTapAction();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") > starts, "the activity's restart");
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.ToddlerTime;
+using Server;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Pages
+{
+    /// <summary>Toddler time from the site map: the page's sounds, and the crank that sets the toys' animations going.</summary>
+    public class ToddlerTimeTests : IDisposable
+    {
+        public ToddlerTimeTests() { EngineLoop.Reset(); }
+        public void Dispose() => EngineLoop.Reset();
+
+        [Fact]
+        public void TheCrankStartsSomeOfTheToysAnimations()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
+            App.Run(() => UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>()?.transform.Find("Buttons/GoToScene/ToddlerTime").GetComponent<PointerEventHandler>() != null, "the site map");
+            EngineLoop.RunFrames(3);
+            // The site map's GoToScene button navigates to the scene it is named after.
+            UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>().transform.Find("Buttons/GoToScene/ToddlerTime").GetComponent<PointerEventHandler>().OnTapAction();
+            App.RunTo("ToddlerTime");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>()?.transform.Find("Buttons/AnimationTrigger/Crank").GetComponent<PointerEventHandler>() != null, "the page's buttons");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/unity_get_assets" && r.Form["arguments"].Contains("toddler_time_page_audio")), "the page's sounds");
+            Animator[] toys = UnityEngine.Object.FindObjectsOfType<Animator>();
+            Assert.Equal(3, toys.Length);
+            // The toys' animators wait (disabled) until a toy is triggered.
+            Assert.All(toys, a => Assert.False(a.enabled));
+            UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().transform.Find("Buttons/AnimationTrigger/Crank").GetComponent<PointerEventHandler>().OnTapAction();
+            App.Run(() => toys.Any(a => a.enabled), "a toy's animation");
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.ClassroomLinkedHomepage;
+using CYDAVIK.DalneTia.Popups;
+using Newtonsoft.Json.Linq;
+using Server;
+using UnityEngine;
+using Xunit;
+
+namespace CYDAVIK.Tests.Parent
+{
+    /// <summary>A classroom-linked parent's homepage: the upsell popup behind the age gate, and My Lessons.</summary>
+    public class ClassroomLinkedHomepageTests : IDisposable
+    {
+        public ClassroomLinkedHomepageTests() { EngineLoop.Reset(); }
+        public void Dispose() => EngineLoop.Reset();
+
+        static void Tap(Transform root, string path) => root.Find(path).GetComponent<PointerEventHandler>().OnTapAction();
+
+        [Fact]
+        public void TheLearningPathsUpsellAsksTheAgeGateAndMyLessonsOpens()
+        {
+            ServerStandIn server = App.Boot();
+            var login = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json")));
+            login["payload"]["go_to"] = "LOCATION_LIMITED_PARENT";
+            server.SetAnswer("api/member_login", login.ToString());
+            App.GoToLoginPage();
+            App.Login("parent@example.test", "secret");
+            App.RunTo("ClassroomLinkedHomepage");
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<ClassroomLinkedPopup>(true).Length == 2
+                && UnityEngine.Object.FindObjectOfType<ClassroomLinkedHomepage>()?.transform.Find("Content/UIPanel/TopRow/ButtonHandler/ButtonMyLessons")?.GetComponent<PointerEventHandler>() != null, "the page and its popups");
+            Transform page = UnityEngine.Object.FindObjectOfType<ClassroomLinkedHomepage>().transform;
+            Tap(page, "Content/UIPanel/BottomRow/ButtonHandler/ButtonLearningPath");
+            ClassroomLinkedPopup popup = UnityEngine.Object.FindObjectsOfType<ClassroomLinkedPopup>().Single();
+            Assert.Equal("ClassroomLinkedAccount_LearningPathPopup", popup.name.Replace("(Clone)", ""));
+            Type gate = null;
+            Transmitter.instance.AddListener<ShowMessageSC>(c => gate = c.controllerType);
+            EngineLoop.RunFrames(2);
+            Tap(popup.transform, "Content/UIPanel/ButtonHandler/ConfirmButton");
+            // The subscription page waits behind the age gate.
+            Assert.Equal(typeof(AgeGatePopup), gate);
+            EngineLoop.RunFrames(10);
+            Assert.Equal("ClassroomLinkedHomepage", App.Scene);
+            Tap(popup.transform, "Content/UIPanel/ButtonHandler/CloseButton");
+            Assert.False(popup.gameObject.activeSelf);
+            Tap(page, "Content/UIPanel/TopRow/ButtonHandler/ButtonMyLessons");
+            App.RunTo("MyLessons");
+        }
+    }
+}

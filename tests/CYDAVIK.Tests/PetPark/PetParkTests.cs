@@ -1,0 +1,247 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.PetPark.V1;
+using CYDAVIK.DalneTia.Webview;
+using Server;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.PetPark
+{
+    /// <summary>The pet park, reached from the student homepage by the app's navigation ("MyPetPark").</summary>
+    public class PetParkTests : IDisposable
+    {
+        const string Assets = "{ \"success\": true, \"payload\": { \"asset_info\": { \"pet_park\": { \"pet_park_background\": \"pets/background.mp3\" } } } }";
+
+        /// <summary>The park's art in the scene, under the context's centre object: "path:Component,…" (the children the views find by path).</summary>
+        static readonly string[] Art = new[]
+        {
+            "Content/ButtonWithParameters/BackButton:Image,Button", "Content/PetParkUI:Canvas,GraphicRaycaster",
+            "Content/PetParkUI/Heart/HeartButton:Image,Button,BoxCollider2D", "Content/PetParkUI/Heart/HeartButton/Heart_Fill:Image",
+            "Content/PetParkUI/Heart/HeartButton/HeartBump:ParticleSystem", "Content/PetParkUI/Heart/HeartSpawn:ParticleSystem",
+            "Content/PetParkUI/ThoughtBubble:CanvasGroup", "Content/PetParkUI/ThoughtBubble/Bubble:Image,Button", "Content/PetParkUI/ThoughtBubble/FoodThought:Image",
+            "Content/PetParkUI/InteractionBar:GraphicRaycaster,CanvasGroup",
+            "Content/PetParkUI/PetName:CanvasGroup", "Content/PetParkUI/PetName/Badges:BoxCollider2D", "Content/PetParkUI/PetName/BadgeLevel:TextMeshProUGUI",
+            "Content/PetParkUI/PetName/NameInputField:TMP_InputField", "Content/PetParkUI/PetName/Stars:ParticleSystem",
+            "Content/PetParkUI/PetSelector:Animator", "Content/PetParkUI/PetSelector/PetButton:Image,Button", "Content/PetParkUI/PetSelector/PetButton/Text:TextMeshProUGUI",
+            "Content/PetParkUI/PetSelector/PetScroll/Container/Pets:HorizontalLayoutGroup", "Content/PetParkUI/PetSelector/PetScroll/Container/Pets/BuyMorePets:Image",
+            "Content/PetParkUI/PetSelector/PetScroll/Close:Image,Button",
+            "Content/PetParkUI/PetSelector/BG:Image,Button",
+            "Content/ParkActions/ThoughtBubble", "Content/ParkActions/Play", "Content/ParkActions/Petting", "Content/ParkActions/Learn", "Content/ParkActions/Celebrate",
+            "Content/ParkActions/Feed/Cursor/Image:Image", "Content/ParkActions/Feed/Cursor/ParticleSystem:ParticleSystem", "Content/ParkActions/Feed/FoodBowl:Animation",
+            "Content/ParkActions/Feed/FoodBowl/FoodBowlFront", "Content/ParkActions/Feed/FoodBowl/FoodBowl/Food:Image",
+            "Content/ParkActions/Water/Cursor/Image:Image", "Content/ParkActions/Water/Cursor/HoseAttachPointA", "Content/ParkActions/Water/WaterBowl:Animation",
+            "Content/ParkActions/Water/WaterBowl/Water", "Content/ParkActions/Water/WaterBowl/Detection-Collider", "Content/ParkActions/Water/HoseAttachPointB",
+            "Content/ParkActions/Wash/SoapCursor/Image:Image", "Content/ParkActions/Wash/SoapCursor/BubbleParticles:ParticleSystem",
+            "Content/ParkActions/Wash/RinseCursor/Image:Image", "Content/ParkActions/Wash/RinseCursor/WaterParticles:ParticleSystem",
+            "Content/ParkActions/Wash/RinseCursor/Splash-Collider", "Content/ParkActions/Wash/RinseCursor/RinsePointA", "Content/ParkActions/Wash/RinseCursor/RinsePointB",
+            "Content/ParkActions/Wash/RinseCursor/RinseHoseAttachPointA", "Content/ParkActions/Wash/RinseHoseAttachPointB",
+            "Content/PetPark/PetSpace/PetSpawn",
+        }.Concat(new[] { "Feed", "Water", "Wash", "Play", "Learn" }.SelectMany(b => new[]
+        {
+            "Content/PetParkUI/InteractionBar/" + b + "Button:CanvasGroup,Image,Button", "Content/PetParkUI/InteractionBar/" + b + "Button/Text:TextMeshProUGUI",
+            "Content/PetParkUI/InteractionBar/" + b + "Button/bad", "Content/PetParkUI/InteractionBar/" + b + "Button/meh", "Content/PetParkUI/InteractionBar/" + b + "Button/good",
+        })).ToArray();
+
+        public PetParkTests() { EngineLoop.Reset(); }
+
+        public void Dispose() { SceneManager.sceneLoaded -= BuildArt; EngineLoop.Reset(); }
+
+        static void BuildArt(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name != "MyPetPark") return;
+            var context = UnityEngine.Object.FindObjectOfType<PetParkContext>();
+            var centre = (GameObject)typeof(PetParkContext).GetField("_centerGameObject", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(context);
+            foreach (string spec in Art)
+            {
+                string[] parts = spec.Split(':');
+                GameObject go = App.Child(centre.transform, parts[0]);
+                if (parts.Length > 1)
+                    foreach (string name in parts[1].Split(','))
+                        go.AddComponent(new[] { "UnityEngine.", "UnityEngine.UI.", "TMPro." }.Select(ns => typeof(Button).Assembly.GetType(ns + name)).First(t => t != null));
+            }
+            // The park's particle effects are one-second bursts.
+            foreach (ParticleSystem particles in centre.GetComponentsInChildren<ParticleSystem>(true))
+            {
+                ParticleSystem.MainModule main = particles.main;
+                main.loop = false;
+                main.duration = 1f;
+            }
+        }
+
+        /// <summary>The pet's Spine export: every animation the park plays, one second long.</summary>
+        static readonly string Skeleton = "{ \"skeleton\": { \"width\": 100, \"height\": 100 }, \"skins\": { \"Default Skin\": {} }, \"animations\": {" + string.Join(",",
+            new[] { "idleRelaxed01", "idleRelaxed02", "idleRelaxed03", "idleRelaxed04", "idleRelaxed05", "idleStand", "relaxToPlay", "play", "relaxToEat", "eat", "relaxToStand",
+                "standToRelax", "playToRelax", "eatToRelax", "pet", "celebrate", "happy", "neut", "meh", "sad" }
+            .Select(a => "\"" + a + "\": { \"events\": [ { \"time\": 1, \"name\": \"end\" } ] }")) + "} }";
+
+        static ServerStandIn OpenPark(Func<string, string> info = null)
+        {
+            // The server's content paths start with "/", the content root (as the live server gives it) has no trailing one.
+            ServerStandIn server = App.Boot();
+            const string Init = "ws/default/Resource/Enumerate/init";
+            server.SetAnswer(Init, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", Init + ".json")).Replace("\"cdn_content_root_url\": \"{server}/\"", "\"cdn_content_root_url\": \"{server}\""));
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            server.SetAnswer("api/unity_get_assets", Assets);
+            server.SetAnswer("pets/rex.json", Skeleton);
+            server.SetAnswer("pets/rex.atlas", "");
+            server.SetAnswer("pets/rex.png", "png");
+            if (info != null)
+                server.SetAnswer("api/pet_park_get_info", info(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "pet_park_get_info.json"))));
+            SceneManager.sceneLoaded += BuildArt;
+            Transmitter.instance.Send(new NavigationEventRequestedSC("MyPetPark"));
+            App.RunTo("MyPetPark");
+            return server;
+        }
+
+        static void Tap(GameObject go)
+        {
+            var handler = go.GetComponent<PointerEventHandler>();
+            var e = new PointerEventData(null);
+            handler.OnPointerDown(e);
+            handler.OnPointerUp(e);
+        }
+
+        static CanvasGroup Bubble => App.Find("FoodThought").parent.GetComponent<CanvasGroup>();
+
+        [Fact]
+        public void TheParkShowsThePetItsMoodAndABubbleForASadNeed()
+        {
+            ServerStandIn server = OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Assert.NotNull(App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>());
+            Assert.Equal(0.4f, App.Find<Image>("Heart_Fill").fillAmount, 3);
+            Assert.NotNull(App.Find<Image>("FoodThought").sprite);
+            Assert.Equal("[[\"pet_park\"]]", server.Requests.First(r => r.Path == "api/unity_get_assets").Form["arguments"]);
+        }
+
+        [Fact]
+        public void TappingTheBubbleCompletesThatInteractionOnTheServer()
+        {
+            ServerStandIn server = OpenPark(doc => doc.Replace("\"drink\": \"sad\", \"wash\": \"sad\", \"play\": \"content\"", "\"drink\": \"happy\", \"wash\": \"happy\", \"play\": \"sad\""));
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("Bubble").gameObject);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/pet_park_complete_interaction"), "the completed interaction");
+            Assert.Equal("[7,\"play\"]", server.Requests.Last(r => r.Path == "api/pet_park_complete_interaction").Form["arguments"].Replace(" ", ""));
+            App.Run(() => Math.Abs(App.Find<Image>("Heart_Fill").fillAmount - 0.6f) < 0.001f, "the heart meter");
+        }
+
+        [Fact]
+        public void LearnSetsTheLessonCookiesAndOpensTheNextLesson()
+        {
+            ServerStandIn server = OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("LearnButton").gameObject);
+            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/lesson.php?lessonid=345&pathid=12"), "the next lesson");
+            string cookies = UniWebViewPlugin.GetCookie(server.Url);
+            foreach (string cookie in new[] { "petItemId=7", "pathid=12", "pageArea=pet+park", "lastactivityarea=petpark", "lessonid=345" })
+                Assert.Contains(cookie, cookies);
+        }
+
+        [Fact]
+        public void ChoosingAnotherPetMakesItActiveAndReloadsThePark()
+        {
+            ServerStandIn server = OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("Pets").GetChild(1).Find("Data").gameObject);
+            App.Run(() => server.Requests.Count(r => r.Path == "api/pet_park_get_info") == 2, "the reload");
+            Assert.Equal("[8]", server.Requests.Single(r => r.Path == "api/pet_park_set_active_pet").Form["arguments"]);
+        }
+
+        [Fact]
+        public void BuyMorePetsGoesToThePetShop()
+        {
+            OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            NavigationEventRequestedSC sent = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => sent = c);
+            Tap(App.Find("BuyMorePets").gameObject);
+            Assert.Equal("MyPetParkShopSpecialPet", sent.m_scene);
+        }
+
+        [Fact]
+        public void AnEmptyPetNameIsRefusedAndANewOneSaved()
+        {
+            ServerStandIn server = OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            var field = App.Find<TMP_InputField>("NameInputField");
+            field.text = "  ";
+            field.onEndEdit.Invoke(field.text);
+            Assert.Equal("Rex", field.text);
+            field.text = "Max";
+            field.onEndEdit.Invoke(field.text);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/pet_save_name"), "the saved name");
+            Assert.Equal("[7,\"Max\"]", server.Requests.Single(r => r.Path == "api/pet_save_name").Form["arguments"].Replace(" ", ""));
+        }
+
+        const string NoPet = "{ \"success\": true, \"payload\": { \"active_pet\": null, \"interaction_info\": [], \"did_learn_interaction\": false, " +
+            "\"badge_info\": { \"level_info\": {}, \"level_thresholds\": {} }, \"next_activity_info\": [] } }";
+
+        [Fact]
+        public void WithoutAPetTheParkOffersFirstPetsAndAdoptsTheChosenOne()
+        {
+            ServerStandIn server = OpenPark(doc => NoPet);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "FirstPetModal"), "the first-pet modal");
+            App.Run(() => App.Find("Pet1").GetComponent<PointerEventHandler>() != null, "the pet cards");
+            Tap(App.Find("Pet1").gameObject);
+            App.Find("FirstPetModal").Find("Modal/panel/Content/NameInputField").GetComponent<TMP_InputField>().text = "Whiskers";
+            Tap(App.Find("Accept").gameObject);
+            App.Run(() => server.Requests.Count(r => r.Path == "api/pet_park_get_info") == 2, "the park with the new pet");
+            Assert.Equal("[502,\"Whiskers\"]", server.Requests.Single(r => r.Path == "api/pet_park_add_pet").Form["arguments"].Replace(" ", ""));
+        }
+
+        [Fact]
+        public void CancellingTheFirstPetGoesBackToTheHomepage()
+        {
+            OpenPark(doc => NoPet);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "FirstPetModal"), "the first-pet modal");
+            Tap(App.Find("Cancel").gameObject);
+            App.RunTo("StudentHomepageMain");
+        }
+
+        [Fact]
+        public void TheBadgeShowsTheActivitiesToTheNextBadgeAndLeadsToTheNextLesson()
+        {
+            OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("PetName").Find("Badges").gameObject);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "BadgeModal"), "the badge modal");
+            Transform panel = App.Find("BadgeModal").Find("Modal/panel");
+            Assert.Equal("3 activities completed!", panel.Find("ActivitiesCompleted").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("7 more activities to the next badge.", panel.Find("ActivitiesNeeded").GetComponent<TextMeshProUGUI>().text);
+            Tap(panel.Find("Accept").gameObject);
+            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/lesson.php?lessonid=345&pathid=12"), "the next lesson");
+        }
+
+        [Fact]
+        public void BackFromALessonThatReachedANewBadgeThePetLevelsUp()
+        {
+            OpenPark(doc => doc.Replace("\"did_learn_interaction\": false", "\"did_learn_interaction\": true")
+                .Replace("\"badge_info\": { \"level\": \"bronze\", \"activity_count\": 3 }", "\"badge_info\": { \"level\": \"silver\", \"activity_count\": 10 }"));
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "PopupBadge"), "the level-up modal");
+            Tap(App.Find("PopupBadge").Find("Content/UIPanel/Footer/GotoButton").gameObject);
+            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/lesson.php?lessonid=345&pathid=12"), "the next lesson");
+        }
+
+        [Fact]
+        public void PettingThePetNeedsNoServerCall()
+        {
+            ServerStandIn server = OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            CanvasGroup bubble = Bubble;
+            App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>().OnPointerClick(new PointerEventData(null));
+            App.Run(() => !bubble.gameObject.activeSelf, "the bubble hidden while petting");
+            App.Run(() => bubble.gameObject.activeSelf && bubble.alpha == 1f, "the bubble back after petting");
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/pet_park_complete_interaction");
+        }
+    }
+}

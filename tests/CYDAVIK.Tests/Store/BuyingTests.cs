@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.UI;
+using CYDAVIK.DalneTia.UserData;
+using Server;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace CYDAVIK.Tests.Store
+{
+    /// <summary>Buying with tickets in the aquarium store: an item's ticket, the confirmation, shopping_buy, the purchase-complete modal.</summary>
+    public class BuyingTests : IDisposable
+    {
+        public BuyingTests() { EngineLoop.Reset(); }
+        public void Dispose() { StoreArt.Close(); EngineLoop.Reset(); }
+
+        static ServerStandIn OpenStore(int points, string scene = "AquariumShop", string store = "STORE_AQUARIUM")
+        {
+            ServerStandIn server = StoreArt.Open(scene, points, StoreArt.StoreGet(store), StoreArt.Items("Goldfish:20", "Shark:80"));
+            server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Goldfish"), "the fish category's items");
+            return server;
+        }
+
+        /// <summary>Taps the ticket on an item's card.</summary>
+        static void TapTicket(string item) => StoreArt.Tap(App.Child(App.Find(item), "CornerButton"));
+
+        static Transform Modal(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent == null);
+
+        /// <summary>Each store (its scene and store_get key) buys alike; its purchase-complete "go to" opens its own place.</summary>
+        [Theory]
+        [InlineData("AquariumShop", "STORE_AQUARIUM", "MyAquarium")]
+        [InlineData("FurnitureShop", "STORE_FURNITURE", "MyRoom")]
+        [InlineData("PetShop", "STORE_PETS", "MyPetPark")]
+        [InlineData("ToyShop", "STORE_TOYS", "MyRoom")]
+        [InlineData("HamsterShop", "STORE_HAMSTER", "MyHamster")]
+        public void BuyingAnItemSendsShoppingBuyAndLowersTheTickets(string scene, string store, string goTo)
+        {
+            ServerStandIn server = OpenStore(50, scene, store);
+            Assert.Equal("[\"android\",[\"" + store + "\"]]", server.Requests.First(r => r.Path == "api/store_get").Form["arguments"]);
+            TapTicket("Goldfish");
+            Transform confirm = Modal("PurchaseItemwSwatchesModal");
+            Assert.Equal("30", App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/ConfirmMath/TicketsLeftCount").GetComponent<TextMeshProUGUI>().text);
+            StoreArt.Tap(App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+
+            App.Run(() => Modal("PurchaseInfoModal") != null, "the purchase-complete modal");
+            Assert.Equal("[[100]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
+            Assert.Equal("30", App.Find<TextMeshProUGUI>("My tickets text").text);
+            Assert.Equal(30, UserDataManager.instance.GetCurrentUser().m_points);
+
+            NavigationEventRequestedSC sent = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => sent = c);
+            StoreArt.Tap(App.Child(Modal("PurchaseInfoModal"), "ScaleAnchor/Modal UI/Left Button"));
+            Assert.Equal(goTo, sent?.m_scene);
+        }
+
+        [Fact]
+        public void TooFewTicketsShowsTheEarnTicketsModal()
+        {
+            ServerStandIn server = OpenStore(50);
+            NavigationEventRequestedSC sent = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => sent = c);
+            TapTicket("Shark");
+            Transform modal = Modal("PurchaseInfoModal");
+            Assert.Null(Modal("PurchaseItemwSwatchesModal"));
+            Assert.Contains("30", App.Child(modal, "ScaleAnchor/Modal UI/ModalMessage").GetComponent<TextMeshProUGUI>().text);
+
+            StoreArt.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Right Button"));
+            Assert.Equal("/html5/abc/path_section", sent?.m_scene);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/shopping_buy");
+        }
+    
+        /// <summary>An item with variants shows its colour wheel; choosing a swatch makes the ticket buy that variant.</summary>
+        [Fact]
+        public void ChoosingASwatchBuysThatVariant()
+        {
+            ServerStandIn server = StoreArt.Open("AquariumShop", 50, StoreArt.StoreGet("STORE_AQUARIUM"), StoreArt.Items("Guppy:20:x2"));
+            server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Guppy"), "the fish");
+            Transform selector = App.Find("Guppy-VariantSelector");
+            App.Child(selector, "DefaultSwatch/Color Wheel").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Transform swatches = App.Child(selector, "SelectedSwatch/Swatchscroller/Content").transform;
+            Assert.Equal(2, swatches.childCount);
+            // The store pre-selects a variant; the other swatch is chosen.
+            int other = swatches.GetChild(0).Find("Selected").gameObject.activeSelf ? 1 : 0;
+            swatches.GetChild(other).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+            TapTicket("Guppy");
+            StoreArt.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/shopping_buy"), "shopping_buy");
+            Assert.Equal("[[" + (100 * (other + 1)) + "]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
+        }
+    
+        /// <summary>A purchase the server refuses leaves the tickets as they were, shows no purchase-complete, and lets the user try again.</summary>
+        [Fact]
+        public void ARefusedPurchaseKeepsTheTicketsAndFreesTheStore()
+        {
+            ServerStandIn server = OpenStore(50);
+            server.SetAnswer("api/shopping_buy", "{ \"success\": false, \"payload\": {} }");
+            TapTicket("Goldfish");
+            StoreArt.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/shopping_buy"), "shopping_buy");
+            EngineLoop.RunUntil(() => false, 60);
+
+            Assert.Null(Modal("PurchaseInfoModal"));
+            Assert.Equal("50", App.Find<TextMeshProUGUI>("My tickets text").text);
+            Assert.Equal(50, UserDataManager.instance.GetCurrentUser().m_points);
+            TapTicket("Goldfish");
+            Assert.NotNull(Modal("PurchaseItemwSwatchesModal"));
+        }
+    }
+}
