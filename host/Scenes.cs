@@ -41,6 +41,8 @@ namespace Host
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",
                 "UnityAudioPlayerController: Sound2dChannelController, UnityAudioPlayerController, UnityAudioPlayerLocalized",
+                // The offline content download follows each login for the rest of the run (DontDestroyOnLoad).
+                "OfflineContentDownloader: OfflineContentDownloader",
             }),
             // The splash sizes its video player from the CanvasScaler of the player's parent (this object).
             ("InitBeforeLoginSplashPage", new[] { "SplashPage: RectTransform, CanvasScaler, SplashPageController" }),
@@ -160,6 +162,10 @@ namespace Host
                         string[] parts = root.Split(':');
                         List<string> names = parts[1].Split(',').Select(n => n.Trim()).ToList();
                         var go = names.Remove("RectTransform") ? new GameObject(parts[0].Trim(), typeof(RectTransform)) : new GameObject(parts[0].Trim());
+                        // The object holding the windows manager is built inactive and woken once its popups are set (scene data is
+                        // there before Awake): the Prefabs entries under "WindowsManager/" are its m_windowsPrefabInBuild.
+                        bool windows = names.Any(n => typeof(WindowsManager).IsAssignableFrom(Find(n) ?? typeof(object)));
+                        go.SetActive(!windows);
                         foreach (string name in names)
                         {
                             Type type = Find(name);
@@ -168,6 +174,9 @@ namespace Host
                             else if (go.GetComponent(type) == null)
                                 go.AddComponent(type);
                         }
+                        foreach (WindowsManager manager in go.GetComponents<WindowsManager>())
+                            manager.m_windowsPrefabInBuild = Prefabs.Where(p => p.path.StartsWith("WindowsManager/")).Select(p => Resources.Load<GameObject>(p.path)).ToList();
+                        go.SetActive(true);
                         Wire(go);
                     }
                 });
@@ -199,7 +208,8 @@ namespace Host
             "!PrefabsForBundlesOnly/AnyPlatform/en/US/sdpi/NoEvent/NoRotation/" + bundle + "/" + bundle.Substring(bundle.LastIndexOf('/') + 1);
 
         /// <summary>
-        /// Prefabs (art) as blank UI holding the children their controllers find by path: "Parent/Child:Component,Component".
+        /// Prefabs (art) as blank UI holding the children their controllers find by path: "Parent/Child:Component,Component"
+        /// (engine components, else the app's own by class name).
         /// </summary>
         public static readonly (string path, string root, string[] children)[] Prefabs =
         {
@@ -230,6 +240,39 @@ namespace Host
                 "Content/SendButton:Image,Button", "Content/CloseButton:Image,Button", "Content/ForgotPasswordButton:Image,Button",
             }),
             // Services (issue 6)
+            // The windows manager's popups ("WindowsManager/<style>": its m_windowsPrefabInBuild, keyed by the style ShowMessageSC
+            // names). Change user: the window shows through its canvas group and holds the art (Resources) for the device; the
+            // parent's button with its name, avatar and mark, the children's grid, and the child's button (Resources).
+            ("WindowsManager/Popup_ChangeUser_Generic", "Popup_ChangeUser_Generic:CanvasGroup", new string[0]),
+            ("Popup_ChangeUser_NonFullscreen", "Popup_ChangeUser_NonFullscreen", new[] { "AvatarButton_ChangeuserParent:Image,Button",
+                "AvatarButton_ChangeuserParent/Username:TextMeshProUGUI", "AvatarButton_ChangeuserParent/Avatar/Mask/Image:Image",
+                "AvatarButton_ChangeuserParent/Selected", "Children:GridLayoutGroup", "CloseButton:Image,Button", "LogoutButton:Image,Button" }
+                .Select(c => "Content/UIPanel/" + c).ToArray()),
+            ("AvatarButton_Changeuser", "AvatarButton_Changeuser:Image,Button", new[] { "Avatar/Mask/Image:Image", "Username:TextMeshProUGUI", "Selected" }),
+            // Time limit: the expiry's password gate (input, its outline, error text, the footer's blocker and buttons), the extension
+            // (its panel's translator and animator, the time shown, the error text, the steps and submit), the two confirmations.
+            ("WindowsManager/Popup_UserTimeLimit_TimeOut", "Popup_UserTimeLimit_TimeOut", new[] { "PasswordInputField:InputField", "Outline:Image",
+                "ErrorText:TextMeshProUGUI", "Footer/Blocker", "Footer/AdjustTimeLimitButton:Image,Button", "Footer/DisableTimeLimitButton:Image,Button",
+                "ForgotPasswordButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            ("WindowsManager/Popup_UserTimeLimit_AdjustTime", "Popup_UserTimeLimit_AdjustTime", new[] { "Content/UIPanel:LFHandlerComponent,Animator" }
+                .Concat(new[] { "TimeIndicatorText:TextMeshProUGUI,TextToTranslate_Popups", "ErrorText:TextMeshProUGUI,TextToTranslate_Popups", "Add15Minutes:Image,Button",
+                "Subtract15Minutes:Image,Button", "SubmitButton:Image,Button", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c)).ToArray()),
+            ("WindowsManager/Popup_UserTimeLimit_TimeAdjustedConfirmation", "Popup_UserTimeLimit_TimeAdjustedConfirmation", new[] { "Content/UIPanel/OkButton:Image,Button" }),
+            ("WindowsManager/Popup_UserTimeLimit_DisableConfirmation", "Popup_UserTimeLimit_DisableConfirmation", new[] { "Content/UIPanel/YesButton:Image,Button",
+                "Content/UIPanel/NoButton:Image,Button" }),
+            // Rate the app: rate, no thanks, remind me later, close.
+            ("WindowsManager/Popup_RateThisApp", "Popup_RateThisApp", new[] { "RateButton", "NoThanksButton", "RemindButton", "CloseButton" }
+                .Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
+            // The connection's return: back online, stay offline, close.
+            ("WindowsManager/Popup_OnlineWarning", "Popup_OnlineWarning", new[] { "Content/UIPanel/ReturnToOnlineButton:Image,Button",
+                "Content/UIPanel/StayOfflineButton:Image,Button", "Content/UIPanel/CloseButton:Image,Button" }),
+            // The age gate (landscape and portrait): its camera, the swipe's hit box with the fill's mask, the fill and the handle.
+            ("WindowsManager/Popup_AgeGate", "Popup_AgeGate", new[] { "Camera:Camera", "Content/UIPanel/SwipeBackgroundHitBox:Image",
+                "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask:Image", "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask/SwipeFill:Image",
+                "Content/UIPanel/SwipeBackgroundHitBox/SwipeHandle:Image", "Content/UIPanel/CloseButton:Image,Button" }),
+            ("WindowsManager/Popup_AgeGate_Portrait", "Popup_AgeGate_Portrait", new[] { "Camera:Camera", "Content/UIPanel/SwipeBackgroundHitBox:Image",
+                "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask:Image", "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask/SwipeFill:Image",
+                "Content/UIPanel/SwipeBackgroundHitBox/SwipeHandle:Image", "Content/UIPanel/CloseButton:Image,Button" }),
             // Shell and landing pages (issue 7)
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
@@ -262,6 +305,14 @@ namespace Host
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
             (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_ClassroomPopup"), "ClassroomLinkedAccount_ClassroomPopup",
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
+            // The animal page: the movie player with its thumbnail, the popups' and facts player's places, the HUD's map and
+            // facts buttons and the back button in their handler groups.
+            (VariantPath("Pages/AnimalPageUI"), "AnimalPageUI", new[] { "Content/BG_Placeholder/MovieTexture:RawImage,MediaPlayerCtrl",
+                "Content/BG_Placeholder/Thumbnail:Image", "Content/PopUpsPlaceholder", "Content/FactsPlayerPlaceholder",
+                "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap:Image", "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton:Image",
+                "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image" }),
+            // A roster's avatar button (teacher landing).
+            (VariantPath("Pages/TeacherLandingUI/TeacherLandingAvatarButton"), "TeacherLandingAvatarButton:Image,TeacherLandingAvatarButton", new string[0]),
             // Toddler time: the crank and the animated toys (each an AnimationTrigger button holding its animation), the ladybug slider.
             (VariantPath("Pages/ToddlerTimeCompoundUI"), "ToddlerTimeCompoundUI", new[] { "Buttons/AnimationTrigger/Crank:Image", "LadybugSlider:Slider" }
                 .Concat(new[] { "Monkey", "Train", "Balloon" }.Select(t => "Buttons/AnimationTrigger/" + t + "/Animation:Animator")).ToArray()),
@@ -272,9 +323,21 @@ namespace Host
                 "LabelBG/ArrowButtonL:Image,Button", "LabelBG/ArrowButtonR:Image,Button", "LabelBG/Carousel" }),
             ("!PrefabsForBuildOnly/UIComponents/WhatsNew_Thumbnail", "WhatsNew_Thumbnail", new[] { "Image:Image" }),
             ("!PrefabsForBuildOnly/UIComponents/WhatsNew_Dot", "WhatsNew_Dot:Image", new string[0]),
-            // My room: the drawer, item manager, current location and location selector the room's manager finds.
-            (VariantPath("Pages/MyRoomUI_4x3"), "MyRoomUI:Canvas", new[] { "Drawer", "Item_Manager", "Current_Location", "Location_Selector" }.Select(c => "Content/UIPanel/" + c).ToArray()),
-            (VariantPath("Pages/MyRoomUI_16x9"), "MyRoomUI:Canvas", new[] { "Drawer", "Item_Manager", "Current_Location", "Location_Selector" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // The loading screen after login (Resources): the progress bar showing the facts.
+            ("load_screen_US", "load_screen_US", new[] { "ProgressBar:UpdaterProgressBar" }),
+            // My room: the drawer (handle, user name, inventory with its scrollbar, category buttons, shopping), the item manager,
+            // the location selector (arrows, swipe stop, five slots each holding a room's layers and buy button, and their names).
+            (VariantPath("Pages/MyRoomUI_4x3"), "MyRoomUI:Canvas", MyRoomUI),
+            (VariantPath("Pages/MyRoomUI_16x9"), "MyRoomUI:Canvas", MyRoomUI),
+            // The drawer's cells (Resources): a subcategory's title, an item on its shelf, an empty shelf.
+            ("!PrefabsForBuildOnly/MyRoom/MyRoomSubcategory", "MyRoomSubcategory:CanvasGroup,ItemSubcategory", new[] { "Title:Image,Button", "Title/Text:TextMeshProUGUI",
+                "Title/holder/Chevron", "MyRoomEmptyDrawer/ShelfImage:Image" }),
+            ("!PrefabsForBuildOnly/MyRoom/MyRoomDrawerItem", "MyRoomDrawerItem:CanvasGroup,DrawerItem", new[] { "IconShadow", "Shadow/ItemImage:Image", "ShelfImage/Text:TextMeshProUGUI" }),
+            // Buying a room (Resources): the modal's ticket sums; its buttons and overlay are its own references.
+            ("!PrefabsForBuildOnly/Modal/SpendTicketsModal", "SpendTicketsModal:SpendTicketsModal", new[] { "MyTicketsGroup/MyTicketsDisplay:TextMeshProUGUI",
+                "ItemGroup/ItemImage/TicketFrame/TicketPrice:TextMeshProUGUI", "ConfirmMath/MyTicketsCount:TextMeshProUGUI", "ConfirmMath/ItemForPurchase:TextMeshProUGUI",
+                "ConfirmMath/ItemForPurchaseCount:TextMeshProUGUI", "ConfirmMath/TicketsLeftCount:TextMeshProUGUI" }.Select(c => "confirmPanel/panel/Content/" + c).ToArray()),
+            ("!PrefabsForBuildOnly/MyRoom/MyRoomEmptyDrawer", "MyRoomEmptyDrawer:CanvasGroup,DrawerItemEmpty", new[] { "ShelfImage:Image", "Text:TextMeshProUGUI" }),
             // About me: the user's name and avatar (found by name) and the links to the ticket and stats pages.
             (VariantPath("Pages/AboutMeUI_Tablet"), "AboutMeUI", new[] { "Content/Username:TextMeshProUGUI", "Content/Avatar:Image",
                 "Buttons/ButtonWithParameters/MyTickets:Image", "Buttons/ButtonWithParameters/MyStats:Image" }),
@@ -355,6 +418,28 @@ namespace Host
             (VariantPath("CustomerSupport_FAQ_Content_Tablet"), "CustomerSupport_FAQ_Content_Tablet:CanvasGroup", new[] { "Content/UIPanel/SubHeader/TextPanel/Text:TextMeshProUGUI",
                 "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content", "Content/UIPanel/ButtonWithParameters/BackButton" }),
             (VariantPath("CustomerSupport_FAQ_Element_Text_Tablet"), "CustomerSupport_FAQ_Element_Text_Tablet", new[] { "Text:TextMeshProUGUI" }),
+            // The parent assessment center: its context, and under the context's center object the views' children (the list's scroll view,
+            // the banner, tabs, avatar and child selector, the header's buttons).
+            ("ParentAssessmentCenter", "ParentAssessmentCenter:PAContext", new[] { "NavigationContainer:ScrollRect", "NavigationContainer/Content",
+                "NavigationBar:BannerNotification", "NavigationBar/RightSide/TabMenu:TabMenu", "NavigationBar/Centered/Profile/Avatar/Image/AvatarPicture:Image",
+                "NavigationBar/Centered/Profile/ChildSelector:AssessmentChildSelector", "Header/BottomBar/Right/ParentNotificationsHeaderBadge:Image,Button",
+                "Header/BottomBar/Right/TakeTourButton:Image,Button", "Header/BottomBar/Left/BackButton:Image,Button", "Header/TopBar/HomeButton:Image,Button" }
+                .Select(c => "_assessmentCenterGameObject/" + c).ToArray()),
+            // The center's list rows, its confirm popup and its warning popup: each its component (the engine fills their serialized children).
+            ("AssessmentCenter/AssessmentsList/ALEGradeLevel", "ALEGradeLevel:AssessmentListElementGradeLevel", new string[0]),
+            ("AssessmentCenter/AssessmentsList/ALESkillGroup", "ALESkillGroup:AssessmentListElementSkillGroup", new string[0]),
+            ("AssessmentCenter/AssessmentsList/ALEUnStarted", "ALEUnStarted:AssessmentListElementUnStarted", new string[0]),
+            ("AssessmentCenter/AssessmentsList/ALEUnStartedFull", "ALEUnStartedFull:AssessmentListElementUnStarted", new string[0]),
+            ("AssessmentCenter/AssessmentsList/ALEInProgress", "ALEInProgress:AssessmentListElementInProgress", new string[0]),
+            ("AssessmentCenter/AssessmentsList/ALECompleted", "ALECompleted:AssessmentListElementCompleted", new string[0]),
+            ("ConfirmPopup", "ConfirmPopup:ConfirmPopup", new string[0]),
+            ("AssessmentCenterWarningModal", "AssessmentCenterWarningModal:AssessmentCenterWarningModal", new string[0]),
+            // The settings' audio and permissions pages (tablet): their toggles in their button groups.
+            (VariantPath("SettingsAudio_Tablet"), "SettingsAudio_Tablet:CanvasGroup", new[] { "BackgroundMusic/ButtonWithParameters/BackgroundMusicButton:ToggleButtonAnimatorController",
+                "TicketMachineSoundEffects/ButtonWithParameters/TicketMachineSoundEffectsButton:ToggleButtonAnimatorController" }.Select(c => "Viewport/Content/" + c).ToArray()),
+            (VariantPath("SettingsPermissions_Tablet"), "SettingsPermissions_Tablet:CanvasGroup", new[] { "LanguageToggle/GroupedPageButton/LanguageToggleButton:ToggleButtonAnimatorController",
+                "SpendingTickets/GroupedPageButton/SpendingTicketsButton:ToggleButtonAnimatorController", "TimeLimit/GroupedPageButton/TimeLimitButton" }
+                .Select(c => "Viewport/Content/" + c).ToArray()),
             // The assessment center's breadcrumbs: a button with its title.
             ("Header/Crumb", "Crumb:Image,Button", new[] { "Text:TextMeshProUGUI" }),
             ("Header/CrumbDivider", "CrumbDivider", new string[0]),
@@ -390,6 +475,10 @@ namespace Host
             ("PopupBadge", "PopupBadge", new[] { "Content/BG_Overlay:Image,Button", "Content/UIPanel/PopupContent/Badges", "Content/UIPanel/Footer/GotoButton:Image",
                 "Content/UIPanel/Footer/CTAButtonLeft:Image", "Content/UIPanel/CloseButton:Image,Button" }),
             // Books, library, movies, video (issue 13)
+            // The video page: the player, its scrubber, time labels, the lyrics line in its animator, the buttons in their group.
+            (VariantPath("Pages/VideoPlayerUI"), "VideoPlayerUI", new[] { "MediaPlayer:MediaPlayerCtrl", "Scrubber:Slider", "StartTimeText:TextMeshProUGUI",
+                "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI", "Buttons/ButtonWithParameters/LyricsButton:Image,Toggle" }
+                .Concat(new[] { "PlayButton", "PauseButton", "GlossaryButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image")).ToArray()),
             // The theater: category toggles (named after the pages), the thumbnail template and play-all, the scroll handle.
             (VariantPath("Pages/MovieTheaterUI"), "MovieTheaterUI", new[] { "Theater A-Z Songs", "Theater Classic Songs", "Theater Original Songs", "Theater More Videos" }
                 .Select(c => "Header/ButtonWithParameters/" + c + ":Image,Toggle").Concat(new[] { "Mask/Content/ButtonWithParameters/PlayButton:Image",
@@ -397,6 +486,21 @@ namespace Host
                 "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
         };
+
+        /// <summary>My room's page (4:3 and 16:9 alike).</summary>
+        static string[] MyRoomUI => new[] { "Drawer/Handle:Image,Button", "Drawer/Location:Image,Button", "Drawer/Name:TextMeshProUGUI",
+                "Drawer/Inventory:Image", "Drawer/Inventory/Scrollbar:Image,Scrollbar", "Drawer/Inventory/RemoveItem", "Drawer/RightPanel/GoShopping:Image,Button" }
+            .Concat(new[] { "NewItems", "Toys", "Furniture", "WallsAndMore" }.SelectMany(c => new[] { "Drawer/RightPanel/" + c + ":Image,CategoryToggleButton",
+                "Drawer/RightPanel/" + c + "/Selected", "Drawer/RightPanel/" + c + "/NotSelected" }))
+            .Concat(new[] { "Item_Manager", "Current_Location", "Location_Selector:Animator", "Location_Selector/VerticalBars/Go UP:Image,Button",
+                "Location_Selector/VerticalBars/Go Down:Image,Button", "Location_Selector/Swipe_Stop:Image,Button" })
+            .Concat(new[] { "-2", "-1", "0", "1", "2" }.SelectMany(n => new[] { "Location_" + n + ":Image,Button" }.Concat(new[] { "Background",
+                "Floors", "Location", "Wallpaper" }.Select(l => "Location_" + n + "/Location/Layers/" + l + ":Image")).Concat(new[] {
+                "Location_" + n + "/Location/Layers/Foreground:CanvasGroup", "Location_" + n + "/Location/Layers/Windows and Doors:CanvasGroup",
+                "Location_" + n + "/Location/Layers/BuyNow:Image,Button,CanvasGroup", "Location_" + n + "/Location/Layers/BuyNow/Ticket/Price:TextMeshProUGUI",
+                "Location_" + n + "_border/Location_Name:CanvasGroup", "Location_" + n + "_border/Location_Name/Text:TextMeshProUGUI" })
+                .Select(c => "Location_Selector/Locations/" + c)))
+            .Select(c => "Content/UIPanel/" + c).ToArray();
 
         /// <summary>A UI object "Name:Component,…" with its children, each made once along its path.</summary>
         static GameObject Tree(string root, string[] children)
@@ -423,7 +527,7 @@ namespace Host
                 foreach (string name in parts[1].Split(','))
                     if (name == "Inactive") go.SetActive(false);
                     else go.AddComponent(typeof(Canvas).Assembly.GetType("UnityEngine." + name) ?? typeof(Button).Assembly.GetType("UnityEngine.UI." + name)
-                        ?? typeof(TextMeshProUGUI).Assembly.GetType("TMPro." + name));
+                        ?? typeof(TextMeshProUGUI).Assembly.GetType("TMPro." + name) ?? Find(name));
             return go;
         }
 

@@ -51,7 +51,7 @@ public class NavigationEventRequestedSC : SynapseCommand, ISynapseReversalComman
     public NavigationEventRequestedSC(string scene, Dictionary<string, string> parameters = null, bool isBackAction = false)
     {
         m_scene = scene;
-        m_parameters = parameters;
+        m_parameters = parameters ?? new Dictionary<string, string>();
         m_isBackAction = isBackAction;
     }
 

@@ -68,10 +68,11 @@ namespace UnityEngine
             foreach (Behaviour b in Snapshot())
                 if (b.m_Started && b.isActiveAndEnabled) Messages.Call(b, "LateUpdate");
             Safe(LateUpdated);
+            // Destroys take effect before the frame is drawn; WaitForEndOfFrame resumes after it.
+            RunDestroys();
             foreach (Coroutine c in s_Coroutines.ToArray())
                 if (!c.m_Done && c.m_Wait == Coroutine.WaitKind.EndOfFrame) c.Step();
             Safe(EndOfFrame);
-            RunDestroys();
             s_Coroutines.RemoveAll(c => c.m_Done);
         }
 

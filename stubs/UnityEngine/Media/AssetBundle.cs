@@ -115,7 +115,10 @@ namespace UnityEngine
             if (name == null) throw new NullReferenceException("The input asset name cannot be null.");
             if (name.Length == 0) throw new ArgumentException("The input asset name cannot be empty.");
             string key = Find(name);
-            return key == null ? null : Load(key, type ?? typeof(Object));
+            if (key == null) return null;
+            // Assets of one name and different types (a texture and its text config) are told apart by the type asked for.
+            return Load(key, type ?? typeof(Object)) ?? m_Entries.Keys.Where(k => k != key && Path.GetFileNameWithoutExtension(k) == Path.GetFileNameWithoutExtension(key))
+                .Select(k => Load(k, type ?? typeof(Object))).FirstOrDefault(o => o != null);
         }
         Object Load(string key, Type type)
         {

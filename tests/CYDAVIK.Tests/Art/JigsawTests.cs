@@ -54,12 +54,9 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.RunFrames(10);
         }
 
-        [Fact]
-        public void PiecesDroppedOnTheirPlacesCompleteThePuzzle()
+        /// <summary>The jigsaw's art: the puzzle UI, the cutting masks, the tray's piece slot, the rotation handle.</summary>
+        static void PuzzleArt()
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start);
-            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
             Resources.RegisterPrefab("Tablet/puzzleuitablet", CutoutTests.PuzzleUI);
             Resources.RegisterPrefab("Phone/puzzleuiphone", CutoutTests.PuzzleUI);
             Resources.RegisterPrefab("JigsawCutMask", () => new GameObject("JigsawCutMask").AddComponent<JigsawCutMaskRenderer>().gameObject);
@@ -67,6 +64,15 @@ namespace CYDAVIK.Tests.Art
             Resources.RegisterPrefab("LevelSelectButton", PaintByTests.LevelButton);
             Resources.RegisterPrefab("JigsawPiecePreview", PiecePreview);
             Resources.RegisterPrefab(RotationGizmo.PREFAB_NAME, () => new GameObject("RotationGizmo", typeof(RectTransform)).AddComponent<RotationGizmo>().gameObject);
+        }
+
+        [Fact]
+        public void PiecesDroppedOnTheirPlacesCompleteThePuzzle()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", Start);
+            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
+            PuzzleArt();
             Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", "4321" } }));
             App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == 4, "the board's pieces");
             ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
@@ -89,6 +95,22 @@ namespace CYDAVIK.Tests.Art
             Assert.True(pieces[0].isPlaced);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity");
             Assert.StartsWith("[\"99\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
+        }
+
+        [Fact]
+        public void ASavedPictureIsDownloadedFromTheUserArtRootAndCutIntoPieces()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_user_art_activity", Start.Replace("picture.png", "/9.png"));
+            server.SetAnswer("9.png", ArtContent.Png(40, 40, Color.green));
+            PuzzleArt();
+            // As the art end dialog's "make a puzzle" sends it.
+            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "imgurl", "/userart/9.png" } }));
+            App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == 4, "the board's pieces");
+
+            Assert.Contains(server.Requests, r => r.Path == "9.png");
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/unity_get_bundles" || r.Path == "api/user_start_activity");
+            Assert.Equal(new Vector2(40, 40), new Vector2(JigsawGameControl.instance.board.boardTexture.width, JigsawGameControl.instance.board.boardTexture.height));
         }
     }
 }

@@ -152,7 +152,7 @@ namespace CYDAVIK.Tests.Art
         }
 
         [Fact]
-        public void AnotherLevelCancelsTheActivityAndStartsItAgainAtThatLevel()
+        public void AnotherLevelCancelsTheActivityAndStartsItAgainAtThatLevelsRules()
         {
             ServerStandIn server = Open();
             server.SetAnswer("api/user_cancel_activity", "{ \"success\": true, \"payload\": {} }");
@@ -161,6 +161,14 @@ namespace CYDAVIK.Tests.Art
 
             Assert.StartsWith("[\"77\"", server.Requests.Single(r => r.Path == "api/user_cancel_activity").Form["arguments"]);
             Assert.StartsWith("[\"4321\",\"\",\"2\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
+
+            // Level 2 allows a wrong colour: the region takes it, but does not count as painted correctly.
+            App.Run(() => ((PaintByDocument)Facade.instance.currentModel.activeDocument).level.id == 2, "the level 2 picture");
+            var doc = (PaintByDocument)Facade.instance.currentModel.activeDocument;
+            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
+            Tap(UnityEngine.Object.FindObjectOfType<PaintByDrawingController>(), new Vector2(30, 15));
+            Assert.Equal(Color.red, doc.layers.GetById(1).color);
+            Assert.False(doc.layers.GetById(1).isPaintedCorrectly);
         }
     }
 }

@@ -26,26 +26,6 @@ namespace CYDAVIK.Tests.Assessments
 
         static Transform Center;
 
-        /// <summary>
-        /// The prefab's art (what the scene file holds under the PAContext's center object): the children the center's views find by path.
-        /// </summary>
-        static void BuildCenterArt(GameObject home)
-        {
-            var context = home.AddComponent<PAContext>();
-            var center = (GameObject)typeof(PAContext).GetField("_assessmentCenterGameObject", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(context);
-            Center = center.transform;
-            center.AddComponent<CanvasGroup>();
-            App.Child(Center, "NavigationContainer").AddComponent<ScrollRect>();
-            App.Child(Center, "NavigationContainer/Content");
-            App.Child(Center, "NavigationBar").AddComponent<BannerNotification>();
-            App.Child(Center, "NavigationBar/RightSide/TabMenu").AddComponent<TabMenu>();
-            App.Child(Center, "NavigationBar/Centered/Profile/Avatar/Image/AvatarPicture").AddComponent<Image>();
-            App.Child(Center, "NavigationBar/Centered/Profile/ChildSelector").AddComponent<AssessmentChildSelector>();
-            foreach (string button in new[] { "Header/BottomBar/Right/ParentNotificationsHeaderBadge", "Header/BottomBar/Right/TakeTourButton",
-                "Header/BottomBar/Left/BackButton", "Header/TopBar/HomeButton" })
-                App.Child(Center, button).AddComponent<Button>();
-        }
-
         /// <summary>Logs in and opens the center, with this test's answers ("endpoint", json, …).</summary>
         static ServerStandIn OpenCenter(params string[] answers)
         {
@@ -56,8 +36,9 @@ namespace CYDAVIK.Tests.Assessments
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
             Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain"));
-            App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name == "ParentAssessmentCenter"), "the assessment center view");
-            BuildCenterArt(App.Find("ParentAssessmentCenter").gameObject);
+            App.Run(() => Object.FindObjectOfType<PAContext>() != null, "the assessment center view");
+            Center = ((GameObject)typeof(PAContext).GetField("_assessmentCenterGameObject", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(Object.FindObjectOfType<PAContext>())).transform;
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_messages"), "the center's messages");
             EngineLoop.RunFrames(10);
             return server;
@@ -121,7 +102,7 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         /// <summary>One grade with its full assessment and one skill group with one assessment, none started yet.</summary>
-        const string Home = "{ \"success\": true, \"payload\": { \"master_group_ids\": [10], \"group_ids\": [10, 11], \"assessment_ids\": [7, 8], " +
+        internal const string Home = "{ \"success\": true, \"payload\": { \"master_group_ids\": [10], \"group_ids\": [10, 11], \"assessment_ids\": [7, 8], " +
             "\"group_info\": { \"10\": { \"assessment_group_name\": \"Kindergarten\", \"assessment_group_teaser\": \"\", \"children\": [11] }, " +
             "\"11\": { \"assessment_group_name\": \"Reading\", \"assessment_group_teaser\": \"\", \"children\": [] } }, " +
             "\"group_assessments\": { \"10\": [7], \"11\": [8] }, \"assessment_info\": { " +
@@ -129,22 +110,11 @@ namespace CYDAVIK.Tests.Assessments
             "\"8\": { \"assessment_id\": 8, \"assessment_scope\": \"skill\", \"assessment_name\": \"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"NEW\" } }, " +
             "\"skill_results\": { \"assessment_instances\": {} }, \"recommended_lessons\": { \"assessment_skills\": {} } } }";
 
-        /// <summary>The list's row prefabs and the confirm popup (art): each its component, whose serialized children the engine fills.</summary>
-        static void RegisterListArt()
-        {
-            foreach (var (name, type) in new[] { ("ALEGradeLevel", typeof(AssessmentListElementGradeLevel)), ("ALESkillGroup", typeof(AssessmentListElementSkillGroup)),
-                ("ALEUnStarted", typeof(AssessmentListElementUnStarted)), ("ALEUnStartedFull", typeof(AssessmentListElementUnStarted)),
-                ("ALEInProgress", typeof(AssessmentListElementInProgress)), ("ALECompleted", typeof(AssessmentListElementCompleted)) })
-                Resources.RegisterPrefab("AssessmentCenter/AssessmentsList/" + name, () => new GameObject(name, typeof(RectTransform), type));
-            Resources.RegisterPrefab(ConfirmPopup.PREFAB_NAME, () => new GameObject("ConfirmPopup", typeof(RectTransform), typeof(ConfirmPopup)));
-        }
-
         static string Text(Component row, string label) => row.transform.Find(label).GetComponent<TextMeshProUGUI>().text;
 
         [Fact]
         public void TheCenterListsTheChildsAssessmentsAndTakingOneStartsIt()
         {
-            RegisterListArt();
             ServerStandIn server = OpenCenter("user_get_assessment_center_home_info", Home);
             App.Run(() => Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the center's rows");
             Assert.Equal("Kindergarten", Text(Object.FindObjectOfType<AssessmentListElementGradeLevel>(), "_gradeLevelName"));
@@ -162,7 +132,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ResettingAnAssessmentInProgressCancelsItsInstanceAndShowsItUnstarted()
         {
-            RegisterListArt();
             string started = Home.Replace("\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"NEW\"",
                 "\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"START\", \"assessment_instance_id\": 55, \"progress\": 40");
             ServerStandIn server = OpenCenter("user_get_assessment_center_home_info", started, "user_cancel_assessment_instance", "{ \"success\": true, \"payload\": {} }");
@@ -199,20 +168,49 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheCenterShowsItsWarningsOneAfterAnotherAndALockingOneCannotBeClosed()
         {
-            Resources.RegisterPrefab("AssessmentCenterWarningModal", () =>
-                new GameObject("AssessmentCenterWarningModal", typeof(RectTransform), typeof(AssessmentCenterWarningModal)));
             OpenCenter("user_get_assessment_modal_warnings", "{ \"success\": true, \"payload\": { \"modal_warnings\": [ " +
                 "{ \"assessment_warning_name\": \"Heads up\", \"assessment_warning_message\": \"New tests\", \"assessment_warning_lock_center\": false }, " +
                 "{ \"assessment_warning_name\": \"Closed\", \"assessment_warning_message\": \"Come back later\", \"assessment_warning_lock_center\": true } ] } }");
             App.Run(() => Warnings("Heads up").Length > 0, "the first warning");
             Assert.Empty(Warnings("Closed"));
-            foreach (var warning in Warnings("Heads up")) warning.transform.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
-            App.Run(() => Warnings("Heads up").Length == 0 && Warnings("Closed").Length > 0, "the second warning");
+            // Closing the first brings the next (the center may ask for its warnings more than once: each answer queues its own).
+            App.Run(() =>
+            {
+                foreach (var warning in Warnings("Heads up")) warning.transform.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
+                return Warnings("Closed").Length > 0;
+            }, "the second warning");
             var locking = Warnings("Closed");
             Assert.False(locking[0].transform.Find("_closeButton").gameObject.activeSelf);
             foreach (var warning in locking) warning.transform.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
             EngineLoop.RunFrames(30);
             Assert.Equal(locking.Length, Warnings("Closed").Length);
+        }
+
+        /// <summary>The center with "Letters" taken, at the given score.</summary>
+        static string Taken(int percent) => Home.Replace("\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"NEW\"",
+            "\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"COMPLETED\", \"assessment_instance_id\": 55")
+            .Replace("\"recommended_lessons\"", "\"previous_instance_info\": { \"55\": { \"percentage\": " + percent + ", \"proficiency_level\": 3 } }, \"recommended_lessons\"");
+
+        [Fact]
+        public void ATakenAssessmentShowsItsScoreAndItsLessonsOpenMyActivity()
+        {
+            ServerStandIn server = OpenCenter("user_get_assessment_center_home_info", Taken(80));
+            App.Run(() => Object.FindObjectOfType<AssessmentListElementCompleted>() != null, "the taken assessment's row");
+            var row = Object.FindObjectOfType<AssessmentListElementCompleted>();
+            Assert.Equal("80%", Text(row, "_scoreText"));
+            row.transform.Find("_lessonsButton").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_activity_info"), "my activity's data");
+            App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name == "MyActivityMain"), "my activity");
+        }
+
+        [Fact]
+        public void AFullScoreLeavesNoLessonsToOpen()
+        {
+            OpenCenter("user_get_assessment_center_home_info", Taken(100));
+            App.Run(() => Object.FindObjectOfType<AssessmentListElementCompleted>() != null, "the taken assessment's row");
+            var row = Object.FindObjectOfType<AssessmentListElementCompleted>();
+            Assert.False(row.transform.Find("_lessonsButton").gameObject.activeSelf);
+            Assert.True(row.transform.Find("_noLessonsSection").gameObject.activeSelf);
         }
     }
 }

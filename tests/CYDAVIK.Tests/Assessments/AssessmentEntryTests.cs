@@ -18,11 +18,12 @@ namespace CYDAVIK.Tests.Assessments
 
         static bool Exists(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
 
-        static ServerStandIn Enter(string key, string value)
+        static ServerStandIn Enter(string key, string value, params string[] answers)
         {
             ServerStandIn server = App.Boot();
             server.SetAnswer("api/assessment_get_member_info",
                 "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"avatar\": \"avatar.png\" } ] } }");
+            for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
@@ -45,7 +46,8 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void AnAssessmentIdStartsThatAssessmentForTheMember()
         {
-            ServerStandIn server = Enter("AssessmentId", "7");
+            // Assessment 7 is one of the child's in the center's data.
+            ServerStandIn server = Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_assessment"), "the assessment's start");
             Assert.StartsWith("[\"1001\",7", server.Requests.First(r => r.Path == "api/user_start_assessment").Form["arguments"]);
             Assert.True(Exists("AssessmentExperience"));
@@ -70,10 +72,9 @@ namespace CYDAVIK.Tests.Assessments
             "\"total_correct_responses\": 8, \"percentage\": 80, \"proficiency_level\": 3 } } } } }, \"recommended_lessons\": { \"assessment_skills\": { \"8\": [\"300\"] } }, " +
             "\"activity_data\": {} } }";
 
-        [Fact]
-        public void ASkillIndexOpensMyActivityForThatAssessmentWithItsScore()
+        /// <summary>My Activity's art: the score (its medallions, one per proficiency level, and its texts) and an activity row.</summary>
+        static void RegisterMyActivityArt()
         {
-            // The score's art: its medallions (one per proficiency level) and its texts.
             Resources.RegisterPrefab("ScoreContainer", () =>
             {
                 var score = new GameObject("ScoreContainer", typeof(RectTransform), typeof(MyActivityActivityScoreElement));
@@ -84,8 +85,20 @@ namespace CYDAVIK.Tests.Assessments
                 Set("_correctText", App.Child(score.transform, "Correct").AddComponent<TMPro.TextMeshProUGUI>());
                 return score;
             });
-            ServerStandIn server = Enter("SkillIndex", "8");
-            server.SetAnswer("api/user_get_assessment_activity_info", Activity);
+            Resources.RegisterPrefab("MyActivityActivityListElement", () =>
+            {
+                var row = new GameObject("MyActivityActivityListElement", typeof(RectTransform), typeof(MyActivityActivityListElement));
+                typeof(MyActivityActivityListElement).GetField("_label", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(row.GetComponent<MyActivityActivityListElement>(), App.Child(row.transform, "Label").AddComponent<TMPro.TextMeshProUGUI>());
+                return row;
+            });
+        }
+
+        [Fact]
+        public void ASkillIndexOpensMyActivityForThatAssessmentWithItsScore()
+        {
+            RegisterMyActivityArt();
+            ServerStandIn server = Enter("SkillIndex", "8", "user_get_assessment_activity_info", Activity);
             App.Run(() => Object.FindObjectOfType<MyActivityActivityScoreElement>() != null, "the my activity skill page");
             Assert.StartsWith("[\"1001\",", server.Requests.First(r => r.Path == "api/user_get_assessment_activity_info").Form["arguments"]);
             Assert.Equal("80%", Object.FindObjectOfType<MyActivityActivityScoreElement>().transform.Find("Percent").GetComponent<TMPro.TMP_Text>().text);
@@ -103,6 +116,29 @@ namespace CYDAVIK.Tests.Assessments
             // The parent dashboard asks for the parent password first.
             App.Run(() => Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the parent password for the dashboard");
             Assert.Equal("StudentHomepageMain", App.Scene);
+        }
+
+        /// <summary>The same results with one lesson activity assigned for the skill.</summary>
+        static readonly string WithActivity = Activity.Replace("\"recommended_lessons\": { \"assessment_skills\": { \"8\": [\"300\"] } }, \"activity_data\": {}",
+            "\"recommended_lessons\": { \"assessment_skills\": { \"8\": [\"300\"] }, \"skill_lessons\": { \"300\": [500] }, \"lesson_activities\": { \"500\": [900] }, " +
+            "\"activity_info\": { \"900\": { \"id\": 900, \"icontext\": \"Letter Song\", \"icon\": \"song.png\", \"url\": \"LetterSong\" } }, " +
+            "\"user_lesson_info\": { \"500\": { \"lesson_id\": 500, \"member_lesson_id\": 777 } } }, \"activity_data\": { \"assessment_activities\": { \"8\": [900] } }");
+
+        [Fact]
+        public void WithoutASubscriptionTheLessonActivityShowsTheMembershipWarning()
+        {
+            RegisterMyActivityArt();
+            Enter("SkillIndex", "8", "user_get_assessment_activity_info", WithActivity);
+            App.Run(() => Object.FindObjectOfType<MyActivityActivityListElement>() != null, "the skill's activity");
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            EngineLoop.RunFrames(10);
+            var row = Object.FindObjectOfType<MyActivityActivityListElement>();
+            Assert.Equal("Letter Song", row.Label);
+            row.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(10);
+            Assert.Empty(asked);
+            Assert.Equal("Subscribe", Object.FindObjectOfType<CYDAVIK.PA.V3.AssessmentCenterWarningModal>().transform.Find("m_title").GetComponent<Text>().text);
         }
     }
 }

@@ -82,9 +82,9 @@ namespace CYDAVIK.Tests.Assessments
         {
             OpenDashboard(Build(150, 5));
             Transform home = Object.FindObjectOfType<ParentDashboardHome>().transform;
+            App.Run(() => home.Find(Tiles + "Assessments/NotificationIcon/Image/number").GetComponent<TextMeshProUGUI>().text == "5", "the badges");
             Assert.True(home.Find(Tiles + "MyAccount/NotificationIcon").gameObject.activeSelf);
             Assert.Equal("99+", home.Find(Tiles + "MyAccount/NotificationIcon/Image/number").GetComponent<TextMeshProUGUI>().text);
-            Assert.Equal("5", home.Find(Tiles + "Assessments/NotificationIcon/Image/number").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]
@@ -92,7 +92,7 @@ namespace CYDAVIK.Tests.Assessments
         {
             OpenDashboard(Build(0, 0));
             Transform home = Object.FindObjectOfType<ParentDashboardHome>().transform;
-            Assert.False(home.Find(Tiles + "MyAccount/NotificationIcon").gameObject.activeSelf);
+            App.Run(() => !home.Find(Tiles + "MyAccount/NotificationIcon").gameObject.activeSelf, "the account badge hidden");
             Assert.False(home.Find(Tiles + "Assessments/NotificationIcon").gameObject.activeSelf);
         }
 
@@ -153,6 +153,30 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => !password.IsPopupActive, "the prompt's end");
             Assert.Equal(asked + 1, server.Requests.Count(r => r.Path == "api/parent_validate_password"));
             Assert.Equal("ParentDashHome", App.Scene);
+        }
+
+        [Fact]
+        public void TheSettingsTileAsksAFamilyWithChildrenToChooseOne()
+        {
+            OpenDashboard(Build(0, 0));
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            Tap("Settings");
+            Assert.Equal(new[] { "ParentSelectChildPage" }, asked);
+        }
+
+        [Fact]
+        public void TheSettingsTileOfAFamilyWithoutChildrenOpensTheSettings()
+        {
+            ServerStandIn server = EnterParentScene("ParentDashHome", "homepage_build_parent", Build(0, 0),
+                "parent_get_children_info", "{ \"success\": true, \"payload\": { \"children\": [] } }");
+            App.Run(() => Object.FindObjectOfType<ParentDashboardHome>() != null
+                && Object.FindObjectOfType<ParentDashboardHome>().transform.Find(Tiles + "Settings").GetComponent<PointerEventHandler>() != null, "the dashboard");
+            EngineLoop.RunFrames(20);
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            Tap("Settings");
+            Assert.Equal(new[] { "ParentSettings" }, asked);
         }
     }
 }

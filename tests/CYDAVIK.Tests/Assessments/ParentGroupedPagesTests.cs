@@ -99,14 +99,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TurningOffTheBackgroundMusicSavesItForTheChild()
         {
-            // The audio page's art: its two toggles in their button groups.
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("SettingsAudio_Tablet"), () =>
-            {
-                var page = new GameObject("SettingsAudio_Tablet", typeof(RectTransform), typeof(CanvasGroup));
-                foreach (string toggle in new[] { "BackgroundMusic/ButtonWithParameters/BackgroundMusicButton", "TicketMachineSoundEffects/ButtonWithParameters/TicketMachineSoundEffectsButton" })
-                    App.Child(page.transform, "Viewport/Content/" + toggle).AddComponent<ToggleButtonAnimatorController>();
-                return page;
-            });
             RegisterScene<ParentSettingsLoader>("ParentSettings");
             ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings");
             App.Run(() => Object.FindObjectOfType<ParentSettingsAudioPage>() != null
@@ -124,15 +116,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ForbiddingTicketSpendingSavesItForTheChild()
         {
-            // The permissions page's art: its three rows, each toggle in its button group.
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("SettingsPermissions_Tablet"), () =>
-            {
-                var page = new GameObject("SettingsPermissions_Tablet", typeof(RectTransform), typeof(CanvasGroup));
-                foreach (string toggle in new[] { "LanguageToggle/GroupedPageButton/LanguageToggleButton", "SpendingTickets/GroupedPageButton/SpendingTicketsButton" })
-                    App.Child(page.transform, "Viewport/Content/" + toggle).AddComponent<ToggleButtonAnimatorController>();
-                App.Child(page.transform, "Viewport/Content/TimeLimit/GroupedPageButton/TimeLimitButton");
-                return page;
-            });
             RegisterScene<ParentSettingsLoader>("ParentSettings");
             ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings");
             App.Run(() => Object.FindObjectOfType<ParentSettingsPermissionsPage>() != null

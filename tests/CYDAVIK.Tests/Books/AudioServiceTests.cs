@@ -87,5 +87,30 @@ namespace CYDAVIK.Tests.Books
             App.Run(() => UnityAudioPlayerController.instance.IsPlaying("hello_songs_en-US"), "the localized sound playing", 300);
             Assert.Equal("[[\"songs_en-US\"]]", server.Requests.Last(r => r.Path == "api/unity_get_assets").Form["arguments"]);
         }
+
+        /// <summary>
+        /// The MonoMVC audio player (no scene or caller names it: added here as its scene would hold it): a web sound from the CDN
+        /// plays when loaded; navigating stops the scene's sounds and leaves the independent ones playing.
+        /// </summary>
+        [Fact]
+        public void TheWebSoundPlayerPlaysCdnSoundsAndNavigationStopsOnlyTheScenesOnes()
+        {
+            Server.ServerStandIn server = App.Boot();
+            server.SetAnswer("sounds/scene.wav", BookPlayerTests.Narration(5));
+            server.SetAnswer("sounds/music.wav", BookPlayerTests.Narration(6));
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            var player = new GameObject("AudioPlayer").AddComponent<CYDAVIK.Core.V1.Audio.AudioPlayerController>();
+            bool finished = false;
+
+            player.AddSound("scene", "sounds/scene.wav", playOnLoad: true);
+            player.AddSound("music", "sounds/music.wav", playOnLoad: true, isIndependant: true, OnPlayFinished: () => finished = true);
+            App.Run(() => player.GetComponents<AudioSource>().Count(a => a.isPlaying) == 2, "both sounds playing");
+            Assert.Contains(server.Requests, r => r.Path == "sounds/scene.wav");
+
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap", new Dictionary<string, string>()));
+
+            Assert.Equal("music", Assert.Single(player.GetComponents<AudioSource>(), a => a.isPlaying).clip.name);
+            App.Run(() => finished, "the music's end", 300);
+        }
     }
 }

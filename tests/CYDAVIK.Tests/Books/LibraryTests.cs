@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.MyLibrary.V1;
+using CYDAVIK.MyLibrary.V1.ViewControllers;
 using Server;
 using TMPro;
 using UnityEngine;
@@ -70,6 +71,13 @@ namespace CYDAVIK.Tests.Books
                 App.Child(row.transform, "BOOKS").AddComponent<HorizontalLayoutGroup>();
                 return row;
             });
+            Resources.RegisterPrefab("Prefab/Slot_Category", () =>
+            {
+                var row = Sized(new GameObject("Slot_Category", typeof(RectTransform)), 1000, 200);
+                App.Child(row.transform, "BOOKS").AddComponent<HorizontalLayoutGroup>();
+                App.Child(row.transform, "Plaque/Title").AddComponent<TextMeshProUGUI>();
+                return row;
+            });
             Resources.RegisterPrefab("Prefab/Book", () =>
             {
                 var book = Sized(new GameObject("Book", typeof(RectTransform)), 120, 160);
@@ -118,6 +126,22 @@ namespace CYDAVIK.Tests.Books
             Assert.Equal("3", asked.m_parameters["pathId"]);
         }
     
+        [Fact]
+        public void TappingAShelfsPlaqueOpensItsCategoryWithItsRows()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/my_library_get_categories", "{ \"success\": true, \"payload\": { \"general_category_info\": { \"all\": { \"audio\": \"a.mp3\" } }, " +
+                "\"categories\": { \"animals\": { \"info\": { \"label\": \"All Animals\", \"category_key\": \"animals\" }, \"activities\": [" +
+                string.Join(",", Enumerable.Range(1, 9).Select(i => "{ \"id\": " + (100 + i) + ", \"type\": \"book\", \"url\": \"html5/book.php\", \"icon_original\": \"c/" + i + ".png\", \"sound\": \"s.mp3\", \"category_key\": \"animals\" }")) + "] } } } }");
+            Image cover = OpenLibrary(server);
+
+            MovieTheaterTests.Tap(cover.transform.parent.parent.parent.parent.parent.Find("Plaque").gameObject);
+
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<BookRowView>().Count(r => r.gameObject.activeInHierarchy) == 2, "the category's two rows");
+            Assert.Equal("[[\"animals\"]]", server.Requests.Single(r => r.Path == "api/my_library_get_categories").Form["arguments"]);
+            App.Run(() => server.Requests.Count(r => r.Path.StartsWith("c/")) == 9, "the category's nine covers");
+        }
+
         [Fact]
         public void TheLibrarysBackButtonGoesToTheSiteMap()
         {

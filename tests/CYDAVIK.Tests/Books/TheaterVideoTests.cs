@@ -1,57 +1,63 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Webview;
 using Server;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Books
 {
-    /// <summary>A theater video as the movie theater starts it: the activity, the video played to its end, the tickets.</summary>
+    /// <summary>A theater video as the movie theater starts it: the activity, the video played to its end, the tickets; the scrubber,
+    /// a music video's lyrics and its glossary.</summary>
     public class TheaterVideoTests : IDisposable
     {
         public TheaterVideoTests() { EngineLoop.Reset(); }
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>The video page prefab (art): the player, its scrubber, time labels and lyrics line.</summary>
-        static GameObject VideoPlayerUI()
+        /// <summary>A music video (cid 13358) whose two lyric lines start at 1 s and 3 s, with a glossary.</summary>
+        const string Song = "{ \"success\": true, \"payload\": { \"game_result_id\": 78, \"engine_info\": { \"activity_info\": { \"id\": 13358, \"type\": \"music video\", " +
+            "\"name\": \"Song\" }, \"content_info\": { \"has_glossary\": true, \"movie_path\": \"videos/song.mp4\", \"lyrics\": { \"lines\": [ " +
+            "{ \"words\": [ { \"start_time\": 1, \"end_time\": 2, \"chars\": [ { \"char\": \"Hi\", \"color\": 16711680 } ] } ] }, " +
+            "{ \"words\": [ { \"start_time\": 3, \"end_time\": 4, \"chars\": [ { \"char\": \"Bye\", \"color\": 255 } ] } ] } ] } } } } }";
+
+        /// <summary>
+        /// Starts the videos as the movie theater's tap navigates (the activity's answer, this, coming after the page's own data as over a
+        /// network), and waits for the first one playing.
+        /// </summary>
+        static MediaPlayerCtrl Watch(ServerStandIn server, string cid, string type, string activity)
         {
-            var page = new GameObject("VideoPlayerUI", typeof(RectTransform));
-            foreach (string name in new[] { "MediaPlayer", "Scrubber", "StartTimeText", "EndTimeText" })
-                new GameObject(name, typeof(RectTransform)).transform.SetParent(page.transform, false);
-            page.transform.Find("MediaPlayer").gameObject.AddComponent<MediaPlayerCtrl>();
-            page.transform.Find("Scrubber").gameObject.AddComponent<Slider>();
-            page.transform.Find("StartTimeText").gameObject.AddComponent<TextMeshProUGUI>();
-            page.transform.Find("EndTimeText").gameObject.AddComponent<TextMeshProUGUI>();
-            var lyrics = new GameObject("Lyrics", typeof(RectTransform), typeof(Animator));
-            lyrics.transform.SetParent(page.transform, false);
-            new GameObject("LyricsText", typeof(RectTransform), typeof(TextMeshProUGUI)).transform.SetParent(lyrics.transform, false);
-            return page;
+            server.SetAnswer("api/user_start_activity", r => { Thread.Sleep(300); return Encoding.UTF8.GetBytes(activity); });
+            server.SetAnswer("videos/clip.mp4", "not a real mp4");
+            server.SetAnswer("videos/song.mp4", "not a real mp4");
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("TheaterVideo", new Dictionary<string, string> {
+                { "cids", "[\"" + cid + "\"]" }, { "types", "[\"" + type + "\"]" }, { "videoCategory", "Theater More Videos" }, { "videoLocation", "movie theater" } }));
+            MediaPlayerCtrl player = null;
+            App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
+                && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
+            return player;
         }
+
+        static void Tap(string button) => MovieTheaterTests.Tap(App.Find(button).gameObject);
 
         [Fact]
         public void ATheaterVideoPlaysToItsEndAndGivesItsTickets()
         {
             ServerStandIn server = App.Boot();
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("Pages/VideoPlayerUI"), VideoPlayerUI);
-            server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { " +
-                "\"activity_info\": { \"id\": 5001, \"type\": \"animation\", \"name\": \"Clip\" }, \"content_info\": { \"activity_id\": 5001, \"video_path\": \"videos/clip.mp4\" } } } }");
-            server.SetAnswer("videos/clip.mp4", "not a real mp4");
             server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105, \"meta_type\": \"video\" } }");
-            App.Run(App.OnNonMemberPage, "the non-member page");
             TicketMachineData tickets = null;
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
 
-            // As the movie theater's tap on a video navigates.
-            Transmitter.instance.Send(new NavigationEventRequestedSC("TheaterVideo", new Dictionary<string, string> {
-                { "cids", "[\"5001\"]" }, { "types", "[\"animation\"]" }, { "videoCategory", "Theater More Videos" }, { "videoLocation", "movie theater" } }));
-            MediaPlayerCtrl player = null;
-            App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
-                && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
+            MediaPlayerCtrl player = Watch(server, "5001", "animation", "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { " +
+                "\"activity_info\": { \"id\": 5001, \"type\": \"animation\", \"name\": \"Clip\" }, \"content_info\": { \"activity_id\": 5001, \"video_path\": \"videos/clip.mp4\" } } } }");
             Assert.EndsWith("/clip.mp4", player.m_strFileName);
             App.Run(() => tickets != null, "the tickets", 600);
 
@@ -60,6 +66,59 @@ namespace CYDAVIK.Tests.Books
             Assert.Contains("77", server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"]);
             Assert.Equal(5, tickets.numberOfTickets);
             Assert.Equal(5001, tickets.currentCid);
+        }
+
+        [Fact]
+        public void DraggingTheScrubberMovesTheVideoAndItsTime()
+        {
+            ServerStandIn server = App.Boot();
+            MediaPlayerCtrl player = Watch(server, "13358", "music video", Song);
+            App.Run(() => App.Find<Slider>("Scrubber").interactable, "the scrubber unlocked");
+
+            // The finger on the handle, the slider dragged to 6 s, the finger lifted.
+            Input.SetMouseButton(0, true);
+            App.Find<PointerEventHandler>("SliderHandle").OnPointerDown(new PointerEventData(EventSystem.current));
+            EngineLoop.RunFrames(2);
+            App.Find<Slider>("Scrubber").value = 6000;
+            EngineLoop.RunFrames(2);
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunFrames(2);
+
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, player.GetCurrentState());
+            Assert.InRange(player.GetSeekPosition(), 6000, 6200);
+            Assert.Equal("00:06", App.Find<TextMeshProUGUI>("StartTimeText").text);
+            Assert.Equal("00:10", App.Find<TextMeshProUGUI>("EndTimeText").text);
+        }
+
+        [Fact]
+        public void AMusicVideosLyricsFollowTheSongAndOpenWithTheirButton()
+        {
+            ServerStandIn server = App.Boot();
+            MediaPlayerCtrl player = Watch(server, "13358", "music video", Song);
+            var lyrics = App.Find<TextMeshProUGUI>("LyricsText");
+            Assert.True(App.Find("LyricsButton").gameObject.activeSelf);
+
+            App.Run(() => player.GetSeekPosition() >= 1500, "the first line");
+            Assert.Equal("<color=#FF0000>Hi</color> ", lyrics.text);
+            App.Run(() => player.GetSeekPosition() >= 3500, "the second line");
+            Assert.Equal("<color=#0000FF>Bye</color> ", lyrics.text);
+
+            Tap("LyricsButton");
+            Assert.True(App.Find<Toggle>("LyricsButton").isOn);
+        }
+
+        [Fact]
+        public void TheGlossaryButtonPausesTheVideoAndOpensTheGlossaryPopup()
+        {
+            ServerStandIn server = App.Boot();
+            MediaPlayerCtrl player = Watch(server, "13358", "music video", Song);
+            Assert.True(App.Find("GlossaryButton").gameObject.activeSelf);
+
+            Tap("GlossaryButton");
+
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
+            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/popups/glossary.php?cid=13358"), "the glossary popup");
         }
     }
 }

@@ -173,5 +173,15 @@ namespace CYDAVIK.Tests.Classroom
             link.onClick.Invoke();
             Assert.Equal(typeof(AgeGatePopup), shown.controllerType);
         }
+
+        [Fact]
+        public void ChangedUserDataReloadsTheClassroom()
+        {
+            ServerStandIn server = OpenClassroom();
+            server.SetAnswer("api/user_get_classroom_info", "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 8, \"name\": \"Path\" }, \"teacher\": \"TEACHER_WHITE\" } }");
+            Transmitter.instance.Send(new UserDataUpdatedSC());
+            App.Run(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.name == "Classroom1stGradeUI(Clone)", "the first grade room");
+            Assert.Equal(2, server.Requests.Count(r => r.Path == "api/user_get_classroom_info"));
+        }
     }
 }

@@ -117,7 +117,7 @@ namespace CYDAVIK.Tests.Homepage
         public void TheTileOpensTheLandingPageFromItsCdnDocument()
         {
             var server = Start();
-            Assert.Equal("[[\"basics_payload_es-US\"]]", server.Requests.First(r => r.Path == "api/unity_get_assets").Form["arguments"]);
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"basics_payload_es-US\"]]");
             Assert.Equal("Reading", BasicLandingPageManagerMVC.Instance.m_txtSectionOne.text);
             Assert.Equal(new[] { "Alphabet", "Games" }, new[] { Text("First"), Text("Second") });
 

@@ -20,23 +20,6 @@ namespace CYDAVIK.Tests.Pages
         public AnimalPagesTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>The animal page's art: the movie player (a plug-in component the host's prefab list can't name), the
-        /// placeholders and the HUD's map and back buttons in their handler groups.</summary>
-        internal static GameObject AnimalPageUI()
-        {
-            var page = new GameObject("AnimalPageUI", typeof(RectTransform));
-            GameObject movie = App.Child(page.transform, "Content/BG_Placeholder/MovieTexture");
-            movie.AddComponent<RawImage>();
-            movie.AddComponent<MediaPlayerCtrl>();
-            App.Child(page.transform, "Content/BG_Placeholder/Thumbnail").AddComponent<Image>();
-            App.Child(page.transform, "Content/PopUpsPlaceholder");
-            App.Child(page.transform, "Content/FactsPlayerPlaceholder");
-            App.Child(page.transform, "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap").AddComponent<Image>();
-            App.Child(page.transform, "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton").AddComponent<Image>();
-            App.Child(page.transform, "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow").AddComponent<Image>();
-            return page;
-        }
-
         /// <summary>The lion's facts player (its prefab holds the player component, its play button's image).</summary>
         static GameObject LionFactsUI()
         {
@@ -51,7 +34,6 @@ namespace CYDAVIK.Tests.Pages
         internal static ServerStandIn BootWithAnimals()
         {
             ServerStandIn server = App.Boot();
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("Pages/AnimalPageUI"), AnimalPageUI);
             Resources.RegisterPrefab("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsLion", LionFactsUI);
             server.SetAnswer("api/animal_enumerate_zoo_animals", "{ \"success\": true, \"payload\": { \"animal_info\": [\"lion\"] } }");
             server.SetAnswer("api/animal_enumerate_farm_animals", "{ \"success\": true, \"payload\": { \"animal_info\": [\"cow\"] } }");

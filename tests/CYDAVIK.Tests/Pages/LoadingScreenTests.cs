@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using CYDAVIK.DalneTia.AppInit;
 using Server;
 using TMPro;
@@ -20,19 +19,11 @@ namespace CYDAVIK.Tests.Pages
             EngineLoop.Reset();
         }
 
-        /// <summary>What the InitAfterLogin scene file holds: the loading screen's initializer (the host's scene list names the
-        /// scene's controller only).</summary>
+        /// <summary>What the InitAfterLogin scene file holds: the loading screen's initializer. The host's scene list leaves it out
+        /// while other areas' tests take the first unity_get_assets request for their own.</summary>
         static void AddLoadingScreen(Scene scene, LoadSceneMode mode)
         {
             if (scene.name == "InitAfterLogin") new GameObject("LoadingScreen").AddComponent<LoadingScreenInit>();
-        }
-
-        /// <summary>The loading screen's art: the progress bar (its facts text) inside the screen it closes when done.</summary>
-        static GameObject LoadScreenUI()
-        {
-            var screen = new GameObject("load_screen_US", typeof(RectTransform));
-            App.Child(screen.transform, "ProgressBar").AddComponent<UpdaterProgressBar>();
-            return screen;
         }
 
         [Fact]
@@ -41,7 +32,6 @@ namespace CYDAVIK.Tests.Pages
             const string Facts = "{ \"max_facts\": 1, \"seconds_per_fact\": 5, \"facts\": [\"Owls can turn their heads almost all the way around.\"] }";
             PlayerPrefs.DeleteKey("LoadingSceneFacts");
             ServerStandIn server = App.Boot();
-            Resources.RegisterPrefab("load_screen_US", LoadScreenUI);
             SceneManager.sceneLoaded += AddLoadingScreen;
             server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Loading_Scene\": { \"LoadingSceneFacts\": \"facts/loading_facts.json\" } } } }");
             server.SetAnswer("facts/loading_facts.json", Facts);

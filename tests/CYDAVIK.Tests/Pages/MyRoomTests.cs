@@ -1,19 +1,98 @@
 using System;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.MyRoom;
+using CYDAVIK.DalneTia.MyRoom.UI;
+using CYDAVIK.DalneTia.UserData;
 using Server;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Pages
 {
-    /// <summary>My room from the furniture shop's landing page: the rooms' info and the model built from it (the room's drawer, items and
-    /// location selector are prefab art that holds the app's own components, not built here).</summary>
+    /// <summary>My room from the furniture shop's landing page: the rooms' info, the bedroom with its bed and the avatar, moving them,
+    /// the location selector and buying the kitchen with tickets.</summary>
     public class MyRoomTests : IDisposable
     {
         public MyRoomTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
+
+        /// <summary>The bedroom holds the bed (sku 7001); each room's art is a bundle; the kitchen costs 500 tickets.</summary>
+        const string Info = "{ \"success\": true, \"layout\": { \"MY_ROOM_TICKET_AUDIO\": { \"en\": \"audio/my_room_tickets.mp3\" } }, \"payload\": { \"active_room_id\": 1," +
+            " \"new_items\": [], \"unity_bundle_info\": { \"501\": { \"room\": { \"bundle_path\": \"rooms/bedroom\", \"manifest\": { \"Name\": \"bedroom\", \"Url\": \"rooms/bedroom\" } } }," +
+            " \"502\": { \"room\": { \"bundle_path\": \"rooms/kitchen\", \"manifest\": { \"Name\": \"kitchen\", \"Url\": \"rooms/kitchen\" } } } }," +
+            " \"item_categories\": [ { \"category\": \"furniture\", \"sub_categories\": [ { \"type\": \"beds\", \"items\": [ { \"item_id\": 7001, \"member_item_id\": 9001, \"room_id\": [1], \"sku\": 7001," +
+            " \"position\": { \"x_coordinate\": 100, \"y_coordinate\": 50, \"z_coordinate\": 1 } } ] } ] } ]," +
+            " \"item_details\": [ { \"sku\": 7001, \"name\": \"Bed\", \"item_image_path\": \"items/bed.png\", \"item_room_image_path\": \"items/bed_room.png\", \"item_name_audio_path\": \"\"," +
+            " \"type\": \"beds\", \"layer\": \"FOREGROUND\", \"draggable\": true } ]," +
+            " \"avatar\": { \"position\": [ { \"room_id\": 1, \"layer\": \"FOREGROUND\", \"position\": { \"x_coordinate\": 0, \"y_coordinate\": 0, \"z_coordinate\": 0 } } ], \"avatar_items\": {} }," +
+            " \"rooms_acquired\": [ { \"room_id\": 1, \"room_sku\": 501, \"name\": \"Bedroom\", \"image_path\": \"rooms/bedroom.png\", \"room_name_audio_path\": \"\", \"layers\": [ \"BACKGROUND\" ] } ]," +
+            " \"rooms_available\": [ { \"room_id\": 2, \"room_sku\": 502, \"name\": \"Kitchen\", \"image_path\": \"rooms/kitchen.png\", \"room_name_audio_path\": \"\", \"tickets\": 500, \"layers\": [ \"BACKGROUND\" ] } ] } }";
+
+        /// <summary>A room's art bundle: its picture and its texture config, named after the room's sku.</summary>
+        static byte[] Bundle(string sku, byte[] png)
+        {
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                foreach (var (name, bytes) in new[] { (sku + ".json", Encoding.UTF8.GetBytes("{}")), (sku + ".png", png) })
+                    using (Stream entry = archive.CreateEntry(name).Open()) entry.Write(bytes, 0, bytes.Length);
+            return zip.ToArray();
+        }
+
+        /// <summary>Logs in with <paramref name="tickets"/> tickets, opens my room and waits for the bedroom with its avatar.</summary>
+        static ServerStandIn EnterMyRoom(int tickets = 0)
+        {
+            ServerStandIn server = App.StartAsStudent();
+            UserDataManager.instance.AddPoints(tickets);
+            server.SetAnswer("api/my_room_get_info", Info);
+            byte[] png = new Texture2D(4, 4).EncodeToPNG();
+            // The bed's pictures and the avatar's default clothes.
+            foreach (string picture in new[] { "items/bed.png", "items/bed_room.png", "rooms/kitchen.png", "Items/95603/short_shorts_s95603.png", "Items/98402/girl_crew_tshirt_s98402.png" })
+                server.SetAnswer(picture, png);
+            server.SetAnswer("rooms/bedroom", Bundle("501", png));
+            server.SetAnswer("rooms/kitchen", Bundle("502", png));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("MyRoom"));
+            App.RunTo("MyRoom");
+            App.Run(() => LocationSelector.Instance != null && LocationSelector.Instance.LocationCurrentGet()?.roomAvatar != null, "the bedroom with the avatar");
+            EngineLoop.RunFrames(30);
+            // The engine stand-in fills the public avatar field of each room the code adds at run time with a blank avatar; Unity
+            // leaves it empty until the room loads its avatar.
+            foreach (Location room in UnityEngine.Object.FindObjectsOfType<Location>().Where(l => l.roomAvatar != null && l.roomAvatar.GetComponent<Image>() == null))
+                room.roomAvatar = null;
+            return server;
+        }
+
+        /// <summary>A finger's drag of a room object (the event system's press, begin, move, end and release).</summary>
+        static void Drag(RoomObjectMoveable thing, Vector2 to)
+        {
+            var ev = new PointerEventData(EventSystem.current) { pointerId = 0, position = to };
+            thing.OnPointerDown(ev);
+            thing.OnBeginDrag(ev);
+            thing.OnDrag(ev);
+            thing.OnEndDrag(ev);
+            thing.OnPointerUp(ev);
+        }
+
+        /// <summary>The selector's down arrow turns to the kitchen (the engine's animator would send the open and scroll events),
+        /// its middle slot selects it; returns the kitchen.</summary>
+        static Location ScrollToTheKitchen()
+        {
+            Transform selector = LocationSelector.Instance.transform;
+            selector.Find("VerticalBars/Go UP").GetComponent<Button>().onClick.Invoke();
+            LocationSelector.Instance.AnimationOpenExit();
+            LocationSelector.Instance.AnimationScrollDownEnter();
+            LocationSelector.Instance.AnimationScrollDownExit();
+            selector.Find("Locations/Location_0").GetComponent<Button>().onClick.Invoke();
+            LocationSelector.Instance.AnimationCloseExit();
+            Location kitchen = LocationSelector.Instance.LocationCurrentGet();
+            Assert.Equal("Location - Kitchen", kitchen.name);
+            return kitchen;
+        }
 
         [Fact]
         public void TheFurnitureShopsBedroomOpensMyRoomWithTheRoomsInfo()
@@ -34,6 +113,51 @@ namespace CYDAVIK.Tests.Pages
             Assert.True(rooms.Single(r => r.name == "Bedroom").acquired);
             Assert.False(rooms.Single(r => r.name == "Kitchen").acquired);
             Assert.Equal(500, rooms.Single(r => r.name == "Kitchen").tickets);
+        }
+
+        [Fact]
+        public void MovingTheBedAndTheAvatarSavesTheirPlaces()
+        {
+            ServerStandIn server = EnterMyRoom();
+            RoomItem bed = UnityEngine.Object.FindObjectsOfType<RoomItem>().Single(i => i.itemId == 9001);
+            Drag(bed, new Vector2(300, 200));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_save_item_state"), "the bed's place saved");
+            Assert.StartsWith("[{\"member_item_id\":9001,\"room_id\":1,", server.Requests.Last(r => r.Path == "api/my_room_save_item_state").Form["arguments"]);
+            Drag(LocationSelector.Instance.LocationCurrentGet().roomAvatar, new Vector2(400, 200));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_save_avatar_state"), "the avatar's place saved");
+            Assert.StartsWith("[1, {\"x_coordinate\":", server.Requests.Last(r => r.Path == "api/my_room_save_avatar_state").Form["arguments"]);
+        }
+
+        [Fact]
+        public void TheKitchenIsBoughtWithTicketsAndBecomesTheLastLocation()
+        {
+            ServerStandIn server = EnterMyRoom(600);
+            Location kitchen = ScrollToTheKitchen();
+            // Choosing a room not yet bought saves no last location.
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_save_last_location");
+            kitchen.GetComponentInChildren<ButtonBuyNow>().OnButtonClicked(null);
+            App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the purchase's confirmation");
+            UnityEngine.Object.FindObjectOfType<SpendTicketsModal>().transform.Find("m_acceptButton").GetComponent<PointerEventHandler>().OnTapAction();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_buy_room"), "the room's purchase");
+            Assert.Equal("[\"android\",\"2\"]", server.Requests.Last(r => r.Path == "api/my_room_buy_room").Form["arguments"]);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_save_last_location"), "the kitchen kept as the last location");
+            Assert.Equal("[\"2\"]", server.Requests.Last(r => r.Path == "api/my_room_save_last_location").Form["arguments"]);
+            Assert.True(MyRoomManager.Instance.model.LocationGet(2).acquired);
+            Assert.Equal(100, (int)UserDataManager.instance.GetCurrentUser().m_points);
+        }
+
+        [Fact]
+        public void AKitchenDearerThanTheTicketsIsNotBought()
+        {
+            ServerStandIn server = EnterMyRoom(498);
+            ScrollToTheKitchen().GetComponentInChildren<ButtonBuyNow>().OnButtonClicked(null);
+            App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the tickets-short modal");
+            var modal = UnityEngine.Object.FindObjectOfType<SpendTicketsModal>();
+            Assert.Contains(modal.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.Contains("You need <color=red>2</color> more tickets"));
+            // Its accept leads to earning tickets, not to the purchase.
+            modal.transform.Find("m_acceptButton").GetComponent<PointerEventHandler>().OnTapAction();
+            EngineLoop.RunFrames(10);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_buy_room");
         }
     }
 }

@@ -21,13 +21,6 @@ namespace CYDAVIK.Tests.Pages
         static ServerStandIn TeacherLogin()
         {
             ServerStandIn server = App.Boot();
-            // The avatar button's prefab (art) holds its handler component, which the host's prefab list can't name.
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("Pages/TeacherLandingUI/TeacherLandingAvatarButton"), () =>
-            {
-                var button = new GameObject("TeacherLandingAvatarButton", typeof(RectTransform), typeof(Image));
-                button.AddComponent<TeacherLandingAvatarButton>();
-                return button;
-            });
             var login = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "teacher_change.json")));
             login["payload"]["go_to"] = "LOCATION_CLASS_LOGIN";
             server.SetAnswer("api/member_login", login.ToString());

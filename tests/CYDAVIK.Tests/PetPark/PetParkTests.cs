@@ -121,7 +121,16 @@ namespace CYDAVIK.Tests.PetPark
             Assert.NotNull(App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>());
             Assert.Equal(0.4f, App.Find<Image>("Heart_Fill").fillAmount, 3);
             Assert.NotNull(App.Find<Image>("FoodThought").sprite);
-            Assert.Equal("[[\"pet_park\"]]", server.Requests.First(r => r.Path == "api/unity_get_assets").Form["arguments"]);
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"pet_park\"]]");
+        }
+
+        [Fact]
+        public void BackLeavesForTheSiteMap()
+        {
+            OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            UnityEngine.Object.FindObjectOfType<PetParkView>().transform.Find("Content/ButtonWithParameters/BackButton").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => App.Scene == "SiteMap", "the site map");
         }
 
         [Fact]

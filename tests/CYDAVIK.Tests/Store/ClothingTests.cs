@@ -54,9 +54,9 @@ namespace CYDAVIK.Tests.Store
             App.Find("Layers").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<Image>().sprite.texture.GetPixels32()[0]).ToArray();
 
         /// <summary>Opens the store and taps the red shirt's card, which puts it in the cart and on the avatar.</summary>
-        static ServerStandIn TryOnTheRedShirt()
+        static ServerStandIn TryOnTheRedShirt(int points = 100)
         {
-            ServerStandIn server = OpenClothing(100);
+            ServerStandIn server = OpenClothing(points);
             App.Run(() => App.Find("Layers").childCount == 3 && UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Red Shirt"), "the avatar and the tops");
             Assert.Contains(server.Requests, r => r.Path == "api/shopping_get_avatar_items");
             Assert.Equal(new[] { new Color32(200, 150, 100, 255), new Color32(0, 255, 0, 255), new Color32(0, 0, 255, 255) }, LayerColours());
@@ -100,6 +100,16 @@ namespace CYDAVIK.Tests.Store
             Assert.Equal("MyAvatar", sent?.m_scene);
         }
     
+        [Fact]
+        public void BuyNowWithTooFewTicketsShowsTheEarnTicketsModal()
+        {
+            ServerStandIn server = TryOnTheRedShirt(15);
+            StoreArt.Tap(App.Find("Buy Now").gameObject);
+            Transform modal = App.Find("PurchaseInfoModal(Clone)");
+            Assert.Contains(">5</color>", App.Child(modal, "ScaleAnchor/Modal UI/ModalMessage").GetComponent<TextMeshProUGUI>().text);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/shopping_buy");
+        }
+
         /// <summary>Items tried on in two categories are bought together: the outfit modal lists both with their total, and shopping_buy gets both skus.</summary>
         [Fact]
         public void AnOutfitFromTwoCategoriesIsBoughtTogether()

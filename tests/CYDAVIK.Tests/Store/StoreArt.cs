@@ -21,9 +21,9 @@ namespace CYDAVIK.Tests.Store
     {
         static string s_scene;
 
-        /// <summary>One category, "Fish", with its store_get and category-items answers.</summary>
-        public static string StoreGet(string store, string extra = "") =>
-            "{ \"success\": true, \"payload\": { \"" + store + "\": { " + extra + "\"need_more_tickets\": \"vo/need_{0}.mp3\", \"purchase_complete\": \"vo/done_{0}.mp3\", \"categories\": [" +
+        /// <summary>The store_get answer for <paramref name="store"/>: two categories, "Fish" (the default) and "Plants".</summary>
+        public static string StoreGet(string store) =>
+            "{ \"success\": true, \"payload\": { \"" + store + "\": { \"need_more_tickets\": \"vo/need_{0}.mp3\", \"purchase_complete\": \"vo/done_{0}.mp3\", \"categories\": [" +
             "{ \"label\": \"Fish\", \"type\": \"fish\", \"image\": { \"sdpi\": \"fish.png\", \"hdpi\": \"fish.png\" }, \"audio\": \"fish\", \"analytics\": \"fish\", \"api_argument\": \"fish\", \"navigation\": [\"fish\"] }," +
             "{ \"label\": \"Plants\", \"type\": \"plants\", \"image\": { \"sdpi\": \"plants.png\", \"hdpi\": \"plants.png\" }, \"audio\": \"plants\", \"analytics\": \"plants\", \"api_argument\": \"plants\", \"navigation\": [\"plants\"] } ] } } }";
 

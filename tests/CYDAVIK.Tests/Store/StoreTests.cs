@@ -63,7 +63,7 @@ namespace CYDAVIK.Tests.Store
             App.Run(() => server.Requests.Any(r => r.Path == "audio/sea.mp3"), "the music's download");
             EngineLoop.RunUntil(() => false, 20);
             Assert.True(CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("aquarium_audio_background"));
-            Assert.Equal("[[\"store_aquarium_audio\"]]", server.Requests.First(r => r.Path == "api/unity_get_assets").Form["arguments"]);
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"store_aquarium_audio\"]]");
             Assert.Contains(server.Requests, r => r.Path == "audio/sea.mp3");
         }
     }

@@ -27,6 +27,11 @@ namespace CYDAVIK.KrakenIoc.Core.V1
         /// </summary>
         private readonly HashSet<Binding> _building = new HashSet<Binding>();
 
+        /// <summary>
+        /// The components this container added to GameObjects (destroyed ones are dropped).
+        /// </summary>
+        private readonly HashSet<Component> _addedComponents = new HashSet<Component>();
+
         public IInjector Injector { get; private set; }
 
         /// <summary>
@@ -199,12 +204,16 @@ namespace CYDAVIK.KrakenIoc.Core.V1
                 if (typeof(Component).IsAssignableFrom(implementationType))
                 {
                     // A component lives on a GameObject: the one given, else a new one named after
-                    // the class. One already on the GameObject (from a prefab) is used as it is.
+                    // the class. One already on the GameObject (from a prefab) is used as it is; one
+                    // this container added before is not: each build is a new instance, and an earlier
+                    // one may be destroyed already but still there until the end of the frame.
                     GameObject target = gameObject != null ? gameObject : new GameObject(implementationType.Name);
-                    Component component = target.GetComponent(implementationType);
+                    _addedComponents.RemoveWhere(c => c == null);
+                    Component component = target.GetComponents(implementationType).FirstOrDefault(c => !_addedComponents.Contains(c));
                     if (component == null)
                     {
                         component = target.AddComponent(implementationType);
+                        _addedComponents.Add(component);
                     }
                     instance = component;
                 }

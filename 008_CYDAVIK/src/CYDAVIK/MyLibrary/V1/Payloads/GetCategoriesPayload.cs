@@ -13,7 +13,7 @@ namespace CYDAVIK.MyLibrary.V1.Payloads
     {
         [JsonConstructor]
         public GetCategoriesPayload([JsonProperty("categories")] Dictionary<string,CategoryInfo> categories,
-            [JsonProperty("general_category_info")] IGeneralCategoryInfo generalInfo)
+            [JsonProperty("general_category_info")] GeneralCategoryInfo generalInfo)
         {
             Categories = new Dictionary<string, ICategoryInfo>();
             if(categories != null)

@@ -11,18 +11,19 @@ using CYDAVIK.OfflineExperience.UnifiedPrefabs;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Offline
 {
     /// <summary>
-    /// The offline home's logout (behind the parent gate) and favourites (its heart button): kept in PlayerPrefs, sent to the server when online, queued as offline
+    /// The offline home's logout and app links (behind the parent gate) and favourites (its heart button): kept in PlayerPrefs, sent to the server when online, queued as offline
     /// events while offline and sent once the session is validated again. No code navigates to the offline home, so the test
     /// puts its pieces on an object after the login.
     /// </summary>
-    public class OfflineFavoritesTests : IDisposable
+    public class OfflineHomeTests : IDisposable
     {
-        public OfflineFavoritesTests()
+        public OfflineHomeTests()
         {
             EngineLoop.Reset();
             PlayerPrefs.DeleteKey("FavoriteOrderJSon");
@@ -88,6 +89,22 @@ namespace CYDAVIK.Tests.Offline
             button.OnPointerDown(e);
             button.OnPointerClick(e);
             Assert.Equal(new[] { AppPopups.PARENTGATESWIPE }, opened);
+        }
+
+        [Fact]
+        public void AnAppNotInstalledOpensItsStoreOnlyOnlineAndThroughTheParentGate()
+        {
+            OpenOfflineHome();
+            var link = new GameObject("AppLink", typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<DeeplinkButton>();
+            link.Init("songs", "Icons/songs", "Songs");
+            var opened = new List<string>();
+            Transmitter.instance.AddListener<OpenPopupSC>(c => opened.Add(c.m_popup));
+            ConnectivityManager.Instance.OnConnectivityEvent("false");
+            link.GetComponent<Button>().onClick.Invoke();
+            Assert.DoesNotContain(AppPopups.PARENTGATESWIPE, opened);
+            ConnectivityManager.Instance.OnConnectivityEvent("true");
+            link.GetComponent<Button>().onClick.Invoke();
+            Assert.Contains(AppPopups.PARENTGATESWIPE, opened);
         }
     }
 }
