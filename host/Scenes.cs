@@ -47,7 +47,7 @@ namespace Host
             // The splash sizes its video player from the CanvasScaler of the player's parent (this object).
             ("InitBeforeLoginSplashPage", new[] { "SplashPage: RectTransform, CanvasScaler, SplashPageController" }),
             ("LoginPage", new[] { "LoginPage: LoginPageLoader" }),
-            ("InitAfterLogin", new[] { "InitAfterLogin: InitAfterLoginController" }),
+            ("InitAfterLogin", new[] { "InitAfterLogin: InitAfterLoginController", "LoadingScreen: LoadingScreenInit" }),
             ("EmptySceneForLoading", new string[0]),
             // The scene under every webview page (UnityWebviewController loads it before a page).
             ("GenericEmptyWebview", new string[0]),
@@ -104,6 +104,17 @@ namespace Host
                 "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
             ("ParentTeacherSelecting", new[] { "ParentTeacherSelecting: ParentTeacherSelectingLoader",
                 "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            // The grouped parent pages: the loader reads its page list (GroupedPages/<Loader>) from the scene.
+            ("ParentCustomerSupport", new[] { "ParentCustomerSupport: ParentCustomerSupportLoader, ParentWebviewPopupLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            ("ParentMyAccount", new[] { "ParentMyAccount: ParentMyAccountLoader, ParentWebviewPopupLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            ("ParentSettings", new[] { "ParentSettings: ParentSettingsLoader, ParentWebviewPopupLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            ("ParentDashMyAccountBilling", new[] { "ParentDashMyAccountBilling: ParentMyAccountBillingLoader, ParentWebviewPopupLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            ("ParentFAQs", new[] { "ParentFAQs: ParentFAQsLoader, ParentWebviewPopupLoader",
+                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
             // Student homepage, learning path, lessons (issue 10)
             ("MyLessons", new[] { "MyLessons: RectTransform, MyLessonsContext" }),
             // Just For Me: the scene the homepage tile's server link names.
@@ -146,6 +157,8 @@ namespace Host
         /// <summary>The server stand-in the program talks to, once started.</summary>
         public static ServerStandIn Server { get; private set; }
 
+        static readonly FieldInfo PageList = typeof(GroupedPagesLoader).GetField("m_jsonPrefabData", BindingFlags.Instance | BindingFlags.NonPublic);
+
         static Type Find(string name) =>
             App.GetTypes().Where(t => t.Name == name && typeof(Component).IsAssignableFrom(t)).OrderBy(t => t.IsAbstract).FirstOrDefault();
 
@@ -162,9 +175,10 @@ namespace Host
                         string[] parts = root.Split(':');
                         List<string> names = parts[1].Split(',').Select(n => n.Trim()).ToList();
                         var go = names.Remove("RectTransform") ? new GameObject(parts[0].Trim(), typeof(RectTransform)) : new GameObject(parts[0].Trim());
-                        // The object holding the windows manager is built inactive and woken once its popups are set (scene data is
-                        // there before Awake): the Prefabs entries under "WindowsManager/" are its m_windowsPrefabInBuild.
-                        bool windows = names.Any(n => typeof(WindowsManager).IsAssignableFrom(Find(n) ?? typeof(object)));
+                        // The object holding the windows manager or a grouped pages loader is built inactive and woken once its scene
+                        // data is set (it is there before Awake): the Prefabs entries under "WindowsManager/" are the manager's
+                        // m_windowsPrefabInBuild; Resources GroupedPages/<Loader> is the loader's page list.
+                        bool windows = names.Any(n => Find(n) is Type t && (typeof(WindowsManager).IsAssignableFrom(t) || typeof(GroupedPagesLoader).IsAssignableFrom(t)));
                         go.SetActive(!windows);
                         foreach (string name in names)
                         {
@@ -174,6 +188,8 @@ namespace Host
                             else if (go.GetComponent(type) == null)
                                 go.AddComponent(type);
                         }
+                        foreach (GroupedPagesLoader loader in go.GetComponents<GroupedPagesLoader>())
+                            PageList.SetValue(loader, Resources.Load<TextAsset>("GroupedPages/" + loader.GetType().Name));
                         foreach (WindowsManager manager in go.GetComponents<WindowsManager>())
                             manager.m_windowsPrefabInBuild = Prefabs.Where(p => p.path.StartsWith("WindowsManager/")).Select(p => Resources.Load<GameObject>(p.path)).ToList();
                         go.SetActive(true);

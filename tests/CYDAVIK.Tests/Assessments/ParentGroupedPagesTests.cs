@@ -13,38 +13,15 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Assessments
 {
-    /// <summary>
-    /// The parent scenes whose loader is a GroupedPagesLoader: the scene file gives the loader its page list (a serialized TextAsset),
-    /// shipped beside the loader as &lt;Loader&gt;.json; these tests build such a scene as the scene file would.
-    /// </summary>
+    /// <summary>The parent scenes whose loader is a GroupedPagesLoader, with the page list the scene gives it.</summary>
     public class ParentGroupedPagesTests : System.IDisposable
     {
         public ParentGroupedPagesTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>The scene: its loader holding the page list, the web-popup service and the password re-prompt.</summary>
-        static void RegisterScene<TLoader>(string scene) where TLoader : GroupedPagesLoader
-        {
-            string dir = System.AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "CYDAVIK.csproj"))) dir = Path.GetDirectoryName(dir);
-            string json = File.ReadAllText(Path.Combine(dir, "008_CYDAVIK/src/CYDAVIK/ParentDashboard/V1", typeof(TLoader).Name + ".json"));
-            SceneManager.RegisterScene(scene, () =>
-            {
-                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-                var root = new GameObject(scene);
-                root.SetActive(false);
-                var loader = root.AddComponent<TLoader>();
-                typeof(GroupedPagesLoader).GetField("m_jsonPrefabData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, new TextAsset(json));
-                root.AddComponent<ParentWebviewPopupLoader>();
-                root.SetActive(true);
-                new GameObject("ParentDashboardPasswordContainer", typeof(ParentDashboardPasswordLoader), typeof(ParentDashboardPasswordTimer));
-            });
-        }
-
         [Fact]
         public void CustomerSupportOpensContactUsAndTheFaqs()
         {
-            RegisterScene<ParentCustomerSupportLoader>("ParentCustomerSupport");
             ParentDashboardTests.EnterParentScene("ParentCustomerSupport");
             App.Run(() => Object.FindObjectOfType<ParentCustomerSupportPage>() != null && App.Find("FAQ").GetComponent<PointerEventHandler>() != null, "the customer support page");
             var urls = new List<string>();
@@ -67,7 +44,6 @@ namespace CYDAVIK.Tests.Assessments
 
         static List<string> OpenMyAccount(string subscription)
         {
-            RegisterScene<ParentMyAccountLoader>("ParentMyAccount");
             ParentDashboardTests.EnterParentScene("ParentMyAccount", "parent_get_subscription_info", subscription, "homepage_build_parent", ParentDashboardTests.Build(3, 0));
             App.Run(() => Object.FindObjectOfType<ParentMyAccountPage>() != null && MyAccount("Billing").GetComponent<PointerEventHandler>() != null, "my account");
             var scenes = new List<string>();
@@ -99,7 +75,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TurningOffTheBackgroundMusicSavesItForTheChild()
         {
-            RegisterScene<ParentSettingsLoader>("ParentSettings");
             ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings");
             App.Run(() => Object.FindObjectOfType<ParentSettingsAudioPage>() != null
                 && App.Find("BackgroundMusicButton").GetComponent<PointerEventHandler>() != null, "the audio settings");
@@ -116,7 +91,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ForbiddingTicketSpendingSavesItForTheChild()
         {
-            RegisterScene<ParentSettingsLoader>("ParentSettings");
             ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings");
             App.Run(() => Object.FindObjectOfType<ParentSettingsPermissionsPage>() != null
                 && App.Find("SpendingTicketsButton").GetComponent<PointerEventHandler>() != null, "the permissions");
@@ -132,7 +106,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void PayingByPayPalOpensThePayPalSiteWithTheServersHash()
         {
-            RegisterScene<ParentMyAccountBillingLoader>("ParentDashMyAccountBilling");
             ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentDashMyAccountBilling",
                 "parent_update_billing_method", "{ \"success\": true, \"payload\": { \"update\": \"1\", \"type\": \"paypal\", \"hash\": \"h42\" } }");
             App.Run(() => Object.FindObjectOfType<ParentMyAccountBillingPaypalPage>() != null
@@ -149,7 +122,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheFaqsListTheQuestionsAndAQuestionOpensItsAnswer()
         {
-            RegisterScene<ParentFAQsLoader>("ParentFAQs");
             ParentDashboardTests.EnterParentScene("ParentFAQs", "parent_get_faq_content", "{ \"success\": true, \"payload\": { \"faqs\": [ { \"question_tx\": \"How do I add a child?\", " +
                 "\"analytics_id\": \"add child\", \"elements\": [ { \"element_type\": \"TEXT\", \"body_tx\": \"Open Settings and choose Add Child.\" } ] } ] } }");
             App.Run(() => Object.FindObjectsOfType<FaqContainer>().Length == 1, "the questions");

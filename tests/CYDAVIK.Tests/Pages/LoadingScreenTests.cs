@@ -3,7 +3,6 @@ using CYDAVIK.DalneTia.AppInit;
 using Server;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace CYDAVIK.Tests.Pages
@@ -13,18 +12,7 @@ namespace CYDAVIK.Tests.Pages
     {
         public LoadingScreenTests() { EngineLoop.Reset(); }
 
-        public void Dispose()
-        {
-            SceneManager.sceneLoaded -= AddLoadingScreen;
-            EngineLoop.Reset();
-        }
-
-        /// <summary>What the InitAfterLogin scene file holds: the loading screen's initializer. The host's scene list leaves it out
-        /// while other areas' tests take the first unity_get_assets request for their own.</summary>
-        static void AddLoadingScreen(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name == "InitAfterLogin") new GameObject("LoadingScreen").AddComponent<LoadingScreenInit>();
-        }
+        public void Dispose() => EngineLoop.Reset();
 
         [Fact]
         public void TheFactsAreRefreshedFromTheServerAndKeptAndTheScreenClosesAfterTheUpdate()
@@ -32,7 +20,6 @@ namespace CYDAVIK.Tests.Pages
             const string Facts = "{ \"max_facts\": 1, \"seconds_per_fact\": 5, \"facts\": [\"Owls can turn their heads almost all the way around.\"] }";
             PlayerPrefs.DeleteKey("LoadingSceneFacts");
             ServerStandIn server = App.Boot();
-            SceneManager.sceneLoaded += AddLoadingScreen;
             server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Loading_Scene\": { \"LoadingSceneFacts\": \"facts/loading_facts.json\" } } } }");
             server.SetAnswer("facts/loading_facts.json", Facts);
             App.GoToLoginPage();
