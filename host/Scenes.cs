@@ -460,6 +460,11 @@ namespace Host
             ("Header/Crumb", "Crumb:Image,Button", new[] { "Text:TextMeshProUGUI" }),
             ("Header/CrumbDivider", "CrumbDivider", new string[0]),
             // Student homepage, learning path, lessons (issue 10)
+            // The homepage's layout for the market (Resources): the page, which StudentHomepage.Create takes from it.
+            ("Views/Layouts/StudentHomepageLayoutUI", "StudentHomepageLayoutUI:StudentHomepage", new string[0]),
+            ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", new string[0]),
+            // A subject page's (and an activity group's) activity button (Resources).
+            ("SubjectPageActivityButton", "SubjectPageActivityButton:ActivityButton", new string[0]),
             // Just For Me: the page (scroll list, app tray, header buttons) and its templates for a related video, an activity, an app.
             (VariantPath("Pages/JustForMe"), "JustForMe", new[]
             {
@@ -475,6 +480,10 @@ namespace Host
             // A carousel tile's page background (Resources): the frame and the picture inside it.
             ("Views/Button/Components/BackgroundUsBlank", "BackgroundUsBlank:Image", new[] { "Picture:Image" }),
             // Art and puzzles (issue 11)
+            // The art toolbox (Resources), for each device: its panels are the placeholders of its fields, the colour
+            // pickers' hue sliders need an EventTrigger above them, and it holds the active tool view.
+            ("ArtToolBoxPhone", "ArtToolBoxPhone:EventSystems.EventTrigger,ArtToolBox", new[] { "ActiveTool:ActiveToolView" }),
+            ("ArtToolBoxTablet", "ArtToolBoxTablet:EventSystems.EventTrigger,ArtToolBox", new[] { "ActiveTool:ActiveToolView" }),
             // The puzzles' background behind the board, for each device.
             ("Tablet/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             ("Phone/PuzzleBackground", "PuzzleBackground:Image", new string[0]),

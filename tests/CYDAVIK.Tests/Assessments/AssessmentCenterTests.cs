@@ -19,12 +19,14 @@ namespace CYDAVIK.Tests.Assessments
     /// <summary>The parent assessment center (PAContext on the ParentAssessmentCenter prefab) opened from the student homepage.</summary>
     public class AssessmentCenterTests : System.IDisposable
     {
-        public AssessmentCenterTests() { EngineLoop.Reset(); PlayerPrefs.DeleteKey("isAssessmentFirstTime"); }
+        public AssessmentCenterTests() { EngineLoop.Reset(); PlayerPrefs.DeleteKey("isAssessmentFirstTime"); Prepare = null; }
         public void Dispose() => EngineLoop.Reset();
 
         const string Members = "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"avatar\": \"avatar.png\", \"type_of_user\": \"child\" } ] } }";
 
         static Transform Center;
+        /// <summary>A test's own server set-up, run before the login.</summary>
+        static System.Action<ServerStandIn> Prepare;
 
         /// <summary>Logs in and opens the center, with this test's answers ("endpoint", json, …).</summary>
         static ServerStandIn OpenCenter(params string[] answers)
@@ -32,6 +34,7 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = App.Boot();
             server.SetAnswer("api/assessment_get_member_info", Members);
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
+            Prepare?.Invoke(server);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
@@ -127,6 +130,46 @@ namespace CYDAVIK.Tests.Assessments
             confirm.transform.Find("m_acceptButton").GetComponent<CYDAVIK.Core.V1.UI.TextButton>().onClick.Invoke();
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_assessment"), "the assessment's start");
             Assert.StartsWith("[\"1001\",8", server.Requests.First(r => r.Path == "api/user_start_assessment").Form["arguments"]);
+        }
+
+        [Fact]
+        public void TheCenterHighlightsTheRecommendedAssessment()
+        {
+            string twoGrades = Home.Replace("\"master_group_ids\": [10]", "\"master_group_ids\": [10, 12]").Replace("\"group_ids\": [10, 11]", "\"group_ids\": [10, 11, 12]")
+                .Replace("\"11\": { \"assessment_group_name\"", "\"12\": { \"assessment_group_name\": \"First Grade\", \"assessment_group_teaser\": \"\", \"children\": [] }, \"11\": { \"assessment_group_name\"")
+                .Replace("\"recommended_lessons\"", "\"highlight_assessments\": { \"recommended\": [8] }, \"recommended_lessons\"");
+            // The server answers once the center is up (as over a real network): the view reads the highlights when the data comes.
+            var centerUp = new System.Threading.ManualResetEventSlim();
+            int frames = 0;
+            System.Action watch = () => { if (Object.FindObjectOfType<PAContext>() != null && ++frames > 3) centerUp.Set(); };
+            EngineLoop.Updated += watch;
+            Prepare = server => server.SetAnswer("api/user_get_assessment_center_home_info", r => { centerUp.Wait(5000); return System.Text.Encoding.UTF8.GetBytes(twoGrades); });
+            try { OpenCenter(); } finally { EngineLoop.Updated -= watch; }
+            App.Run(() => Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the center's rows");
+            var highlight = typeof(AssessmentListElement).GetField("_highlight", BindingFlags.NonPublic | BindingFlags.Instance);
+            var rows = Object.FindObjectsOfType<AssessmentListElementUnStarted>();
+            Assert.NotNull(highlight.GetValue(rows.Single(r => Text(r, "_assessmentTitleLabel") == "1. Letters")));
+            Assert.Null(highlight.GetValue(rows.Single(r => Text(r, "_assessmentTitleLabel") == "Kindergarten Full")));
+        }
+
+        [Fact]
+        public void PickingAnotherChildLoadsThatChildsAssessments()
+        {
+            // The child selector's art: its buttons' images and its item's size (what the prefab holds).
+            Prepare = server =>
+            {
+                server.SetAnswer("api/assessment_get_member_info", Members.Replace("} ] }", "}, { \"id\": \"1002\", \"firstname\": \"Zoe\", \"type_of_user\": \"child\" } ] }"));
+                var selector = ((GameObject)Resources.Load("ParentAssessmentCenter")).GetComponentInChildren<AssessmentChildSelector>(true);
+                foreach (Button button in selector.GetComponentsInChildren<Button>(true)) button.image = button.gameObject.AddComponent<Image>();
+                var item = (Component)typeof(ComboBox<ProfileComboboxItemData, ProfileComboBoxItem>).GetField("m_itemPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(selector);
+                var size = item.gameObject.AddComponent<LayoutElement>();
+                size.minWidth = 200; size.minHeight = 60;
+            };
+            ServerStandIn server = OpenCenter();
+            var zoe = Object.FindObjectsOfType<ProfileComboBoxItem>().Single(i => i.itemData != null && i.itemData.userId == "1002" && i.transform.parent.name == "m_ItemContainer");
+            Assert.Equal("Zoe", zoe.transform.Find("m_itemLabel").GetComponent<TextMeshProUGUI>().text);
+            zoe.transform.Find("m_itemBtn").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_home_info" && r.Form["arguments"].StartsWith("[\"1002\",")), "Zoe's assessments");
         }
 
         [Fact]

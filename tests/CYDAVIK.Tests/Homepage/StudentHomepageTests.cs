@@ -20,8 +20,14 @@ namespace CYDAVIK.Tests.Homepage
         public StudentHomepageTests()
         {
             EngineLoop.Reset();
-            // The US layout prefab (art): the page with one Map tile leading to the site map.
+        }
+
+        /// <summary>Boots, then puts the test's layout in place of the host's.</summary>
+        static ServerStandIn Start()
+        {
+            ServerStandIn server = Host.Scenes.Start();
             Resources.RegisterPrefab("Views/Layouts/StudentHomepageLayoutUI", Layout);
+            return server;
         }
 
         public void Dispose() => EngineLoop.Reset();
@@ -68,7 +74,7 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void ThePayloadBuildsTheTilePageAndATileTapNavigates()
         {
-            ServerStandIn server = Host.Scenes.Start();
+            ServerStandIn server = Start();
             server.SetAnswer("api/homepage_build_student",
                 "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 8, \"name\": \"First\" }, \"teacher\": \"TEACHER_INTERNATIONAL\" } }");
             LoginToStudentHomepage();
@@ -89,7 +95,7 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void ARefusedPayloadLeavesNoTilePageButTheHomepageGoesOn()
         {
-            ServerStandIn server = Host.Scenes.Start();
+            ServerStandIn server = Start();
             server.SetAnswer("api/homepage_build_student", "{ \"success\": false, \"payload\": { \"error\": { \"code\": 100000 } } }");
             LoginToStudentHomepage();
             Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady, "the homepage control");
@@ -128,7 +134,7 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void MyLessonsWithoutLessonsShowsTheNoLessonsView()
         {
-            ServerStandIn server = Host.Scenes.Start();
+            ServerStandIn server = Start();
             LoginToStudentHomepage();
             Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady && !SceneLoader.instance.IsLoadingProcessActive, "the homepage");
             SceneManager.sceneLoaded += LessonsLayout;

@@ -4,6 +4,7 @@ using SessionManager = CYDAVIK.Classroom.V1.SessionManager;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.StudentHomepage.V1;
 using CYDAVIK.SubjectPage;
+using CYDAVIK.Classroom.SubjectPage;
 using CYDAVIK.Pages.V1;
 using UnityEngine;
 using Xunit;
@@ -44,6 +45,8 @@ namespace CYDAVIK.Tests.Homepage
             Object.DestroyImmediate(Get<Component>(builder, "m_subjectPageController").gameObject);
             Tiles.Set(builder, "m_subjectPageController", null);
             Get<Component>(builder, "m_activitiesScrollRect").gameObject.AddComponent<ScrollCallbacks>();
+            // The activities' scroll view spans the screen: the buttons in it count as on screen.
+            ((RectTransform)Get<Component>(builder, "m_activitiesScrollRect").transform).sizeDelta = new Vector2(1024, 768);
             Get<Component>(builder, "m_activityParent").gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
             Tiles.Set(builder, "m_gradeIconSprites", new Sprite[5]);
             foreach (string button in new[] { "m_gradeSelectButton", "m_gradeSelectButtonPrefab" })
@@ -89,6 +92,24 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("Math", Get<TMPro.TextMeshProUGUI>(SubjectPageBuilder.Instance, "m_categoryText").text);
             Assert.Contains(Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>(), c => c.CategoryName == "Counting");
             Assert.Equal("[[31,32]]", server.Requests.First(r => r.Path == "api/stats_activity_plays").Form["arguments"]);
+        }
+
+        /// <summary>The category's activities show as buttons in the page's grid, and stay there.</summary>
+        [Fact]
+        public void TheCategoryShowsItsActivitiesAsButtons()
+        {
+            Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting.Replace("\"activity_info\": {}",
+                "\"activity_info\": { \"31\": { \"id\": 31, \"name\": \"One\", \"icontext\": \"One\", \"icon\": \"one.png\" }, \"32\": { \"id\": 32, \"name\": \"Two\", \"icontext\": \"Two\", \"icon\": \"two.png\" } }"));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new Dictionary<string, string>
+                { { "SUBJECT_PAGE_KEY", "en-tk-ma-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"math\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
+            App.RunTo("SubjectPageMain");
+            App.Run(() => SubjectPageBuilder.Instance != null, "the page's art");
+            var grid = Get<Component>(SubjectPageBuilder.Instance, "m_activityParent").transform;
+            App.Run(() => grid.GetComponentsInChildren<ActivityButton>().Length == 2, "the activity buttons");
+            EngineLoop.RunFrames(60);
+            Assert.Equal(2, grid.GetComponentsInChildren<ActivityButton>().Length);
+            // After the visibility pass (0.5 s) the buttons on screen still show their art.
+            Assert.All(grid.GetComponentsInChildren<ActivityButton>(), b => Assert.True(Get<GameObject>(b, "m_objectRoot").activeSelf));
         }
     }
 }

@@ -23,7 +23,7 @@ namespace CYDAVIK.Tests.Homepage
         /// <summary>The same with the tile's view of type <typeparamref name="TView"/> (a carousel tile's scrollable view).</summary>
         public static void Layout<T, TView>(StudentHomepageButtonType type, string navigationId, LinkType link, params string[] viewPaths)
             where T : StudentHomepageButtonBehaviour where TView : StudentHomepageButtonView =>
-            Resources.RegisterPrefab("Views/Layouts/StudentHomepageLayoutUI", () =>
+            s_layout = () =>
             {
                 var page = new GameObject("StudentHomepageLayoutUI", typeof(RectTransform));
                 page.AddComponent<StudentHomepage.V1.StudentHomepage>();
@@ -39,7 +39,10 @@ namespace CYDAVIK.Tests.Homepage
                 Set(controller, "m_behaviour", behaviour);
                 Set(controller, "m_buttonType", type);
                 return page;
-            });
+            };
+
+        /// <summary>The layout of the last <see cref="Layout{T,TView}"/>: registered after the boot, which registers the host's own.</summary>
+        static Func<GameObject> s_layout;
 
         /// <summary>Taps the tile, as the homepage view hands a click on to its behaviour (a carousel tile: through its snap scroller).</summary>
         public static void Tap()
@@ -55,6 +58,7 @@ namespace CYDAVIK.Tests.Homepage
         public static Server.ServerStandIn Start(string homepage, params string[] answers)
         {
             Server.ServerStandIn server = App.Boot();
+            Resources.RegisterPrefab("Views/Layouts/StudentHomepageLayoutUI", s_layout);
             server.SetAnswer("api/homepage_build_student", homepage);
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer(answers[i], answers[i + 1]);
             App.GoToLoginPage();
