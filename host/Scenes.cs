@@ -289,6 +289,11 @@ namespace Host
             ("WindowsManager/Popup_AgeGate_Portrait", "Popup_AgeGate_Portrait", new[] { "Camera:Camera", "Content/UIPanel/SwipeBackgroundHitBox:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask:Image", "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask/SwipeFill:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeHandle:Image", "Content/UIPanel/CloseButton:Image,Button" }),
+            // New session (a library's master account) and a teacher's end of session: confirm, cancel, close; the teacher's message.
+            ("WindowsManager/Popup_StartNewSessionConfirmation", "Popup_StartNewSessionConfirmation", new[] { "ConfirmButton", "CancelButton", "CloseButton" }
+                .Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
+            ("WindowsManager/Popup_EndSessionConfirmation", "Popup_EndSessionConfirmation", new[] { "Message:TextMeshProUGUI", "ConfirmButton:Image,Button",
+                "CancelButton:Image,Button", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
             // Shell and landing pages (issue 7)
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",

@@ -33,7 +33,8 @@ namespace CYDAVIK.Tests.Pages
             var notes = scene.AddComponent<NotesLoader>();
             var songs = scene.AddComponent<SongsLoader>();
             var content = (GameObject)typeof(MusicButtonManager).GetField("m_contentParent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(songs.m_musicButtonManager);
-            App.Child(content.transform, "SongButton").AddComponent<MusicPlayButton>();
+            App.Child(content.transform, "SongButton").AddComponent<Button>().gameObject.AddComponent<MusicPlayButton>();
+            songs.m_musicButtonManager.gameObject.AddComponent<SongButtonsView>();
             scene.AddComponent<CYDAVIK.Core.V1.Frameworks.MonoMVC.View>();
             var controller = scene.AddComponent<KeyboardSceneController>();
             var view = scene.AddComponent<KeyboardView>();
@@ -43,6 +44,7 @@ namespace CYDAVIK.Tests.Pages
             foreach (string note in new[] { "C", "D" })
                 App.Child(scene.transform, "Keys/Key_" + note).AddComponent<Image>().gameObject.AddComponent<UIKeyButton>().m_note = note;
             var keys = scene.transform.Find("Keys").gameObject.AddComponent<KeyboardManager>();
+            scene.GetComponent<AudioPlayer>().m_highlightPlayer.m_keyboardManager = keys;
             // The labels' on and off buttons, and the toggle that shows the keys' names.
             GameObject labels = App.Child(scene.transform, "Labels");
             labels.AddComponent<UIToogleNotes>().m_keyboardManager = keys;
@@ -79,6 +81,60 @@ namespace CYDAVIK.Tests.Pages
             key.GetComponent<EventTrigger>().triggers[0].callback.Invoke(null);
             App.Run(() => UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("Note_c"), "the C note playing", 300);
             Assert.False(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("Note_d"));
+        }
+
+        /// <summary>A song from the server (its JSON beside its tune on the CDN) fills the song button; pressing it plays the tune
+        /// and lights its keys in turn as the tune reaches their notes.</summary>
+        [Fact]
+        public void ASongPlaysItsTuneAndHighlightsItsKeys()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Notes_Audio_en\": {}, \"Keyboard_Songs_en\": { \"Song_1\": \"songs/twinkle.json\" } } } }");
+            server.SetAnswer("songs/twinkle.json", "{ \"name\": \"Twinkle\", \"musicPath\": \"twinkle.wav\", \"notes\": [ { \"Id\": \"C\", \"Begin\": 0.1, \"End\": 0.3 }, { \"Id\": \"D\", \"Begin\": 0.5, \"End\": 0.9 } ] }");
+            server.SetAnswer("songs/twinkle.wav", Wav());
+            Resources.RegisterPrefab(Prefab, KeyboardUI);
+            Keyboard.LoadBundle();
+            Keyboard.Create("en-tk-mu-kb-kind");
+            Transform song = App.Find("SongButton");
+            App.Run(() => song.GetComponent<MusicPlayButton>().MusicEntry != null, "the song");
+            Assert.EndsWith("songs/twinkle.wav", song.GetComponent<MusicPlayButton>().MusicEntry.musicPath);
+            if (EventSystem.current == null) new GameObject("EventSystem").AddComponent<EventSystem>();
+            song.GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "songs/twinkle.wav"), "the tune");
+            UIKeyButton c = App.Find("Key_C").GetComponent<UIKeyButton>(), d = App.Find("Key_D").GetComponent<UIKeyButton>();
+            App.Run(() => c.GetComponent<Image>().sprite == c.m_pressedSprite, "the C key lit", 300);
+            Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("Twinkle"));
+            Assert.NotEqual(d.m_pressedSprite, d.GetComponent<Image>().sprite);
+            App.Run(() => d.GetComponent<Image>().sprite == d.m_pressedSprite, "the D key lit", 300);
+            Assert.Equal(c.m_normalSprite, c.GetComponent<Image>().sprite);
+        }
+
+        /// <summary>The music subject page lists the Keyboard category it adds to music; a tap on it opens the keyboard with the
+        /// page's subject as its key.</summary>
+        [Fact]
+        public void TheMusicSubjectPageOpensTheKeyboard()
+        {
+            new CYDAVIK.Tests.Homepage.SubjectPageTests(); // the subject page's art and the homepage's tiles, as its tests set them
+            Server.ServerStandIn server = CYDAVIK.Tests.Homepage.Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }", "api/get_navigation_build",
+                "{ \"success\": true, \"payload\": { \"navigation_grade_level_info\": [ \"Kindergarten\" ], \"page_files\": {}, " +
+                "\"navigation_nodes\": [ { \"key\": \"en-tk-mu-kind\", \"label\": \"Music\", \"child_nodes\": [] } ] } }");
+            Resources.RegisterPrefab(Prefab, KeyboardUI);
+            CYDAVIK.Core.Synapse.V1.Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new System.Collections.Generic.Dictionary<string, string>
+                { { "SUBJECT_PAGE_KEY", "en-tk-mu-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"music\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
+            App.RunTo("SubjectPageMain");
+            CYDAVIK.SubjectPage.SubjectPageCategory category = null;
+            App.Run(() => (category = UnityEngine.Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().FirstOrDefault(c => c.APIKey == "en-tk-mu-kb-kind")) != null
+                && Keyboard.KeyboardObject != null, "the keyboard category");
+            // A tap: pointer down, up, then the button's click.
+            category.OnPointerDown(null);
+            category.OnPointerUp(null);
+            ((Button)typeof(CYDAVIK.SubjectPage.SubjectPageCategory).GetField("m_categoryButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(category)).onClick.Invoke();
+            FieldInfo opened = typeof(CYDAVIK.SubjectPage.SubjectPageBuilder).GetField("m_keyboard", BindingFlags.Instance | BindingFlags.NonPublic);
+            App.Run(() => (GameObject)opened.GetValue(CYDAVIK.SubjectPage.SubjectPageBuilder.Instance) != null, "the keyboard");
+            var keyboard = (GameObject)opened.GetValue(CYDAVIK.SubjectPage.SubjectPageBuilder.Instance);
+            Assert.True(keyboard.activeInHierarchy);
+            Assert.NotNull(keyboard.GetComponentInChildren<KeyboardManager>());
+            Assert.Equal("en-tk-mu-kind", Keyboard.CURRENT_GATE_KEY);
         }
 
         [Fact]

@@ -183,5 +183,45 @@ namespace CYDAVIK.Tests.Services
             Open<AgeGatePopup>();
             Assert.Null(Application.lastOpenedURL);
         }
+    
+        /// <summary>The scenes the app asks for from now on.</summary>
+        static System.Collections.Generic.List<string> Asked()
+        {
+            var asked = new System.Collections.Generic.List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            return asked;
+        }
+
+        [Fact]
+        public void ANewSessionChangesToTheAccountMasterAndGoesWhereTheServerSays()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            CYDAVIK.DalneTia.Shell.Shell.instance.OnStartNewSessionPressed();
+            StartNewSessionConfirmationWindow popup = Open<StartNewSessionConfirmationWindow>();
+            var asked = Asked();
+            Press(popup, "ConfirmButton");
+            App.Run(() => asked.Count > 0 && !popup, "the new session");
+            Assert.Equal("[\"1000\",\"\"]", server.Requests.Last(r => r.Path == "api/user_change").Form["arguments"]);
+            Assert.Equal(UserDataManager.instance.GetUserGoToLocation(), asked.Last());
+        }
+
+        [Fact]
+        public void ATeachersChangeUserEndsTheSessionThroughTeacherChange()
+        {
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/member_login", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json"))
+                .Replace("\"master_account_account_type_group\": \"parent\"", "\"master_account_account_type_group\": \"teacher\""));
+            App.GoToLoginPage();
+            App.Login("teacher@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            CYDAVIK.DalneTia.Shell.Shell.instance.OnChangeUserPressed();
+            TeacherLogoutConfirmationWindow popup = Open<TeacherLogoutConfirmationWindow>();
+            EngineLoop.RunFrames(2);
+            Assert.Equal(TeacherLogoutConfirmationWindow.END_SESSION_TEXT, popup.GetComponentInChildren<TextMeshProUGUI>().text);
+            var asked = Asked();
+            Press(popup, "ConfirmButton");
+            App.Run(() => UserDataManager.instance.GetUserID() == "2001" && asked.Count > 0 && !popup, "the teacher's session ended");
+            Assert.Equal("[\"1000\",\"\"]", server.Requests.Last(r => r.Path == "api/teacher_change").Form["arguments"]);
+        }
     }
 }
