@@ -94,27 +94,17 @@ namespace Host
             ("AssessmentsMain", new[] { "UILayer: RectTransform, UILayer", "AssessmentsMain: AssessmentContext, AssessmentSceneLoader" }),
             // The parent dashboard home: its loader (instantiating the ParentsHome_<device> bundle prefab) and the web-popup service.
             // Each parent scene holds the password re-prompt: its loader (the Password_<device> prefab) and the idle timer.
-            ("ParentDashHome", new[] { "ParentDashHome: ParentDashboardHomeLoader, ParentWebviewPopupLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
-            ("ParentLearningPathLanding", new[] { "ParentLearningPathLanding: ParentLearningPathLandingLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
-            ("ParentSelectChildPage", new[] { "ParentSelectChildPage: ParentSelectChildPageLoader, ParentWebviewPopupLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
-            ("ParentTimeLimitPage", new[] { "ParentTimeLimitPage: ParentTimeLimitPageLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
-            ("ParentTeacherSelecting", new[] { "ParentTeacherSelecting: ParentTeacherSelectingLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            Parent("ParentDashHome", "ParentDashboardHomeLoader, ParentWebviewPopupLoader"),
+            Parent("ParentLearningPathLanding", "ParentLearningPathLandingLoader"),
+            Parent("ParentSelectChildPage", "ParentSelectChildPageLoader, ParentWebviewPopupLoader"),
+            Parent("ParentTimeLimitPage", "ParentTimeLimitPageLoader"),
+            Parent("ParentTeacherSelecting", "ParentTeacherSelectingLoader"),
             // The grouped parent pages: the loader reads its page list (GroupedPages/<Loader>) from the scene.
-            ("ParentCustomerSupport", new[] { "ParentCustomerSupport: ParentCustomerSupportLoader, ParentWebviewPopupLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
-            ("ParentMyAccount", new[] { "ParentMyAccount: ParentMyAccountLoader, ParentWebviewPopupLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
-            ("ParentSettings", new[] { "ParentSettings: ParentSettingsLoader, ParentWebviewPopupLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
-            ("ParentDashMyAccountBilling", new[] { "ParentDashMyAccountBilling: ParentMyAccountBillingLoader, ParentWebviewPopupLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
-            ("ParentFAQs", new[] { "ParentFAQs: ParentFAQsLoader, ParentWebviewPopupLoader",
-                "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" }),
+            Parent("ParentCustomerSupport", "ParentCustomerSupportLoader, ParentWebviewPopupLoader"),
+            Parent("ParentMyAccount", "ParentMyAccountLoader, ParentWebviewPopupLoader"),
+            Parent("ParentSettings", "ParentSettingsLoader, ParentWebviewPopupLoader"),
+            Parent("ParentDashMyAccountBilling", "ParentMyAccountBillingLoader, ParentWebviewPopupLoader"),
+            Parent("ParentFAQs", "ParentFAQsLoader, ParentWebviewPopupLoader"),
             // Student homepage, learning path, lessons (issue 10)
             ("MyLessons", new[] { "MyLessons: RectTransform, MyLessonsContext" }),
             // Just For Me: the scene the homepage tile's server link names.
@@ -158,6 +148,10 @@ namespace Host
         public static ServerStandIn Server { get; private set; }
 
         static readonly FieldInfo PageList = typeof(GroupedPagesLoader).GetField("m_jsonPrefabData", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        /// <summary>A parent scene: its root with these components, and the password re-prompt every parent scene holds.</summary>
+        static (string, string[]) Parent(string scene, string components) =>
+            (scene, new[] { scene + ": " + components, "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" });
 
         static Type Find(string name) =>
             App.GetTypes().Where(t => t.Name == name && typeof(Component).IsAssignableFrom(t)).OrderBy(t => t.IsAbstract).FirstOrDefault();
