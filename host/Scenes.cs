@@ -31,12 +31,12 @@ namespace Host
                 // RequiredComponents keeps its object across scenes (DontDestroyOnLoad), so the services the chain reaches by
                 // their static instance live on it. ActionStack before ELASceneLoader (its Awake takes it from the same object);
                 // ELAAppCallParser before ELAUnityWebviewController (RequireComponent of the abstract AppCallParser).
-                "RequiredComponents: RequiredComponents, CYDAVIKCoreContext, FacebookManager, ActionStack, ELASceneLoader, SceneMapper, ELASceneChecker, " +
+                "RequiredComponents: RequiredComponents, CYDAVIKCoreContext, FacebookManager, AdjustController, ActionStack, ELASceneLoader, SceneMapper, ELASceneChecker, " +
                 "ELAWindowsManager, UserDataManager, OrientationManager, LoadingIndicatorHandler, ELAAppCallParser, ELAUnityWebviewController, " +
                 "UnityWebviewSessionHandler, ELADeepLinkReceiver, ELAMWSDataCache, ELAWebServicesWrapper, MarketingServicesWrapper, " +
                 "WebServicesController, ELAAppSessionManager, MobilePluginControl, ComponentUpdater, KillSwitch, BundleStorage, " +
                 "ConnectivityManager, RotationHandler, AnalyticsReceiver, ELAAnalyticsTranslator, AnalyticsReporter, MemoryManager, " +
-                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl",
+                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",
@@ -68,6 +68,9 @@ namespace Host
             ("ZooMap", new[] { "ZooMap: ZooMapPageLoader" }),
             // A teacher's go-to (LOCATION_CLASS_LOGIN): pick a student.
             ("TeacherLanding", new[] { "TeacherLanding: TeacherLandingPageLoader" }),
+            // The teacher's home (LOCATION_TEACHER_HOME, the options' teacher switch): no other page serves it; the landing
+            // changes back to the teacher and shows the roster.
+            ("TeacherHomepage", new[] { "TeacherHomepage: TeacherLandingPageLoader" }),
             // A classroom-linked parent's go-to (LOCATION_LIMITED_PARENT).
             ("ClassroomLinkedHomepage", new[] { "ClassroomLinkedHomepage: ClassroomLinkedHomepageLoader" }),
             ("ToddlerTime", new[] { "ToddlerTime: ToddlerTimeLandingPageLoader" }),
@@ -77,6 +80,8 @@ namespace Host
             ("MyTickets", new[] { "MyTickets: MyTicketsPageLoader" }),
             ("MyStats", new[] { "MyStats: MyStatsLandingPageLoader" }),
             ("ParentHomepage", new[] { "ParentHomepage: ParentHomepageLoader" }),
+            // The upsell's subscription page ("SubscriptionPage" + market): the placeholder page (IMGUI buttons only).
+            ("SubscriptionPageUS", new[] { "SubscriptionPage: SubscriptionPageController" }),
             // Stores (issue 8)
             // No store scene name is in the code (the plaza's buttons are prefab data); MyTicketsLandingPage names "AquariumShop".
             ("AquariumShop", new[] { "AquariumStore: AquariumStoreContext" }),
@@ -92,9 +97,9 @@ namespace Host
             // Assessments and parent dashboard (issue 9)
             // The assessment scene: its context, its loader, and the UILayer the zone views go under.
             ("AssessmentsMain", new[] { "UILayer: RectTransform, UILayer", "AssessmentsMain: AssessmentContext, AssessmentSceneLoader" }),
-            // The parent dashboard home: its loader (instantiating the ParentsHome_<device> bundle prefab) and the web-popup service.
+            // The parent dashboard home: its loader (instantiating the ParentsHome_<device> bundle prefab), the web-popup service and the WeChat page's loader.
             // Each parent scene holds the password re-prompt: its loader (the Password_<device> prefab) and the idle timer.
-            Parent("ParentDashHome", "ParentDashboardHomeLoader, ParentWebviewPopupLoader"),
+            Parent("ParentDashHome", "ParentDashboardHomeLoader, ParentWebviewPopupLoader, WeChatPageLoader"),
             Parent("ParentLearningPathLanding", "ParentLearningPathLandingLoader"),
             Parent("ParentSelectChildPage", "ParentSelectChildPageLoader, ParentWebviewPopupLoader"),
             Parent("ParentTimeLimitPage", "ParentTimeLimitPageLoader"),
@@ -105,6 +110,11 @@ namespace Host
             Parent("ParentSettings", "ParentSettingsLoader, ParentWebviewPopupLoader"),
             Parent("ParentDashMyAccountBilling", "ParentMyAccountBillingLoader, ParentWebviewPopupLoader"),
             Parent("ParentFAQs", "ParentFAQsLoader, ParentWebviewPopupLoader"),
+            // The levels' details (the learning path landing's and the curriculum landing's level buttons name them) and the curriculum
+            // landing (the dashboard's tile names it in the page's data).
+            Parent("ParentLearningPathLevels", "ParentLearningPathLevelsLoader"),
+            Parent("ParentCurriculumLanding", "ParentCurriculumLandingLoader"),
+            Parent("ParentCurriculumLevels", "ParentCurriculumLevelsLoader"),
             // Student homepage, learning path, lessons (issue 10)
             ("MyLessons", new[] { "MyLessons: RectTransform, MyLessonsContext" }),
             // Just For Me: the scene the homepage tile's server link names.
@@ -114,6 +124,8 @@ namespace Host
             ("BasicsLandingMain", new[] { "EventSystem: EventSystem", "SceneController: RectTransform, MainController" }),
             // Subject pages: the page's controller finds the session manager in its scene.
             ("SubjectPageMain", new[] { "SubjectPageMain: SessionManager, SubjectPageController" }),
+            // The enterprise (GS home) accounts' native homepage, the IoC one: JPEMSModule's remapping names it for StudentHomepageMain.
+            ("StudentHomepageEnterprise", new[] { "StudentHomepageEnterprise: RectTransform, StudentHomepageContext" }),
             // The learning path: the name the homepage tile and my room's door send.
             ("LearningPath", new[] { "LearningPath: LearningPathPageContext" }),
             // Art and puzzles (issue 11)
@@ -125,6 +137,10 @@ namespace Host
             ("HolidayCard", new[] { "HolidayCard: HolidayCardLoader" }),
             // Pet park, offline, classroom (issue 12)
             ("MyPetPark", new[] { "PetPark: PetParkContext" }),
+            // The pet park's "buy more pets" names the pet store so.
+            ("MyPetParkShopSpecialPet", new[] { "PetStore: PetStoreContext" }),
+            // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
+            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager, OfflineContentManager" }),
             // The offline screen (the Just For Me button's offline link), its video player and the activity log it writes.
             ("OfflineContentInit", new[] { "OfflineContent: DisplayOfflineData", "VideoController: VideoController",
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter" }),
@@ -154,7 +170,7 @@ namespace Host
             (scene, new[] { scene + ": " + components, "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" });
 
         static Type Find(string name) =>
-            App.GetTypes().Where(t => t.Name == name && typeof(Component).IsAssignableFrom(t)).OrderBy(t => t.IsAbstract).FirstOrDefault();
+            App.GetTypes().Where(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)).OrderBy(t => t.IsAbstract).FirstOrDefault();
 
         /// <summary>Registers every scene with the engine stand-in.</summary>
         public static void Register()
@@ -219,12 +235,12 @@ namespace Host
 
         /// <summary>
         /// Prefabs (art) as blank UI holding the children their controllers find by path: "Parent/Child:Component,Component"
-        /// (engine components, else the app's own by class name).
+        /// (engine components, else the app's own by class name), or a value of a component's serialized field "Component.field=Value".
         /// </summary>
         public static readonly (string path, string root, string[] children)[] Prefabs =
         {
             // Shell: the nav bar's buttons (each in a ShellButtonHandler group that the shell's content names; avatar and home
-            // two levels under their container, the navigation panel's buttons one level), the options panel and the content parent.
+            // two levels under their container, the navigation panel's buttons one level; change user in its group), the options panel and the content parent.
             (VariantPath("ShellUI"), "ShellUI:Canvas,CanvasGroup", new[]
             {
                 // The options panel stays closed (inactive) until the options button opens it.
@@ -234,14 +250,16 @@ namespace Host
                 "NavBar/NavBarButtonSet/AvatarContainer/ShellButtonHandler/AvatarButton/UserAvatarMask/UserAvatar:Image",
                 "NavBar/NavBarButtonSet/HomeContainer/ShellButtonHandler/HomeButton:Image,Button", "NavBar/NavBarButtonSet/Search/ShellButtonHandler/SearchButton:Image,Button",
                 "NavBar/NavBarButtonSet/Back/ShellButtonHandler/BackButton:Image,Button", "NavBar/NavBarButtonSet/Options/ShellButtonHandler/OptionsButton:Image,Button",
-                "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/ChangeUser/ChangeUserButton:Image,Button",
+                "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/ShellButtonHandler/ChangeUserButton:Image,Button",
                 "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/Language/LanguageButton:Image,Button",
                 "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/Language/LanguageButton/Icon:Image",
                 "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/NewSession/NewSessionButton:Image,Button",
                 "Content",
             }.Concat(new[] { "Teacher", "ParentDashboard", "ParentHomepage", "Assessments", "Language", "Language_US", "ChangeUser_Phone",
                 "Settings", "ImageSettings_INTL", "Privacy", "NewSession_Option", "TimeLimit", "Printables" }
-                .Select(b => "options/NavbarOptionsVertical/ShellButtonHandler/" + b.Replace("_", "Button_") + (b.Contains('_') ? "" : "Button") + ":Image,Button")).ToArray()),
+                .Select(b => "options/NavbarOptionsVertical/ShellButtonHandler/" + b.Replace("_", "Button_") + (b.Contains('_') ? "" : "Button") + ":Image,Button"))
+                // The US language button's icons, named after the languages.
+                .Concat(new[] { "en_US", "es_US" }.Select(l => "options/NavbarOptionsVertical/ShellButtonHandler/LanguageButton_US/" + l)).ToArray()),
             (VariantPath("TimeLimitWarningUI"), "TimeLimitWarningUI:Canvas", new[] { "Buttons/ShellButtonHandler/TimeLeftButton:Image,Button" }),
             // The password popup (Resources): the input, its texts and the window's buttons, named as OnWindowButtonPressed reads them.
             ("Popup_Password", "Popup_Password", new[]
@@ -288,6 +306,65 @@ namespace Host
                 .Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
             ("WindowsManager/Popup_EndSessionConfirmation", "Popup_EndSessionConfirmation", new[] { "Message:TextMeshProUGUI", "ConfirmButton:Image,Button",
                 "CancelButton:Image,Button", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // The parent gate asking for a code (PopupManager's app popup): its type is the prefab's value; the code and the input
+            // are its controller's texts (their placeholders).
+            (VariantPath("ParentGateCode"), "ParentGateCode:ParentGateCodeController,ParentGatePopUp,ParentGatePopUp.m_parentGateType=PARENTGATECODE", new string[0]),
+            // The parent gate asking for a swipe to the right (the default type): its controller adds the swipe detection.
+            (VariantPath("ParentGateSwipe"), "ParentGateSwipe:ParentGateSwipeController,ParentGatePopUp", new string[0]),
+            // The membership check (an offline subscription that ended): the popup; its OK button (art) closes it.
+            (VariantPath("MembershipVerificationPopUp"), "MembershipVerificationPopUp:MembershipVerificationPopUp", new string[0]),
+            // Forgot password (the login page's button) and its confirmation: the windows, and the art each loads for the device
+            // (Resources) outside the paywall: the email's label and input, the error text in its container, send, support, close.
+            ("WindowsManager/LoginPopup_ForgotPassword", "LoginPopup_ForgotPassword", new string[0]),
+            ("!PrefabsForBuildOnly/Login/LoginPopup_ForgotPassword_Tablet", "LoginPopup_ForgotPassword_Tablet", new[] { "EmailText:Text", "EmailInput:InputField",
+                "Error/ErrorText:TextMeshProUGUI", "SendButton:Image,Button", "SupportButton:Image,Button", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            ("WindowsManager/LoginPopup_Confirmation", "LoginPopup_Confirmation", new string[0]),
+            ("!PrefabsForBuildOnly/Login/LoginPopup_Confirmation_Tablet", "LoginPopup_Confirmation_Tablet", new[] { "title:TextMeshProUGUI", "message:TextMeshProUGUI",
+                "OkButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // The time left (the time-limit dial): its panel's translator, the time shown, the password's input, outline and error,
+            // the footer's blocker and buttons.
+            ("WindowsManager/Popup_UserTimeLimit_TimeLeft", "Popup_UserTimeLimit_TimeLeft", new[] { "Content/UIPanel:LFHandlerComponent" }.Concat(new[] {
+                "SectionText:TextMeshProUGUI,TextToTranslate_Popups", "ErrorText:TextMeshProUGUI", "PasswordInputField:InputField", "Outline:Image", "Footer/Blocker",
+                "Footer/AdjustTimeLimitButton:Image,Button", "Footer/DisableTimeLimitButton:Image,Button", "ForgotPasswordButton:Image,Button", "CloseButton:Image,Button" }
+                .Select(c => "Content/UIPanel/" + c)).ToArray()),
+            // A library's login (the page's openPopup): email, password, the failure message and the buttons.
+            ("WindowsManager/LibraryLoginPopup", "LibraryLoginPopup", new[] { "EmailInputField:TMP_InputField", "PasswordInputField:TMP_InputField", "MessageText:TextMeshProUGUI",
+                "LoginButton:Image,Button", "ForgotPasswordButton:Image,Button", "ClickHereButton:Image,Button", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // Feedback (the page's openPopup): the message's input, send and close.
+            ("WindowsManager/Popup_Feedback", "Popup_Feedback", new[] { "Message:InputField", "ConfirmButton:Image,Button", "CloseButton:Image,Button" }
+                .Select(c => "Content/UIPanel/" + c).ToArray()),
+            // The one-button message (an expired account's): title, message, the button with its label, close.
+            ("WindowsManager/Popup_Generic1button", "Popup_Generic1button", new[] { "title:TextMeshProUGUI", "message:TextMeshProUGUI", "CTAButton:Image,Button",
+                "CTAButton/label_0:TextMeshProUGUI", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // An announcement (the server's post-login popup): its content's builder finds the message and the footer's buttons.
+            ("WindowsManager/Popup_Announcement", "Popup_Announcement", new[] { "Content:AnnouncementContentBuilder", "Content/UIPanel/PopupContent/Message",
+                "Content/UIPanel/Footer:HorizontalLayoutGroup", "Content/UIPanel/Footer/CTAButtonLeft:Image,Button", "Content/UIPanel/Footer/GotoButton:Image,Button",
+                "Content/UIPanel/CloseButton:Image,Button" }),
+            // A feature or account unavailable: the art the window loads (Resources) outside web pages, its message and close.
+            ("Popup_FeatureUnavailable_Unity", "Popup_FeatureUnavailable_Unity", new[] { "message:TextMeshProUGUI", "CloseButton:Image,Button" }
+                .Select(c => "Content/UIPanel/" + c).ToArray()),
+            // The language switch the parent disallows (the options' language button): to the parent's settings, close.
+            ("WindowsManager/Popup_LanguageToggle", "Popup_LanguageToggle", new[] { "ParentSettingsButton", "CloseButton" }
+                .Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
+            // The level choice (the server's CN path upgrade): rows "Row<n>", each with its highlight, its toggle and its confirm button.
+            ("WindowsManager/CNLevelSelector_PopUp", "CNLevelSelector_PopUp", Enumerable.Range(1, 3).SelectMany(n => new[] { "Row" + n + "/Highlight:Image",
+                "Row" + n + "/Level" + n + "Toggle:Toggle", "Row" + n + "/Level" + n + "Button:Button" }).Select(c => "Content/UIPanel/PopUp/Scroll View/Viewport/Content/" + c)
+                .Concat(new[] { "Content/UIPanel/CloseButton:Image,Button" }).ToArray()),
+            // The kill switch's prompts: title, message and the buttons named as the prompt's callback reads them, with their labels.
+            ("WindowsManager/Popup_KillSwitchRestrictive", "Popup_KillSwitchRestrictive", new[] { "title", "message", "Update/label_0" }
+                .Select(c => "Content/UIPanel/" + c + ":TextMeshProUGUI,TextToTranslate_Popups").Prepend("Content/UIPanel/Update:Image,Button").ToArray()),
+            ("WindowsManager/Popup_KillSwitchInformative", "Popup_KillSwitchInformative", new[] { "title", "message", "Download/label_0", "Remind Me Later/label_1" }
+                .Select(c => "Content/UIPanel/" + c + ":TextMeshProUGUI,TextToTranslate_Popups")
+                .Prepend("Content/UIPanel/Remind Me Later:Image,Button").Prepend("Content/UIPanel/Download:Image,Button").ToArray()),
+            // An error occurred (the server's popup key): back home, close. The Just For Me message (a post-login popup): close.
+            ("WindowsManager/Popup_ErrorOccured", "Popup_ErrorOccured", new[] { "BackButton", "CloseButton" }.Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
+            ("WindowsManager/AnnouncementPopup", "AnnouncementPopup", new[] { "Content/UIPanel/CloseButton:Image,Button" }),
+            // The CN level announcement (a post-login popup): the header's image, to the learning path, close.
+            ("WindowsManager/CN_Level_Announcements", "CN_Level_Announcements", new[] { "PopupContent/Header/Image:Image", "CTAButtonRight:Image,Button",
+                "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // Logging out (the change-user popup's logout button): confirm, cancel, close.
+            ("WindowsManager/Popup_LogoutConfirmation", "Popup_LogoutConfirmation", new[] { "ConfirmButton", "CancelButton", "CloseButton" }
+                .Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
             // Shell and landing pages (issue 7)
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
@@ -321,11 +398,16 @@ namespace Host
             (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_ClassroomPopup"), "ClassroomLinkedAccount_ClassroomPopup",
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
             // The animal page: the movie player with its thumbnail, the popups' and facts player's places, the HUD's map and
-            // facts buttons and the back button in their handler groups.
+            // facts buttons, the art activities button and the back button in their handler groups.
             (VariantPath("Pages/AnimalPageUI"), "AnimalPageUI", new[] { "Content/BG_Placeholder/MovieTexture:RawImage,MediaPlayerCtrl",
                 "Content/BG_Placeholder/Thumbnail:Image", "Content/PopUpsPlaceholder", "Content/FactsPlayerPlaceholder",
                 "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap:Image", "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton:Image",
-                "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image" }),
+                "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image", "Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities:Image" }),
+            // The animal page's activities chooser (always-in-build popup) and an activity's button in it.
+            ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupActivities", "CommonAnimalPagePopupActivities:ActivitiesPopup", new string[0]),
+            (VariantPath("PopUps/ActivityTemplate"), "ActivityTemplate:Image,ActivityPopupButtonHandler", new string[0]),
+            // The lion's facts player (always-in-build popup): the player, its play button's image.
+            ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsLion", "CommonAnimalPagePopupFactsLion:FactsPlayer", new[] { "m_play:Image" }),
             // A roster's avatar button (teacher landing).
             (VariantPath("Pages/TeacherLandingUI/TeacherLandingAvatarButton"), "TeacherLandingAvatarButton:Image,TeacherLandingAvatarButton", new string[0]),
             // Toddler time: the crank and the animated toys (each an AnimationTrigger button holding its animation), the ladybug slider.
@@ -377,16 +459,18 @@ namespace Host
                 "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
                 "Content/ClothingStore/Avatar_Platform:Image" }),
             // Assessments and parent dashboard (issue 9)
-            // The parent dashboard home (tablet): the tiles in their button groups, the badges, the language toggle's icons.
-            (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet", new[] { "BackButton", "LanguageToggle/Container/Button/ImageBG_EN:Image",
-                "LanguageToggle/Container/Button/ImageBG_ES:Image", "LanguageToggle/Container/Button/ImageBG_CN:Image", "LanguageToggle/Container/Button/ImageBG_TW:Image",
-                "LanguageToggle/Container/Button/ImageBG_JP:Image" }.Select(b => "Content/UIPanel/ButtonWithParameters/" + b)
-                .Concat(new[] { "ProgressTracker", "Assessments", "Curriculum", "Settings", "Feedback", "MyAccount/NotificationIcon/Image/number:TextMeshProUGUI",
-                "Assessments/NotificationIcon/Image/number:TextMeshProUGUI" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/" + b))
-                .Concat(new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView:ScrollRect", "Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook" }).ToArray()),
-            // The parent password re-prompt (tablet): shown through its canvas and content camera.
-            (VariantPath("Password_tablet"), "Password_tablet:Canvas,CanvasScaler,GraphicRaycaster", new[] { "ContentCamera:Camera", "BackButton:Image,Button",
-                "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" }),
+            // The parent dashboard home (tablet and phone).
+            (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet", ParentsHomeUI),
+            (VariantPath("ParentsHome_phone"), "ParentsHome_phone", ParentsHomeUI),
+            // The WeChat page (the dashboard's WeChat tile shows it): its canvas; its camera is the placeholder of its field.
+            (VariantPath("WeChat_PopUp_tablet"), "WeChat_PopUp_tablet:Canvas,CanvasScaler,GraphicRaycaster", new string[0]),
+            (VariantPath("WeChat_PopUp_phone"), "WeChat_PopUp_phone:Canvas,CanvasScaler,GraphicRaycaster", new string[0]),
+            // The phone's notice that assessments are for tablets (the dashboard's assessments tile on a phone).
+            (VariantPath("AssessmentCenter_Phone"), "AssessmentCenter_Phone:ParentDashboardAssessmentAvailabilityPopup", new string[0]),
+            // The parent password re-prompt (tablet, phone): shown through its canvas and content camera.
+            (VariantPath("Password_tablet"), "Password_tablet:Canvas,CanvasScaler,GraphicRaycaster", PasswordUI),
+            (VariantPath("Password_phone_portrait"), "Password_phone_portrait:Canvas,CanvasScaler,GraphicRaycaster", PasswordUI),
+            (VariantPath("Password_phone_landscape"), "Password_phone_landscape:Canvas,CanvasScaler,GraphicRaycaster", PasswordUI),
             // The teacher choice (kindergarten levels, tablet): the five teacher cards with their animators, and the back button.
             (VariantPath("SettingsSelectTeacher_Kindergarten_Tablet"), "SettingsSelectTeacher_Kindergarten_Tablet", new[] { "Teacher1", "Teacher2", "Teacher3",
                 "Teacher4", "Random" }.Select(t => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/TeacherSelect_" + t + ":Animator")
@@ -396,15 +480,50 @@ namespace Host
                 .SelectMany(n => new[] { "Level" + n + ":Image,Button", "Level" + n + "/Text/CurrentLevel" })
                 .Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/" + b)
                 .Concat(new[] { "Content/UIPanel/SubHeader/Levels:TextMeshProUGUI", "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
-            // Customer support (tablet): contact us and the FAQs in the content's button group, the back button.
+            // The learning path levels' details (tablet): the pages' strip, the chevrons, the back button; a level's page.
+            (VariantPath("SettingsLearningPathLevels_Root_Tablet"), "SettingsLearningPathLevels_Root_Tablet:CanvasGroup", new[] { "Content/UIPanel/CenterPanel/Content",
+                "Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron", "Content/UIPanel/SubHeader/GroupedPageButton/RightChevron", "Content/UIPanel/ButtonWithParameters/BackButton" }),
+            (VariantPath("SettingsLearningPathLevels_Level1_Tablet"), "SettingsLearningPathLevels_Level1_Tablet:CanvasGroup", new string[0]),
+            (VariantPath("SettingsLearningPathLevels_Level2_Tablet"), "SettingsLearningPathLevels_Level2_Tablet:CanvasGroup", new string[0]),
+            (VariantPath("SettingsLearningPathLevels_Level3_Tablet"), "SettingsLearningPathLevels_Level3_Tablet:CanvasGroup", new string[0]),
+            (VariantPath("SettingsLearningPathLevels_Level4_Tablet"), "SettingsLearningPathLevels_Level4_Tablet:CanvasGroup", new string[0]),
+            (VariantPath("SettingsLearningPathLevels_Level5_Tablet"), "SettingsLearningPathLevels_Level5_Tablet:CanvasGroup", new string[0]),
+            // The curriculum overview (tablet): the landing's five levels; the levels' frame (camera, pages' strip, a subheader per level,
+            // chevrons, back button) and a level's page.
+            (VariantPath("CurriculumOverviewLanding_Tablet"), "CurriculumOverviewLanding_Tablet", Enumerable.Range(1, 5)
+                .Select(n => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/Level" + n + ":Image")
+                .Concat(new[] { "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
+            (VariantPath("CurriculumOverviewLevels_Root_Tablet"), "CurriculumOverviewLevels_Root_Tablet:CanvasGroup", Enumerable.Range(1, 5)
+                .Select(n => "Content/UIPanel/SubHeader/GroupedPageButton/ContentMask/Content/Level" + n).Concat(new[] { "ContentCamera:Camera", "Content/UIPanel/CenterPanel/Content",
+                "Content/UIPanel/SubHeader/GroupedPageButton/LeftChevron", "Content/UIPanel/SubHeader/GroupedPageButton/RightChevron", "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
+            (VariantPath("CurriculumOverviewLevels_Level1_Tablet"), "CurriculumOverviewLevels_Level1_Tablet:CanvasGroup", new string[0]),
+            (VariantPath("CurriculumOverviewLevels_Level2_Tablet"), "CurriculumOverviewLevels_Level2_Tablet:CanvasGroup", new string[0]),
+            (VariantPath("CurriculumOverviewLevels_Level3_Tablet"), "CurriculumOverviewLevels_Level3_Tablet:CanvasGroup", new string[0]),
+            (VariantPath("CurriculumOverviewLevels_Level4_Tablet"), "CurriculumOverviewLevels_Level4_Tablet:CanvasGroup", new string[0]),
+            (VariantPath("CurriculumOverviewLevels_Level5_Tablet"), "CurriculumOverviewLevels_Level5_Tablet:CanvasGroup", new string[0]),
+            // Customer support (tablet): contact us and the FAQs in the content's button group, the how-to videos in theirs, the back button.
             (VariantPath("CustomerSupport_Tablet"), "CustomerSupport_Tablet:CanvasGroup", new[] { "Content/UIPanel/ButtonWithParameters/BackButton",
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/ButtonWithParameters/ContactUsButton:Image,Button",
-                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/ButtonWithParameters/FAQ:Image,Button" }),
+                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/ButtonWithParameters/FAQ:Image,Button",
+                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/GroupedPageButton/HowToVideos:Image,Button" }),
+            // How-to videos (tablet): a video's tile (its data names the video) with its thumbnail; the player page with its controls (its
+            // media player is the placeholder of its field).
+            (VariantPath("CustomerSupport_HowToVideos_Tablet"), "CustomerSupport_HowToVideos_Tablet:CanvasGroup", new[] { "Content/UIPanel/ButtonWithParameters/BackButton",
+                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/HowToVideosButton/AddingAChild:Image",
+                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/HowToVideosButton/AddingAChild/ImageBG:Image" }),
+            (VariantPath("CustomerSupport_HowToVideoPlayer_Tablet"), "CustomerSupport_HowToVideoPlayer_Tablet:CanvasGroup", new[] { "Content/UIPanel:CanvasGroup",
+                "Content/UIPanel/ButtonWithParameters/BackButton", "Content/UIPanel/Controls/Scrubber:Slider", "Content/UIPanel/Controls/Scrubber/HowToVideosHandle:Image,PointerEventHandler",
+                "Content/UIPanel/Controls/CurrentPosition:TextMeshProUGUI", "Content/UIPanel/Controls/TotalLength:TextMeshProUGUI", "Content/UIPanel/Controls/PlayPauseButton:Image,Button",
+                "Content/UIPanel/Controls/PlayPauseButton/IconPlay:Image", "Content/UIPanel/Controls/PlayPauseButton/IconPause:Image" }),
             // The assessment pages' header (My Activity): the breadcrumbs' row with the back button, and the home button.
             ("Header/AssessmentHeader", "AssessmentHeader", new[] { "BottomBar/Left/BackButton:Image,Button", "TopBar/HomeButton:Image,Button" }),
             // My Activity's skill page: its container and its content list.
             ("MyActivitySkillIndex", "MyActivitySkillIndex", new string[0]),
             ("MyActivitySkillIndexContent", "MyActivitySkillIndexContent", new[] { "Content" }),
+            // My Activity's home (Resources): its container, its scrolling content, an assessment's shell.
+            ("MyActivityHome", "MyActivityHome", new string[0]),
+            ("MyActivityHomeContent", "MyActivityHomeContent:ScrollRect", new[] { "Content" }),
+            ("MyActivityAssessmentListElementShell", "MyActivityAssessmentListElementShell:MyActivityAssessmentListElementShell", new string[0]),
             // My account (tablet): membership, billing with its badge, the cancellation policy and customer support in their button group.
             (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
                 "CancellationPolicy", "CustomerSupport" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + b)
@@ -425,6 +544,26 @@ namespace Host
                 "MyAccountBilling_PayPal_Landing/Viewport/GroupedPageButton/PayPalButton:Image,Button",
                 "MyAccountBilling_PayPal_Landing/Viewport/GroupedPageButton/PayPalText/Container/TextPanel/Text:TextMeshProUGUI", "MyAccountBilling_PayPal_Confirmation",
                 "MyAccountBilling_PayPal_Error/UIPanel/ButtonWithParameters/Error_Text_Body:TextMeshProUGUI" }),
+            // The credit card page (tablet): the card's details (message, number, holder), the edit form (inputs, expiry dropdowns), the error,
+            // confirmation and PayPal panels, each panel's buttons in its group; the billing history popup and its row (Resources).
+            (VariantPath("MyAccountBilling_CreditCard_Tablet"), "MyAccountBilling_CreditCard_Tablet:CanvasGroup", new[] { "Content/MessagePanel/Container/TextPanel/Text:TextMeshProUGUI",
+                "Content/CardNumberButton/UserInput/Text:TextMeshProUGUI", "Content/CardholderNameButton/UserInput/Text:TextMeshProUGUI" }
+                .Select(c => "MyAccountBilling_CreditCard_Details/ScrollRect/Viewport/" + c)
+                .Concat(new[] { "CardNumberButton", "CardholderNameButton", "CVVButton", "BillingZipCodeButton" }
+                .Select(c => "MyAccountBilling_CreditCard_Edit/ScrollRect/Viewport/Content/" + c + "/UserInput/TextboxEditPanel/TextBoxEdit:InputField"))
+                .Concat(new[] { "Month_Dropdown", "Year_Dropdown" }.Select(c => "MyAccountBilling_CreditCard_Edit/ScrollRect/Viewport/Content/ExpirationDateButton/UserInput/" + c + ":TMP_Dropdown"))
+                .Concat(new[] { "Details/ButtonWithParameters/Details_Edit_button", "Details/ButtonWithParameters/CreditCard_TransactionHistoryButton",
+                "Details/ButtonWithParameters/CreditCard_CustomerSupportButton", "Edit/ButtonWithParameters/Edit_Cancel_button", "Edit/ButtonWithParameters/Edit_Done_button",
+                "BillingError/UIPanel/ButtonWithParameters/Billing_Error_Ok_button", "ServerError/UIPanel/ButtonWithParameters/Server_Error_Ok_button",
+                "Confirmation/ButtonWithParameters/Confirmation_Ok_button", "PaypalAccount" }.Select(c => "MyAccountBilling_CreditCard_" + c)).ToArray()),
+            (VariantPath("MyAccount_TransactionHistory_Tablet"), "MyAccount_TransactionHistory_Tablet:Canvas,CanvasGroup", new[] { "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content",
+                "Content/UIPanel/Header/GroupedPageButton/BackButton:Image,Button", "Content/UIPanel/Footer/GroupedPageButton/CustomerSupport:Image,Button" }),
+            ("TransactionItem_Tablet", "TransactionItem_Tablet:TransactionItem", new string[0]),
+            // The membership pages (tablet): billing and customer support in their group, the back button.
+            (VariantPath("MyAccount_Membership_Tablet"), "MyAccount_Membership_Tablet:CanvasGroup", new[] { "Content/UIPanel/ButtonWithParameters/BackButton",
+                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/Billing", "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/CustomerSupport" }),
+            (VariantPath("MyAccount_Membership_Itunes_Tablet"), "MyAccount_Membership_Itunes_Tablet:CanvasGroup", new[] { "Content/UIPanel/ButtonWithParameters/BackButton",
+                "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/CustomerSupport" }),
             // The FAQs (tablet): the questions' list, a question row, the answer page with its question and text rows.
             (VariantPath("CustomerSupport_FAQ_Main_Tablet"), "CustomerSupport_FAQ_Main_Tablet:CanvasGroup", new[] {
                 "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content", "Content/UIPanel/ButtonWithParameters/BackButton" }),
@@ -449,12 +588,127 @@ namespace Host
             ("AssessmentCenter/AssessmentsList/ALECompleted", "ALECompleted:AssessmentListElementCompleted", new string[0]),
             ("ConfirmPopup", "ConfirmPopup:ConfirmPopup", new string[0]),
             ("AssessmentCenterWarningModal", "AssessmentCenterWarningModal:AssessmentCenterWarningModal", new string[0]),
+            // Taking an assessment: its context, and under the context's view object the back button, the card decks and the question panel
+            // (skill labels on the progress panel; under the card parent skip, no response in the panel's toggle group, submit with its arrow, the audio
+            // player, the question's place).
+            ("AssessmentExperience", "AssessmentExperience:AEContext", new[] { "_experienceGameObject:CanvasGroup" }.Concat(new[] { "BackButton:Image,Button",
+                "QuestionDeck", "DiscardedDeck", "ActiveCard", "QuestionCardController:CanvasGroup,ToggleGroup" }.Concat(new[] {
+                "QuestionCardProgressPanel/AssessmentSkillInfo/GroupNameLabel:TextMeshProUGUI", "QuestionCardProgressPanel/AssessmentSkillInfo/SkillNameLabel:TextMeshProUGUI",
+                "CardParent:CanvasGroup", "CardParent/SkipButton:Image,Button",
+                "CardParent/isNoResponse:Toggle,Toggle.m_Group=@_experienceGameObject.QuestionCardController", "CardParent/Submit:Image,Button", "CardParent/Submit/CenterAnchor/Arrow",
+                "CardParent/AudioPlayer:CanvasGroup", "CardParent/AudioPlayer/Fill:Image", "CardParent/AudioPlayer/Config:AudioPlayerViewConfig",
+                "CardParent/AudioPlayer/PlayButton:Image,Button", "CardParent/QuestionParent" }.Select(c => "QuestionCardController/" + c))
+                .Select(c => "_experienceGameObject/" + c)).ToArray()),
+            // A question card (its front holds the question); the progress bar (its parts are the config's placeholders; the stars' and the avatar's tweens);
+            // the skip and leave popups.
+            ("AssessmentExperience/NewCard", "NewCard:CanvasGroup", new[] { "CardFront:CanvasGroup", "ImageBack", "ImageComplete" }),
+            ("AssessmentExperience/ProgressBarNew", "ProgressBarNew:ProgressBarConfig", new[] { "GoldStar:DoTweenScale,DoTweenRotate,DoTweenColor", "AvatarAnimation:DoTweenMove" }),
+            ("AssessmentExperience/SkipSkillPopup", "SkipSkillPopup:CanvasGroup,SkipSkillPopup", new string[0]),
+            ("AssessmentExperience/CancelSkillPopup", "CancelSkillPopup:CanvasGroup,CancelSkillPopup", new string[0]),
+            // The question templates (AEContext.SetupTemplates) and their answers (AssessmentCenterConstants.AE_PREFAB_MAP): each its card or answer view.
+            // Their labels are inactive: the text highlighter the code adds at run time finds none (on the stand-in its added component would
+            // get a placeholder container where Unity leaves it empty); an answer's text input shows only for its answer type. Rods and cubes,
+            // the child's name and the coins hold what their logic finds. Templates 16, 18 and 19 place words by TMP's glyph layout: not here.
+            ("Questions/Question_02_single-image-multi-answer-horizontal", "Question_02:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Answers/Answer_02", "Answer_02:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Questions/Question_01_Text-question-no-answer", "Question_01:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_03_single-image-multi-answer-vertical", "Question_03:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_04_multi-image-multi-answer-horizontal", "Question_04:QuestionCardView", new[] { "_textLabel:Inactive", "Questions:HorizontalLayoutGroup" }),
+            ("Questions/Question_0201_single-image-multi-answer-vertical", "Question_0201:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_05_no-question-multi-image-answer-horizontal", "Question_05:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_06_single-image-multi-image-answer-horizontal", "Question_06:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_07_multi-image-multi-image-answer-draggable-horizontal", "Question_07:MultiImageMultiAnswerDraggable", new[] { "_textLabel:Inactive", "Questions:HorizontalLayoutGroup" }),
+            ("Questions/Question_0202_droppable_container", "Question_0202:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_08_single-image-text-question-text-answer-horizontal", "Question_08:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_09_text-question-text-answer-vertical", "Question_09:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_10_single-image-text-question-no-answer-horizontal", "Question_10:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_11_text-question-multi-answer-vertical", "Question_11:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_12_single-image-no-answer", "Question_12:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_13_no-question-multi-image-answer-vertical", "Question_13:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_14_rods_and_cubes", "Question_14:QuestionCardView", new[] { "_textLabel:Inactive", "playSpace/cubesContainer:Image,Button,GridLayoutGroup", "playSpace/rodsContainer:Image,Button",
+                "buttonSpace/goalNumber:TextMeshProUGUI,Inactive", "buttonSpace/cubeButtonBox:Image,Button", "buttonSpace/rodButtonBox:Image,Button", "cubeItem", "rodItem" }),
+            ("Questions/Question_15_single-image-no-answer-name", "Question_15:QuestionCardView", new[] { "_textLabel:Inactive", "ImageContainer/mask_image/image/ChildNameText:TextMeshProUGUI,Inactive" }),
+            ("Questions/Question_17_single-question-single-answer-vertical", "Question_17:SingleQuestionSelectASentenceQuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_20-singular-plural-container", "Question_20:SingularPluralContainer", new[] { "_textLabel:Inactive", "_tableLeftHeader:Inactive", "_tableRightHeader:Inactive" }),
+            ("Questions/Question_21_multi-text-multi-answer-horizontal", "Question_21:QuestionCardView", new[] { "_textLabel:Inactive", "Questions:HorizontalLayoutGroup" }),
+            ("Questions/Question_0203_single-image-multi-answer-vertical", "Question_0203:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_22_single-text-multi-answer-vertical", "Question_22:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_23_single-text-question-no-answer-vertical", "Question_23:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_24_single-text-text-answer-vertical", "Question_24:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_25_create-a-pictograph-balloons", "Question_25:CreatePictographQuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_26_single-image-multi-answer-vertical", "Question_26:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_27_single-image-text-question-text-answer", "Question_27:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_28_rods_and_cubes", "Question_28:QuestionCardView", new[] { "_textLabel:Inactive", "playSpace/mainContainer/cubesContainer:Image,Button,GridLayoutGroup",
+                "playSpace/mainContainer/rodsContainer:Image,Button", "buttonSpace/goalNumber:TextMeshProUGUI,Inactive", "buttonSpace/cubeButtonBox:Image,Button",
+                "buttonSpace/rodButtonBox:Image,Button", "cubeItem", "rodItem" }),
+            ("Questions/Question_29_create-a-pictograph-fruit", "Question_29:CreatePictographQuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Questions/Question_30_money", "Question_30:CustomQuestionCardView,MoneyTemplate", new[] { "_textLabel:Inactive", "prefabs/rowOfCoins:HorizontalLayoutGroup", "prefabs/singleCoin:Image,LayoutElement",
+                "prefabs/coinButtonPrefab:LayoutElement", "prefabs/coinButtonPrefab/coinButton:Image,Button", "prefabs/coinButtonPrefab/coinButton/coinImage:Image",
+                "mainColumns/mainContainer/centered/buttonsRow", "mainColumns/mainContainer/centered/rowsContainer:VerticalLayoutGroup", "mainColumns/leftCol/scoreBox/scoreBox2/score/text:Text" }),
+            ("Questions/Question_31_multi-image-circular-draggable-horizontal", "Question_31:MultiImageMultiAnswerDraggable", new[] { "_textLabel:Inactive", "Questions:HorizontalLayoutGroup" }),
+            ("Questions/Question_0204_droppable_container", "Question_0204:QuestionCardView", new[] { "_textLabel:Inactive" }),
+            ("Answers/Answer_03", "Answer_03:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_05", "Answer_05:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_06", "Answer_06:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_07", "Answer_07:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_08", "Answer_08:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_09", "Answer_09:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_11", "Answer_11:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_13", "Answer_13:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_14", "Answer_14:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_15", "Answer_15:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_17", "Answer_17:AnswerView", new[] { "text:ContentSizeFitter,LayoutElement,Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_20", "Answer_20:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_22", "Answer_22:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_23", "Answer_23:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_24", "Answer_24:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_25", "Answer_25:CreatePictographAnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_26", "Answer_26:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_27", "Answer_27:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_29", "Answer_29:CreatePictographAnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_31", "Answer_31:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_0201", "Answer_0201:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_0202", "Answer_0202:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_0203", "Answer_0203:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_0204", "Answer_0204:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_Other", "Answer_Other:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            // The completion screen of the assessment center (its theme on the view's Viewport; its buttons tell the theme when pressed).
+            ("UI/CompleteTheme0Balloons", "CompleteTheme0Balloons", new[] { "Viewport:CompletionScreenTheme0" }.Concat(new[] { "_buttonBack", "_buttonNext", "_buttonAssign",
+                "_buttonCenter" }.Select(b => "Viewport/" + b + ":CommandDispatchButton")).ToArray()),
+            // The full report's list of takes and its table (the tablet's; its rows' container is the graph's placeholder).
+            ("RotateList", "RotateList:RotateList", new string[0]),
+            ("TABLET/ResultTableGraph", "ResultTableGraph:TableGraph", new string[0]),
+            // The assessment player's completion screen: its words and its banner's stars (hidden until the score shows them).
+            ("UI/ASMTPlayerCompleteTheme", "ASMTPlayerCompleteTheme", new[] { "Text:TextMeshProUGUI,Inactive", "Banner/Banner:Inactive", "Banner/Banner/Left:Inactive",
+                "Banner/Banner/Middle:Inactive", "Banner/Banner/Right:Inactive" }.Select(c => "Offset/SortingLayer30/MainPanel/Middle/Container/" + c).ToArray()),
             // The settings' audio and permissions pages (tablet): their toggles in their button groups.
             (VariantPath("SettingsAudio_Tablet"), "SettingsAudio_Tablet:CanvasGroup", new[] { "BackgroundMusic/ButtonWithParameters/BackgroundMusicButton:ToggleButtonAnimatorController",
                 "TicketMachineSoundEffects/ButtonWithParameters/TicketMachineSoundEffectsButton:ToggleButtonAnimatorController" }.Select(c => "Viewport/Content/" + c).ToArray()),
             (VariantPath("SettingsPermissions_Tablet"), "SettingsPermissions_Tablet:CanvasGroup", new[] { "LanguageToggle/GroupedPageButton/LanguageToggleButton:ToggleButtonAnimatorController",
                 "SpendingTickets/GroupedPageButton/SpendingTicketsButton:ToggleButtonAnimatorController", "TimeLimit/GroupedPageButton/TimeLimitButton" }
                 .Select(c => "Viewport/Content/" + c).ToArray()),
+            // The child's time limit (tablet): the switch with the child's name, the dividers, the picker (its minutes and hours wheels are the
+            // placeholders of its fields, holding their items) and the back button.
+            (VariantPath("SettingsTimeLimit_Tablet"), "SettingsTimeLimit_Tablet:CanvasGroup", new[] { "GroupedPageButton/TimeLimitButton:ToggleButtonAnimatorController",
+                "GroupedPageButton/TimeLimitButton/TextPanel/ChildName:Text", "HorizontalLine_divider_top:Image", "HorizontalLine_divider_bottom:Image",
+                "TimeLimitPicker:SmallRowCellPicker", "TimeLimitPicker/Blocker" }
+                .Concat(new[] { "0", "15", "30", "45" }.Select(m => "TimeLimitPicker/m_pickerColumnOneScrollRect/" + m + ":Text"))
+                .Concat(Enumerable.Range(0, 24).Select(h => "TimeLimitPicker/m_pickerColumnTwoScrollRect/" + h + ":Text"))
+                .Select(c => "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/TimeLimit/" + c)
+                .Concat(new[] { "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
+            // The settings' general page (tablet): the profile and teacher buttons, the clothing and decoration toggles, the learning path button.
+            (VariantPath("SettingsGeneral_Tablet"), "SettingsGeneral_Tablet:CanvasGroup", new[] { "UserProfile/Container/GroupedPageButton/UserProfileButton",
+                "Teacher/GroupedPageButton/TeacherButton", "LearningPathLevel/GroupedPageButton/LearningPathLevelButton" }
+                .Concat(new[] { "ClothingOptions/GroupedPageButton/BoysClothingButton", "ClothingOptions/GroupedPageButton/GirlsClothingButton", "Decorations/GroupedPageButton/HalloweenButton",
+                "Decorations/GroupedPageButton/ThanksgivingButton", "Decorations/GroupedPageButton/WinterHolidaysButton" }.Select(t => t + ":ToggleButtonAnimatorController"))
+                .Select(c => "Viewport/Content/" + c).ToArray()),
+            // The child's profile (tablet): the name's drawer with its input, the delete button (shown for a family of more than two), the back button.
+            (VariantPath("SettingsUserProfile_Tablet"), "SettingsUserProfile_Tablet:CanvasGroup", new[] { "Content/UIPanel/ButtonWithParameters/BackButton",
+                "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/FirstName/GroupedPageButton/FirstNameButton:ToggleDropdownAnimatorController",
+                "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/FirstName/GroupedPageButton/FirstNameButton/m_animator/Container/Button/TextboxEditPanel/TextBoxEdit:InputField",
+                "Content/UIPanel/Footer_button/DeleteProfile:Inactive", "Content/UIPanel/Footer_button/DeleteProfile/ButtonWithParameters/DeleteProfileButton:Image,Button" }),
+            (VariantPath("Settings_ConfimationAllUsers_Tablet"), "Settings_ConfimationAllUsers_Tablet:ParentSettingAllUserConfirmationPopup", new[] { "Content/UIPanel/Header/Title:TextMeshProUGUI",
+                "Content/UIPanel/CenterPanel/VerticalPanelScrollView_ParentHomePage/Viewport/Content/UITextPanel:TextMeshProUGUI" }),
             // The assessment center's breadcrumbs: a button with its title.
             ("Header/Crumb", "Crumb:Image,Button", new[] { "Text:TextMeshProUGUI" }),
             ("Header/CrumbDivider", "CrumbDivider", new string[0]),
@@ -475,18 +729,73 @@ namespace Host
             (VariantPath("Pages/JustForMe/Panel"), "Panel", new[] { "VideoContainer/VideoButton/ActivityContainer/Icon:Image",
                 "VideoContainer/VideoButton/ActivityContainer/Label:TextMeshProUGUI", "VideoContainer/CurriculumButton", "ActivityGridContainer" }),
             (VariantPath("Pages/JustForMe/Activity"), "Activity", new[] { "ActivityContainer/Icon:Image", "ActivityContainer/Label:TextMeshProUGUI", "ActivityContainer/CheckToggle:Toggle" }),
-            (VariantPath("Pages/JustForMe/AppButton"), "AppButton:Button", new[] { "Container/Button/Icon:Image", "Container/Button/Label:TextMeshProUGUI" }),
+            // (its button: the child its ConstellationAppButton's m_button names)
+            (VariantPath("Pages/JustForMe/AppButton"), "AppButton", new[] { "m_button:Image,Button", "m_button/Container/Button/Icon:Image", "m_button/Container/Button/Label:TextMeshProUGUI" }),
+            // A Basics Spanish book's or puzzle's tile: its button, its icon on the tile's icon loader.
+            (VariantPath("BasicsUI").Replace("/BasicsUI/BasicsUI", "/BasicsUI/BasicsSpanishActivity"), "BasicsSpanishActivity:Image,BasicsSpanishButton,BasicsSpanishActivity,NonVideoActivityIconLoader", new string[0]),
             // A carousel tile's page background (Resources): the frame and the picture inside it.
             ("Views/Button/Components/BackgroundUsBlank", "BackgroundUsBlank:Image", new[] { "Picture:Image" }),
+            // The learning path's UI bundle (its prefab files name these): the page with its biome and UI canvases (header, progress
+            // bar, mascot button), the popups, the path dots' icons.
+            (VariantPath("learningpathmainPage"), "learningpathmainPage", new[] { "BiomeCanvas/BiomeCamera:Camera", "BiomeCanvas/Content", "UICanvas/UICamera:Camera" }
+                .Concat(new[] { "CenterContainer", "HeaderContainer:Animator", "FooterContainer/ABCmouseButton:Animator,Image,Button", "FooterContainer/ProgressBar:ProgressBarLevelColors",
+                "FooterContainer/ProgressBar/Slider:Slider", "HeaderContainer/StaticHeader/BackButton:Image,Button", "HeaderContainer/StaticHeader/PrintButton:Image,Button",
+                "HeaderContainer/StaticHeader/TitleButton:Image,Button", "FooterContainer/ProgressBar/ProgressLabel/Shadow:TextMeshProUGUI", "FooterContainer/ProgressBar/ProgressLabel/Text:TextMeshProUGUI",
+                "HeaderContainer/DimmableHeader/LevelInfo/Label:TextMeshProUGUI", "FooterContainer/ABCmouseButton/ButtonContent/ABCmouse/mouth:SVGFrameAnimator",
+                "FooterContainer/ProgressBar/Avatar/Mask/Icon:RawImage", "HeaderContainer/StaticHeader/TitleButton/ButtonContent/Label:TextMeshProUGUI",
+                "FooterContainer/ProgressBar/Slider/Handle Slide Area/Handle/PercentageLabel:TextMeshProUGUI" }.Select(c => "UICanvas/Content/UIPanel/" + c)).ToArray()),
+            (VariantPath("activityPopup"), "activityPopup:Animator", new[] { "Overlay:Image,Button", "Pointer" }.Concat(new[] { "ImageBG/DropShadow", "ImageBG/OuterBG", "ImageBG/OuterGlow",
+                "SingleActivity/ActivityContainer", "SingleActivity/ActivityStars", "MultiActivity/Scroll View/Viewport/ActivityContainer/Title:TextMeshProUGUI" }
+                .Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
+            (VariantPath("activityTemplate"), "activityTemplate:Image,Button", new[] { "ButtonContent/ActivityThumbnail:RawImage", "ButtonContent/ImageBG", "ButtonContent/Label:TextMeshProUGUI" }),
+            (VariantPath("funFactPopup"), "funFactPopup:Animator", new[] { "Overlay:Image,Button", "DynamicContainer/Pointer/MeshImage" }.Concat(new[] { "PlayButton:Toggle", "Thumbnail:MeshImage",
+                "FactPanel/Text:TextMeshProUGUI", "FactPanel/FactCounter/StarContainer1:Toggle", "FactPanel/FactCounter/StarContainer2:Toggle", "FactPanel/FactCounter/StarContainer3:Toggle",
+                "FactPanel/FactText/Label:TextMeshProUGUI", "FactPanel/FactText/Title:TextMeshProUGUI", "PlayButton/ButtonContent/PlayCounter:Image", "FactPanel/FactCounter/StarContainer1/Star:Image,Button",
+                "FactPanel/FactCounter/StarContainer2/Star:Image,Button", "FactPanel/FactCounter/StarContainer3/Star:Image,Button" }.Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
+            (VariantPath("printablesPopup"), "printablesPopup:Animator", new[] { "Overlay:Image,Button", "Tweenpoint" }.Concat(new[] { "MultiActivity:ScrollRect", "SubTitle:TextMeshProUGUI",
+                "Title:TextMeshProUGUI", "SingleActivity/ActivityContainer", "MultiActivity/Viewport/ActivityContainer", "PrintReview/ButtonPanel/CTAButton:Image,Button",
+                "PrintReview/PreviewPanel/Thumbnail:RawImage,AspectRatioFitter" }.Concat(new[] { "1", "2", "3" }.SelectMany(n => new[] { "PrintReview/SubHeader/Option" + n + ":Toggle",
+                "PrintReview/SubHeader/Option" + n + "/Label:TextMeshProUGUI" })).Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
+            (VariantPath("prizePopup"), "prizePopup:Animator", new[] { "Overlay:Image,Button" }.Concat(new[] { "PrizeConfirmation/GiftBoxContainer:Animator", "PrizeSelection/CTAButton:Image,Button",
+                "PrizeSelection/PrizesPanel:ToggleGroup", "PrizeSelection/Title:TextMeshProUGUI", "PrizeConfirmation/GiftBoxContainer/PrizeImage:RawImage", "PrizeConfirmation/GiftBoxContainer/Title:TextMeshProUGUI",
+                "PrizeConfirmation/GiftBoxContainer/TitleClaimed:TextMeshProUGUI", "PrizeSelection/TicketsPanel/SubHeader/TicketCounter/Label:TextMeshProUGUI",
+                "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_Continue:Image,Button", "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo:Image,Button",
+                "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo/ButtonContent/TextHighlight:TextMeshProUGUI",
+                "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo/ButtonContent/TextHighlight/Text:TextMeshProUGUI" }.Concat(Enumerable.Range(1, 6).SelectMany(n => new[] {
+                "PrizeSelection/PrizesPanel/PrizeContainer" + n + ":Toggle,Animator", "PrizeSelection/PrizesPanel/PrizeContainer" + n + "/ButtonContent/Icon:RawImage" }))
+                .Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
+            (VariantPath("graduationPopup"), "graduationPopup:Animator", new[] { "DynamicContainer/PopupContainer/CTAButton:Image,Button", "DynamicContainer/PopupContainer/Text:TextMeshProUGUI" }),
+            (VariantPath("noAccountPopup"), "noAccountPopup:Animator", new[] { "Overlay:Image,Button" }.Concat(new[] { "Text:TextMeshProUGUI", "Title:TextMeshProUGUI",
+                "ButtonPanel/CTAButton_Continue:Image,Button", "ButtonPanel/CTAButton_GoTo:Image,Button" }.Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
+            (VariantPath("pathDotIcon"), "pathDotIcon", new[] { "Complete:MeshImage", "Incomplete:MeshImage" }),
+            (VariantPath("pathGiftIcon"), "pathGiftIcon", new[] { "Complete", "Incomplete" }),
+            (VariantPath("pathGraduateIcon"), "pathGraduateIcon", new[] { "Complete", "Incomplete" }),
+            // A biome's bundle: its environment (the path's start, dots and end, the buttons to the next and previous biome, the hotspots
+            // named after the biome's subjects) and its thumbnails.
+            (VariantPath("environment"), "environment", new[] { "PathDotsContainer/PathStart" }.Concat(new[] { "Dot1", "Dot2", "Dot3", "Dot4" }.SelectMany(d => new[] { d + ":Image,Button" }
+                .Concat(new[] { "DottedLine", "Highlight", "IconContainer", "CurrentPoint" }.Select(c => d + "/" + c))).Select(c => "PathDotsContainer/" + c))
+                .Concat(new[] { "PathDotsContainer/PathEnd", "BackgroundContainer/NextButton:Image,Button", "BackgroundContainer/PreviousButton:Image,Button", "HotSpotsContainer/Turtle:Image,Button" })
+                .Select(c => "Viewport/" + c).ToArray()),
+            (VariantPath("ThumbnailData"), "ThumbnailData:EnvironmentThumbnails", new string[0]),
             // Art and puzzles (issue 11)
             // The art toolbox (Resources), for each device: its panels are the placeholders of its fields, the colour
             // pickers' hue sliders need an EventTrigger above them, and it holds the active tool view.
             ("ArtToolBoxPhone", "ArtToolBoxPhone:EventSystems.EventTrigger,ArtToolBox", new[] { "ActiveTool:ActiveToolView" }),
             ("ArtToolBoxTablet", "ArtToolBoxTablet:EventSystems.EventTrigger,ArtToolBox", new[] { "ActiveTool:ActiveToolView" }),
+            // The colouring page's UI (its activity controller loads it): the board and its controllers.
+            ("ColoringPagesUI", "ColoringPagesUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet",
+                "Board/Surface:PaintingPagesDrawingController", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,PaintingPagesSceneController,PaintingPagesViewBuilder" }),
+            // The level selector the art activities and the puzzles make (Resources); its level buttons come from LevelSelectButton.
+            ("LevelSelector", "LevelSelector:LevelSelectorView", new string[0]),
             // The puzzles' background behind the board, for each device.
             ("Tablet/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             ("Phone/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             // Pet park, offline, classroom (issue 12)
+            // Losing the connection: stay offline (the offline home), retry, close.
+            ("WindowsManager/Popup_OfflineWarning", "Popup_OfflineWarning", new[] { "Content/UIPanel/OfflineButton:Image,Button",
+                "Content/UIPanel/RetryButton:Image,Button", "Content/UIPanel/CloseButton:Image,Button" }),
+            // An app's tile in the offline home's reorder grid: the node the grid moves, its grab handle.
+            ("Prefabs/RearrangeAppItem", "RearrangeAppItem:Image,GridNode,RearrangeAppObject", new[] { "Grab:Image,RearrangeGrabButton" }),
             // The pet park's card and modals (Resources), with the children their views find by path.
             ("!PrefabsForBuildOnly/PetSelectionCard", "PetSelectionCard", new[] { "ABCSpinner", "Data/Name:TextMeshProUGUI", "Data/Pet:Image",
                 "Data/Mood/good", "Data/Mood/meh", "Data/Mood/bad", "Data/Badges" }),
@@ -510,6 +819,18 @@ namespace Host
                 "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
         };
+
+        /// <summary>The parent dashboard home: the tiles in their button groups (WeChat's is the CN market's), the badges, the language toggle's icons.</summary>
+        static string[] ParentsHomeUI => new[] { "BackButton", "LanguageToggle/Container/Button/ImageBG_EN:Image",
+                "LanguageToggle/Container/Button/ImageBG_ES:Image", "LanguageToggle/Container/Button/ImageBG_CN:Image", "LanguageToggle/Container/Button/ImageBG_TW:Image",
+                "LanguageToggle/Container/Button/ImageBG_JP:Image" }.Select(b => "Content/UIPanel/ButtonWithParameters/" + b)
+            .Concat(new[] { "ProgressTracker", "Assessments", "Curriculum", "Settings", "Feedback", "WeChat", "MyAccount/NotificationIcon/Image/number:TextMeshProUGUI",
+                "Assessments/NotificationIcon/Image/number:TextMeshProUGUI" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/" + b))
+            .Concat(new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView:ScrollRect", "Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook" }).ToArray();
+
+        /// <summary>The parent password re-prompt (each device's): its content camera, buttons, input, error text and outline.</summary>
+        static string[] PasswordUI => new[] { "ContentCamera:Camera", "BackButton:Image,Button",
+            "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" };
 
         /// <summary>My room's page (4:3 and 16:9 alike).</summary>
         static string[] MyRoomUI => new[] { "Drawer/Handle:Image,Button", "Drawer/Location:Image,Button", "Drawer/Name:TextMeshProUGUI",
@@ -537,22 +858,37 @@ namespace Host
                 for (int i = 0; i < steps.Length; i++)
                 {
                     Transform found = at.transform.Find(steps[i].Split(':')[0]);
-                    at = found != null ? found.gameObject : Node(at, i == steps.Length - 1 ? steps[i] : steps[i].Split(':')[0]);
+                    // The last step may name a child that the root's components made (a serialized field's placeholder): it gets the components too.
+                    at = found != null && i < steps.Length - 1 ? found.gameObject : Node(at, i == steps.Length - 1 ? steps[i] : steps[i].Split(':')[0], found);
                 }
             }
             return page;
         }
 
-        static GameObject Node(GameObject parent, string spec)
+        static GameObject Node(GameObject parent, string spec, Transform found = null)
         {
             string[] parts = spec.Split(':');
-            GameObject go = parent == null ? new GameObject(parts[0], typeof(RectTransform)) : Child(parent, parts[0]);
+            GameObject go = found != null ? found.gameObject : parent == null ? new GameObject(parts[0], typeof(RectTransform)) : Child(parent, parts[0]);
             if (parts.Length > 1)
                 foreach (string name in parts[1].Split(','))
                     if (name == "Inactive") go.SetActive(false);
+                    else if (name.Contains('=')) Set(go, name.Split('='));
                     else go.AddComponent(typeof(Canvas).Assembly.GetType("UnityEngine." + name) ?? typeof(Button).Assembly.GetType("UnityEngine.UI." + name)
                         ?? typeof(TextMeshProUGUI).Assembly.GetType("TMPro." + name) ?? Find(name));
             return go;
+        }
+
+        /// <summary>
+        /// A value the prefab holds in a component's serialized field: "Component.field=Value" (an enum's name or a plain value), or
+        /// "Component.field=@Child.Path" (that child's component of the field's type; dots for the path's slashes).
+        /// </summary>
+        static void Set(GameObject go, string[] assignment)
+        {
+            string[] names = assignment[0].Split('.');
+            Component c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
+            FieldInfo f = c.GetType().GetField(names[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            f.SetValue(c, assignment[1].StartsWith("@") ? go.transform.root.Find(assignment[1].Substring(1).Replace('.', '/')).GetComponent(f.FieldType)
+                : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, assignment[1]) : Convert.ChangeType(assignment[1], f.FieldType));
         }
 
         static GameObject LoginUI()
@@ -561,6 +897,7 @@ namespace Host
             Child(page, "InputFieldEmail").AddComponent<InputField>();
             Child(page, "InputFieldPassword").AddComponent<InputField>();
             Child(page, "LoginButton").AddComponent<Button>();
+            Child(page, "ForgotPasswordButton").AddComponent<Button>();
             Child(page, "ErrorText").AddComponent<TextMeshProUGUI>();
             return page;
         }

@@ -27,6 +27,10 @@ namespace BestHTTP
         volatile HTTPRequestStates m_State = HTTPRequestStates.Initial;
         volatile HTTPResponse m_Response;
         CancellationTokenSource m_Abort;
+        // The engine's resets so far (a test's fresh start): a request sent before one never calls back into the app after it.
+        static int s_Resets;
+        int m_Reset;
+        static HTTPRequest() { EngineLoop.Resetting += () => s_Resets++; }
 
         public HTTPRequest(Uri uri) : this(uri, HTTPMethods.Get, null) { }
         public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
@@ -71,6 +75,7 @@ namespace BestHTTP
         {
             if (m_State != HTTPRequestStates.Initial) return this;
             m_State = HTTPRequestStates.Queued;
+            m_Reset = s_Resets;
             m_Abort = new CancellationTokenSource();
             HttpRequestMessage message = BuildMessage();
             Task.Run(() => Run(message));
@@ -172,7 +177,7 @@ namespace BestHTTP
                     m_State = state;
                 }
             }
-            EngineLoop.Post(() => Callback?.Invoke(this, m_Response));
+            EngineLoop.Post(() => { if (m_Reset == s_Resets) Callback?.Invoke(this, m_Response); });
         }
 
         public HTTPRequest Current => null;

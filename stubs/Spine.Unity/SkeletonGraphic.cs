@@ -70,12 +70,16 @@ namespace Spine.Unity
             Initialize(false);
         }
 
+        /// <summary>The asset the skeleton was built from: the blank one made in Awake gives way to an asset set later.</summary>
+        SkeletonDataAsset m_InitializedFrom;
+
         public void Initialize(bool overwrite)
         {
-            if (IsValid && !overwrite) return;
+            if (IsValid && !overwrite && m_InitializedFrom == skeletonDataAsset) return;
             if (skeletonDataAsset == null) skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
             SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
             if (data == null) return;
+            m_InitializedFrom = skeletonDataAsset;
             skeleton = new Skeleton(data);
             state = new Spine.AnimationState(new AnimationStateData(data) { DefaultMix = skeletonDataAsset.defaultMix });
             if (!string.IsNullOrEmpty(startingAnimation)) state.SetAnimation(0, startingAnimation, startingLoop);

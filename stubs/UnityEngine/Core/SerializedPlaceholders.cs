@@ -46,11 +46,12 @@ namespace UnityEngine
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
             {
                 bool rect = ft == typeof(RectTransform) || owner.transform is RectTransform;
-                GameObject child = rect ? new GameObject(fieldName, typeof(RectTransform)) : new GameObject(fieldName);
+                // A child of that name the object already holds (its art) is the reference, else a blank one.
+                GameObject child = owner.transform.Find(fieldName)?.gameObject ?? (rect ? new GameObject(fieldName, typeof(RectTransform)) : new GameObject(fieldName));
                 child.transform.SetParent(owner.transform, false);
                 if (ft == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;
-                return child.AddComponent(ft);
+                return child.GetComponent(ft) ?? child.AddComponent(ft);
             }
             if (ft == typeof(TextAsset)) return null;
             return PlaceholderFactory.Create(ft);

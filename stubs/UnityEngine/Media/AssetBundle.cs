@@ -126,7 +126,9 @@ namespace UnityEngine
             if (m_Cache.TryGetValue(cacheKey, out Object o) && o) return o;
             if (key.EndsWith(".prefab") && (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
             {
-                var go = Resources.BuildAsset(() => new GameObject(Path.GetFileNameWithoutExtension(key)));
+                // A prefab file holding the path of a registered prefab (its art as data) gives that prefab.
+                string named = System.Text.Encoding.UTF8.GetString(m_Entries[key]()).Trim();
+                var go = Resources.HasPrefab(named) ? Resources.Load<GameObject>(named) : Resources.BuildAsset(() => new GameObject(Path.GetFileNameWithoutExtension(key)));
                 o = type == typeof(GameObject) || type == typeof(Object) ? go : go.GetComponent(type);
             }
             else o = ArtFiles.FromBytes(m_Entries[key](), key, type);

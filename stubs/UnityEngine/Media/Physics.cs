@@ -249,9 +249,7 @@ namespace UnityEngine
         public LimitVelocityOverLifetimeModule limitVelocityOverLifetime => new LimitVelocityOverLifetimeModule { s = this };
         /// <summary>The older start colour property (the main module's start colour).</summary>
         public Color startColor { get => m_StartColor.color; set => m_StartColor = value; }
-        /// <summary>No trigger volumes are simulated: no particle is ever inside, entering or leaving one.</summary>
-        public int GetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles) { particles.Clear(); return 0; }
-        public void SetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles) { }
+        // Get/SetTriggerParticles, emission over time and the trigger and collision messages: More/PetPark.cs.
 
         float m_Duration = 5f, m_SimSpeed = 1f, m_ShapeRadius = 1f; bool m_Loop = true, m_PlayOnAwake = true, m_EmissionEnabled = true; int m_MaxParticles = 1000;
         ParticleSystemMinMaxCurve m_StartDelay = 0f, m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSize = 1f, m_StartRotation = 0f, m_Gravity = 0f, m_Rate = 10f;

@@ -70,7 +70,7 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(Color.red, toolbox.selectedColor);
         }
 
-        static GameObject[] Buttons(Component panel, string field, params Color[] colors)
+        internal static GameObject[] Buttons(Component panel, string field, params Color[] colors)
         {
             GameObject[] buttons = colors.Select((c, i) => { GameObject b = App.Child(panel.transform, field + i); b.AddComponent<Image>().color = c; return b; }).ToArray();
             panel.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(panel, buttons);

@@ -35,7 +35,7 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        /// <summary>The puzzle's UI (art): the UI layer naming the board's area, the tool box the shapes wait in, the level selector.</summary>
+        /// <summary>The puzzle's UI (art): the UI layer naming the board's area, the tool box the shapes wait in.</summary>
         internal static GameObject PuzzleUI()
         {
             var ui = new GameObject("PuzzleUI", typeof(RectTransform), typeof(Canvas));
@@ -47,7 +47,6 @@ namespace CYDAVIK.Tests.Art
             bar.anchoredPosition = new Vector2(450, 0);
             bar.sizeDelta = new Vector2(100, 700);
             typeof(ToolBox).GetField("m_container", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(toolBox, bar.Find("Content"));
-            App.Child(ui.transform, "LevelSelector").AddComponent<LevelSelectorView>();
             return ui;
         }
 

@@ -84,5 +84,59 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(Color.red, Pixel(20, 15));
             Assert.Equal(0f, Pixel(35, 15).a);
         }
+
+        [Fact]
+        public void UndoTakesStrokesBackOneAtATimeLastFirst()
+        {
+            Use(0, Color.red);
+            Stroke(new Vector2(-10, -10), new Vector2(10, -10));
+            Use(0, Color.blue);
+            Stroke(new Vector2(-10, 10), new Vector2(10, 10));
+
+            Facade.instance.Run(new UndoIC());
+            Assert.Equal(0f, Pixel(20, 25).a);
+            Assert.Equal(Color.red, Pixel(20, 5));
+            Facade.instance.Run(new UndoIC());
+            Assert.Equal(0f, Pixel(20, 5).a);
+        }
+
+        [Fact]
+        public void DrawingWithinTheLinesPaintsOnlyWhereTheMaskLayerIsOpaque()
+        {
+            // A guide layer opaque on the left half; the stroke goes on the first layer across it.
+            int drawn = m_document.GetActiveLayer().id;
+            var guide = new Texture2D(40, 30);
+            for (int x = 0; x < 40; x++)
+                for (int y = 0; y < 30; y++)
+                    guide.SetPixel(x, y, x < 20 ? Color.black : Color.clear);
+            guide.Apply();
+            Facade.instance.Run(new AddLayerIC(guide));
+            int mask = m_document.GetActiveLayer().id;
+            Facade.instance.Run(new SelectLayerIC(drawn));
+            Facade.instance.Run(new SelectDrawingModeIC(DrawingMode.MASKED_DRAWING, mask));
+            Use(0, Color.red);
+            Stroke(new Vector2(-10, 0), new Vector2(10, 0));
+
+            Assert.Equal(Color.red, Pixel(15, 15));
+            Assert.Equal(0f, Pixel(25, 15).a);
+        }
+
+        [Fact]
+        public void MergingLayersDownKeepsTheUpperLayersPaintOverTheLowerOnesOnWhite()
+        {
+            Use(0, Color.red);
+            Stroke(new Vector2(-10, 0), new Vector2(10, 0));
+            var blue = new Texture2D(20, 30);
+            blue.SetPixels(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(Color.blue, 600)));
+            blue.Apply();
+            Facade.instance.Run(new AddLayerIC(blue, new Rect(20, 0, 20, 30)));
+            EngineLoop.RunFrames(2);
+
+            Layer merged = null;
+            Facade.instance.Run(new CYDAVIK.Art.V1.EndDialog.MergeAllLayersDownIC(oc => merged = oc.mergedLayer));
+            Assert.Equal(Color.red, merged.texture.GetPixel(15, 15));
+            Assert.Equal(Color.blue, merged.texture.GetPixel(25, 15));
+            Assert.Equal(Color.white, merged.texture.GetPixel(5, 5));
+        }
     }
 }

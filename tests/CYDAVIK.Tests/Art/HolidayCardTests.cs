@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Video.V1;
 using Server;
 using UnityEngine;
@@ -39,6 +40,8 @@ namespace CYDAVIK.Tests.Art
             Resources.RegisterPrefab(Host.Scenes.VariantPath("holidaycard"), Card);
             string revalidate = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_revalidate.json"));
             server.SetAnswer("api/member_revalidate", revalidate.Replace("\"popup\": \"\"", "\"popup\": \"holiday\""));
+            bool? shell = null;
+            Transmitter.instance.AddListener<ChangeShellPanelSC>(c => shell = c.isActive);
             // The app comes back from the background: the session is revalidated and its popup shown.
             EngineLoop.SetPaused(true);
             EngineLoop.SetPaused(false);
@@ -47,6 +50,8 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal("HolidayCard", App.Scene);
             Assert.Contains("holidaycard", server.Requests.Single(r => r.Path == "api/popup_response").Form["arguments"]);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<CYDAVIK.HolidayCard.V1.HolidayCardPlayer>());
+            // The card's page content (Resources) shows it without the app's shell.
+            App.Run(() => shell == false, "the shell hidden");
 
             // Closing the card goes back to the homepage.
             UnityEngine.Object.FindObjectOfType<CYDAVIK.HolidayCard.V1.HolidayCardUI>().transform.Find("m_closeButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

@@ -5,7 +5,10 @@ using CYDAVIK.Art.V1.UI;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.DalneTia.Activities.V1;
+using CYDAVIK.Puzzles.V1;
 using CYDAVIK.Puzzles.V1.Jigsaw;
+using CYDAVIK.Puzzles.V1.UI;
+using CYDAVIK.UnityAudio.V1;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -66,23 +69,77 @@ namespace CYDAVIK.Tests.Art
             Resources.RegisterPrefab(RotationGizmo.PREFAB_NAME, () => new GameObject("RotationGizmo", typeof(RectTransform)).AddComponent<RotationGizmo>().gameObject);
         }
 
+        /// <summary>From the homepage (the app's navigation with the activity's cid) to the board cut into <paramref name="count"/> pieces.</summary>
+        static List<JigsawPiece> OpenBoard(ServerStandIn server, int count)
+        {
+            PuzzleArt();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", "4321" } }));
+            App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == count, "the board's pieces");
+            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
+            ArtContent.FrameTheScreen(Camera.main);
+            EngineLoop.RunFrames(2);
+            return JigsawGameControl.instance.board.pieces;
+        }
+
+        [Fact]
+        public void TheHintShowsThePictureForItsTimeThenHidesItAgain()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            // The board's picture hidden (opacity 1), a hint of one second.
+            server.SetAnswer("api/user_start_activity", Start.Replace("\"columns\": 2 }", "\"columns\": 2, \"background_opacity\": 1, \"completion_thumbnail\": true, \"preview_duration\": 1 }"));
+            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
+            OpenBoard(server, 4);
+            JigsawBoard board = JigsawGameControl.instance.board;
+            Button hint = UnityEngine.Object.FindObjectOfType<ToolBox>().hintButton;
+            Assert.True(hint.gameObject.activeSelf);
+            Assert.Equal(0f, board.boardImage.color.a);
+
+            hint.onClick.Invoke();
+            EngineLoop.RunFrames(20);
+            Assert.Equal(JigsawGameControl.BOARD_HINT_ALPHA, board.boardImage.color.a, 3);
+            Assert.False(hint.interactable);
+            EngineLoop.RunFrames(60);
+            Assert.Equal(0f, board.boardImage.color.a, 3);
+            Assert.True(hint.interactable);
+        }
+
+        [Fact]
+        public void AnotherLevelCancelsTheActivityAndStartsItAgainAtThatLevel()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", Start.Replace("\"number_of_levels\": 1", "\"number_of_levels\": 2")
+                .Replace("\"level_info\": { ", "\"level_info\": { \"2\": { \"rows\": 3, \"columns\": 3 }, "));
+            server.SetAnswer("api/user_cancel_activity", "{ \"success\": true, \"payload\": {} }");
+            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(60, 60, Color.green) } });
+            OpenBoard(server, 4);
+
+            // The level selector has a button for each of the payload's levels.
+            Assert.Equal(new[] { 1, 2 }, UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Select(b => b.level).OrderBy(l => l));
+            UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).OnPointerClick(new PointerEventData(null));
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the level 2 start");
+            Assert.StartsWith("[\"99\"", server.Requests.Single(r => r.Path == "api/user_cancel_activity").Form["arguments"]);
+            Assert.StartsWith("[\"4321\",\"\",\"2\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
+        }
+
         [Fact]
         public void PiecesDroppedOnTheirPlacesCompleteThePuzzle()
         {
             ServerStandIn server = App.StartAsStudent();
             server.SetAnswer("api/user_start_activity", Start);
             ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
-            PuzzleArt();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", "4321" } }));
-            App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == 4, "the board's pieces");
-            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
-            ArtContent.FrameTheScreen(Camera.main);
-            EngineLoop.RunFrames(2);
-            List<JigsawPiece> pieces = JigsawGameControl.instance.board.pieces;
-            // Dropped away from its slot, a piece stays loose; on its slot it snaps in.
+            // The puzzles' shared sounds (the snap) under their assets key.
+            server.SetAnswer("api/unity_get_assets", r => ArtContent.Text(r.Form["arguments"].Contains(GameController.ASSETS_KEY)
+                ? "{ \"success\": true, \"payload\": { \"asset_info\": { \"Activity_Assets\": { \"puzzlepiece5\": \"audio/snap.wav\" } } } }" : "{ \"success\": false }"));
+            server.SetAnswer("audio/snap.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(2));
+            List<JigsawPiece> pieces = OpenBoard(server, 4);
+            App.Run(() => UnityAudioPlayerController.instance.IsSoundReady("audio/snap.wav"), "the snap sound loaded");
+            // Dropped away from its slot, a piece stays loose and silent; on its slot it snaps in with the snap sound.
             Drop(pieces[0], pieces[0].worldPosition + new Vector2(300, 300));
             Assert.False(pieces[0].isPlaced);
-            foreach (JigsawPiece piece in pieces.Skip(1))
+            Assert.False(UnityAudioPlayerController.instance.IsPlaying("audio/snap.wav"));
+            Drop(pieces[1], pieces[1].worldPosition);
+            Assert.True(UnityAudioPlayerController.instance.IsPlaying("audio/snap.wav"));
+            foreach (JigsawPiece piece in pieces.Skip(2))
                 Drop(piece, piece.worldPosition);
             Assert.All(pieces.Skip(1), p => Assert.True(p.isPlaced));
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_end_activity");

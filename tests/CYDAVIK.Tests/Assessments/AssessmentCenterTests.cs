@@ -247,6 +247,42 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void TheFullReportShowsTheTakenAssessmentsSkillResults()
+        {
+            // The result window's art: its tabs (table, bars, progress: each a toggle with its image and label), and a table row's colours, one per result state.
+            Resources.RegisterPrefab("TABLET/ResultWindow", () =>
+            {
+                var window = new GameObject("ResultWindow", typeof(RectTransform), typeof(CanvasGroup), typeof(ResultScreen));
+                TabElement[] tabs = new[] { "Table", "Bars", "Progress" }.Select(n => App.Child(window.transform, "Tabs/" + n).AddComponent<TabElement>()).ToArray();
+                foreach (TabElement tab in tabs)
+                {
+                    tab.tabButton.image = tab.tabButton.gameObject.AddComponent<Image>();
+                    App.Child(tab.tabButton.transform, "Label").AddComponent<TextMeshProUGUI>().text = tab.name;
+                }
+                typeof(ResultScreen).GetField("m_tabElements", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(window.GetComponent<ResultScreen>(), tabs);
+                return window;
+            });
+            Resources.RegisterPrefab("TABLET/TableGraphItem", () =>
+            {
+                var item = new GameObject("TableGraphItem", typeof(RectTransform), typeof(ResultTableItem));
+                typeof(ResultTableItem).GetField("m_colors", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(item.GetComponent<ResultTableItem>(), new Color32[5]);
+                return item;
+            });
+            // Letters taken once: its skill "Letter names", 8 of 10 right.
+            OpenCenter("user_get_assessment_center_home_info", Taken(80).Replace("\"skill_results\": { \"assessment_instances\": {} }",
+                "\"skill_results\": { \"assessment_instances\": { \"8\": [55] }, \"instance_info\": { \"55\": { \"assessment_instance_id\": 55, \"assessment_id\": 8, " +
+                "\"assessment_instance_status\": \"COMPLETED\", \"timestamp_last_update\": \"2026-12-01\", \"skill_results\": { \"300\": { \"total_questions\": 10, " +
+                "\"total_correct_responses\": 8, \"percentage\": 80, \"proficiency_level\": 3 } } } } }").Replace("\"recommended_lessons\": { \"assessment_skills\": {} }",
+                "\"recommended_lessons\": { \"assessment_skills\": { \"8\": [\"300\"] }, \"skill_info\": { \"300\": { \"skill_id\": 300, \"skill_name\": \"Letter names\" } } }"));
+            App.Run(() => Object.FindObjectOfType<AssessmentListElementCompleted>() != null, "the taken assessment's row");
+            Object.FindObjectOfType<AssessmentListElementCompleted>().transform.Find("_fullReportButton").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => Object.FindObjectOfType<ResultTableItem>() != null, "the report's table");
+            Assert.Equal("Letters\t\t2026-12-01", Text(Object.FindObjectOfType<RotateList>(), "m_label"));
+            var row = Object.FindObjectOfType<ResultTableItem>();
+            Assert.Equal(new[] { "Letter names", "8 of 10", "80%", "PROFICIENT" }, new[] { "m_label", "m_score", "m_correct", "m_proficiency" }.Select(l => Text(row, l)).ToArray());
+        }
+
+        [Fact]
         public void AFullScoreLeavesNoLessonsToOpen()
         {
             OpenCenter("user_get_assessment_center_home_info", Taken(100));

@@ -18,7 +18,7 @@ namespace CYDAVIK.Tests.Assessments
 
         static bool Exists(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
 
-        static ServerStandIn Enter(string key, string value, params string[] answers)
+        internal static ServerStandIn Enter(string key, string value, params string[] answers)
         {
             ServerStandIn server = App.Boot();
             server.SetAnswer("api/assessment_get_member_info",

@@ -25,11 +25,17 @@ namespace CYDAVIK.Tests.Assessments
 
         static T Live<T>(string name) where T : Component => Object.FindObjectsOfType<T>().FirstOrDefault(t => t.name == name);
 
+        /// <summary>Whether a live button of that name takes taps (its page has wired it).</summary>
+        internal static bool Ready(string name) => Live<PointerEventHandler>(name) != null;
+
         /// <summary>
         /// After login, a parent scene asked for by name, through the password popup (accepted by this test's answer),
         /// with the test's answers ("endpoint", json, …).
         /// </summary>
-        internal static ServerStandIn EnterParentScene(string scene, params string[] answers)
+        internal static ServerStandIn EnterParentScene(string scene, params string[] answers) => EnterParentScene(scene, null, answers);
+
+        /// <summary>The same, with <paramref name="atHome"/> done on the student homepage first (e.g. the device turned into a phone).</summary>
+        internal static ServerStandIn EnterParentScene(string scene, System.Action atHome, string[] answers)
         {
             ServerStandIn server = App.Boot();
             server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
@@ -37,6 +43,7 @@ namespace CYDAVIK.Tests.Assessments
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
+            atHome?.Invoke();
             Transmitter.instance.Send(new NavigationEventRequestedSC(scene));
             App.Run(() => Live<InputField>("PasswordInput") != null && Live<Button>("SendButton") != null, "the password popup");
             // The popup takes its buttons' listeners a few frames after it shows: the password goes again until it is sent.
@@ -54,9 +61,9 @@ namespace CYDAVIK.Tests.Assessments
             return server;
         }
 
-        static ServerStandIn OpenDashboard(string buildParent)
+        static ServerStandIn OpenDashboard(string buildParent, System.Action atHome = null)
         {
-            ServerStandIn server = EnterParentScene("ParentDashHome", "homepage_build_parent", buildParent);
+            ServerStandIn server = EnterParentScene("ParentDashHome", atHome, new[] { "homepage_build_parent", buildParent });
             App.Run(() => Object.FindObjectOfType<ParentDashboardHome>() != null && server.Requests.Count(r => r.Path == "api/homepage_build_parent") >= 3
                 && Object.FindObjectOfType<ParentDashboardHome>().transform.Find(Tiles + "Assessments").GetComponent<PointerEventHandler>() != null, "the dashboard's build");
             EngineLoop.RunFrames(10);
@@ -117,6 +124,106 @@ namespace CYDAVIK.Tests.Assessments
                 "{ \"success\": true, \"payload\": { \"subscription_info\": { \"subscription_trial\": false }, \"assessment_info\": { \"subscription_status\": \"active\" } } }");
             Tap("Assessments");
             App.RunTo("AssessmentsMain");
+        }
+
+        [Fact]
+        public void TheMyAccountTileOpensMyAccount()
+        {
+            OpenDashboard(Build(0, 0));
+            Tap("MyAccount");
+            App.RunTo("ParentMyAccount");
+            App.Run(() => Object.FindObjectOfType<ParentMyAccountPage>() != null, "my account");
+        }
+
+        [Fact]
+        public void TheCurriculumTileOpensTheOverviewAndALevelOpensItsDetailsAtThatLevel()
+        {
+            OpenDashboard(Build(0, 0));
+            Tap("Curriculum");
+            App.RunTo("ParentCurriculumLanding");
+            App.Run(() => Object.FindObjectOfType<ParentCurriculumLandingPage>() != null && App.Find("Level2").GetComponent<PointerEventHandler>() != null, "the curriculum overview");
+            EngineLoop.RunFrames(20);
+            Tap(App.Find("Level2"));
+            App.RunTo("ParentCurriculumLevels");
+            App.Run(() => Object.FindObjectOfType<ParentCurriculumLevelsRootPage>() != null && App.Find("LeftChevron").GetComponent<PointerEventHandler>() != null, "the level's details");
+            var levels = Object.FindObjectOfType<ParentCurriculumLevelsRootPage>();
+            EngineLoop.RunFrames(20);
+            Assert.Equal(2, levels.CurrentPage);
+            Transform left = App.Find("LeftChevron");
+            Tap(left);
+            Assert.Equal(1, levels.CurrentPage);
+            Assert.False(left.gameObject.activeSelf);
+        }
+
+        const string AssessmentSubscription = "{ \"success\": true, \"payload\": { \"subscription_info\": { \"subscription_trial\": false }, " +
+            "\"assessment_info\": { \"subscription_status\": \"active\" } } }";
+
+        [Fact]
+        public void OnAPhoneTheAssessmentsTileShowsThatAssessmentsAreForTablets()
+        {
+            ServerStandIn server = OpenDashboard(Build(0, 0), () => Screen.SetResolution(640, 360, true));
+            server.SetAnswer("api/parent_get_subscription_info", AssessmentSubscription);
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            Tap("Assessments");
+            App.Run(() => Object.FindObjectOfType<ParentDashboardAssessmentAvailabilityPopup>() != null, "the phone's notice");
+            Assert.Empty(asked);
+            Assert.Equal("ParentDashHome", App.Scene);
+        }
+
+        /// <summary>The child's results: "Letters" (a skill of the Reading group in Kindergarten), taken.</summary>
+        const string Activity = "{ \"success\": true, \"payload\": { \"master_group_ids\": [10], \"group_ids\": [10, 11], \"assessment_ids\": [8], " +
+            "\"group_info\": { \"10\": { \"assessment_group_name\": \"Kindergarten\", \"children\": [11] }, \"11\": { \"assessment_group_name\": \"Reading\", \"children\": [] } }, " +
+            "\"group_assessments\": { \"11\": [8] }, \"assessment_info\": { \"8\": { \"assessment_id\": 8, \"assessment_scope\": \"skill\", \"assessment_name\": \"Letters\", " +
+            "\"assessment_instance_status\": \"COMPLETED\", \"assessment_instance_id\": 55 } }, \"skill_results\": { \"assessment_instances\": {} }, " +
+            "\"recommended_lessons\": { \"assessment_skills\": {} }, \"activity_data\": {} } }";
+
+        /// <summary>
+        /// A grade's group in My Activity (art): its name and its sorting line are texts (an abstract type the engine leaves empty), so the
+        /// prefab is built here with them set before it wakes.
+        /// </summary>
+        static GameObject GradeLevelArt()
+        {
+            var go = new GameObject("MyActivityGradeLevel", typeof(RectTransform));
+            go.SetActive(false);
+            var group = go.AddComponent<CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement>();
+            const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement).GetField("_groupNameLabel", any).SetValue(group, App.Child(go.transform, "Name").AddComponent<TextMeshProUGUI>());
+            var sorting = go.GetComponentInChildren<MyActivitySortingAndFiltering>(true);
+            typeof(MyActivitySortingAndFiltering).GetField("_text", any).SetValue(sorting, App.Child(sorting.transform, "Text").AddComponent<TextMeshProUGUI>());
+            go.SetActive(true);
+            return go;
+        }
+
+        [Fact]
+        public void AGradesMyActivityButtonOpensMyActivityWithThatGradesAssessments()
+        {
+            Resources.RegisterPrefab("MyActivityGradeLevel", GradeLevelArt);
+            ServerStandIn server = OpenDashboard(Build(0, 0));
+            server.SetAnswer("api/parent_get_subscription_info", AssessmentSubscription);
+            server.SetAnswer("api/assessment_get_member_info", "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"type_of_user\": \"child\" } ] } }");
+            server.SetAnswer("api/user_get_assessment_center_home_info", AssessmentCenterTests.Home);
+            server.SetAnswer("api/user_get_assessment_activity_info", Activity);
+            Tap("Assessments");
+            App.RunTo("AssessmentsMain");
+            App.Run(() => Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementGradeLevel>() != null, "the center's grade");
+            EngineLoop.RunFrames(10);
+            Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementGradeLevel>().transform.Find("_myActivityButton").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => Object.FindObjectOfType<CYDAVIK.Assessments.V1.MyActivity.MyActivityAssessmentListElementShell>() != null, "my activity's assessments");
+            var grade = Object.FindObjectOfType<CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement>();
+            Assert.Equal("Kindergarten", grade.GroupNameLabel);
+            Assert.Equal(new[] { "Letters" }, grade.ListContent.Cast<Transform>().Select(t => t.name).ToArray());
+            Assert.StartsWith("[\"1001\",", server.Requests.First(r => r.Path == "api/user_get_assessment_activity_info").Form["arguments"]);
+        }
+
+        [Fact]
+        public void TheWeChatTileShowsTheWeChatPage()
+        {
+            OpenDashboard(Build(0, 0));
+            var weChat = Object.FindObjectOfType<WeChatPage>().GetComponent<Canvas>();
+            Assert.False(weChat.enabled);
+            Tap("WeChat");
+            Assert.True(weChat.enabled);
         }
 
         [Fact]

@@ -36,13 +36,32 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal(new[] { "ParentFAQs" }, scenes);
         }
 
-        const string CardPayer = "{ \"success\": true, \"payload\": { \"subscription_info\": { \"current_payment_type\": \"credit_card\", \"opt_out\": false, " +
+        [Fact]
+        public void AHowToVideoPlaysFromTheCdnOnThePlayerPage()
+        {
+            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentCustomerSupport");
+            App.Run(() => ParentDashboardTests.Ready("HowToVideos") && ParentDashboardTests.Ready("AddingAChild"), "the customer support page");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("HowToVideos"));
+            Assert.Equal(1f, Object.FindObjectOfType<ParentHowToVideosPage>().GetComponent<CanvasGroup>().alpha);
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("AddingAChild"));
+            var player = Object.FindObjectOfType<ParentHowToVideoPlayerPage>();
+            Assert.Equal(1f, player.GetComponent<CanvasGroup>().alpha);
+            string video = player.GetComponentInChildren<MediaPlayerCtrl>().m_strFileName;
+            Assert.StartsWith(server.Url, video);
+            Assert.EndsWith("/videos/how_to/adding_a_child.mp4", video);
+            // The player shows the video's length once it is ready.
+            App.Run(() => App.Find<TMPro.TextMeshProUGUI>("TotalLength").text == "00:10", "the video's length");
+        }
+
+        internal const string CardPayer = "{ \"success\": true, \"payload\": { \"subscription_info\": { \"current_payment_type\": \"credit_card\", \"opt_out\": false, " +
             "\"opt_out_available\": false }, \"assessment_info\": [] } }";
 
-        static Transform MyAccount(string path) =>
+        internal static Transform MyAccount(string path) =>
             Object.FindObjectOfType<ParentMyAccountPage>().transform.Find("Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + path);
 
-        static List<string> OpenMyAccount(string subscription)
+        internal static List<string> OpenMyAccount(string subscription)
         {
             ParentDashboardTests.EnterParentScene("ParentMyAccount", "parent_get_subscription_info", subscription, "homepage_build_parent", ParentDashboardTests.Build(3, 0));
             App.Run(() => Object.FindObjectOfType<ParentMyAccountPage>() != null && MyAccount("Billing").GetComponent<PointerEventHandler>() != null, "my account");
@@ -56,8 +75,8 @@ namespace CYDAVIK.Tests.Assessments
         public void MyAccountShowsTheBillingBadgeAndSendsACardPayerToBilling()
         {
             List<string> scenes = OpenMyAccount(CardPayer);
-            Assert.Equal("3", MyAccount("Billing/NotificationIcon/Image/number").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Assert.False(MyAccount("CancellationPolicy").gameObject.activeSelf);
+            App.Run(() => MyAccount("Billing/NotificationIcon/Image/number").GetComponent<TMPro.TextMeshProUGUI>().text == "3", "the billing badge");
+            App.Run(() => !MyAccount("CancellationPolicy").gameObject.activeSelf, "the cancellation policy hidden");
             ParentDashboardTests.Tap(MyAccount("Billing"));
             Assert.Equal(new[] { "ParentDashMyAccountBilling" }, scenes);
         }

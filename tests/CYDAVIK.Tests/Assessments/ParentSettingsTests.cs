@@ -44,6 +44,26 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal(3, ParentLearningPathLandingPage.initialPage);
         }
 
+        [Fact]
+        public void ALevelOpensTheLevelsDetailsAtThatLevelAndTheChevronsStopAtTheLast()
+        {
+            ParentDashboardTests.EnterParentScene("ParentLearningPathLanding");
+            App.Run(() => Object.FindObjectOfType<ParentLearningPathLandingPage>() != null && App.Find("Level4").GetComponent<PointerEventHandler>() != null, "the learning path page");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("Level4"));
+            App.RunTo("ParentLearningPathLevels");
+            App.Run(() => Object.FindObjectOfType<ParentLearningPathLevelsRootPage>() != null && App.Find("RightChevron").GetComponent<PointerEventHandler>() != null, "the levels' details");
+            var levels = Object.FindObjectOfType<ParentLearningPathLevelsRootPage>();
+            EngineLoop.RunFrames(20);
+            Assert.Equal(4, levels.CurrentPage);
+            Assert.Equal(5, levels.SubPages.Count);
+            Transform left = App.Find("LeftChevron"), right = App.Find("RightChevron");
+            Assert.True(left.gameObject.activeSelf && right.gameObject.activeSelf);
+            ParentDashboardTests.Tap(right);
+            Assert.Equal(5, levels.CurrentPage);
+            Assert.False(right.gameObject.activeSelf);
+        }
+
         static string[] Cards() => Object.FindObjectsOfType<ChildCard>().OrderBy(c => c.transform.GetSiblingIndex())
             .Select(c => c.transform.Find("TextContainer/Text").GetComponent<UnityEngine.UI.Text>().text).ToArray();
 
@@ -74,31 +94,152 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal(new[] { "All Users", "Ann", "Ben", "Cy", "Parent" }, Cards());
         }
 
-        /// <summary>The time limit page's art: the switch, and the picker with its minutes and hours columns.</summary>
-        static GameObject TimeLimitArt()
+        const string Clothing = "{ \"success\": true, \"payload\": { \"user_settings\": [ { \"member_id\": \"1001\", \"is_parent\": false, \"first_name\": \"Student\", " +
+            "\"clothing_boy\": true, \"clothing_girl\": false } ] } }";
+
+        static string[] Saved(ServerStandIn server) => server.Requests.Where(r => r.Path == "api/parent_set_user_settings").Select(r => r.Form["arguments"]).ToArray();
+
+        /// <summary>The settings with the child's general page ready (its toggles set from the child's settings).</summary>
+        static ServerStandIn OpenGeneral(params string[] answers)
         {
-            const string limit = "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/TimeLimit/";
-            var page = new GameObject("SettingsTimeLimit_Tablet", typeof(RectTransform), typeof(CanvasGroup));
-            App.Child(page.transform, "Content/UIPanel/ButtonWithParameters/BackButton");
-            App.Child(page.transform, limit + "GroupedPageButton/TimeLimitButton").AddComponent<ToggleButtonAnimatorController>();
-            App.Child(page.transform, limit + "GroupedPageButton/TimeLimitButton/TextPanel/ChildName").AddComponent<UnityEngine.UI.Text>();
-            App.Child(page.transform, limit + "HorizontalLine_divider_top").AddComponent<UnityEngine.UI.Image>();
-            App.Child(page.transform, limit + "HorizontalLine_divider_bottom").AddComponent<UnityEngine.UI.Image>();
-            App.Child(page.transform, limit + "TimeLimitPicker/Blocker");
-            var picker = App.Child(page.transform, limit + "TimeLimitPicker").AddComponent<SmallRowCellPicker>();
-            foreach (var (column, items) in new[] { (1, new[] { "0", "15", "30", "45" }), (2, Enumerable.Range(0, 24).Select(h => h.ToString()).ToArray()) })
-            {
-                var wheel = picker.GetPickerScrollRect(column);
-                wheel.content = (RectTransform)App.Child(wheel.transform, "Items").transform;
-                foreach (string item in items) App.Child(wheel.content, item).AddComponent<UnityEngine.UI.Text>();
-            }
-            return page;
+            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings", answers);
+            App.Run(() => Object.FindObjectOfType<ParentSettingsGeneralPage>() != null && App.Find("GirlsClothingButton").GetComponent<PointerEventHandler>() != null
+                && App.Find("BoysClothingButton").GetComponent<ToggleButtonAnimatorController>().ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On, "the general settings");
+            EngineLoop.RunFrames(20);
+            return server;
+        }
+
+        [Fact]
+        public void AddingGirlsClothingSavesItForTheChild()
+        {
+            ServerStandIn server = OpenGeneral("parent_get_user_settings", Clothing);
+            ParentDashboardTests.Tap(App.Find("GirlsClothingButton"));
+            App.Run(() => Saved(server).Length > 0, "the saved clothing");
+            Assert.Equal(new[] { "[[{\"member_id\":1001,\"clothing_girl\":True}]]" }, Saved(server));
+        }
+
+        [Fact]
+        public void TurningOffTheOnlyClothingTurnsOnTheOther()
+        {
+            ServerStandIn server = OpenGeneral("parent_get_user_settings", Clothing);
+            ParentDashboardTests.Tap(App.Find("BoysClothingButton"));
+            App.Run(() => Saved(server).Length > 0, "the saved clothing");
+            Assert.Equal(new[] { "[[{\"member_id\":1001,\"clothing_boy\":False,\"clothing_girl\":True}]]" }, Saved(server));
+        }
+
+        [Fact]
+        public void TheGeneralPageOpensTheTeacherAndTheLearningPathPages()
+        {
+            OpenGeneral("parent_get_user_settings", Clothing);
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            Transform teacher = App.Find("TeacherButton"), learningPath = App.Find("LearningPathLevelButton");
+            ParentDashboardTests.Tap(teacher);
+            ParentDashboardTests.Tap(learningPath);
+            Assert.Equal(new[] { "ParentTeacherSelecting", "ParentLearningPathLanding" }, asked);
+        }
+
+        [Fact]
+        public void AChangeTheServerRefusedIsSentAgainWithTheNext()
+        {
+            ServerStandIn server = OpenGeneral("parent_get_user_settings", Clothing, "parent_set_user_settings", "{ \"success\": false, \"error_code\": 500, \"error_message\": \"failed\" }");
+            ParentDashboardTests.Tap(App.Find("GirlsClothingButton"));
+            App.Run(() => Saved(server).Length == 1, "the first save");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("BoysClothingButton"));
+            App.Run(() => Saved(server).Length == 2, "the second save");
+            Assert.Equal("[[{\"member_id\":1001,\"clothing_boy\":False,\"clothing_girl\":True}]]", Saved(server)[1]);
+        }
+
+        [Fact]
+        public void EditingTheChildsNameSavesIt()
+        {
+            ServerStandIn server = OpenGeneral("parent_get_user_settings", Clothing);
+            ParentDashboardTests.Tap(App.Find("UserProfileButton"));
+            App.Run(() => ParentDashboardTests.Ready("FirstNameButton"), "the profile");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("FirstNameButton"));
+            App.Find<UnityEngine.UI.InputField>("TextBoxEdit").text = "Sam";
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(Object.FindObjectOfType<ParentSettingsUserProfilePage>().transform.Find("Content/UIPanel/ButtonWithParameters/BackButton"));
+            App.Run(() => Saved(server).Length > 0, "the saved name");
+            Assert.Equal(new[] { "[[{\"member_id\":1001,\"first_name\":\"Sam\"}]]" }, Saved(server));
+        }
+
+        const string FamilyOfThree = "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1000\", \"firstname\": \"Parent\", \"type_of_user\": \"parent\" }, " +
+            "{ \"id\": \"1001\", \"firstname\": \"Student\", \"type_of_user\": \"child\" }, { \"id\": \"1002\", \"firstname\": \"Sibling\", \"type_of_user\": \"child\" } ] } }";
+
+        /// <summary>The sibling chosen among the children, its profile opened from the general settings, and its delete button pressed.</summary>
+        static (ServerStandIn, ParentSettingAllUserConfirmationPopup) AskToDeleteTheSibling()
+        {
+            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSelectChildPage", "user_get_family_info", FamilyOfThree);
+            App.Run(() => Object.FindObjectsOfType<ChildCard>().Length == 5, "the family's cards");
+            Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == "1002").GetButton().onClick.Invoke();
+            App.RunTo("ParentSettings");
+            App.Run(() => Object.FindObjectOfType<ParentSettingsGeneralPage>() != null && App.Find("UserProfileButton").GetComponent<PointerEventHandler>() != null, "the general settings");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("UserProfileButton"));
+            App.Run(() => ParentDashboardTests.Ready("DeleteProfileButton"), "the delete button");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("DeleteProfileButton"));
+            App.Run(() => Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>() != null, "the confirmation");
+            var popup = Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>();
+            Assert.Equal("Delete Profile", popup.transform.Find("Content/UIPanel/Header/Title").GetComponent<TMPro.TextMeshProUGUI>().text);
+            return (server, popup);
+        }
+
+        [Fact]
+        public void DeletingAChildAsksFirstThenDeletesItAndReturnsToTheChildren()
+        {
+            var (server, popup) = AskToDeleteTheSibling();
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            // The popup's confirm button.
+            popup.OnConfirmButtonClicked();
+            App.Run(() => asked.Count > 0, "the way back to the children");
+            Assert.Equal("[\"1002\"]", server.Requests.Single(r => r.Path == "api/parent_delete_child").Form["arguments"]);
+            Assert.Equal(new[] { "ParentSelectChildPage" }, asked);
+        }
+
+        [Fact]
+        public void ARefusedDeleteAlsoReturnsToTheChildren()
+        {
+            var (server, popup) = AskToDeleteTheSibling();
+            server.SetAnswer("api/parent_delete_child", "{ \"success\": false, \"payload\": { \"error\": { \"code\": 500 } } }");
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            popup.OnConfirmButtonClicked();
+            App.Run(() => asked.Count > 0, "the way back to the children");
+            Assert.Equal(new[] { "ParentSelectChildPage" }, asked);
+        }
+
+        [Fact]
+        public void AFamilyOfTwoHasNoDeleteButton()
+        {
+            ServerStandIn server = OpenGeneral("parent_get_user_settings", Clothing);
+            int asked = server.Requests.Count(r => r.Path == "api/user_get_family_info");
+            ParentDashboardTests.Tap(App.Find("UserProfileButton"));
+            // The profile asks for the family (two children, no more) and keeps the button hidden.
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_get_family_info") > asked, "the profile's family");
+            EngineLoop.RunFrames(30);
+            Assert.False(Object.FindObjectOfType<ParentSettingsUserProfilePage>().transform.Find("Content/UIPanel/Footer_button/DeleteProfile").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CancellingTheDeleteKeepsTheChild()
+        {
+            var (server, popup) = AskToDeleteTheSibling();
+            // The popup's cancel button.
+            popup.OnCancelButtonClicked();
+            EngineLoop.RunFrames(30);
+            Assert.True(popup == null);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/parent_delete_child");
+            Assert.Equal("ParentSettings", App.Scene);
         }
 
         [Fact]
         public void AChildWithoutATimeLimitGetsEightHoursSaved()
         {
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("SettingsTimeLimit_Tablet"), TimeLimitArt);
             ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentTimeLimitPage", "parent_get_user_settings", "{ \"success\": true, \"payload\": { \"user_settings\": [ " +
                 "{ \"member_id\": \"1001\", \"is_parent\": false, \"first_name\": \"Student\", \"site_time_limit_active\": false, \"site_time_limit_minutes\": 0 } ] } }");
             App.Run(() => server.Requests.Any(r => r.Path == "api/parent_set_user_settings"), "the saved time limit");

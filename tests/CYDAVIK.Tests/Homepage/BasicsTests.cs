@@ -68,12 +68,6 @@ namespace CYDAVIK.Tests.Homepage
                 page.AddComponent<BasicsSpanishActivitiesManager>();
                 return page;
             });
-            Resources.RegisterPrefab(BundlePrefab("BasicsSpanishActivity"), () =>
-            {
-                var activity = new GameObject("BasicsSpanishActivity", typeof(RectTransform));
-                activity.AddComponent<BasicsSpanishActivity>();
-                return activity;
-            });
         }
 
         static GameObject Subpage(string name)
@@ -161,6 +155,22 @@ namespace CYDAVIK.Tests.Homepage
             Tap("Rompecabezas_Button");
             App.Run(() => server.Requests.Any(r => r.Path == "basics/rompecabezas"), "the puzzles");
             Tap("Libros_Button");
+        }
+
+        /// <summary>A section's book and puzzle tiles load their icons from the CDN onto their icon loaders, which tint the
+        /// tile's background (art: its material has the multi-tint shader's colours).</summary>
+        [Fact]
+        public void TheSpanishActivitiesShowTheirIcons()
+        {
+            var server = Start();
+            var tint = new Material(Shader.Find("UI/Default"));
+            foreach (string colour in new[] { "_TintAR", "_TintBG", "_TintCB" }) tint.SetColor(colour, Color.white);
+            Resources.Load<GameObject>(BundlePrefab("BasicsSpanishActivity")).transform.Find("backgroundImage").GetComponent<Image>().material = tint;
+            server.SetAnswer("art/gato.png", CYDAVIK.Tests.Art.ArtContent.Png(4, 4, Color.red));
+            server.SetAnswer("art/perro.png", CYDAVIK.Tests.Art.ArtContent.Png(4, 4, Color.blue));
+            Press("Third");
+            App.Run(() => Object.FindObjectsOfType<CYDAVIK.OfflineExperience.UnifiedPrefabs.NonVideoActivityIconLoader>()
+                .Count(l => l.transform.Find("iconImage").GetComponent<Image>().sprite != null) == 2, "the books' icons");
         }
 
         /// <summary>A tap on a section button: the finger down, the click, the finger up.</summary>

@@ -48,6 +48,24 @@ namespace CYDAVIK.Tests.Homepage
 
         static string Label(JustForMeActivity a) => a.transform.Find("ActivityContainer/Label").GetComponent<TMPro.TextMeshProUGUI>().text;
 
+        /// <summary>The page's app tray lists the other apps (constellation_app_enumerate_apps); opened, it loads their icons; an
+        /// app that is not on the device opens its store page.</summary>
+        [Fact]
+        public void TheAppTrayLinksToTheOtherApps()
+        {
+            var server = Tiles.Start(Shown, "api/constellation_app_enumerate_apps", "{ \"success\": true, \"payload\": { \"apps\": [ { \"app_label\": \"Music\", " +
+                "\"icon_path\": \"apps/music.png\", \"deep_link\": \"cydavik.musicvideos.com\", \"store_url\": \"https://store.example.test/music\" } ] } }");
+            Tiles.Tap();
+            App.Run(() => Object.FindObjectsOfType<ConstellationAppButton>().Any(), "the app tray");
+            App.Find("AppTrayButtonContainer").Find("Button").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "apps/music.png"), "the app's icon");
+            var app = Object.FindObjectOfType<ConstellationAppButton>();
+            Assert.Equal("Music", app.transform.Find("m_button/Container/Button/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
+            app.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            app.transform.Find("m_button").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("https://store.example.test/music", Application.lastOpenedURL);
+        }
+
         /// <summary>Switched off by the server (show_button false), the tile hides itself.</summary>
         [Fact]
         public void TheServerCanHideTheTile()

@@ -1,32 +1,171 @@
 using System.Linq;
+using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.LearningPath.V2;
 using CYDAVIK.StudentHomepage.V1;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Homepage
 {
-    /// <summary>The learning path, opened from the homepage's My Learning Path tile.</summary>
+    /// <summary>The learning path, opened from the homepage's My Learning Path tile (its biome: stubs/Server/data/api/biome_build_path.json).</summary>
     public class LearningPathTests
     {
+        const string Homepage = "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }";
+        NavigationEventRequestedSC m_asked;
+
         public LearningPathTests()
         {
             EngineLoop.Reset();
             Tiles.Layout<MyLearningPathButtonBehaviour>(StudentHomepageButtonType.MY_LEARNING_PATH, "LearningPath", LinkType.NATIVE);
         }
 
-        /// <summary>The tile opens the learning path, which hides the shell's panel and asks the server where its 2017 UI bundle
-        /// for this platform lies.</summary>
-        [Fact]
-        public void TheTileOpensTheLearningPathWhichAsksForItsUiBundle()
+        /// <summary>Opens the path from the tile (the biome: <paramref name="path"/>, else the data file's) and waits for its current
+        /// dot's activities; then notes where the path asks to go.</summary>
+        Server.ServerStandIn Open(string path = null, params string[] answers)
         {
-            var server = Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }");
+            var server = Tiles.Start(Homepage, answers);
+            if (path != null) server.SetAnswer("api/biome_build_path", path);
+            PathArt.Serve(server);
             Tiles.Tap();
             App.RunTo("LearningPath");
-            Assert.NotNull(Object.FindObjectOfType<LearningPathPageContext>());
-            App.Run(() => server.Requests.Any(r => r.Path == "api/unity_get_bundles"), "the bundle request");
+            if (path == null) App.Run(() => Object.FindObjectsOfType<ActivityTemplateView>().Any(t => Label(t) == "Circle Song"), "the current dot's activities");
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => m_asked = c);
+            return server;
+        }
+
+        /// <summary>The data file's biome, for a variant of it.</summary>
+        static string Biome() => System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "ServerData/api/biome_build_path.json"));
+
+        static string Label(Component c) => c.transform.Find("ButtonContent/Label").GetComponent<TMP_Text>().text;
+
+        static string Text(string path) => App.Find("UICanvas").Find("Content/UIPanel/" + path).GetComponent<TMP_Text>().text;
+
+        static Transform Popup(string name) => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)");
+
+        static void Press(Transform t, string path = null) => (path == null ? t : t.Find(path)).GetComponent<Button>().onClick.Invoke();
+
+        /// <summary>The tile opens the learning path: its 2017 UI bundle, then the learner's biome (biome_build_path from the
+        /// start), its bundle, the dots (an activity, the lesson's prize, the graduation at the last biome's end), the progress
+        /// bar and the header; the avatar walks to the current dot, whose activity pops up. No way back to a previous biome.</summary>
+        [Fact]
+        public void TheTileOpensThePathWithItsDotsAndProgress()
+        {
+            var server = Open();
             Assert.Equal("[[{\"bundle_key\":\"learningpath_ui_en-us\",\"platform\":\"android\",\"variant\":\"2017\"}],2]",
                 server.Requests.First(r => r.Path == "api/unity_get_bundles").Form["arguments"]);
+            Assert.Equal("[0,\"android\",\"2017\"]", server.Requests.Single(r => r.Path == "api/biome_build_path").Form["arguments"]);
+            var dots = Object.FindObjectsOfType<PathDotView>().OrderBy(d => d.transform.GetSiblingIndex()).ToArray();
+            Assert.Equal(new[] { "pathDotIcon(Clone)", "pathGiftIcon(Clone)", "pathGraduateIcon(Clone)" },
+                dots.Take(3).Select(d => d.transform.Find("IconContainer").GetChild(0).name));
+            Assert.Equal("40%", Text("FooterContainer/ProgressBar/Slider/Handle Slide Area/Handle/PercentageLabel"));
+            Assert.Equal("Kindergarten", Text("FooterContainer/ProgressBar/ProgressLabel/Text"));
+            Assert.Equal("Level 3: Lesson 5\nShapes", Text("HeaderContainer/DimmableHeader/LevelInfo/Label"));
+            Assert.False(App.Find("BackgroundContainer").Find("PreviousButton").gameObject.activeSelf);
+        }
+
+        /// <summary>The current dot's activity opens for this path and lesson, which the activity page reads from the cookies.</summary>
+        [Fact]
+        public void TheCurrentDotsActivityOpensForThePathsLesson()
+        {
+            var server = Open();
+            Object.FindObjectsOfType<ActivityTemplateView>().Single(t => Label(t) == "Circle Song").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("/html5/abc/song?id=101", m_asked.m_originalSceneName);
+            Assert.Equal("5", m_asked.m_parameters["lessonid"]);
+            Assert.Contains("pathid=1", UniWebViewPlugin.GetCookie(server.Url));
+            Assert.Contains("lastactivityarea=path", UniWebViewPlugin.GetCookie(server.Url));
+        }
+
+        /// <summary>The header's print button lists the lesson's printables; a worksheet in levels (an activity group) asks for its
+        /// levels (activitygroup_getactivityinfo), and printing fetches the chosen level's page.</summary>
+        [Fact]
+        public void TheLessonsWorksheetPrintsByLevel()
+        {
+            var server = Open(null, "api/activitygroup_getactivityinfo", "{ \"success\": true, \"payload\": { \"activity_ids\": [ 103 ], " +
+                "\"activity_info\": { \"103\": { \"id\": 103, \"image\": \"/artwork/print/shapes_easy.png\" } } } }");
+            Press(App.Find("StaticHeader"), "PrintButton");
+            Object.FindObjectsOfType<ActivityTemplateView>().Single(t => Label(t) == "Shapes Worksheet").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "print/shapes_easy.png"), "the level's preview");
+            Assert.Equal("[\"102\"]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
+            Press(Object.FindObjectOfType<PrintablesPopupView>().transform, "DynamicContainer/PopupContainer/PrintReview/ButtonPanel/CTAButton");
+            App.Run(() => server.Requests.Any(r => r.Path == "artwork/print/shapes_easy.png"), "the page to print");
+        }
+
+        /// <summary>A hotspot tells its subject's fact; once the fact is heard to its end the server is told (fact, path level).</summary>
+        [Fact]
+        public void AHotspotTellsItsSubjectsFact()
+        {
+            var server = Open(null, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"ocean_LearningPath_en-US\": " +
+                "{ \"turtles\": \"facts/turtles.wav\" }, \"abcmouse_vo_LearningPath_en-US\": {} } } }", "facts/turtles.wav", PathArt.Wav());
+            App.Run(() => server.Requests.Any(r => r.Path == "facts/turtles.wav"), "the fact's sound");
+            EngineLoop.RunFrames(5);
+            Press(App.Find("HotSpotsContainer"), "Turtle");
+            Assert.Equal("Sea turtles swim far.", Object.FindObjectOfType<HotspotFactsPopupView>().transform.Find("DynamicContainer/PopupContainer/FactPanel/FactText/Label").GetComponent<TMP_Text>().text);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/complete_biome_fact"), "the heard fact");
+            Assert.Equal("[\"7\",\"3\"]", server.Requests.Single(r => r.Path == "api/complete_biome_fact").Form["arguments"]);
+        }
+
+        /// <summary>The lesson's prize dot (the avatar's next stop once the lesson is done): the learner picks a prize, the server gives it for the lesson, and the popup leads to
+        /// the prize's shop.</summary>
+        [Fact]
+        public void ThePrizeDotGivesThePickedPrize()
+        {
+            var server = Open(Biome().Replace("\"point_index\": 0", "\"point_index\": 1"),
+                "api/complete_biome_lesson", "{ \"success\": true, \"payload\": { \"prize_info\": { \"id\": 1, \"sku\": \"fish_1\", \"shop\": \"fish\" } } }");
+            App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "the prize popup");
+            Transform choice = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeSelection");
+            choice.Find("PrizesPanel/PrizeContainer1").GetComponent<Toggle>().isOn = true;
+            Press(choice, "CTAButton");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/complete_biome_lesson"), "the prize claim");
+            Assert.Equal("[\"5\",\"fish_1\"]", server.Requests.Single(r => r.Path == "api/complete_biome_lesson").Form["arguments"]);
+            Transform goTo = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo");
+            App.Run(() => goTo.Find("ButtonContent/TextHighlight/Text").GetComponent<TMP_Text>().text == "Go to My Aquarium", "the way to the shop");
+            Press(goTo);
+            Assert.Equal("MyAquarium", m_asked.m_originalSceneName);
+        }
+
+        /// <summary>Past the last biome's last lesson, the graduation dot congratulates the learner and leads to the graduation page.</summary>
+        [Fact]
+        public void TheGraduationDotLeadsToTheGraduationPage()
+        {
+            Open(Biome().Replace("\"point_index\": 0", "\"point_index\": 1"));
+            App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "the prize dot's popup");
+            Press(App.Find("Dot3"));
+            Transform popup = Popup("graduationPopup");
+            App.Run(() => popup.Find("DynamicContainer/PopupContainer/Text").GetComponent<TMP_Text>().text == "You have completed Level 3!", "the graduation popup");
+            Press(popup, "DynamicContainer/PopupContainer/CTAButton");
+            Assert.Equal("/html5/abc/graduation", m_asked.m_originalSceneName);
+        }
+
+        /// <summary>Without a path for the learner (biome_build_path refused), the no-account popup offers the settings.</summary>
+        [Fact]
+        public void AFailedPathOffersTheSettings()
+        {
+            Open("{ \"success\": false, \"payload\": { \"error\": { \"code\": 100000 } } }");
+            App.Run(() => Popup("noAccountPopup") != null, "the no-account popup");
+            Press(Popup("noAccountPopup"), "DynamicContainer/PopupContainer/ButtonPanel/CTAButton_GoTo");
+            Assert.Equal("Settings", m_asked.m_originalSceneName);
+        }
+
+        /// <summary>Where the biome allows it (biome_allow_previous), the previous button walks the avatar back to the path's start
+        /// and asks for the biome before this one.</summary>
+        [Fact]
+        public void ThePreviousBiomeIsOfferedWhereAllowed()
+        {
+            var server = Open(Biome().Replace("\"biome_allow_previous\": false", "\"biome_allow_previous\": true"));
+            App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name == "PreviousButton"), "the previous button");
+            Press(App.Find("BackgroundContainer"), "PreviousButton");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/biome_build_path" && r.Form["arguments"] == "[-1,\"android\",\"2017\"]"), "the biome before");
+        }
+
+        /// <summary>The header's back button leads home.</summary>
+        [Fact]
+        public void TheBackButtonLeadsHome()
+        {
+            Open();
+            Press(App.Find("StaticHeader"), "BackButton");
+            App.RunTo("StudentHomepageMain");
         }
     }
 }

@@ -1,36 +1,52 @@
+using System;
+using System.IO;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.StudentHomepage.V1;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Homepage
 {
-    /// <summary>The IoC homepage (StudentHomepageContext): its My Lessons button with the new-lesson badge, My Tickets and Map.
-    /// No scene of the code names it, so the test places it, with its layout (scene art), once the learner is logged in.</summary>
+    /// <summary>The IoC homepage (StudentHomepageContext) in its scene StudentHomepageEnterprise, where the rotation module
+    /// JPEMSModule sends a GS home account's homepage: its My Lessons button with the new-lesson badge, My Tickets and Map.
+    /// The center's buttons (scene art, children the view finds by path) are built by the test as the scene loads.</summary>
     public class StudentHomepageContextTests
     {
-        public StudentHomepageContextTests()
-        {
-            EngineLoop.Reset();
-            Tiles.Layout<MapButtonBehaviour>(StudentHomepageButtonType.MAP, "SiteMap", LinkType.NATIVE);
-        }
+        public StudentHomepageContextTests() { EngineLoop.Reset(); }
 
-        static Transform Page(string newLessons)
+        static void Art(Scene scene, LoadSceneMode mode)
         {
-            var server = Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }",
-                "api/student_get_new_lesson_count", "{ \"success\": true, \"payload\": { \"new_lesson_count\": " + newLessons + " } }");
-            var context = new GameObject("StudentHomepageContext").AddComponent<StudentHomepageContext>();
-            Transform center = context.transform.Find("_centerGameObject");
+            if (scene.name != "StudentHomepageEnterprise") return;
+            Transform center = App.Find("StudentHomepageEnterprise").Find("_centerGameObject");
             App.Child(center, "Content/StudentHomepageUI");
             foreach (string button in new[] { "MyLessons/MyLessonsButton", "Map/MapButton", "MyTickets/MyTicketsButton" })
                 App.Child(center, "Content/Buttons/" + button).AddComponent<Button>();
             App.Child(center, "Content/Buttons/MyLessons/MyLessonsButton/NewLessonsIcon/NewLessonsLabel").AddComponent<TextMeshProUGUI>();
             for (int i = 1; i <= 3; i++) App.Child(center, "Content/Buttons/MyTickets/MyTicketsButton/MyTickets" + i).AddComponent<Image>();
-            App.Run(() => server.Requests.Any(r => r.Path == "api/student_get_new_lesson_count") && center.Find("Content/Buttons/MyLessons/MyLessonsButton/NewLessonsIcon").gameObject.activeSelf
-                || newLessons == "0" && server.Requests.Any(r => r.Path == "api/student_get_new_lesson_count"), "the new-lesson count");
+        }
+
+        /// <summary>A GS home learner logs in (is_gs_home) and lands on the enterprise homepage, once the rotations (store_get) are in.</summary>
+        static Transform Page(string newLessons)
+        {
+            var server = App.Boot();
+            server.SetAnswer("api/member_login", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData/api/member_login.json"))
+                .Replace("\"type_of_user\": \"child\",", "\"type_of_user\": \"child\", \"is_gs_home\": true,"));
+            server.SetAnswer("api/store_get", "{ \"success\": true, \"payload\": {} }");
+            server.SetAnswer("api/student_get_new_lesson_count", "{ \"success\": true, \"payload\": { \"new_lesson_count\": " + newLessons + " } }");
+            SceneManager.sceneLoaded += Art;
+            try
+            {
+                App.GoToLoginPage();
+                App.Login("kid@example.test", "secret");
+                App.RunTo("StudentHomepageEnterprise");
+            }
+            finally { SceneManager.sceneLoaded -= Art; }
+            Transform center = App.Find("_centerGameObject");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/student_get_new_lesson_count") && center.Find("Content/Buttons/MyLessons/MyLessonsButton/NewLessonsIcon").gameObject.activeSelf,
+                "the new-lesson count");
             EngineLoop.RunFrames(3);
             return center;
         }

@@ -100,7 +100,7 @@ namespace CYDAVIK.Tests.Homepage
             LoginToStudentHomepage();
             Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady, "the homepage control");
             Assert.Null(StudentHomepageControl.homepagePayload);
-            Assert.Null(StudentHomepageControl.homepageInstance);
+            Assert.True(StudentHomepageControl.homepageInstance == null);
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<StudentHomepage.V1.StudentHomepage>());
         }
 

@@ -57,19 +57,17 @@ namespace CYDAVIK.Tests.Homepage
             return page;
         }
 
-        /// <summary>The carousel page that shows a subject keeps the subject's key and parameters for the subject page and asks
-        /// for the subject pages' address.</summary>
+        /// <summary>The carousel page that shows a subject keeps the subject's key and parameters for the subject page and opens
+        /// the subject pages (html5/abc/subject_pages: the native page, by the scene mapping), which load that subject's navigation.</summary>
         [Fact]
         public void TheThingsToDoTileOpensTheSubjectPagesWithItsSubject()
         {
-            Tiles.Start(Homepage);
-            NavigationEventRequestedSC asked = null;
-            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting);
             Tiles.Tap();
-            Assert.Equal("html5/abc/subject_pages", asked.m_originalSceneName);
-            var session = new GameObject("session").AddComponent<SessionManager>();
-            Assert.Equal("en-tk-ma-kind", session.GetSubjectPageKey());
-            Assert.Equal("[\"math\",\"tk\",\"2017\",\"Kindergarten\"]", session.GetSubjectPageParams());
+            App.RunTo("SubjectPageMain");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/get_navigation_build"), "the subject's navigation");
+            Assert.Equal("[\"math\",\"tk\",\"2017\",\"Kindergarten\"]", server.Requests.Single(r => r.Path == "api/get_navigation_build").Form["arguments"]);
+            Assert.Equal("en-tk-ma-kind", Object.FindObjectOfType<SubjectPageController>().navigationId);
         }
 
         /// <summary>The subject page scene opened with a subject's key and parameters (as the classroom opens it) asks the server

@@ -7,7 +7,9 @@ using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.OfflineExperience;
 using CYDAVIK.OfflineExperience.Data;
+using CYDAVIK.OfflineExperience.PageViewToggle;
 using CYDAVIK.OfflineExperience.UnifiedPrefabs;
+using Newtonsoft.Json;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -18,8 +20,8 @@ namespace CYDAVIK.Tests.Offline
 {
     /// <summary>
     /// The offline home's logout and app links (behind the parent gate) and favourites (its heart button): kept in PlayerPrefs, sent to the server when online, queued as offline
-    /// events while offline and sent once the session is validated again. No code navigates to the offline home, so the test
-    /// puts its pieces on an object after the login.
+    /// events while offline and sent once the session is validated again. The offline home (OfflineExperience_2) opens from the
+    /// offline warning; the tests that stay online put its pieces on an object after the login.
     /// </summary>
     public class OfflineHomeTests : IDisposable
     {
@@ -28,20 +30,40 @@ namespace CYDAVIK.Tests.Offline
             EngineLoop.Reset();
             PlayerPrefs.DeleteKey("FavoriteOrderJSon");
             PlayerPrefs.DeleteKey("OfflineEventsJson");
+            PlayerPrefs.DeleteKey("AppOrderJSon");
         }
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        static HeartButtonToggle OpenOfflineHome()
+        static HeartButtonToggle OpenOfflineHome(bool offline = false)
         {
             App.StartAsStudent();
-            var home = new GameObject("OfflineHome", typeof(OfflineExperienceWebServices), typeof(OfflineEventsManager), typeof(FavoritesManager),
+            if (offline) GoOffline();
+            else new GameObject("OfflineHome", typeof(OfflineExperienceWebServices), typeof(OfflineEventsManager), typeof(FavoritesManager),
                 typeof(OfflineContentManager));
             var heart = new GameObject("HeartButton", typeof(Animator)).AddComponent<HeartButtonToggle>();
             var activity = new OfflineActivityData { m_activityInfo = new OfflineActivityData.ActivityInfo { m_id = 101, m_name = "ABC Song" } };
             heart.Init(false, activity);
             EngineLoop.RunFrames(2);
             return heart;
+        }
+
+        /// <summary>Losing the connection, the offline warning's "offline" button opens the offline home.</summary>
+        static void GoOffline()
+        {
+            ConnectivityManager.Instance.OnConnectivityEvent("false");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>() != null && !WindowsManager.instance.popupIsLoading, "the offline warning");
+            UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>().GetComponentsInChildren<Button>().First(b => b.name == "OfflineButton").onClick.Invoke();
+            App.RunTo("OfflineExperience_2");
+        }
+
+        [Fact]
+        public void OfflineTheWarningOpensTheOfflineHomeWithTheAppsItLinks()
+        {
+            App.StartAsStudent();
+            GoOffline();
+            Assert.NotEmpty(UnityEngine.Object.FindObjectOfType<OfflineContentManager>().GetConstelationApps().m_apps);
+            Assert.True(ConnectivityManager.Instance.m_isOffline);
         }
 
         [Fact]
@@ -61,9 +83,8 @@ namespace CYDAVIK.Tests.Offline
         [Fact]
         public void OfflineAFavouriteIsQueuedAndSentOnceTheSessionIsValidatedAgain()
         {
-            HeartButtonToggle heart = OpenOfflineHome();
+            HeartButtonToggle heart = OpenOfflineHome(offline: true);
             ServerStandIn server = Host.Scenes.Server;
-            ConnectivityManager.Instance.OnConnectivityEvent("false");
             heart.ToggleFavorite();
             EngineLoop.RunFrames(10);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_add_favorite_activity" || r.Path == "api/event_offline");
@@ -105,6 +126,52 @@ namespace CYDAVIK.Tests.Offline
             ConnectivityManager.Instance.OnConnectivityEvent("true");
             link.GetComponent<Button>().onClick.Invoke();
             Assert.Contains(AppPopups.PARENTGATESWIPE, opened);
+        }
+    
+        /// <summary>
+        /// The offline home's reorder view (art: its app grid, inactive until shown, holding the tiles' grid layout in a vertical
+        /// layout, and the ghost that keeps a held tile's place), switched to the apps as the home's mode toggle does.
+        /// </summary>
+        static RearrangeView ReorderApps()
+        {
+            var view = new GameObject("RearrangeView", typeof(RectTransform)).AddComponent<RearrangeView>();
+            GameObject apps = App.Child(view.transform, "m_appGrid");
+            apps.SetActive(false);
+            var grid = apps.AddComponent<RearrangeableGrid>();
+            GameObject content = App.Child(apps.transform, "Scroll/Content");
+            content.transform.parent.gameObject.AddComponent<VerticalLayoutGroup>().gameObject.AddComponent<ContentSizeFitter>();
+            content.AddComponent<GridLayoutGroup>();
+            const System.Reflection.BindingFlags Field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(RearrangeableGrid).GetField("contentParent", Field).SetValue(grid, content.transform);
+            typeof(RearrangeableGrid).GetField("ghostNode", Field).SetValue(grid, new GameObject("Ghost", typeof(RectTransform)).transform);
+            view.SetUpReorderView(RearrangeView.ItemType.APPS);
+            EngineLoop.RunFrames(2);
+            return view;
+        }
+
+        static string[] SavedAppOrder() => JsonConvert.DeserializeObject<AppOrderJson>(PlayerPrefs.GetString("AppOrderJSon")).m_apps;
+
+        [Fact]
+        public void DroppingAnAppOnAnotherSavesTheNewOrder()
+        {
+            App.StartAsStudent();
+            GoOffline();
+            RearrangeView view = ReorderApps();
+            Assert.Equal(new[] { "songs", "reading" }, SavedAppOrder());
+            Transform songs = view.ContentParent.transform.GetChild(0), reading = view.ContentParent.transform.GetChild(1);
+            var grid = view.GetComponentInChildren<RearrangeableGrid>();
+            var grab = reading.Find("Grab").GetComponent<RearrangeGrabButton>();
+            var e = new PointerEventData(null);
+            // Hold the reading tile, drag it over the songs tile (which makes room as it glides away) and let go.
+            ((IPointerDownHandler)grab).OnPointerDown(e);
+            App.Run(grid.IsNodeGrabbed, "the tile held");
+            ((IPointerEnterHandler)songs.GetComponent<GridNode>()).OnPointerEnter(e);
+            App.Run(() => grid.IsGliding, "the songs tile making room");
+            ((IPointerExitHandler)songs.GetComponent<GridNode>()).OnPointerExit(e);
+            App.Run(() => !grid.IsGliding, "the tiles in place");
+            ((IPointerUpHandler)grab).OnPointerUp(e);
+            App.Run(() => SavedAppOrder()[0] == "reading", "the new order");
+            Assert.Equal(new[] { "reading", "songs" }, SavedAppOrder());
         }
     }
 }

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using CYDAVIK.DalneTia.AnimalPages;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.Zoo;
 using Server;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Pages
@@ -20,25 +19,14 @@ namespace CYDAVIK.Tests.Pages
         public AnimalPagesTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>The lion's facts player (its prefab holds the player component, its play button's image).</summary>
-        static GameObject LionFactsUI()
-        {
-            var popup = new GameObject("CommonAnimalPagePopupFactsLion", typeof(RectTransform));
-            var player = popup.AddComponent<FactsPlayer>();
-            var play = (Button)typeof(FactsPlayer).GetField("m_play", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(player);
-            play.image = play.gameObject.AddComponent<Image>();
-            return popup;
-        }
-
         /// <summary>Boots with one zoo and one farm animal (the enumerations and their info come after login), and the page's audio list.</summary>
-        internal static ServerStandIn BootWithAnimals()
+        internal static ServerStandIn BootWithAnimals(string lionsActivities = "{}")
         {
             ServerStandIn server = App.Boot();
-            Resources.RegisterPrefab("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsLion", LionFactsUI);
             server.SetAnswer("api/animal_enumerate_zoo_animals", "{ \"success\": true, \"payload\": { \"animal_info\": [\"lion\"] } }");
             server.SetAnswer("api/animal_enumerate_farm_animals", "{ \"success\": true, \"payload\": { \"animal_info\": [\"cow\"] } }");
             server.SetAnswer("api/animal_get_info", "{ \"success\": true, \"payload\": { \"animal_info\": {" +
-                " \"lion\": { \"name\": \"lion\", \"section\": \"zoo\", \"mobile_movie_path\": \"\", \"sound_paths\": [], \"related_activities\": {}, \"facts\": [" +
+                " \"lion\": { \"name\": \"lion\", \"section\": \"zoo\", \"mobile_movie_path\": \"\", \"sound_paths\": [], \"related_activities\": " + lionsActivities + ", \"facts\": [" +
                 " { \"id\": \"1\", \"text\": \"Lions live in prides.\", \"sound_path\": \"facts/lion1.mp3\" }, { \"id\": \"2\", \"text\": \"Lions can roar.\", \"sound_path\": \"facts/lion2.mp3\" } ] }," +
                 " \"cow\": { \"name\": \"cow\", \"section\": \"farm\", \"mobile_movie_path\": \"\", \"sound_paths\": [], \"facts\": [], \"related_activities\": {} } } } }");
             server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"animal_pages_lion\": { \"ZooMap\": \"audio/lion_zoomap.mp3\", \"facts\": \"audio/lion_facts.mp3\", \"more_facts\": \"audio/lion_more.mp3\" }," +
@@ -110,6 +98,25 @@ namespace CYDAVIK.Tests.Pages
             Assert.Equal(3, tickets.numberOfTickets);
             Assert.Equal(125, tickets.totalNumOfTickets);
             Assert.Equal(77, tickets.currentCid);
+        }
+
+        [Fact]
+        public void TheArtButtonListsTheLionsArtActivitiesAndOneOpensItsActivity()
+        {
+            ServerStandIn server = BootWithAnimals("{ \"art\": { \"11\": { \"id\": 11, \"name\": \"Lion mask\", \"url\": \"/html5/abc/art/11\" }," +
+                " \"12\": { \"id\": 12, \"name\": \"Lion colouring\", \"url\": \"/html5/abc/art/12\" } } }");
+            server.SetAnswer("api/stats_activity_plays", "{ \"success\": true, \"payload\": { \"11\": 0, \"12\": 0 } }");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" } }));
+            AnimalPage page = WaitForAnimalPage("lion");
+            page.transform.Find("Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities").GetComponent<PointerEventHandler>().OnTapAction();
+            // The chooser lists both activities with their play counts.
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<ActivityPopupButtonHandler>().Length == 2, "the art activities' buttons");
+            Assert.Equal("[[11,12]]", server.Requests.Last(r => r.Path == "api/stats_activity_plays").Form["arguments"]);
+            string next = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => next = c.m_scene);
+            UnityEngine.Object.FindObjectsOfType<ActivityPopupButtonHandler>().Single(b => b.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == "Lion colouring"))
+                .GetComponent<PointerEventHandler>().OnTapAction();
+            Assert.Equal("/html5/abc/art/12", next);
         }
 
         [Fact]

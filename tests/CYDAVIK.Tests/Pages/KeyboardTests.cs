@@ -20,7 +20,7 @@ namespace CYDAVIK.Tests.Pages
         const string Prefab = "!PrefabsForBundlesOnly/AnyPlatform/international/AnyCountry/sdpi/NoEvent/NoRotation/sp_keyboard/Keyboard";
 
         /// <summary>A one-second 8-bit WAV whose bytes are all below 0x80 (the server stand-in answers text).</summary>
-        static string Wav() => "RIFF" + "\u0064\u001F\0\0" + "WAVEfmt " + "\u0010\0\0\0" + "\u0001\0\u0001\0" + "\u0040\u001F\0\0" + "\u0040\u001F\0\0"
+        internal static string Wav() => "RIFF" + "\u0064\u001F\0\0" + "WAVEfmt " + "\u0010\0\0\0" + "\u0001\0\u0001\0" + "\u0040\u001F\0\0" + "\u0040\u001F\0\0"
             + "\u0001\0\u0008\0" + "data" + "\u0040\u001F\0\0" + new string('@', 8000);
 
         /// <summary>The keyboard's bundle prefab (art): the scene controller with its view, loaders and audio player, the keys, the

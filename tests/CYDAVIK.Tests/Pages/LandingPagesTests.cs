@@ -42,6 +42,19 @@ namespace CYDAVIK.Tests.Pages
         }
 
         [Fact]
+        public void TheSiteMapsFarmOpensTheFarmWhoseCowOpensItsAnimalPage()
+        {
+            AnimalPagesTests.BootWithAnimals();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
+            App.RunTo("SiteMap");
+            Tap<SiteMapLandingPage>("Buttons/ButtonWithParameters/Farm");
+            App.RunTo("Farm");
+            Tap<FarmLandingPage>("Buttons/ButtonWithParameters/Cow");
+            App.RunTo("AnimalPage");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AnimalPages.AnimalPage>()?.GetPageID() == "cow", "the cow's page");
+        }
+
+        [Fact]
         public void ThePlazasPetShopLeadsToTheAquariumAndItsToyStoreToTheToyShop()
         {
             App.StartAsStudent();

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Pages
 {
-    /// <summary>A teacher's login lands on the roster; a student's button changes the user, the options' teacher homepage needs the password.</summary>
+    /// <summary>A teacher's login lands on the roster; a student's button changes the user; the options' teacher homepage needs the password and shows the roster.</summary>
     public class TeacherLandingTests : IDisposable
     {
         public TeacherLandingTests() { EngineLoop.Reset(); }
@@ -50,8 +50,6 @@ namespace CYDAVIK.Tests.Pages
         {
             ServerStandIn server = TeacherLogin();
             server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
-            string next = null;
-            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => next = c.m_scene);
             App.Find<PointerEventHandler>("OptionsButton").OnTapAction();
             App.Find<PointerEventHandler>("TeacherButton").OnTapAction();
             App.Run(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the password popup");
@@ -61,7 +59,10 @@ namespace CYDAVIK.Tests.Pages
             App.Find<Button>("SendButton").onClick.Invoke();
             App.Run(() => server.Requests.Any(r => r.Path == "api/teacher_change"), "the teacher change after the password");
             Assert.Equal("[\"1000\",\"\"]", server.Requests.Last(r => r.Path == "api/teacher_change").Form["arguments"]);
-            App.Run(() => next == "TeacherHomepage", "the teacher homepage's navigation");
+            // The teacher's home: the landing again, with the roster asked anew.
+            App.RunTo("TeacherHomepage");
+            App.Run(() => server.Requests.Count(r => r.Path == "api/teacher_get_full_roster") == 2
+                && UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>().Length == 2, "the teacher homepage's roster");
         }
     }
 }

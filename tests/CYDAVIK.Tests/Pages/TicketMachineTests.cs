@@ -31,6 +31,7 @@ namespace CYDAVIK.Tests.Pages
             machine.playAgain.gameObject.AddComponent<PlayAgainButtonController>();
             machine.favorite.gameObject.AddComponent<FavoritesButtonController>();
             machine.continueButton.gameObject.AddComponent<ContinueButtonController>();
+            machine.morePuzzles.gameObject.AddComponent<MoreButtonController>();
             var clip = (GAFMovieClip)typeof(TicketMachine).GetField("m_gafMovieClip", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(machine);
             var icons = new TicketMachineMoreButtonIconSet();
             icons.OnAfterDeserialize();
@@ -40,14 +41,14 @@ namespace CYDAVIK.Tests.Pages
         }
 
         /// <summary>Opens the lion's page as an activity and sends what an activity sends at its end; waits for the count-up.</summary>
-        static TicketMachine EndActivity(ServerStandIn server)
+        static TicketMachine EndActivity(ServerStandIn server, string moreType = "puzzle")
         {
             Resources.RegisterPrefab("TicketMachine", TicketMachineUI);
             Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" } }));
             AnimalPagesTests.WaitForAnimalPage("lion");
             // What an activity sends at its end, with its More button (as a puzzle's end sends it).
             Transmitter.instance.Send(new TicketMachineDataSC(new TicketMachineData { numberOfTickets = 3, totalNumOfTickets = 125, continueUrl = "ZooMap",
-                currentCid = 77, activityType = string.Empty, moreText = "More puzzles", moreType = "puzzle", continueImg = string.Empty, continueSound = string.Empty,
+                currentCid = 77, activityType = string.Empty, moreText = "More puzzles", moreType = moreType, continueImg = string.Empty, continueSound = string.Empty,
                 moreImage = "puzzle", moreSound = string.Empty, moreUrl = string.Empty }));
             App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown, "the machine sliding in");
             TicketMachine machine = TicketMachine.Find();
@@ -71,6 +72,15 @@ namespace CYDAVIK.Tests.Pages
             Assert.Equal("[1001, [{\"activity_id\":77}]]", server.Requests.Last(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
             machine.continueButton.GetComponent<ContinueButtonController>().OnTapAction();
             App.RunTo("ZooMap");
+        }
+
+        [Fact]
+        public void MoreAfterABookOpensTheLibrary()
+        {
+            ServerStandIn server = AnimalPagesTests.BootWithAnimals();
+            TicketMachine machine = EndActivity(server, "Books");
+            machine.morePuzzles.GetComponent<MoreButtonController>().OnTapAction();
+            App.RunTo("LibraryExperience");
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.ToddlerTime;
+using CYDAVIK.UnityAudio.V1;
 using Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,6 +34,26 @@ namespace CYDAVIK.Tests.Pages
             Assert.All(toys, a => Assert.False(a.enabled));
             UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().transform.Find("Buttons/AnimationTrigger/Crank").GetComponent<PointerEventHandler>().OnTapAction();
             App.Run(() => toys.Any(a => a.enabled), "a toy's animation");
+        }
+
+        [Fact]
+        public void TheLadybugSliderPlaysTheSoundOfItsPlaceAndStopsThePreviousOne()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"toddler_time_page_audio\": { \"slide_1\": \"tt/slide_1.wav\", \"slide_7\": \"tt/slide_7.wav\" } } } }");
+            server.SetAnswer("tt/slide_1.wav", KeyboardTests.Wav());
+            server.SetAnswer("tt/slide_7.wav", KeyboardTests.Wav());
+            Transmitter.instance.Send(new NavigationEventRequestedSC("ToddlerTime"));
+            App.RunTo("ToddlerTime");
+            App.Run(() => server.Requests.Any(r => r.Path == "tt/slide_7.wav"), "the slider's sounds");
+            EngineLoop.RunFrames(10);
+            Slider ladybug = UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().GetComponentInChildren<Slider>();
+            // Halfway along plays the 7th of the 13 slide sounds.
+            ladybug.value = 0.5f;
+            Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_7"));
+            ladybug.value = 0f;
+            Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_1"));
+            Assert.False(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_7"));
         }
     }
 }

@@ -19,8 +19,8 @@ namespace CYDAVIK.Tests.Parent
 
         static void Tap(Transform root, string path) => root.Find(path).GetComponent<PointerEventHandler>().OnTapAction();
 
-        [Fact]
-        public void TheLearningPathsUpsellAsksTheAgeGateAndMyLessonsOpens()
+        /// <summary>Logs in as a classroom-linked parent (go-to LOCATION_LIMITED_PARENT) and waits for the page and its popups.</summary>
+        static Transform OpenPage()
         {
             ServerStandIn server = App.Boot();
             var login = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json")));
@@ -31,7 +31,13 @@ namespace CYDAVIK.Tests.Parent
             App.RunTo("ClassroomLinkedHomepage");
             App.Run(() => UnityEngine.Object.FindObjectsOfType<ClassroomLinkedPopup>(true).Length == 2
                 && UnityEngine.Object.FindObjectOfType<ClassroomLinkedHomepage>()?.transform.Find("Content/UIPanel/TopRow/ButtonHandler/ButtonMyLessons")?.GetComponent<PointerEventHandler>() != null, "the page and its popups");
-            Transform page = UnityEngine.Object.FindObjectOfType<ClassroomLinkedHomepage>().transform;
+            return UnityEngine.Object.FindObjectOfType<ClassroomLinkedHomepage>().transform;
+        }
+
+        [Fact]
+        public void TheLearningPathsUpsellAsksTheAgeGateAndMyLessonsOpens()
+        {
+            Transform page = OpenPage();
             Tap(page, "Content/UIPanel/BottomRow/ButtonHandler/ButtonLearningPath");
             ClassroomLinkedPopup popup = UnityEngine.Object.FindObjectsOfType<ClassroomLinkedPopup>().Single();
             Assert.Equal("ClassroomLinkedAccount_LearningPathPopup", popup.name.Replace("(Clone)", ""));
@@ -47,6 +53,29 @@ namespace CYDAVIK.Tests.Parent
             Assert.False(popup.gameObject.activeSelf);
             Tap(page, "Content/UIPanel/TopRow/ButtonHandler/ButtonMyLessons");
             App.RunTo("MyLessons");
+        }
+
+        [Fact]
+        public void TheClassroomsUpsellPastTheAgeGateOpensTheSubscriptionPage()
+        {
+            Transform page = OpenPage();
+            Tap(page, "Content/UIPanel/BottomRow/ButtonHandler/ButtonClassroom");
+            ClassroomLinkedPopup popup = UnityEngine.Object.FindObjectsOfType<ClassroomLinkedPopup>().Single();
+            EngineLoop.RunFrames(2);
+            Tap(popup.transform, "Content/UIPanel/ButtonHandler/ConfirmButton");
+            AgeGatePopup gate = null;
+            App.Run(() => (gate = UnityEngine.Object.FindObjectOfType<AgeGatePopup>()) != null && !WindowsManager.instance.popupIsLoading, "the age gate");
+            // A swipe of the handle across the whole gate (its camera shows the screen a pixel to a unit).
+            Camera camera = gate.GetComponentInChildren<Camera>();
+            (camera.orthographic, camera.orthographicSize) = (true, Screen.height / 2f);
+            PointerEventHandler hitBox = gate.transform.Find("Content/UIPanel/SwipeBackgroundHitBox").GetComponent<PointerEventHandler>();
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            hitBox.OnPointerDownAction();
+            Input.mousePosition += new Vector3(200, 0, 0);
+            EngineLoop.RunFrames(2);
+            hitBox.OnPointerUpAction();
+            App.RunTo("SubscriptionPageUS");
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AppInit.SubscriptionPageController>());
         }
     }
 }

@@ -36,14 +36,15 @@ namespace CYDAVIK.Tests.PetPark
             "Content/PetParkUI/PetSelector/BG:Image,Button",
             "Content/ParkActions/ThoughtBubble", "Content/ParkActions/Play", "Content/ParkActions/Petting", "Content/ParkActions/Learn", "Content/ParkActions/Celebrate",
             "Content/ParkActions/Feed/Cursor/Image:Image", "Content/ParkActions/Feed/Cursor/ParticleSystem:ParticleSystem", "Content/ParkActions/Feed/FoodBowl:Animation",
-            "Content/ParkActions/Feed/FoodBowl/FoodBowlFront", "Content/ParkActions/Feed/FoodBowl/FoodBowl/Food:Image",
+            "Content/ParkActions/Feed/FoodBowl/FoodBowlFront:BoxCollider2D", "Content/ParkActions/Feed/FoodBowl/FoodBowl/Food:Image",
             "Content/ParkActions/Water/Cursor/Image:Image", "Content/ParkActions/Water/Cursor/HoseAttachPointA", "Content/ParkActions/Water/WaterBowl:Animation",
-            "Content/ParkActions/Water/WaterBowl/Water", "Content/ParkActions/Water/WaterBowl/Detection-Collider", "Content/ParkActions/Water/HoseAttachPointB",
+            "Content/ParkActions/Water/WaterBowl/Water", "Content/ParkActions/Water/WaterBowl/Detection-Collider:BoxCollider2D",
+            "Content/ParkActions/Water/Cursor/Stream:ParticleSystem", "Content/ParkActions/Water/HoseAttachPointB",
             "Content/ParkActions/Wash/SoapCursor/Image:Image", "Content/ParkActions/Wash/SoapCursor/BubbleParticles:ParticleSystem",
             "Content/ParkActions/Wash/RinseCursor/Image:Image", "Content/ParkActions/Wash/RinseCursor/WaterParticles:ParticleSystem",
             "Content/ParkActions/Wash/RinseCursor/Splash-Collider", "Content/ParkActions/Wash/RinseCursor/RinsePointA", "Content/ParkActions/Wash/RinseCursor/RinsePointB",
             "Content/ParkActions/Wash/RinseCursor/RinseHoseAttachPointA", "Content/ParkActions/Wash/RinseHoseAttachPointB",
-            "Content/PetPark/PetSpace/PetSpawn",
+            "Content/PetPark:Canvas", "Content/PetPark/PetSpace/PetSpawn",
         }.Concat(new[] { "Feed", "Water", "Wash", "Play", "Learn" }.SelectMany(b => new[]
         {
             "Content/PetParkUI/InteractionBar/" + b + "Button:CanvasGroup,Image,Button", "Content/PetParkUI/InteractionBar/" + b + "Button/Text:TextMeshProUGUI",
@@ -74,6 +75,42 @@ namespace CYDAVIK.Tests.PetPark
                 main.loop = false;
                 main.duration = 1f;
             }
+            // The camera shows the park pixel for pixel; the water and wash cursors wait hidden.
+            Camera.main.orthographic = true;
+            Camera.main.orthographicSize = 384f;
+            Transform actions = centre.transform.Find("Content/ParkActions");
+            foreach (string cursor in new[] { "Water/Cursor", "Wash/SoapCursor", "Wash/RinseCursor" })
+                actions.Find(cursor).gameObject.SetActive(false);
+            // Feed: the bag pours pellets into the trigger over the bowl.
+            actions.Find("Feed/FoodBowl").localPosition = new Vector3(0f, -100f, 0f);
+            var front = actions.Find("Feed/FoodBowl/FoodBowlFront").GetComponent<BoxCollider2D>();
+            front.offset = new Vector2(0f, 250f);
+            front.size = new Vector2(540f, 500f);
+            ParticleSystem.TriggerModule trigger = Stream(actions.Find("Feed/Cursor/ParticleSystem"), 60f, false).trigger;
+            trigger.enabled = true;
+            trigger.SetCollider(0, front);
+            // Water: the hose's stream hits the bowl's detection collider.
+            actions.Find("Water/WaterBowl").localPosition = new Vector3(0f, -100f, 0f);
+            actions.Find("Water/WaterBowl/Detection-Collider").GetComponent<BoxCollider2D>().size = new Vector2(200f, 100f);
+            ParticleSystem.CollisionModule collision = Stream(actions.Find("Water/Cursor/Stream"), 30f).collision;
+            collision.enabled = true;
+            collision.sendCollisionMessages = true;
+            // Wash: soap bubbles; the rinse's water and its two points make a triangle under the cursor.
+            Stream(actions.Find("Wash/SoapCursor/BubbleParticles"), 600f, false);
+            actions.Find("Wash/RinseCursor/RinsePointA").localPosition = new Vector3(-150f, -150f, 0f);
+            actions.Find("Wash/RinseCursor/RinsePointB").localPosition = new Vector3(150f, -150f, 0f);
+        }
+
+        /// <summary>A looping particle system at that rate; the bag and the soap wait for the action to play them.</summary>
+        static ParticleSystem Stream(Transform t, float rate, bool playOnAwake = true)
+        {
+            var particles = t.GetComponent<ParticleSystem>();
+            ParticleSystem.MainModule main = particles.main;
+            main.loop = true;
+            main.playOnAwake = playOnAwake;
+            ParticleSystem.EmissionModule emission = particles.emission;
+            emission.rateOverTime = rate;
+            return particles;
         }
 
         /// <summary>The pet's Spine export: every animation the park plays, one second long.</summary>
@@ -110,6 +147,22 @@ namespace CYDAVIK.Tests.PetPark
             handler.OnPointerDown(e);
             handler.OnPointerUp(e);
         }
+
+        /// <summary>Moves the pointer (screen pixels) frame by frame until <paramref name="done"/>.</summary>
+        static void Drag(Func<int, Vector3> pointer, Func<bool> done, string what)
+        {
+            int frame = 0;
+            App.Run(() => { Input.mousePosition = pointer(frame++); return done(); }, what);
+        }
+
+        static void Move(Func<int, Vector3> pointer, int frames)
+        {
+            for (int frame = 0; frame < frames; frame++) { Input.mousePosition = pointer(frame); EngineLoop.RunFrame(); }
+        }
+
+        static Transform Park(string path) => UnityEngine.Object.FindObjectOfType<PetParkView>().transform.Find(path);
+
+        static string Completed(ServerStandIn server) => server.Requests.LastOrDefault(r => r.Path == "api/pet_park_complete_interaction")?.Form["arguments"].Replace(" ", "");
 
         static CanvasGroup Bubble => App.Find("FoodThought").parent.GetComponent<CanvasGroup>();
 
@@ -164,17 +217,6 @@ namespace CYDAVIK.Tests.PetPark
             Tap(App.Find("Pets").GetChild(1).Find("Data").gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/pet_park_get_info") == 2, "the reload");
             Assert.Equal("[8]", server.Requests.Single(r => r.Path == "api/pet_park_set_active_pet").Form["arguments"]);
-        }
-
-        [Fact]
-        public void BuyMorePetsGoesToThePetShop()
-        {
-            OpenPark();
-            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            NavigationEventRequestedSC sent = null;
-            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => sent = c);
-            Tap(App.Find("BuyMorePets").gameObject);
-            Assert.Equal("MyPetParkShopSpecialPet", sent.m_scene);
         }
 
         [Fact]
@@ -251,6 +293,106 @@ namespace CYDAVIK.Tests.PetPark
             App.Run(() => !bubble.gameObject.activeSelf, "the bubble hidden while petting");
             App.Run(() => bubble.gameObject.activeSelf && bubble.alpha == 1f, "the bubble back after petting");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/pet_park_complete_interaction");
+        }
+    
+        [Fact]
+        public void FeedingPoursFoodOverTheBowlUntilItIsFullThenThePetEats()
+        {
+            ServerStandIn server = OpenPark();
+            server.SetAnswer("pets/bag.png", "png");
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("FeedButton").gameObject);
+            // The bag comes in beside the bowl (no pouring there), then is held above it.
+            Drag(frame => frame < 20 ? new Vector3(100f, 100f) : new Vector3(512f, 600f), () => Completed(server) != null, "the pet fed");
+            Assert.Equal("[7,\"eat\"]", Completed(server));
+            Assert.False(Park("Content/ParkActions/Feed/FoodBowl").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheBagPoursOnlyAboveTheBowl()
+        {
+            ServerStandIn server = OpenPark();
+            server.SetAnswer("pets/bag.png", "png");
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("FeedButton").gameObject);
+            var bag = Park("Content/ParkActions/Feed/Cursor/ParticleSystem").GetComponent<ParticleSystem>();
+            // Below the bowl the bag stays upright and pours nothing.
+            Drag(frame => new Vector3(512f, 200f), () => bag.isPlaying, "the bag in hand");
+            Move(frame => new Vector3(512f, 200f), 60);
+            Assert.False(bag.emission.enabled);
+            Assert.Equal(0, bag.particleCount);
+            Assert.Null(Completed(server));
+        }
+
+        [Fact]
+        public void TheHoseFillsTheWaterBowlThenThePetDrinks()
+        {
+            ServerStandIn server = OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("WaterButton").gameObject);
+            Drag(frame => frame < 20 ? new Vector3(100f, 600f) : new Vector3(512f, 284f), () => Completed(server) != null, "the pet watered");
+            Assert.Equal("[7,\"drink\"]", Completed(server));
+        }
+
+        [Fact]
+        public void SoapingThePetThenRinsingEveryBubbleWashesIt()
+        {
+            ServerStandIn server = OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("WashButton").gameObject);
+            GameObject rinse = Park("Content/ParkActions/Wash/RinseCursor").gameObject;
+            // Scrubbing over the pet makes bubbles; the rinse's water below the cursor washes them off.
+            Drag(frame => rinse.activeSelf ? new Vector3(562f, 534f) : new Vector3(562f + frame % 2, 434f), () => Completed(server) != null, "the pet washed");
+            Assert.Equal("[7,\"wash\"]", Completed(server));
+        }
+
+        [Fact]
+        public void SoapMakesBubblesOnlyWhileItMovesOverThePet()
+        {
+            OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("WashButton").gameObject);
+            var soap = Park("Content/ParkActions/Wash/SoapCursor/BubbleParticles").GetComponent<ParticleSystem>();
+            // Moved beside the pet: no bubbles; coming onto it makes some, held still there no more.
+            Move(frame => new Vector3(300f + frame % 2, 434f), 30);
+            Assert.Equal(0, soap.particleCount);
+            Move(frame => new Vector3(562f, 434f), 1);
+            int arrived = soap.particleCount;
+            Move(frame => new Vector3(562f, 434f), 30);
+            Assert.Equal(arrived, soap.particleCount);
+            Drag(frame => new Vector3(562f + frame % 2, 434f), () => soap.particleCount > arrived, "bubbles on the pet");
+        }
+
+        [Fact]
+        public void AHeartNotYetFullDoesNotCelebrate()
+        {
+            OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            App.Find<Button>("HeartButton").onClick.Invoke();
+            Assert.False(App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>().CheckAnimation("celebrate"));
+        }
+
+        [Fact]
+        public void AFullHeartCelebratesWithoutAServerCall()
+        {
+            ServerStandIn server = OpenPark(doc => doc.Replace("\"heart_meter_value\": 40", "\"heart_meter_value\": 100"));
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            var pet = App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>();
+            App.Find<Button>("HeartButton").onClick.Invoke();
+            Assert.True(pet.CheckAnimation("celebrate"));
+            App.Run(() => !pet.CheckAnimation("celebrate") && Bubble.alpha == 1f, "the celebration's end");
+            Assert.Null(Completed(server));
+        }
+
+        [Fact]
+        public void BuyMorePetsOpensThePetShop()
+        {
+            ServerStandIn server = OpenPark();
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Tap(App.Find("BuyMorePets").gameObject);
+            App.RunTo("MyPetParkShopSpecialPet");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/store_get"), "the pet store's items");
+            Assert.Equal("[\"android\",[\"STORE_PETS\"]]", server.Requests.First(r => r.Path == "api/store_get").Form["arguments"]);
         }
     }
 }

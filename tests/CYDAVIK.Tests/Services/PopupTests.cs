@@ -6,6 +6,8 @@ using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.UserData;
+using Constellation.Popups.V1;
+using Core.Localization.LinguaFranca.Runtime;
 using Server;
 using TMPro;
 using UnityEngine;
@@ -30,16 +32,32 @@ namespace CYDAVIK.Tests.Services
         static void Press(Component window, string button) =>
             window.GetComponentsInChildren<Button>().First(b => b.name == button).onClick.Invoke();
 
+        static string Answer(string api) => System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", api + ".json"));
+
+        /// <summary>The page's app-call, as the webview hands it to the app.</summary>
+        static void PageCalls(string json) => CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/" + json);
+
+        /// <summary>The page's refresh: the session is validated again and its popup value acted on.</summary>
+        static void RefreshUserInfo() => PageCalls("{\"action\":\"refreshUserInfo\"}");
+
+        /// <summary>The nav bar's change-user button (shown on a 16:9 screen; 4:3 and wider ones drop it) opens the family's popup.</summary>
+        static (ServerStandIn, ChangeUserPopup) OpenChangeUser()
+        {
+            Screen.SetResolution(1280, 720, true);
+            ServerStandIn server = App.StartAsStudent();
+            PointerEventHandler button = App.Find<PointerEventHandler>("ChangeUserButton");
+            Assert.True(button.gameObject.activeInHierarchy);
+            button.OnTapAction();
+            return (server, Open<ChangeUserPopup>());
+        }
+
         [Fact]
         public void TheShellsChangeUserListsTheFamilyAndSwitchesToThePickedChild()
         {
-            ServerStandIn server = App.StartAsStudent();
-            // What the nav bar's change-user button does (the shell's content names no handler group for the navigation panel).
-            CYDAVIK.DalneTia.Shell.Shell.instance.OnChangeUserPressed();
-            ChangeUserPopup popup = Open<ChangeUserPopup>();
+            (ServerStandIn server, ChangeUserPopup popup) = OpenChangeUser();
             App.Run(() => popup.GetComponent<CanvasGroup>().alpha == 1, "the family");
             Button sibling = popup.GetComponentsInChildren<Button>().First(b => b.transform.Find("Username")?.GetComponent<TextMeshProUGUI>().text == "Sibling");
-            server.SetAnswer("api/user_change", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "user_change.json"))
+            server.SetAnswer("api/user_change", Answer("user_change")
                 .Replace("\"1001\"", "\"1002\"").Replace("\"Student\"", "\"Sibling\""));
             sibling.onClick.Invoke();
             App.Run(() => UserDataManager.instance.GetUserID() == "1002", "the new user");
@@ -47,6 +65,109 @@ namespace CYDAVIK.Tests.Services
             Assert.False(popup);
         }
     
+        [Fact]
+        public void TheChangeUserPopupsLogoutAsksForConfirmationThenEndsTheSession()
+        {
+            (ServerStandIn server, ChangeUserPopup popup) = OpenChangeUser();
+            Press(popup, "LogoutButton");
+            LogoutConfirmationWindow confirm = Open<LogoutConfirmationWindow>();
+            Assert.NotNull(UserDataManager.instance.GetCurrentUser());
+            Press(confirm, "ConfirmButton");
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            Assert.Null(UserDataManager.instance.GetCurrentUser());
+            Assert.False(confirm);
+        }
+
+        [Fact]
+        public void TheParentMenusLogoutPassesTheCodeGateOnlyWithTheCodeItShows()
+        {
+            App.StartAsStudent();
+            // The offline home's parent menu (no code navigates to the offline home: placed as its tests place it); its logout.
+            new GameObject("ParentMenu").AddComponent<ParentMenu>().LogOut();
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATECODE) != null, "the code gate");
+            ParentGateCodeController gate = UnityEngine.Object.FindObjectOfType<ParentGateCodeController>();
+            string[] digits = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
+            int[] code = gate.codeTextObject.text.Split(", ").Select(w => Array.IndexOf(digits, w.ToLower())).ToArray();
+            // The keypad's buttons (art) call OnNumber. A wrong code is cleared and the gate stays.
+            foreach (int d in code.Select((d, i) => i == 0 ? (d + 1) % 10 : d)) gate.OnNumber(d);
+            Assert.Equal("", gate.inputTextObject.text);
+            Assert.NotNull(PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATECODE));
+            // The code shown closes the gate; the end of its close animation (an animation event of the art) reports it passed.
+            foreach (int d in code) gate.OnNumber(d);
+            gate.GetComponent<ParentGatePopUp>().OnAnimationComplete("PopUpClose");
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            Assert.Null(UserDataManager.instance.GetCurrentUser());
+        }
+
+        /// <summary>The login page's forgot-password button: the popup with the email typed in.</summary>
+        static (ServerStandIn, ForgotPasswordMainPopup) ForgotPassword(string email)
+        {
+            ServerStandIn server = App.Boot();
+            App.GoToLoginPage();
+            App.Find<Button>("ForgotPasswordButton").onClick.Invoke();
+            ForgotPasswordMainPopup popup = Open<ForgotPasswordMainPopup>();
+            popup.GetComponentInChildren<InputField>().text = email;
+            return (server, popup);
+        }
+
+        [Fact]
+        public void TheLoginPagesForgotPasswordSendsTheResetAndConfirms()
+        {
+            (ServerStandIn server, ForgotPasswordMainPopup popup) = ForgotPassword(" parent@example.test ");
+            Press(popup, "SendButton");
+            Open<ForgotPasswordConfirmationPopup>();
+            Assert.Equal("[\"parent@example.test\"]", server.Requests.Last(r => r.Path == "api/user_reset_account_password").Form["arguments"]);
+            App.Run(() => !popup, "the forgot-password popup closed");
+        }
+
+        [Fact]
+        public void AnEmailTheServerDoesNotKnowShowsTheErrorAndNoConfirmation()
+        {
+            (ServerStandIn server, ForgotPasswordMainPopup popup) = ForgotPassword("nobody@example.test");
+            server.SetAnswer("api/user_reset_account_password", "{ \"success\": false, \"payload\": null }");
+            Press(popup, "SendButton");
+            TextMeshProUGUI error = popup.GetComponentsInChildren<TextMeshProUGUI>(true).First(t => t.name == "ErrorText");
+            App.Run(() => error.gameObject.activeInHierarchy, "the error");
+            Assert.StartsWith("This email address is not associated", error.text);
+            Assert.False(WindowsManager.instance.ContainsOpenWindow(typeof(ForgotPasswordConfirmationPopup)));
+        }
+
+        /// <summary>A drag of the mouse from the screen's middle, <paramref name="dx"/> pixels across.</summary>
+        static void Swipe(float dx)
+        {
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            Input.SetMouseButton(0, true);
+            EngineLoop.RunFrames(2);
+            Input.mousePosition += new Vector3(dx, 0, 0);
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunFrames(2);
+        }
+
+        [Fact]
+        public void TheOfflineHomesLogoutPassesTheSwipeGateOnlyWithASwipeToTheRight()
+        {
+            App.StartAsStudent();
+            // Offline, the warning's offline button opens the offline home.
+            CYDAVIK.Core.ConnectivityManager.ConnectivityManager.Instance.OnConnectivityEvent("false");
+            Press(Open<OfflineWarningPopup>(), "OfflineButton");
+            App.RunTo("OfflineExperience_2");
+            // Its logout button and the offline analytics it records to (not in the host's scene: placed as the offline home's tests place them).
+            new GameObject("OfflineAnalytics", typeof(CYDAVIK.OfflineExperience.V2.Analytics.ActivityAnalyticsTranslator), typeof(CYDAVIK.OfflineExperience.V2.Analytics.ActivityAnalyticsReporter));
+            var logout = new GameObject("Logout").AddComponent<CYDAVIK.OfflineExperience.ParentGateHandler>();
+            var button = logout.transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
+            var press = new UnityEngine.EventSystems.PointerEventData(null);
+            button.OnPointerDown(press);
+            button.OnPointerClick(press);
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
+            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
+            Swipe(-200);
+            Assert.NotNull(PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE));
+            Swipe(200);
+            // The end of its close animation (an animation event of the art) reports the gate passed.
+            gate.OnAnimationComplete("PopUpClose");
+            Open<LogoutConfirmationWindow>();
+        }
+
         /// <summary>A CN build whose server says the play time is up: on a web page, the page's refresh brings the expiry popup.</summary>
         static (ServerStandIn, UserTimeLimitExpiredPopup) PlayTimeUp()
         {
@@ -55,7 +176,7 @@ namespace CYDAVIK.Tests.Services
             App.Run(() => !CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.isLoading, "the web page");
             server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": true, \"timelimit\": 120, \"timeused\": 130 } }");
             typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
-            CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"refreshUserInfo\"}");
+            RefreshUserInfo();
             return (server, Open<UserTimeLimitExpiredPopup>());
         }
 
@@ -112,12 +233,204 @@ namespace CYDAVIK.Tests.Services
             Assert.True(expired);
         }
     
+        [Fact]
+        public void TheTimeLimitDialShowsThePlayTimeLeftAndTheParentExtendsItBehindThePassword()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": false, \"timelimit\": 120, \"timeused\": 70 } }");
+            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
+            RefreshUserInfo();
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<PointerEventHandler>().Any(p => p.name == "TimeLeftButton"), "the dial");
+            App.Find<PointerEventHandler>("TimeLeftButton").OnTapAction();
+            UserTimeLimitTimeLeftPopup popup = Open<UserTimeLimitTimeLeftPopup>();
+            // The server's time left as the code words it.
+            Assert.Equal("50 min", popup.GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == "SectionText").text);
+            server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
+            Password(popup, "parent-pw");
+            Press(popup, "AdjustTimeLimitButton");
+            Open<UserTimeLimitExtendTimePopup>();
+            App.Run(() => !popup, "the time-left popup closed");
+        }
+
+        [Fact]
+        public void ThePagesLibraryLoginLogsThePatronInAndGoesToTheirPage()
+        {
+            App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            PageCalls("{\"action\":\"openPopup\",\"type\":\"libraryLogin\"}");
+            LibraryLoginPopup popup = Open<LibraryLoginPopup>();
+            EngineLoop.RunFrames(2);
+            popup.GetComponentsInChildren<TMP_InputField>().First(i => i.name == "EmailInputField").text = "kid@example.test";
+            popup.GetComponentsInChildren<TMP_InputField>().First(i => i.name == "PasswordInputField").text = "secret";
+            Press(popup, "LoginButton");
+            App.RunTo("StudentHomepageMain");
+            Assert.Equal("1001", UserDataManager.instance.GetUserID());
+            Assert.False(popup);
+        }
+
+        [Fact]
+        public void ThePagesFeedbackPopupSendsTheMessageUnderItsEvent()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            PageCalls("{\"action\":\"openPopup\",\"type\":\"feedback\",\"data\":\"feedback_lessons\"}");
+            FeedbackPopup popup = Open<FeedbackPopup>();
+            Password(popup, "More songs please");
+            Press(popup, "ConfirmButton");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/popup_response"), "the feedback");
+            Newtonsoft.Json.Linq.JArray args = Newtonsoft.Json.Linq.JArray.Parse(server.Requests.Last(r => r.Path == "api/popup_response").Form["arguments"]);
+            Assert.Equal(("feedback_lessons", "More songs please"), ((string)args[0], (string)args[1]["feedback"]["1"]));
+            Assert.False(popup);
+        }
+
+        [Fact]
+        public void AnExpiredAccountsPopupSaysWhyAndItsButtonLeadsToMyAccount()
+        {
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/member_login", Answer("member_login").Replace("LOCATION_STUDENT_HOME", "LOCATION_OUT_OF_TIME"));
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            var asked = Asked();
+            App.Find<PointerEventHandler>("AvatarButton").OnTapAction();
+            App.Run(() => GameObject.Find("Popup_Generic1button(Clone)") != null && !WindowsManager.instance.popupIsLoading, "the subscription popup");
+            Window popup = GameObject.Find("Popup_Generic1button(Clone)").GetComponent<Window>();
+            string Text(string name) => popup.GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == name).text;
+            Assert.Equal(("Your learning-app.example subscription has expired.", "Learn More"), (Text("title"), Text("label_0")));
+            Press(popup, "CTAButton");
+            App.Run(() => asked.Contains("MyAccount") && !popup, "my account");
+            Assert.DoesNotContain("AboutMe", asked);
+        }
+
+        [Fact]
+        public void TheServersShoppingPromoIsAnnouncedAndItsButtonGoesToThePlaza()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/member_revalidate", Answer("member_revalidate").Replace("\"popup\": \"\"", "\"popup\": \"message_popup_shopping_promo\""));
+            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"shopping_plaza_audio\": { \"check_out_whats_new_shopping\": \"audio/promo.mp3\", \"go_shopping\": \"audio/go.mp3\" } } } }");
+            var asked = Asked();
+            // The session is validated again (the page's refresh): its popup value is the promotion.
+            RefreshUserInfo();
+            AnnouncementPopup popup = Open<AnnouncementPopup>();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/popup_respond_shopping_promo"), "the promotion's response");
+            Press(popup, "GotoButton");
+            App.Run(() => asked.Contains("/html5/abc/sitemap/shopplaza") && !popup, "the plaza");
+        }
+
+        /// <summary>Logs in an account whose go-to is <paramref name="location"/>; the unavailable popup's message.</summary>
+        static string LoginToUnavailable(string location)
+        {
+            App.Boot().SetAnswer("api/member_login", Answer("member_login").Replace("LOCATION_STUDENT_HOME", location));
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            return Open<FeatureUnavailablePopup>().GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == "message").text;
+        }
+
+        [Fact]
+        public void AnAccountWhoseHomeIsNotOnThisDeviceGetsTheMessageInsteadOfAPage()
+        {
+            Assert.StartsWith("Your account is temporarily unavailable on this device", LoginToUnavailable("LOCATION_LIBRARY_REGPATH"));
+            Assert.NotEqual("StudentHomepageMain", App.Scene);
+        }
+
+        [Fact]
+        public void ATeacherWhoseOnboardingIsIncompleteIsToldToFinishItAndStaysLoggedOut()
+        {
+            Assert.StartsWith("Please use a desktop or laptop computer to complete your teacher onboarding", LoginToUnavailable("LOCATION_TEACHER_REGPATH"));
+            EngineLoop.RunFrames(30);
+            Assert.Equal("LoginPage", App.Scene);
+            Assert.Equal("", PlayerPrefs.GetString(CYDAVIK.AppSession.V1.AppSessionManager.TOKEN_PLAYER_PREFS, ""));
+        }
+
+        [Fact]
+        public void WhenTheParentDisallowsTheLanguageSwitchTheChildIsSentToTheParentsSettingsBehindThePassword()
+        {
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/parent_get_user_settings", Answer("parent_get_user_settings").Replace("\"allow_lang_toggle\": true", "\"allow_lang_toggle\": false"));
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            App.Run(() => UserDataManager.instance.CurrentMasterUserSettings != null, "the settings");
+            App.Find<PointerEventHandler>("OptionsButton").OnTapAction();
+            App.Find<PointerEventHandler>("LanguageButton_US").OnTapAction();
+            LanguageTogglePopup popup = Open<LanguageTogglePopup>();
+            Press(popup, "ParentSettingsButton");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<PasswordPopUpWindow>() != null, "the parent password");
+            Assert.Equal(Language.en_US, TranslationManager.instance.currentLanguage);
+        }
+
+        [Fact]
+        public void TheServersPathUpgradeLetsTheChildPickALevelAndJumpsThePathThere()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/member_revalidate", Answer("member_revalidate").Replace("\"popup\": \"\"", "\"popup\": \"popup_cn_path_upgrade\""));
+            var asked = Asked();
+            RefreshUserInfo();
+            LevelSelectionPopup popup = Open<LevelSelectionPopup>();
+            // A level's confirm button shows once its toggle is on.
+            Assert.DoesNotContain(popup.GetComponentsInChildren<Button>(), b => b.name == "Level2Button");
+            popup.GetComponentsInChildren<Toggle>().First(t => t.name == "Level2Toggle").isOn = true;
+            Press(popup, "Level2Button");
+            App.Run(() => asked.Contains("/html5/abc/path_section"), "the path");
+            Assert.Equal("[2]", server.Requests.Last(r => r.Path == "api/user_jump_to_path_level").Form["arguments"]);
+        }
+
+        [Fact]
+        public void TheJustForMeMessagePlaysItsAudioOncePerMember()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/member_revalidate", Answer("member_revalidate").Replace("\"popup\": \"\"", "\"popup\": \"message_just_for_me\""));
+            int shown = 0;
+            Transmitter.instance.AddListener<ShowMessageSC>(c => { if (c.windowStyle == "AnnouncementPopup") shown++; });
+            RefreshUserInfo();
+            CloseButtonPopup popup = Open<CloseButtonPopup>();
+            App.Run(() => server.Requests.Any(r => r.Path.EndsWith("Popup/MESSAGE_JUST_FOR_ME.mp3")), "the message's audio");
+            Press(popup, "CloseButton");
+            int validations = server.Requests.Count(r => r.Path == "api/member_revalidate");
+            RefreshUserInfo();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/member_revalidate") > validations, "the next validation");
+            EngineLoop.RunFrames(10);
+            Assert.Equal(1, shown);
+        }
+
+        [Fact]
+        public void TheServersLevelAnnouncementIsRecordedAndItsButtonGoesToTheLearningPath()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/member_revalidate", Answer("member_revalidate").Replace("\"popup\": \"\"", "\"popup\": \"cn_path_upgrade_level1\""));
+            var asked = Asked();
+            RefreshUserInfo();
+            NewLevelAnnouncement popup = Open<NewLevelAnnouncement>();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/popup_response"), "the announcement's response");
+            Assert.Equal("[\"china_level_1\",{}]", server.Requests.Last(r => r.Path == "api/popup_response").Form["arguments"]);
+            Press(popup, "CTAButtonRight");
+            App.Run(() => asked.Contains(NewLevelAnnouncement.SCENE_URL) && !popup, "the learning path");
+        }
+
+        [Fact]
+        public void AnEndedSubscriptionsMembershipCheckLeadsOnlineToTheExpiredAccountsPopup()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            var doc = Newtonsoft.Json.Linq.JObject.Parse(Answer("member_revalidate").Replace("LOCATION_STUDENT_HOME", "LOCATION_OUT_OF_TIME"));
+            doc["payload"]["subscription_info"]["current_subscription_ends_timestamp"] = DateTimeOffset.UtcNow.AddDays(-30).ToUnixTimeSeconds();
+            server.SetAnswer("api/member_revalidate", doc.ToString());
+            // The offline home's services (placed as the offline tests place them); a reconnect restores the session.
+            new GameObject("OfflineContent", typeof(OfflineExperienceWebServices), typeof(CYDAVIK.OfflineExperience.OfflineContentManager));
+            EngineLoop.RunFrames(2);
+            int expired = 0;
+            Transmitter.instance.AddListener<ShowMessageSC>(c => { if (c.windowStyle == "Popup_Generic1button") expired++; });
+            Transmitter.instance.Send(new CYDAVIK.AppSession.V1.RestoreSessionSC());
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP) != null, "the membership check");
+            // Its OK button (art) closes it; online, the expired account's popup follows.
+            PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP).ClosePopup();
+            App.Run(() => expired == 1, "the expired account's popup");
+        }
+
         /// <summary>The page asks for the age gate; the child swipes the handle <paramref name="pixels"/> to the right of its start.</summary>
         static AgeGatePopup SwipeTheAgeGate(float pixels)
         {
             App.Boot();
             App.Run(App.OnNonMemberPage, "the non-member page");
-            CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"displayAgeGate\",\"callback\":\"onGatePassed\"}");
+            PageCalls("{\"action\":\"displayAgeGate\",\"callback\":\"onGatePassed\"}");
             AgeGatePopup gate = Open<AgeGatePopup>();
             // The gate's camera shows the screen a pixel to a unit (the prefab's setting).
             Camera camera = gate.GetComponentInChildren<Camera>();
@@ -171,10 +484,10 @@ namespace CYDAVIK.Tests.Services
         public void TheServersRatePopupRecordsTheRatingAndSendsToTheStoreOnlyPastTheAgeGate()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/member_revalidate", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_revalidate.json"))
+            server.SetAnswer("api/member_revalidate", Answer("member_revalidate")
                 .Replace("\"popup\": \"\"", "\"popup\": \"message_popup_rate\""));
             // The session is validated again (the page's refresh): its popup value is the rating.
-            CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"refreshUserInfo\"}");
+            RefreshUserInfo();
             RateAppPopup rate = Open<RateAppPopup>();
             Press(rate, "RateButton");
             App.Run(() => server.Requests.Any(r => r.Path == "api/popup_response"), "the rating");
@@ -209,7 +522,7 @@ namespace CYDAVIK.Tests.Services
         public void ATeachersChangeUserEndsTheSessionThroughTeacherChange()
         {
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/member_login", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json"))
+            server.SetAnswer("api/member_login", Answer("member_login")
                 .Replace("\"master_account_account_type_group\": \"parent\"", "\"master_account_account_type_group\": \"teacher\""));
             App.GoToLoginPage();
             App.Login("teacher@example.test", "secret");

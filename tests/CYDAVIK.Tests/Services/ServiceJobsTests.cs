@@ -270,6 +270,18 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
+        public void ALoginIsTrackedUnderTheSignInTokenTheConfigNames()
+        {
+            App.Boot();
+            App.GoToLoginPage();
+            // This build's config names a sign-in token (the shipped config leaves it empty; every boot reads the config again).
+            typeof(AdjustKeys).GetProperty("signInKey").SetValue(AppData.AdjustKeys, "signin42");
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            Assert.Single(com.adjust.sdk.Adjust.TrackedEvents, e => e.eventToken == "signin42");
+        }
+
+        [Fact]
         public void AfterLoginTheWebviewHoldsTheAccountsCookiesAndIsAnnouncedValidated()
         {
             App.Boot();
@@ -313,7 +325,8 @@ namespace CYDAVIK.Tests.Services
             ServerStandIn server = App.Boot();
             server.SetAnswer("api/constellation_app_enumerate_apps", "{ \"success\": true, \"payload\": { \"apps\": [ { \"app_label\": \"Music\", " +
                 "\"deep_link\": \"cydavik.musicvideos.com\", \"store_url\": \"https://store.example.test/music\" } ] } }");
-            App.Run(App.OnNonMemberPage, "the non-member page");
+            App.Run(() => CYDAVIK.AppSession.V1.AppSessionManager.StoreSpecificEnumeratedAppList?.Exists(a =>
+                a.m_store_url == "https://store.example.test/music") == true, "the enumerated apps");
             DeepLinkMessenger.SendDeepLinkMessage("cydavik.musicvideos.com");
             Assert.Equal("https://store.example.test/music", Application.lastOpenedURL);
         }

@@ -89,12 +89,18 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
-        public void OpenPopupSCOpensTheMappedWindow()
+        public void OpenPopupSCOpensTheMappedWindowAndTheErrorsBackButtonGoesHome()
         {
             BootToNonMemberPage();
             Transmitter.instance.Send(new OpenPopupSC("POPUP_ERROR_OCCURED"));
-            App.Run(() => UnityEngine.Object.FindObjectOfType<ErrorOccuredPopup>() != null, "the error popup");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ErrorOccuredPopup>() != null && !WindowsManager.instance.popupIsLoading, "the error popup");
+            ErrorOccuredPopup popup = UnityEngine.Object.FindObjectOfType<ErrorOccuredPopup>();
             Assert.True(WindowsManager.instance.ContainsOpenWindow(typeof(ErrorOccuredPopup)));
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            popup.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "BackButton").onClick.Invoke();
+            App.Run(() => !popup, "the error popup closed");
+            Assert.Equal(new[] { "StudentHomepageMain" }, asked);
         }
 
         static void OpenOopsPopup()
@@ -142,6 +148,25 @@ namespace CYDAVIK.Tests.Services
             ConnectivityManager.Instance.OnConnectivityEvent("false");
             App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>() != null, "the offline warning");
             Assert.False(ConnectivityManager.Instance.IsNetworkConnected());
+        }
+
+        [Fact]
+        public void TheRestrictiveKillSwitchStaysOpenAndItsUpdateGoesToTheStoreOnlyPastTheAgeGate()
+        {
+            ServerStandIn server = App.Boot();
+            string enumerate = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ws", "default", "Resource", "Enumerate", "init.json"));
+            server.SetAnswer("ws/default/Resource/Enumerate/init", enumerate.Replace("\"restrict\": []",
+                "\"restrict\": [ { \"identifier\": \"update\", \"title\": \"Update\", \"message\": \"Please update\" } ]"));
+            App.Run(() => UnityEngine.Object.FindObjectOfType<KillSwitchWindow>() != null && !WindowsManager.instance.popupIsLoading, "the restrictive prompt");
+            KillSwitchWindow prompt = UnityEngine.Object.FindObjectOfType<KillSwitchWindow>();
+            Assert.Equal("Please update", prompt.GetComponentsInChildren<TMPro.TextMeshProUGUI>().First(t => t.name == "message").text);
+            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            prompt.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == KillSwitch.RESTRICTIVE_BUTTON_TEXT).onClick.Invoke();
+            App.Run(() => UnityEngine.Object.FindObjectOfType<AgeGatePopup>() != null, "the age gate");
+            EngineLoop.RunFrames(10);
+            Assert.Null(Application.lastOpenedURL);
+            Assert.True(prompt);
+            Assert.Equal("InitBeforeLoginSplashPage", App.Scene);
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using Core.Localization.LinguaFranca.Runtime;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Utils;
 using Newtonsoft.Json.Linq;
 using Server;
 using UnityEngine;
@@ -28,6 +30,19 @@ namespace CYDAVIK.Tests.Shell
             Tap("ParentDashboardButton");
             App.Run(() => Exists("PasswordInput") && Exists("SendButton"), "the password popup");
             Assert.Equal("StudentHomepageMain", App.Scene);
+        }
+
+        [Fact]
+        public void TheOptionsLanguageButtonTogglesToSpanishAndThenOffersEnglish()
+        {
+            App.StartAsStudent();
+            Tap("OptionsButton");
+            Tap("LanguageButton_US");
+            App.Run(() => TranslationManager.instance.currentLanguage == Language.es_US, "Spanish");
+            Transform icons = App.Find("LanguageButton_US");
+            // The button now offers English.
+            Assert.True(icons.Find("en_US").gameObject.activeSelf);
+            Assert.False(icons.Find("es_US").gameObject.activeSelf);
         }
 
         [Fact]

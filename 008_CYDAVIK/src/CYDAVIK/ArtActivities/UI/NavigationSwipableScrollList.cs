@@ -7,8 +7,9 @@ namespace CYDAVIK.ArtActivities.UI
 {
     /// <summary>
     /// A row of choices switched by swiping (or the next/previous buttons): a swipe to the left
-    /// raises onNext, to the right onPrevious, a tap onSelect. Swipes are ignored while
-    /// availableSwipe is off or within switchCooldown seconds of the last switch.
+    /// moves to the next item and raises onNext, to the right to the previous one and raises
+    /// onPrevious, a tap raises onSelect. Swipes are ignored while availableSwipe is off or within
+    /// switchCooldown seconds of the last switch.
     /// </summary>
     public class NavigationSwipableScrollList : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerClickHandler
     {
@@ -89,6 +90,8 @@ namespace CYDAVIK.ArtActivities.UI
         private void Switch(bool next)
         {
             m_lastSwitchTime = Time.time;
+            // The row moves first: the listeners read the item it moved to.
+            itemSelectedIndex += next ? 1 : -1;
             if (next)
             {
                 onNext.Invoke();

@@ -1,4 +1,6 @@
 using CYDAVIK.Art.V1.UI;
+using CYDAVIK.Core.V1.UI;
+using CYDAVIK.DalneTia.Activities.V1;
 using UnityEngine;
 
 namespace CYDAVIK.Puzzles.V1
@@ -31,13 +33,15 @@ namespace CYDAVIK.Puzzles.V1
             }
         }
 
+        /// <summary>
+        /// The view is made in the activity's UI layer, as the art activities make theirs, with a
+        /// button for each level of the game.
+        /// </summary>
         protected virtual void Start()
         {
-            m_view = FindObjectOfType<LevelSelectorView>();
-            if (m_view != null)
-            {
-                m_view.PressLevelButton += SelectLevel;
-            }
+            m_view = LevelSelectorView.Create(((ActivityUILayer)UILayer.Find()).levelSelectorHolder);
+            m_view.SetLevels(FindObjectOfType<GameController>().levels);
+            m_view.PressLevelButton += SelectLevel;
         }
 
         protected virtual void SelectLevel(int level)

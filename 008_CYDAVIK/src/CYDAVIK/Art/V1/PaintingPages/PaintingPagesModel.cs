@@ -19,6 +19,18 @@ namespace CYDAVIK.Art.V1.PaintingPages
             return command.Invoke(this);
         }
 
+        /// <summary>
+        /// A page just loaded draws on its top layer: the board is scaled to it and the art toolbox opens.
+        /// </summary>
+        public override List<OutputCommand> GetStartDocumentCommands()
+        {
+            var doc = (PaintingPagesDocument)activeDocument;
+            doc.defaultDrawingLayerId = doc.selectedLayerId;
+            List<OutputCommand> result = new ScaleBoardIC().Invoke(this);
+            result.AddRange(new CreateAndInitArtToolboxIC(false).Invoke(this));
+            return result;
+        }
+
         public override Type GetRecomendedDocumentType()
         {
             return typeof(PaintingPagesDocument);

@@ -33,6 +33,15 @@ namespace CYDAVIK.Art.V1.PaintingPages
             }
         }
 
+        /// <summary>
+        /// The end of the drawing ends the activity on the server, as the other art activities do.
+        /// </summary>
+        public override float HandleOC(EndActivityOC command)
+        {
+            PaintingPagesActivityController.Find().HandleEndActivity();
+            return 0f;
+        }
+
         public void CreateModelAndDocumentUsingJSON(StartPaintingActivityPayload payload, AssetBundle contentBundle)
         {
             var model = new PaintingPagesModel();

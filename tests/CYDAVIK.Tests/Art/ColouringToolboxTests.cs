@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CYDAVIK.Art.V1.EndDialog;
+using CYDAVIK.Art.V1.PaintingPages;
+using CYDAVIK.ArtActivities.UI;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Doodle;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.DalneTia.Activities.V1;
+using CYDAVIK.DalneTia.Popups;
+using Server;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Art
+{
+    /// <summary>A colouring page (40 x 30, one colour guide) started by its activity controller, drawn on with the art toolbox.</summary>
+    public class ColouringToolboxTests : IDisposable
+    {
+        const string Start = "{ \"success\": true, \"payload\": { \"game_result_id\": 7, \"engine_info\": { \"activity_info\": { \"id\": 6001, \"name\": \"page\", \"type\": \"painting\" }, " +
+            "\"unity_bundle_info\": { \"bundle_info\": { \"page6001\": {} }, \"bundle_paths\": { \"page6001\": \"bundles/page6001\" } }, " +
+            "\"content_info\": { \"background_image_path\": \"page.png\", \"color_guide\": [\"sun.png\"], \"background_music_paths\": [\"music/bg.mp3\"] } } } }";
+
+        public ColouringToolboxTests()
+        {
+            EngineLoop.Reset();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+        }
+
+        /// <summary>
+        /// From the homepage to the page with its toolbox. No scene of the code holds the colouring page's activity controller (no
+        /// scene name for it): the test's scene holds it, reached by the app's navigation with the activity's cid.
+        /// </summary>
+        static ServerStandIn Open()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", Start);
+            ArtContent.ServeBundles(server, "page6001", new Dictionary<string, byte[]>
+            {
+                { "page.png", ArtContent.Png(40, 30, Color.clear) }, { "sun.png", ArtContent.Png(10, 10, Color.yellow) },
+                { "offsets.json", ArtContent.Text("{ \"OriginalSize\": { \"x\": 40, \"y\": 30 }, \"page\": { \"x\": 0, \"y\": 0 }, \"sun\": { \"x\": 5, \"y\": 5 } }") },
+            });
+            Resources.RegisterPrefab(ArtActivityEndDilaog.PREFAB_NAME, EndDialogTests.EndModal);
+            GoToThePage();
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ArtToolBox>() != null, "the colouring page's toolbox");
+            EngineLoop.RunFrames(3);
+            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
+            return server;
+        }
+
+        static void GoToThePage()
+        {
+            SceneManager.RegisterScene("ColouringPageTestScene", () =>
+            {
+                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                new GameObject("Activity", typeof(ActivityCameraController), typeof(PaintingPagesActivityController));
+            });
+            Transmitter.instance.Send(new NavigationEventRequestedSC("ColouringPageTestScene", new Dictionary<string, string> { { "cid", "6001" } }));
+        }
+
+        /// <summary>A finger from one texture pixel to another: the tool's hot spot follows it, and lifting it ends the stroke.</summary>
+        static void Stroke(Vector2 from, Vector2 to)
+        {
+            PaintingPagesDrawingController drawing = PaintingPagesDrawingController.instance;
+            RectTransform rect = drawing.GetComponent<RectTransform>();
+            Rect r = rect.rect;
+            Func<Vector2, Vector2> at = p => rect.TransformPoint(new Vector3(r.x + p.x * r.width / drawing.width, r.y + p.y * r.height / drawing.height));
+            var data = new PointerEventData(null) { position = at(from) };
+            ActiveToolView.instance.OnPointerDown(data);
+            drawing.OnPointerDown(data);
+            data.position = at(to);
+            ActiveToolView.instance.OnDrag(data);
+            drawing.OnDrag(data);
+            ActiveToolView.instance.OnPointerUp(data);
+            drawing.OnPointerUp(data);
+            EngineLoop.RunFrames(3);
+        }
+
+        [Fact]
+        public void TheToolboxsToolAndColourDrawOnThePageAndItsUndoClearAndDoneWork()
+        {
+            ServerStandIn server = Open();
+            ArtToolBox toolbox = ArtToolBox.Find();
+            var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+            Layer page = doc.GetActiveLayer();
+            var toolSet = toolbox.GetComponentInChildren<ToolSet>(true);
+            Assert.False(toolbox.doneButtonEnable);
+
+            // Free colouring (the mode after the page's fill mode), the tool panel's thick marker, a red tone of the colour picker.
+            toolSet.colorModeNavigationList.nextButton.onClick.Invoke();
+            var tools = toolbox.GetComponentInChildren<ToolPanel>(true);
+            tools.OnButtonToolClick(ArtToolBoxTests.Buttons(tools, "m_toolsList", Color.white, Color.white, Color.white, Color.white)[3]);
+            var picker = toolSet.GetComponentInChildren<ColorPicker>(true);
+            ArtToolBoxTests.Buttons(picker, "m_colorToneFrames", Color.white, Color.white);
+            picker.OnButtonToneClick(ArtToolBoxTests.Buttons(picker, "m_colorTones", Color.blue, Color.red)[1]);
+            EngineLoop.RunFrames(2);
+            Stroke(new Vector2(5, 15), new Vector2(8, 15));
+            Assert.Equal(Color.red, page.texture.GetPixel(6, 15));
+            Assert.Equal(0f, page.texture.GetPixel(35, 15).a);
+            Assert.True(toolbox.doneButtonEnable);
+
+            // Undo takes the stroke away; a new one, then clear, empties the page again.
+            toolSet.undoButton.onClick.Invoke();
+            Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(6, 15).a);
+            Stroke(new Vector2(30, 15), new Vector2(33, 15));
+            Assert.Equal(Color.red, doc.GetActiveLayer().texture.GetPixel(31, 15));
+            toolSet.clearButton.onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(31, 15).a);
+
+            // Done ends the activity: the end dialog opens and the result goes to the server.
+            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 103, \"meta_type\": \"Art\" } }");
+            TicketMachineDataSC tickets = null;
+            Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c);
+            toolSet.doneButton.onClick.Invoke();
+            App.Run(() => tickets != null, "the ticket machine");
+            Assert.StartsWith("[\"7\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
+            Assert.Equal(6001, tickets.TicketMachineData.currentCid);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
+        }
+
+        [Fact]
+        public void TheDrawingModeRowGoesRoundThePagesModesAndFillingTakesItsOwnTools()
+        {
+            Open();
+            NavigationSwipableScrollList modes = ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).colorModeNavigationList;
+            ToolBox tools = ((DrawingModel)Facade.instance.currentModel).toolbox;
+            Action<Button> press = b => { b.onClick.Invoke(); EngineLoop.RunFrames(2); };
+            Func<DrawingMode> mode = () => PaintingPagesDrawingController.instance.drawingMode;
+            // A page with a colour guide starts filling its regions, with the filling tools.
+            Assert.Equal(DrawingMode.MASKED_FILLING, mode());
+            Assert.Equal((int)ArtToolBox.ToolContainerState.EXTRA_DRAW_TOOL, tools.selectedToolContainerId);
+
+            // Next: free colouring and colouring within the lines, both with the draw tools; then round to filling again.
+            press(modes.nextButton);
+            Assert.Equal(DrawingMode.NORMAL, mode());
+            Assert.Equal((int)ArtToolBox.ToolContainerState.DRAW_TOOL, tools.selectedToolContainerId);
+            press(modes.nextButton);
+            Assert.Equal(DrawingMode.MASKED_DRAWING, mode());
+            Assert.Equal((int)ArtToolBox.ToolContainerState.DRAW_TOOL, tools.selectedToolContainerId);
+            press(modes.nextButton);
+            Assert.Equal(DrawingMode.MASKED_FILLING, mode());
+            Assert.Equal((int)ArtToolBox.ToolContainerState.EXTRA_DRAW_TOOL, tools.selectedToolContainerId);
+            // Back from the first mode goes round to the last.
+            press(modes.previousButton);
+            Assert.Equal(DrawingMode.MASKED_DRAWING, mode());
+        }
+
+        /// <summary>The shape frame's prefab (art): its scale and rotate buttons hold their controllers; a 20 x 20 frame.</summary>
+        static GameObject ShapeFrameArt()
+        {
+            var frame = new GameObject("ShapeFrame", typeof(RectTransform)).AddComponent<ShapeFrame>();
+            frame.transform.Find("m_buttonScale").gameObject.AddComponent<ScaleController>();
+            frame.transform.Find("m_buttonRotate").gameObject.AddComponent<RotationController>();
+            ((RectTransform)frame.transform.Find("m_frame")).sizeDelta = new Vector2(20, 20);
+            return frame.gameObject;
+        }
+
+        [Fact]
+        public void AShapeFromTheShapePanelIsSetOnThePageWhereItsFrameStands()
+        {
+            Resources.RegisterPrefab("ShapeFrameTablet", ShapeFrameArt);
+            Open();
+            ArtToolBox toolbox = ArtToolBox.Find();
+            ToolBox tools = ((DrawingModel)Facade.instance.currentModel).toolbox;
+            var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+            // The tool row, swiped on to the shapes; the shape panel's square.
+            Button next = toolbox.GetComponentInChildren<ToolSet>(true).toolNavigationList.nextButton;
+            for (int i = 0; i < 4 && tools.selectedToolContainerId != (int)ArtToolBox.ToolContainerState.SHAPE_TOOL; i++)
+            {
+                next.onClick.Invoke();
+                EngineLoop.RunFrames(2);
+            }
+            Assert.Equal((int)ArtToolBox.ToolContainerState.SHAPE_TOOL, tools.selectedToolContainerId);
+            var shapes = toolbox.GetComponentInChildren<ShapePanel>(true);
+            shapes.OnButtonShapeClick(ArtToolBoxTests.Buttons(shapes, "m_shapesList", Color.white, Color.white)[0]);
+            EngineLoop.RunFrames(3);
+
+            // The frame stands in the middle of the page, free drawing blocked meanwhile; set, the square goes on the page there.
+            ShapeFrame frame = ShapeFrame.Find();
+            Assert.True(PaintingPagesDrawingController.instance.isBlocked);
+            Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(20, 15).a);
+            frame.transform.Find("m_buttonSet").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(3);
+            Assert.Equal(doc.primaryColor, doc.GetActiveLayer().texture.GetPixel(20, 15));
+            Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(1, 1).a);
+            Assert.True(toolbox.doneButtonEnable);
+        }
+
+        [Fact]
+        public void AStartTheServerRefusesShowsTheErrorPopupAndLoadsNothing()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", "{ \"success\": false, \"payload\": {} }");
+            OpenPopupSC popup = null;
+            Transmitter.instance.AddListener<OpenPopupSC>(c => popup = c);
+            GoToThePage();
+            App.Run(() => popup != null, "the error popup");
+            Assert.Equal("POPUP_ERROR_OCCURED", popup.m_popup);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/unity_get_bundles");
+        }
+    }
+}
