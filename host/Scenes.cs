@@ -122,10 +122,10 @@ namespace Host
             // Basics landing: the page and its subpages go under the object named SceneController; the subpages' item buttons
             // read the EventSystem's selected object.
             ("BasicsLandingMain", new[] { "EventSystem: EventSystem", "SceneController: RectTransform, MainController" }),
-            // Subject pages: the page's controller finds the session manager in its scene.
-            ("SubjectPageMain", new[] { "SubjectPageMain: SessionManager, SubjectPageController" }),
+            // Subject pages: the page's controller finds the session manager in its scene; the keyboard's keys read the EventSystem's selected object.
+            ("SubjectPageMain", new[] { "EventSystem: EventSystem", "SubjectPageMain: SessionManager, SubjectPageController" }),
             // The enterprise (GS home) accounts' native homepage, the IoC one: JPEMSModule's remapping names it for StudentHomepageMain.
-            ("StudentHomepageEnterprise", new[] { "StudentHomepageEnterprise: RectTransform, StudentHomepageContext" }),
+            ("StudentHomepageEnterprise", new[] { "@Scenes/StudentHomepageEnterprise/StudentHomepageEnterprise" }),
             // The learning path: the name the homepage tile and my room's door send.
             ("LearningPath", new[] { "LearningPath: LearningPathPageContext" }),
             // Art and puzzles (issue 11)
@@ -136,11 +136,15 @@ namespace Host
             // LoginPopupSystem's holiday popup opens it.
             ("HolidayCard", new[] { "HolidayCard: HolidayCardLoader" }),
             // Pet park, offline, classroom (issue 12)
-            ("MyPetPark", new[] { "PetPark: PetParkContext" }),
+            // The park (its context and art) and its camera, which shows the park pixel for pixel.
+            ("MyPetPark", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384", "@Scenes/MyPetPark/PetPark" }),
             // The pet park's "buy more pets" names the pet store so.
             ("MyPetParkShopSpecialPet", new[] { "PetStore: PetStoreContext" }),
             // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
-            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager, OfflineContentManager" }),
+            // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
+            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager, OfflineContentManager",
+                "AppLinks: RectTransform, DeeplinkManager, DeeplinkManager.m_ButtonPrefab=OfflineExperience/DeeplinkButton", "Logout: ParentGateHandler",
+                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "@Scenes/OfflineExperience_2/RearrangeView" }),
             // The offline screen (the Just For Me button's offline link), its video player and the activity log it writes.
             ("OfflineContentInit", new[] { "OfflineContent: DisplayOfflineData", "VideoController: VideoController",
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter" }),
@@ -179,12 +183,15 @@ namespace Host
                 SceneManager.RegisterScene(scene, () =>
                 {
                     // Every scene has its camera (Camera.main), as a new Unity scene does.
-                    new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                    var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
                     foreach (string root in roots)
                     {
+                        // "@Path": an instance of the prefab registered under that path (Prefabs), as the scene holds it.
+                        if (root.StartsWith("@")) { UnityEngine.Object.Instantiate(Resources.Load<GameObject>(root.Substring(1))).name = Path.GetFileName(root); continue; }
                         string[] parts = root.Split(':');
                         List<string> names = parts[1].Split(',').Select(n => n.Trim()).ToList();
-                        var go = names.Remove("RectTransform") ? new GameObject(parts[0].Trim(), typeof(RectTransform)) : new GameObject(parts[0].Trim());
+                        // A root named as the camera is the camera's settings.
+                        var go = parts[0].Trim() == camera.name ? camera : names.Remove("RectTransform") ? new GameObject(parts[0].Trim(), typeof(RectTransform)) : new GameObject(parts[0].Trim());
                         // The object holding the windows manager or a grouped pages loader is built inactive and woken once its scene
                         // data is set (it is there before Awake): the Prefabs entries under "WindowsManager/" are the manager's
                         // m_windowsPrefabInBuild; Resources GroupedPages/<Loader> is the loader's page list.
@@ -193,7 +200,9 @@ namespace Host
                         foreach (string name in names)
                         {
                             Type type = Find(name);
-                            if (type == null)
+                            if (name.Contains('='))
+                                Set(go, name.Split('='));
+                            else if (type == null)
                                 Debug.LogWarning("[host] " + scene + ": " + name + " is not in the build");
                             else if (go.GetComponent(type) == null)
                                 go.AddComponent(type);
@@ -408,6 +417,20 @@ namespace Host
             (VariantPath("PopUps/ActivityTemplate"), "ActivityTemplate:Image,ActivityPopupButtonHandler", new string[0]),
             // The lion's facts player (always-in-build popup): the player, its play button's image.
             ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsLion", "CommonAnimalPagePopupFactsLion:FactsPlayer", new[] { "m_play:Image" }),
+            // The ticket machine (Resources): its buttons' labels and controllers; its animation's intro and falling-tickets sequences (one per count).
+            ("TicketMachine", "TicketMachine:Canvas,TicketMachine", new[] { "m_tab", "m_playAgain", "m_favorite", "m_shopping", "m_learningPath", "m_morePuzzles", "m_continue" }
+                .Select(b => b + "/Label:TextMeshProUGUI").Concat(new[] { "m_playAgain:PlayAgainButtonController", "m_favorite:FavoritesButtonController",
+                "m_continue:ContinueButtonController", "m_morePuzzles:MoreButtonController",
+                "m_gafMovieClip:GAFMovieClip.m_Sequences=" + string.Join(";", Enumerable.Range(0, 7).Select(i => "Tickets" + i + " 1 10")) }).ToArray()),
+            // The music keyboard (bundle sp_keyboard): the scene controller with its view and audio player; the notes loader (the
+            // controller's and the view's reference) with the songs loader and the song button; the keys, the labels' on and off
+            // buttons and their toggle; the highlight player and the toggle pointing at the keys.
+            ("!PrefabsForBundlesOnly/AnyPlatform/international/AnyCountry/sdpi/NoEvent/NoRotation/sp_keyboard/Keyboard", "Keyboard:Keyboard", new[] {
+                "KeyboardScene:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,KeyboardSceneController,KeyboardView,AudioPlayer", "KeyboardScene/m_NotesLoader:SongsLoader",
+                "KeyboardScene/m_NotesLoader/m_musicButtonManager:SongButtonsView", "KeyboardScene/m_NotesLoader/m_musicButtonManager/m_contentParent/SongButton:Button,MusicPlayButton",
+                "KeyboardScene/Keys/Key_C:Image,UIKeyButton,UIKeyButton.m_note=C", "KeyboardScene/Keys/Key_D:Image,UIKeyButton,UIKeyButton.m_note=D", "KeyboardScene/Keys:KeyboardManager",
+                "KeyboardScene/m_highlightPlayer:HighlightPlayer.m_keyboardManager=@KeyboardScene.Keys", "KeyboardScene/Labels/On/Button:Button,ShowLabelsButton,ShowLabelsButton.m_on=True",
+                "KeyboardScene/Labels/Off/Button:Button,ShowLabelsButton", "KeyboardScene/Labels:UIToogleNotes,UIToogleNotes.m_keyboardManager=@KeyboardScene.Keys,KeyLabelsView" }),
             // A roster's avatar button (teacher landing).
             (VariantPath("Pages/TeacherLandingUI/TeacherLandingAvatarButton"), "TeacherLandingAvatarButton:Image,TeacherLandingAvatarButton", new string[0]),
             // Toddler time: the crank and the animated toys (each an AnimationTrigger button holding its animation), the ladybug slider.
@@ -524,6 +547,10 @@ namespace Host
             ("MyActivityHome", "MyActivityHome", new string[0]),
             ("MyActivityHomeContent", "MyActivityHomeContent:ScrollRect", new[] { "Content" }),
             ("MyActivityAssessmentListElementShell", "MyActivityAssessmentListElementShell:MyActivityAssessmentListElementShell", new string[0]),
+            // A grade's group: its name, and its sorting line's text, on which the links are clicked (their camera orthographic).
+            ("MyActivityGradeLevel", "MyActivityGradeLevel:MyActivityGroupElement", new[] { "_groupNameLabel:TextMeshProUGUI", ":MyActivityGroupElement._groupNameLabel=@_groupNameLabel",
+                "_sortingAndFiltering/_linkProcessor:TextMeshProUGUI", "_sortingAndFiltering/_linkProcessor/m_Camera:Camera.orthographic=True",
+                "_sortingAndFiltering:MyActivitySortingAndFiltering._text=@_sortingAndFiltering._linkProcessor" }),
             // My account (tablet): membership, billing with its badge, the cancellation policy and customer support in their button group.
             (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
                 "CancellationPolicy", "CustomerSupport" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + b)
@@ -576,7 +603,8 @@ namespace Host
             // the banner, tabs, avatar and child selector, the header's buttons).
             ("ParentAssessmentCenter", "ParentAssessmentCenter:PAContext", new[] { "NavigationContainer:ScrollRect", "NavigationContainer/Content",
                 "NavigationBar:BannerNotification", "NavigationBar/RightSide/TabMenu:TabMenu", "NavigationBar/Centered/Profile/Avatar/Image/AvatarPicture:Image",
-                "NavigationBar/Centered/Profile/ChildSelector:AssessmentChildSelector", "Header/BottomBar/Right/ParentNotificationsHeaderBadge:Image,Button",
+                "NavigationBar/Centered/Profile/ChildSelector:AssessmentChildSelector", "NavigationBar/Centered/Profile/ChildSelector/m_itemPrefab:LayoutElement,LayoutElement.minWidth=200,LayoutElement.minHeight=60",
+                "Header/BottomBar/Right/ParentNotificationsHeaderBadge:Image,Button",
                 "Header/BottomBar/Right/TakeTourButton:Image,Button", "Header/BottomBar/Left/BackButton:Image,Button", "Header/TopBar/HomeButton:Image,Button" }
                 .Select(c => "_assessmentCenterGameObject/" + c).ToArray()),
             // The center's list rows, its confirm popup and its warning popup: each its component (the engine fills their serialized children).
@@ -606,72 +634,74 @@ namespace Host
             ("AssessmentExperience/SkipSkillPopup", "SkipSkillPopup:CanvasGroup,SkipSkillPopup", new string[0]),
             ("AssessmentExperience/CancelSkillPopup", "CancelSkillPopup:CanvasGroup,CancelSkillPopup", new string[0]),
             // The question templates (AEContext.SetupTemplates) and their answers (AssessmentCenterConstants.AE_PREFAB_MAP): each its card or answer view.
-            // Their labels are inactive: the text highlighter the code adds at run time finds none (on the stand-in its added component would
-            // get a placeholder container where Unity leaves it empty); an answer's text input shows only for its answer type. Rods and cubes,
-            // the child's name and the coins hold what their logic finds. Templates 16, 18 and 19 place words by TMP's glyph layout: not here.
-            ("Questions/Question_02_single-image-multi-answer-horizontal", "Question_02:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Answers/Answer_02", "Answer_02:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Questions/Question_01_Text-question-no-answer", "Question_01:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_03_single-image-multi-answer-vertical", "Question_03:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_04_multi-image-multi-answer-horizontal", "Question_04:QuestionCardView", new[] { "_textLabel:Inactive", "Questions:HorizontalLayoutGroup" }),
-            ("Questions/Question_0201_single-image-multi-answer-vertical", "Question_0201:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_05_no-question-multi-image-answer-horizontal", "Question_05:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_06_single-image-multi-image-answer-horizontal", "Question_06:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_07_multi-image-multi-image-answer-draggable-horizontal", "Question_07:MultiImageMultiAnswerDraggable", new[] { "_textLabel:Inactive", "Questions:HorizontalLayoutGroup" }),
-            ("Questions/Question_0202_droppable_container", "Question_0202:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_08_single-image-text-question-text-answer-horizontal", "Question_08:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_09_text-question-text-answer-vertical", "Question_09:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_10_single-image-text-question-no-answer-horizontal", "Question_10:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_11_text-question-multi-answer-vertical", "Question_11:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_12_single-image-no-answer", "Question_12:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_13_no-question-multi-image-answer-vertical", "Question_13:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_14_rods_and_cubes", "Question_14:QuestionCardView", new[] { "_textLabel:Inactive", "playSpace/cubesContainer:Image,Button,GridLayoutGroup", "playSpace/rodsContainer:Image,Button",
+            // An answer's text input shows only for its answer type. Rods and cubes,
+            // the child's name and the coins hold what their logic finds. Template 16's words are picked on its label (its selector's camera orthographic) and boxed.
+            ("Questions/Question_02_single-image-multi-answer-horizontal", "Question_02:QuestionCardView", new string[0]),
+            ("Answers/Answer_02", "Answer_02:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Questions/Question_01_Text-question-no-answer", "Question_01:QuestionCardView", new string[0]),
+            ("Questions/Question_03_single-image-multi-answer-vertical", "Question_03:QuestionCardView", new string[0]),
+            ("Questions/Question_04_multi-image-multi-answer-horizontal", "Question_04:QuestionCardView", new[] { "Questions:HorizontalLayoutGroup" }),
+            ("Questions/Question_0201_single-image-multi-answer-vertical", "Question_0201:QuestionCardView", new string[0]),
+            ("Questions/Question_05_no-question-multi-image-answer-horizontal", "Question_05:QuestionCardView", new string[0]),
+            ("Questions/Question_06_single-image-multi-image-answer-horizontal", "Question_06:QuestionCardView", new string[0]),
+            ("Questions/Question_07_multi-image-multi-image-answer-draggable-horizontal", "Question_07:MultiImageMultiAnswerDraggable", new[] { "Questions:HorizontalLayoutGroup" }),
+            ("Questions/Question_0202_droppable_container", "Question_0202:QuestionCardView", new string[0]),
+            ("Questions/Question_08_single-image-text-question-text-answer-horizontal", "Question_08:QuestionCardView", new string[0]),
+            ("Questions/Question_09_text-question-text-answer-vertical", "Question_09:QuestionCardView", new string[0]),
+            ("Questions/Question_10_single-image-text-question-no-answer-horizontal", "Question_10:QuestionCardView", new string[0]),
+            ("Questions/Question_11_text-question-multi-answer-vertical", "Question_11:QuestionCardView", new string[0]),
+            ("Questions/Question_12_single-image-no-answer", "Question_12:QuestionCardView", new string[0]),
+            ("Questions/Question_13_no-question-multi-image-answer-vertical", "Question_13:QuestionCardView", new string[0]),
+            ("Questions/Question_14_rods_and_cubes", "Question_14:QuestionCardView", new[] { "playSpace/cubesContainer:Image,Button,GridLayoutGroup", "playSpace/rodsContainer:Image,Button",
                 "buttonSpace/goalNumber:TextMeshProUGUI,Inactive", "buttonSpace/cubeButtonBox:Image,Button", "buttonSpace/rodButtonBox:Image,Button", "cubeItem", "rodItem" }),
-            ("Questions/Question_15_single-image-no-answer-name", "Question_15:QuestionCardView", new[] { "_textLabel:Inactive", "ImageContainer/mask_image/image/ChildNameText:TextMeshProUGUI,Inactive" }),
-            ("Questions/Question_17_single-question-single-answer-vertical", "Question_17:SingleQuestionSelectASentenceQuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_20-singular-plural-container", "Question_20:SingularPluralContainer", new[] { "_textLabel:Inactive", "_tableLeftHeader:Inactive", "_tableRightHeader:Inactive" }),
-            ("Questions/Question_21_multi-text-multi-answer-horizontal", "Question_21:QuestionCardView", new[] { "_textLabel:Inactive", "Questions:HorizontalLayoutGroup" }),
-            ("Questions/Question_0203_single-image-multi-answer-vertical", "Question_0203:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_22_single-text-multi-answer-vertical", "Question_22:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_23_single-text-question-no-answer-vertical", "Question_23:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_24_single-text-text-answer-vertical", "Question_24:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_25_create-a-pictograph-balloons", "Question_25:CreatePictographQuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_26_single-image-multi-answer-vertical", "Question_26:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_27_single-image-text-question-text-answer", "Question_27:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_28_rods_and_cubes", "Question_28:QuestionCardView", new[] { "_textLabel:Inactive", "playSpace/mainContainer/cubesContainer:Image,Button,GridLayoutGroup",
+            ("Questions/Question_15_single-image-no-answer-name", "Question_15:QuestionCardView", new[] { "ImageContainer/mask_image/image/ChildNameText:TextMeshProUGUI,Inactive" }),
+            ("Questions/Question_17_single-question-single-answer-vertical", "Question_17:SingleQuestionSelectASentenceQuestionCardView", new string[0]),
+            ("Questions/Question_16_text-question-multi-answer", "Question_16:TextQuestionMultiAnswerQuestionCardView", new[] { "_textLabel:WordSelector",
+                "_textLabel/_camera:Camera.orthographic=True", ":TextQuestionMultiAnswerQuestionCardView._wordSelector=@_textLabel" }),
+            ("AssessmentExperience/Highlightfill", "Highlightfill:Image", new string[0]),
+            ("Questions/Question_20-singular-plural-container", "Question_20:SingularPluralContainer", new[] { "_tableLeftHeader:Inactive", "_tableRightHeader:Inactive" }),
+            ("Questions/Question_21_multi-text-multi-answer-horizontal", "Question_21:QuestionCardView", new[] { "Questions:HorizontalLayoutGroup" }),
+            ("Questions/Question_0203_single-image-multi-answer-vertical", "Question_0203:QuestionCardView", new string[0]),
+            ("Questions/Question_22_single-text-multi-answer-vertical", "Question_22:QuestionCardView", new string[0]),
+            ("Questions/Question_23_single-text-question-no-answer-vertical", "Question_23:QuestionCardView", new string[0]),
+            ("Questions/Question_24_single-text-text-answer-vertical", "Question_24:QuestionCardView", new string[0]),
+            ("Questions/Question_25_create-a-pictograph-balloons", "Question_25:CreatePictographQuestionCardView", new string[0]),
+            ("Questions/Question_26_single-image-multi-answer-vertical", "Question_26:QuestionCardView", new string[0]),
+            ("Questions/Question_27_single-image-text-question-text-answer", "Question_27:QuestionCardView", new string[0]),
+            ("Questions/Question_28_rods_and_cubes", "Question_28:QuestionCardView", new[] { "playSpace/mainContainer/cubesContainer:Image,Button,GridLayoutGroup",
                 "playSpace/mainContainer/rodsContainer:Image,Button", "buttonSpace/goalNumber:TextMeshProUGUI,Inactive", "buttonSpace/cubeButtonBox:Image,Button",
                 "buttonSpace/rodButtonBox:Image,Button", "cubeItem", "rodItem" }),
-            ("Questions/Question_29_create-a-pictograph-fruit", "Question_29:CreatePictographQuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Questions/Question_30_money", "Question_30:CustomQuestionCardView,MoneyTemplate", new[] { "_textLabel:Inactive", "prefabs/rowOfCoins:HorizontalLayoutGroup", "prefabs/singleCoin:Image,LayoutElement",
+            ("Questions/Question_29_create-a-pictograph-fruit", "Question_29:CreatePictographQuestionCardView", new string[0]),
+            ("Questions/Question_30_money", "Question_30:CustomQuestionCardView,MoneyTemplate", new[] { "prefabs/rowOfCoins:HorizontalLayoutGroup", "prefabs/singleCoin:Image,LayoutElement",
                 "prefabs/coinButtonPrefab:LayoutElement", "prefabs/coinButtonPrefab/coinButton:Image,Button", "prefabs/coinButtonPrefab/coinButton/coinImage:Image",
                 "mainColumns/mainContainer/centered/buttonsRow", "mainColumns/mainContainer/centered/rowsContainer:VerticalLayoutGroup", "mainColumns/leftCol/scoreBox/scoreBox2/score/text:Text" }),
-            ("Questions/Question_31_multi-image-circular-draggable-horizontal", "Question_31:MultiImageMultiAnswerDraggable", new[] { "_textLabel:Inactive", "Questions:HorizontalLayoutGroup" }),
-            ("Questions/Question_0204_droppable_container", "Question_0204:QuestionCardView", new[] { "_textLabel:Inactive" }),
-            ("Answers/Answer_03", "Answer_03:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_05", "Answer_05:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_06", "Answer_06:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_07", "Answer_07:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_08", "Answer_08:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_09", "Answer_09:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_11", "Answer_11:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_13", "Answer_13:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_14", "Answer_14:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_15", "Answer_15:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_17", "Answer_17:AnswerView", new[] { "text:ContentSizeFitter,LayoutElement,Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_20", "Answer_20:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_22", "Answer_22:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_23", "Answer_23:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_24", "Answer_24:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_25", "Answer_25:CreatePictographAnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_26", "Answer_26:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_27", "Answer_27:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_29", "Answer_29:CreatePictographAnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_31", "Answer_31:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_0201", "Answer_0201:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_0202", "Answer_0202:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_0203", "Answer_0203:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_0204", "Answer_0204:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
-            ("Answers/Answer_Other", "Answer_Other:AnswerView", new[] { "text:Inactive", "inputFieldContainer:Inactive" }),
+            ("Questions/Question_31_multi-image-circular-draggable-horizontal", "Question_31:MultiImageMultiAnswerDraggable", new[] { "Questions:HorizontalLayoutGroup" }),
+            ("Questions/Question_0204_droppable_container", "Question_0204:QuestionCardView", new string[0]),
+            ("Answers/Answer_03", "Answer_03:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_05", "Answer_05:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_06", "Answer_06:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_07", "Answer_07:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_08", "Answer_08:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_09", "Answer_09:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_11", "Answer_11:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_13", "Answer_13:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_14", "Answer_14:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_15", "Answer_15:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_17", "Answer_17:AnswerView", new[] { "text:ContentSizeFitter,LayoutElement", "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_20", "Answer_20:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_22", "Answer_22:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_23", "Answer_23:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_24", "Answer_24:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_25", "Answer_25:CreatePictographAnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_26", "Answer_26:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_27", "Answer_27:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_29", "Answer_29:CreatePictographAnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_31", "Answer_31:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_0201", "Answer_0201:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_0202", "Answer_0202:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_0203", "Answer_0203:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_0204", "Answer_0204:AnswerView", new[] { "inputFieldContainer:Inactive" }),
+            ("Answers/Answer_Other", "Answer_Other:AnswerView", new[] { "inputFieldContainer:Inactive" }),
             // The completion screen of the assessment center (its theme on the view's Viewport; its buttons tell the theme when pressed).
             ("UI/CompleteTheme0Balloons", "CompleteTheme0Balloons", new[] { "Viewport:CompletionScreenTheme0" }.Concat(new[] { "_buttonBack", "_buttonNext", "_buttonAssign",
                 "_buttonCenter" }.Select(b => "Viewport/" + b + ":CommandDispatchButton")).ToArray()),
@@ -716,6 +746,12 @@ namespace Host
             // The homepage's layout for the market (Resources): the page, which StudentHomepage.Create takes from it.
             ("Views/Layouts/StudentHomepageLayoutUI", "StudentHomepageLayoutUI:StudentHomepage", new string[0]),
             ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", new string[0]),
+            // The enterprise homepage's scene object: its center (the context's _centerGameObject) with the page and its buttons (My Lessons
+            // with its new-lessons badge, Map, My Tickets with its three ticket images).
+            ("Scenes/StudentHomepageEnterprise/StudentHomepageEnterprise", "StudentHomepageEnterprise:StudentHomepageContext", new[] { "Content/StudentHomepageUI",
+                "Content/Buttons/MyLessons/MyLessonsButton:Image,Button", "Content/Buttons/MyLessons/MyLessonsButton/NewLessonsIcon/NewLessonsLabel:TextMeshProUGUI",
+                "Content/Buttons/Map/MapButton:Image,Button", "Content/Buttons/MyTickets/MyTicketsButton:Image,Button" }
+                .Concat(Enumerable.Range(1, 3).Select(n => "Content/Buttons/MyTickets/MyTicketsButton/MyTickets" + n + ":Image")).Select(c => "_centerGameObject/" + c).ToArray()),
             // A subject page's (and an activity group's) activity button (Resources).
             ("SubjectPageActivityButton", "SubjectPageActivityButton:ActivityButton", new string[0]),
             // Just For Me: the page (scroll list, app tray, header buttons) and its templates for a related video, an activity, an app.
@@ -738,17 +774,22 @@ namespace Host
             // The learning path's UI bundle (its prefab files name these): the page with its biome and UI canvases (header, progress
             // bar, mascot button), the popups, the path dots' icons.
             (VariantPath("learningpathmainPage"), "learningpathmainPage", new[] { "BiomeCanvas/BiomeCamera:Camera", "BiomeCanvas/Content", "UICanvas/UICamera:Camera" }
-                .Concat(new[] { "CenterContainer", "HeaderContainer:Animator", "FooterContainer/ABCmouseButton:Animator,Image,Button", "FooterContainer/ProgressBar:ProgressBarLevelColors",
+                .Concat(new[] { "CenterContainer", "HeaderContainer:Animator", "FooterContainer/ABCmouseButton:Animator,Image,Button,Animator.runtimeAnimatorController=ABCmouseButton,"
+                + "Animator.runtimeAnimatorController.m_Clips=ButtonDown;ButtonHold;ButtonUp", "FooterContainer/ProgressBar:ProgressBarLevelColors",
                 "FooterContainer/ProgressBar/Slider:Slider", "HeaderContainer/StaticHeader/BackButton:Image,Button", "HeaderContainer/StaticHeader/PrintButton:Image,Button",
                 "HeaderContainer/StaticHeader/TitleButton:Image,Button", "FooterContainer/ProgressBar/ProgressLabel/Shadow:TextMeshProUGUI", "FooterContainer/ProgressBar/ProgressLabel/Text:TextMeshProUGUI",
                 "HeaderContainer/DimmableHeader/LevelInfo/Label:TextMeshProUGUI", "FooterContainer/ABCmouseButton/ButtonContent/ABCmouse/mouth:SVGFrameAnimator",
                 "FooterContainer/ProgressBar/Avatar/Mask/Icon:RawImage", "HeaderContainer/StaticHeader/TitleButton/ButtonContent/Label:TextMeshProUGUI",
-                "FooterContainer/ProgressBar/Slider/Handle Slide Area/Handle/PercentageLabel:TextMeshProUGUI" }.Select(c => "UICanvas/Content/UIPanel/" + c)).ToArray()),
+                "FooterContainer/ProgressBar/Slider/Handle Slide Area/Handle/PercentageLabel:TextMeshProUGUI", "FooterContainer/ProgressBar/Slider/Fill Area/Fill:Image",
+                // (the progress bar's fill and its colour and badge for each level)
+                "FooterContainer/ProgressBar:ProgressBarLevelColors.m_colorFillGraphic=@UICanvas.Content.UIPanel.FooterContainer.ProgressBar.Slider.Fill Area.Fill,ProgressBarLevelColors.m_colors="
+                + string.Join(";", Enumerable.Repeat("#FFFFFF", 10)) + ",ProgressBarLevelColors.m_sprites=" + string.Join(";", Enumerable.Range(0, 10).Select(n => "Level" + n)) }
+                .Select(c => "UICanvas/Content/UIPanel/" + c)).ToArray()),
             (VariantPath("activityPopup"), "activityPopup:Animator", new[] { "Overlay:Image,Button", "Pointer" }.Concat(new[] { "ImageBG/DropShadow", "ImageBG/OuterBG", "ImageBG/OuterGlow",
                 "SingleActivity/ActivityContainer", "SingleActivity/ActivityStars", "MultiActivity/Scroll View/Viewport/ActivityContainer/Title:TextMeshProUGUI" }
                 .Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
             (VariantPath("activityTemplate"), "activityTemplate:Image,Button", new[] { "ButtonContent/ActivityThumbnail:RawImage", "ButtonContent/ImageBG", "ButtonContent/Label:TextMeshProUGUI" }),
-            (VariantPath("funFactPopup"), "funFactPopup:Animator", new[] { "Overlay:Image,Button", "DynamicContainer/Pointer/MeshImage" }.Concat(new[] { "PlayButton:Toggle", "Thumbnail:MeshImage",
+            (VariantPath("funFactPopup"), "funFactPopup:Animator", new[] { "Overlay:Image,Button", "DynamicContainer/Pointer/MeshImage" }.Concat(new[] { "PlayButton:Toggle", "Thumbnail:MeshImage,MeshImage.m_Material=UIColor",
                 "FactPanel/Text:TextMeshProUGUI", "FactPanel/FactCounter/StarContainer1:Toggle", "FactPanel/FactCounter/StarContainer2:Toggle", "FactPanel/FactCounter/StarContainer3:Toggle",
                 "FactPanel/FactText/Label:TextMeshProUGUI", "FactPanel/FactText/Title:TextMeshProUGUI", "PlayButton/ButtonContent/PlayCounter:Image", "FactPanel/FactCounter/StarContainer1/Star:Image,Button",
                 "FactPanel/FactCounter/StarContainer2/Star:Image,Button", "FactPanel/FactCounter/StarContainer3/Star:Image,Button" }.Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
@@ -767,7 +808,7 @@ namespace Host
             (VariantPath("graduationPopup"), "graduationPopup:Animator", new[] { "DynamicContainer/PopupContainer/CTAButton:Image,Button", "DynamicContainer/PopupContainer/Text:TextMeshProUGUI" }),
             (VariantPath("noAccountPopup"), "noAccountPopup:Animator", new[] { "Overlay:Image,Button" }.Concat(new[] { "Text:TextMeshProUGUI", "Title:TextMeshProUGUI",
                 "ButtonPanel/CTAButton_Continue:Image,Button", "ButtonPanel/CTAButton_GoTo:Image,Button" }.Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
-            (VariantPath("pathDotIcon"), "pathDotIcon", new[] { "Complete:MeshImage", "Incomplete:MeshImage" }),
+            (VariantPath("pathDotIcon"), "pathDotIcon", new[] { "Complete:MeshImage,MeshImage.m_Material=DotColor", "Incomplete:MeshImage,MeshImage.m_Material=DotColorIncomplete" }),
             (VariantPath("pathGiftIcon"), "pathGiftIcon", new[] { "Complete", "Incomplete" }),
             (VariantPath("pathGraduateIcon"), "pathGraduateIcon", new[] { "Complete", "Incomplete" }),
             // A biome's bundle: its environment (the path's start, dots and end, the buttons to the next and previous biome, the hotspots
@@ -777,6 +818,8 @@ namespace Host
                 .Concat(new[] { "PathDotsContainer/PathEnd", "BackgroundContainer/NextButton:Image,Button", "BackgroundContainer/PreviousButton:Image,Button", "HotSpotsContainer/Turtle:Image,Button" })
                 .Select(c => "Viewport/" + c).ToArray()),
             (VariantPath("ThumbnailData"), "ThumbnailData:EnvironmentThumbnails", new string[0]),
+            // The boy's avatar (a biome bundle's): its GAF animation (whose textures the bundle holds) and its colour material.
+            (VariantPath("AvatarBoy"), "AvatarBoy:MeshRenderer,Animator,GAFAnimator,GAFAnimator.m_GAFAsset=AvatarBoy,MeshRenderer.sharedMaterial=AvatarColorChange", new string[0]),
             // Art and puzzles (issue 11)
             // The art toolbox (Resources), for each device: its panels are the placeholders of its fields, the colour
             // pickers' hue sliders need an EventTrigger above them, and it holds the active tool view.
@@ -785,6 +828,19 @@ namespace Host
             // The colouring page's UI (its activity controller loads it): the board and its controllers.
             ("ColoringPagesUI", "ColoringPagesUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet",
                 "Board/Surface:PaintingPagesDrawingController", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,PaintingPagesSceneController,PaintingPagesViewBuilder" }),
+            // The dot-to-dot UI (its activity controller loads it): the level button for each device (level number in its second
+            // text), the board (dots, labels, layers, the drawing surface that turns into the colouring one), the pencil marker, the
+            // view builder with its dot, star and label prefabs, the scene controller, the line animator, the holder the toolbox comes in.
+            ("DotToDotUI", "DotToDotUI:Canvas,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View", new[] { "BackButton", "Title:Text" }
+                .Concat(new[] { "PhoneUI", "TabletUI" }.SelectMany(h => new[] { h + "/LevelButton:Image,Button", h + "/LevelButton/Label:TextMeshProUGUI", h + "/LevelButton/Level:TextMeshProUGUI" }))
+                .Concat(new[] { "Board/LocalScaleParentObject/Dots", "Board/LocalScaleParentObject/Labels", "Board/LocalScaleParentObject/LayerViewSet:LayerViewSet",
+                "Board/Circle", "Board/Scaler", "ToolboxHolder", "ToolMarker:ActiveToolView", "Board/LocalScaleParentObject/DrawingSurface:Image,DotToDotDrawingController," +
+                "DotToPaintingDrawingController,DotToPaintingPagesConverter,DotToDotDrawingController.m_toolMarker=@ToolMarker,DotToDotDrawingController.m_dotViewContainer=@Board.LocalScaleParentObject.Dots," +
+                "DotToPaintingPagesConverter.globalBoardScaleHolder=@Board,DotToPaintingPagesConverter.artToolboxHolder=@ToolboxHolder", "Board/LocalScaleParentObject/DrawingSurface/m_maskImageObject:Image,Mask",
+                "Board:DotToDotViewBuilder,DotToDotViewBuilder.m_dotViewContainer=@Board.LocalScaleParentObject.Dots,DotToDotViewBuilder.m_circleContainer=@Board.Circle," +
+                "DotToDotViewBuilder.m_scaleParentObject=@Board.LocalScaleParentObject,DotToDotViewBuilder.m_globalScaleParentObject=@Board,DotToDotViewBuilder.m_scalerObject=@Board.Scaler," +
+                "DotToDotViewBuilder.m_labelParent=@Board.LocalScaleParentObject.Labels", "Board/m_dotPrefab:Image", "Board/m_starPrefab:Image", "Board/m_defaulLabelPrefab/Text:Text",
+                "Controller:DotToDotSceneController,DotToDotDrawingAnimator" }).ToArray()),
             // The level selector the art activities and the puzzles make (Resources); its level buttons come from LevelSelectButton.
             ("LevelSelector", "LevelSelector:LevelSelectorView", new string[0]),
             // The puzzles' background behind the board, for each device.
@@ -794,8 +850,53 @@ namespace Host
             // Losing the connection: stay offline (the offline home), retry, close.
             ("WindowsManager/Popup_OfflineWarning", "Popup_OfflineWarning", new[] { "Content/UIPanel/OfflineButton:Image,Button",
                 "Content/UIPanel/RetryButton:Image,Button", "Content/UIPanel/CloseButton:Image,Button" }),
+            // The offline screen's tiles (bundle prefabs in the build): an app tile holding its activities, an activity tile that is its own button.
+            ("!PrefabsForBundlesOnly/AnyPlatform/international/AnyCountry/sdpi/NoEvent/NoRotation/MyVideo_OfflineExperience/MyVideo_OfflineExperience",
+                "MyVideo_OfflineExperience:OfflineAppActivityContainer", new string[0]),
+            ("!PrefabsForBundlesOnly/AnyPlatform/international/AnyCountry/sdpi/NoEvent/NoRotation/MyVideoItem_OfflineExperience/MyVideoItem_OfflineExperience",
+                "MyVideoItem_OfflineExperience:OfflineActivityDataContainer,OfflineExperienceAnimatedButton", new string[0]),
+            // An app's link in the offline home: its icon and label are the button's placeholders.
+            ("OfflineExperience/DeeplinkButton", "DeeplinkButton:Image,Button,DeeplinkButton", new string[0]),
+            // The offline home's reorder view (scene content): its app grid, inactive until shown, holding the tiles' grid layout in a
+            // vertical layout, and the ghost that keeps a held tile's place.
+            ("Scenes/OfflineExperience_2/RearrangeView", "RearrangeView:RearrangeView", new[] { "m_appGrid/Scroll:VerticalLayoutGroup,ContentSizeFitter",
+                "m_appGrid/Scroll/Content:GridLayoutGroup", "Ghost", "m_appGrid:RearrangeableGrid,RearrangeableGrid.contentParent=@m_appGrid.Scroll.Content,RearrangeableGrid.ghostNode=@Ghost,Inactive" }),
             // An app's tile in the offline home's reorder grid: the node the grid moves, its grab handle.
             ("Prefabs/RearrangeAppItem", "RearrangeAppItem:Image,GridNode,RearrangeAppObject", new[] { "Grab:Image,RearrangeGrabButton" }),
+            // The pet park (scene content): its context, and the art under the context's centre object, holding the children the
+            // views find by path. The particle effects are one-second bursts; the bag and the hose pour into the bowls (the bag's
+            // particles into the trigger over the food bowl, the hose's stream hits the water bowl's collider); the soap makes
+            // bubbles; the rinse's water and its two points make a triangle under the cursor; the water and wash cursors wait hidden.
+            ("Scenes/MyPetPark/PetPark", "PetPark:PetParkContext", new[]
+            {
+                "Content/ButtonWithParameters/BackButton:Image,Button", "Content/PetParkUI:Canvas,GraphicRaycaster",
+                "Content/PetParkUI/Heart/HeartButton:Image,Button,BoxCollider2D", "Content/PetParkUI/Heart/HeartButton/Heart_Fill:Image",
+                "Content/PetParkUI/Heart/HeartButton/HeartBump:" + Burst, "Content/PetParkUI/Heart/HeartSpawn:" + Burst,
+                "Content/PetParkUI/ThoughtBubble:CanvasGroup", "Content/PetParkUI/ThoughtBubble/Bubble:Image,Button", "Content/PetParkUI/ThoughtBubble/FoodThought:Image",
+                "Content/PetParkUI/InteractionBar:GraphicRaycaster,CanvasGroup",
+                "Content/PetParkUI/PetName:CanvasGroup", "Content/PetParkUI/PetName/Badges:BoxCollider2D", "Content/PetParkUI/PetName/BadgeLevel:TextMeshProUGUI",
+                "Content/PetParkUI/PetName/NameInputField:TMP_InputField", "Content/PetParkUI/PetName/Stars:" + Burst,
+                "Content/PetParkUI/PetSelector:Animator", "Content/PetParkUI/PetSelector/PetButton:Image,Button", "Content/PetParkUI/PetSelector/PetButton/Text:TextMeshProUGUI",
+                "Content/PetParkUI/PetSelector/PetScroll/Container/Pets:HorizontalLayoutGroup", "Content/PetParkUI/PetSelector/PetScroll/Container/Pets/BuyMorePets:Image",
+                "Content/PetParkUI/PetSelector/PetScroll/Close:Image,Button", "Content/PetParkUI/PetSelector/BG:Image,Button",
+                "Content/ParkActions/ThoughtBubble", "Content/ParkActions/Play", "Content/ParkActions/Petting", "Content/ParkActions/Learn", "Content/ParkActions/Celebrate",
+                "Content/ParkActions/Feed/Cursor/Image:Image",
+                "Content/ParkActions/Feed/Cursor/ParticleSystem:" + Burst + ",ParticleSystem.main.loop=True,ParticleSystem.main.playOnAwake=False,ParticleSystem.emission.rateOverTimeMultiplier=60,ParticleSystem.trigger.enabled=True",
+                "Content/ParkActions/Feed/FoodBowl:Animation,RectTransform.localPosition=0 -100 0",
+                "Content/ParkActions/Feed/FoodBowl/FoodBowlFront:BoxCollider2D,BoxCollider2D.offset=0 250,BoxCollider2D.size=540 500", "Content/ParkActions/Feed/FoodBowl/FoodBowl/Food:Image",
+                "Content/ParkActions/Water/Cursor/Image:Image", "Content/ParkActions/Water/Cursor/HoseAttachPointA", "Content/ParkActions/Water/WaterBowl:Animation,RectTransform.localPosition=0 -100 0",
+                "Content/ParkActions/Water/WaterBowl/Water", "Content/ParkActions/Water/WaterBowl/Detection-Collider:BoxCollider2D,BoxCollider2D.size=200 100",
+                "Content/ParkActions/Water/Cursor/Stream:" + Burst + ",ParticleSystem.main.loop=True,ParticleSystem.emission.rateOverTimeMultiplier=30,ParticleSystem.collision.enabled=True,ParticleSystem.collision.sendCollisionMessages=True",
+                "Content/ParkActions/Water/HoseAttachPointB", "Content/ParkActions/Wash/SoapCursor/Image:Image",
+                "Content/ParkActions/Wash/SoapCursor/BubbleParticles:" + Burst + ",ParticleSystem.main.loop=True,ParticleSystem.main.playOnAwake=False,ParticleSystem.emission.rateOverTimeMultiplier=600",
+                "Content/ParkActions/Wash/RinseCursor/Image:Image", "Content/ParkActions/Wash/RinseCursor/WaterParticles:" + Burst,
+                "Content/ParkActions/Wash/RinseCursor/Splash-Collider", "Content/ParkActions/Wash/RinseCursor/RinsePointA:RectTransform.localPosition=-150 -150 0",
+                "Content/ParkActions/Wash/RinseCursor/RinsePointB:RectTransform.localPosition=150 -150 0",
+                "Content/ParkActions/Wash/RinseCursor/RinseHoseAttachPointA", "Content/ParkActions/Wash/RinseHoseAttachPointB",
+                "Content/PetPark:Canvas", "Content/PetPark/PetSpace/PetSpawn",
+                "Content/ParkActions/Water/Cursor:Inactive", "Content/ParkActions/Wash/SoapCursor:Inactive", "Content/ParkActions/Wash/RinseCursor:Inactive",
+            }.Concat(new[] { "Feed", "Water", "Wash", "Play", "Learn" }.SelectMany(b => new[] { ":CanvasGroup,Image,Button", "/Text:TextMeshProUGUI", "/bad", "/meh", "/good" }
+                .Select(c => "Content/PetParkUI/InteractionBar/" + b + "Button" + c))).Select(c => "_centerGameObject/" + c).ToArray()),
             // The pet park's card and modals (Resources), with the children their views find by path.
             ("!PrefabsForBuildOnly/PetSelectionCard", "PetSelectionCard", new[] { "ABCSpinner", "Data/Name:TextMeshProUGUI", "Data/Pet:Image",
                 "Data/Mood/good", "Data/Mood/meh", "Data/Mood/bad", "Data/Badges" }),
@@ -819,6 +920,9 @@ namespace Host
                 "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
         };
+
+        /// <summary>A particle effect of the pet park: a one-second burst.</summary>
+        const string Burst = "ParticleSystem,ParticleSystem.main.loop=False,ParticleSystem.main.duration=1";
 
         /// <summary>The parent dashboard home: the tiles in their button groups (WeChat's is the CN market's), the badges, the language toggle's icons.</summary>
         static string[] ParentsHomeUI => new[] { "BackButton", "LanguageToggle/Container/Button/ImageBG_EN:Image",
@@ -879,16 +983,48 @@ namespace Host
         }
 
         /// <summary>
-        /// A value the prefab holds in a component's serialized field: "Component.field=Value" (an enum's name or a plain value), or
-        /// "Component.field=@Child.Path" (that child's component of the field's type; dots for the path's slashes).
+        /// A value the prefab holds in a component's serialized field or setting: "Component.field=Value" (an enum's name, a plain value, a
+        /// vector "x y z"; through a module: "ParticleSystem.main.loop=False"), "Component.field=@Child.Path" (that child's component of
+        /// the field's type, the child itself for a GameObject; dots for the path's slashes), or "Component.field=Path" for a field holding an asset (the prefab registered under that path).
         /// </summary>
         static void Set(GameObject go, string[] assignment)
         {
+            const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var invariant = System.Globalization.CultureInfo.InvariantCulture;
             string[] names = assignment[0].Split('.');
-            Component c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
-            FieldInfo f = c.GetType().GetField(names[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            f.SetValue(c, assignment[1].StartsWith("@") ? go.transform.root.Find(assignment[1].Substring(1).Replace('.', '/')).GetComponent(f.FieldType)
-                : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, assignment[1]) : Convert.ChangeType(assignment[1], f.FieldType));
+            object c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
+            for (int i = 1; i < names.Length - 1; i++)
+                c = c.GetType().GetProperty(names[i], Any).GetValue(c);
+            string name = names[names.Length - 1], value = assignment[1];
+            FieldInfo f = c.GetType().GetField(name, Any);
+            PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
+            Type type = f?.FieldType ?? p.PropertyType;
+            // An array's or a list's values separated by ';', an html colour for a Color32, a ScriptableObject asset (a blank one of that name).
+            bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+            if (type.IsArray || list || type == typeof(Color32) || typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
+                object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
+                    : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
+                    : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
+                Array array = Array.CreateInstance(one, items.Length);
+                Array.Copy(items, array, items.Length);
+                object all = type.IsArray ? array : list ? Activator.CreateInstance(type, array) : items[0];
+                if (f != null) f.SetValue(c, all); else p.SetValue(c, all);
+                return;
+            }
+            float[] v = value.Split(' ').Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, invariant, out float x) ? x : 0f).ToArray();
+            Transform at = value.StartsWith("@") ? go.transform.root.Find(value.Substring(1).Replace('.', '/')) : null;
+            object set = at != null ? type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type)
+                : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
+                : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
+            if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
+        }
+
+        static UnityEngine.Object Named(UnityEngine.Object asset, string name)
+        {
+            asset.name = name;
+            return asset;
         }
 
         static GameObject LoginUI()

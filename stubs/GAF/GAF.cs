@@ -74,6 +74,8 @@ namespace GAF.Core
         [SerializeField] private GAFAnimationAsset m_GAFAsset;
         [SerializeField] private GAFMovieClipSettings m_Settings = new GAFMovieClipSettings();
         [SerializeField] private int m_TimelineID;
+        /// <summary>Stand-in only: the converted asset's sequences as host data gives them, "name first last" separated by ';'.</summary>
+        [SerializeField] private string m_Sequences;
 
         private GAFSequenceData m_Sequence;
         private uint m_Frame = 1;
@@ -103,7 +105,12 @@ namespace GAF.Core
             }
         }
 
-        protected virtual void Awake() { m_Loaded = true; m_Frame = Sequence.startFrame; }
+        protected virtual void Awake()
+        {
+            if (!string.IsNullOrEmpty(m_Sequences))
+                asset.sequences = new List<string>(m_Sequences.Split(';')).ConvertAll(s => s.Split(' ')).ConvertAll(p => new GAFSequenceData(p[0], uint.Parse(p[1]), uint.Parse(p[2])));
+            m_Loaded = true; m_Frame = Sequence.startFrame;
+        }
         protected virtual void Start() { if (m_Settings.playAutomatically) play(); }
 
         public void play() { m_Playing = true; }
@@ -160,16 +167,20 @@ namespace GAF.Core
         }
     }
 
-    /// <summary>A clip driven by an Animator; reload() loads its textures, through the custom delegate when set.</summary>
+    /// <summary>A clip driven by an Animator; reload() loads the textures of its animation asset (the resource named after it),
+    /// through the custom delegate when set.</summary>
     public class GAFAnimator : MonoBehaviour
     {
+        [SerializeField] private GAFAnimationAsset m_GAFAsset;
         public Func<string, GAFTexturesResourceInternal> customGetResourceDelegate;
         public bool useCustomDelegate;
         public GAFTexturesResourceInternal resource;
 
+        public GAFAnimationAsset asset { get { return m_GAFAsset; } set { m_GAFAsset = value; } }
+
         public void reload()
         {
-            resource = useCustomDelegate && customGetResourceDelegate != null ? customGetResourceDelegate(name) : null;
+            resource = useCustomDelegate && customGetResourceDelegate != null ? customGetResourceDelegate(m_GAFAsset.name) : null;
         }
     }
 }

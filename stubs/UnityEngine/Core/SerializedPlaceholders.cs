@@ -8,16 +8,22 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    internal static class SerializedPlaceholders
+    internal static partial class SerializedPlaceholders
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         const int MaxDepth = 3;
         static readonly List<Type> s_Chain = new List<Type>();
 
+        /// <summary>Optional: another stand-in file may narrow which fields get placeholders, or finish a placeholder.</summary>
+        static partial void Skip(Component c, ref Func<FieldInfo, bool> skip);
+        static partial void Made(Component c);
+
         internal static void Fill(Component c)
         {
             Type ct = c.GetType();
             if (ObjectCloner.IsEngineType(ct) || s_Chain.Contains(ct) || s_Chain.Count >= MaxDepth) return;
+            Func<FieldInfo, bool> skip = null;
+            Skip(c, ref skip);
             s_Chain.Add(ct);
             try
             {
@@ -26,7 +32,7 @@ namespace UnityEngine
                     if (ObjectCloner.IsEngineType(t)) break;
                     foreach (FieldInfo f in t.GetFields(Fields))
                     {
-                        if (!ObjectCloner.IsSerialized(f) || f.GetValue(c) != null) continue;
+                        if (!ObjectCloner.IsSerialized(f) || f.GetValue(c) != null || skip != null && skip(f)) continue;
                         object v = Make(f.FieldType, f.Name, c);
                         if (v != null) f.SetValue(c, v);
                     }
@@ -41,6 +47,13 @@ namespace UnityEngine
         {
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            // A serializable class that takes serialization callbacks: Unity deserializes one and calls its OnAfterDeserialize.
+            if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(ft) && !IsObjectType(ft) && !ft.IsAbstract && ft.IsSerializable)
+            {
+                var r = (ISerializationCallbackReceiver)Activator.CreateInstance(ft, true);
+                r.OnAfterDeserialize();
+                return r;
+            }
             if (!IsObjectType(ft) || ft.IsAbstract || ft.IsInterface || ft.ContainsGenericParameters) return null;
             if (ft == typeof(Object) || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || ft == typeof(ScriptableObject)) return null;
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
@@ -51,7 +64,9 @@ namespace UnityEngine
                 child.transform.SetParent(owner.transform, false);
                 if (ft == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(ft)) return child.transform;
-                return child.GetComponent(ft) ?? child.AddComponent(ft);
+                Component made = child.GetComponent(ft) ?? child.AddComponent(ft);
+                Made(made);
+                return made;
             }
             if (ft == typeof(TextAsset)) return null;
             return PlaceholderFactory.Create(ft);

@@ -131,6 +131,9 @@ namespace UnityEngine
                 var go = Resources.HasPrefab(named) ? Resources.Load<GameObject>(named) : Resources.BuildAsset(() => new GameObject(Path.GetFileNameWithoutExtension(key)));
                 o = type == typeof(GameObject) || type == typeof(Object) ? go : go.GetComponent(type);
             }
+            // An asset file naming its ScriptableObject's class (as Unity's names its script) gives a blank one of that class.
+            else if (key.EndsWith(".asset") && typeof(AssetBundle).Assembly.GetType(System.Text.Encoding.UTF8.GetString(m_Entries[key]()).Trim()) is Type script
+                && typeof(ScriptableObject).IsAssignableFrom(script)) { o = ScriptableObject.CreateInstance(script); o.name = Path.GetFileNameWithoutExtension(key); }
             else o = ArtFiles.FromBytes(m_Entries[key](), key, type);
             if (o != null && !type.IsInstanceOfType(o)) o = null;
             if (o != null) m_Cache[cacheKey] = o;

@@ -155,17 +155,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void PickingAnotherChildLoadsThatChildsAssessments()
         {
-            // The child selector's art: its buttons' images and its item's size (what the prefab holds).
-            Prepare = server =>
-            {
-                server.SetAnswer("api/assessment_get_member_info", Members.Replace("} ] }", "}, { \"id\": \"1002\", \"firstname\": \"Zoe\", \"type_of_user\": \"child\" } ] }"));
-                var selector = ((GameObject)Resources.Load("ParentAssessmentCenter")).GetComponentInChildren<AssessmentChildSelector>(true);
-                foreach (Button button in selector.GetComponentsInChildren<Button>(true)) button.image = button.gameObject.AddComponent<Image>();
-                var item = (Component)typeof(ComboBox<ProfileComboboxItemData, ProfileComboBoxItem>).GetField("m_itemPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(selector);
-                var size = item.gameObject.AddComponent<LayoutElement>();
-                size.minWidth = 200; size.minHeight = 60;
-            };
-            ServerStandIn server = OpenCenter();
+            ServerStandIn server = OpenCenter("assessment_get_member_info", Members.Replace("} ] }", "}, { \"id\": \"1002\", \"firstname\": \"Zoe\", \"type_of_user\": \"child\" } ] }"));
             var zoe = Object.FindObjectsOfType<ProfileComboBoxItem>().Single(i => i.itemData != null && i.itemData.userId == "1002" && i.transform.parent.name == "m_ItemContainer");
             Assert.Equal("Zoe", zoe.transform.Find("m_itemLabel").GetComponent<TextMeshProUGUI>().text);
             zoe.transform.Find("m_itemBtn").GetComponent<Button>().onClick.Invoke();

@@ -74,6 +74,40 @@ namespace CYDAVIK.Tests.Assessments
                 server.Requests.First(r => r.Path == "api/user_submit_screen").Form["arguments"]);
         }
 
+        [Fact]
+        public void AnAnswerTheScreenEmphasizesIsHighlightedWhileTheQuestionIsRead()
+        {
+            string emphasis = Screen.Replace("\"questions_info\"", "\"screen_events\": { \"900\": [5] }, \"screen_event_info\": { \"5\": { \"id\": 5, " +
+                "\"screen_id\": 900, \"type\": \"EMPHASIZE_ANSWER\", \"time\": 100, \"target_id\": 1 } }, \"questions_info\"").Replace("\"Apple\"", "\"Red apple\"");
+            ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
+            server.SetAnswer("api/user_start_assessment", Slow(emphasis));
+            server.SetAnswer("AssessmentScreens/900/question.mp3", Books.BookPlayerTests.Narration(1));
+            Show(server, false);
+            Transform apple = Object.FindObjectsOfType<AnswerView>().First(a => a.text.text == "Red apple").transform;
+            App.Run(() => apple.Find("Highlighters") != null && apple.Find("Highlighters").gameObject.activeSelf, "the answer's highlight");
+            Assert.Equal(2, apple.Find("Highlighters").GetComponentsInChildren<Image>().Length);
+        }
+
+        [Fact]
+        public void AWordPickedInATextQuestionsLineIsTheAnswerSubmitted()
+        {
+            ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
+            server.SetAnswer("api/user_start_assessment", Slow(Screen.Replace("single-image-multi-answer-horizontal", "text-question-multi-answer")));
+            App.Run(() => Object.FindObjectOfType<TextQuestionMultiAnswerQuestionCardView>() != null, "the text question");
+            var label = Object.FindObjectOfType<TextQuestionMultiAnswerQuestionCardView>().transform.Find("_textLabel").GetComponent<TextMeshProUGUI>();
+            // The pointer over the middle of the line's second word, Banana.
+            TMP_WordInfo banana = label.textInfo.wordInfo[1];
+            Vector3 middle = (label.textInfo.characterInfo[banana.firstCharacterIndex].bottomLeft + label.textInfo.characterInfo[banana.lastCharacterIndex].topRight) / 2;
+            Input.mousePosition = label.transform.Find("_camera").GetComponent<Camera>().WorldToScreenPoint(label.transform.TransformPoint(middle));
+            label.GetComponent<WordSelector>().OnPointerDown(null);
+            label.GetComponent<WordSelector>().OnPointerUp(null);
+            App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
+            App.Find<Button>("Submit").onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the answer's submission");
+            Assert.Equal("[55,[{\"question_id\":901,\"answers\":[{\"answer_id\":2,\"answer_response\":\"0\",\"type\":\"0\"}]}]]",
+                server.Requests.First(r => r.Path == "api/user_submit_screen").Form["arguments"]);
+        }
+
         /// <summary>Answers the screen shown (Apple) and submits it.</summary>
         static void Answer()
         {

@@ -178,42 +178,47 @@ namespace CYDAVIK.Tests.Assessments
             "\"assessment_instance_status\": \"COMPLETED\", \"assessment_instance_id\": 55 } }, \"skill_results\": { \"assessment_instances\": {} }, " +
             "\"recommended_lessons\": { \"assessment_skills\": {} }, \"activity_data\": {} } }";
 
-        /// <summary>
-        /// A grade's group in My Activity (art): its name and its sorting line are texts (an abstract type the engine leaves empty), so the
-        /// prefab is built here with them set before it wakes.
-        /// </summary>
-        static GameObject GradeLevelArt()
+        /// <summary>From the dashboard's Assessments tile to the center, and from its grade's My Activity button to that grade's group.</summary>
+        static CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement OpenMyActivity(ServerStandIn server, string activity)
         {
-            var go = new GameObject("MyActivityGradeLevel", typeof(RectTransform));
-            go.SetActive(false);
-            var group = go.AddComponent<CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement>();
-            const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement).GetField("_groupNameLabel", any).SetValue(group, App.Child(go.transform, "Name").AddComponent<TextMeshProUGUI>());
-            var sorting = go.GetComponentInChildren<MyActivitySortingAndFiltering>(true);
-            typeof(MyActivitySortingAndFiltering).GetField("_text", any).SetValue(sorting, App.Child(sorting.transform, "Text").AddComponent<TextMeshProUGUI>());
-            go.SetActive(true);
-            return go;
-        }
-
-        [Fact]
-        public void AGradesMyActivityButtonOpensMyActivityWithThatGradesAssessments()
-        {
-            Resources.RegisterPrefab("MyActivityGradeLevel", GradeLevelArt);
-            ServerStandIn server = OpenDashboard(Build(0, 0));
             server.SetAnswer("api/parent_get_subscription_info", AssessmentSubscription);
             server.SetAnswer("api/assessment_get_member_info", "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"type_of_user\": \"child\" } ] } }");
             server.SetAnswer("api/user_get_assessment_center_home_info", AssessmentCenterTests.Home);
-            server.SetAnswer("api/user_get_assessment_activity_info", Activity);
+            server.SetAnswer("api/user_get_assessment_activity_info", activity);
             Tap("Assessments");
             App.RunTo("AssessmentsMain");
             App.Run(() => Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementGradeLevel>() != null, "the center's grade");
             EngineLoop.RunFrames(10);
             Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementGradeLevel>().transform.Find("_myActivityButton").GetComponent<Button>().onClick.Invoke();
             App.Run(() => Object.FindObjectOfType<CYDAVIK.Assessments.V1.MyActivity.MyActivityAssessmentListElementShell>() != null, "my activity's assessments");
-            var grade = Object.FindObjectOfType<CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement>();
+            return Object.FindObjectOfType<CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement>();
+        }
+
+        [Fact]
+        public void AGradesMyActivityButtonOpensMyActivityWithThatGradesAssessments()
+        {
+            ServerStandIn server = OpenDashboard(Build(0, 0));
+            var grade = OpenMyActivity(server, Activity);
             Assert.Equal("Kindergarten", grade.GroupNameLabel);
             Assert.Equal(new[] { "Letters" }, grade.ListContent.Cast<Transform>().Select(t => t.name).ToArray());
             Assert.StartsWith("[\"1001\",", server.Requests.First(r => r.Path == "api/user_get_assessment_activity_info").Form["arguments"]);
+        }
+
+        [Fact]
+        public void ClickingMostRecentOnAGradesSortingLineListsItsNewestAssessmentFirst()
+        {
+            // Letters taken in January, Numbers in February.
+            string two = Activity.Replace("[8]", "[8, 9]").Replace("\"assessment_instance_id\": 55 }", "\"assessment_instance_id\": 55, \"timestamp_last_update\": \"2026-01-05 10:00:00\" }, " +
+                "\"9\": { \"assessment_id\": 9, \"assessment_scope\": \"skill\", \"assessment_name\": \"Numbers\", \"assessment_instance_status\": \"COMPLETED\", " +
+                "\"assessment_instance_id\": 56, \"timestamp_last_update\": \"2026-02-05 10:00:00\" }");
+            var grade = OpenMyActivity(OpenDashboard(Build(0, 0)), two);
+            Assert.Equal(new[] { "Letters", "Numbers" }, grade.ListContent.Cast<Transform>().Select(t => t.name).ToArray());
+            // The pointer over the first letter of the line's link "Most Recent" (link 0).
+            var line = grade.transform.Find("_sortingAndFiltering/_linkProcessor").GetComponent<TextMeshProUGUI>();
+            TMP_CharacterInfo first = line.textInfo.characterInfo[line.textInfo.linkInfo.First(l => l.GetLinkID() == "0").linkTextfirstCharacterIndex];
+            Input.mousePosition = line.transform.Find("m_Camera").GetComponent<Camera>().WorldToScreenPoint(line.transform.TransformPoint((first.bottomLeft + first.topRight) / 2));
+            line.GetComponent<CYDAVIK.PA.V1.TMProLinkProcessor>().OnPointerClick(null);
+            App.Run(() => grade.ListContent.Cast<Transform>().Select(t => t.name).SequenceEqual(new[] { "Numbers", "Letters" }), "the newest first");
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.LearningPath.V2;
+using CYDAVIK.LearningPath.V2.Core;
 using CYDAVIK.StudentHomepage.V1;
 using TMPro;
 using UnityEngine;
@@ -157,6 +158,49 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name == "PreviousButton"), "the previous button");
             Press(App.Find("BackgroundContainer"), "PreviousButton");
             App.Run(() => server.Requests.Any(r => r.Path == "api/biome_build_path" && r.Form["arguments"] == "[-1,\"android\",\"2017\"]"), "the biome before");
+        }
+
+        /// <summary>The learner's avatar (a boy's, from the biome's bundle) with its GAF animation's textures from that bundle, tinted with
+        /// the hair and skin colours its sprite sheet names, walks (its animator given IsMoving and Heading) to the current dot.</summary>
+        [Fact]
+        public void TheAvatarComesFromTheBiomeAndWalksToTheCurrentDot()
+        {
+            Open();
+            var avatar = Object.FindObjectOfType<LearningPathAvatar>();
+            Assert.Equal("AvatarBoy", avatar.GetComponent<GAF.Core.GAFAnimator>().resource.name, ignoreCase: true);
+            Assert.Equal(new Color32(0xFF, 0xCC, 0x99, 0xFF), (Color32)avatar.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_TintBG"));
+            Assert.Equal(Color.black, avatar.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_TintAR"));
+            Assert.Equal(2, avatar.GetComponent<Animator>().parameterCount);
+            Assert.False(avatar.GetComponent<Animator>().GetBool("IsMoving"));
+        }
+
+        /// <summary>On the last dot of a biome that is not the last, the next button walks the avatar to the path's end, and the
+        /// learner's next biome is built (biome_build_path again) with the avatar walking in from its start to its first dot.</summary>
+        [Fact]
+        public void TheNextButtonWalksOnToTheNextBiome()
+        {
+            var server = Open(Biome().Replace("\"point_index\": 0", "\"point_index\": 1").Replace("\"is_last_biome\": true", "\"is_last_biome\": false"));
+            App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "the last dot");
+            server.SetAnswer("api/biome_build_path", Biome());
+            Assert.DoesNotContain(Object.FindObjectsOfType<ActivityTemplateView>(), t => Label(t) == "Circle Song");
+            Press(App.Find("BackgroundContainer"), "NextButton");
+            App.Run(() => Object.FindObjectsOfType<ActivityTemplateView>().Any(t => Label(t) == "Circle Song"), "the next biome's first dot");
+            Assert.Equal(2, server.Requests.Count(r => r.Path == "api/biome_build_path" && r.Form["arguments"] == "[0,\"android\",\"2017\"]"));
+        }
+
+        /// <summary>Once the path is shown the mascot asks for the next activity: its voice (unity_get_assets) plays while the
+        /// mouth follows the lip-sync keyframes of Resources LearningPath/ABCMouseVO/clickonthenextactivity.spk. (The button's
+        /// ButtonHold clip event, sent by the engine's animator, is sent by the test.)</summary>
+        [Fact]
+        public void TheMascotsMouthFollowsItsLipSync()
+        {
+            Open(null, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"ocean_LearningPath_en-US\": {}, " +
+                "\"abcmouse_vo_LearningPath_en-US\": { \"clickonthenextactivity\": \"vo/next.wav\" } } } }", "vo/next.wav", PathArt.Wav());
+            Animator mascot = App.Find("ABCmouseButton").GetComponent<Animator>();
+            App.Run(() => mascot.GetBool("ButtonDown"), "the mascot's button down");
+            mascot.gameObject.SendMessage("OnButtonHold");
+            App.Run(() => mascot.GetBool("ButtonUp"), "the end of the lip-sync");
+            Assert.Equal(4f, mascot.transform.Find("ButtonContent/ABCmouse/mouth").GetComponent<SVGImporter.SVGFrameAnimator>().frameIndex);
         }
 
         /// <summary>The header's back button leads home.</summary>

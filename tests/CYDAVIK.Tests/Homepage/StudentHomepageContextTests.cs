@@ -4,29 +4,17 @@ using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Homepage
 {
     /// <summary>The IoC homepage (StudentHomepageContext) in its scene StudentHomepageEnterprise, where the rotation module
-    /// JPEMSModule sends a GS home account's homepage: its My Lessons button with the new-lesson badge, My Tickets and Map.
-    /// The center's buttons (scene art, children the view finds by path) are built by the test as the scene loads.</summary>
+    /// JPEMSModule sends a GS home account's homepage: its My Lessons button with the new-lesson badge, My Tickets and Map
+    /// (the scene's center and buttons: host data).</summary>
     public class StudentHomepageContextTests
     {
         public StudentHomepageContextTests() { EngineLoop.Reset(); }
-
-        static void Art(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name != "StudentHomepageEnterprise") return;
-            Transform center = App.Find("StudentHomepageEnterprise").Find("_centerGameObject");
-            App.Child(center, "Content/StudentHomepageUI");
-            foreach (string button in new[] { "MyLessons/MyLessonsButton", "Map/MapButton", "MyTickets/MyTicketsButton" })
-                App.Child(center, "Content/Buttons/" + button).AddComponent<Button>();
-            App.Child(center, "Content/Buttons/MyLessons/MyLessonsButton/NewLessonsIcon/NewLessonsLabel").AddComponent<TextMeshProUGUI>();
-            for (int i = 1; i <= 3; i++) App.Child(center, "Content/Buttons/MyTickets/MyTicketsButton/MyTickets" + i).AddComponent<Image>();
-        }
 
         /// <summary>A GS home learner logs in (is_gs_home) and lands on the enterprise homepage, once the rotations (store_get) are in.</summary>
         static Transform Page(string newLessons)
@@ -36,14 +24,9 @@ namespace CYDAVIK.Tests.Homepage
                 .Replace("\"type_of_user\": \"child\",", "\"type_of_user\": \"child\", \"is_gs_home\": true,"));
             server.SetAnswer("api/store_get", "{ \"success\": true, \"payload\": {} }");
             server.SetAnswer("api/student_get_new_lesson_count", "{ \"success\": true, \"payload\": { \"new_lesson_count\": " + newLessons + " } }");
-            SceneManager.sceneLoaded += Art;
-            try
-            {
-                App.GoToLoginPage();
-                App.Login("kid@example.test", "secret");
-                App.RunTo("StudentHomepageEnterprise");
-            }
-            finally { SceneManager.sceneLoaded -= Art; }
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageEnterprise");
             Transform center = App.Find("_centerGameObject");
             App.Run(() => server.Requests.Any(r => r.Path == "api/student_get_new_lesson_count") && center.Find("Content/Buttons/MyLessons/MyLessonsButton/NewLessonsIcon").gameObject.activeSelf,
                 "the new-lesson count");

@@ -100,12 +100,12 @@ namespace CYDAVIK.Tests.Offline
         [Fact]
         public void LogoutAsksForTheParentGateFirst()
         {
-            OpenOfflineHome();
-            var gate = new GameObject("Logout").AddComponent<ParentGateHandler>();
+            App.StartAsStudent();
+            GoOffline();
             var opened = new List<string>();
             Transmitter.instance.AddListener<OpenPopupSC>(c => opened.Add(c.m_popup));
             Transmitter.instance.AddListener<ShowMessageSC>(c => opened.Add(c.controllerType?.Name));
-            var button = gate.transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
+            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
             var e = new PointerEventData(null);
             button.OnPointerDown(e);
             button.OnPointerClick(e);
@@ -113,37 +113,36 @@ namespace CYDAVIK.Tests.Offline
         }
 
         [Fact]
-        public void AnAppNotInstalledOpensItsStoreOnlyOnlineAndThroughTheParentGate()
+        public void TheOfflineHomeLinksEachAppAndOpensTheStoreOfOneNotInstalledOnlyOnlineAndThroughTheParentGate()
         {
-            OpenOfflineHome();
-            var link = new GameObject("AppLink", typeof(RectTransform), typeof(Image), typeof(Button)).AddComponent<DeeplinkButton>();
-            link.Init("songs", "Icons/songs", "Songs");
+            App.StartAsStudent();
+            GoOffline();
+            Button songs = App.Find<Button>("Songs");
+            Assert.Equal("Songs", songs.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.NotNull(App.Find<Button>("Reading"));
             var opened = new List<string>();
             Transmitter.instance.AddListener<OpenPopupSC>(c => opened.Add(c.m_popup));
-            ConnectivityManager.Instance.OnConnectivityEvent("false");
-            link.GetComponent<Button>().onClick.Invoke();
-            Assert.DoesNotContain(AppPopups.PARENTGATESWIPE, opened);
+            songs.onClick.Invoke();
+            Assert.Empty(opened);
             ConnectivityManager.Instance.OnConnectivityEvent("true");
-            link.GetComponent<Button>().onClick.Invoke();
-            Assert.Contains(AppPopups.PARENTGATESWIPE, opened);
+            songs.onClick.Invoke();
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
+            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
+            // A swipe to the right, then the end of the gate's close animation (an animation event of the art).
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            Input.SetMouseButton(0, true);
+            EngineLoop.RunFrames(2);
+            Input.mousePosition += new Vector3(200, 0, 0);
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunFrames(2);
+            gate.OnAnimationComplete("PopUpClose");
+            Assert.Equal("https://apps.example/songs", Application.lastOpenedURL);
         }
     
-        /// <summary>
-        /// The offline home's reorder view (art: its app grid, inactive until shown, holding the tiles' grid layout in a vertical
-        /// layout, and the ghost that keeps a held tile's place), switched to the apps as the home's mode toggle does.
-        /// </summary>
+        /// <summary>The offline home's reorder view, switched to the apps as the home's mode toggle does.</summary>
         static RearrangeView ReorderApps()
         {
-            var view = new GameObject("RearrangeView", typeof(RectTransform)).AddComponent<RearrangeView>();
-            GameObject apps = App.Child(view.transform, "m_appGrid");
-            apps.SetActive(false);
-            var grid = apps.AddComponent<RearrangeableGrid>();
-            GameObject content = App.Child(apps.transform, "Scroll/Content");
-            content.transform.parent.gameObject.AddComponent<VerticalLayoutGroup>().gameObject.AddComponent<ContentSizeFitter>();
-            content.AddComponent<GridLayoutGroup>();
-            const System.Reflection.BindingFlags Field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            typeof(RearrangeableGrid).GetField("contentParent", Field).SetValue(grid, content.transform);
-            typeof(RearrangeableGrid).GetField("ghostNode", Field).SetValue(grid, new GameObject("Ghost", typeof(RectTransform)).transform);
+            var view = UnityEngine.Object.FindObjectOfType<RearrangeView>();
             view.SetUpReorderView(RearrangeView.ItemType.APPS);
             EngineLoop.RunFrames(2);
             return view;

@@ -15,8 +15,6 @@ namespace CYDAVIK.Tests.Offline
     /// <summary>The offline screen: the downloaded content as tiles, a video played from its file, its use logged.</summary>
     public class OfflineScreenTests : IDisposable
     {
-        const string Tiles = "!PrefabsForBundlesOnly/AnyPlatform/international/AnyCountry/sdpi/NoEvent/NoRotation/";
-
         public OfflineScreenTests()
         {
             EngineLoop.Reset();
@@ -26,15 +24,6 @@ namespace CYDAVIK.Tests.Offline
         }
 
         public void Dispose() { SceneManager.sceneLoaded -= PlaceLyricsButton; EngineLoop.Reset(); }
-
-        /// <summary>The tile prefabs (art): an app tile holding its activities, an activity tile that is its own button.</summary>
-        static void RegisterTiles()
-        {
-            Resources.RegisterPrefab(Tiles + "MyVideo_OfflineExperience/MyVideo_OfflineExperience",
-                () => new GameObject("MyVideo_OfflineExperience", typeof(RectTransform), typeof(OfflineAppActivityContainer)));
-            Resources.RegisterPrefab(Tiles + "MyVideoItem_OfflineExperience/MyVideoItem_OfflineExperience",
-                () => new GameObject("MyVideoItem_OfflineExperience", typeof(RectTransform), typeof(OfflineActivityDataContainer), typeof(OfflineExperienceAnimatedButton)));
-        }
 
         /// <summary>The player as the scene holds it: the lyrics button in its own container (the player hides the container), its easing curve.</summary>
         static void PlaceLyricsButton(Scene scene, LoadSceneMode mode)
@@ -52,7 +41,6 @@ namespace CYDAVIK.Tests.Offline
         static ServerStandIn OpenOfflineScreen()
         {
             ServerStandIn server = OfflineDownloadTests.LogInWithDownloader();
-            RegisterTiles();
             // (GetHierarchy drops what is still downloading, so the files are awaited first.)
             App.Run(() => new[] { "101/icon.png", "101/sound.mp3", "101/video.mp4", "categories/Songs/icon.png" }
                 .All(f => File.Exists(Path.Combine(OfflineDownloadTests.Root, f))), "the downloads");

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.TicketMachine;
-using GAF.Core;
-using GAFInternal.Core;
 using Server;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Pages
@@ -20,30 +15,9 @@ namespace CYDAVIK.Tests.Pages
         public TicketMachineTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>The machine's prefab (art): the buttons with their labels and controllers, and its animation with one
-        /// sequence per ticket count, as the scene file holds them.</summary>
-        static GameObject TicketMachineUI()
-        {
-            var root = new GameObject("TicketMachine", typeof(RectTransform), typeof(Canvas));
-            var machine = root.AddComponent<TicketMachine>();
-            foreach (Button b in new[] { machine.tab, machine.playAgain, machine.favorite, machine.shopping, machine.learningPath, machine.morePuzzles, machine.continueButton })
-                App.Child(b.transform, "Label").AddComponent<TextMeshProUGUI>();
-            machine.playAgain.gameObject.AddComponent<PlayAgainButtonController>();
-            machine.favorite.gameObject.AddComponent<FavoritesButtonController>();
-            machine.continueButton.gameObject.AddComponent<ContinueButtonController>();
-            machine.morePuzzles.gameObject.AddComponent<MoreButtonController>();
-            var clip = (GAFMovieClip)typeof(TicketMachine).GetField("m_gafMovieClip", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(machine);
-            var icons = new TicketMachineMoreButtonIconSet();
-            icons.OnAfterDeserialize();
-            typeof(TicketMachine).GetField("m_MoreButtonIcons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(machine, icons);
-            clip.asset.sequences = Enumerable.Range(0, 7).Select(i => new GAFSequenceData("Tickets" + i, 1, 10)).ToList();
-            return root;
-        }
-
         /// <summary>Opens the lion's page as an activity and sends what an activity sends at its end; waits for the count-up.</summary>
         static TicketMachine EndActivity(ServerStandIn server, string moreType = "puzzle")
         {
-            Resources.RegisterPrefab("TicketMachine", TicketMachineUI);
             Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" } }));
             AnimalPagesTests.WaitForAnimalPage("lion");
             // What an activity sends at its end, with its More button (as a puzzle's end sends it).

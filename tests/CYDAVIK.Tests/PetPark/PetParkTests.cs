@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.PetPark.V1;
 using CYDAVIK.DalneTia.Webview;
@@ -9,7 +8,6 @@ using Server;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,98 +18,9 @@ namespace CYDAVIK.Tests.PetPark
     {
         const string Assets = "{ \"success\": true, \"payload\": { \"asset_info\": { \"pet_park\": { \"pet_park_background\": \"pets/background.mp3\" } } } }";
 
-        /// <summary>The park's art in the scene, under the context's centre object: "path:Component,…" (the children the views find by path).</summary>
-        static readonly string[] Art = new[]
-        {
-            "Content/ButtonWithParameters/BackButton:Image,Button", "Content/PetParkUI:Canvas,GraphicRaycaster",
-            "Content/PetParkUI/Heart/HeartButton:Image,Button,BoxCollider2D", "Content/PetParkUI/Heart/HeartButton/Heart_Fill:Image",
-            "Content/PetParkUI/Heart/HeartButton/HeartBump:ParticleSystem", "Content/PetParkUI/Heart/HeartSpawn:ParticleSystem",
-            "Content/PetParkUI/ThoughtBubble:CanvasGroup", "Content/PetParkUI/ThoughtBubble/Bubble:Image,Button", "Content/PetParkUI/ThoughtBubble/FoodThought:Image",
-            "Content/PetParkUI/InteractionBar:GraphicRaycaster,CanvasGroup",
-            "Content/PetParkUI/PetName:CanvasGroup", "Content/PetParkUI/PetName/Badges:BoxCollider2D", "Content/PetParkUI/PetName/BadgeLevel:TextMeshProUGUI",
-            "Content/PetParkUI/PetName/NameInputField:TMP_InputField", "Content/PetParkUI/PetName/Stars:ParticleSystem",
-            "Content/PetParkUI/PetSelector:Animator", "Content/PetParkUI/PetSelector/PetButton:Image,Button", "Content/PetParkUI/PetSelector/PetButton/Text:TextMeshProUGUI",
-            "Content/PetParkUI/PetSelector/PetScroll/Container/Pets:HorizontalLayoutGroup", "Content/PetParkUI/PetSelector/PetScroll/Container/Pets/BuyMorePets:Image",
-            "Content/PetParkUI/PetSelector/PetScroll/Close:Image,Button",
-            "Content/PetParkUI/PetSelector/BG:Image,Button",
-            "Content/ParkActions/ThoughtBubble", "Content/ParkActions/Play", "Content/ParkActions/Petting", "Content/ParkActions/Learn", "Content/ParkActions/Celebrate",
-            "Content/ParkActions/Feed/Cursor/Image:Image", "Content/ParkActions/Feed/Cursor/ParticleSystem:ParticleSystem", "Content/ParkActions/Feed/FoodBowl:Animation",
-            "Content/ParkActions/Feed/FoodBowl/FoodBowlFront:BoxCollider2D", "Content/ParkActions/Feed/FoodBowl/FoodBowl/Food:Image",
-            "Content/ParkActions/Water/Cursor/Image:Image", "Content/ParkActions/Water/Cursor/HoseAttachPointA", "Content/ParkActions/Water/WaterBowl:Animation",
-            "Content/ParkActions/Water/WaterBowl/Water", "Content/ParkActions/Water/WaterBowl/Detection-Collider:BoxCollider2D",
-            "Content/ParkActions/Water/Cursor/Stream:ParticleSystem", "Content/ParkActions/Water/HoseAttachPointB",
-            "Content/ParkActions/Wash/SoapCursor/Image:Image", "Content/ParkActions/Wash/SoapCursor/BubbleParticles:ParticleSystem",
-            "Content/ParkActions/Wash/RinseCursor/Image:Image", "Content/ParkActions/Wash/RinseCursor/WaterParticles:ParticleSystem",
-            "Content/ParkActions/Wash/RinseCursor/Splash-Collider", "Content/ParkActions/Wash/RinseCursor/RinsePointA", "Content/ParkActions/Wash/RinseCursor/RinsePointB",
-            "Content/ParkActions/Wash/RinseCursor/RinseHoseAttachPointA", "Content/ParkActions/Wash/RinseHoseAttachPointB",
-            "Content/PetPark:Canvas", "Content/PetPark/PetSpace/PetSpawn",
-        }.Concat(new[] { "Feed", "Water", "Wash", "Play", "Learn" }.SelectMany(b => new[]
-        {
-            "Content/PetParkUI/InteractionBar/" + b + "Button:CanvasGroup,Image,Button", "Content/PetParkUI/InteractionBar/" + b + "Button/Text:TextMeshProUGUI",
-            "Content/PetParkUI/InteractionBar/" + b + "Button/bad", "Content/PetParkUI/InteractionBar/" + b + "Button/meh", "Content/PetParkUI/InteractionBar/" + b + "Button/good",
-        })).ToArray();
-
         public PetParkTests() { EngineLoop.Reset(); }
 
-        public void Dispose() { SceneManager.sceneLoaded -= BuildArt; EngineLoop.Reset(); }
-
-        static void BuildArt(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name != "MyPetPark") return;
-            var context = UnityEngine.Object.FindObjectOfType<PetParkContext>();
-            var centre = (GameObject)typeof(PetParkContext).GetField("_centerGameObject", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(context);
-            foreach (string spec in Art)
-            {
-                string[] parts = spec.Split(':');
-                GameObject go = App.Child(centre.transform, parts[0]);
-                if (parts.Length > 1)
-                    foreach (string name in parts[1].Split(','))
-                        go.AddComponent(new[] { "UnityEngine.", "UnityEngine.UI.", "TMPro." }.Select(ns => typeof(Button).Assembly.GetType(ns + name)).First(t => t != null));
-            }
-            // The park's particle effects are one-second bursts.
-            foreach (ParticleSystem particles in centre.GetComponentsInChildren<ParticleSystem>(true))
-            {
-                ParticleSystem.MainModule main = particles.main;
-                main.loop = false;
-                main.duration = 1f;
-            }
-            // The camera shows the park pixel for pixel; the water and wash cursors wait hidden.
-            Camera.main.orthographic = true;
-            Camera.main.orthographicSize = 384f;
-            Transform actions = centre.transform.Find("Content/ParkActions");
-            foreach (string cursor in new[] { "Water/Cursor", "Wash/SoapCursor", "Wash/RinseCursor" })
-                actions.Find(cursor).gameObject.SetActive(false);
-            // Feed: the bag pours pellets into the trigger over the bowl.
-            actions.Find("Feed/FoodBowl").localPosition = new Vector3(0f, -100f, 0f);
-            var front = actions.Find("Feed/FoodBowl/FoodBowlFront").GetComponent<BoxCollider2D>();
-            front.offset = new Vector2(0f, 250f);
-            front.size = new Vector2(540f, 500f);
-            ParticleSystem.TriggerModule trigger = Stream(actions.Find("Feed/Cursor/ParticleSystem"), 60f, false).trigger;
-            trigger.enabled = true;
-            trigger.SetCollider(0, front);
-            // Water: the hose's stream hits the bowl's detection collider.
-            actions.Find("Water/WaterBowl").localPosition = new Vector3(0f, -100f, 0f);
-            actions.Find("Water/WaterBowl/Detection-Collider").GetComponent<BoxCollider2D>().size = new Vector2(200f, 100f);
-            ParticleSystem.CollisionModule collision = Stream(actions.Find("Water/Cursor/Stream"), 30f).collision;
-            collision.enabled = true;
-            collision.sendCollisionMessages = true;
-            // Wash: soap bubbles; the rinse's water and its two points make a triangle under the cursor.
-            Stream(actions.Find("Wash/SoapCursor/BubbleParticles"), 600f, false);
-            actions.Find("Wash/RinseCursor/RinsePointA").localPosition = new Vector3(-150f, -150f, 0f);
-            actions.Find("Wash/RinseCursor/RinsePointB").localPosition = new Vector3(150f, -150f, 0f);
-        }
-
-        /// <summary>A looping particle system at that rate; the bag and the soap wait for the action to play them.</summary>
-        static ParticleSystem Stream(Transform t, float rate, bool playOnAwake = true)
-        {
-            var particles = t.GetComponent<ParticleSystem>();
-            ParticleSystem.MainModule main = particles.main;
-            main.loop = true;
-            main.playOnAwake = playOnAwake;
-            ParticleSystem.EmissionModule emission = particles.emission;
-            emission.rateOverTime = rate;
-            return particles;
-        }
+        public void Dispose() { EngineLoop.Reset(); }
 
         /// <summary>The pet's Spine export: every animation the park plays, one second long.</summary>
         static readonly string Skeleton = "{ \"skeleton\": { \"width\": 100, \"height\": 100 }, \"skins\": { \"Default Skin\": {} }, \"animations\": {" + string.Join(",",
@@ -134,9 +43,11 @@ namespace CYDAVIK.Tests.PetPark
             server.SetAnswer("pets/rex.png", "png");
             if (info != null)
                 server.SetAnswer("api/pet_park_get_info", info(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "pet_park_get_info.json"))));
-            SceneManager.sceneLoaded += BuildArt;
             Transmitter.instance.Send(new NavigationEventRequestedSC("MyPetPark"));
             App.RunTo("MyPetPark");
+            // The bag pours its pellets into the trigger over the food bowl (the trigger module's collider: a call, not a value host data holds).
+            Transform feed = UnityEngine.Object.FindObjectOfType<PetParkContext>().transform.Find("_centerGameObject/Content/ParkActions/Feed");
+            feed.Find("Cursor/ParticleSystem").GetComponent<ParticleSystem>().trigger.SetCollider(0, feed.Find("FoodBowl/FoodBowlFront").GetComponent<BoxCollider2D>());
             return server;
         }
 

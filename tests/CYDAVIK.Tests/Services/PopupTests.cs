@@ -151,8 +151,7 @@ namespace CYDAVIK.Tests.Services
             CYDAVIK.Core.ConnectivityManager.ConnectivityManager.Instance.OnConnectivityEvent("false");
             Press(Open<OfflineWarningPopup>(), "OfflineButton");
             App.RunTo("OfflineExperience_2");
-            // Its logout button and the offline analytics it records to (not in the host's scene: placed as the offline home's tests place them).
-            new GameObject("OfflineAnalytics", typeof(CYDAVIK.OfflineExperience.V2.Analytics.ActivityAnalyticsTranslator), typeof(CYDAVIK.OfflineExperience.V2.Analytics.ActivityAnalyticsReporter));
+            // Its logout button.
             var logout = new GameObject("Logout").AddComponent<CYDAVIK.OfflineExperience.ParentGateHandler>();
             var button = logout.transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
             var press = new UnityEngine.EventSystems.PointerEventData(null);

@@ -305,10 +305,23 @@ namespace CYDAVIK.Core.V1.Doodle
 			return 0f;
 		}
 
+		/// <summary>
+		/// A block with a duration (while a line animates) ends by itself after it; one without lasts.
+		/// </summary>
 		public virtual float HandleOC(BlockDrawingInputOC command)
 		{
 			isBlocked = command.isBlocked;
+			CancelInvoke(nameof(EndTimedBlock));
+			if (command.isBlocked && command.duration > 0f)
+			{
+				Invoke(nameof(EndTimedBlock), command.duration);
+			}
 			return 0f;
+		}
+
+		private void EndTimedBlock()
+		{
+			isBlocked = false;
 		}
 
 		public virtual float HandleOC(SelectDrawingModeOC command)

@@ -101,7 +101,8 @@ namespace CYDAVIK.Core.V1.Frameworks.MonoMVC
                     }
                     catch (TargetInvocationException e)
                     {
-                        ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                        // As the engine does with a message, a listener that fails is logged and the others still get the command.
+                        Debug.LogException(e.InnerException);
                     }
                 }
             }

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CYDAVIK.Art.V1.Dots;
+using CYDAVIK.Art.V1.UI;
+using CYDAVIK.Art.V1.EndDialog;
+using CYDAVIK.ArtActivities.UI;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Doodle;
+using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.DalneTia.Activities.V1;
+using CYDAVIK.DalneTia.Popups;
+using Server;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CYDAVIK.Tests.Art
+{
+    /// <summary>A dot-to-dot picture (60 x 30, five dots in a row, one colour guide) started by its activity controller.</summary>
+    public class DotToDotActivityTests : IDisposable
+    {
+        const string Start = "{ \"success\": true, \"payload\": { \"game_result_id\": 8, \"engine_info\": { \"activity_info\": { \"id\": 7001, \"name\": \"dots\", \"type\": \"dot to dot\" }, " +
+            "\"unity_bundle_info\": { \"bundle_info\": { \"dots7001\": {} }, \"bundle_paths\": { \"dots7001\": \"bundles/dots7001\" } }, " +
+            "\"content_info\": { \"background_image_path\": \"pic.png\", \"color_guide\": [\"sun.png\"], \"point_style\": \"dot\", \"background_music_paths\": [\"music/bg.mp3\"], \"points\": [ " +
+            "{ \"point_x\": 5, \"point_y\": 15, \"label\": \"1\" }, { \"point_x\": 15, \"point_y\": 15, \"label\": \"2\" }, { \"point_x\": 25, \"point_y\": 15, \"label\": \"3\" }, " +
+            "{ \"point_x\": 35, \"point_y\": 15, \"label\": \"4\" }, { \"point_x\": 50, \"point_y\": 15, \"label\": \"5\" } ], " +
+            "\"level_info\": { \"1\": { \"auto_draw\": true, \"visible_dot\": true }, \"2\": { \"auto_draw\": false, \"visible_dot\": false } } } } } }";
+
+        public DotToDotActivityTests()
+        {
+            EngineLoop.Reset();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+        }
+
+        /// <summary>
+        /// From the homepage to the dots. No scene of the code holds the dot-to-dot activity controller (no scene name for it): the
+        /// test's scene holds it, reached by the app's navigation with the activity's cid.
+        /// </summary>
+        static ServerStandIn Open()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", Start);
+            ArtContent.ServeBundles(server, "dots7001", new Dictionary<string, byte[]>
+            {
+                { "pic.png", ArtContent.Png(60, 30, Color.clear) }, { "sun.png", ArtContent.Png(10, 10, Color.yellow) },
+                { "offsets.json", ArtContent.Text("{ \"OriginalSize\": { \"x\": 60, \"y\": 30 }, \"pic\": { \"x\": 0, \"y\": 0 }, \"sun\": { \"x\": 5, \"y\": 5 } }") },
+            });
+            Resources.RegisterPrefab(ArtActivityEndDilaog.PREFAB_NAME, EndDialogTests.EndModal);
+            Resources.RegisterPrefab("LevelSelectButton", PaintByTests.LevelButton);
+            SceneManager.RegisterScene("DotToDotTestScene", () =>
+            {
+                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+                new GameObject("Activity", typeof(ActivityCameraController), typeof(DotToDotActivityController));
+            });
+            Transmitter.instance.Send(new NavigationEventRequestedSC("DotToDotTestScene", new Dictionary<string, string> { { "cid", "7001" } }));
+            App.Run(() => UnityEngine.Object.FindObjectOfType<DotView>() != null, "the dots");
+            EngineLoop.RunFrames(30);
+            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
+            return server;
+        }
+
+        static DotView Dot(int index) => UnityEngine.Object.FindObjectsOfType<DotView>().Single(d => d.index == index);
+
+        /// <summary>A finger on a dot; then the time its line takes to draw.</summary>
+        static void Tap(int index)
+        {
+            Dot(index).OnPointerDown(new PointerEventData(null) { position = Dot(index).transform.position });
+            EngineLoop.RunFrames(30);
+        }
+
+        [Fact]
+        public void TappingTheDotsInOrderDrawsTheLinesAndTheLastOneTurnsThePictureIntoColouringThenDoneEndsIt()
+        {
+            ServerStandIn server = Open();
+            var doc = (DotToDotDocument)Facade.instance.currentModel.activeDocument;
+            Layer picture = doc.GetActiveLayer();
+            Func<int, float> at = x => picture.texture.GetPixel(x, 15).a;
+            // Dot after dot, each line from the one before is drawn on the picture.
+            Tap(0);
+            Assert.Equal(0f, at(10));
+            Tap(1);
+            Tap(2);
+            Tap(3);
+            Assert.Equal(new[] { 1f, 1f, 1f, 0f }, new[] { at(10), at(20), at(30), at(44) });
+            Assert.Equal(4, doc.currentDotIndex);
+
+            // The last dot draws its line and turns the picture into a colouring page with the art toolbox.
+            Tap(4);
+            Assert.Equal(1f, at(44));
+            App.Run(() => ArtToolBox.Find() != null && Facade.instance.currentModel.activeDocument != doc, "the colouring toolbox");
+            EngineLoop.RunFrames(30);
+
+            // Done ends the activity: the end dialog opens and the result goes to the server.
+            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 103, \"meta_type\": \"Art\" } }");
+            TicketMachineDataSC tickets = null;
+            Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c);
+            ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).doneButton.onClick.Invoke();
+            App.Run(() => tickets != null, "the ticket machine");
+            Assert.StartsWith("[\"8\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
+            Assert.Equal(7001, tickets.TicketMachineData.currentCid);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
+        }
+
+        [Fact]
+        public void ADotOutOfTurnDrawsNothingAndTheNextDotStillDoes()
+        {
+            Open();
+            var doc = (DotToDotDocument)Facade.instance.currentModel.activeDocument;
+            Layer picture = doc.GetActiveLayer();
+            Tap(0);
+            Tap(2);
+            Assert.Equal(1, doc.currentDotIndex);
+            Assert.Equal(0f, picture.texture.GetPixel(20, 15).a);
+            Assert.Equal(Color.blue, Dot(2).GetComponent<Image>().color);
+            Tap(1);
+            Assert.Equal(2, doc.currentDotIndex);
+            Assert.Equal(1f, picture.texture.GetPixel(10, 15).a);
+            Assert.Equal(Color.red, Dot(1).GetComponent<Image>().color);
+        }
+
+        [Fact]
+        public void AnotherLevelCancelsTheActivityStartsItAgainAndItsDotsAreDrawnByHand()
+        {
+            ServerStandIn server = Open();
+            server.SetAnswer("api/user_cancel_activity", "{ \"success\": true, \"payload\": {} }");
+            var doc = (DotToDotDocument)Facade.instance.currentModel.activeDocument;
+            Tap(0);
+            UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).OnPointerClick(new PointerEventData(null));
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the second start");
+            Assert.StartsWith("[\"8\"", server.Requests.Single(r => r.Path == "api/user_cancel_activity").Form["arguments"]);
+            Assert.StartsWith("[\"7001\",\"\",\"2\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
+            EngineLoop.RunFrames(30);
+
+            // Level 2 starts from the first dot again, shows its number on the level button, and a tap no longer draws the line.
+            Assert.Equal(1, doc.currentLevelDifficulty);
+            Assert.Equal(0, doc.currentDotIndex);
+            Assert.Equal("2", DotToDotActivityController.Find().levelSelectButton.GetComponentsInChildren<TMPro.TextMeshProUGUI>()[1].text);
+            Layer picture = doc.GetActiveLayer();
+            Tap(0);
+            Tap(1);
+            Assert.Equal(0f, picture.texture.GetPixel(10, 15).a);
+            Assert.Equal(0, doc.currentDotIndex);
+        }
+    }
+}
