@@ -133,6 +133,10 @@ namespace Host
             ("JigsawMain", new[] { "GameControl: JigsawGameControl", "ActivityCamera: ActivityCameraController" }),
             ("CutoutMain", new[] { "GameControl: CutoutGameControl", "ActivityCamera: ActivityCameraController" }),
             ("PaintByMain", new[] { "PaintBy: PaintByActivityController, ActivityCameraController" }),
+            // The colouring page, dot-to-dot and free draw: no literal names them; Resources ScenesMap names these for their activity types.
+            ("ColoringPagesMain", new[] { "ColoringPages: PaintingPagesActivityController, ActivityCameraController" }),
+            ("DotToDotMain", new[] { "DotToDot: DotToDotActivityController, ActivityCameraController" }),
+            ("FreeDrawMain", new[] { "FreeDraw: FreeDrawActivityController, ActivityCameraController" }),
             // LoginPopupSystem's holiday popup opens it.
             ("HolidayCard", new[] { "HolidayCard: HolidayCardLoader" }),
             // Pet park, offline, classroom (issue 12)
@@ -551,6 +555,12 @@ namespace Host
             ("MyActivityGradeLevel", "MyActivityGradeLevel:MyActivityGroupElement", new[] { "_groupNameLabel:TextMeshProUGUI", ":MyActivityGroupElement._groupNameLabel=@_groupNameLabel",
                 "_sortingAndFiltering/_linkProcessor:TextMeshProUGUI", "_sortingAndFiltering/_linkProcessor/m_Camera:Camera.orthographic=True",
                 "_sortingAndFiltering:MyActivitySortingAndFiltering._text=@_sortingAndFiltering._linkProcessor" }),
+            // An assessment's score (a medallion for each proficiency level, its percent and count) and an activity row's label.
+            ("ScoreContainer", "ScoreContainer:MyActivityActivityScoreElement,MyActivityActivityScoreElement._medallionImages=Medallion1;Medallion2;Medallion3;Medallion4", new[] {
+                "Percent:TextMeshProUGUI", "Correct:TextMeshProUGUI", ":MyActivityActivityScoreElement._percenText=@Percent", ":MyActivityActivityScoreElement._correctText=@Correct" }),
+            ("MyActivityActivityListElement", "MyActivityActivityListElement:MyActivityActivityListElement", new[] { "Label:TextMeshProUGUI", ":MyActivityActivityListElement._label=@Label" }),
+            // The full report's table row: a colour for each result state.
+            ("TABLET/TableGraphItem", "TableGraphItem:ResultTableItem,ResultTableItem.m_colors=#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF", new string[0]),
             // My account (tablet): membership, billing with its badge, the cancellation policy and customer support in their button group.
             (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
                 "CancellationPolicy", "CustomerSupport" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + b)
@@ -659,6 +669,13 @@ namespace Host
             ("Questions/Question_16_text-question-multi-answer", "Question_16:TextQuestionMultiAnswerQuestionCardView", new[] { "_textLabel:WordSelector",
                 "_textLabel/_camera:Camera.orthographic=True", ":TextQuestionMultiAnswerQuestionCardView._wordSelector=@_textLabel" }),
             ("AssessmentExperience/Highlightfill", "Highlightfill:Image", new string[0]),
+            // Templates 18 and 19: a word goes into the sentence's blank; each answer's word sits in its own drop zone.
+            ("Questions/Question_18_text-question-select-a-word", "Question_18:SingleQuestionSelectAWordQuestionCardView", new string[0]),
+            ("Questions/Question_19_text-question-compare", "Question_19:TextQuestionCompareQuestionCardView", new string[0]),
+            ("Answers/Answer_18", "Answer_18:TextQuestionSelectAWordAnswerView", new[] { "inputFieldContainer:Inactive", "_dropZone:LayoutElement,ContentSizeFitter",
+                "_dropZone/_dropItem:AnswerDropItem,LayoutElement,CanvasGroup,Image", ":TextQuestionSelectAWordAnswerView._dropItem=@_dropZone._dropItem" }),
+            ("Answers/Answer_19", "Answer_19:TextQuestionSelectAWordAnswerView", new[] { "inputFieldContainer:Inactive", "_dropZone:LayoutElement,ContentSizeFitter",
+                "_dropZone/_dropItem:AnswerDropItem,LayoutElement,CanvasGroup,Image", ":TextQuestionSelectAWordAnswerView._dropItem=@_dropZone._dropItem" }),
             ("Questions/Question_20-singular-plural-container", "Question_20:SingularPluralContainer", new[] { "_tableLeftHeader:Inactive", "_tableRightHeader:Inactive" }),
             ("Questions/Question_21_multi-text-multi-answer-horizontal", "Question_21:QuestionCardView", new[] { "Questions:HorizontalLayoutGroup" }),
             ("Questions/Question_0203_single-image-multi-answer-vertical", "Question_0203:QuestionCardView", new string[0]),
@@ -828,6 +845,9 @@ namespace Host
             // The colouring page's UI (its activity controller loads it): the board and its controllers.
             ("ColoringPagesUI", "ColoringPagesUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet",
                 "Board/Surface:PaintingPagesDrawingController", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,PaintingPagesSceneController,PaintingPagesViewBuilder" }),
+            // Free draw's UI (its activity controller loads it): the board and its controllers; the toolbox controller opens the toolbox.
+            ("FreeDrawUI", "FreeDrawUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet", "Board/Surface:FreeDrawDrawingController",
+                "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,FreeDrawSceneController,DrawingViewBuilder,FreeDrawToolboxController" }),
             // The dot-to-dot UI (its activity controller loads it): the level button for each device (level number in its second
             // text), the board (dots, labels, layers, the drawing surface that turns into the colouring one), the pencil marker, the
             // view builder with its dot, star and label prefabs, the scene controller, the line animator, the holder the toolbox comes in.

@@ -71,8 +71,6 @@ public class ActivityCidStarter
 
                 Dictionary<string, string> t_data = new Dictionary<string, string>();
 
-                // m_cid is sent as it stands; nothing shown assigns it, so it is null unless set
-                // elsewhere.
                 t_data["cid"] = m_cid;
 
                 Transmitter.instance.Send<NavigationEventRequestedSC>(new NavigationEventRequestedSC(t_sceneName, t_data, false));
@@ -87,11 +85,15 @@ public class ActivityCidStarter
 
     public void StartActivityByCID(string activityCID)
     {
+        m_cid = activityCID;
+        new ActivityApiHandler().StartActivity<CYDAVIKWebServicesResponse<StartPuzzleActivityPayload<JigsawLevel>>>(new Dictionary<string, string> { { "cid", m_cid } }, OnApiComplete);
     }
 
     #region ReadToMe
     public void StartReadToMeByCID(string activityCID)
     {
+        m_cid = activityCID;
+        new ActivityApiHandler().StartActivity<CYDAVIKWebServicesResponse<StartActivityPayload>>(new Dictionary<string, string> { { "cid", m_cid } }, OnReadToMeComplete);
     }
 
     /// <summary>
@@ -112,6 +114,8 @@ public class ActivityCidStarter
     #region TheaterVideo
     public void StartMovieTheaterVideoByCID(string activityCID)
     {
+        m_cid = activityCID;
+        new ActivityApiHandler().StartActivity<CYDAVIKWebServicesResponse<StartActivityPayload>>(new Dictionary<string, string> { { "cid", m_cid } }, OnMovieTheaterVideoComplete);
     }
 
     private void OnMovieTheaterVideoComplete(CYDAVIKWebServicesResponse<StartActivityPayload> payload)

@@ -12,7 +12,6 @@ using CYDAVIK.DalneTia.Popups;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -36,8 +35,7 @@ namespace CYDAVIK.Tests.Art
         }
 
         /// <summary>
-        /// From the homepage to the page with its toolbox. No scene of the code holds the colouring page's activity controller (no
-        /// scene name for it): the test's scene holds it, reached by the app's navigation with the activity's cid.
+        /// From the homepage to the page with its toolbox: the app's navigation to the colouring page's scene with the activity's cid.
         /// </summary>
         static ServerStandIn Open()
         {
@@ -58,12 +56,7 @@ namespace CYDAVIK.Tests.Art
 
         static void GoToThePage()
         {
-            SceneManager.RegisterScene("ColouringPageTestScene", () =>
-            {
-                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-                new GameObject("Activity", typeof(ActivityCameraController), typeof(PaintingPagesActivityController));
-            });
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ColouringPageTestScene", new Dictionary<string, string> { { "cid", "6001" } }));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("ColoringPagesMain", new Dictionary<string, string> { { "cid", "6001" } }));
         }
 
         /// <summary>A finger from one texture pixel to another: the tool's hot spot follows it, and lifting it ends the stroke.</summary>

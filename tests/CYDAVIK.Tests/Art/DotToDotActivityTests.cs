@@ -13,7 +13,6 @@ using CYDAVIK.DalneTia.Popups;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -40,8 +39,7 @@ namespace CYDAVIK.Tests.Art
         }
 
         /// <summary>
-        /// From the homepage to the dots. No scene of the code holds the dot-to-dot activity controller (no scene name for it): the
-        /// test's scene holds it, reached by the app's navigation with the activity's cid.
+        /// From the homepage to the dots: the app's navigation to the dot-to-dot scene with the activity's cid.
         /// </summary>
         static ServerStandIn Open()
         {
@@ -54,12 +52,7 @@ namespace CYDAVIK.Tests.Art
             });
             Resources.RegisterPrefab(ArtActivityEndDilaog.PREFAB_NAME, EndDialogTests.EndModal);
             Resources.RegisterPrefab("LevelSelectButton", PaintByTests.LevelButton);
-            SceneManager.RegisterScene("DotToDotTestScene", () =>
-            {
-                new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-                new GameObject("Activity", typeof(ActivityCameraController), typeof(DotToDotActivityController));
-            });
-            Transmitter.instance.Send(new NavigationEventRequestedSC("DotToDotTestScene", new Dictionary<string, string> { { "cid", "7001" } }));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("DotToDotMain", new Dictionary<string, string> { { "cid", "7001" } }));
             App.Run(() => UnityEngine.Object.FindObjectOfType<DotView>() != null, "the dots");
             EngineLoop.RunFrames(30);
             ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);

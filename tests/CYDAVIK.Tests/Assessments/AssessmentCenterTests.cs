@@ -239,7 +239,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheFullReportShowsTheTakenAssessmentsSkillResults()
         {
-            // The result window's art: its tabs (table, bars, progress: each a toggle with its image and label), and a table row's colours, one per result state.
+            // The result window's art: its tabs (table, bars, progress: each a toggle with its image and label).
             Resources.RegisterPrefab("TABLET/ResultWindow", () =>
             {
                 var window = new GameObject("ResultWindow", typeof(RectTransform), typeof(CanvasGroup), typeof(ResultScreen));
@@ -251,12 +251,6 @@ namespace CYDAVIK.Tests.Assessments
                 }
                 typeof(ResultScreen).GetField("m_tabElements", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(window.GetComponent<ResultScreen>(), tabs);
                 return window;
-            });
-            Resources.RegisterPrefab("TABLET/TableGraphItem", () =>
-            {
-                var item = new GameObject("TableGraphItem", typeof(RectTransform), typeof(ResultTableItem));
-                typeof(ResultTableItem).GetField("m_colors", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(item.GetComponent<ResultTableItem>(), new Color32[5]);
-                return item;
             });
             // Letters taken once: its skill "Letter names", 8 of 10 right.
             OpenCenter("user_get_assessment_center_home_info", Taken(80).Replace("\"skill_results\": { \"assessment_instances\": {} }",

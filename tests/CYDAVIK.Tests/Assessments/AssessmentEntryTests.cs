@@ -72,32 +72,9 @@ namespace CYDAVIK.Tests.Assessments
             "\"total_correct_responses\": 8, \"percentage\": 80, \"proficiency_level\": 3 } } } } }, \"recommended_lessons\": { \"assessment_skills\": { \"8\": [\"300\"] } }, " +
             "\"activity_data\": {} } }";
 
-        /// <summary>My Activity's art: the score (its medallions, one per proficiency level, and its texts) and an activity row.</summary>
-        static void RegisterMyActivityArt()
-        {
-            Resources.RegisterPrefab("ScoreContainer", () =>
-            {
-                var score = new GameObject("ScoreContainer", typeof(RectTransform), typeof(MyActivityActivityScoreElement));
-                void Set(string field, object value) => typeof(MyActivityActivityScoreElement).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance)
-                    .SetValue(score.GetComponent<MyActivityActivityScoreElement>(), value);
-                Set("_medallionImages", Enumerable.Range(1, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToList());
-                Set("_percenText", App.Child(score.transform, "Percent").AddComponent<TMPro.TextMeshProUGUI>());
-                Set("_correctText", App.Child(score.transform, "Correct").AddComponent<TMPro.TextMeshProUGUI>());
-                return score;
-            });
-            Resources.RegisterPrefab("MyActivityActivityListElement", () =>
-            {
-                var row = new GameObject("MyActivityActivityListElement", typeof(RectTransform), typeof(MyActivityActivityListElement));
-                typeof(MyActivityActivityListElement).GetField("_label", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .SetValue(row.GetComponent<MyActivityActivityListElement>(), App.Child(row.transform, "Label").AddComponent<TMPro.TextMeshProUGUI>());
-                return row;
-            });
-        }
-
         [Fact]
         public void ASkillIndexOpensMyActivityForThatAssessmentWithItsScore()
         {
-            RegisterMyActivityArt();
             ServerStandIn server = Enter("SkillIndex", "8", "user_get_assessment_activity_info", Activity);
             App.Run(() => Object.FindObjectOfType<MyActivityActivityScoreElement>() != null, "the my activity skill page");
             Assert.StartsWith("[\"1001\",", server.Requests.First(r => r.Path == "api/user_get_assessment_activity_info").Form["arguments"]);
@@ -127,7 +104,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void WithoutASubscriptionTheLessonActivityShowsTheMembershipWarning()
         {
-            RegisterMyActivityArt();
             Enter("SkillIndex", "8", "user_get_assessment_activity_info", WithActivity);
             App.Run(() => Object.FindObjectOfType<MyActivityActivityListElement>() != null, "the skill's activity");
             var asked = new List<string>();

@@ -108,6 +108,21 @@ namespace CYDAVIK.Tests.Assessments
                 server.Requests.First(r => r.Path == "api/user_submit_screen").Form["arguments"]);
         }
 
+        [Fact]
+        public void AWordTappedGoesIntoTheSentencesBlankAndIsTheAnswerSubmitted()
+        {
+            ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
+            server.SetAnswer("api/user_start_assessment", Slow(Screen.Replace("single-image-multi-answer-horizontal", "text-question-select-a-word").Replace("Which one is red?", "The _ is red.")));
+            App.Run(() => Object.FindObjectsOfType<TextQuestionSelectAWordAnswerView>().Length == 2, "the words");
+            EngineLoop.RunFrames(5);
+            Object.FindObjectsOfType<TextQuestionSelectAWordAnswerView>().First(a => a.text.text == "Apple")._dropItem.OnPointerClick(null);
+            App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
+            App.Find<Button>("Submit").onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the answer's submission");
+            Assert.Equal("[55,[{\"question_id\":901,\"answers\":[{\"answer_id\":1,\"answer_response\":\"1\",\"type\":\"0\"}]}]]",
+                server.Requests.First(r => r.Path == "api/user_submit_screen").Form["arguments"]);
+        }
+
         /// <summary>Answers the screen shown (Apple) and submits it.</summary>
         static void Answer()
         {
