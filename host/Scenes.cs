@@ -862,7 +862,8 @@ namespace Host
                 "DotToDotViewBuilder.m_labelParent=@Board.LocalScaleParentObject.Labels", "Board/m_dotPrefab:Image", "Board/m_starPrefab:Image", "Board/m_defaulLabelPrefab/Text:Text",
                 "Controller:DotToDotSceneController,DotToDotDrawingAnimator" }).ToArray()),
             // The level selector the art activities and the puzzles make (Resources); its level buttons come from LevelSelectButton.
-            ("LevelSelector", "LevelSelector:LevelSelectorView", new string[0]),
+            // Its hand button's label is translated (TextToTranslate).
+            ("LevelSelector", "LevelSelector:LevelSelectorView", new[] { "m_handednessButton/m_handText:TextToTranslate" }),
             // The puzzles' background behind the board, for each device.
             ("Tablet/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             ("Phone/PuzzleBackground", "PuzzleBackground:Image", new string[0]),

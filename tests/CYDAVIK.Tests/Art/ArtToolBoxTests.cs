@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.Art.V1.FreeDraw;
 using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
+using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.DalneTia.Activities.V1;
+using Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -68,6 +71,26 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(2, toolbox.currentSelectTool);
             Assert.Equal(Color.red, doc.primaryColor);
             Assert.Equal(Color.red, toolbox.selectedColor);
+        }
+
+        [Fact]
+        public void FreeDrawReopensTheSavedPictureItsFileNamesFromTheUserArtRoot()
+        {
+            // A picture saved as /userart/9.png (20 x 10, green), opened in free draw by its file.
+            ServerStandIn server = App.StartAsStudent();
+            Facade.instance.Release();
+            ArtContent.ServeBundles(server, "none", null);
+            server.SetAnswer("api/user_start_user_art_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 9, \"engine_info\": { \"activity_info\": { \"id\": 6001 }, " +
+                "\"content_info\": { \"background_image_path\": \"/9.png\", \"background_music_paths\": [\"music/bg.mp3\"] } } } }");
+            server.SetAnswer("9.png", ArtContent.Png(20, 10, Color.green));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("FreeDrawMain", new Dictionary<string, string> { { "file", "/userart/9.png" } }));
+            App.Run(() => Facade.instance.currentModel != null && Facade.instance.currentModel.activeDocument != null, "free draw's picture");
+
+            // The start names the picture by its path under the user-art root; the picture is the bottom layer, at its own size.
+            Assert.StartsWith("[\"freedraw\",\"/9.png\",", server.Requests.Single(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
+            var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+            Assert.Equal(new Vector2(20, 10), new Vector2(doc.width, doc.height));
+            Assert.Equal(Color.green, doc.layers.GetById(doc.layers.GetMinId()).texture.GetPixel(3, 5));
         }
 
         internal static GameObject[] Buttons(Component panel, string field, params Color[] colors)

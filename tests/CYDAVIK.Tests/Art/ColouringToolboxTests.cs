@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CYDAVIK.Art.V1;
 using CYDAVIK.Art.V1.EndDialog;
 using CYDAVIK.Art.V1.PaintingPages;
 using CYDAVIK.ArtActivities.UI;
@@ -9,6 +10,7 @@ using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.DalneTia.Popups;
+using CYDAVIK.UnityAudio.V1;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -37,9 +39,10 @@ namespace CYDAVIK.Tests.Art
         /// <summary>
         /// From the homepage to the page with its toolbox: the app's navigation to the colouring page's scene with the activity's cid.
         /// </summary>
-        static ServerStandIn Open()
+        static ServerStandIn Open(Action<ServerStandIn> answers = null)
         {
             ServerStandIn server = App.StartAsStudent();
+            answers?.Invoke(server);
             server.SetAnswer("api/user_start_activity", Start);
             ArtContent.ServeBundles(server, "page6001", new Dictionary<string, byte[]>
             {
@@ -147,6 +150,30 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(DrawingMode.MASKED_DRAWING, mode());
         }
 
+        [Fact]
+        public void TheToolboxsButtonsSpeakTheirVoiceOversInTheUsersLanguage()
+        {
+            // The toolbox's voice-overs: the assets under ArtToolBox_<language>, a clip for each of its keys.
+            string[] keys = { "lefthanded", "righthanded", "freecoloring", "colorwithinthelines", "colorfill", "blackandwhite", "allcolors", "done", "clear",
+                "undo", "brush", "crayon", "eraser", "felttip", "marker", "pencil", "red", "orange", "yellow", "green", "blue", "purple", "brown", "beige" };
+            string asked = null;
+            Action<ServerStandIn> voices = server =>
+            {
+                server.SetAnswer("api/unity_get_assets", r => ArtContent.Text(!r.Form["arguments"].Contains("ArtToolBox_") ? "{ \"success\": false }" :
+                    "{ \"success\": true, \"payload\": { \"asset_info\": { \"" + (asked = "ArtToolBox_" + r.Form["arguments"].Split(new[] { "ArtToolBox_" }, StringSplitOptions.None)[1].Split('"')[0]) +
+                    "\": { " + string.Join(", ", keys.Select(k => "\"" + k + "\": \"vo/" + k + ".wav\"")) + " } } } }"));
+                server.SetAnswer("vo/undo.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(1));
+            };
+            ServerStandIn server = Open(voices);
+            Assert.Equal("ArtToolBox_en-US", asked);
+            // The toolbox preloads its voice-overs once it has them; the undo button then speaks.
+            App.Run(() => server.Requests.Any(r => r.Path == "vo/undo.wav"), "the voice-overs preloaded");
+            string undo = ActivityControllerBase.contentUrl + "vo/undo.wav";
+            Assert.False(UnityAudioPlayerController.instance.IsPlaying(undo));
+            ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).undoButton.onClick.Invoke();
+            App.Run(() => UnityAudioPlayerController.instance.IsPlaying(undo), "the undo voice-over");
+        }
+
         /// <summary>The shape frame's prefab (art): its scale and rotate buttons hold their controllers; a 20 x 20 frame.</summary>
         static GameObject ShapeFrameArt()
         {
@@ -186,6 +213,33 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(doc.primaryColor, doc.GetActiveLayer().texture.GetPixel(20, 15));
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(1, 1).a);
             Assert.True(toolbox.doneButtonEnable);
+        }
+
+        [Fact]
+        public void ALineFromTheLinePanelGoesStraightFromWhereTheFingerStartsToWhereItLifts()
+        {
+            Open();
+            ArtToolBox toolbox = ArtToolBox.Find();
+            ToolBox tools = ((DrawingModel)Facade.instance.currentModel).toolbox;
+            var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+            // The tool row, swiped on to the lines; the line panel's first line.
+            Button next = toolbox.GetComponentInChildren<ToolSet>(true).toolNavigationList.nextButton;
+            for (int i = 0; i < 4 && tools.selectedToolContainerId != (int)ArtToolBox.ToolContainerState.LINE_TOOL; i++)
+            {
+                next.onClick.Invoke();
+                EngineLoop.RunFrames(2);
+            }
+            Assert.Equal((int)ArtToolBox.ToolContainerState.LINE_TOOL, tools.selectedToolContainerId);
+            var lines = toolbox.GetComponentInChildren<LinePanel>(true);
+            lines.OnButtonLineClick(ArtToolBoxTests.Buttons(lines, "m_linesList", Color.white, Color.white)[0]);
+            EngineLoop.RunFrames(2);
+
+            Stroke(new Vector2(5, 15), new Vector2(30, 15));
+            Layer page = doc.GetActiveLayer();
+            // A thick line: along the row from end to end, not above or below it, nor past its round ends.
+            Assert.All(new[] { 5, 18, 30 }, x => Assert.Equal(doc.primaryColor, page.texture.GetPixel(x, 15)));
+            Assert.Equal(0f, page.texture.GetPixel(18, 25).a);
+            Assert.Equal(0f, page.texture.GetPixel(39, 15).a);
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using CYDAVIK.DalneTia.Activities.V1;
 using CYDAVIK.Puzzles.V1;
 using CYDAVIK.Puzzles.V1.Cutout;
 using CYDAVIK.Puzzles.V1.UI;
+using CYDAVIK.UnityAudio.V1;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -93,6 +94,29 @@ namespace CYDAVIK.Tests.Art
             Assert.True(moon.gameObject.activeSelf);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity");
             Assert.StartsWith("[\"88\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
+        }
+
+        [Fact]
+        public void TheIntroPlaysAtTheStartAndTheListenButtonPlaysItAgain()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", Start.Replace("\"cutout_pieces\"", "\"activity_start_audio_path\": \"audio/intro.wav\", \"cutout_pieces\""));
+            server.SetAnswer("audio/intro.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(1));
+            ArtContent.ServeBundles(server, "cutout5555", new Dictionary<string, byte[]> { { "board.png", ArtContent.Png(40, 30, Color.white) },
+                { "sun.png", ArtContent.Png(10, 10, Color.yellow) }, { "moon.png", ArtContent.Png(10, 10, Color.gray) } });
+            // The puzzle's UI with a button on its listen button's placeholder (art).
+            Func<GameObject> ui = () => { GameObject g = PuzzleUI(); g.GetComponent<PuzzleUiRoot>().listenButton.gameObject.AddComponent<UnityEngine.UI.Button>(); return g; };
+            Resources.RegisterPrefab("Tablet/puzzleuitablet", ui);
+            Resources.RegisterPrefab("Phone/puzzleuiphone", ui);
+            Resources.RegisterPrefab("LevelSelectButton", PaintByTests.LevelButton);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("CutoutMain", new Dictionary<string, string> { { "cid", "5555" } }));
+            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("audio/intro.wav"), "the intro");
+            Transform listen = UnityEngine.Object.FindObjectOfType<PuzzleUiRoot>().listenButton;
+            Assert.True(listen.gameObject.activeSelf);
+
+            App.Run(() => !UnityAudioPlayerController.instance.IsPlaying("audio/intro.wav"), "the intro's end");
+            listen.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("audio/intro.wav"), "the intro again");
         }
     }
 }

@@ -102,6 +102,32 @@ namespace CYDAVIK.Tests.Art
         }
 
         [Fact]
+        public void TheLevelButtonSlidesTheLevelSelectorIn()
+        {
+            Open();
+            var view = (RectTransform)UnityEngine.Object.FindObjectOfType<LevelSelectorView>().transform;
+            Assert.NotEqual(Vector2.zero, view.anchoredPosition);
+            DotToDotActivityController.Find().levelSelectButton.onClick.Invoke();
+            App.Run(() => view.anchoredPosition == Vector2.zero, "the level selector in");
+            Assert.True(view.GetComponent<LevelSelectorView>().isShown);
+        }
+
+        [Fact]
+        public void TheLevelSelectorsHandButtonTurnsTheToolboxForTheLeftHand()
+        {
+            Open();
+            for (int dot = 0; dot < 5; dot++)
+                Tap(dot);
+            App.Run(() => ArtToolBox.Find() != null, "the colouring toolbox");
+            EngineLoop.RunFrames(30);
+            RectTransform icon = ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).toolContainerIcon;
+            Assert.Equal(0f, icon.localEulerAngles.y);
+            UnityEngine.Object.FindObjectOfType<HandednessButton>().OnPointerClick(new PointerEventData(null));
+            EngineLoop.RunFrames(2);
+            Assert.Equal(180f, icon.localEulerAngles.y);
+        }
+
+        [Fact]
         public void ADotOutOfTurnDrawsNothingAndTheNextDotStillDoes()
         {
             Open();

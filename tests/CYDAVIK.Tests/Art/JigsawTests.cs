@@ -155,6 +155,24 @@ namespace CYDAVIK.Tests.Art
         }
 
         [Fact]
+        public void TwoNeighboursLetGoSideBySideOffTheBoardJoinIntoAChunk()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_start_activity", Start);
+            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
+            List<JigsawPiece> pieces = OpenBoard(server, 4);
+            JigsawPiece a = pieces[0], b = a.neighbors.First();
+            Drop(a, a.worldPosition + new Vector2(300, 300));
+            Assert.False(a.isInChunk);
+            // Its neighbour let go beside it as the picture has them: the two join, away from their slots.
+            Drop(b, (Vector2)a.transform.position + b.worldPosition - a.worldPosition);
+            Assert.True(a.isInChunk);
+            Assert.True(b.isInChunk);
+            Assert.False(a.isPlaced || b.isPlaced);
+            Assert.Same(a.transform.parent, b.transform.parent);
+        }
+
+        [Fact]
         public void ASavedPictureIsDownloadedFromTheUserArtRootAndCutIntoPieces()
         {
             ServerStandIn server = App.StartAsStudent();

@@ -116,5 +116,24 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Empty(asked);
             Assert.Equal("Subscribe", Object.FindObjectOfType<CYDAVIK.PA.V3.AssessmentCenterWarningModal>().transform.Find("m_title").GetComponent<Text>().text);
         }
+
+        [Fact]
+        public void ASubscribersLessonActivityOpensWithTheAssessmentCookiesSetFirst()
+        {
+            Enter("SkillIndex", "8", "user_get_assessment_activity_info", WithActivity,
+                "user_get_subscription_info", "{ \"success\": true, \"payload\": { \"is_subscribed\": true } }");
+            App.Run(() => Object.FindObjectOfType<MyActivityActivityListElement>() != null, "the skill's activity");
+            string cookiesThen = null;
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => { asked = c; cookiesThen = UniWebViewPlugin.GetCookie("kidlearn.example"); });
+            EngineLoop.RunFrames(10);
+            Object.FindObjectOfType<MyActivityActivityListElement>().transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => asked != null, "the lesson's activity");
+            Assert.Equal("LetterSong", asked.m_scene);
+            Assert.Equal("/html5/assessment", asked.m_parameters["continueTo"]);
+            Assert.Equal("8", asked.m_parameters["SkillIndex"]);
+            foreach (string cookie in new[] { "pageArea=assessment center", "lastactivityarea=parentAssessment", "member_lesson_id=" + asked.m_parameters["member_lesson_id"], "continueTo=/html5/assessment" })
+                Assert.Contains(cookie, cookiesThen);
+        }
     }
 }

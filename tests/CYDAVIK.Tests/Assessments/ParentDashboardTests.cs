@@ -222,6 +222,48 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void ClickingMathOnAGradesFilteringLineKeepsOnlyItsMathSkillsAssessments()
+        {
+            // Letters under the grade's Literacy skill, Numbers under its Math skill.
+            string two = Activity.Replace("\"group_ids\": [10, 11]", "\"group_ids\": [10, 11, 12]").Replace("\"children\": [11] }", "\"children\": [11, 12] }")
+                .Replace("\"Reading\", \"children\": [] }", "\"Literacy\", \"children\": [] }, \"12\": { \"assessment_group_name\": \"Math\", \"children\": [] }")
+                .Replace("\"11\": [8] }", "\"11\": [8], \"12\": [9] }").Replace("\"assessment_ids\": [8]", "\"assessment_ids\": [8, 9]")
+                .Replace("\"assessment_instance_id\": 55 }", "\"assessment_instance_id\": 55 }, \"9\": { \"assessment_id\": 9, \"assessment_scope\": \"skill\", " +
+                "\"assessment_name\": \"Numbers\", \"assessment_instance_status\": \"COMPLETED\", \"assessment_instance_id\": 56 }");
+            var grade = OpenMyActivity(OpenDashboard(Build(0, 0)), two);
+            App.Run(() => grade.ListContent.Cast<Transform>().Count() == 2, "both assessments");
+            // The pointer over the first letter of the line's link "Math" (link 4: the filters follow the three sortings).
+            var line = grade.transform.Find("_sortingAndFiltering/_linkProcessor").GetComponent<TextMeshProUGUI>();
+            TMP_CharacterInfo first = line.textInfo.characterInfo[line.textInfo.linkInfo.First(l => l.GetLinkID() == "4").linkTextfirstCharacterIndex];
+            Input.mousePosition = line.transform.Find("m_Camera").GetComponent<Camera>().WorldToScreenPoint(line.transform.TransformPoint((first.bottomLeft + first.topRight) / 2));
+            line.GetComponent<CYDAVIK.PA.V1.TMProLinkProcessor>().OnPointerClick(null);
+            App.Run(() => grade.ListContent.Cast<Transform>().Select(t => t.name).SequenceEqual(new[] { "Numbers" }), "only the math assessment");
+        }
+
+        [Fact]
+        public void BackFirstClosesAWebPagesPopupAndThenLeavesTheDashboard()
+        {
+            OpenDashboard(Build(0, 0));
+            var urls = new List<string>();
+            Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
+            Tap("ProgressTracker");
+            App.Run(() => urls.Count > 0, "the progress tracker page");
+            Assert.Equal("/html5#parents/progress_tracking_noframe?no_frame=1?no_frame=0&parent_lang=en", urls[0]);
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            Transform popups = ParentWebviewPopupLoader.instance.transform;
+            Assert.Equal(1, popups.childCount);
+            Transform back = Object.FindObjectOfType<ParentDashboardHome>().transform.Find("Content/UIPanel/ButtonWithParameters/BackButton");
+            Tap(back);
+            App.Run(() => popups.childCount == 0, "the popup closed");
+            // The button takes the next tap after its tap rate (half a second).
+            EngineLoop.RunFrames(20);
+            Assert.Empty(asked);
+            Tap(back);
+            App.RunTo("StudentHomepageMain");
+        }
+
+        [Fact]
         public void TheWeChatTileShowsTheWeChatPage()
         {
             OpenDashboard(Build(0, 0));
@@ -229,6 +271,14 @@ namespace CYDAVIK.Tests.Assessments
             Assert.False(weChat.enabled);
             Tap("WeChat");
             Assert.True(weChat.enabled);
+        }
+
+        [Fact]
+        public void TheFooterSocialLinkOpensItsPageInTheBrowser()
+        {
+            OpenDashboard(Build(0, 0));
+            Tap(Object.FindObjectOfType<ParentDashboardHome>().transform.Find("Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook"));
+            Assert.Equal("https://www.facebook.example/learningapp?openbrowser", Application.lastOpenedURL);
         }
 
         [Fact]

@@ -37,6 +37,20 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void InTheChineseMarketContactUsOpensThatMarketsPage()
+        {
+            ParentDashboardTests.EnterParentScene("ParentCustomerSupport");
+            App.Run(() => Object.FindObjectOfType<ParentCustomerSupportPage>() != null && ParentDashboardTests.Ready("ContactUsButton"), "the customer support page");
+            typeof(CYDAVIK.Core.V1.AppData.AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, CYDAVIK.Core.V1.AppData.MarketInfo.CN);
+            var urls = new List<string>();
+            Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("ContactUsButton"));
+            App.Run(() => urls.Count > 0, "the contact us page");
+            Assert.StartsWith("/html5/customer_support_zhs?no_frame=0&parent_lang=", urls[0]);
+        }
+
+        [Fact]
         public void AHowToVideoPlaysFromTheCdnOnThePlayerPage()
         {
             ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentCustomerSupport");
@@ -120,6 +134,25 @@ namespace CYDAVIK.Tests.Assessments
             ParentDashboardTests.Tap(App.Find("SpendingTicketsButton"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/parent_set_user_settings"), "the saved permission");
             Assert.Equal("[[{\"member_id\":1001,\"allow_spend_tickets\":False}]]", server.Requests.First(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
+        }
+
+        [Fact]
+        public void ForAllChildrenTheMusicIsAskedFirstThenSavedForEachChild()
+        {
+            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSelectChildPage");
+            App.Run(() => Object.FindObjectsOfType<ChildCard>().Any(c => c.AccountId == ChildCard.AllUsersAccountId), "the all users card");
+            Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == ChildCard.AllUsersAccountId).GetButton().onClick.Invoke();
+            App.RunTo("ParentSettings");
+            App.Run(() => Object.FindObjectOfType<ParentSettingsAudioPage>() != null
+                && App.Find("BackgroundMusicButton").GetComponent<PointerEventHandler>() != null, "the audio settings");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("BackgroundMusicButton"));
+            App.Run(() => Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>() != null, "the confirmation");
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/parent_set_user_settings");
+            Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>().OnConfirmButtonClicked();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/parent_set_user_settings") == 2, "a save for each child");
+            Assert.Equal(new[] { "[[{\"member_id\":1001,", "[[{\"member_id\":1002," }, server.Requests.Where(r => r.Path == "api/parent_set_user_settings")
+                .Select(r => r.Form["arguments"].Substring(0, 20)).OrderBy(a => a).ToArray());
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Sprites;
 using CYDAVIK.Classroom.SubjectPage;
 using CYDAVIK.DalneTia.Popups;
+using CYDAVIK.DalneTia.Webview;
 using Server;
 using TMPro;
 using UnityEngine;
@@ -52,7 +53,7 @@ namespace CYDAVIK.Tests.Classroom
                 foreach (string teacher in new[] { "TeacherCaucasian", "TeacherAfrican", "TeacherAsian", "TeacherHispanic" })
                 {
                     string name = teacher + (bundle == "Classroom_Kinder" ? "K" : "1st");
-                    Resources.RegisterPrefab(Bundle(bundle, name), () => new GameObject(name, typeof(RectTransform), typeof(Teacher)));
+                    Resources.RegisterPrefab(Bundle(bundle, name), () => TeacherArt(name));
                 }
             }
             Resources.RegisterPrefab(Bundle("Classroom_Assets", "SpriteManager_ClassroomResSprites"), () => new GameObject("SpriteManager_ClassroomResSprites", typeof(SpritesManager)));
@@ -60,6 +61,15 @@ namespace CYDAVIK.Tests.Classroom
             Resources.RegisterPrefab("CategoryPopUp", () => new GameObject("CategoryPopUp", typeof(RectTransform), typeof(ScrollRect), typeof(CategoryPopUp)));
             Resources.RegisterPrefab("SubjectPageActivityButton", () => new GameObject("SubjectPageActivityButton", typeof(RectTransform), typeof(ActivityButton)));
             Resources.RegisterPrefab(Bundle("Classroom_Assets", "ClassroomToggle"), () => new GameObject("ClassroomToggle", typeof(RectTransform), typeof(Image), typeof(Button), typeof(ClassroomItem)));
+        }
+
+        /// <summary>A teacher (Spine) with a voice and a talking animation for each greeting the server may name (the art's lists).</summary>
+        static GameObject TeacherArt(string name)
+        {
+            var teacher = new GameObject(name, typeof(RectTransform), typeof(Spine.Unity.SkeletonGraphic), typeof(Button), typeof(Teacher)).GetComponent<Teacher>();
+            typeof(Teacher).GetField("TEACHER_VOS", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(teacher, Enumerable.Range(1, 6).Select(i => "greeting_" + i).ToArray());
+            typeof(Teacher).GetField("SPINE_SEQUENCES", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(teacher, Enumerable.Repeat("talk", 6).ToArray());
+            return teacher.gameObject;
         }
 
         /// <summary>A hotspot of the room with its inspector data: a link to a scene (or an activity group), a subject page's id and params.</summary>
@@ -79,9 +89,10 @@ namespace CYDAVIK.Tests.Classroom
             item.OnPointerUp(e);
         }
 
-        static ServerStandIn OpenClassroom(int level = 3)
+        static ServerStandIn OpenClassroom(int level = 3, Action<ServerStandIn> answers = null)
         {
             ServerStandIn server = App.StartAsStudent();
+            answers?.Invoke(server);
             server.SetAnswer("api/user_get_classroom_info", "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": " + level +
                 ", \"name\": \"Path\" }, \"teacher\": \"TEACHER_WHITE\", \"greeting\": \"WELCOME_START_NEXT_LESSON\" } }");
             RegisterBundles();
@@ -182,6 +193,33 @@ namespace CYDAVIK.Tests.Classroom
             Transmitter.instance.Send(new UserDataUpdatedSC());
             App.Run(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.name == "Classroom1stGradeUI(Clone)", "the first grade room");
             Assert.Equal(2, server.Requests.Count(r => r.Path == "api/user_get_classroom_info"));
+        }
+
+        [Fact]
+        public void AWebHotspotOpensItsPageInTheWebview()
+        {
+            OpenClassroom();
+            Hotspot(ClassroomControl.ClassroomInstance.gameObject, "Songs", "/html5/abc/songs", "classroom-songs", "[\"Songs\"]");
+            EngineLoop.RunFrames(2);
+            Tap("Songs");
+            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/songs"), "the web page");
+        }
+
+        [Fact]
+        public void TheTeacherGreetsInTheLocalizedVoiceThenTheClassroomMusicPlays()
+        {
+            ServerStandIn server = OpenClassroom(3, s =>
+            {
+                s.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"ClassroomMain_en-US\": { " +
+                    "\"greeting_6\": \"classroom/greeting.mp3\", \"classroom_music\": \"classroom/music.mp3\" } } } }");
+                s.SetAnswer("classroom/greeting.mp3", new byte[64]);
+                s.SetAnswer("classroom/music.mp3", new byte[64]);
+            });
+            // The greeting the server names (WELCOME_START_NEXT_LESSON, the sixth) plays with the teacher's talking animation.
+            var teacher = ClassroomControl.ClassroomInstance.m_teacherPlaceholder.GetChild(0).GetComponent<Spine.Unity.SkeletonGraphic>();
+            App.Run(() => teacher.AnimationState.GetCurrent(0)?.Animation?.Name == "talk", "the teacher talking");
+            Assert.Contains(server.Requests, r => r.Path == "classroom/greeting.mp3");
+            App.Run(() => server.Requests.Any(r => r.Path == "classroom/music.mp3"), "the classroom music");
         }
     }
 }

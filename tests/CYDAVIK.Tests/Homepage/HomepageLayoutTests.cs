@@ -1,6 +1,13 @@
+using System.Linq;
+using System.Reflection;
+using CYDAVIK.Classroom.SubjectPage;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.StudentHomepage.V1;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using CategoryPopUp = CYDAVIK.Classroom.V1.CategoryPopUp;
 
 namespace CYDAVIK.Tests.Homepage
 {
@@ -17,6 +24,76 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady, "the homepage payload");
             Assert.NotNull(StudentHomepageControl.homepageInstance);
             Assert.Equal(StudentHomepage.V1.StudentHomepage.School.PRE_K, StudentHomepageControl.homepageInstance.m_schoolType);
+        }
+    }
+
+    /// <summary>Homepage tiles whose tap does more than ask for a page.</summary>
+    public class HomepageTileTests
+    {
+        const string Homepage = "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }";
+
+        public HomepageTileTests() => EngineLoop.Reset();
+
+        /// <summary>A tile linked to an activity group (its inspector params) asks for the group's activities
+        /// (activitygroup_getactivityinfo) and lists them in the activity group popup over the homepage.</summary>
+        [Fact]
+        public void AnActivityGroupTileListsTheGroupsActivities()
+        {
+            Tiles.Layout<ZooButtonBehaviour>(StudentHomepageButtonType.ZOO, "Letters", LinkType.ACTIVITY_GROUP);
+            var server = Tiles.Start(Homepage);
+            Resources.RegisterPrefab("CategoryPopUp", () => new GameObject("CategoryPopUp", typeof(RectTransform), typeof(ScrollRect), typeof(CategoryPopUp)));
+            var tile = StudentHomepageControl.homepageInstance.GetComponentInChildren<ZooButtonBehaviour>();
+            var propetries = (StudentHomepageItemPropetries)typeof(StudentHomepageButtonBehaviour).GetField("m_propetries", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tile);
+            propetries.m_jsonParams = "[12]";
+            Tiles.Set(tile, "m_propetries", propetries);
+            Tiles.Tap();
+            App.Run(() => Object.FindObjectOfType<CategoryPopUp>()?.GetComponentsInChildren<ActivityButton>().Length == 2, "the group's activities");
+            Assert.Equal("[12]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
+        }
+
+        /// <summary>The math cross-link tile shows for a learner at level 6 or below; without the companion app on the device,
+        /// a tap asks for the age gate before the store.</summary>
+        [Fact]
+        public void TheMathCrossLinkTileAsksForTheAgeGateFirst()
+        {
+            Tiles.Layout<MasteryCrossLinkButtonBehaviour>(StudentHomepageButtonType.MASTERY_CROSSLINK, "", LinkType.NATIVE);
+            Tiles.Start(Homepage);
+            Assert.True(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "MASTERY_CROSSLINKTile").gameObject.activeSelf);
+            ShowMessageSC shown = null;
+            Transmitter.instance.AddListener<ShowMessageSC>(c => shown = c);
+            Tiles.Tap();
+            Assert.Equal(typeof(AgeGatePopup), shown.controllerType);
+        }
+    
+        /// <summary>Past level 6 (the learner's path level from the login) the featured tile shows instead of the cross-link; a tap
+        /// opens the payload's featured activity as an activity group.</summary>
+        [Fact]
+        public void TheFeaturedTileOpensTheFeaturedActivitysGroup()
+        {
+            Tiles.Layout<FeaturedActivitiesButtonBehaviour>(StudentHomepageButtonType.FEATURED_ACTIVITIES, "", LinkType.NATIVE);
+            string login = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "ServerData/api/member_login.json"));
+            var server = Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 8 }, \"featured_info\": { \"prize_points\": 5, " +
+                "\"activity_info\": { \"12\": { \"id\": 12, \"name\": \"Letters\", \"url\": \"featured\", \"icon\": \"art/letters.png\" } } } } }",
+                "api/member_login", login.Replace("\"level\": 1,", "\"level\": 8,"));
+            Resources.RegisterPrefab("CategoryPopUp", () => new GameObject("CategoryPopUp", typeof(RectTransform), typeof(ScrollRect), typeof(CategoryPopUp)));
+            Assert.True(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "FEATURED_ACTIVITIESTile").gameObject.activeSelf);
+            Tiles.Tap();
+            App.Run(() => Object.FindObjectOfType<CategoryPopUp>()?.GetComponentsInChildren<ActivityButton>().Length == 2, "the featured group's activities");
+            Assert.Equal("[12]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
+        }
+
+        /// <summary>The What's New carousel shows a page per news item of the payload; a tap opens the current item's link.</summary>
+        [Fact]
+        public void TheWhatsNewTileOpensTheCurrentNewsLink()
+        {
+            Tiles.Layout<WhatsNewButtonBehaviour, StudentHomepageScrollableButtonView>(StudentHomepageButtonType.WHATSNEW, "", LinkType.NATIVE);
+            Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"whats_new_info\": { \"news_ids\": [ 4, 5 ], \"news_info\": { " +
+                "\"4\": { \"news_id\": 4, \"title\": \"Dinosaurs\", \"link\": \"html5/abc/dinosaurs\", \"html5_image\": \"art/dinos.png\" }, " +
+                "\"5\": { \"news_id\": 5, \"title\": \"Music\", \"link\": \"html5/abc/music\", \"html5_image\": \"art/music.png\" } } } } }");
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            Tiles.Tap();
+            Assert.Equal("html5/abc/dinosaurs", asked.m_originalSceneName);
         }
     }
 }

@@ -17,9 +17,13 @@ namespace CYDAVIK.Tests.Homepage
         public StudentHomepageContextTests() { EngineLoop.Reset(); }
 
         /// <summary>A GS home learner logs in (is_gs_home) and lands on the enterprise homepage, once the rotations (store_get) are in.</summary>
-        static Transform Page(string newLessons)
+        static Transform Page(string newLessons) => Page(newLessons, out _);
+
+        /// <summary>The same with further server answers (path then text); <paramref name="got"/> is the server.</summary>
+        static Transform Page(string newLessons, out Server.ServerStandIn got, params string[] answers)
         {
-            var server = App.Boot();
+            var server = got = App.Boot();
+            for (int i = 0; i < answers.Length; i += 2) server.SetAnswer(answers[i], answers[i + 1]);
             server.SetAnswer("api/member_login", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData/api/member_login.json"))
                 .Replace("\"type_of_user\": \"child\",", "\"type_of_user\": \"child\", \"is_gs_home\": true,"));
             server.SetAnswer("api/store_get", "{ \"success\": true, \"payload\": {} }");
@@ -52,6 +56,22 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("MyLessons", Press(center, "MyLessons/MyLessonsButton"));
             Assert.Equal("MyTickets", Press(center, "MyTickets/MyTicketsButton"));
             Assert.Equal("SiteMap", Press(center, "Map/MapButton"));
+        }
+
+        /// <summary>Held, a button speaks its label (unity_get_assets key new_shp_ and the language, the clip from the CDN), and
+        /// the click that ends the hold leads nowhere.</summary>
+        [Fact]
+        public void AHeldButtonSpeaksItsLabelInsteadOfNavigating()
+        {
+            Transform center = Page("3", out var server, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": " +
+                "{ \"new_shp_en-US\": { \"map\": \"vo/map.wav\" } } } }", "vo/map.wav", PathArt.Wav());
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"new_shp_en-US\"]]");
+            var hold = center.Find("Content/Buttons/Map/MapButton").GetComponent<CYDAVIK.StudentHomepage.V1.UI.TapAndHoldSoundHandler>();
+            var voice = typeof(CYDAVIK.StudentHomepage.V1.UI.TapAndHoldSoundHandler).GetField("audioUrl", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            App.Run(() => (string)voice.GetValue(hold) == "vo/map.wav", "the label's voice");
+            hold.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            App.Run(() => server.Requests.Any(r => r.Path == "vo/map.wav"), "the spoken label");
+            Assert.Null(Press(center, "Map/MapButton"));
         }
 
         /// <summary>More than 25 new lessons read "25+".</summary>

@@ -109,5 +109,29 @@ namespace CYDAVIK.Tests.Homepage
             // After the visibility pass (0.5 s) the buttons on screen still show their art.
             Assert.All(grid.GetComponentsInChildren<ActivityButton>(), b => Assert.True(Get<GameObject>(b, "m_objectRoot").activeSelf));
         }
+    
+        /// <summary>An activity of an aggregate type (a group of activities) opens the group's popup over the page, filled with the
+        /// group's activities (activitygroup_getactivityinfo with the activity's id).</summary>
+        [Fact]
+        public void AnAggregateActivityOpensItsGroupsPopup()
+        {
+            var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting.Replace("[ 31, 32 ]", "[ 31 ]").Replace("\"activity_info\": {}",
+                "\"activity_info\": { \"31\": { \"id\": 31, \"name\": \"Letters\", \"type\": \"aggregate\", \"icontext\": \"Letters\", \"icon\": \"one.png\" } }"));
+            Resources.RegisterPrefab("CategoryPopUp", () => new GameObject("CategoryPopUp", typeof(RectTransform), typeof(UnityEngine.UI.ScrollRect), typeof(CYDAVIK.Classroom.V1.CategoryPopUp)));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new Dictionary<string, string>
+                { { "SUBJECT_PAGE_KEY", "en-tk-ma-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"math\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
+            App.RunTo("SubjectPageMain");
+            App.Run(() => SubjectPageBuilder.Instance != null, "the page's art");
+            var grid = Get<Component>(SubjectPageBuilder.Instance, "m_activityParent").transform;
+            App.Run(() => grid.GetComponentsInChildren<ActivityButton>().Length == 1, "the group's button");
+            var lastScroll = typeof(SubjectPageBuilder).GetField("m_lastscrollTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            App.Run(() => (float)lastScroll.GetValue(SubjectPageBuilder.Instance) + 0.3f < Time.time, "the page at rest");
+            // A tap: the finger goes down (a hold would play the sound instead), the button clicks.
+            var group = grid.GetComponentInChildren<ActivityButton>();
+            group.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            Get<UnityEngine.UI.Button>(group, "m_button").onClick.Invoke();
+            App.Run(() => Object.FindObjectsOfType<CYDAVIK.Classroom.V1.CategoryPopUp>().Any(p => p.GetComponentsInChildren<ActivityButton>().Length == 2), "the group's activities");
+            Assert.Equal("[31]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
+        }
     }
 }

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.OfflineExperience.Synapse.V1;
 using CYDAVIK.OfflineExperience.V2;
 using Server;
@@ -88,6 +90,19 @@ namespace CYDAVIK.Tests.Offline
             server.SetAnswer("api/activity_get_default_offline_activities_info", Manifest.Replace("1700000000", "1800000000"));
             Transmitter.instance.Send(new OfflineContentDownloaderRestartSC());
             App.Run(() => count("offline/videos/101.mp4") == 2 && File.Exists(Path.Combine(Root, "101", "video.mp4")), "the new download");
+        }
+
+        [Fact]
+        public void OutsideTheHomeMarketTheDownloaderRemovesItselfAfterTheLogin()
+        {
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/activity_get_default_offline_activities_info", Manifest);
+            App.GoToLoginPage();
+            // A CN build (its config's market; every boot reads it again).
+            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
+            App.Login("kid@example.test", "secret");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineContentDownloader>() == null, "the downloader gone");
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/activity_get_default_offline_activities_info");
         }
     }
 }

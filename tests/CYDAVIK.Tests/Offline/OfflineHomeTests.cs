@@ -172,5 +172,30 @@ namespace CYDAVIK.Tests.Offline
             App.Run(() => SavedAppOrder()[0] == "reading", "the new order");
             Assert.Equal(new[] { "reading", "songs" }, SavedAppOrder());
         }
+
+        /// <summary>The offline home records what is done there (here the passed parent gate) and sends it to the event log once back online.</summary>
+        [Fact]
+        public void ThePassedParentGateIsLoggedAndSentToTheEventLogBackOnline()
+        {
+            App.StartAsStudent();
+            GoOffline();
+            ServerStandIn server = Host.Scenes.Server;
+            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
+            var e = new PointerEventData(null);
+            button.OnPointerDown(e);
+            button.OnPointerClick(e);
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
+            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            Input.SetMouseButton(0, true);
+            EngineLoop.RunFrames(2);
+            Input.mousePosition += new Vector3(200, 0, 0);
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunFrames(2);
+            gate.OnAnimationComplete("PopUpClose");
+            ConnectivityManager.Instance.OnConnectivityEvent("true");
+            // (The app's other analytics use the same endpoint.)
+            App.Run(() => server.Requests.Any(r => r.Path == "api/log_event" && r.Form["arguments"].Contains("offline_parentgate")), "the sent event log");
+        }
     }
 }

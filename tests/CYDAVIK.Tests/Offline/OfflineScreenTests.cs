@@ -4,6 +4,8 @@ using System.Linq;
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.OfflineExperience.V2;
+using CYDAVIK.StudentHomepage.V1;
+using CYDAVIK.Tests.Homepage;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -79,6 +81,18 @@ namespace CYDAVIK.Tests.Offline
             ConnectivityManager.Instance.OnConnectivityEvent("true");
             App.Run(() => server.Requests.Count(r => r.Path == "api/member_revalidate") > revalidations, "the revalidated session");
             App.RunTo("StudentHomepageMain");
+        }
+
+        /// <summary>The homepage's Just For Me tile, its link set to the offline content by the server, opens the offline screen.</summary>
+        [Fact]
+        public void TheJustForMeTilesOfflineLinkOpensTheScreen()
+        {
+            Tiles.Layout<JustForMeButtonBehaviour>(StudentHomepageButtonType.JUST_FOR_ME, "", LinkType.NATIVE, "CharacterPlaceholder/FallbackCharacter",
+                "CharacterPlaceholder/Mask/CharacterLimiter/Character", "ButtonPlaceholder/ButtonBordersBackgroundLimiter/OfflineBackground");
+            Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"teacher\": \"TEACHER_RANDOM\", " +
+                "\"just_for_me_info\": { \"show_button\": true, \"button_text\": \"Just for {0}\", \"button_link\": \"JustForMeOffline\" } } }");
+            Tiles.Tap();
+            App.RunTo("OfflineContentInit");
         }
     }
 }

@@ -83,6 +83,27 @@ namespace CYDAVIK.Tests.Pages
         }
 
         [Fact]
+        public void TheFactsPlayersPreviousGoesRoundToTheLastFactAndItsPlayButtonPausesAndResumesIt()
+        {
+            BootWithAnimals();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" } }));
+            AnimalPage page = WaitForAnimalPage("lion");
+            FactsPlayer player = null;
+            App.Run(() => (player = page.transform.Find("Content/FactsPlayerPlaceholder").GetComponentInChildren<FactsPlayer>()) != null
+                && player.transform.Find("m_textField").GetComponent<TMPro.TextMeshProUGUI>().text == "Lions live in prides.", "the facts player on the first fact");
+            // Before the first fact is the last one.
+            player.transform.Find("m_previous").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("Lions can roar.", player.transform.Find("m_textField").GetComponent<TMPro.TextMeshProUGUI>().text);
+            bool? paused = null;
+            player.OnPlay += p => paused = p;
+            UnityEngine.UI.Button play = player.transform.Find("m_play").GetComponent<UnityEngine.UI.Button>();
+            play.onClick.Invoke();
+            Assert.True(paused);
+            play.onClick.Invoke();
+            Assert.False(paused);
+        }
+
+        [Fact]
         public void AnActivitysLastFactEndsItAndHandsTheTicketsToTheTicketMachine()
         {
             ServerStandIn server = BootWithAnimals();

@@ -535,5 +535,17 @@ namespace CYDAVIK.Tests.Services
             App.Run(() => UserDataManager.instance.GetUserID() == "2001" && asked.Count > 0 && !popup, "the teacher's session ended");
             Assert.Equal("[\"1000\",\"\"]", server.Requests.Last(r => r.Path == "api/teacher_change").Form["arguments"]);
         }
+
+        [Fact]
+        public void BackWithNothingLeftToGoBackToAsksToEndTheSessionAndConfirmingQuits()
+        {
+            App.StartAsStudent();
+            // The device's back button on the homepage, the first page after login.
+            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            EndSessionConfirmationWindow popup = Open<EndSessionConfirmationWindow>();
+            Assert.False(Application.isQuitting);
+            Press(popup, "ConfirmButton");
+            Assert.True(Application.isQuitting);
+        }
     }
 }

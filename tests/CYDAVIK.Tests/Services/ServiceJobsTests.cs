@@ -13,6 +13,7 @@ using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.DalneTia.TimeLimitWarning;
 using CYDAVIK.DalneTia.Activities.V1;
+using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.UserData;
 using CYDAVIK.Deeplink.V1;
 using CYDAVIK.WebServices.V1;
@@ -424,6 +425,61 @@ namespace CYDAVIK.Tests.Services
             // The session is validated again (the page's refresh): its popup value is the holiday card.
             PageCalls("{\"action\":\"refreshUserInfo\"}");
             App.Run(() => asked.Contains("HolidayCard"), "the holiday card");
+        }
+
+        [Fact]
+        public void ThePagesLoginFormLogsInAndGoesToTheHomepage()
+        {
+            App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            PageCalls("{\"action\":\"login\",\"emailAddress\":\"kid@example.test\",\"password\":\"secret\"}");
+            App.RunTo("StudentHomepageMain");
+            Assert.Equal("1001", UserDataManager.instance.GetUserID());
+        }
+
+        [Fact]
+        public void ThePagesGoToDashboardAsksForTheParentDashboard()
+        {
+            App.StartAsStudent();
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            PageCalls("{\"action\":\"goTo\",\"type\":\"goToDashboard\"}");
+            App.Run(() => asked.Contains("ParentDashHome"), "the parent dashboard");
+        }
+
+        [Fact]
+        public void ThePagesPrintFetchesTheImageAndWithoutAPrinterSaysTheFeatureIsUnavailable()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("images/cert.png", new Texture2D(4, 4).EncodeToPNG());
+            OpenPopupSC popup = null;
+            Transmitter.instance.AddListener<OpenPopupSC>(c => popup = c);
+            PageCalls("{\"action\":\"printFileFromURL\",\"imageUrl\":\"/images/cert.png\"}");
+            App.Run(() => popup != null, "the printer's answer");
+            Assert.Equal("POPUP_FEATURE_UNAVAILABLE_DEVICE", popup.m_popup);
+            Assert.Contains(server.Requests, r => r.Path == "images/cert.png");
+        }
+
+        [Fact]
+        public void ThePagesRestoreTransactionsAsksTheStoreWithOnlyCallbacksThatAreNames()
+        {
+            App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            IAPRestorePurchasesSC asked = null;
+            Transmitter.instance.AddListener<IAPRestorePurchasesSC>(c => asked = c);
+            PageCalls("{\"action\":\"restoreTransactions\",\"successCallback\":\"store.restored\",\"failureCallback\":\"alert(1)\"}");
+            App.Run(() => asked != null, "the restore request");
+            Assert.Equal(("store.restored", null), (asked.successCallback, asked.failureCallback));
+        }
+
+        [Fact]
+        public void ThePagesSubscriptionHackOpensTheMarketsSubscriptionPage()
+        {
+            App.StartAsStudent();
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            PageCalls("{\"action\":\"subscriptionHack\"}");
+            App.Run(() => asked.Contains("SubscriptionPage" + CYDAVIK.Core.V1.Utils.MarketAndLanguage.GetMarketInfoString()), "the subscription page");
         }
     }
 }

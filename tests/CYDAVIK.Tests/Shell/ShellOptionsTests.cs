@@ -32,6 +32,65 @@ namespace CYDAVIK.Tests.Shell
             Assert.Equal("StudentHomepageMain", App.Scene);
         }
 
+        /// <summary>Types the right parent password into the popup until it is sent (the popup takes its listeners a few frames after it shows).</summary>
+        static void EnterPassword(ServerStandIn server)
+        {
+            server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
+            App.Run(() => Exists("PasswordInput") && Exists("SendButton"), "the password popup");
+            int frame = 0;
+            App.Run(() =>
+            {
+                if (frame++ % 15 == 5 && Exists("PasswordInput"))
+                {
+                    App.Find<InputField>("PasswordInput").text = "parentpass";
+                    App.Find<Button>("SendButton").onClick.Invoke();
+                }
+                return server.Requests.Any(r => r.Path == "api/parent_validate_password");
+            }, "the password sent");
+        }
+
+        [Fact]
+        public void TheShellShowsOnTheHomepageHidesInTheParentDashboardAndShowsAgainBackFromIt()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            CanvasGroup shell = global::CYDAVIK.DalneTia.Shell.Shell.instance.GetComponent<CanvasGroup>();
+            App.Run(() => shell.alpha == 1f, "the shell shown");
+            Tap("OptionsButton");
+            Tap("ParentDashboardButton");
+            EnterPassword(server);
+            App.RunTo("ParentDashHome");
+            App.Run(() => shell.alpha == 0f, "the shell hidden");
+            PointerEventHandler back = null;
+            App.Run(() => (back = UnityEngine.Object.FindObjectOfType<global::CYDAVIK.ParentDashboard.V1.ParentDashboardHome>()?.transform
+                .Find("Content/UIPanel/ButtonWithParameters/BackButton")?.GetComponent<PointerEventHandler>()) != null, "the dashboard's back button");
+            back.OnTapAction();
+            App.RunTo("StudentHomepageMain");
+            App.Run(() => shell.alpha == 1f, "the shell shown again");
+        }
+
+        [Fact]
+        public void TheOptionsSettingsOpenOnlyPastTheSettingsPassword()
+        {
+            // Settings is in the options of a parent's account.
+            ServerStandIn server = App.Boot();
+            var login = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json")));
+            login["payload"]["user_info"]["type_of_user"] = "parent";
+            server.SetAnswer("api/member_login", login.ToString());
+            App.GoToLoginPage();
+            App.Login("parent@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            string scene = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => scene = c.m_scene);
+            Tap("OptionsButton");
+            Tap("SettingsButton");
+            App.Run(() => Exists("PasswordInput") && Exists("SendButton"), "the password popup");
+            Assert.Contains("Settings", App.Find<TMPro.TextMeshProUGUI>("SectionText").text);
+            EngineLoop.RunFrames(10);
+            Assert.Null(scene);
+            EnterPassword(server);
+            App.Run(() => scene == "Settings", "the settings' navigation");
+        }
+
         [Fact]
         public void TheOptionsLanguageButtonTogglesToSpanishAndThenOffersEnglish()
         {

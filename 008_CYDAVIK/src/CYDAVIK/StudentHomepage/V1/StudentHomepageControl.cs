@@ -41,6 +41,8 @@ namespace CYDAVIK.StudentHomepage.V1
         private void Awake()
         {
             instance = this;
+            // The homepage shows the nav bar, as its controller does on its setup.
+            Core.Synapse.V1.Transmitter.instance.Send(new ChangeShellPanelSC(true));
             WebServicesWrapper.instance.ApiRequestWithEndpoint<StudentHomepageCYDAVIKWebServicesResponse<StudentHomepageInfoPayload>>(
                 BUILD_STUDENT_HOMEPAGE_ENDPOINT, null, OnHomepageInfo, OnHomepageInfoFailed, OnHomepageInfoFailed);
         }
