@@ -1,13 +1,19 @@
 // Stand-in for the app's server: a plain HTTP server on 127.0.0.1 (a free port) that answers each request path from a
 // JSON file named after the path (under stubs/Server/data, or an answer a test set), and records the requests it got.
-// "{server}" in an answer stands for the stand-in's own address. It computes no results of its own.
+// A file under data/ is served as it is (pictures, sounds, content files), a folder as a zip (a bundle), and data/<path>/<value>.json
+// answers a request whose arguments hold that value (a document per activity, say) before data/<path>.json.
+// "{server}" in an answer stands for the stand-in's own address. It computes no results of its own; its one rule beside
+// the documents: the parent password is valid when it is the password the account logged in with.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 namespace Server
 {
@@ -29,6 +35,7 @@ namespace Server
         readonly Dictionary<string, Func<Request, byte[]>> m_made = new Dictionary<string, Func<Request, byte[]>>();
         readonly List<Request> m_requests = new List<Request>();
         readonly string m_dataDir;
+        string m_loginPassword;
 
         /// <summary>The server's root, e.g. http://127.0.0.1:41234 (no trailing slash).</summary>
         public string Url { get; }
@@ -86,12 +93,30 @@ namespace Server
                 }
             lock (m_requests) m_requests.Add(request);
 
+            List<string> arguments = Arguments(request);
+            if (request.Path == "api/member_login" && arguments.Count > 1)
+                m_loginPassword = arguments[1];
+
             string body;
+            byte[] fileBytes = null;
             lock (m_answers) m_answers.TryGetValue(request.Path, out body);
-            string file = Path.Combine(m_dataDir, request.Path + ".json");
-            if (body == null && File.Exists(file))
-                body = File.ReadAllText(file);
-            byte[] bytes = Encoding.UTF8.GetBytes((body ?? "").Replace("{server}", Url));
+            string path = Path.Combine(m_dataDir, request.Path);
+            if (body == null && request.Path == "api/parent_validate_password")
+                body = "{ \"success\": true, \"payload\": { \"valid\": " + (m_loginPassword != null && arguments.FirstOrDefault() == m_loginPassword ? "true" : "false") + " } }";
+            else if (body == null && request.Path.Length > 0 && File.Exists(path))
+                fileBytes = File.ReadAllBytes(path);
+            else if (body == null)
+            {
+                string file = Directory.Exists(path) ? arguments.Where(a => a.Length > 0 && a.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
+                    .Select(a => Path.Combine(path, a + ".json")).FirstOrDefault(File.Exists) : null;
+                file = file ?? path + ".json";
+                if (File.Exists(file))
+                    body = File.ReadAllText(file);
+                else if (Directory.Exists(path))
+                    fileBytes = Zip(path);
+            }
+            byte[] bytes = fileBytes ?? Encoding.UTF8.GetBytes((body ?? "").Replace("{server}", Url));
+            if (fileBytes != null) body = "";
             lock (m_answers) if (m_files.TryGetValue(request.Path, out byte[] data)) { bytes = data; body = ""; }
             Func<Request, byte[]> made;
             lock (m_answers) m_made.TryGetValue(request.Path, out made);
@@ -102,6 +127,31 @@ namespace Server
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
+        }
+
+        /// <summary>The scalar values of the request's "arguments" (a JSON array or object, nested or not), in their order.</summary>
+        static List<string> Arguments(Request request)
+        {
+            var values = new List<string>();
+            if (!request.Form.TryGetValue("arguments", out string text)) return values;
+            try
+            {
+                foreach (JToken token in JToken.Parse(text).SelectTokens("..*").Prepend(JToken.Parse(text)))
+                    if (token is JValue value && value.Value != null) values.Add(Convert.ToString(value.Value, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            catch (Newtonsoft.Json.JsonException) { values.Add(text); }
+            return values;
+        }
+
+        /// <summary>A folder of the data as a zip (a bundle's files).</summary>
+        static byte[] Zip(string folder)
+        {
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+                    using (Stream s = archive.CreateEntry(Path.GetRelativePath(folder, file).Replace('\\', '/')).Open())
+                    using (Stream f = File.OpenRead(file)) f.CopyTo(s);
+            return zip.ToArray();
         }
 
         public void Dispose()
