@@ -129,14 +129,17 @@ namespace Host
             // The learning path: the name the homepage tile and my room's door send.
             ("LearningPath", new[] { "LearningPath: LearningPathPageContext" }),
             // Art and puzzles (issue 11)
-            // GameController.instance finds its object by name (GameController.CONTAINER_NAME).
-            ("JigsawMain", new[] { "GameControl: JigsawGameControl", "ActivityCamera: ActivityCameraController" }),
-            ("CutoutMain", new[] { "GameControl: CutoutGameControl", "ActivityCamera: ActivityCameraController" }),
-            ("PaintByMain", new[] { "PaintBy: PaintByActivityController, ActivityCameraController" }),
+            // GameController.instance finds its object by name (GameController.CONTAINER_NAME). Each activity's camera (and the
+            // puzzles' main camera, which their pieces are dragged through) frames the 1024 x 768 screen one to one, orthographic.
+            ("JigsawMain", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384, Transform.position=512 384 -100",
+                "GameControl: JigsawGameControl", "ActivityCamera: ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
+            ("CutoutMain", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384, Transform.position=512 384 -100",
+                "GameControl: CutoutGameControl", "ActivityCamera: ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
+            ("PaintByMain", new[] { "PaintBy: PaintByActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
             // The colouring page, dot-to-dot and free draw: no literal names them; Resources ScenesMap names these for their activity types.
-            ("ColoringPagesMain", new[] { "ColoringPages: PaintingPagesActivityController, ActivityCameraController" }),
-            ("DotToDotMain", new[] { "DotToDot: DotToDotActivityController, ActivityCameraController" }),
-            ("FreeDrawMain", new[] { "FreeDraw: FreeDrawActivityController, ActivityCameraController" }),
+            ("ColoringPagesMain", new[] { "ColoringPages: PaintingPagesActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
+            ("DotToDotMain", new[] { "DotToDot: DotToDotActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
+            ("FreeDrawMain", new[] { "FreeDraw: FreeDrawActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
             // LoginPopupSystem's holiday popup opens it.
             ("HolidayCard", new[] { "HolidayCard: HolidayCardLoader" }),
             // Pet park, offline, classroom (issue 12)
@@ -840,14 +843,14 @@ namespace Host
             // Art and puzzles (issue 11)
             // The art toolbox (Resources), for each device: its panels are the placeholders of its fields, the colour
             // pickers' hue sliders need an EventTrigger above them, and it holds the active tool view.
-            ("ArtToolBoxPhone", "ArtToolBoxPhone:EventSystems.EventTrigger,ArtToolBox", new[] { "ActiveTool:ActiveToolView" }),
-            ("ArtToolBoxTablet", "ArtToolBoxTablet:EventSystems.EventTrigger,ArtToolBox", new[] { "ActiveTool:ActiveToolView" }),
+            ("ArtToolBoxPhone", "ArtToolBoxPhone:EventSystems.EventTrigger,ArtToolBox", ToolBoxButtons),
+            ("ArtToolBoxTablet", "ArtToolBoxTablet:EventSystems.EventTrigger,ArtToolBox", ToolBoxButtons),
             // The colouring page's UI (its activity controller loads it): the board and its controllers.
             ("ColoringPagesUI", "ColoringPagesUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet",
                 "Board/Surface:PaintingPagesDrawingController", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,PaintingPagesSceneController,PaintingPagesViewBuilder" }),
             // Free draw's UI (its activity controller loads it): the board and its controllers; the toolbox controller opens the toolbox.
             ("FreeDrawUI", "FreeDrawUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet", "Board/Surface:FreeDrawDrawingController",
-                "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,FreeDrawSceneController,DrawingViewBuilder,FreeDrawToolboxController" }),
+                "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,FreeDrawSceneController,FreeDrawViewBuilder,FreeDrawToolboxController" }),
             // The dot-to-dot UI (its activity controller loads it): the level button for each device (level number in its second
             // text), the board (dots, labels, layers, the drawing surface that turns into the colouring one), the pencil marker, the
             // view builder with its dot, star and label prefabs, the scene controller, the line animator, the holder the toolbox comes in.
@@ -867,6 +870,31 @@ namespace Host
             // The puzzles' background behind the board, for each device.
             ("Tablet/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             ("Phone/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
+            // Paint-by's UI (its activity controller loads it): the board (the layers' parent), its drawing surface and controllers.
+            ("PaintByUI", "PaintByUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board:LayerViewParent", "Board/LayerViewSet:LayerViewSet",
+                "Board/Surface:CYDAVIK.Art.V1.PaintByMVC.PaintByDrawingController", "ActiveTool:ActiveToolView", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,CYDAVIK.Art.V1.PaintByMVC.PaintBySceneController," +
+                "CYDAVIK.Art.V1.PaintByMVC.PaintByViewBuilder,PaintByViewBuilder.m_LayerViewParent=@Board" }),
+            // Paint-by's side tray: its colour buttons go in the toggle group (a vertical list); a colour button with its word.
+            ("PaintByToolboxPanel", "PaintByToolboxPanel:SideTray", new[] { "Colors:ToggleGroup,VerticalLayoutGroup" }),
+            ("ColorButtonWords", "ColorButtonWords:Button,ColorButton", new string[0]),
+            // A level of the level selector: its toggle and number label.
+            ("LevelSelectButton", "LevelSelectButton:Toggle", new[] { "Label:TextMeshProUGUI,TextMeshProUGUI.fontSharedMaterial=LevelLabel", ":LevelSelectButton" }),
+            // The art activities' end dialog (save, print, make a puzzle): each text button is its own button.
+            ("ArtAcrtivityEndModal", "ArtAcrtivityEndModal:ArtActivityEndDilaog", new[] { "m_saveButton", "m_printButton", "m_makePuzzleButton" }
+                .Select(b => b + ":Button,TextButton.m_baseButton=@" + b).ToArray()),
+            // The toolbox's shape frame (tablet): its scale and rotate buttons hold their controllers; a 20 x 20 frame.
+            ("ShapeFrameTablet", "ShapeFrameTablet:ShapeFrame", new[] { "m_buttonScale:ScaleController", "m_buttonRotate:RotationController", "m_frame:RectTransform.sizeDelta=20 20" }),
+            // The puzzles' UI for each device: the UI layer, the board's area (400 x 300), the listen button, the tray the pieces
+            // wait in (a bar beside the board).
+            ("Tablet/puzzleuitablet", "puzzleuitablet:Canvas,ActivityUILayer,PuzzleUiRoot", PuzzleUI),
+            ("Phone/puzzleuiphone", "puzzleuiphone:Canvas,ActivityUILayer,PuzzleUiRoot", PuzzleUI),
+            // The jigsaw's cutting masks, a piece's slot in the tray (its picture follows the finger), the rotation handle.
+            ("JigsawCutMask", "JigsawCutMask:JigsawCutMaskRenderer", new string[0]),
+            ("JigsawCurves", "JigsawCurves:JigsawCutMaskRenderer", new string[0]),
+            ("JigsawPiecePreview", "JigsawPiecePreview:Image,LayoutElement", new[] { "DragIcon:Image", ":CYDAVIK.Puzzles.V1.DragItem,DragItem.m_dragIcon=@DragIcon" }),
+            ("RotationGizmo", "RotationGizmo:RotationGizmo", new string[0]),
+            // The holiday card (its bundle prefab): the card and its video player.
+            (VariantPath("holidaycard"), "holidaycard:HolidayCardUI", new[] { "Video:MediaPlayerCtrl,BaseVideoPlayer" }),
             // Pet park, offline, classroom (issue 12)
             // Losing the connection: stay offline (the offline home), retry, close.
             ("WindowsManager/Popup_OfflineWarning", "Popup_OfflineWarning", new[] { "Content/UIPanel/OfflineButton:Image,Button",
@@ -953,6 +981,23 @@ namespace Host
                 "Assessments/NotificationIcon/Image/number:TextMeshProUGUI" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/" + b))
             .Concat(new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView:ScrollRect", "Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook" }).ToArray();
 
+        /// <summary>
+        /// The art toolbox's buttons, in the order of their tools' ids: the tool panel's tools, the shape and line panels' shapes and
+        /// lines, and the colour pickers' seven tones (the middle one the colour itself) with their selection frames.
+        /// </summary>
+        static string[] ToolBoxButtons => new[] { "ActiveTool:ActiveToolView" }
+            .Concat(Row("m_toolBoxPanel", "ToolPanel", "m_toolsList", 6)).Concat(Row("m_toolShapePanel", "ShapePanel", "m_shapesList", 8))
+            .Concat(Row("m_toolLinePanel", "LinePanel", "m_linesList", 9))
+            .Concat(new[] { "m_toolSetPanel/m_colorPicker", "m_colorPickerPanel" }.SelectMany(p => Row(p, "ColorPicker", "m_colorToneFrames", 7).Concat(Row(p, "ColorPicker", "m_colorTones", 7)))).ToArray();
+
+        /// <summary>A panel's row of buttons (images) and the panel's array of them.</summary>
+        static IEnumerable<string> Row(string panel, string component, string field, int count) => Enumerable.Range(0, count).Select(i => panel + "/" + field + i + ":Image")
+            .Append(panel + ":" + component + "." + field + "=" + string.Join(";", Enumerable.Range(0, count).Select(i => "@" + panel.Replace('/', '.') + "." + field + i)));
+
+        /// <summary>The puzzles' UI: the board's area, the listen button, the tray (a bar beside the board whose content holds the pieces) with its container.</summary>
+        static string[] PuzzleUI => new[] { "puzzleArea:RectTransform.sizeDelta=400 300", "listenButton:Button", "ToolBox:ToolBox", "ToolBox/ToolSubBar:RectTransform.anchoredPosition=450 0,RectTransform.sizeDelta=100 700",
+            "ToolBox/ToolSubBar/Content", "ToolBox:ToolBox.m_container=@ToolBox.ToolSubBar.Content" };
+
         /// <summary>The parent password re-prompt (each device's): its content camera, buttons, input, error text and outline.</summary>
         static string[] PasswordUI => new[] { "ContentCamera:Camera", "BackButton:Image,Button",
             "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" };
@@ -978,6 +1023,8 @@ namespace Host
             GameObject page = Node(null, root);
             foreach (string path in children)
             {
+                // ":Component,…" adds to the root after the children before it (a component whose Awake finds them).
+                if (path.StartsWith(":")) { Node(null, path, page.transform); continue; }
                 GameObject at = page;
                 string[] steps = path.Split('/');
                 for (int i = 0; i < steps.Length; i++)
@@ -1015,7 +1062,7 @@ namespace Host
             string[] names = assignment[0].Split('.');
             object c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
             for (int i = 1; i < names.Length - 1; i++)
-                c = c.GetType().GetProperty(names[i], Any).GetValue(c);
+                c = c.GetType().GetProperty(names[i], Any)?.GetValue(c) ?? c.GetType().GetField(names[i], Any).GetValue(c);
             string name = names[names.Length - 1], value = assignment[1];
             FieldInfo f = c.GetType().GetField(name, Any);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
@@ -1027,7 +1074,7 @@ namespace Host
                 Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
                     : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
-                    : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
+                    : typeof(UnityEngine.Object).IsAssignableFrom(one) ? (s.StartsWith("@") ? Ref(go.transform.root.Find(s.Substring(1).Replace('.', '/')), one) : Resources.Load(s, one)) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
                 Array.Copy(items, array, items.Length);
                 object all = type.IsArray ? array : list ? Activator.CreateInstance(type, array) : items[0];
@@ -1036,11 +1083,14 @@ namespace Host
             }
             float[] v = value.Split(' ').Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, invariant, out float x) ? x : 0f).ToArray();
             Transform at = value.StartsWith("@") ? go.transform.root.Find(value.Substring(1).Replace('.', '/')) : null;
-            object set = at != null ? type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type)
+            object set = at != null ? Ref(at, type)
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
                 : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
         }
+
+        /// <summary>A child named by "@Child.Path": its component of the type, the child itself for a GameObject.</summary>
+        static object Ref(Transform at, Type type) => at == null ? null : type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type);
 
         static UnityEngine.Object Named(UnityEngine.Object asset, string name)
         {

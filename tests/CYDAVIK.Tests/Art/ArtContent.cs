@@ -4,8 +4,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using CYDAVIK.Core.V1.Doodle;
 using Server;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace CYDAVIK.Tests.Art
 {
@@ -43,12 +45,21 @@ namespace CYDAVIK.Tests.Art
             });
         }
 
-        /// <summary>The activity camera frames the screen one to one (art), so screen points and world points agree.</summary>
-        public static void FrameTheScreen(Camera camera)
+        /// <summary>A finger from one texture pixel to another: the tool's hot spot follows it, and lifting it ends the stroke.</summary>
+        public static void Stroke(DrawingController drawing, Vector2 from, Vector2 to)
         {
-            camera.orthographic = true;
-            camera.orthographicSize = Screen.height / 2f;
-            camera.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -100);
+            RectTransform rect = drawing.GetComponent<RectTransform>();
+            Rect r = rect.rect;
+            Func<Vector2, Vector2> at = p => rect.TransformPoint(new Vector3(r.x + p.x * r.width / drawing.width, r.y + p.y * r.height / drawing.height));
+            var data = new PointerEventData(null) { position = at(from) };
+            ActiveToolView.instance.OnPointerDown(data);
+            drawing.OnPointerDown(data);
+            data.position = at(to);
+            ActiveToolView.instance.OnDrag(data);
+            drawing.OnDrag(data);
+            ActiveToolView.instance.OnPointerUp(data);
+            drawing.OnPointerUp(data);
+            EngineLoop.RunFrames(3);
         }
     }
 }

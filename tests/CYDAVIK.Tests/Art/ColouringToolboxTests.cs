@@ -39,7 +39,7 @@ namespace CYDAVIK.Tests.Art
         /// <summary>
         /// From the homepage to the page with its toolbox: the app's navigation to the colouring page's scene with the activity's cid.
         /// </summary>
-        static ServerStandIn Open(Action<ServerStandIn> answers = null)
+        internal static ServerStandIn Open(Action<ServerStandIn> answers = null)
         {
             ServerStandIn server = App.StartAsStudent();
             answers?.Invoke(server);
@@ -49,11 +49,9 @@ namespace CYDAVIK.Tests.Art
                 { "page.png", ArtContent.Png(40, 30, Color.clear) }, { "sun.png", ArtContent.Png(10, 10, Color.yellow) },
                 { "offsets.json", ArtContent.Text("{ \"OriginalSize\": { \"x\": 40, \"y\": 30 }, \"page\": { \"x\": 0, \"y\": 0 }, \"sun\": { \"x\": 5, \"y\": 5 } }") },
             });
-            Resources.RegisterPrefab(ArtActivityEndDilaog.PREFAB_NAME, EndDialogTests.EndModal);
             GoToThePage();
             App.Run(() => UnityEngine.Object.FindObjectOfType<ArtToolBox>() != null, "the colouring page's toolbox");
             EngineLoop.RunFrames(3);
-            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
             return server;
         }
 
@@ -62,23 +60,7 @@ namespace CYDAVIK.Tests.Art
             Transmitter.instance.Send(new NavigationEventRequestedSC("ColoringPagesMain", new Dictionary<string, string> { { "cid", "6001" } }));
         }
 
-        /// <summary>A finger from one texture pixel to another: the tool's hot spot follows it, and lifting it ends the stroke.</summary>
-        static void Stroke(Vector2 from, Vector2 to)
-        {
-            PaintingPagesDrawingController drawing = PaintingPagesDrawingController.instance;
-            RectTransform rect = drawing.GetComponent<RectTransform>();
-            Rect r = rect.rect;
-            Func<Vector2, Vector2> at = p => rect.TransformPoint(new Vector3(r.x + p.x * r.width / drawing.width, r.y + p.y * r.height / drawing.height));
-            var data = new PointerEventData(null) { position = at(from) };
-            ActiveToolView.instance.OnPointerDown(data);
-            drawing.OnPointerDown(data);
-            data.position = at(to);
-            ActiveToolView.instance.OnDrag(data);
-            drawing.OnDrag(data);
-            ActiveToolView.instance.OnPointerUp(data);
-            drawing.OnPointerUp(data);
-            EngineLoop.RunFrames(3);
-        }
+        static void Stroke(Vector2 from, Vector2 to) => ArtContent.Stroke(PaintingPagesDrawingController.instance, from, to);
 
         [Fact]
         public void TheToolboxsToolAndColourDrawOnThePageAndItsUndoClearAndDoneWork()
@@ -86,20 +68,26 @@ namespace CYDAVIK.Tests.Art
             ServerStandIn server = Open();
             ArtToolBox toolbox = ArtToolBox.Find();
             var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
-            Layer page = doc.GetActiveLayer();
+            // The page's size from the offsets, the guide where they place it, the page itself on top and chosen.
+            Assert.Equal(new Vector2(40, 30), new Vector2(doc.width, doc.height));
+            Layer guide = doc.layers.GetById(doc.layers.GetMinId()), page = doc.GetActiveLayer();
+            Assert.Equal(new Rect(5, 5, 10, 10), guide.rect);
+            Assert.Equal(Color.yellow, guide.texture.GetPixel(5, 5));
+            Assert.Equal(doc.layers.GetMaxId(), page.id);
             var toolSet = toolbox.GetComponentInChildren<ToolSet>(true);
             Assert.False(toolbox.doneButtonEnable);
 
             // Free colouring (the mode after the page's fill mode), the tool panel's thick marker, a red tone of the colour picker.
             toolSet.colorModeNavigationList.nextButton.onClick.Invoke();
             var tools = toolbox.GetComponentInChildren<ToolPanel>(true);
-            tools.OnButtonToolClick(ArtToolBoxTests.Buttons(tools, "m_toolsList", Color.white, Color.white, Color.white, Color.white)[3]);
+            tools.OnButtonToolClick(ArtToolBoxTests.Buttons(tools, "m_toolsList")[3]);
             var picker = toolSet.GetComponentInChildren<ColorPicker>(true);
-            ArtToolBoxTests.Buttons(picker, "m_colorToneFrames", Color.white, Color.white);
-            picker.OnButtonToneClick(ArtToolBoxTests.Buttons(picker, "m_colorTones", Color.blue, Color.red)[1]);
+            GameObject tone = ArtToolBoxTests.Buttons(picker, "m_colorTones")[1];
+            Color colour = tone.GetComponent<Image>().color;
+            picker.OnButtonToneClick(tone);
             EngineLoop.RunFrames(2);
             Stroke(new Vector2(5, 15), new Vector2(8, 15));
-            Assert.Equal(Color.red, page.texture.GetPixel(6, 15));
+            Assert.Equal((Color32)colour, (Color32)page.texture.GetPixel(6, 15));
             Assert.Equal(0f, page.texture.GetPixel(35, 15).a);
             Assert.True(toolbox.doneButtonEnable);
 
@@ -107,7 +95,7 @@ namespace CYDAVIK.Tests.Art
             toolSet.undoButton.onClick.Invoke();
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(6, 15).a);
             Stroke(new Vector2(30, 15), new Vector2(33, 15));
-            Assert.Equal(Color.red, doc.GetActiveLayer().texture.GetPixel(31, 15));
+            Assert.Equal((Color32)colour, (Color32)doc.GetActiveLayer().texture.GetPixel(31, 15));
             toolSet.clearButton.onClick.Invoke();
             EngineLoop.RunFrames(2);
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(31, 15).a);
@@ -174,20 +162,9 @@ namespace CYDAVIK.Tests.Art
             App.Run(() => UnityAudioPlayerController.instance.IsPlaying(undo), "the undo voice-over");
         }
 
-        /// <summary>The shape frame's prefab (art): its scale and rotate buttons hold their controllers; a 20 x 20 frame.</summary>
-        static GameObject ShapeFrameArt()
-        {
-            var frame = new GameObject("ShapeFrame", typeof(RectTransform)).AddComponent<ShapeFrame>();
-            frame.transform.Find("m_buttonScale").gameObject.AddComponent<ScaleController>();
-            frame.transform.Find("m_buttonRotate").gameObject.AddComponent<RotationController>();
-            ((RectTransform)frame.transform.Find("m_frame")).sizeDelta = new Vector2(20, 20);
-            return frame.gameObject;
-        }
-
         [Fact]
         public void AShapeFromTheShapePanelIsSetOnThePageWhereItsFrameStands()
         {
-            Resources.RegisterPrefab("ShapeFrameTablet", ShapeFrameArt);
             Open();
             ArtToolBox toolbox = ArtToolBox.Find();
             ToolBox tools = ((DrawingModel)Facade.instance.currentModel).toolbox;
@@ -201,7 +178,7 @@ namespace CYDAVIK.Tests.Art
             }
             Assert.Equal((int)ArtToolBox.ToolContainerState.SHAPE_TOOL, tools.selectedToolContainerId);
             var shapes = toolbox.GetComponentInChildren<ShapePanel>(true);
-            shapes.OnButtonShapeClick(ArtToolBoxTests.Buttons(shapes, "m_shapesList", Color.white, Color.white)[0]);
+            shapes.OnButtonShapeClick(ArtToolBoxTests.Buttons(shapes, "m_shapesList")[0]);
             EngineLoop.RunFrames(3);
 
             // The frame stands in the middle of the page, free drawing blocked meanwhile; set, the square goes on the page there.
@@ -231,7 +208,7 @@ namespace CYDAVIK.Tests.Art
             }
             Assert.Equal((int)ArtToolBox.ToolContainerState.LINE_TOOL, tools.selectedToolContainerId);
             var lines = toolbox.GetComponentInChildren<LinePanel>(true);
-            lines.OnButtonLineClick(ArtToolBoxTests.Buttons(lines, "m_linesList", Color.white, Color.white)[0]);
+            lines.OnButtonLineClick(ArtToolBoxTests.Buttons(lines, "m_linesList")[0]);
             EngineLoop.RunFrames(2);
 
             Stroke(new Vector2(5, 15), new Vector2(30, 15));

@@ -36,21 +36,6 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        /// <summary>The puzzle's UI (art): the UI layer naming the board's area, the tool box the shapes wait in.</summary>
-        internal static GameObject PuzzleUI()
-        {
-            var ui = new GameObject("PuzzleUI", typeof(RectTransform), typeof(Canvas));
-            ui.AddComponent<ActivityUILayer>();
-            ((RectTransform)ui.AddComponent<PuzzleUiRoot>().puzzleArea).sizeDelta = new Vector2(400, 300);
-            // The tray: a bar beside the board, the pieces waiting in its content.
-            var toolBox = App.Child(ui.transform, "ToolBox").AddComponent<ToolBox>();
-            var bar = (RectTransform)App.Child(toolBox.transform, "ToolSubBar/Content").transform.parent;
-            bar.anchoredPosition = new Vector2(450, 0);
-            bar.sizeDelta = new Vector2(100, 700);
-            typeof(ToolBox).GetField("m_container", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(toolBox, bar.Find("Content"));
-            return ui;
-        }
-
         /// <summary>A finger takes the shape from the tray and lets it go at <paramref name="to"/>.</summary>
         static void Drag(CutoutPiece piece, Vector2 to)
         {
@@ -70,13 +55,8 @@ namespace CYDAVIK.Tests.Art
             server.SetAnswer("api/user_start_activity", Start);
             ArtContent.ServeBundles(server, "cutout5555", new Dictionary<string, byte[]> { { "board.png", ArtContent.Png(40, 30, Color.white) },
                 { "sun.png", ArtContent.Png(10, 10, Color.yellow) }, { "moon.png", ArtContent.Png(10, 10, Color.gray) } });
-            Resources.RegisterPrefab("Tablet/puzzleuitablet", PuzzleUI);
-            Resources.RegisterPrefab("Phone/puzzleuiphone", PuzzleUI);
-            Resources.RegisterPrefab("LevelSelectButton", PaintByTests.LevelButton);
             Transmitter.instance.Send(new NavigationEventRequestedSC("CutoutMain", new Dictionary<string, string> { { "cid", "5555" } }));
             App.Run(() => CutoutGameControl.instance != null && CutoutGameControl.instance.board != null && CutoutGameControl.instance.board.pieces.Count == 2, "the board's pieces");
-            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
-            ArtContent.FrameTheScreen(Camera.main);
             EngineLoop.RunFrames(2);
 
             CutoutPiece sun = CutoutGameControl.instance.board.pieces[0], moon = CutoutGameControl.instance.board.pieces[1];
@@ -104,11 +84,6 @@ namespace CYDAVIK.Tests.Art
             server.SetAnswer("audio/intro.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(1));
             ArtContent.ServeBundles(server, "cutout5555", new Dictionary<string, byte[]> { { "board.png", ArtContent.Png(40, 30, Color.white) },
                 { "sun.png", ArtContent.Png(10, 10, Color.yellow) }, { "moon.png", ArtContent.Png(10, 10, Color.gray) } });
-            // The puzzle's UI with a button on its listen button's placeholder (art).
-            Func<GameObject> ui = () => { GameObject g = PuzzleUI(); g.GetComponent<PuzzleUiRoot>().listenButton.gameObject.AddComponent<UnityEngine.UI.Button>(); return g; };
-            Resources.RegisterPrefab("Tablet/puzzleuitablet", ui);
-            Resources.RegisterPrefab("Phone/puzzleuiphone", ui);
-            Resources.RegisterPrefab("LevelSelectButton", PaintByTests.LevelButton);
             Transmitter.instance.Send(new NavigationEventRequestedSC("CutoutMain", new Dictionary<string, string> { { "cid", "5555" } }));
             App.Run(() => UnityAudioPlayerController.instance.IsPlaying("audio/intro.wav"), "the intro");
             Transform listen = UnityEngine.Object.FindObjectOfType<PuzzleUiRoot>().listenButton;

@@ -50,12 +50,9 @@ namespace CYDAVIK.Tests.Art
                 { "pic.png", ArtContent.Png(60, 30, Color.clear) }, { "sun.png", ArtContent.Png(10, 10, Color.yellow) },
                 { "offsets.json", ArtContent.Text("{ \"OriginalSize\": { \"x\": 60, \"y\": 30 }, \"pic\": { \"x\": 0, \"y\": 0 }, \"sun\": { \"x\": 5, \"y\": 5 } }") },
             });
-            Resources.RegisterPrefab(ArtActivityEndDilaog.PREFAB_NAME, EndDialogTests.EndModal);
-            Resources.RegisterPrefab("LevelSelectButton", PaintByTests.LevelButton);
             Transmitter.instance.Send(new NavigationEventRequestedSC("DotToDotMain", new Dictionary<string, string> { { "cid", "7001" } }));
             App.Run(() => UnityEngine.Object.FindObjectOfType<DotView>() != null, "the dots");
             EngineLoop.RunFrames(30);
-            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
             return server;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using CYDAVIK.Art.V1.EndDialog;
+using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.Core.V1.Doodle;
@@ -14,7 +15,7 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>The end of a drawing: its dialog merges the layers, saves the picture and makes a puzzle of it.</summary>
+    /// <summary>The end of a drawing (free draw's done): its dialog merges the layers, prints and saves the picture and makes a puzzle of it.</summary>
     public class EndDialogTests : IDisposable
     {
         public EndDialogTests()
@@ -27,54 +28,17 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        /// <summary>A 40 x 30 one-layer drawing (the screen's origin at its centre) with a red line drawn across its middle.</summary>
-        static void DrawARedLine()
-        {
-            var root = new GameObject("Drawing", typeof(RectTransform));
-            Facade.instance.Release();
-            Facade.instance.SetNewView(root.AddComponent<View>());
-            var controller = App.Child(root.transform, "Surface").AddComponent<DrawingController>();
-            root.AddComponent<DrawingViewBuilder>();
-            var model = new DrawingModel();
-            var tools = new ToolContainer { id = 0 };
-            tools.Add(new CircleBrushTool(0, 6, 1f, false));
-            model.toolbox.Add(tools);
-            Facade.instance.SetNewModel(model);
-            model.activeDocument = DrawingDocument.CreateInstance(40, 30);
-            foreach (InputCommand command in new InputCommand[] { new AddLayerIC(), new SelectToolContainerIC(0), new StartActivityIC(), new SelectToolIC(0), new SelectColorIC(0, Color.red) })
-                Facade.instance.Run(command);
-            EngineLoop.RunFrames(3);
-            var data = new PointerEventData(null) { position = new Vector2(-15, 0) };
-            controller.OnPointerDown(data);
-            data.position = new Vector2(15, 0);
-            controller.OnDrag(data);
-            controller.OnPointerUp(data);
-            EngineLoop.RunFrames(2);
-        }
-
-        /// <summary>The dialog's prefab (art): its text buttons hold their button on the same object.</summary>
-        internal static GameObject EndModal()
-        {
-            var modal = new GameObject("EndModal", typeof(RectTransform)).AddComponent<ArtActivityEndDilaog>();
-            foreach (TextButton button in modal.GetComponentsInChildren<TextButton>(true))
-                button.baseButton = button.gameObject.AddComponent<Button>();
-            return modal.gameObject;
-        }
-
         [Fact]
         public void TheDialogPrintsAndSavesTheMergedPictureAndMakesAPuzzleOfIt()
         {
-            ServerStandIn server = App.StartAsStudent();
-            DrawARedLine();
-            Resources.RegisterPrefab(ArtActivityEndDilaog.PREFAB_NAME, EndModal);
-            UILayer uiLayer = new GameObject("UI", typeof(RectTransform)).AddComponent<UILayer>();
-            ArtActivityEndDilaog dialog = ArtActivityEndDilaog.Create(uiLayer, true);
-            uiLayer.ShowModal(dialog);
-            dialog.Show();
+            // A line over free draw's green picture (20 x 10), then done.
+            ServerStandIn server = FreeDrawTests.Open();
+            FreeDrawTests.Stroke(new Vector2(2, 5), new Vector2(6, 5));
+            ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).doneButton.onClick.Invoke();
             App.Run(() => ArtActivitySaver.Find() != null && ArtActivitySaver.Find().IsArtReady(), "the merged picture");
             Texture2D picture = ArtActivitySaver.Find().GetArt();
-            Assert.Equal(Color.red, picture.GetPixel(20, 15));
-            Assert.Equal(Color.red, picture.GetPixel(5, 15));
+            Assert.Equal(ColorPicker.DEFAULT_COLOR, picture.GetPixel(4, 5));
+            Assert.Equal(Color.green, picture.GetPixel(15, 5));
 
             // Print hands the picture to the device's printer plug-in; this device has none, so the app says the feature is unavailable.
             OpenPopupSC popup = null;
@@ -89,8 +53,8 @@ namespace CYDAVIK.Tests.Art
             ServerStandIn.Request save = server.Requests.Single(r => r.Path == "api/save_user_art");
             Assert.Matches("name=\"?userart\"?; filename=\"?[0-9]+\\.jpg", save.Body);
             // The puzzle starts from the saved picture (the user-art start with its path under the user-art root, not the activity start).
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_user_art_activity"), "the user-art puzzle start");
-            Assert.StartsWith("[\"jigsaw\",\"/9.jpg\",", server.Requests.First(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_user_art_activity") == 2, "the user-art puzzle start");
+            Assert.StartsWith("[\"jigsaw\",\"/9.jpg\",", server.Requests.Last(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_start_activity");
         }
     }

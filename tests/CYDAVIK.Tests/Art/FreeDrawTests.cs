@@ -1,42 +1,24 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using CYDAVIK.Art.V1.EndDialog;
 using CYDAVIK.Art.V1.FreeDraw;
+using CYDAVIK.ArtActivities.UI;
+using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
-using CYDAVIK.Core.V1.UI;
+using Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>Free drawing over a reopened picture (20 x 10, green), with the art toolbox's tools; the screen's origin is the picture's centre.</summary>
+    /// <summary>Free drawing from the start over a reopened picture (saved as /userart/9.png, 20 x 10, green), with the art toolbox.</summary>
     public class FreeDrawTests : IDisposable
     {
-        FreeDrawDrawingController m_drawing;
-        DrawingDocument m_document;
-
         public FreeDrawTests()
         {
             EngineLoop.Reset();
-            Facade.instance.Release();
-            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
-            var ui = new GameObject("UILayer", typeof(RectTransform), typeof(Canvas));
-            ui.AddComponent<UILayer>();
-            App.Child(ui.transform, "BackButton");
-            App.Child(ui.transform, "Board/LayerViewSet").AddComponent<LayerViewSet>();
-            m_drawing = App.Child(ui.transform, "Board/Surface").AddComponent<FreeDrawDrawingController>();
-            ArtContent.FrameTheScreen(App.Child(ui.transform, "ActiveTool").AddComponent<ActiveToolView>().m_mainCamera);
-            GameObject controller = App.Child(ui.transform, "Controller");
-            controller.AddComponent<View>();
-            var scene = controller.AddComponent<FreeDrawSceneController>();
-            controller.AddComponent<DrawingViewBuilder>();
-            var picture = new Texture2D(20, 10);
-            picture.SetPixels(Enumerable.Repeat(Color.green, 200).ToArray());
-            picture.Apply();
-            scene.CreateModelAndDocument(picture);
-            EngineLoop.RunFrames(3);
-            m_document = (DrawingDocument)Facade.instance.currentModel.activeDocument;
         }
 
         public void Dispose()
@@ -44,40 +26,47 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        void Stroke(Vector2 from, Vector2 to)
+        /// <summary>From the homepage to free draw over the picture, as the app's navigation opens a saved picture by its file.</summary>
+        internal static ServerStandIn Open()
         {
-            var data = new PointerEventData(null) { position = from };
-            ActiveToolView.instance.OnPointerDown(data);
-            m_drawing.OnPointerDown(data);
-            data.position = to;
-            ActiveToolView.instance.OnDrag(data);
-            m_drawing.OnDrag(data);
-            ActiveToolView.instance.OnPointerUp(data);
-            m_drawing.OnPointerUp(data);
-            EngineLoop.RunFrames(2);
+            ServerStandIn server = App.StartAsStudent();
+            ArtContent.ServeBundles(server, "none", null);
+            server.SetAnswer("api/user_start_user_art_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 9, \"engine_info\": { \"activity_info\": { \"id\": 6001 }, " +
+                "\"content_info\": { \"background_image_path\": \"/9.png\", \"background_music_paths\": [\"music/bg.mp3\"] } } } }");
+            server.SetAnswer("9.png", ArtContent.Png(20, 10, Color.green));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("FreeDrawMain", new Dictionary<string, string> { { "file", "/userart/9.png" } }));
+            App.Run(() => ArtToolBox.Find() != null && Facade.instance.currentModel != null && Facade.instance.currentModel.activeDocument != null, "free draw's picture and toolbox");
+            EngineLoop.RunFrames(3);
+            return server;
         }
 
+        internal static void Stroke(Vector2 from, Vector2 to) => ArtContent.Stroke(UnityEngine.Object.FindObjectOfType<FreeDrawDrawingController>(), from, to);
+
         [Fact]
-        public void AStrokeGoesOnTheLayerOverThePictureAndUndoTakesItAway()
+        public void AStrokeGoesWhereTheFingerIsOverThePictureUndoTakesItAwayAndDoneOpensTheEndDialog()
         {
-            // The picture is the bottom layer; the blank layer over it is the one drawn on.
-            Layer picture = m_document.layers.GetById(m_document.layers.GetMinId()), drawing = m_document.GetActiveLayer();
-            Assert.Equal(new Vector2(20, 10), new Vector2(m_document.width, m_document.height));
+            ServerStandIn server = Open();
+            // The start names the picture by its path under the user-art root; the picture is the bottom layer, at its own size.
+            Assert.StartsWith("[\"freedraw\",\"/9.png\",", server.Requests.Single(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
+            var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+            Assert.Equal(new Vector2(20, 10), new Vector2(doc.width, doc.height));
+            Layer picture = doc.layers.GetById(doc.layers.GetMinId()), drawing = doc.GetActiveLayer();
             Assert.NotSame(picture, drawing);
 
-            // The art toolbox's thick marker (draw tools, id 3) in red. (The toolbox's panels are art, left out here.)
-            Facade.instance.Run(new SelectToolContainerIC(0));
-            Facade.instance.Run(new SelectToolIC(3));
-            Facade.instance.Run(new SelectColorIC(0, Color.red));
-            EngineLoop.RunFrames(2);
-            Stroke(new Vector2(-8, 0), new Vector2(-6, 0));
-            Assert.Equal(Color.red, drawing.texture.GetPixel(3, 5));
-            Assert.Equal(0f, drawing.texture.GetPixel(19, 5).a);
-            Assert.Equal(Color.green, picture.texture.GetPixel(3, 5));
+            // The toolbox's first tool in its default colour, on the blank layer over the picture, under the finger.
+            Stroke(new Vector2(2, 5), new Vector2(6, 5));
+            Assert.Equal(ColorPicker.DEFAULT_COLOR, drawing.texture.GetPixel(4, 5));
+            Assert.Equal(0f, drawing.texture.GetPixel(15, 5).a);
+            Assert.Equal(Color.green, picture.texture.GetPixel(4, 5));
 
-            Facade.instance.Run(new UndoIC());
-            Assert.Equal(0f, m_document.GetActiveLayer().texture.GetPixel(3, 5).a);
-            Assert.Equal(Color.green, picture.texture.GetPixel(3, 5));
+            ToolSet toolSet = ArtToolBox.Find().GetComponentInChildren<ToolSet>(true);
+            toolSet.undoButton.onClick.Invoke();
+            Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(4, 5).a);
+            Assert.Equal(Color.green, picture.texture.GetPixel(4, 5));
+
+            Stroke(new Vector2(2, 5), new Vector2(6, 5));
+            toolSet.doneButton.onClick.Invoke();
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>() != null, "the end dialog");
         }
     }
 }

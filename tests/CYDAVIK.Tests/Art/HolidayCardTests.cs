@@ -22,22 +22,10 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        /// <summary>The card's bundle prefab (art): the card with its video player.</summary>
-        static GameObject Card()
-        {
-            var card = new GameObject("holidaycard", typeof(RectTransform));
-            GameObject video = App.Child(card.transform, "Video");
-            video.AddComponent<MediaPlayerCtrl>();
-            video.AddComponent<BaseVideoPlayer>();
-            card.AddComponent<CYDAVIK.HolidayCard.V1.HolidayCardUI>();
-            return card;
-        }
-
         [Fact]
         public void TheHolidayPopupOpensTheCardAnswersItsKeyPlaysItsVideoAndClosesBackHome()
         {
             ServerStandIn server = App.StartAsStudent();
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("holidaycard"), Card);
             string revalidate = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_revalidate.json"));
             server.SetAnswer("api/member_revalidate", revalidate.Replace("\"popup\": \"\"", "\"popup\": \"holiday\""));
             bool? shell = null;

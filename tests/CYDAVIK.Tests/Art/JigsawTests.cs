@@ -35,15 +35,6 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        /// <summary>A piece's slot in the tray (art): its layout size and the picture that follows the finger.</summary>
-        static GameObject PiecePreview()
-        {
-            var preview = new GameObject("JigsawPiecePreview", typeof(RectTransform), typeof(Image), typeof(LayoutElement));
-            preview.AddComponent<CYDAVIK.Puzzles.V1.DragItem>().m_dragIcon = App.Child(preview.transform, "DragIcon");
-            preview.transform.Find("DragIcon").gameObject.AddComponent<Image>();
-            return preview;
-        }
-
         /// <summary>A finger takes the piece from the tray and lets it go at <paramref name="to"/>.</summary>
         static void Drop(JigsawPiece piece, Vector2 to) => Move(piece.previewDragItem, piece.previewDragItem.transform.position, to);
 
@@ -57,26 +48,11 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.RunFrames(10);
         }
 
-        /// <summary>The jigsaw's art: the puzzle UI, the cutting masks, the tray's piece slot, the rotation handle.</summary>
-        static void PuzzleArt()
-        {
-            Resources.RegisterPrefab("Tablet/puzzleuitablet", CutoutTests.PuzzleUI);
-            Resources.RegisterPrefab("Phone/puzzleuiphone", CutoutTests.PuzzleUI);
-            Resources.RegisterPrefab("JigsawCutMask", () => new GameObject("JigsawCutMask").AddComponent<JigsawCutMaskRenderer>().gameObject);
-            Resources.RegisterPrefab("JigsawCurves", () => new GameObject("JigsawCurves").AddComponent<JigsawCutMaskRenderer>().gameObject);
-            Resources.RegisterPrefab("LevelSelectButton", PaintByTests.LevelButton);
-            Resources.RegisterPrefab("JigsawPiecePreview", PiecePreview);
-            Resources.RegisterPrefab(RotationGizmo.PREFAB_NAME, () => new GameObject("RotationGizmo", typeof(RectTransform)).AddComponent<RotationGizmo>().gameObject);
-        }
-
         /// <summary>From the homepage (the app's navigation with the activity's cid) to the board cut into <paramref name="count"/> pieces.</summary>
         static List<JigsawPiece> OpenBoard(ServerStandIn server, int count)
         {
-            PuzzleArt();
             Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", "4321" } }));
             App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == count, "the board's pieces");
-            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
-            ArtContent.FrameTheScreen(Camera.main);
             EngineLoop.RunFrames(2);
             return JigsawGameControl.instance.board.pieces;
         }
@@ -178,7 +154,6 @@ namespace CYDAVIK.Tests.Art
             ServerStandIn server = App.StartAsStudent();
             server.SetAnswer("api/user_start_user_art_activity", Start.Replace("picture.png", "/9.png"));
             server.SetAnswer("9.png", ArtContent.Png(40, 40, Color.green));
-            PuzzleArt();
             // As the art end dialog's "make a puzzle" sends it.
             Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "imgurl", "/userart/9.png" } }));
             App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == 4, "the board's pieces");

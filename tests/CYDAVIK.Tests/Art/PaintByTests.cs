@@ -43,43 +43,6 @@ namespace CYDAVIK.Tests.Art
             { "left.png", ArtContent.Png(20, 30, Color.black) }, { "right.png", ArtContent.Png(20, 30, Color.black) },
         };
 
-        static GameObject Node(Transform parent, string name, params Type[] components)
-        {
-            var go = parent == null ? new GameObject(name, typeof(RectTransform)) : App.Child(parent, name);
-            foreach (Type t in components) go.AddComponent(t);
-            return go;
-        }
-
-        /// <summary>The activity's UI (art): the UI layer with the drawing board, its controllers and the level selector's holder.</summary>
-        static GameObject PaintByUI()
-        {
-            GameObject ui = Node(null, "PaintByUI", typeof(Canvas), typeof(ActivityUILayer));
-            Node(ui.transform, "BackButton");
-            GameObject board = Node(ui.transform, "Board", typeof(LayerViewParent));
-            Node(board.transform, "LayerViewSet", typeof(LayerViewSet));
-            Node(board.transform, "Surface", typeof(PaintByDrawingController));
-            Node(ui.transform, "ActiveTool", typeof(ActiveToolView));
-            GameObject controller = Node(ui.transform, "Controller", typeof(View), typeof(PaintBySceneController), typeof(PaintByViewBuilder));
-            typeof(PaintByViewBuilder).GetField("m_LayerViewParent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(controller.GetComponent<PaintByViewBuilder>(), board.transform);
-            return ui;
-        }
-
-        static GameObject SideTrayUI()
-        {
-            GameObject tray = Node(null, "PaintByToolboxPanel", typeof(SideTray));
-            Node(tray.transform, "Colors", typeof(ToggleGroup), typeof(VerticalLayoutGroup));
-            return tray;
-        }
-
-        internal static GameObject LevelButton()
-        {
-            GameObject button = Node(null, "LevelSelectButton", typeof(Toggle));
-            Node(button.transform, "Label", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>().fontSharedMaterial = new Material(Shader.Find("TextMeshPro/Distance Field"));
-            button.AddComponent<LevelSelectButton>();
-            return button;
-        }
-
         /// <summary>A finger over the texture pixel: the tool's hot spot follows it, and lifting it ends the drawing there.</summary>
         static void Tap(PaintByDrawingController drawing, Vector2 pixel)
         {
@@ -100,12 +63,6 @@ namespace CYDAVIK.Tests.Art
             ServerStandIn server = App.StartAsStudent();
             server.SetAnswer("api/user_start_activity", Start);
             ArtContent.ServeBundles(server, "paintby4321", Content);
-            Resources.RegisterPrefab("PaintByUI", PaintByUI);
-            Resources.RegisterPrefab("PaintByToolboxPanel", SideTrayUI);
-            Resources.RegisterPrefab("ColorButtonWords", () => Node(null, "ColorButtonWords", typeof(Button), typeof(ColorButton)));
-            Resources.RegisterPrefab("LevelSelector", () => Node(null, "LevelSelector", typeof(LevelSelectorView)));
-            Resources.RegisterPrefab("LevelSelectButton", LevelButton);
-            Resources.RegisterPrefab(ArtActivityEndDilaog.PREFAB_NAME, EndDialogTests.EndModal);
             Transmitter.instance.Send(new NavigationEventRequestedSC("PaintByMain", new Dictionary<string, string> { { "cid", "4321" } }));
             App.Run(() => UnityEngine.Object.FindObjectOfType<PaintByDrawingController>() != null && !UnityEngine.Object.FindObjectOfType<PaintByDrawingController>().isBlocked, "the paint-by board");
             return server;
@@ -119,7 +76,6 @@ namespace CYDAVIK.Tests.Art
             var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
             // The palette from the payload's colour keys, the first one (red) chosen.
             Assert.Equal(new[] { Color.red, Color.blue }, doc.palette.children.Values.Select(c => ((ColorInfo)c).color));
-            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
             Layer scratch = doc.layers.GetById(PaintByActivityController.ID_DRAWING_LAYER);
 
             Tap(drawing, new Vector2(30, 15));
@@ -165,7 +121,6 @@ namespace CYDAVIK.Tests.Art
             // Level 2 allows a wrong colour: the region takes it, but does not count as painted correctly.
             App.Run(() => ((PaintByDocument)Facade.instance.currentModel.activeDocument).level.id == 2, "the level 2 picture");
             var doc = (PaintByDocument)Facade.instance.currentModel.activeDocument;
-            ArtContent.FrameTheScreen(ActivityCameraController.Find().getCamera);
             Tap(UnityEngine.Object.FindObjectOfType<PaintByDrawingController>(), new Vector2(30, 15));
             Assert.Equal(Color.red, doc.layers.GetById(1).color);
             Assert.False(doc.layers.GetById(1).isPaintedCorrectly);
