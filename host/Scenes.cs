@@ -846,15 +846,15 @@ namespace Host
             ("ArtToolBoxPhone", "ArtToolBoxPhone:EventSystems.EventTrigger,ArtToolBox", ToolBoxButtons),
             ("ArtToolBoxTablet", "ArtToolBoxTablet:EventSystems.EventTrigger,ArtToolBox", ToolBoxButtons),
             // The colouring page's UI (its activity controller loads it): the board and its controllers.
-            ("ColoringPagesUI", "ColoringPagesUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet",
+            ("ColoringPagesUI", "ColoringPagesUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet",
                 "Board/Surface:PaintingPagesDrawingController", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,PaintingPagesSceneController,PaintingPagesViewBuilder" }),
             // Free draw's UI (its activity controller loads it): the board and its controllers; the toolbox controller opens the toolbox.
-            ("FreeDrawUI", "FreeDrawUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet", "Board/Surface:FreeDrawDrawingController",
+            ("FreeDrawUI", "FreeDrawUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet", "Board/Surface:FreeDrawDrawingController",
                 "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,FreeDrawSceneController,FreeDrawViewBuilder,FreeDrawToolboxController" }),
             // The dot-to-dot UI (its activity controller loads it): the level button for each device (level number in its second
             // text), the board (dots, labels, layers, the drawing surface that turns into the colouring one), the pencil marker, the
             // view builder with its dot, star and label prefabs, the scene controller, the line animator, the holder the toolbox comes in.
-            ("DotToDotUI", "DotToDotUI:Canvas,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View", new[] { "BackButton", "Title:Text" }
+            ("DotToDotUI", "DotToDotUI:Canvas,CanvasScaler,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View", new[] { "BackButton", "Title:Text" }
                 .Concat(new[] { "PhoneUI", "TabletUI" }.SelectMany(h => new[] { h + "/LevelButton:Image,Button", h + "/LevelButton/Label:TextMeshProUGUI", h + "/LevelButton/Level:TextMeshProUGUI" }))
                 .Concat(new[] { "Board/LocalScaleParentObject/Dots", "Board/LocalScaleParentObject/Labels", "Board/LocalScaleParentObject/LayerViewSet:LayerViewSet",
                 "Board/Circle", "Board/Scaler", "ToolboxHolder", "ToolMarker:ActiveToolView", "Board/LocalScaleParentObject/DrawingSurface:Image,DotToDotDrawingController," +
@@ -871,14 +871,15 @@ namespace Host
             ("Tablet/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             ("Phone/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             // Paint-by's UI (its activity controller loads it): the board (the layers' parent), its drawing surface and controllers.
-            ("PaintByUI", "PaintByUI:Canvas,ActivityUILayer", new[] { "BackButton", "Board:LayerViewParent", "Board/LayerViewSet:LayerViewSet",
+            ("PaintByUI", "PaintByUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "Board:LayerViewParent", "Board/LayerViewSet:LayerViewSet",
                 "Board/Surface:CYDAVIK.Art.V1.PaintByMVC.PaintByDrawingController", "ActiveTool:ActiveToolView", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,CYDAVIK.Art.V1.PaintByMVC.PaintBySceneController," +
                 "CYDAVIK.Art.V1.PaintByMVC.PaintByViewBuilder,PaintByViewBuilder.m_LayerViewParent=@Board" }),
             // Paint-by's side tray: its colour buttons go in the toggle group (a vertical list); a colour button with its word.
             ("PaintByToolboxPanel", "PaintByToolboxPanel:SideTray", new[] { "Colors:ToggleGroup,VerticalLayoutGroup" }),
             ("ColorButtonWords", "ColorButtonWords:Button,ColorButton", new string[0]),
-            // A level of the level selector: its toggle and number label.
-            ("LevelSelectButton", "LevelSelectButton:Toggle", new[] { "Label:TextMeshProUGUI,TextMeshProUGUI.fontSharedMaterial=LevelLabel", ":LevelSelectButton" }),
+            // A level of the level selector: its toggle and number label (the button wakes once its label is set, as a prefab's values are there before Awake).
+            ("LevelSelectButton", "LevelSelectButton:Inactive,Toggle", new[] { "Label:TextMeshProUGUI,TextMeshProUGUI.fontSharedMaterial=LevelLabel,TextMeshProUGUI.fontSharedMaterial.shader=TMP_SDF",
+                ":LevelSelectButton,LevelSelectButton.m_label=@Label,Active" }),
             // The art activities' end dialog (save, print, make a puzzle): each text button is its own button.
             ("ArtAcrtivityEndModal", "ArtAcrtivityEndModal:ArtActivityEndDilaog", new[] { "m_saveButton", "m_printButton", "m_makePuzzleButton" }
                 .Select(b => b + ":Button,TextButton.m_baseButton=@" + b).ToArray()),
@@ -886,8 +887,8 @@ namespace Host
             ("ShapeFrameTablet", "ShapeFrameTablet:ShapeFrame", new[] { "m_buttonScale:ScaleController", "m_buttonRotate:RotationController", "m_frame:RectTransform.sizeDelta=20 20" }),
             // The puzzles' UI for each device: the UI layer, the board's area (400 x 300), the listen button, the tray the pieces
             // wait in (a bar beside the board).
-            ("Tablet/puzzleuitablet", "puzzleuitablet:Canvas,ActivityUILayer,PuzzleUiRoot", PuzzleUI),
-            ("Phone/puzzleuiphone", "puzzleuiphone:Canvas,ActivityUILayer,PuzzleUiRoot", PuzzleUI),
+            ("Tablet/puzzleuitablet", "puzzleuitablet:Canvas,CanvasScaler,ActivityUILayer,PuzzleUiRoot", PuzzleUI),
+            ("Phone/puzzleuiphone", "puzzleuiphone:Canvas,CanvasScaler,ActivityUILayer,PuzzleUiRoot", PuzzleUI),
             // The jigsaw's cutting masks, a piece's slot in the tray (its picture follows the finger), the rotation handle.
             ("JigsawCutMask", "JigsawCutMask:JigsawCutMaskRenderer", new string[0]),
             ("JigsawCurves", "JigsawCurves:JigsawCutMaskRenderer", new string[0]),
@@ -1043,7 +1044,7 @@ namespace Host
             GameObject go = found != null ? found.gameObject : parent == null ? new GameObject(parts[0], typeof(RectTransform)) : Child(parent, parts[0]);
             if (parts.Length > 1)
                 foreach (string name in parts[1].Split(','))
-                    if (name == "Inactive") go.SetActive(false);
+                    if (name == "Inactive" || name == "Active") go.SetActive(name == "Active");
                     else if (name.Contains('=')) Set(go, name.Split('='));
                     else go.AddComponent(typeof(Canvas).Assembly.GetType("UnityEngine." + name) ?? typeof(Button).Assembly.GetType("UnityEngine.UI." + name)
                         ?? typeof(TextMeshProUGUI).Assembly.GetType("TMPro." + name) ?? Find(name));

@@ -19,13 +19,9 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>A colouring page (40 x 30, one colour guide) started by its activity controller, drawn on with the art toolbox.</summary>
+    /// <summary>The stand-in's colouring page 6001 (40 x 30, one colour guide) from the start, drawn on with the art toolbox.</summary>
     public class ColouringToolboxTests : IDisposable
     {
-        const string Start = "{ \"success\": true, \"payload\": { \"game_result_id\": 7, \"engine_info\": { \"activity_info\": { \"id\": 6001, \"name\": \"page\", \"type\": \"painting\" }, " +
-            "\"unity_bundle_info\": { \"bundle_info\": { \"page6001\": {} }, \"bundle_paths\": { \"page6001\": \"bundles/page6001\" } }, " +
-            "\"content_info\": { \"background_image_path\": \"page.png\", \"color_guide\": [\"sun.png\"], \"background_music_paths\": [\"music/bg.mp3\"] } } } }";
-
         public ColouringToolboxTests()
         {
             EngineLoop.Reset();
@@ -43,12 +39,6 @@ namespace CYDAVIK.Tests.Art
         {
             ServerStandIn server = App.StartAsStudent();
             answers?.Invoke(server);
-            server.SetAnswer("api/user_start_activity", Start);
-            ArtContent.ServeBundles(server, "page6001", new Dictionary<string, byte[]>
-            {
-                { "page.png", ArtContent.Png(40, 30, Color.clear) }, { "sun.png", ArtContent.Png(10, 10, Color.yellow) },
-                { "offsets.json", ArtContent.Text("{ \"OriginalSize\": { \"x\": 40, \"y\": 30 }, \"page\": { \"x\": 0, \"y\": 0 }, \"sun\": { \"x\": 5, \"y\": 5 } }") },
-            });
             GoToThePage();
             App.Run(() => UnityEngine.Object.FindObjectOfType<ArtToolBox>() != null, "the colouring page's toolbox");
             EngineLoop.RunFrames(3);
@@ -72,7 +62,7 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(new Vector2(40, 30), new Vector2(doc.width, doc.height));
             Layer guide = doc.layers.GetById(doc.layers.GetMinId()), page = doc.GetActiveLayer();
             Assert.Equal(new Rect(5, 5, 10, 10), guide.rect);
-            Assert.Equal(Color.yellow, guide.texture.GetPixel(5, 5));
+            Assert.Equal(Color.white, guide.texture.GetPixel(5, 5));
             Assert.Equal(doc.layers.GetMaxId(), page.id);
             var toolSet = toolbox.GetComponentInChildren<ToolSet>(true);
             Assert.False(toolbox.doneButtonEnable);

@@ -18,16 +18,9 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>A dot-to-dot picture (60 x 30, five dots in a row, one colour guide) started by its activity controller.</summary>
+    /// <summary>The stand-in's dot-to-dot 7001 (60 x 30, five dots in a row, one colour guide) from the start.</summary>
     public class DotToDotActivityTests : IDisposable
     {
-        const string Start = "{ \"success\": true, \"payload\": { \"game_result_id\": 8, \"engine_info\": { \"activity_info\": { \"id\": 7001, \"name\": \"dots\", \"type\": \"dot to dot\" }, " +
-            "\"unity_bundle_info\": { \"bundle_info\": { \"dots7001\": {} }, \"bundle_paths\": { \"dots7001\": \"bundles/dots7001\" } }, " +
-            "\"content_info\": { \"background_image_path\": \"pic.png\", \"color_guide\": [\"sun.png\"], \"point_style\": \"dot\", \"background_music_paths\": [\"music/bg.mp3\"], \"points\": [ " +
-            "{ \"point_x\": 5, \"point_y\": 15, \"label\": \"1\" }, { \"point_x\": 15, \"point_y\": 15, \"label\": \"2\" }, { \"point_x\": 25, \"point_y\": 15, \"label\": \"3\" }, " +
-            "{ \"point_x\": 35, \"point_y\": 15, \"label\": \"4\" }, { \"point_x\": 50, \"point_y\": 15, \"label\": \"5\" } ], " +
-            "\"level_info\": { \"1\": { \"auto_draw\": true, \"visible_dot\": true }, \"2\": { \"auto_draw\": false, \"visible_dot\": false } } } } } }";
-
         public DotToDotActivityTests()
         {
             EngineLoop.Reset();
@@ -44,12 +37,6 @@ namespace CYDAVIK.Tests.Art
         static ServerStandIn Open()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start);
-            ArtContent.ServeBundles(server, "dots7001", new Dictionary<string, byte[]>
-            {
-                { "pic.png", ArtContent.Png(60, 30, Color.clear) }, { "sun.png", ArtContent.Png(10, 10, Color.yellow) },
-                { "offsets.json", ArtContent.Text("{ \"OriginalSize\": { \"x\": 60, \"y\": 30 }, \"pic\": { \"x\": 0, \"y\": 0 }, \"sun\": { \"x\": 5, \"y\": 5 } }") },
-            });
             Transmitter.instance.Send(new NavigationEventRequestedSC("DotToDotMain", new Dictionary<string, string> { { "cid", "7001" } }));
             App.Run(() => UnityEngine.Object.FindObjectOfType<DotView>() != null, "the dots");
             EngineLoop.RunFrames(30);

@@ -16,16 +16,12 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>Paint-by-colour from the start: two regions of a 40 x 30 picture, the left one red (key 1), the right one blue (key 2).</summary>
+    /// <summary>
+    /// Paint-by-colour from the start with the server stand-in's activity 4321: two regions of a 40 x 30 picture, the left one red
+    /// (key 1), the right one blue (key 2).
+    /// </summary>
     public class PaintByTests : IDisposable
     {
-        const string Start = "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { \"activity_info\": { \"id\": 4321, \"type\": \"paint_by\" }, " +
-            "\"unity_bundle_info\": { \"bundle_info\": { \"paintby4321\": {} } }, \"content_info\": { \"background_music_paths\": [\"music/bg.mp3\"], " +
-            "\"background_image_path\": \"bg.png\", \"background_image_outline_path\": \"outline.png\", " +
-            "\"painting_pieces\": [ { \"color_key\": 1, \"image_path\": \"left.png\" }, { \"color_key\": 2, \"image_path\": \"right.png\" } ], " +
-            "\"color_keys\": { \"1\": { \"value\": 16711680, \"label\": \"red\" }, \"2\": { \"value\": 255, \"label\": \"blue\" } }, " +
-            "\"level_info\": { \"1\": { \"allow_incorrect_fill\": false }, \"2\": { \"allow_incorrect_fill\": true } } } } } }";
-
         public PaintByTests()
         {
             EngineLoop.Reset();
@@ -35,13 +31,6 @@ namespace CYDAVIK.Tests.Art
         {
             EngineLoop.Reset();
         }
-
-        static readonly Dictionary<string, byte[]> Content = new Dictionary<string, byte[]>
-        {
-            { "offsets.json", ArtContent.Text("{ \"OriginalSize\": { \"x\": 40, \"y\": 30 }, \"bg\": { \"x\": 0, \"y\": 0 }, \"outline\": { \"x\": 0, \"y\": 0 }, \"left\": { \"x\": 0, \"y\": 0 }, \"right\": { \"x\": 20, \"y\": 0 } }") },
-            { "bg.png", ArtContent.Png(40, 30, Color.white) }, { "outline.png", ArtContent.Png(40, 30, Color.clear) },
-            { "left.png", ArtContent.Png(20, 30, Color.black) }, { "right.png", ArtContent.Png(20, 30, Color.black) },
-        };
 
         /// <summary>A finger over the texture pixel: the tool's hot spot follows it, and lifting it ends the drawing there.</summary>
         static void Tap(PaintByDrawingController drawing, Vector2 pixel)
@@ -57,12 +46,10 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.RunFrames(3);
         }
 
-        /// <summary>From the homepage to the paint-by board, ready for taps.</summary>
+        /// <summary>From the homepage to the paint-by board, ready for taps (the stand-in's start, bundles and pictures).</summary>
         static ServerStandIn Open()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start);
-            ArtContent.ServeBundles(server, "paintby4321", Content);
             Transmitter.instance.Send(new NavigationEventRequestedSC("PaintByMain", new Dictionary<string, string> { { "cid", "4321" } }));
             App.Run(() => UnityEngine.Object.FindObjectOfType<PaintByDrawingController>() != null && !UnityEngine.Object.FindObjectOfType<PaintByDrawingController>().isBlocked, "the paint-by board");
             return server;
