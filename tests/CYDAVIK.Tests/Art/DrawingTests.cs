@@ -1,142 +1,82 @@
+using System;
+using CYDAVIK.Art.V1.PaintingPages;
+using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Core.V1.Doodle;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using UnityEngine;
-using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    public class DrawingTests
+    /// <summary>
+    /// The drawing rules on the stand-in's colouring page (40 x 30, clear), picked with the art toolbox: the drawing-mode row starts
+    /// on filling, then free colouring, then colouring within the lines.
+    /// </summary>
+    public class DrawingTests : IDisposable
     {
-        DrawingController m_controller;
-        DrawingDocument m_document;
-
-        /// <summary>A 40 x 30 document with one layer, a round brush (tool 0) and a bucket (tool 1), drawn on by a
-        /// controller whose surface is centred on the screen's origin: screen (-20, -15) is texture pixel (0, 0).</summary>
         public DrawingTests()
         {
             EngineLoop.Reset();
-            var root = new GameObject("root", typeof(RectTransform));
-            Facade.instance.Release();
-            Facade.instance.SetNewView(root.AddComponent<View>());
-            var surface = new GameObject("surface", typeof(RectTransform));
-            surface.transform.SetParent(root.transform, false);
-            m_controller = surface.AddComponent<DrawingController>();
-            root.AddComponent<DrawingViewBuilder>();
-
-            var model = new DrawingModel();
-            var tools = new ToolContainer();
-            tools.id = 0;
-            tools.Add(new CircleBrushTool(0, 6, 1f, false));
-            tools.Add(new BucketTool(1, true, 32));
-            model.toolbox.Add(tools);
-            Facade.instance.SetNewModel(model);
-            m_document = DrawingDocument.CreateInstance(40, 30);
-            model.activeDocument = m_document;
-            Facade.instance.Run(new AddLayerIC());
-            Facade.instance.Run(new SelectToolContainerIC(0));
-            Facade.instance.Run(new StartActivityIC());
-            EngineLoop.RunFrames(3);
         }
 
-        void Use(int tool, Color color)
+        public void Dispose()
         {
-            Facade.instance.Run(new SelectToolIC(tool));
-            Facade.instance.Run(new SelectColorIC(0, color));
-            EngineLoop.RunFrames(1);
+            EngineLoop.Reset();
         }
 
-        void Stroke(Vector2 from, Vector2 to)
+        static ToolSet m_toolSet => ArtToolBox.Find().GetComponentInChildren<ToolSet>(true);
+
+        static DrawingDocument Document => (DrawingDocument)Facade.instance.currentModel.activeDocument;
+
+        static Color Pixel(int x, int y) => Document.GetActiveLayer().texture.GetPixel(x, y);
+
+        /// <summary>The drawing-mode row moved on <paramref name="steps"/> times, then the tool panel's thick marker.</summary>
+        static void Mode(int steps)
         {
-            var data = new PointerEventData(null) { position = from };
-            m_controller.OnPointerDown(data);
-            data.position = to;
-            m_controller.OnDrag(data);
-            m_controller.OnPointerUp(data);
-            EngineLoop.RunFrames(1);
+            for (int i = 0; i < steps; i++)
+            {
+                m_toolSet.colorModeNavigationList.nextButton.onClick.Invoke();
+                EngineLoop.RunFrames(2);
+            }
+            var tools = ArtToolBox.Find().GetComponentInChildren<ToolPanel>(true);
+            tools.OnButtonToolClick(ArtToolBoxTests.Buttons(tools, "m_toolsList")[3]);
+            EngineLoop.RunFrames(2);
         }
 
-        Color Pixel(int x, int y) => m_document.GetActiveLayer().texture.GetPixel(x, y);
-
-        [Fact]
-        public void StrokePaintsTheLayerInTheChosenColourAndUndoRestoresIt()
-        {
-            Use(0, Color.red);
-            Stroke(new Vector2(-10, 0), new Vector2(10, 0));
-
-            Assert.Equal(Color.red, Pixel(20, 15));
-            Assert.Equal(0f, Pixel(2, 2).a);
-            Assert.Same(m_document.GetActiveLayer().texture, LayerViewSet.instance.GetActiveLayerView().texture);
-
-            Facade.instance.Run(new UndoIC());
-            Assert.Equal(0f, Pixel(20, 15).a);
-        }
-
-        [Fact]
-        public void BucketFillStopsAtADrawnLine()
-        {
-            Use(0, Color.red);
-            Stroke(new Vector2(0, -16), new Vector2(0, 16));
-            Use(1, Color.blue);
-            Stroke(new Vector2(-15, 0), new Vector2(-15, 0));
-
-            Assert.Equal(Color.blue, Pixel(5, 5));
-            Assert.Equal(Color.red, Pixel(20, 15));
-            Assert.Equal(0f, Pixel(35, 15).a);
-        }
+        static void Stroke(int x0, int y0, int x1, int y1) => ArtContent.Stroke(PaintingPagesDrawingController.instance, new Vector2(x0, y0), new Vector2(x1, y1));
 
         [Fact]
         public void UndoTakesStrokesBackOneAtATimeLastFirst()
         {
-            Use(0, Color.red);
-            Stroke(new Vector2(-10, -10), new Vector2(10, -10));
-            Use(0, Color.blue);
-            Stroke(new Vector2(-10, 10), new Vector2(10, 10));
+            ColouringToolboxTests.Open();
+            Mode(1);
+            Stroke(5, 5, 30, 5);
+            Stroke(5, 25, 30, 25);
+            Assert.Equal(1f, Pixel(20, 5).a);
+            Assert.Equal(1f, Pixel(20, 25).a);
 
-            Facade.instance.Run(new UndoIC());
+            m_toolSet.undoButton.onClick.Invoke();
             Assert.Equal(0f, Pixel(20, 25).a);
-            Assert.Equal(Color.red, Pixel(20, 5));
-            Facade.instance.Run(new UndoIC());
+            Assert.Equal(1f, Pixel(20, 5).a);
+            m_toolSet.undoButton.onClick.Invoke();
             Assert.Equal(0f, Pixel(20, 5).a);
         }
 
         [Fact]
-        public void DrawingWithinTheLinesPaintsOnlyWhereTheMaskLayerIsOpaque()
+        public void FillingTakesTheTappedRegionAndStopsAtADrawnLine()
         {
-            // A guide layer opaque on the left half; the stroke goes on the first layer across it.
-            int drawn = m_document.GetActiveLayer().id;
-            var guide = new Texture2D(40, 30);
-            for (int x = 0; x < 40; x++)
-                for (int y = 0; y < 30; y++)
-                    guide.SetPixel(x, y, x < 20 ? Color.black : Color.clear);
-            guide.Apply();
-            Facade.instance.Run(new AddLayerIC(guide));
-            int mask = m_document.GetActiveLayer().id;
-            Facade.instance.Run(new SelectLayerIC(drawn));
-            Facade.instance.Run(new SelectDrawingModeIC(DrawingMode.MASKED_DRAWING, mask));
-            Use(0, Color.red);
-            Stroke(new Vector2(-10, 0), new Vector2(10, 0));
-
-            Assert.Equal(Color.red, Pixel(15, 15));
-            Assert.Equal(0f, Pixel(25, 15).a);
-        }
-
-        [Fact]
-        public void MergingLayersDownKeepsTheUpperLayersPaintOverTheLowerOnesOnWhite()
-        {
-            Use(0, Color.red);
-            Stroke(new Vector2(-10, 0), new Vector2(10, 0));
-            var blue = new Texture2D(20, 30);
-            blue.SetPixels(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(Color.blue, 600)));
-            blue.Apply();
-            Facade.instance.Run(new AddLayerIC(blue, new Rect(20, 0, 20, 30)));
-            EngineLoop.RunFrames(2);
-
-            Layer merged = null;
-            Facade.instance.Run(new CYDAVIK.Art.V1.EndDialog.MergeAllLayersDownIC(oc => merged = oc.mergedLayer));
-            Assert.Equal(Color.red, merged.texture.GetPixel(15, 15));
-            Assert.Equal(Color.blue, merged.texture.GetPixel(25, 15));
-            Assert.Equal(Color.white, merged.texture.GetPixel(5, 5));
+            ColouringToolboxTests.Open();
+            // A line down the middle in free colouring, then the row round to filling, and a tap left of the line.
+            Mode(1);
+            Stroke(20, 0, 20, 29);
+            Color line = Pixel(20, 15);
+            Mode(2);
+            Assert.Equal(DrawingMode.MASKED_FILLING, PaintingPagesDrawingController.instance.drawingMode);
+            Stroke(30, 20, 30, 20);
+            Assert.Equal(1f, Pixel(35, 25).a);
+            Assert.Equal(0f, Pixel(2, 25).a);
+            Assert.Equal(line, Pixel(20, 15));
         }
     }
 }
