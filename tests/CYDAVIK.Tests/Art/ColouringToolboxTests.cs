@@ -19,7 +19,7 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>The stand-in's colouring page 6001 (40 x 30, one colour guide) from the start, drawn on with the art toolbox.</summary>
+    /// <summary>The stand-in's colouring page 6002 (40 x 30, one colour guide) from the start, drawn on with the art toolbox.</summary>
     public class ColouringToolboxTests : IDisposable
     {
         public ColouringToolboxTests()
@@ -47,7 +47,7 @@ namespace CYDAVIK.Tests.Art
 
         static void GoToThePage()
         {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ColoringPagesMain", new Dictionary<string, string> { { "cid", "6001" } }));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("ColoringPagesMain", new Dictionary<string, string> { { "cid", "6002" } }));
         }
 
         static void Stroke(Vector2 from, Vector2 to) => ArtContent.Stroke(PaintingPagesDrawingController.instance, from, to);
@@ -97,7 +97,7 @@ namespace CYDAVIK.Tests.Art
             toolSet.doneButton.onClick.Invoke();
             App.Run(() => tickets != null, "the ticket machine");
             Assert.StartsWith("[\"7\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
-            Assert.Equal(6001, tickets.TicketMachineData.currentCid);
+            Assert.Equal(6002, tickets.TicketMachineData.currentCid);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
         }
 
