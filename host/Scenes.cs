@@ -251,7 +251,9 @@ namespace Host
 
         /// <summary>
         /// Prefabs (art) as blank UI holding the children their controllers find by path: "Parent/Child:Component,Component"
-        /// (engine components, else the app's own by class name), or a value of a component's serialized field "Component.field=Value".
+        /// (engine components, else the app's own by class name), or a value of a component's serialized field "Component.field=Value";
+        /// ":Component,…" adds to the root after the children listed before it; "Inactive"/"Active" set the object's state (a component
+        /// added to an inactive object wakes when it is activated, after the values set before).
         /// </summary>
         public static readonly (string path, string root, string[] children)[] Prefabs =
         {
@@ -1053,8 +1055,9 @@ namespace Host
 
         /// <summary>
         /// A value the prefab holds in a component's serialized field or setting: "Component.field=Value" (an enum's name, a plain value, a
-        /// vector "x y z"; through a module: "ParticleSystem.main.loop=False"), "Component.field=@Child.Path" (that child's component of
-        /// the field's type, the child itself for a GameObject; dots for the path's slashes), or "Component.field=Path" for a field holding an asset (the prefab registered under that path).
+        /// vector "x y z"; through a module or a field: "ParticleSystem.main.loop=False", "ActivityCameraController.cameraMain.orthographic=True"),
+        /// "Component.field=@Child.Path" (that child's component of the field's type, the child itself for a GameObject; dots for the path's
+        /// slashes; in an array "@A;@B"), or "Component.field=Path" for a field holding an asset (the prefab registered under that path).
         /// </summary>
         static void Set(GameObject go, string[] assignment)
         {
