@@ -46,15 +46,15 @@ namespace CYDAVIK.Tests.Art
             App.Find<TextButton>("m_printButton").onClick.Invoke();
             Assert.Equal("POPUP_FEATURE_UNAVAILABLE_DEVICE", popup.m_popup);
 
-            server.SetAnswer("api/save_user_art", "{ \"success\": true, \"payload\": { \"media_id\": \"9\", \"media_path\": \"/userart/9.jpg\" } }");
             App.Find<TextButton>("m_makePuzzleButton").onClick.Invoke();
             App.RunTo("JigsawMain");
 
             ServerStandIn.Request save = server.Requests.Single(r => r.Path == "api/save_user_art");
             Assert.Matches("name=\"?userart\"?; filename=\"?[0-9]+\\.jpg", save.Body);
-            // The puzzle starts from the saved picture (the user-art start with its path under the user-art root, not the activity start).
+            // The puzzle starts from the saved picture (the user-art start with the path the save answered, under the user-art root, not the
+            // activity start).
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_user_art_activity") == 2, "the user-art puzzle start");
-            Assert.StartsWith("[\"jigsaw\",\"/9.jpg\",", server.Requests.Last(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
+            Assert.StartsWith("[\"jigsaw\",\"/saved/1.png\",", server.Requests.Last(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_start_activity");
         }
     }
