@@ -1,6 +1,6 @@
 // Stand-in for the app's server: a plain HTTP server on 127.0.0.1 (a free port) that answers each request path from a
 // JSON file named after the path (under stubs/Server/data, or an answer a test set), and records the requests it got.
-// A file under data/ is served as it is (pictures, sounds, content files), a folder as a zip (a bundle), and data/<path>/<value>.json
+// A file under data/ is served as it is (pictures, sounds, content files), a folder as a zip (a bundle, fetched with no arguments), and data/<path>/<value>.json
 // answers a request whose arguments hold that value (a document per activity, say) before data/<path>.json.
 // "{server}" in an answer stands for the stand-in's own address. It computes no results of its own; its one rule beside
 // the documents: the parent password is valid when it is the password the account logged in with.
@@ -112,7 +112,7 @@ namespace Server
                 file = file ?? path + ".json";
                 if (File.Exists(file))
                     body = File.ReadAllText(file);
-                else if (Directory.Exists(path))
+                else if (Directory.Exists(path) && !request.Form.ContainsKey("arguments"))
                     fileBytes = Zip(path);
             }
             byte[] bytes = fileBytes ?? Encoding.UTF8.GetBytes((body ?? "").Replace("{server}", Url));
