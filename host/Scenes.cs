@@ -78,7 +78,8 @@ namespace Host
             // The nav bar's avatar opens AboutMe; its buttons (data) open MyTickets and MyStats.
             ("AboutMe", new[] { "AboutMe: AboutMeLandingPageLoader" }),
             ("MyTickets", new[] { "MyTickets: MyTicketsPageLoader" }),
-            ("MyStats", new[] { "MyStats: MyStatsLandingPageLoader" }),
+            // My stats speaks its counts through the scene's number reader (Counting).
+            ("MyStats", new[] { "Counting: Counting", "MyStats: MyStatsLandingPageLoader" }),
             ("ParentHomepage", new[] { "ParentHomepage: ParentHomepageLoader" }),
             // The upsell's subscription page ("SubscriptionPage" + market): the placeholder page (IMGUI buttons only).
             ("SubscriptionPageUS", new[] { "SubscriptionPage: SubscriptionPageController" }),
@@ -382,9 +383,9 @@ namespace Host
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
                 "Buttons/GlowButtonWithParameters/ShoppingPlaza:Image,Button", "Buttons/GoToScene/ToddlerTime:Image" }),
-            (VariantPath("Pages/ZooUI"), "ZooUI", new[] { "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper:Image",
+            (VariantPath("Pages/ZooUI"), "ZooUI", new[] { "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper:Image,SkeletonGraphic",
                 "Buttons/ButtonWithParameters/Lion:Image" }),
-            (VariantPath("Pages/FarmUI"), "FarmUI", new[] { "Buttons/AnimationButtonWithParameters/Farmer/Farmer:Image", "Buttons/ButtonWithParameters/Cow:Image" }),
+            (VariantPath("Pages/FarmUI"), "FarmUI", new[] { "Buttons/AnimationButtonWithParameters/Farmer/Farmer:Image,SkeletonGraphic", "Buttons/ButtonWithParameters/Cow:Image" }),
             // The plaza's art is chosen by season (AssetEventSelector), so it is registered under each season's variant.
             (VariantPath("Pages/ShoppingPlazaLandingUI"), "ShoppingPlazaLandingUI", new[] { "BoysClothing", "GirlsClothing", "Furniture", "PetsShop", "ToyStore" }
                 .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
@@ -400,14 +401,21 @@ namespace Host
             (VariantPath("Pages/ToyStoreUI"), "ToyStoreUI", new[] { "Buttons/GlowButtonWithParameters/Toys:Image,Button" }),
             // The zoo map: its animals' buttons (loaded content, with their handler and parameters in the data) go under Map.
             (VariantPath("Pages/ZooMapUI"), "ZooMapUI", new[] { "Map" }),
-            // Teacher landing: the containers the roster's avatar buttons go into.
-            (VariantPath("Pages/TeacherLandingUI"), "TeacherLandingUI", new[] { "Content/UIPanel/Body/StudentContainer/BottomPanel/ScrollView_Student/Viewport/Content",
-                "Content/UIPanel/Body/TeacherContainer/BottomPanel/ScrollView_Teacher/Viewport/Content" }),
+            // Teacher landing: the containers the roster's avatar buttons go into, the teacher's panel and divider (hidden for a
+            // single teacher), the student panel's heading and the dropdown's list, held by the page's own references.
+            (VariantPath("Pages/TeacherLandingUI"), "TeacherLandingUI:TeacherLandingPage", new[] { "Content/UIPanel/Body/StudentContainer/BottomPanel/ScrollView_Student/Viewport/Content",
+                "Content/UIPanel/Body/TeacherContainer/BottomPanel/ScrollView_Teacher/Viewport/Content", "Content/UIPanel/Body/Divider",
+                "Content/UIPanel/Body/StudentContainer/TopPanel/Text:TextMeshProUGUI", "Content/UIPanel/Body/StudentContainer/TopPanel/Dropdown/Content",
+                ":TeacherLandingPage.m_teacherContainer=@Content.UIPanel.Body.TeacherContainer.BottomPanel.ScrollView_Teacher.Viewport.Content," +
+                "TeacherLandingPage.m_studentContainer=@Content.UIPanel.Body.StudentContainer.BottomPanel.ScrollView_Student.Viewport.Content," +
+                "TeacherLandingPage.m_teacherPanel=@Content.UIPanel.Body.TeacherContainer,TeacherLandingPage.m_divider=@Content.UIPanel.Body.Divider," +
+                "TeacherLandingPage.m_dropdownContainer=@Content.UIPanel.Body.StudentContainer.TopPanel.Dropdown.Content," +
+                "TeacherLandingPage.m_studentTopPanelText=@Content.UIPanel.Body.StudentContainer.TopPanel.Text" }),
             // Classroom-linked homepage: its buttons, and the two upsell popups with their confirm and close buttons.
             (VariantPath("Pages/ClassroomLinkedAccountUI"), "ClassroomLinkedAccountUI", new[] { "Content/UIPanel/BottomRow/ButtonHandler/ButtonLearningPath:Image",
                 "Content/UIPanel/BottomRow/ButtonHandler/ButtonClassroom:Image", "Content/UIPanel/TopRow/ButtonHandler/ButtonMyLessons:Image" }),
             (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_LearningPathPopup"), "ClassroomLinkedAccount_LearningPathPopup",
-                new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
+                new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image", "Content/UIPanel/Body/ImagePanel/Spacer" }),
             (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_ClassroomPopup"), "ClassroomLinkedAccount_ClassroomPopup",
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
             // The animal page: the movie player with its thumbnail, the popups' and facts player's places, the HUD's map and
@@ -415,12 +423,14 @@ namespace Host
             (VariantPath("Pages/AnimalPageUI"), "AnimalPageUI", new[] { "Content/BG_Placeholder/MovieTexture:RawImage,MediaPlayerCtrl",
                 "Content/BG_Placeholder/Thumbnail:Image", "Content/PopUpsPlaceholder", "Content/FactsPlayerPlaceholder",
                 "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap:Image", "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton:Image",
-                "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image", "Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities:Image" }),
+                "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image", "Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities:Image",
+                "Content/UIPanel/NavigationPanel/HUD/CenterPanel/CarouselLeftPlaceholder", "Content/UIPanel/NavigationPanel/HUD/CenterPanel/CarouselRightPlaceholder" }),
             // The animal page's activities chooser (always-in-build popup) and an activity's button in it.
             ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupActivities", "CommonAnimalPagePopupActivities:ActivitiesPopup", new string[0]),
-            (VariantPath("PopUps/ActivityTemplate"), "ActivityTemplate:Image,ActivityPopupButtonHandler", new string[0]),
-            // The lion's facts player (always-in-build popup): the player, its play button's image.
+            (VariantPath("PopUps/ActivityTemplate"), "ActivityTemplate:Image,ActivityPopupButtonHandler,ActivityPopupButtonHandler.m_starIcons=Stars0;Stars1;Stars2;Stars3", new string[0]),
+            // The lion's and the cow's facts players (always-in-build popups): the player, its play button's image.
             ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsLion", "CommonAnimalPagePopupFactsLion:FactsPlayer", new[] { "m_play:Image" }),
+            ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsCow", "CommonAnimalPagePopupFactsCow:FactsPlayer", new[] { "m_play:Image" }),
             // The ticket machine (Resources): its buttons' labels and controllers; its animation's intro and falling-tickets sequences (one per count).
             ("TicketMachine", "TicketMachine:Canvas,TicketMachine", new[] { "m_tab", "m_playAgain", "m_favorite", "m_shopping", "m_learningPath", "m_morePuzzles", "m_continue" }
                 .Select(b => b + "/Label:TextMeshProUGUI").Concat(new[] { "m_playAgain:PlayAgainButtonController", "m_favorite:FavoritesButtonController",
@@ -472,8 +482,13 @@ namespace Host
                 "MainPageUI/CountByUI/TicketsToday/TicketsLabel:TextMeshProUGUI", "MainPageUI/CountByUI/MainContainer/TicketCount/TicketArea",
                 "MainPageUI/CountByUI/MainContainer/TicketCount/TicksArea", "MainPageUI/CountByUI/PagesCount",
                 "MainPageUI/CountByUI/CountBy/ButtonWithParameters/Count By (1):Image,Button", "MainPageUI/CountByUI/CountBy/ButtonWithParameters/Count By (5):Image,Button",
+                "MainPageUI/CountByUI/CountBy/ButtonWithParameters/LeftArrow:Image", "MainPageUI/CountByUI/CountBy/ButtonWithParameters/RightArrow:Image",
                 "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/BoysClothing:Image", "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/FurnitureShopLanding:Image",
                 "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/AquariumShop:Image" }.Select(c => "Content/MainContainer/" + c).ToArray()),
+            // My tickets' parts: a ticket with its number, a row of five tally ticks, a page's dot.
+            (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/Ticket"), "Ticket:Image", new[] { "Number:TextMeshProUGUI" }),
+            (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/Tally"), "Tally", new[] { "Tick1:Image", "Tick2:Image", "Tick3:Image", "Tick4:Image", "Tick5:Image" }),
+            (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/CarouselDot"), "CarouselDot:Image,Button", new string[0]),
             // My stats: each count's text is "<Stat>Amount".
             (VariantPath("Pages/MyStatsUI"), "MyStatsUI", new[] { "BooksRead", "ArtCompletions", "PuzzlesCompleted", "SongsPlayed", "TotalActivities", "GamesPlayed",
                 "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),

@@ -52,6 +52,11 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_usage_statistics"), "the usage statistics request");
             App.Run(() => Text("TicketsLabel") == "7", "the daily tickets");
             Assert.Equal("120", App.Find<TextMeshProUGUI>("Tickets").text);
+            // Today's tickets are drawn one by one, numbered, with a tally tick each in rows of five.
+            Transform area = App.Find("TicketArea");
+            App.Run(() => area.childCount == 7, "today's seven tickets");
+            Assert.Equal("7", area.GetChild(6).GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.Equal(2, App.Find("TicksArea").childCount);
             // The shop link goes to the furniture shop's landing page.
             Tap<MyTicketsLandingPage>("Content/MainContainer/MainPageUI/RightSideRailUI/Links/ButtonWithParameters/FurnitureShopLanding");
             App.RunTo("FurnitureShopLanding");

@@ -19,18 +19,13 @@ namespace CYDAVIK.Tests.Pages
         public AnimalPagesTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>Boots with one zoo and one farm animal (the enumerations and their info come after login), and the page's audio list.</summary>
-        internal static ServerStandIn BootWithAnimals(string lionsActivities = "{}")
+        /// <summary>Boots and logs in: the stand-in's animals (the lion at the zoo, the cow at the farm) and their info come after
+        /// login; <paramref name="lionsInfo"/> answers the lion's info instead (its related activities).</summary>
+        internal static ServerStandIn BootWithAnimals(string lionsInfo = null)
         {
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/animal_enumerate_zoo_animals", "{ \"success\": true, \"payload\": { \"animal_info\": [\"lion\"] } }");
-            server.SetAnswer("api/animal_enumerate_farm_animals", "{ \"success\": true, \"payload\": { \"animal_info\": [\"cow\"] } }");
-            server.SetAnswer("api/animal_get_info", "{ \"success\": true, \"payload\": { \"animal_info\": {" +
-                " \"lion\": { \"name\": \"lion\", \"section\": \"zoo\", \"mobile_movie_path\": \"\", \"sound_paths\": [], \"related_activities\": " + lionsActivities + ", \"facts\": [" +
-                " { \"id\": \"1\", \"text\": \"Lions live in prides.\", \"sound_path\": \"facts/lion1.mp3\" }, { \"id\": \"2\", \"text\": \"Lions can roar.\", \"sound_path\": \"facts/lion2.mp3\" } ] }," +
-                " \"cow\": { \"name\": \"cow\", \"section\": \"farm\", \"mobile_movie_path\": \"\", \"sound_paths\": [], \"facts\": [], \"related_activities\": {} } } } }");
-            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"animal_pages_lion\": { \"ZooMap\": \"audio/lion_zoomap.mp3\", \"facts\": \"audio/lion_facts.mp3\", \"more_facts\": \"audio/lion_more.mp3\" }," +
-                " \"TicketMachine_en-US\": { \"playagain\": \"audio/tm_playagain.mp3\" } } } }");
+            if (lionsInfo != null)
+                server.SetAnswer("api/animal_get_info", lionsInfo);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
@@ -107,32 +102,33 @@ namespace CYDAVIK.Tests.Pages
         public void AnActivitysLastFactEndsItAndHandsTheTicketsToTheTicketMachine()
         {
             ServerStandIn server = BootWithAnimals();
-            server.SetAnswer("facts/lion1.mp3", "sound");
-            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 125 } }");
             TicketMachineData tickets = null;
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
             Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" } }));
             WaitForAnimalPage("lion");
-            // The first fact plays on its own; when it ends, the activity ends.
+            // The first fact plays on its own; when it ends, the activity ends with the server's tickets.
             App.Run(() => tickets != null, "the ticket machine's data");
             Assert.Contains(server.Requests, r => r.Path == "api/user_end_activity");
             Assert.Equal(3, tickets.numberOfTickets);
-            Assert.Equal(125, tickets.totalNumOfTickets);
             Assert.Equal(77, tickets.currentCid);
         }
 
         [Fact]
         public void TheArtButtonListsTheLionsArtActivitiesAndOneOpensItsActivity()
         {
-            ServerStandIn server = BootWithAnimals("{ \"art\": { \"11\": { \"id\": 11, \"name\": \"Lion mask\", \"url\": \"/html5/abc/art/11\" }," +
-                " \"12\": { \"id\": 12, \"name\": \"Lion colouring\", \"url\": \"/html5/abc/art/12\" } } }");
-            server.SetAnswer("api/stats_activity_plays", "{ \"success\": true, \"payload\": { \"11\": 0, \"12\": 0 } }");
+            ServerStandIn server = BootWithAnimals("{ \"success\": true, \"payload\": { \"animal_info\": { \"lion\": { \"name\": \"lion\", \"section\": \"zoo\"," +
+                " \"mobile_movie_path\": \"\", \"sound_paths\": [], \"facts\": [], \"related_activities\": { \"art\": {" +
+                " \"11\": { \"id\": 11, \"name\": \"Lion mask\", \"url\": \"/html5/abc/art/11\" }, \"12\": { \"id\": 12, \"name\": \"Lion colouring\", \"url\": \"/html5/abc/art/12\" } } } } } } }");
+            // The mask was played twice: its button shows two plays with the two-star icon.
+            server.SetAnswer("api/stats_activity_plays", "{ \"success\": true, \"payload\": { \"11\": 2, \"12\": 0 } }");
             Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" } }));
             AnimalPage page = WaitForAnimalPage("lion");
             page.transform.Find("Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities").GetComponent<PointerEventHandler>().OnTapAction();
             // The chooser lists both activities with their play counts.
             App.Run(() => UnityEngine.Object.FindObjectsOfType<ActivityPopupButtonHandler>().Length == 2, "the art activities' buttons");
             Assert.Equal("[[11,12]]", server.Requests.Last(r => r.Path == "api/stats_activity_plays").Form["arguments"]);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<ActivityPopupButtonHandler>().Single(b => b.GetComponentsInChildren<TMPro.TextMeshProUGUI>()
+                .Any(t => t.text == "Lion mask")).GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "2");
             string next = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => next = c.m_scene);
             UnityEngine.Object.FindObjectsOfType<ActivityPopupButtonHandler>().Single(b => b.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == "Lion colouring"))

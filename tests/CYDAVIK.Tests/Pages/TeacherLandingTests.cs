@@ -27,7 +27,8 @@ namespace CYDAVIK.Tests.Pages
             App.GoToLoginPage();
             App.Login("teacher@example.test", "secret");
             App.RunTo("TeacherLanding");
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>().Length == 2, "the roster's buttons");
+            // One teacher: the teacher's panel stays hidden, the student's button shows.
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>().Length == 1, "the roster's buttons");
             EngineLoop.RunFrames(3);
             return server;
         }
@@ -37,6 +38,8 @@ namespace CYDAVIK.Tests.Pages
         {
             ServerStandIn server = TeacherLogin();
             Assert.Contains(server.Requests, r => r.Path == "api/teacher_get_full_roster");
+            // The roster's buttons go into the art's scroll views.
+            Assert.All(UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>(), b => Assert.Equal("Content", b.transform.parent.name));
             // The student's button shows the student's name.
             UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>().Single(b => b.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == "Student"))
                 .GetComponent<PointerEventHandler>().OnTapAction();
@@ -62,7 +65,7 @@ namespace CYDAVIK.Tests.Pages
             // The teacher's home: the landing again, with the roster asked anew.
             App.RunTo("TeacherHomepage");
             App.Run(() => server.Requests.Count(r => r.Path == "api/teacher_get_full_roster") == 2
-                && UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>().Length == 2, "the teacher homepage's roster");
+                && UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>().Length == 1, "the teacher homepage's roster");
         }
     }
 }

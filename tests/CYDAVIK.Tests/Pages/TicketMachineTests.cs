@@ -15,19 +15,22 @@ namespace CYDAVIK.Tests.Pages
         public TicketMachineTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>Opens the lion's page as an activity and sends what an activity sends at its end; waits for the count-up.</summary>
-        static TicketMachine EndActivity(ServerStandIn server, string moreType = "puzzle")
+        /// <summary>Opens the lion's page as an activity (continuing to the zoo map), whose first fact plays and ends it; or, given a more
+        /// type, opens the page and sends an activity's end with its More button (as a book's end does). Waits for the count-up.</summary>
+        static TicketMachine EndActivity(ServerStandIn server, string moreType = null)
         {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" } }));
+            var page = new Dictionary<string, string> { { "id", "lion" }, { "continueTo", "ZooMap" } };
+            if (moreType == null) page["cid"] = "77";
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", page));
             AnimalPagesTests.WaitForAnimalPage("lion");
-            // What an activity sends at its end, with its More button (as a puzzle's end sends it).
-            Transmitter.instance.Send(new TicketMachineDataSC(new TicketMachineData { numberOfTickets = 3, totalNumOfTickets = 125, continueUrl = "ZooMap",
-                currentCid = 77, activityType = string.Empty, moreText = "More puzzles", moreType = moreType, continueImg = string.Empty, continueSound = string.Empty,
-                moreImage = "puzzle", moreSound = string.Empty, moreUrl = string.Empty }));
+            if (moreType != null)
+                Transmitter.instance.Send(new TicketMachineDataSC(new TicketMachineData { numberOfTickets = 3, totalNumOfTickets = 3, continueUrl = "ZooMap",
+                    currentCid = 77, activityType = string.Empty, moreText = "More", moreType = moreType, continueImg = string.Empty, continueSound = string.Empty,
+                    moreImage = "puzzle", moreSound = string.Empty, moreUrl = string.Empty }));
             App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown, "the machine sliding in");
             TicketMachine machine = TicketMachine.Find();
-            // The earned tickets count up one by one on the ticket icon, the total from 122 to 125.
-            App.Run(() => !machine.awardingTickets && machine.ticketsText.text == "125" && machine.iconText.text == "3", "the count-up");
+            // The earned tickets count up one by one on the ticket icon, the total from 0 to the server's 3.
+            App.Run(() => !machine.awardingTickets && machine.ticketsText.text == "3" && machine.iconText.text == "3", "the count-up");
             return machine;
         }
 
@@ -38,9 +41,10 @@ namespace CYDAVIK.Tests.Pages
             int total = -1;
             Transmitter.instance.AddListener<TicketSC>(c => total = c.m_points);
             TicketMachine machine = EndActivity(server);
-            Assert.Equal(125, total);
-            Assert.True(machine.playAgain.gameObject.activeSelf);
-            Assert.True(machine.morePuzzles.gameObject.activeSelf);
+            Assert.Equal(3, total);
+            // The animal page's activity has no More button; play again and continue show.
+            App.Run(() => machine.playAgain.gameObject.activeSelf && machine.continueButton.gameObject.activeSelf, "play again and continue");
+            Assert.False(machine.morePuzzles.gameObject.activeSelf);
             machine.favorite.GetComponent<FavoritesButtonController>().OnTapAction();
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_add_favorite_activity"), "the favorite's request");
             Assert.Equal("[1001, [{\"activity_id\":77}]]", server.Requests.Last(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);

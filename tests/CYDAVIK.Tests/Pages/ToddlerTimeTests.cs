@@ -40,12 +40,9 @@ namespace CYDAVIK.Tests.Pages
         public void TheLadybugSliderPlaysTheSoundOfItsPlaceAndStopsThePreviousOne()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"toddler_time_page_audio\": { \"slide_1\": \"tt/slide_1.wav\", \"slide_7\": \"tt/slide_7.wav\" } } } }");
-            server.SetAnswer("tt/slide_1.wav", KeyboardTests.Wav());
-            server.SetAnswer("tt/slide_7.wav", KeyboardTests.Wav());
             Transmitter.instance.Send(new NavigationEventRequestedSC("ToddlerTime"));
             App.RunTo("ToddlerTime");
-            App.Run(() => server.Requests.Any(r => r.Path == "tt/slide_7.wav"), "the slider's sounds");
+            App.Run(() => UnityAudioPlayerController.instance.GetConfig("toddler_time_slide_13") != null, "the slider's sounds");
             EngineLoop.RunFrames(10);
             Slider ladybug = UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().GetComponentInChildren<Slider>();
             // Halfway along plays the 7th of the 13 slide sounds.

@@ -19,8 +19,6 @@ namespace CYDAVIK.Tests.Parent
         public void TheWhatsNewCarouselLeadsToTheNewsLink()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
-            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"parent_homepage\": {} } } }");
             server.SetAnswer("api/homepage_build_parent", "{ \"success\": true, \"payload\": { \"featured_info\": { \"activity_info\": {}, \"prize_points\": 0 }," +
                 " \"assessment_center_info\": { \"show_button\": \"FALSE\", \"has_access\": \"FALSE\" }, \"welcome_back_info\": null," +
                 " \"whats_new_info\": { \"news_ids\": [42], \"news_info\": { \"42\": { \"news_id\": 42, \"title\": \"New songs\", \"html5_image\": \"news/42.png\"," +
@@ -28,7 +26,7 @@ namespace CYDAVIK.Tests.Parent
             Transmitter.instance.Send(new NavigationEventRequestedSC("ParentHomepage"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the password popup");
             EngineLoop.RunFrames(5);
-            App.Find<InputField>("PasswordInput").text = "parentpass";
+            App.Find<InputField>("PasswordInput").text = "secret";
             App.Find<Button>("SendButton").onClick.Invoke();
             App.RunTo("ParentHomepage");
             // The carousel asks for each news item's picture at the CDN root.

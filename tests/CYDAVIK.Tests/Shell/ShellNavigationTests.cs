@@ -1,11 +1,14 @@
 using System;
+using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.Webview;
+using Server;
 using UnityEngine;
 using Xunit;
 
 namespace CYDAVIK.Tests.Shell
 {
-    /// <summary>The nav bar's Back and Search buttons.</summary>
+    /// <summary>The nav bar's Back and Search buttons, the options' privacy and printables.</summary>
     public class ShellNavigationTests : IDisposable
     {
         public ShellNavigationTests() { EngineLoop.Reset(); }
@@ -23,14 +26,18 @@ namespace CYDAVIK.Tests.Shell
             App.RunTo("StudentHomepageMain");
         }
 
-        [Fact]
-        public void SearchAsksForTheSearchPage()
+        /// <summary>Search, and the options' privacy and printables, open their site pages (the scene map's) in the webview.</summary>
+        [Theory]
+        [InlineData("SearchButton", "/html5/search")]
+        [InlineData("PrivacyButton", "/html5/privacy?no_frame=1")]
+        [InlineData("PrintablesButton", "/html5/printables")]
+        public void SearchPrivacyAndPrintablesOpenTheirSitePages(string button, string page)
         {
-            App.StartAsStudent();
-            string scene = null;
-            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => scene = c.m_scene);
-            Tap("SearchButton");
-            Assert.Equal("Search", scene);
+            ServerStandIn server = App.StartAsStudent();
+            if (button != "SearchButton") Tap("OptionsButton");
+            Tap(button);
+            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").EndsWith(page), "the site page " + page);
+            Assert.Contains(server.Requests, r => "/" + r.Path == page.Split('?')[0]);
         }
     }
 }

@@ -757,8 +757,9 @@ namespace CYDAVIK.Core.V1.TicketMachine
 
         void ShowButton(Button btn)
         {
-            // Only the first text child of each button is faded.
-            TextMeshProUGUI txt = btn.GetComponentsInChildren<TextMeshProUGUI>()[0];
+            // Only the first text child of each button is faded, found also on a button hidden for this
+            // activity (the More button without a more type).
+            TextMeshProUGUI txt = btn.GetComponentsInChildren<TextMeshProUGUI>(true)[0];
             Image[] buttonImgs = btn.GetComponentsInChildren<Image>();
 
             // Timings are in animation frames converted to seconds at 25 fps. Here the delay is
