@@ -972,9 +972,11 @@ namespace Host
         static string[] PasswordUI => new[] { "ContentCamera:Camera", "BackButton:Image,Button",
             "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" };
 
-        /// <summary>My room's page (4:3 and 16:9 alike).</summary>
+        /// <summary>My room's page (4:3 and 16:9 alike), the drawer's clips.</summary>
         static string[] MyRoomUI => new[] { "Drawer/Handle:Image,Button", "Drawer/Location:Image,Button", "Drawer/Name:TextMeshProUGUI",
-                "Drawer/Inventory:Image", "Drawer/Inventory/Scrollbar:Image,Scrollbar", "Drawer/Inventory/RemoveItem", "Drawer/RightPanel/GoShopping:Image,Button" }
+                "Drawer/Inventory:Image", "Drawer/Inventory/Scrollbar:Image,Scrollbar", "Drawer/Inventory/Scrollbar/Handle:Image",
+                "Drawer/Inventory/Scrollbar:Scrollbar.handleRect=@Content.UIPanel.Drawer.Inventory.Scrollbar.Handle", "Drawer/Inventory/RemoveItem",
+                "Drawer/RightPanel/GoShopping:Image,Button" }
             .Concat(new[] { "NewItems", "Toys", "Furniture", "WallsAndMore" }.SelectMany(c => new[] { "Drawer/RightPanel/" + c + ":Image,CategoryToggleButton",
                 "Drawer/RightPanel/" + c + "/Selected", "Drawer/RightPanel/" + c + "/NotSelected" }))
             .Concat(new[] { "Item_Manager", "Current_Location", "Location_Selector:Animator", "Location_Selector/VerticalBars/Go UP:Image,Button",
@@ -985,7 +987,9 @@ namespace Host
                 "Location_" + n + "/Location/Layers/BuyNow:Image,Button,CanvasGroup", "Location_" + n + "/Location/Layers/BuyNow/Ticket/Price:TextMeshProUGUI",
                 "Location_" + n + "_border/Location_Name:CanvasGroup", "Location_" + n + "_border/Location_Name/Text:TextMeshProUGUI" })
                 .Select(c => "Location_Selector/Locations/" + c)))
-            .Select(c => "Content/UIPanel/" + c).ToArray();
+            .Select(c => "Content/UIPanel/" + c)
+            // The drawer's opening and closing clips (legacy animation).
+            .Append("Content/UIPanel:Animation,Animation.m_Animations=Drawer_Close_To_Open_Legacy;Drawer_Open_To_Close_Legacy").ToArray();
 
         /// <summary>A UI object "Name:Component,…" with its children, each made once along its path.</summary>
         static GameObject Tree(string root, string[] children)

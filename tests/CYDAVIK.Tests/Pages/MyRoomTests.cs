@@ -1,8 +1,5 @@
 using System;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Text;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.MyRoom;
 using CYDAVIK.DalneTia.MyRoom.UI;
@@ -22,40 +19,12 @@ namespace CYDAVIK.Tests.Pages
         public MyRoomTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>The bedroom holds the bed (sku 7001); each room's art is a bundle; the kitchen costs 500 tickets.</summary>
-        const string Info = "{ \"success\": true, \"layout\": { \"MY_ROOM_TICKET_AUDIO\": { \"en\": \"audio/my_room_tickets.mp3\" } }, \"payload\": { \"active_room_id\": 1," +
-            " \"new_items\": [], \"unity_bundle_info\": { \"501\": { \"room\": { \"bundle_path\": \"rooms/bedroom\", \"manifest\": { \"Name\": \"bedroom\", \"Url\": \"rooms/bedroom\" } } }," +
-            " \"502\": { \"room\": { \"bundle_path\": \"rooms/kitchen\", \"manifest\": { \"Name\": \"kitchen\", \"Url\": \"rooms/kitchen\" } } } }," +
-            " \"item_categories\": [ { \"category\": \"furniture\", \"sub_categories\": [ { \"type\": \"beds\", \"items\": [ { \"item_id\": 7001, \"member_item_id\": 9001, \"room_id\": [1], \"sku\": 7001," +
-            " \"position\": { \"x_coordinate\": 100, \"y_coordinate\": 50, \"z_coordinate\": 1 } } ] } ] } ]," +
-            " \"item_details\": [ { \"sku\": 7001, \"name\": \"Bed\", \"item_image_path\": \"items/bed.png\", \"item_room_image_path\": \"items/bed_room.png\", \"item_name_audio_path\": \"\"," +
-            " \"type\": \"beds\", \"layer\": \"FOREGROUND\", \"draggable\": true } ]," +
-            " \"avatar\": { \"position\": [ { \"room_id\": 1, \"layer\": \"FOREGROUND\", \"position\": { \"x_coordinate\": 0, \"y_coordinate\": 0, \"z_coordinate\": 0 } } ], \"avatar_items\": {} }," +
-            " \"rooms_acquired\": [ { \"room_id\": 1, \"room_sku\": 501, \"name\": \"Bedroom\", \"image_path\": \"rooms/bedroom.png\", \"room_name_audio_path\": \"\", \"layers\": [ \"BACKGROUND\" ] } ]," +
-            " \"rooms_available\": [ { \"room_id\": 2, \"room_sku\": 502, \"name\": \"Kitchen\", \"image_path\": \"rooms/kitchen.png\", \"room_name_audio_path\": \"\", \"tickets\": 500, \"layers\": [ \"BACKGROUND\" ] } ] } }";
-
-        /// <summary>A room's art bundle: its picture and its texture config, named after the room's sku.</summary>
-        static byte[] Bundle(string sku, byte[] png)
-        {
-            var zip = new MemoryStream();
-            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-                foreach (var (name, bytes) in new[] { (sku + ".json", Encoding.UTF8.GetBytes("{}")), (sku + ".png", png) })
-                    using (Stream entry = archive.CreateEntry(name).Open()) entry.Write(bytes, 0, bytes.Length);
-            return zip.ToArray();
-        }
-
-        /// <summary>Logs in with <paramref name="tickets"/> tickets, opens my room and waits for the bedroom with its avatar.</summary>
+        /// <summary>Logs in with <paramref name="tickets"/> tickets, opens my room (the stand-in's: the bedroom with the bed, the kitchen for
+        /// 500 tickets, each room's art a bundle) and waits for the bedroom with its avatar.</summary>
         static ServerStandIn EnterMyRoom(int tickets = 0)
         {
             ServerStandIn server = App.StartAsStudent();
             UserDataManager.instance.AddPoints(tickets);
-            server.SetAnswer("api/my_room_get_info", Info);
-            byte[] png = new Texture2D(4, 4).EncodeToPNG();
-            // The bed's pictures and the avatar's default clothes.
-            foreach (string picture in new[] { "items/bed.png", "items/bed_room.png", "rooms/kitchen.png", "Items/95603/short_shorts_s95603.png", "Items/98402/girl_crew_tshirt_s98402.png" })
-                server.SetAnswer(picture, png);
-            server.SetAnswer("rooms/bedroom", Bundle("501", png));
-            server.SetAnswer("rooms/kitchen", Bundle("502", png));
             Transmitter.instance.Send(new NavigationEventRequestedSC("MyRoom"));
             App.RunTo("MyRoom");
             App.Run(() => LocationSelector.Instance != null && LocationSelector.Instance.LocationCurrentGet()?.roomAvatar != null, "the bedroom with the avatar");
