@@ -792,7 +792,9 @@ namespace Host
             // bar, mascot button), the popups, the path dots' icons.
             (VariantPath("learningpathmainPage"), "learningpathmainPage", new[] { "BiomeCanvas/BiomeCamera:Camera", "BiomeCanvas/Content", "UICanvas/UICamera:Camera" }
                 .Concat(new[] { "CenterContainer", "HeaderContainer:Animator", "FooterContainer/ABCmouseButton:Animator,Image,Button,Animator.runtimeAnimatorController=ABCmouseButton,"
-                + "Animator.runtimeAnimatorController.m_Clips=ButtonDown;ButtonHold;ButtonUp", "FooterContainer/ProgressBar:ProgressBarLevelColors",
+                + "Animator.runtimeAnimatorController.m_Clips=ButtonDown;ButtonHold;ButtonUp,"
+                // (pressed: down, then hold, whose clip the view gives the event that starts the voice; released: up)
+                + "Animator.runtimeAnimatorController.m_Transitions=Any>ButtonDown?ButtonDown;ButtonDown>ButtonHold;Any>ButtonUp?ButtonUp", "FooterContainer/ProgressBar:ProgressBarLevelColors",
                 "FooterContainer/ProgressBar/Slider:Slider", "HeaderContainer/StaticHeader/BackButton:Image,Button", "HeaderContainer/StaticHeader/PrintButton:Image,Button",
                 "HeaderContainer/StaticHeader/TitleButton:Image,Button", "FooterContainer/ProgressBar/ProgressLabel/Shadow:TextMeshProUGUI", "FooterContainer/ProgressBar/ProgressLabel/Text:TextMeshProUGUI",
                 "HeaderContainer/DimmableHeader/LevelInfo/Label:TextMeshProUGUI", "FooterContainer/ABCmouseButton/ButtonContent/ABCmouse/mouth:SVGFrameAnimator",
@@ -1026,6 +1028,7 @@ namespace Host
             {
                 Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
+                    : one == typeof(AnimationClip) ? Clip(s)
                     : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
                     : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
@@ -1040,6 +1043,23 @@ namespace Host
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
                 : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
+        }
+
+        /// <summary>
+        /// An animation clip "Name+Function(argument)@time+…" with its events (the function its object is sent, an optional string
+        /// argument, the time in seconds, 0 if none; a clip with no curves plays for 1 s), e.g. "PopUpClose+OnAnimationComplete(PopUpClose)@1".
+        /// </summary>
+        static AnimationClip Clip(string spec)
+        {
+            string[] parts = spec.Split('+');
+            var clip = new AnimationClip { name = parts[0] };
+            foreach (string e in parts.Skip(1))
+            {
+                string[] at = e.Split('@'), call = at[0].TrimEnd(')').Split('(');
+                clip.AddEvent(new AnimationEvent { functionName = call[0], stringParameter = call.Length > 1 ? call[1] : "",
+                    time = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : 0f });
+            }
+            return clip;
         }
 
         static UnityEngine.Object Named(UnityEngine.Object asset, string name)

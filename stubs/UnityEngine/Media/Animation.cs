@@ -143,6 +143,9 @@ namespace UnityEngine
     public partial class RuntimeAnimatorController : Object
     {
         internal readonly List<AnimationClip> m_Clips = new List<AnimationClip>();
+        /// <summary>The state machine's transitions, each "From>To" (when From's clip has played to its end) or "From>To?Param"
+        /// (when the trigger Param is set, which it uses up, or the bool Param is true); From "Any" is any state.</summary>
+        internal readonly List<string> m_Transitions = new List<string>();
         public RuntimeAnimatorController() { }
         public virtual AnimationClip[] animationClips => m_Clips.ToArray();
     }
@@ -218,7 +221,8 @@ namespace UnityEngine
     }
 
     /// <summary>Parameters are kept; Play sets the current state, whose normalized time grows with the player loop's time
-    /// (length: the controller's clip of that name, else 1 s). There is no state machine, so triggers stay set until reset.</summary>
+    /// (length: the controller's clip of that name, else 1 s) and fires its clip's events as it passes them. The controller's
+    /// transitions (if any) change the state; a trigger no transition uses stays set until reset.</summary>
     public partial class Animator : Behaviour
     {
         static readonly List<Animator> s_All = new List<Animator>();
@@ -226,6 +230,7 @@ namespace UnityEngine
         readonly Dictionary<int, (string name, AnimatorControllerParameterType type, object value)> m_Params = new Dictionary<int, (string, AnimatorControllerParameterType, object)>();
         readonly Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
         string m_State = ""; int m_StateHash; float m_StateTime; // seconds in state
+        bool m_Entered; // the state was entered at its start: its events at time 0 are still to fire
         RuntimeAnimatorController m_Controller;
 
         public Animator() { if (!s_Hooked) { s_Hooked = true; EngineLoop.Updated += TickAll; EngineLoop.Resetting += () => s_All.Clear(); } s_All.Add(this); }
@@ -305,6 +310,7 @@ namespace UnityEngine
             m_StateHash = hash; m_State = name != null ? LastPart(name) : m_Controller?.animationClips.FirstOrDefault(c => c && StringToHash(c.name) == hash)?.name ?? "";
             if (!float.IsNegativeInfinity(normalizedTime)) m_StateTime = normalizedTime * StateLength;
             else if (!same) m_StateTime = 0f;
+            m_Entered = m_StateTime == 0f;
         }
         public bool HasState(int layerIndex, int stateID) => stateID == m_StateHash || (m_Controller != null && m_Controller.animationClips.Any(c => c && StringToHash(c.name) == stateID));
 
@@ -322,12 +328,41 @@ namespace UnityEngine
         public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
         public T GetBehaviour<T>() where T : StateMachineBehaviour => null;
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => new T[0];
-        public void Rebind() { m_StateTime = 0f; }
+        public void Rebind() { m_StateTime = 0f; m_Entered = true; }
         public void WriteDefaultValues() { }
         public void StopPlayback() { }
         public void StartPlayback() { }
-        /// <summary>Advances the current state by deltaTime (scaled by speed).</summary>
-        public void Update(float deltaTime) { m_StateTime += deltaTime * speed; }
+        /// <summary>Advances the current state by deltaTime (scaled by speed), firing its clip's events on the way (a looping
+        /// clip's again each round), then takes the first transition whose condition holds.</summary>
+        public void Update(float deltaTime)
+        {
+            AnimationClip clip = StateClip;
+            float len = StateLength, from = m_StateTime, to = from + deltaTime * speed;
+            bool loop = clip != null && (clip.isLooping || clip.wrapMode == WrapMode.Loop);
+            m_StateTime = loop && to >= len ? to % len : to;
+            if (clip != null && fireEvents)
+                foreach (AnimationEvent e in clip.events)
+                    if ((e.time > from || (m_Entered && e.time == from)) && e.time <= to || loop && to >= len && e.time <= m_StateTime)
+                    {
+                        e.animatorClipInfo = new AnimatorClipInfo { m_Clip = clip, m_Weight = 1f };
+                        e.Fire(gameObject);
+                    }
+            m_Entered = false;
+            if (m_Controller == null) return;
+            foreach (string t in m_Controller.m_Transitions)
+            {
+                string[] parts = t.Split('>', '?');
+                if (parts[0] != "Any" && StringToHash(parts[0]) != m_StateHash) continue;
+                if (parts.Length > 2)
+                {
+                    if (!m_Params.TryGetValue(StringToHash(parts[2]), out var p) || !(p.value is bool on) || !on) continue;
+                    if (p.type == AnimatorControllerParameterType.Trigger) ResetTrigger(parts[2]);
+                }
+                else if (loop || to < len) continue;
+                EnterState(parts[1], StringToHash(parts[1]), 0f);
+                return;
+            }
+        }
     }
 
     public sealed partial class AnimationState : TrackedReference

@@ -189,17 +189,15 @@ namespace CYDAVIK.Tests.Homepage
         }
 
         /// <summary>Once the path is shown the mascot asks for the next activity: its voice (unity_get_assets) plays while the
-        /// mouth follows the lip-sync keyframes of Resources LearningPath/ABCMouseVO/clickonthenextactivity.spk. (The button's
-        /// ButtonHold clip event, sent by the engine's animator, is sent by the test.)</summary>
+        /// mouth follows the lip-sync keyframes of Resources LearningPath/ABCMouseVO/clickonthenextactivity.spk. (The mascot
+        /// button's animator goes down, then to its ButtonHold clip, whose event starts the voice.)</summary>
         [Fact]
         public void TheMascotsMouthFollowsItsLipSync()
         {
             Open(null, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"ocean_LearningPath_en-US\": {}, " +
                 "\"abcmouse_vo_LearningPath_en-US\": { \"clickonthenextactivity\": \"vo/next.wav\" } } } }", "vo/next.wav", PathArt.Wav());
             Animator mascot = App.Find("ABCmouseButton").GetComponent<Animator>();
-            App.Run(() => mascot.GetBool("ButtonDown"), "the mascot's button down");
-            mascot.gameObject.SendMessage("OnButtonHold");
-            App.Run(() => mascot.GetBool("ButtonUp"), "the end of the lip-sync");
+            App.Run(() => mascot.GetCurrentAnimatorStateInfo(0).IsName("ButtonUp"), "the end of the lip-sync");
             Assert.Equal(4f, mascot.transform.Find("ButtonContent/ABCmouse/mouth").GetComponent<SVGImporter.SVGFrameAnimator>().frameIndex);
         }
 
