@@ -981,7 +981,11 @@ namespace Host
                 "Drawer/RightPanel/GoShopping:Image,Button" }
             .Concat(new[] { "NewItems", "Toys", "Furniture", "WallsAndMore" }.SelectMany(c => new[] { "Drawer/RightPanel/" + c + ":Image,CategoryToggleButton",
                 "Drawer/RightPanel/" + c + "/Selected", "Drawer/RightPanel/" + c + "/NotSelected" }))
-            .Concat(new[] { "Item_Manager", "Current_Location", "Location_Selector:Animator", "Location_Selector/VerticalBars/Go UP:Image,Button",
+            .Concat(new[] { "Item_Manager", "Current_Location", "Location_Selector:Animator,Animator.runtimeAnimatorController=LocationSelector,"
+                // The selector's animator: opening, scrolling a room down or up, closing, each state's behaviour telling the selector.
+                + "Animator.runtimeAnimatorController.m_Transitions=Any>Open?EnterLocation;Open>Opened;Opened>ScrollDown?Down;ScrollDown>Opened;Opened>ScrollUp?Up;"
+                + "ScrollUp>Opened;Opened>Close?TimeUp;Close>Idle,Animator.runtimeAnimatorController.m_Behaviours=Open+LocationSelectorOpenBehaviour;"
+                + "ScrollDown+LocationSelectorScrollDownBehaviour;ScrollUp+LocationSelectorScrollUpBehaviour;Close+LocationSelectorCloseBehaviour", "Location_Selector/VerticalBars/Go UP:Image,Button",
                 "Location_Selector/VerticalBars/Go Down:Image,Button", "Location_Selector/Swipe_Stop:Image,Button" })
             .Concat(new[] { "-2", "-1", "0", "1", "2" }.SelectMany(n => new[] { "Location_" + n + ":Image,Button" }.Concat(new[] { "Background",
                 "Floors", "Location", "Wallpaper" }.Select(l => "Location_" + n + "/Location/Layers/" + l + ":Image")).Concat(new[] {

@@ -146,6 +146,8 @@ namespace UnityEngine
         /// <summary>The state machine's transitions, each "From>To" (when From's clip has played to its end) or "From>To?Param"
         /// (when the trigger Param is set, which it uses up, or the bool Param is true); From "Any" is any state.</summary>
         internal readonly List<string> m_Transitions = new List<string>();
+        /// <summary>The states' behaviours, each "State+Class" (a StateMachineBehaviour of that class on that state).</summary>
+        internal readonly List<string> m_Behaviours = new List<string>();
         public RuntimeAnimatorController() { }
         public virtual AnimationClip[] animationClips => m_Clips.ToArray();
     }
@@ -307,10 +309,22 @@ namespace UnityEngine
         void EnterState(string name, int hash, float normalizedTime)
         {
             bool same = hash == m_StateHash;
+            if (!same) foreach (var b in Behaviours(m_State)) b.OnStateExit(this, StateInfo(), 0);
             m_StateHash = hash; m_State = name != null ? LastPart(name) : m_Controller?.animationClips.FirstOrDefault(c => c && StringToHash(c.name) == hash)?.name ?? "";
             if (!float.IsNegativeInfinity(normalizedTime)) m_StateTime = normalizedTime * StateLength;
             else if (!same) m_StateTime = 0f;
             m_Entered = m_StateTime == 0f;
+            if (!same) foreach (var b in Behaviours(m_State)) b.OnStateEnter(this, StateInfo(), 0);
+        }
+        /// <summary>The controller's behaviours on a state, made once per animator (as each animator holds its own).</summary>
+        readonly Dictionary<string, StateMachineBehaviour[]> m_StateBehaviours = new Dictionary<string, StateMachineBehaviour[]>();
+        StateMachineBehaviour[] Behaviours(string state)
+        {
+            if (m_Controller == null) return new StateMachineBehaviour[0];
+            if (!m_StateBehaviours.TryGetValue(state, out var all))
+                m_StateBehaviours[state] = all = m_Controller.m_Behaviours.Select(b => b.Split('+')).Where(b => b[0] == state)
+                    .Select(b => (StateMachineBehaviour)ScriptableObject.CreateInstance(typeof(Animator).Assembly.GetTypes().First(t => t.Name == b[1] && typeof(StateMachineBehaviour).IsAssignableFrom(t)))).ToArray();
+            return all;
         }
         public bool HasState(int layerIndex, int stateID) => stateID == m_StateHash || (m_Controller != null && m_Controller.animationClips.Any(c => c && StringToHash(c.name) == stateID));
 

@@ -47,20 +47,15 @@ namespace CYDAVIK.Tests.Pages
             thing.OnPointerUp(ev);
         }
 
-        /// <summary>The selector's down arrow turns to the kitchen (the engine's animator would send the open and scroll events),
-        /// its middle slot selects it; returns the kitchen.</summary>
+        /// <summary>The selector's down arrow opens it and turns to the kitchen, its middle slot selects it; returns the kitchen.</summary>
         static Location ScrollToTheKitchen()
         {
             Transform selector = LocationSelector.Instance.transform;
             selector.Find("VerticalBars/Go UP").GetComponent<Button>().onClick.Invoke();
-            LocationSelector.Instance.AnimationOpenExit();
-            LocationSelector.Instance.AnimationScrollDownEnter();
-            LocationSelector.Instance.AnimationScrollDownExit();
+            App.Run(() => LocationSelector.Instance.LocationCurrentGet().name == "Location - Kitchen" && InputManager.Instance.CanButtonBeClicked(), "the kitchen in the middle");
             selector.Find("Locations/Location_0").GetComponent<Button>().onClick.Invoke();
-            LocationSelector.Instance.AnimationCloseExit();
-            Location kitchen = LocationSelector.Instance.LocationCurrentGet();
-            Assert.Equal("Location - Kitchen", kitchen.name);
-            return kitchen;
+            App.Run(() => !LocationSelector.Instance.IsOpen(), "the selector closed");
+            return LocationSelector.Instance.LocationCurrentGet();
         }
 
         [Fact]
