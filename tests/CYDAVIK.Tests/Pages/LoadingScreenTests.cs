@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using CYDAVIK.DalneTia.AppInit;
 using Server;
 using TMPro;
@@ -17,11 +18,10 @@ namespace CYDAVIK.Tests.Pages
         [Fact]
         public void TheFactsAreRefreshedFromTheServerAndKeptAndTheScreenClosesAfterTheUpdate()
         {
-            const string Facts = "{ \"max_facts\": 1, \"seconds_per_fact\": 5, \"facts\": [\"Owls can turn their heads almost all the way around.\"] }";
+            // The stand-in's facts file, which its asset list names.
+            string Facts = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "facts", "loading_facts.json"));
             PlayerPrefs.DeleteKey("LoadingSceneFacts");
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Loading_Scene\": { \"LoadingSceneFacts\": \"facts/loading_facts.json\" } } } }");
-            server.SetAnswer("facts/loading_facts.json", Facts);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.Run(() => UpdaterProgressBar.instance != null, "the loading screen");
