@@ -36,8 +36,8 @@ namespace CYDAVIK.Tests.Shell
             ServerStandIn server = App.StartAsStudent();
             if (button != "SearchButton") Tap("OptionsButton");
             Tap(button);
-            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").EndsWith(page), "the site page " + page);
-            Assert.Contains(server.Requests, r => "/" + r.Path == page.Split('?')[0]);
+            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").EndsWith(page)
+                && server.Requests.Any(r => "/" + r.Path == page.Split('?')[0]), "the site page " + page);
         }
     }
 }
