@@ -78,7 +78,8 @@ namespace Host
             // The nav bar's avatar opens AboutMe; its buttons (data) open MyTickets and MyStats.
             ("AboutMe", new[] { "AboutMe: AboutMeLandingPageLoader" }),
             ("MyTickets", new[] { "MyTickets: MyTicketsPageLoader" }),
-            ("MyStats", new[] { "MyStats: MyStatsLandingPageLoader" }),
+            // My stats speaks its counts through the scene's number reader (Counting).
+            ("MyStats", new[] { "Counting: Counting", "MyStats: MyStatsLandingPageLoader" }),
             ("ParentHomepage", new[] { "ParentHomepage: ParentHomepageLoader" }),
             // The upsell's subscription page ("SubscriptionPage" + market): the placeholder page (IMGUI buttons only).
             ("SubscriptionPageUS", new[] { "SubscriptionPage: SubscriptionPageController" }),
@@ -387,9 +388,9 @@ namespace Host
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
                 "Buttons/GlowButtonWithParameters/ShoppingPlaza:Image,Button", "Buttons/GoToScene/ToddlerTime:Image" }),
-            (VariantPath("Pages/ZooUI"), "ZooUI", new[] { "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper:Image",
+            (VariantPath("Pages/ZooUI"), "ZooUI", new[] { "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper:Image,SkeletonGraphic",
                 "Buttons/ButtonWithParameters/Lion:Image" }),
-            (VariantPath("Pages/FarmUI"), "FarmUI", new[] { "Buttons/AnimationButtonWithParameters/Farmer/Farmer:Image", "Buttons/ButtonWithParameters/Cow:Image" }),
+            (VariantPath("Pages/FarmUI"), "FarmUI", new[] { "Buttons/AnimationButtonWithParameters/Farmer/Farmer:Image,SkeletonGraphic", "Buttons/ButtonWithParameters/Cow:Image" }),
             // The plaza's art is chosen by season (AssetEventSelector), so it is registered under each season's variant.
             (VariantPath("Pages/ShoppingPlazaLandingUI"), "ShoppingPlazaLandingUI", new[] { "BoysClothing", "GirlsClothing", "Furniture", "PetsShop", "ToyStore" }
                 .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
@@ -405,14 +406,21 @@ namespace Host
             (VariantPath("Pages/ToyStoreUI"), "ToyStoreUI", new[] { "Buttons/GlowButtonWithParameters/Toys:Image,Button" }),
             // The zoo map: its animals' buttons (loaded content, with their handler and parameters in the data) go under Map.
             (VariantPath("Pages/ZooMapUI"), "ZooMapUI", new[] { "Map" }),
-            // Teacher landing: the containers the roster's avatar buttons go into.
-            (VariantPath("Pages/TeacherLandingUI"), "TeacherLandingUI", new[] { "Content/UIPanel/Body/StudentContainer/BottomPanel/ScrollView_Student/Viewport/Content",
-                "Content/UIPanel/Body/TeacherContainer/BottomPanel/ScrollView_Teacher/Viewport/Content" }),
+            // Teacher landing: the containers the roster's avatar buttons go into, the teacher's panel and divider (hidden for a
+            // single teacher), the student panel's heading and the dropdown's list, held by the page's own references.
+            (VariantPath("Pages/TeacherLandingUI"), "TeacherLandingUI:TeacherLandingPage", new[] { "Content/UIPanel/Body/StudentContainer/BottomPanel/ScrollView_Student/Viewport/Content",
+                "Content/UIPanel/Body/TeacherContainer/BottomPanel/ScrollView_Teacher/Viewport/Content", "Content/UIPanel/Body/Divider",
+                "Content/UIPanel/Body/StudentContainer/TopPanel/Text:TextMeshProUGUI", "Content/UIPanel/Body/StudentContainer/TopPanel/Dropdown/Content",
+                ":TeacherLandingPage.m_teacherContainer=@Content.UIPanel.Body.TeacherContainer.BottomPanel.ScrollView_Teacher.Viewport.Content," +
+                "TeacherLandingPage.m_studentContainer=@Content.UIPanel.Body.StudentContainer.BottomPanel.ScrollView_Student.Viewport.Content," +
+                "TeacherLandingPage.m_teacherPanel=@Content.UIPanel.Body.TeacherContainer,TeacherLandingPage.m_divider=@Content.UIPanel.Body.Divider," +
+                "TeacherLandingPage.m_dropdownContainer=@Content.UIPanel.Body.StudentContainer.TopPanel.Dropdown.Content," +
+                "TeacherLandingPage.m_studentTopPanelText=@Content.UIPanel.Body.StudentContainer.TopPanel.Text" }),
             // Classroom-linked homepage: its buttons, and the two upsell popups with their confirm and close buttons.
             (VariantPath("Pages/ClassroomLinkedAccountUI"), "ClassroomLinkedAccountUI", new[] { "Content/UIPanel/BottomRow/ButtonHandler/ButtonLearningPath:Image",
                 "Content/UIPanel/BottomRow/ButtonHandler/ButtonClassroom:Image", "Content/UIPanel/TopRow/ButtonHandler/ButtonMyLessons:Image" }),
             (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_LearningPathPopup"), "ClassroomLinkedAccount_LearningPathPopup",
-                new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
+                new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image", "Content/UIPanel/Body/ImagePanel/Spacer" }),
             (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_ClassroomPopup"), "ClassroomLinkedAccount_ClassroomPopup",
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
             // The animal page: the movie player with its thumbnail, the popups' and facts player's places, the HUD's map and
@@ -420,12 +428,14 @@ namespace Host
             (VariantPath("Pages/AnimalPageUI"), "AnimalPageUI", new[] { "Content/BG_Placeholder/MovieTexture:RawImage,MediaPlayerCtrl",
                 "Content/BG_Placeholder/Thumbnail:Image", "Content/PopUpsPlaceholder", "Content/FactsPlayerPlaceholder",
                 "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap:Image", "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton:Image",
-                "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image", "Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities:Image" }),
+                "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image", "Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities:Image",
+                "Content/UIPanel/NavigationPanel/HUD/CenterPanel/CarouselLeftPlaceholder", "Content/UIPanel/NavigationPanel/HUD/CenterPanel/CarouselRightPlaceholder" }),
             // The animal page's activities chooser (always-in-build popup) and an activity's button in it.
             ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupActivities", "CommonAnimalPagePopupActivities:ActivitiesPopup", new string[0]),
-            (VariantPath("PopUps/ActivityTemplate"), "ActivityTemplate:Image,ActivityPopupButtonHandler", new string[0]),
-            // The lion's facts player (always-in-build popup): the player, its play button's image.
+            (VariantPath("PopUps/ActivityTemplate"), "ActivityTemplate:Image,ActivityPopupButtonHandler,ActivityPopupButtonHandler.m_starIcons=Stars0;Stars1;Stars2;Stars3", new string[0]),
+            // The lion's and the cow's facts players (always-in-build popups): the player, its play button's image.
             ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsLion", "CommonAnimalPagePopupFactsLion:FactsPlayer", new[] { "m_play:Image" }),
+            ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupFactsCow", "CommonAnimalPagePopupFactsCow:FactsPlayer", new[] { "m_play:Image" }),
             // The ticket machine (Resources): its buttons' labels and controllers; its animation's intro and falling-tickets sequences (one per count).
             ("TicketMachine", "TicketMachine:Canvas,TicketMachine", new[] { "m_tab", "m_playAgain", "m_favorite", "m_shopping", "m_learningPath", "m_morePuzzles", "m_continue" }
                 .Select(b => b + "/Label:TextMeshProUGUI").Concat(new[] { "m_playAgain:PlayAgainButtonController", "m_favorite:FavoritesButtonController",
@@ -477,8 +487,13 @@ namespace Host
                 "MainPageUI/CountByUI/TicketsToday/TicketsLabel:TextMeshProUGUI", "MainPageUI/CountByUI/MainContainer/TicketCount/TicketArea",
                 "MainPageUI/CountByUI/MainContainer/TicketCount/TicksArea", "MainPageUI/CountByUI/PagesCount",
                 "MainPageUI/CountByUI/CountBy/ButtonWithParameters/Count By (1):Image,Button", "MainPageUI/CountByUI/CountBy/ButtonWithParameters/Count By (5):Image,Button",
+                "MainPageUI/CountByUI/CountBy/ButtonWithParameters/LeftArrow:Image", "MainPageUI/CountByUI/CountBy/ButtonWithParameters/RightArrow:Image",
                 "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/BoysClothing:Image", "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/FurnitureShopLanding:Image",
                 "MainPageUI/RightSideRailUI/Links/ButtonWithParameters/AquariumShop:Image" }.Select(c => "Content/MainContainer/" + c).ToArray()),
+            // My tickets' parts: a ticket with its number, a row of five tally ticks, a page's dot.
+            (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/Ticket"), "Ticket:Image", new[] { "Number:TextMeshProUGUI" }),
+            (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/Tally"), "Tally", new[] { "Tick1:Image", "Tick2:Image", "Tick3:Image", "Tick4:Image", "Tick5:Image" }),
+            (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/CarouselDot"), "CarouselDot:Image,Button", new string[0]),
             // My stats: each count's text is "<Stat>Amount".
             (VariantPath("Pages/MyStatsUI"), "MyStatsUI", new[] { "BooksRead", "ArtCompletions", "PuzzlesCompleted", "SongsPlayed", "TotalActivities", "GamesPlayed",
                 "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
@@ -797,7 +812,9 @@ namespace Host
             // bar, mascot button), the popups, the path dots' icons.
             (VariantPath("learningpathmainPage"), "learningpathmainPage", new[] { "BiomeCanvas/BiomeCamera:Camera", "BiomeCanvas/Content", "UICanvas/UICamera:Camera" }
                 .Concat(new[] { "CenterContainer", "HeaderContainer:Animator", "FooterContainer/ABCmouseButton:Animator,Image,Button,Animator.runtimeAnimatorController=ABCmouseButton,"
-                + "Animator.runtimeAnimatorController.m_Clips=ButtonDown;ButtonHold;ButtonUp", "FooterContainer/ProgressBar:ProgressBarLevelColors",
+                + "Animator.runtimeAnimatorController.m_Clips=ButtonDown;ButtonHold;ButtonUp,"
+                // (pressed: down, then hold, whose clip the view gives the event that starts the voice; released: up)
+                + "Animator.runtimeAnimatorController.m_Transitions=Any>ButtonDown?ButtonDown;ButtonDown>ButtonHold;Any>ButtonUp?ButtonUp", "FooterContainer/ProgressBar:ProgressBarLevelColors",
                 "FooterContainer/ProgressBar/Slider:Slider", "HeaderContainer/StaticHeader/BackButton:Image,Button", "HeaderContainer/StaticHeader/PrintButton:Image,Button",
                 "HeaderContainer/StaticHeader/TitleButton:Image,Button", "FooterContainer/ProgressBar/ProgressLabel/Shadow:TextMeshProUGUI", "FooterContainer/ProgressBar/ProgressLabel/Text:TextMeshProUGUI",
                 "HeaderContainer/DimmableHeader/LevelInfo/Label:TextMeshProUGUI", "FooterContainer/ABCmouseButton/ButtonContent/ABCmouse/mouth:SVGFrameAnimator",
@@ -1005,12 +1022,18 @@ namespace Host
         static string[] PasswordUI => new[] { "ContentCamera:Camera", "BackButton:Image,Button",
             "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" };
 
-        /// <summary>My room's page (4:3 and 16:9 alike).</summary>
+        /// <summary>My room's page (4:3 and 16:9 alike), the drawer's clips.</summary>
         static string[] MyRoomUI => new[] { "Drawer/Handle:Image,Button", "Drawer/Location:Image,Button", "Drawer/Name:TextMeshProUGUI",
-                "Drawer/Inventory:Image", "Drawer/Inventory/Scrollbar:Image,Scrollbar", "Drawer/Inventory/RemoveItem", "Drawer/RightPanel/GoShopping:Image,Button" }
+                "Drawer/Inventory:Image", "Drawer/Inventory/Scrollbar:Image,Scrollbar", "Drawer/Inventory/Scrollbar/Handle:Image",
+                "Drawer/Inventory/Scrollbar:Scrollbar.handleRect=@Content.UIPanel.Drawer.Inventory.Scrollbar.Handle", "Drawer/Inventory/RemoveItem",
+                "Drawer/RightPanel/GoShopping:Image,Button" }
             .Concat(new[] { "NewItems", "Toys", "Furniture", "WallsAndMore" }.SelectMany(c => new[] { "Drawer/RightPanel/" + c + ":Image,CategoryToggleButton",
                 "Drawer/RightPanel/" + c + "/Selected", "Drawer/RightPanel/" + c + "/NotSelected" }))
-            .Concat(new[] { "Item_Manager", "Current_Location", "Location_Selector:Animator", "Location_Selector/VerticalBars/Go UP:Image,Button",
+            .Concat(new[] { "Item_Manager", "Current_Location", "Location_Selector:Animator,Animator.runtimeAnimatorController=LocationSelector,"
+                // The selector's animator: opening, scrolling a room down or up, closing, each state's behaviour telling the selector.
+                + "Animator.runtimeAnimatorController.m_Transitions=Any>Open?EnterLocation;Open>Opened;Opened>ScrollDown?Down;ScrollDown>Opened;Opened>ScrollUp?Up;"
+                + "ScrollUp>Opened;Opened>Close?TimeUp;Close>Idle,Animator.runtimeAnimatorController.m_Behaviours=Open+LocationSelectorOpenBehaviour;"
+                + "ScrollDown+LocationSelectorScrollDownBehaviour;ScrollUp+LocationSelectorScrollUpBehaviour;Close+LocationSelectorCloseBehaviour", "Location_Selector/VerticalBars/Go UP:Image,Button",
                 "Location_Selector/VerticalBars/Go Down:Image,Button", "Location_Selector/Swipe_Stop:Image,Button" })
             .Concat(new[] { "-2", "-1", "0", "1", "2" }.SelectMany(n => new[] { "Location_" + n + ":Image,Button" }.Concat(new[] { "Background",
                 "Floors", "Location", "Wallpaper" }.Select(l => "Location_" + n + "/Location/Layers/" + l + ":Image")).Concat(new[] {
@@ -1018,7 +1041,9 @@ namespace Host
                 "Location_" + n + "/Location/Layers/BuyNow:Image,Button,CanvasGroup", "Location_" + n + "/Location/Layers/BuyNow/Ticket/Price:TextMeshProUGUI",
                 "Location_" + n + "_border/Location_Name:CanvasGroup", "Location_" + n + "_border/Location_Name/Text:TextMeshProUGUI" })
                 .Select(c => "Location_Selector/Locations/" + c)))
-            .Select(c => "Content/UIPanel/" + c).ToArray();
+            .Select(c => "Content/UIPanel/" + c)
+            // The drawer's opening and closing clips (legacy animation).
+            .Append("Content/UIPanel:Animation,Animation.m_Animations=Drawer_Close_To_Open_Legacy;Drawer_Open_To_Close_Legacy").ToArray();
 
         /// <summary>A UI object "Name:Component,…" with its children, each made once along its path.</summary>
         static GameObject Tree(string root, string[] children)
@@ -1077,6 +1102,7 @@ namespace Host
             {
                 Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
+                    : one == typeof(AnimationClip) ? Clip(s)
                     : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
                     : typeof(UnityEngine.Object).IsAssignableFrom(one) ? (s.StartsWith("@") ? Ref(go.transform.root.Find(s.Substring(1).Replace('.', '/')), one) : Resources.Load(s, one)) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
@@ -1095,6 +1121,23 @@ namespace Host
 
         /// <summary>A child named by "@Child.Path": its component of the type, the child itself for a GameObject.</summary>
         static object Ref(Transform at, Type type) => at == null ? null : type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type);
+
+        /// <summary>
+        /// An animation clip "Name+Function(argument)@time+…" with its events (the function its object is sent, an optional string
+        /// argument, the time in seconds, 0 if none; a clip with no curves plays for 1 s), e.g. "PopUpClose+OnAnimationComplete(PopUpClose)@1".
+        /// </summary>
+        static AnimationClip Clip(string spec)
+        {
+            string[] parts = spec.Split('+');
+            var clip = new AnimationClip { name = parts[0] };
+            foreach (string e in parts.Skip(1))
+            {
+                string[] at = e.Split('@'), call = at[0].TrimEnd(')').Split('(');
+                clip.AddEvent(new AnimationEvent { functionName = call[0], stringParameter = call.Length > 1 ? call[1] : "",
+                    time = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : 0f });
+            }
+            return clip;
+        }
 
         static UnityEngine.Object Named(UnityEngine.Object asset, string name)
         {
