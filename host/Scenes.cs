@@ -155,14 +155,15 @@ namespace Host
             // No code names the classroom's scene: named after the context of its audio and texts.
             ("ClassroomMain", new[] { "ClassroomControl: RectTransform, ClassroomControl" }),
             // Books, library, movies, video (issue 13)
-            ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader" }),
-            ("readtome", new[] { "ReadToMe: ReadToMeLoader" }),
+            // A video's, a read-to-me's and a book's end send TicketMachineDataSC: the scene's ticket machine manager shows the tickets.
+            ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader", TicketMachine }),
+            ("readtome", new[] { "ReadToMe: ReadToMeLoader", TicketMachine }),
             // No code names the theater's scene (the scene map reaches it); named after its loader.
             ("MovieTheater", new[] { "MovieTheater: MovieTheaterPageLoader" }),
             // The library: a book opened from it comes back with continueTo = "LibraryExperience" (BookItemViewController).
-            ("LibraryExperience", new[] { "MyLibrary: RectTransform, MyLibraryContext" }),
+            ("LibraryExperience", new[] { "@Scenes/LibraryExperience/MyLibrary" }),
             // The book player puts its book under the scene's "Canvas" (GameObject.Find).
-            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas", "BookPlayerMain: BookPlayerMainController" }),
+            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas", "BookPlayerMain: BookPlayerMainController", TicketMachine }),
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
@@ -940,7 +941,56 @@ namespace Host
                 "Mask/Content/ButtonWithParameters/PlayButton/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail:Image",
                 "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
+            // The book player's UI bundle: the book (pages, their text layers, the covers), the footer's buttons, the audio slider,
+            // the settings' highlight colours, the main UI, back and read-again buttons, the highlights, animations, container, background.
+            (BookUI("pageflipanimator_prefab_bookplayer"), "PageFlipAnimator:PageFlipAnimator,PagesLoader,PageInput,BookBorderAnimator,ShadowAnimator,BookResizer",
+                new[] { "m_pageLeft", "m_pageLeftNew", "m_pageLeftAnimated", "m_pageRight", "m_pageRightNew", "m_pageRightAnimated", "m_coverContentsFront" }
+                .SelectMany(p => new[] { p + ":RawImage", p + "/PageTxt:RawImage" }).Concat(new[] { "m_coverBorderMiddle:Image,Skew", "m_coverEdge:Image,Skew",
+                "m_coverSpineMiddle:Image", "m_userName:Text", "m_pageContainer:Image,Mask", "m_FrontCoverController:Image", "m_BackCoverController:Image",
+                "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage" }).ToArray()),
+            (BookUI("footer_prefab_bookplayerUI"), "Footer:CYDAVIK.BookPlayerUI.V1.UI.UIFooterManager", new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead",
+                "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle").Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
+            (BookUI("audioslider_prefab_bookplayerUI"), "AudioSlider:Slider,AudioSlider", new string[0]),
+            (BookUI("settingspanelui_prefab_bookplayerUI"), "SettingsPanel:UISettingsPanelManager", new[] { "ColorButton1", "ColorButton2", "ColorButton3", "ColorButton4",
+                "ColorButton5", "ColorButtonOff" }.SelectMany(b => new[] { b + ":Image,Toggle", b + "/Border:Image" }).Concat(new[] { "Checkers" })
+                .Select(b => "Components/HighlightColors/HighlightColorButtons/" + b).ToArray()),
+            (BookUI("mainui_prefab_bookplayerUI"), "MainUI:UIMainManager", new[] { "SettingsContainerPanel" }),
+            (BookUI("backbutton_prefab_bookplayerUI"), "BackButton:UIBackButtonManager", new[] { "Button:Image,Button" }),
+            (BookUI("repeatbutton_prefab_bookplayerUI"), "RepeatButton:UIReadAgainButtonManager", new[] { "Button:Image,Button" }),
+            (BookUI("highlightPlayer_prefab_bookPlayer"), "HighlightPlayer:CYDAVIK.BookPlayer.V1.Highlight.HighlightPlayer", new string[0]),
+            (BookUI("highlight_prefab_bookplayer"), "Highlight:Image,CYDAVIK.BookPlayer.V1.Highlight.Highlight", new string[0]),
+            (BookUI("animationManager_prefab_bookplayer"), "AnimationManager:AnimationManager", new string[0]),
+            (BookUI("bookcontainer_prefab_bookplayer"), "BookContainer", new string[0]),
+            (BookUI("background_prefab_bookplayer"), "Background:Image", new string[0]),
+            // The glossary's word cell (its own bundle).
+            (BookUI("glossarycell_prefab_bookplayer").Replace("BookPlayerUI", "GlossaryUI"), "Cell:Image,Button", new[] { "Word:Text" }),
+            // The read-to-me page: the overlay, the player, its scrubber, time labels and lyrics line.
+            (VariantPath("ReadToMeUI"), "ReadToMeUI", new[] { "OverlayImage:Image", "MediaPlayer:MediaPlayerCtrl", "Scrubber:Slider", "StartTimeText:TextMeshProUGUI",
+                "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI" }),
+            // The library (scene content): under the context's view target the header (its buttons, category menu, shelf name and icon),
+            // the shelves' vertical scroll view and the back button.
+            ("Scenes/LibraryExperience/MyLibrary", "MyLibrary:MyLibraryContext", new[] { "Content/Header:Animator", "Content/Header/buttons/Categories",
+                "Content/Header/Category_Menu/Categories", "Content/Header/Category_Menu/Shade", "Content/Header/Category_Menu/Close", "Content/Header/UI/Library UI",
+                "Content/Header/UI/Category UI/Icon:Image", "Content/Header/UI/Category UI/ShelfName:TextMeshProUGUI", "Content/Scroll View/Viewport/Content",
+                "Content/Scroll View/Viewport:RectTransform.sizeDelta=1000 600", "Content/Scroll View:Animator," + Scroller("_controllerViewTarget.Content.Scroll View", true, "1000 600"),
+                "BackButton:Button" }.Select(c => "_controllerViewTarget/" + c).ToArray()),
+            // A shelf's row (its books' horizontal scroll view, the plaque), a category's row, a book, a category button.
+            ("Prefab/Slot_Main", "Slot_Main:RectTransform.sizeDelta=1000 200", new[] { "Scroller/Viewport/Content", "Scroller/Viewport/All_Books:CanvasGroup",
+                "Scroller/Viewport:RectTransform.sizeDelta=1000 200", "Scroller:" + Scroller("Scroller", false, "1000 200"), "Plaque:Image", "Plaque/Title:TextMeshProUGUI", "BOOKS:HorizontalLayoutGroup" }),
+            ("Prefab/Slot_Category", "Slot_Category:RectTransform.sizeDelta=1000 200", new[] { "BOOKS:HorizontalLayoutGroup", "Plaque/Title:TextMeshProUGUI" }),
+            ("Prefab/Book", "Book:RectTransform.sizeDelta=120 160", new[] { "Cover:Image", "Shadow:Image", "CompleteCheck", "LoadingShadow" }),
+            ("Prefab/Category_Button", "Category_Button:Image,Button", new[] { "Text:TextMeshProUGUI" }),
         };
+
+        /// <summary>The ticket machine manager a scene holds (its canvas shows the machine).</summary>
+        const string TicketMachine = "TicketMachineManager: RectTransform, Canvas, TicketMachineManager";
+
+        /// <summary>A book player UI asset in its bundle's folder.</summary>
+        static string BookUI(string asset) => VariantPath("BookPlayerUI").Replace("BookPlayerUI/BookPlayerUI", "BookPlayerUI/" + asset);
+
+        /// <summary>A scroll view (at that path from the prefab's root) of that size over its Viewport and Viewport/Content, as Unity's Scroll View.</summary>
+        static string Scroller(string at, bool vertical, string size) => "RectTransform.sizeDelta=" + size + ",ScrollRect,ScrollRect.viewport=@" + at + ".Viewport,ScrollRect.content=@" +
+            at + ".Viewport.Content,ScrollRect.vertical=" + vertical + ",ScrollRect.horizontal=" + !vertical;
 
         /// <summary>A particle effect of the pet park: a one-second burst.</summary>
         const string Burst = "ParticleSystem,ParticleSystem.main.loop=False,ParticleSystem.main.duration=1";

@@ -23,71 +23,6 @@ namespace CYDAVIK.Tests.Books
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        static readonly Dictionary<string, Type> s_types = new[] { typeof(PageFlipAnimator).Assembly, typeof(Image).Assembly, typeof(TextMeshProUGUI).Assembly, typeof(GameObject).Assembly }
-            .SelectMany(a => a.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType)
-            .OrderBy(t => (t.Namespace ?? "").StartsWith("CYDAVIK.BookPlayer") ? 0 : 1).GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
-
-        /// <summary>
-        /// A UI prefab (art) "Root:Comp,…" with children "Path/Child:Comp,…". The root's serialized references to its own children
-        /// (named after the fields, as the engine stand-in makes them) are pointed at the first child of that name, so that two
-        /// components naming the same field (a page, a border) share one object, as in the prefab.
-        /// </summary>
-        static GameObject Ui(string root, params string[] children)
-        {
-            string[] parts = root.Split(':');
-            var go = new GameObject(parts[0], typeof(RectTransform));
-            foreach (string name in parts.Length > 1 ? parts[1].Split(',') : new string[0])
-                go.AddComponent(s_types[name]);
-            foreach (Component c in go.GetComponents<Component>())
-                for (Type t = c.GetType(); t != null && t.Assembly == typeof(PageFlipAnimator).Assembly; t = t.BaseType)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        var placeholder = (f.GetValue(c) as GameObject) ?? (f.GetValue(c) as Component)?.gameObject;
-                        Transform first = go.transform.Find(f.Name);
-                        if (placeholder == null || placeholder.transform.parent != go.transform || first == null || first == placeholder.transform) continue;
-                        f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)first.gameObject : first.GetComponent(f.FieldType) ?? first.gameObject.AddComponent(f.FieldType));
-                        placeholder.transform.SetParent(null, false);
-                        UnityEngine.Object.Destroy(placeholder);
-                    }
-            foreach (string spec in children)
-            {
-                string[] p = spec.Split(':');
-                GameObject child = App.Child(go.transform, p[0]);
-                foreach (string name in p.Length > 1 ? p[1].Split(',') : new string[0])
-                    if (child.GetComponent(s_types[name]) == null) child.AddComponent(s_types[name]);
-            }
-            return go;
-        }
-
-        static string UiPath(string asset) => Host.Scenes.VariantPath("BookPlayerUI").Replace("BookPlayerUI/BookPlayerUI", "BookPlayerUI/" + asset);
-
-        /// <summary>The book player's UI bundle (art): the prefabs with the children and components the code finds.</summary>
-        static void RegisterBookPlayerUI()
-        {
-            string[] pages = { "m_pageLeft", "m_pageLeftNew", "m_pageLeftAnimated", "m_pageRight", "m_pageRightNew", "m_pageRightAnimated" };
-            Resources.RegisterPrefab(UiPath("pageflipanimator_prefab_bookplayer"), () => Ui("PageFlipAnimator:PageFlipAnimator,PagesLoader,PageInput,BookBorderAnimator,ShadowAnimator,BookResizer",
-                pages.SelectMany(p => new[] { p + ":RawImage", p + "/PageTxt:RawImage" }).Concat(new[] { "m_coverBorderMiddle:Image,Skew", "m_coverEdge:Image,Skew",
-                "m_coverSpineMiddle:Image", "m_userName:Text", "m_pageContainer:Image,Mask", "m_coverContentsFront:RawImage", "m_coverContentsFront/PageTxt:RawImage",
-                "m_FrontCoverController:Image", "m_BackCoverController:Image", "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage" }).ToArray()));
-            var buttons = new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead", "ButtonSlower", "ButtonSettings" };
-            Resources.RegisterPrefab(UiPath("footer_prefab_bookplayerUI"), () => Ui("Footer:UIFooterManager",
-                buttons.Select(b => "Buttons/" + b + "/Button:Image,Toggle").Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()));
-            Resources.RegisterPrefab(UiPath("audioslider_prefab_bookplayerUI"), () => Ui("AudioSlider:Slider,AudioSlider"));
-            Resources.RegisterPrefab(UiPath("settingspanelui_prefab_bookplayerUI"), () => Ui("SettingsPanel:UISettingsPanelManager",
-                Enumerable.Range(1, 5).Select(i => "ColorButton" + i).Concat(new[] { "ColorButtonOff" })
-                .SelectMany(b => new[] { "Components/HighlightColors/HighlightColorButtons/" + b + ":Image,Toggle", "Components/HighlightColors/HighlightColorButtons/" + b + "/Border:Image" })
-                .Concat(new[] { "Components/HighlightColors/HighlightColorButtons/Checkers" }).ToArray()));
-            Resources.RegisterPrefab(UiPath("mainui_prefab_bookplayerUI"), () => Ui("MainUI:UIMainManager", "SettingsContainerPanel"));
-            Resources.RegisterPrefab(UiPath("backbutton_prefab_bookplayerUI"), () => Ui("BackButton:UIBackButtonManager", "Button:Image,Button"));
-            Resources.RegisterPrefab(UiPath("repeatbutton_prefab_bookplayerUI"), () => Ui("RepeatButton:UIReadAgainButtonManager", "Button:Image,Button"));
-            Resources.RegisterPrefab(UiPath("highlightPlayer_prefab_bookPlayer"), () => Ui("HighlightPlayer:HighlightPlayer"));
-            Resources.RegisterPrefab(UiPath("highlight_prefab_bookplayer"), () => Ui("Highlight:Image,Highlight", "m_highlightForeground:Image"));
-            Resources.RegisterPrefab(UiPath("animationManager_prefab_bookplayer"), () => Ui("AnimationManager:AnimationManager"));
-            Resources.RegisterPrefab(UiPath("glossarycell_prefab_bookplayer").Replace("BookPlayerUI", "GlossaryUI"), () => Ui("Cell:Image,Button", "Word:Text"));
-            Resources.RegisterPrefab(UiPath("bookcontainer_prefab_bookplayer"), () => Ui("BookContainer"));
-            Resources.RegisterPrefab(UiPath("background_prefab_bookplayer"), () => Ui("Background:Image"));
-        }
-
         /// <summary>A silent 16-bit mono WAV of about that length whose bytes are all ASCII (the server stand-in answers text).</summary>
         internal static string Narration(float seconds)
         {
@@ -158,7 +93,6 @@ namespace CYDAVIK.Tests.Books
         /// <summary>Opens the book (cid 21645) as a navigation to its scene does, and waits for its narration.</summary>
         static BookplayerAudioPlayer OpenBook(ServerStandIn server, bool glossary)
         {
-            RegisterBookPlayerUI();
             server.SetAnswer("api/user_start_activity", Book(glossary));
             server.SetAnswer("api/unity_get_bundles", Bundles);
             server.SetAnswer("bundles/Book_21645", "not a real bundle");

@@ -18,88 +18,11 @@ namespace CYDAVIK.Tests.Books
     {
         public LibraryTests() { EngineLoop.Reset(); }
 
-        public void Dispose()
-        {
-            SceneManager.sceneLoaded -= BuildLibraryArt;
-            EngineLoop.Reset();
-        }
-
-        static GameObject Sized(GameObject go, float width, float height)
-        {
-            ((RectTransform)go.transform).sizeDelta = new Vector2(width, height);
-            return go;
-        }
-
-        /// <summary>A scroll view of that size with its viewport and content, as Unity's Scroll View.</summary>
-        static void Scroller(GameObject at, bool vertical, float width, float height)
-        {
-            var scroll = Sized(at, width, height).AddComponent<ScrollRect>();
-            scroll.viewport = (RectTransform)Sized(App.Child(at.transform, "Viewport"), width, height).transform;
-            scroll.content = (RectTransform)App.Child(at.transform, "Viewport/Content").transform;
-            scroll.vertical = vertical;
-            scroll.horizontal = !vertical;
-        }
-
-        /// <summary>The library's scene art under the context's view target: header, shelves scroller, back button.</summary>
-        static void BuildLibraryArt(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name != "LibraryExperience") return;
-            var context = UnityEngine.Object.FindObjectOfType<MyLibraryContext>();
-            var target = ((GameObject)typeof(MyLibraryContext).GetField("_controllerViewTarget", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(context)).transform;
-            Transform header = App.Child(target, "Content/Header").transform;
-            header.gameObject.AddComponent<Animator>();
-            foreach (string path in new[] { "buttons/Categories", "Category_Menu/Categories", "Category_Menu/Shade", "Category_Menu/Close", "UI/Library UI" })
-                App.Child(header, path);
-            App.Child(header, "UI/Category UI/Icon").AddComponent<Image>();
-            App.Child(header, "UI/Category UI/ShelfName").AddComponent<TextMeshProUGUI>();
-            GameObject shelves = App.Child(target, "Content/Scroll View");
-            shelves.AddComponent<Animator>();
-            Scroller(shelves, true, 1000, 600);
-            App.Child(target, "BackButton").AddComponent<Button>();
-        }
-
-        /// <summary>The shelf row, book and category button prefabs (Resources/Prefab).</summary>
-        static void RegisterLibraryPrefabs()
-        {
-            Resources.RegisterPrefab("Prefab/Slot_Main", () =>
-            {
-                var row = Sized(new GameObject("Slot_Main", typeof(RectTransform)), 1000, 200);
-                Scroller(App.Child(row.transform, "Scroller"), false, 1000, 200);
-                App.Child(row.transform, "Scroller/Viewport/All_Books").AddComponent<CanvasGroup>();
-                App.Child(row.transform, "Plaque").AddComponent<Image>();
-                App.Child(row.transform, "Plaque/Title").AddComponent<TextMeshProUGUI>();
-                App.Child(row.transform, "BOOKS").AddComponent<HorizontalLayoutGroup>();
-                return row;
-            });
-            Resources.RegisterPrefab("Prefab/Slot_Category", () =>
-            {
-                var row = Sized(new GameObject("Slot_Category", typeof(RectTransform)), 1000, 200);
-                App.Child(row.transform, "BOOKS").AddComponent<HorizontalLayoutGroup>();
-                App.Child(row.transform, "Plaque/Title").AddComponent<TextMeshProUGUI>();
-                return row;
-            });
-            Resources.RegisterPrefab("Prefab/Book", () =>
-            {
-                var book = Sized(new GameObject("Book", typeof(RectTransform)), 120, 160);
-                App.Child(book.transform, "Cover").AddComponent<Image>();
-                App.Child(book.transform, "Shadow").AddComponent<Image>();
-                App.Child(book.transform, "CompleteCheck");
-                App.Child(book.transform, "LoadingShadow");
-                return book;
-            });
-            Resources.RegisterPrefab("Prefab/Category_Button", () =>
-            {
-                var button = new GameObject("Category_Button", typeof(RectTransform), typeof(Image), typeof(Button));
-                App.Child(button.transform, "Text").AddComponent<TextMeshProUGUI>();
-                return button;
-            });
-        }
+        public void Dispose() { EngineLoop.Reset(); }
 
         /// <summary>Opens the library from the student homepage and waits for a book's cover on its shelf.</summary>
         static Image OpenLibrary(ServerStandIn server)
         {
-            RegisterLibraryPrefabs();
-            SceneManager.sceneLoaded += BuildLibraryArt;
             server.SetAnswer("library/covers/21645.png", "not a real png");
             Transmitter.instance.Send(new NavigationEventRequestedSC("LibraryExperience"));
             Image cover = null;

@@ -17,28 +17,11 @@ namespace CYDAVIK.Tests.Books
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>The read-to-me page prefab (art): the overlay, the player, its scrubber, time labels and lyrics line.</summary>
-        static GameObject ReadToMeUI()
-        {
-            var page = new GameObject("ReadToMeUI", typeof(RectTransform));
-            foreach (string name in new[] { "OverlayImage", "MediaPlayer", "Scrubber", "StartTimeText", "EndTimeText", "Lyrics" })
-                new GameObject(name, typeof(RectTransform)).transform.SetParent(page.transform, false);
-            page.transform.Find("OverlayImage").gameObject.AddComponent<Image>();
-            page.transform.Find("MediaPlayer").gameObject.AddComponent<MediaPlayerCtrl>();
-            page.transform.Find("Scrubber").gameObject.AddComponent<Slider>();
-            page.transform.Find("StartTimeText").gameObject.AddComponent<TextMeshProUGUI>();
-            page.transform.Find("EndTimeText").gameObject.AddComponent<TextMeshProUGUI>();
-            page.transform.Find("Lyrics").gameObject.AddComponent<Animator>();
-            new GameObject("LyricsText", typeof(RectTransform), typeof(TextMeshProUGUI)).transform.SetParent(page.transform.Find("Lyrics"), false);
-            return page;
-        }
-
         /// <summary>Opens the read-to-me page as the activity starter does, lets the video play (after skipping to this point,
         /// in ms) to its end, and gives the arguments of the end-of-activity request.</summary>
         static string WatchAndEnd(int skipToMs)
         {
             ServerStandIn server = App.Boot();
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("ReadToMeUI"), ReadToMeUI);
             server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 88, \"engine_info\": { " +
                 "\"activity_info\": { \"id\": 6001, \"type\": \"read to me\", \"name\": \"Story\" }, \"content_info\": { \"name\": \"Story\", " +
                 "\"video_path\": { \"mp4\": \"videos/story.mp4\" }, \"foreground_image_path\": \"images/story.png\" } } } }");
