@@ -28,6 +28,7 @@ namespace UnityEngine
             }
             else if (sound && type == typeof(AudioClip)) result = Audio(bytes, name);
             else if (type == typeof(TextAsset)) result = new TextAsset(bytes);
+            else if (type == typeof(UnityEngine.Audio.AudioMixer)) result = UnityEngine.Audio.AudioMixer.FromText(Encoding.UTF8.GetString(bytes));
             if (result != null) result.name = name;
             return result;
         }

@@ -239,6 +239,13 @@ namespace UnityEngine.Audio
         public AudioMixerUpdateMode updateMode { get; set; }
         /// <summary>Stand-in only: adds a group (a blank mixer has none).</summary>
         public AudioMixerGroup AddGroup(string name) { var g = new AudioMixerGroup(this) { name = name }; m_Groups.Add(g); return g; }
+        /// <summary>Stand-in only: a mixer asset file (Resources/&lt;name&gt;.mixer) lists its groups' names, one a line.</summary>
+        internal static AudioMixer FromText(string text)
+        {
+            var mixer = new AudioMixer();
+            foreach (string line in text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0)) mixer.AddGroup(line);
+            return mixer;
+        }
         public AudioMixerGroup[] FindMatchingGroups(string subPath) => m_Groups.Where(g => string.IsNullOrEmpty(subPath) || g.name.IndexOf(subPath, StringComparison.OrdinalIgnoreCase) >= 0).ToArray();
         public bool SetFloat(string name, float value) { m_Params[name] = value; return true; }
         public bool GetFloat(string name, out float value) => m_Params.TryGetValue(name, out value);

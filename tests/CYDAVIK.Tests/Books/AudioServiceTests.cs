@@ -17,9 +17,9 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void SoundsLoadFromResourcesAndNavigationReleasesAllButKeptAliveOnes()
         {
-            var go = new GameObject("Audio");
-            go.AddComponent<Sound2dChannelController>();
-            UnityAudioPlayerController audio = go.AddComponent<UnityAudioPlayerController>();
+            App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
             audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = "Audio/kept", m_uniqueId = "kept", m_isKeepAlive = true, m_isPlayOnAwake = false });
             audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = "Audio/dropped", m_uniqueId = "dropped", m_isPlayOnAwake = false });
 
