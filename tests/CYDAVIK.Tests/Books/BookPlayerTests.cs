@@ -39,33 +39,15 @@ namespace CYDAVIK.Tests.Books
             }
         }
 
-        /// <summary>A page: its highlighted word (at that narration time, 1 s long) and the time the spread turns after it.</summary>
-        static string Page(int index, float? word, float? turn) =>
-            "{ \"image_path\": \"p" + index + ".png\", \"image_text_path\": \"t" + index + ".png\", \"highlight\": [" + (word == null ? "" :
-            "{ \"boxes\": [ { \"x\": 10, \"y\": 20, \"width\": 50, \"height\": 20 } ], \"sound_length\": 1, \"sound_position\": " + word + " }") +
-            "], \"break_position\": " + (turn == null ? "null" : turn.ToString()) + ", \"animations\": [] }";
-
-        /// <summary>Eight pages (covers included), turned at 1.5 s, 4 s and 6.5 s of an 8 s narration.</summary>
-        static string Book(bool glossary) => "{ \"success\": true, \"payload\": { \"game_result_id\": 99, \"engine_info\": { \"activity_info\": { \"id\": 21645, \"type\": \"book\" }, " +
-            "\"content_info\": { \"has_glossary_info\": " + (glossary ? "true" : "false") + ", \"name\": \"The Cat\", \"book_color\": \"ff8800\", \"highlight_color\": \"FDF558\", \"book_plate\": \"\", " +
-            "\"highlight_brightness\": 1, \"sound_path\": { \"mp3\": \"books/21645.mp3\" }, \"sound_slow_path\": { \"mp3\": \"books/21645_slow.mp3\" }, \"pages\": [" +
-            string.Join(",", Page(0, null, 1.5f), Page(1, 2f, null), Page(2, 3f, 4f), Page(3, 4.5f, null), Page(4, 5.5f, 6.5f), Page(5, 7f, null), Page(6, null, null), Page(7, null, null)) +
-            "] } } } }";
-
-        /// <summary>The answer of unity_get_bundles for the book's bundle and its glossary's.</summary>
-        static readonly string Bundles = "{ \"success\": true, \"payload\": { \"bundle_paths\": { \"Book_21645\": \"bundles/Book_21645\", \"Glossary_21645\": \"bundles/Glossary_21645\" }, " +
-            "\"bundle_info\": { " + string.Join(", ", new[] { "Book_21645", "Glossary_21645" }.Select(k => "\"" + k + "\": { \"manifest\": { \"Name\": \"" + k + "\", \"Key\": \"" + k + "\", \"PackageType\": 0 } }")) + " } } }";
-
         [Fact]
         public void ABookIsReadPageByPageWithItsHighlightsFollowingTheNarration()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 4, \"total_points\": 104, \"meta_type\": \"book\" } }");
             TicketMachineData tickets = null;
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
-            BookplayerAudioPlayer narration = OpenBook(server, false);
+            BookplayerAudioPlayer narration = OpenBook();
             PageFlipAnimator book = UnityEngine.Object.FindObjectsOfType<PageFlipAnimator>().First(a => a.name == PageFlipAnimator.INSTANCE_NAME);
-            Assert.Contains("Book_21645", server.Requests.Single(r => r.Path == "api/unity_get_bundles").Form["arguments"]);
+            Assert.Contains(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("Book_21645"));
 
             // The cover until the first break (1.5 s), no words lit.
             ReadTo(narration, 1f);
@@ -87,18 +69,14 @@ namespace CYDAVIK.Tests.Books
 
             App.Run(() => tickets != null, "the tickets at the end of the book");
             Assert.StartsWith("[\"99\"", server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"]);
-            Assert.Equal(4, tickets.numberOfTickets);
+            Assert.Equal(3, tickets.numberOfTickets);
+            App.Run(() => CYDAVIK.Core.V1.TicketMachine.TicketMachine.Find() != null, "the ticket machine shown");
         }
 
-        /// <summary>Opens the book (cid 21645) as a navigation to its scene does, and waits for its narration.</summary>
-        static BookplayerAudioPlayer OpenBook(ServerStandIn server, bool glossary)
+        /// <summary>Opens the book (cid 21645: eight pages, covers included, turned at 1.5 s, 4 s and 6.5 s of an 8 s narration, with a glossary)
+        /// as a navigation to its scene does, and waits for its narration.</summary>
+        static BookplayerAudioPlayer OpenBook()
         {
-            server.SetAnswer("api/user_start_activity", Book(glossary));
-            server.SetAnswer("api/unity_get_bundles", Bundles);
-            server.SetAnswer("bundles/Book_21645", "not a real bundle");
-            server.SetAnswer("bundles/Glossary_21645", "not a real bundle");
-            server.SetAnswer("books/21645.mp3", Narration(8));
-            server.SetAnswer("books/21645_slow.mp3", Narration(12));
             Transmitter.instance.Send(new NavigationEventRequestedSC("BookPlayerMain", new Dictionary<string, string> { { "cid", "21645" } }));
             BookplayerAudioPlayer narration = null;
             App.Run(() => (narration = UnityEngine.Object.FindObjectsOfType<BookplayerAudioPlayer>().FirstOrDefault(a => a.name == "AudioPlayer")) != null
@@ -111,7 +89,7 @@ namespace CYDAVIK.Tests.Books
         {
             ServerStandIn server = App.StartAsStudent();
             server.SetAnswer("api/activity_get_glossary_info", "{ \"success\": false }");
-            OpenBook(server, true);
+            OpenBook();
 
             Assert.Equal("[21645,\"android\" ]", server.Requests.Single(r => r.Path == "api/activity_get_glossary_info").Form["arguments"]);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("Glossary_"));
@@ -121,7 +99,8 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void WithPauseAfterPageTheNarrationWaitsAtTheEndOfEachPageUntilPlay()
         {
-            BookplayerAudioPlayer narration = OpenBook(App.StartAsStudent(), false);
+            App.StartAsStudent();
+            BookplayerAudioPlayer narration = OpenBook();
             PageFlipAnimator book = UnityEngine.Object.FindObjectsOfType<PageFlipAnimator>().First(a => a.name == PageFlipAnimator.INSTANCE_NAME);
             ReadTo(narration, 2f);
             var footer = App.Find<UIFooterManager>(UIFooterManager.INSTANCE_NAME);
@@ -141,9 +120,7 @@ namespace CYDAVIK.Tests.Books
         public void TheGlossaryOpensOverThePausedBookAndPlaysAWord()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/activity_get_glossary_info", "{ \"success\": true, \"payload\": { \"unity_bundle_info\": { \"bundle_key\": \"Glossary_21645\" }, " +
-                "\"words\": [ { \"word\": \"cat\", \"definition\": \"a small furry animal\", \"image\": \"cat\", \"sound\": \"glossary/cat.mp3\" } ] } }");
-            BookplayerAudioPlayer narration = OpenBook(server, true);
+            BookplayerAudioPlayer narration = OpenBook();
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("Glossary_21645"));
 
             App.Find<UIFooterManager>(UIFooterManager.INSTANCE_NAME).OpenGlossary();
@@ -158,7 +135,8 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void AMemoryReleaseWhileABookIsReadKeepsItsNarration()
         {
-            BookplayerAudioPlayer narration = OpenBook(App.StartAsStudent(), false);
+            App.StartAsStudent();
+            BookplayerAudioPlayer narration = OpenBook();
             ReadTo(narration, 1f);
 
             Transmitter.instance.Send(new ReleaseMemorySC(true, true, true));
@@ -171,7 +149,7 @@ namespace CYDAVIK.Tests.Books
         public void PlayAgainOpensTheSameBookAnewWithoutStackingIt()
         {
             ServerStandIn server = App.StartAsStudent();
-            OpenBook(server, false);
+            OpenBook();
             var asked = new List<NavigationEventRequestedSC>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(asked.Add);
 

@@ -23,7 +23,6 @@ namespace CYDAVIK.Tests.Books
         /// <summary>Opens the library from the student homepage and waits for a book's cover on its shelf.</summary>
         static Image OpenLibrary(ServerStandIn server)
         {
-            server.SetAnswer("library/covers/21645.png", "not a real png");
             Transmitter.instance.Send(new NavigationEventRequestedSC("LibraryExperience"));
             Image cover = null;
             App.Run(() => (cover = UnityEngine.Object.FindObjectsOfType<Image>().FirstOrDefault(i => i.name == "Cover" && i.sprite != null && i.gameObject.activeInHierarchy)) != null, "a book's cover");

@@ -22,11 +22,6 @@ namespace CYDAVIK.Tests.Books
         static string WatchAndEnd(int skipToMs)
         {
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 88, \"engine_info\": { " +
-                "\"activity_info\": { \"id\": 6001, \"type\": \"read to me\", \"name\": \"Story\" }, \"content_info\": { \"name\": \"Story\", " +
-                "\"video_path\": { \"mp4\": \"videos/story.mp4\" }, \"foreground_image_path\": \"images/story.png\" } } } }");
-            server.SetAnswer("videos/story.mp4", "not a real mp4");
-            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 103, \"meta_type\": \"read to me\" } }");
             App.Run(App.OnNonMemberPage, "the non-member page");
 
             Transmitter.instance.Send(new NavigationEventRequestedSC("readtome", new Dictionary<string, string> { { "cid", "6001" } }));
@@ -38,6 +33,7 @@ namespace CYDAVIK.Tests.Books
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity", 600);
 
             Assert.Equal("readtome", App.Scene);
+            App.Run(() => CYDAVIK.Core.V1.TicketMachine.TicketMachine.Find() != null, "the ticket machine shown");
             Assert.StartsWith("[\"6001\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"]);
             return server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"];
         }

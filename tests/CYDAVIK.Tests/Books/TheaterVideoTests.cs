@@ -66,6 +66,7 @@ namespace CYDAVIK.Tests.Books
             Assert.Contains("77", server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"]);
             Assert.Equal(5, tickets.numberOfTickets);
             Assert.Equal(5001, tickets.currentCid);
+            App.Run(() => CYDAVIK.Core.V1.TicketMachine.TicketMachine.Find() != null, "the ticket machine shown");
         }
 
         [Fact]
