@@ -48,6 +48,8 @@ namespace CYDAVIK.Tests.Books
             Transmitter.instance.Send(new NavigationEventRequestedSC("MovieTheater"));
             Transform list = null;
             App.Run(() => (list = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "ButtonWithParameters" && t.Find(thumbnail) != null)) != null, thumbnail);
+            // Both pages in (each page asks for its icons once it has it).
+            App.Run(() => server.Requests.Count(r => r.Path.StartsWith("icons/")) >= 4, "both pages");
             EngineLoop.RunFrames(5);
             return list;
         }
