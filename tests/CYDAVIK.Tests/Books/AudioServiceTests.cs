@@ -52,6 +52,8 @@ namespace CYDAVIK.Tests.Books
             EngineLoop.RunFrames(2);
             Assert.False(audio.IsPlaying("rollover"));
             Assert.True(audio.IsPlaying("content"));
+            // Each sound plays through its group of the Resources mixer.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.outputAudioMixerGroup != null && a.outputAudioMixerGroup.name == "content_audio");
 
             audio.PlaySoundById("rollover");
             EngineLoop.RunFrames(2);

@@ -46,6 +46,7 @@ namespace CYDAVIK.Tests.Books
             Assert.Equal("/html5/book.php?cid=21645&lessonid=7&pathid=3", asked.m_scene);
             Assert.Equal("LibraryExperience", asked.m_parameters["continueTo"]);
             Assert.Equal("3", asked.m_parameters["pathId"]);
+            App.Run(() => server.Requests.Any(r => r.Path == "html5/book.php"), "the book's page");
         }
     
         [Fact]
