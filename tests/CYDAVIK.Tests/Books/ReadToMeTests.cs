@@ -17,33 +17,11 @@ namespace CYDAVIK.Tests.Books
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>The read-to-me page prefab (art): the overlay, the player, its scrubber, time labels and lyrics line.</summary>
-        static GameObject ReadToMeUI()
-        {
-            var page = new GameObject("ReadToMeUI", typeof(RectTransform));
-            foreach (string name in new[] { "OverlayImage", "MediaPlayer", "Scrubber", "StartTimeText", "EndTimeText", "Lyrics" })
-                new GameObject(name, typeof(RectTransform)).transform.SetParent(page.transform, false);
-            page.transform.Find("OverlayImage").gameObject.AddComponent<Image>();
-            page.transform.Find("MediaPlayer").gameObject.AddComponent<MediaPlayerCtrl>();
-            page.transform.Find("Scrubber").gameObject.AddComponent<Slider>();
-            page.transform.Find("StartTimeText").gameObject.AddComponent<TextMeshProUGUI>();
-            page.transform.Find("EndTimeText").gameObject.AddComponent<TextMeshProUGUI>();
-            page.transform.Find("Lyrics").gameObject.AddComponent<Animator>();
-            new GameObject("LyricsText", typeof(RectTransform), typeof(TextMeshProUGUI)).transform.SetParent(page.transform.Find("Lyrics"), false);
-            return page;
-        }
-
         /// <summary>Opens the read-to-me page as the activity starter does, lets the video play (after skipping to this point,
         /// in ms) to its end, and gives the arguments of the end-of-activity request.</summary>
         static string WatchAndEnd(int skipToMs)
         {
             ServerStandIn server = App.Boot();
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("ReadToMeUI"), ReadToMeUI);
-            server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 88, \"engine_info\": { " +
-                "\"activity_info\": { \"id\": 6001, \"type\": \"read to me\", \"name\": \"Story\" }, \"content_info\": { \"name\": \"Story\", " +
-                "\"video_path\": { \"mp4\": \"videos/story.mp4\" }, \"foreground_image_path\": \"images/story.png\" } } } }");
-            server.SetAnswer("videos/story.mp4", "not a real mp4");
-            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 103, \"meta_type\": \"read to me\" } }");
             App.Run(App.OnNonMemberPage, "the non-member page");
 
             Transmitter.instance.Send(new NavigationEventRequestedSC("readtome", new Dictionary<string, string> { { "cid", "6001" } }));
@@ -55,6 +33,7 @@ namespace CYDAVIK.Tests.Books
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity", 600);
 
             Assert.Equal("readtome", App.Scene);
+            App.Run(() => CYDAVIK.Core.V1.TicketMachine.TicketMachine.Find() != null, "the ticket machine shown");
             Assert.StartsWith("[\"6001\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"]);
             return server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"];
         }
