@@ -761,8 +761,20 @@ namespace Host
             ("Header/CrumbDivider", "CrumbDivider", new string[0]),
             // Student homepage, learning path, lessons (issue 10)
             // The homepage's layout for the market (Resources): the page, which StudentHomepage.Create takes from it.
-            ("Views/Layouts/StudentHomepageLayoutUI", "StudentHomepageLayoutUI:StudentHomepage", new string[0]),
-            ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", new string[0]),
+            // Its tiles, each with its behaviour (a tap's navigation id and link type; the server's payload fills the rest), view and
+            // controller; the carousels (what's new, things to do) scroll. The international layout has its own things to do and
+            // neither basics nor the math cross-link (US only).
+            ("Views/Layouts/StudentHomepageLayoutUI", "StudentHomepageLayoutUI:StudentHomepage", HomepageTiles("ThingsToDoUnitedStatesButtonBehaviour")
+                .Concat(Tile("BASICS", "BasicsButtonBehaviour", "BasicsLandingMain")).Concat(Tile("MASTERY_CROSSLINK", "MasteryCrossLinkButtonBehaviour", "")).ToArray()),
+            ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", HomepageTiles("ThingsToDoInternationalButtonBehaviour").ToArray()),
+            // A subject page (its bundle's prefab): the builder with its parts; it finds the scene's controller itself. The activities'
+            // scroll view spans the screen (the buttons in it count as on screen) and lays them out in a grid.
+            (VariantPath("subject_page-ui-prefab").Replace("prefab/subject_page-ui-prefab", "prefab/SubjectPage"), "SubjectPage:SpriteStorage,SubjectPageBuilder,"
+                + "SubjectPageBuilder.m_subjectPageController=null,SubjectPageBuilder.m_gradeIconSprites=Grade1;Grade2;Grade3;Grade4;Grade5", new[] {
+                "m_activitiesScrollRect:ScrollCallbacks,RectTransform.sizeDelta=1024 768", "m_activityParent:GridLayoutGroup",
+                "m_gradeSelectButton:Image,Button.image=@m_gradeSelectButton", "m_gradeSelectButtonPrefab:Image,Button.image=@m_gradeSelectButtonPrefab" }),
+            // An activity group's popup (Resources; a homepage tile's, a subject page's aggregate activity).
+            ("CategoryPopUp", "CategoryPopUp:ScrollRect,CategoryPopUp", new string[0]),
             // The enterprise homepage's scene object: its center (the context's _centerGameObject) with the page and its buttons (My Lessons
             // with its new-lessons badge, Map, My Tickets with its three ticket images).
             ("Scenes/StudentHomepageEnterprise/StudentHomepageEnterprise", "StudentHomepageEnterprise:StudentHomepageContext", new[] { "Content/StudentHomepageUI",
@@ -944,6 +956,36 @@ namespace Host
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
         };
 
+        /// <summary>
+        /// A homepage tile: "&lt;TYPE&gt;Tile/Frame/Slot/&lt;TYPE&gt;Button" (the behaviour shows or hides the tile three levels up) with its
+        /// behaviour (navigation id, link type, analytics id), its view and its controller wired to each other, and its children.
+        /// </summary>
+        static IEnumerable<string> Tile(string type, string behaviour, string navigationId, string view = "StudentHomepageButtonView", params string[] children)
+        {
+            string button = type + "Tile/Frame/Slot/" + type + "Button", at = "=@" + button.Replace('/', '.');
+            string propetries = behaviour + ".m_propetries.";
+            yield return button + ":Image," + behaviour + "," + view + ",StudentHomepageButtonViewController," + propetries + "m_linkType=NATIVE," + propetries + "m_analyticsId=shp_"
+                + type.ToLowerInvariant() + (navigationId != "" ? "," + propetries + "m_navigationId=" + navigationId : "") + "," + view + ".m_buttonBehaviour" + at
+                + ",StudentHomepageButtonViewController.m_view" + at + ",StudentHomepageButtonViewController.m_behaviour" + at + ",StudentHomepageButtonViewController.m_buttonType=" + type;
+            foreach (string child in children) yield return button + "/" + child;
+        }
+
+        /// <summary>The tiles both homepage layouts hold (the market's things to do behaviour given).</summary>
+        static IEnumerable<string> HomepageTiles(string thingsToDo) =>
+            Tile("MY_LEARNING_PATH", "MyLearningPathButtonBehaviour", "LearningPath")
+            .Concat(Tile("MAP", "MapButtonBehaviour", "SiteMap")).Concat(Tile("ZOO", "ZooButtonBehaviour", "Zoo")).Concat(Tile("FARM", "FarmButtonBehaviour", "Farm"))
+            // (the classroom's background for each school and its teachers, picked by name)
+            .Concat(Tile("CLASSROOM", "ClassroomButtonBehaviour", "ClassroomMain").Select((t, i) => i > 0 ? t : t
+                + ",ClassroomButtonBehaviour.m_propetries.m_backgroundSprites=classroom_k_images_student_homepage;classroom_1_images_student_homepage"
+                + ",ClassroomButtonBehaviour.m_propetries.m_characterSprites=" + string.Join(";", new[] { "k", "1" }.SelectMany(g => new[] { "white", "black", "asian", "latin" }
+                .Select(n => "classroom_" + g + "_teacher_" + n)))))
+            .Concat(Tile("FEATURED_ACTIVITIES", "FeaturedActivitiesButtonBehaviour", ""))
+            .Concat(Tile("WHATSNEW", "WhatsNewButtonBehaviour", "", "StudentHomepageScrollableButtonView"))
+            .Concat(Tile("THINGS_TO_DO", thingsToDo, "", "StudentHomepageScrollableButtonView"))
+            // (Just For Me's link is the server's; its offline look: the fallback character, the masked character, the background)
+            .Concat(Tile("JUST_FOR_ME", "JustForMeButtonBehaviour", "", "StudentHomepageButtonView", "CharacterPlaceholder/FallbackCharacter:Image",
+                "CharacterPlaceholder/Mask/CharacterLimiter/Character:Image", "ButtonPlaceholder/ButtonBordersBackgroundLimiter/OfflineBackground:Image"));
+
         /// <summary>A particle effect of the pet park: a one-second burst.</summary>
         const string Burst = "ParticleSystem,ParticleSystem.main.loop=False,ParticleSystem.main.duration=1";
 
@@ -1016,10 +1058,16 @@ namespace Host
             var invariant = System.Globalization.CultureInfo.InvariantCulture;
             string[] names = assignment[0].Split('.');
             object c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
+            // Through a field too (a plain class's or struct's, e.g. "MapButtonBehaviour.m_propetries.m_navigationId=SiteMap"): a struct is written back.
+            var through = new List<(object owner, FieldInfo field)>();
             for (int i = 1; i < names.Length - 1; i++)
-                c = c.GetType().GetProperty(names[i], Any).GetValue(c);
+            {
+                FieldInfo inner = FieldOf(c.GetType(), names[i]);
+                if (inner != null) through.Add((c, inner));
+                c = inner != null ? inner.GetValue(c) : c.GetType().GetProperty(names[i], Any).GetValue(c);
+            }
             string name = names[names.Length - 1], value = assignment[1];
-            FieldInfo f = c.GetType().GetField(name, Any);
+            FieldInfo f = FieldOf(c.GetType(), name);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
             Type type = f?.FieldType ?? p.PropertyType;
             // An array's or a list's values separated by ';', an html colour for a Color32, a ScriptableObject asset (a blank one of that name).
@@ -1035,6 +1083,15 @@ namespace Host
                 Array.Copy(items, array, items.Length);
                 object all = type.IsArray ? array : list ? Activator.CreateInstance(type, array) : items[0];
                 if (f != null) f.SetValue(c, all); else p.SetValue(c, all);
+                WriteBack(through, c);
+                return;
+            }
+            // "=null": the art leaves the field empty (the blank placeholder the engine stand-in made for it goes).
+            if (value == "null")
+            {
+                if ((f != null ? f.GetValue(c) : p.GetValue(c)) is Component made && made.transform.parent == go.transform && made.name == name)
+                    UnityEngine.Object.DestroyImmediate(made.gameObject);
+                if (f != null) f.SetValue(c, null); else p.SetValue(c, null);
                 return;
             }
             float[] v = value.Split(' ').Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, invariant, out float x) ? x : 0f).ToArray();
@@ -1043,6 +1100,14 @@ namespace Host
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
                 : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
+            WriteBack(through, c);
+        }
+
+        /// <summary>Writes a value reached through fields back along them (a struct's is a copy).</summary>
+        static void WriteBack(List<(object owner, FieldInfo field)> through, object value)
+        {
+            for (int i = through.Count - 1; i >= 0; value = through[i].owner, i--)
+                through[i].field.SetValue(through[i].owner, value);
         }
 
         /// <summary>
@@ -1060,6 +1125,14 @@ namespace Host
                     time = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : 0f });
             }
             return clip;
+        }
+
+        /// <summary>The field of that name, a base class's private one too.</summary>
+        static FieldInfo FieldOf(Type type, string name)
+        {
+            for (; type != null; type = type.BaseType)
+                if (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f) return f;
+            return null;
         }
 
         static UnityEngine.Object Named(UnityEngine.Object asset, string name)

@@ -41,7 +41,6 @@ namespace CYDAVIK.Tests.Homepage
             EngineLoop.Reset();
             // The localized audio player the subpages speak their titles through: a persistent service no scene of the host holds yet.
             new GameObject("UnityAudioPlayerLocalized").AddComponent<CYDAVIK.UnityAudio.V1.UnityAudioPlayerLocalized>();
-            Tiles.Layout<BasicsButtonBehaviour>(StudentHomepageButtonType.BASICS, "BasicsLandingMain", LinkType.NATIVE);
             // The landing page (bundle art): one subpage button in each of its two sections.
             Resources.RegisterPrefab(BundlePrefab("landingpage_US_MVC_prefab_basicslandingpage"), () =>
             {
@@ -98,7 +97,7 @@ namespace CYDAVIK.Tests.Homepage
             var server = Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }",
                 "api/unity_get_assets", Assets, "basics/landing", Landing, "basics/alphabet", Alphabet, "basics/espanol", Espanol,
                 "api/get_navigation_build", SpanishBuild, "basics/libros", Libros, "basics/rompecabezas", Rompecabezas);
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.BASICS);
             App.RunTo("BasicsLandingMain");
             App.Run(() => BasicLandingPageManagerMVC.Instance != null && BasicLandingPageManagerMVC.Instance.m_txtSectionTwo.text == "Fun", "the landing page");
             EngineLoop.RunFrames(2);

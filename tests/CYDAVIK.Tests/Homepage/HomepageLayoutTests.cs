@@ -34,21 +34,19 @@ namespace CYDAVIK.Tests.Homepage
 
         public HomepageTileTests() => EngineLoop.Reset();
 
-        /// <summary>A tile linked to an activity group (its inspector params) asks for the group's activities
-        /// (activitygroup_getactivityinfo) and lists them in the activity group popup over the homepage.</summary>
-        [Fact]
-        public void AnActivityGroupTileListsTheGroupsActivities()
+        /// <summary>A plain tile's tap asks for its page (the layout's navigation id): the learning path, the map, the zoo, the farm, basics.</summary>
+        [Theory]
+        [InlineData(StudentHomepageButtonType.MY_LEARNING_PATH, "LearningPath")]
+        [InlineData(StudentHomepageButtonType.MAP, "SiteMap")]
+        [InlineData(StudentHomepageButtonType.ZOO, "Zoo")]
+        [InlineData(StudentHomepageButtonType.BASICS, "BasicsLandingMain")]
+        public void ATilesTapAsksForItsPage(StudentHomepageButtonType tile, string page)
         {
-            Tiles.Layout<ZooButtonBehaviour>(StudentHomepageButtonType.ZOO, "Letters", LinkType.ACTIVITY_GROUP);
-            var server = Tiles.Start(Homepage);
-            Resources.RegisterPrefab("CategoryPopUp", () => new GameObject("CategoryPopUp", typeof(RectTransform), typeof(ScrollRect), typeof(CategoryPopUp)));
-            var tile = StudentHomepageControl.homepageInstance.GetComponentInChildren<ZooButtonBehaviour>();
-            var propetries = (StudentHomepageItemPropetries)typeof(StudentHomepageButtonBehaviour).GetField("m_propetries", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tile);
-            propetries.m_jsonParams = "[12]";
-            Tiles.Set(tile, "m_propetries", propetries);
-            Tiles.Tap();
-            App.Run(() => Object.FindObjectOfType<CategoryPopUp>()?.GetComponentsInChildren<ActivityButton>().Length == 2, "the group's activities");
-            Assert.Equal("[12]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
+            Tiles.Start(Homepage);
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            Tiles.Tap(tile);
+            Assert.Equal(page, asked.m_scene);
         }
 
         /// <summary>The math cross-link tile shows for a learner at level 6 or below; without the companion app on the device,
@@ -56,12 +54,11 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void TheMathCrossLinkTileAsksForTheAgeGateFirst()
         {
-            Tiles.Layout<MasteryCrossLinkButtonBehaviour>(StudentHomepageButtonType.MASTERY_CROSSLINK, "", LinkType.NATIVE);
             Tiles.Start(Homepage);
             Assert.True(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "MASTERY_CROSSLINKTile").gameObject.activeSelf);
             ShowMessageSC shown = null;
             Transmitter.instance.AddListener<ShowMessageSC>(c => shown = c);
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.MASTERY_CROSSLINK);
             Assert.Equal(typeof(AgeGatePopup), shown.controllerType);
         }
     
@@ -70,14 +67,12 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void TheFeaturedTileOpensTheFeaturedActivitysGroup()
         {
-            Tiles.Layout<FeaturedActivitiesButtonBehaviour>(StudentHomepageButtonType.FEATURED_ACTIVITIES, "", LinkType.NATIVE);
             string login = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "ServerData/api/member_login.json"));
             var server = Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 8 }, \"featured_info\": { \"prize_points\": 5, " +
                 "\"activity_info\": { \"12\": { \"id\": 12, \"name\": \"Letters\", \"url\": \"featured\", \"icon\": \"art/letters.png\" } } } } }",
                 "api/member_login", login.Replace("\"level\": 1,", "\"level\": 8,"));
-            Resources.RegisterPrefab("CategoryPopUp", () => new GameObject("CategoryPopUp", typeof(RectTransform), typeof(ScrollRect), typeof(CategoryPopUp)));
             Assert.True(Object.FindObjectsOfType<Transform>(true).First(t => t.name == "FEATURED_ACTIVITIESTile").gameObject.activeSelf);
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.FEATURED_ACTIVITIES);
             App.Run(() => Object.FindObjectOfType<CategoryPopUp>()?.GetComponentsInChildren<ActivityButton>().Length == 2, "the featured group's activities");
             Assert.Equal("[12]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
         }
@@ -86,13 +81,12 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void TheWhatsNewTileOpensTheCurrentNewsLink()
         {
-            Tiles.Layout<WhatsNewButtonBehaviour, StudentHomepageScrollableButtonView>(StudentHomepageButtonType.WHATSNEW, "", LinkType.NATIVE);
             Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"whats_new_info\": { \"news_ids\": [ 4, 5 ], \"news_info\": { " +
                 "\"4\": { \"news_id\": 4, \"title\": \"Dinosaurs\", \"link\": \"html5/abc/dinosaurs\", \"html5_image\": \"art/dinos.png\" }, " +
                 "\"5\": { \"news_id\": 5, \"title\": \"Music\", \"link\": \"html5/abc/music\", \"html5_image\": \"art/music.png\" } } } } }");
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.WHATSNEW);
             Assert.Equal("html5/abc/dinosaurs", asked.m_originalSceneName);
         }
     }

@@ -17,8 +17,6 @@ namespace CYDAVIK.Tests.Homepage
         public JustForMeTests()
         {
             EngineLoop.Reset();
-            Tiles.Layout<JustForMeButtonBehaviour>(StudentHomepageButtonType.JUST_FOR_ME, "", LinkType.NATIVE, "CharacterPlaceholder/FallbackCharacter",
-                "CharacterPlaceholder/Mask/CharacterLimiter/Character", "ButtonPlaceholder/ButtonBordersBackgroundLimiter/OfflineBackground");
         }
 
         /// <summary>The tile leads to the page the server names; the page lays out each related video with its activities
@@ -28,7 +26,7 @@ namespace CYDAVIK.Tests.Homepage
         public void TheTileOpensThePageOfRelatedActivities()
         {
             var server = Tiles.Start(Shown);
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.JUST_FOR_ME);
             App.Run(() => Object.FindObjectsOfType<JustForMeActivity>().Length == 3, "the related activities");
             Assert.Equal("JustForMe", App.Scene);
             Assert.Single(server.Requests, r => r.Path == "api/user_get_related_activity_info");
@@ -55,7 +53,7 @@ namespace CYDAVIK.Tests.Homepage
         {
             var server = Tiles.Start(Shown, "api/constellation_app_enumerate_apps", "{ \"success\": true, \"payload\": { \"apps\": [ { \"app_label\": \"Music\", " +
                 "\"icon_path\": \"apps/music.png\", \"deep_link\": \"cydavik.musicvideos.com\", \"store_url\": \"https://store.example.test/music\" } ] } }");
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.JUST_FOR_ME);
             App.Run(() => Object.FindObjectsOfType<ConstellationAppButton>().Any(), "the app tray");
             App.Find("AppTrayButtonContainer").Find("Button").GetComponent<Button>().onClick.Invoke();
             App.Run(() => server.Requests.Any(r => r.Path == "apps/music.png"), "the app's icon");

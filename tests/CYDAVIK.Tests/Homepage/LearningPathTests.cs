@@ -16,11 +16,7 @@ namespace CYDAVIK.Tests.Homepage
         const string Homepage = "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }";
         NavigationEventRequestedSC m_asked;
 
-        public LearningPathTests()
-        {
-            EngineLoop.Reset();
-            Tiles.Layout<MyLearningPathButtonBehaviour>(StudentHomepageButtonType.MY_LEARNING_PATH, "LearningPath", LinkType.NATIVE);
-        }
+        public LearningPathTests() => EngineLoop.Reset();
 
         /// <summary>Opens the path from the tile (the biome: <paramref name="path"/>, else the data file's) and waits for its current
         /// dot's activities; then notes where the path asks to go.</summary>
@@ -28,8 +24,7 @@ namespace CYDAVIK.Tests.Homepage
         {
             var server = Tiles.Start(Homepage, answers);
             if (path != null) server.SetAnswer("api/biome_build_path", path);
-            PathArt.Serve(server);
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.MY_LEARNING_PATH);
             App.RunTo("LearningPath");
             if (path == null) App.Run(() => Object.FindObjectsOfType<ActivityTemplateView>().Any(t => Label(t) == "Circle Song"), "the current dot's activities");
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => m_asked = c);
@@ -112,8 +107,7 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void ThePrizeDotGivesThePickedPrize()
         {
-            var server = Open(Biome().Replace("\"point_index\": 0", "\"point_index\": 1"),
-                "api/complete_biome_lesson", "{ \"success\": true, \"payload\": { \"prize_info\": { \"id\": 1, \"sku\": \"fish_1\", \"shop\": \"fish\" } } }");
+            var server = Open(Biome().Replace("\"point_index\": 0", "\"point_index\": 1"));
             App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "the prize popup");
             Transform choice = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeSelection");
             choice.Find("PrizesPanel/PrizeContainer1").GetComponent<Toggle>().isOn = true;
@@ -194,8 +188,7 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void TheMascotsMouthFollowsItsLipSync()
         {
-            Open(null, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"ocean_LearningPath_en-US\": {}, " +
-                "\"abcmouse_vo_LearningPath_en-US\": { \"clickonthenextactivity\": \"vo/next.wav\" } } } }", "vo/next.wav", PathArt.Wav());
+            Open();
             Animator mascot = App.Find("ABCmouseButton").GetComponent<Animator>();
             App.Run(() => mascot.GetCurrentAnimatorStateInfo(0).IsName("ButtonUp"), "the end of the lip-sync");
             Assert.Equal(4f, mascot.transform.Find("ButtonContent/ABCmouse/mouth").GetComponent<SVGImporter.SVGFrameAnimator>().frameIndex);

@@ -25,8 +25,6 @@ namespace CYDAVIK.Tests.Homepage
         public SubjectPageTests()
         {
             EngineLoop.Reset();
-            Resources.RegisterPrefab(Host.Scenes.VariantPath("subject_page-ui-prefab").Replace("prefab/subject_page-ui-prefab", "prefab/SubjectPage"), Page);
-            Tiles.Layout<ThingsToDoUnitedStatesButtonBehaviour, StudentHomepageScrollableButtonView>(StudentHomepageButtonType.THINGS_TO_DO, "", LinkType.NATIVE);
         }
 
         static T Get<T>(object target, string field) where T : class
@@ -36,34 +34,13 @@ namespace CYDAVIK.Tests.Homepage
             return (T)t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
         }
 
-        /// <summary>The subject page (bundle art): the builder with its parts; it finds the scene's controller itself.</summary>
-        static GameObject Page()
-        {
-            var page = new GameObject("SubjectPage", typeof(RectTransform));
-            page.AddComponent<SpriteStorage>();
-            var builder = page.AddComponent<SubjectPageBuilder>();
-            Object.DestroyImmediate(Get<Component>(builder, "m_subjectPageController").gameObject);
-            Tiles.Set(builder, "m_subjectPageController", null);
-            Get<Component>(builder, "m_activitiesScrollRect").gameObject.AddComponent<ScrollCallbacks>();
-            // The activities' scroll view spans the screen: the buttons in it count as on screen.
-            ((RectTransform)Get<Component>(builder, "m_activitiesScrollRect").transform).sizeDelta = new Vector2(1024, 768);
-            Get<Component>(builder, "m_activityParent").gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
-            Tiles.Set(builder, "m_gradeIconSprites", new Sprite[5]);
-            foreach (string button in new[] { "m_gradeSelectButton", "m_gradeSelectButtonPrefab" })
-            {
-                var b = Get<UnityEngine.UI.Button>(builder, button);
-                b.image = b.gameObject.AddComponent<UnityEngine.UI.Image>();
-            }
-            return page;
-        }
-
         /// <summary>The carousel page that shows a subject keeps the subject's key and parameters for the subject page and opens
         /// the subject pages (html5/abc/subject_pages: the native page, by the scene mapping), which load that subject's navigation.</summary>
         [Fact]
         public void TheThingsToDoTileOpensTheSubjectPagesWithItsSubject()
         {
             var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting);
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
             App.RunTo("SubjectPageMain");
             App.Run(() => server.Requests.Any(r => r.Path == "api/get_navigation_build"), "the subject's navigation");
             Assert.Equal("[\"math\",\"tk\",\"2017\",\"Kindergarten\"]", server.Requests.Single(r => r.Path == "api/get_navigation_build").Form["arguments"]);
@@ -117,7 +94,6 @@ namespace CYDAVIK.Tests.Homepage
         {
             var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting.Replace("[ 31, 32 ]", "[ 31 ]").Replace("\"activity_info\": {}",
                 "\"activity_info\": { \"31\": { \"id\": 31, \"name\": \"Letters\", \"type\": \"aggregate\", \"icontext\": \"Letters\", \"icon\": \"one.png\" } }"));
-            Resources.RegisterPrefab("CategoryPopUp", () => new GameObject("CategoryPopUp", typeof(RectTransform), typeof(UnityEngine.UI.ScrollRect), typeof(CYDAVIK.Classroom.V1.CategoryPopUp)));
             Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new Dictionary<string, string>
                 { { "SUBJECT_PAGE_KEY", "en-tk-ma-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"math\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
             App.RunTo("SubjectPageMain");

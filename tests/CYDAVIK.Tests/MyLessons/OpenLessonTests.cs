@@ -25,7 +25,6 @@ namespace CYDAVIK.Tests.MyLessons
         public OpenLessonTests()
         {
             EngineLoop.Reset();
-            Tiles.Layout<MapButtonBehaviour>(StudentHomepageButtonType.MAP, "SiteMap", LinkType.NATIVE);
             Resources.RegisterPrefab("MyLessons/LessonGroup", () =>
             {
                 var row = Node(null, "LessonGroup", new Vector2(800, 300));

@@ -87,11 +87,9 @@ namespace CYDAVIK.Tests.Offline
         [Fact]
         public void TheJustForMeTilesOfflineLinkOpensTheScreen()
         {
-            Tiles.Layout<JustForMeButtonBehaviour>(StudentHomepageButtonType.JUST_FOR_ME, "", LinkType.NATIVE, "CharacterPlaceholder/FallbackCharacter",
-                "CharacterPlaceholder/Mask/CharacterLimiter/Character", "ButtonPlaceholder/ButtonBordersBackgroundLimiter/OfflineBackground");
             Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"teacher\": \"TEACHER_RANDOM\", " +
                 "\"just_for_me_info\": { \"show_button\": true, \"button_text\": \"Just for {0}\", \"button_link\": \"JustForMeOffline\" } } }");
-            Tiles.Tap();
+            Tiles.Tap(StudentHomepageButtonType.JUST_FOR_ME);
             App.RunTo("OfflineContentInit");
         }
     }
