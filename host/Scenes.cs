@@ -116,7 +116,7 @@ namespace Host
             Parent("ParentCurriculumLanding", "ParentCurriculumLandingLoader"),
             Parent("ParentCurriculumLevels", "ParentCurriculumLevelsLoader"),
             // Student homepage, learning path, lessons (issue 10)
-            ("MyLessons", new[] { "MyLessons: RectTransform, MyLessonsContext" }),
+            ("MyLessons", new[] { "@Scenes/MyLessons/MyLessons" }),
             // Just For Me: the scene the homepage tile's server link names.
             ("JustForMe", new[] { "JustForMe: RectTransform, JustForMePageLoader" }),
             // Basics landing: the page and its subpages go under the object named SceneController; the subpages' item buttons
@@ -767,6 +767,18 @@ namespace Host
             ("Views/Layouts/StudentHomepageLayoutUI", "StudentHomepageLayoutUI:StudentHomepage", HomepageTiles("ThingsToDoUnitedStatesButtonBehaviour")
                 .Concat(Tile("BASICS", "BasicsButtonBehaviour", "BasicsLandingMain")).Concat(Tile("MASTERY_CROSSLINK", "MasteryCrossLinkButtonBehaviour", "")).ToArray()),
             ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", HomepageTiles("ThingsToDoInternationalButtonBehaviour").ToArray()),
+            // My Lessons' scene object: under the context's center object the back button, the no-lessons view (hidden), the list with its
+            // filter tabs and its vertical scroll view; a lesson's row (Resources: title, dates, marks, backgrounds, its activities' horizontal
+            // scroll view) and an activity's button (title, count, thumbnail, backgrounds).
+            ("Scenes/MyLessons/MyLessons", "MyLessons:MyLessonsContext", new[] { "Content/Buttons/BackButton:Image,Button", "Content/MyLessonsUI/NoLessonsAvailable:Inactive",
+                "Content/MyLessonsUI/LessonsList/TitleBackground" }.Concat(new[] { "MyLessons", "CompletedLessons" }.SelectMany(t => new[] {
+                "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + ":Toggle", "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + "/TextMeshPro Text:TextMeshProUGUI,MyLessonsTextPro" }))
+                .Concat(Scroll("Content/MyLessonsUI/LessonsList/Scroll View", "LessonsContent", false, "800 1000", "centerGameObject/")).Select(c => "centerGameObject/" + c).ToArray()),
+            ("MyLessons/LessonGroup", "LessonGroup:RectTransform.sizeDelta=800 300", new[] { "Header/LessonTitle:TextMeshProUGUI,MyLessonsTextPro",
+                "Header/CompletionDate/AssignedTime:TextMeshProUGUI,MyLessonsTextPro", "Header/NewLessonRibbon", "Header/CompleteLessonIcon", "NormalBackground", "CompletedBackground" }
+                .Concat(Scroll("Activities", "ActivityContent", true, "800 200")).ToArray()),
+            ("MyLessons/MyLessonsActivity", "MyLessonsActivity:RectTransform.sizeDelta=150 150,Button", new[] { "Title:TextMeshProUGUI,MyLessonsTextPro",
+                "CompleteCount/CompleteCountText:TextMeshProUGUI,MyLessonsTextPro", "Thumbnail:RawImage", "Background", "CompletedBackground" }),
             // A subject page (its bundle's prefab): the builder with its parts; it finds the scene's controller itself. The activities'
             // scroll view spans the screen (the buttons in it count as on screen) and lays them out in a grid.
             (VariantPath("subject_page-ui-prefab").Replace("prefab/subject_page-ui-prefab", "prefab/SubjectPage"), "SubjectPage:SpriteStorage,SubjectPageBuilder,"
@@ -796,8 +808,19 @@ namespace Host
             (VariantPath("Pages/JustForMe/Activity"), "Activity", new[] { "ActivityContainer/Icon:Image", "ActivityContainer/Label:TextMeshProUGUI", "ActivityContainer/CheckToggle:Toggle" }),
             // (its button: the child its ConstellationAppButton's m_button names)
             (VariantPath("Pages/JustForMe/AppButton"), "AppButton", new[] { "m_button:Image,Button", "m_button/Container/Button/Icon:Image", "m_button/Container/Button/Label:TextMeshProUGUI" }),
-            // A Basics Spanish book's or puzzle's tile: its button, its icon on the tile's icon loader.
-            (VariantPath("BasicsUI").Replace("/BasicsUI/BasicsUI", "/BasicsUI/BasicsSpanishActivity"), "BasicsSpanishActivity:Image,BasicsSpanishButton,BasicsSpanishActivity,NonVideoActivityIconLoader", new string[0]),
+            // A Basics Spanish book's or puzzle's tile: its button, its icon on the tile's icon loader; its background's material tints it.
+            (BasicsPrefab("BasicsSpanishActivity"), "BasicsSpanishActivity:Image,BasicsSpanishButton,BasicsSpanishActivity,NonVideoActivityIconLoader",
+                new[] { "backgroundImage:Image.material=BasicsUI/MultiTint" }),
+            // The Basics landing page (its bundle's): a subpage button in its first section, two in its second.
+            (BasicsPrefab("landingpage_US_MVC_prefab_basicslandingpage"), "Landing:CanvasGroup,BasicLandingPageManagerMVC", new[] { "First", "Second", "Third" }
+                .SelectMany(b => new[] { b + "/Activity:Image,Button", b + ":UISubpageView" }).Concat(new[] {
+                ":BasicLandingPageManagerMVC.m_firstSectionActivities=@First,BasicLandingPageManagerMVC.m_secondSectionActivities=@Second;@Third" }).ToArray()),
+            // The Basics subpages (their bundle's): a grid filled from an item template; the Spanish activities' section buttons and scrolling activity grid.
+            (BasicsPrefab("alphabetpage_monoMVC_prefab_basicssubpages"), "AlphabetPage:DynamicSubpageView,DynamicSubpageView.m_itemPrefab=BasicsUI/ItemTemplate", new string[0]),
+            (BasicsPrefab("actividades_en_espanolpage_monoMVC_prefab_basicssubpages"), "EspanolPage:DynamicSubpageView,DynamicSubpageView.m_itemPrefab=BasicsUI/ItemTemplate",
+                new[] { "Libros_Button", "ActividadesArtisticas_Button", "Rompecabezas_Button" }.SelectMany(b => new[] { "Nav/" + b + "/Text:TextMeshProUGUI", "Nav/" + b + ":BasicsSpanishButton" })
+                .Concat(new[] { "SA Scroll View:ScrollRect", "SA Scroll View/SA Content/ActivityGrid:GridLayoutGroup", ":BasicsSpanishActivitiesManager" }).ToArray()),
+            ("BasicsUI/ItemTemplate", "ItemTemplate:Button,UIItemCell", new[] { "Image:Image", "Title:Text" }),
             // A carousel tile's page background (Resources): the frame and the picture inside it.
             ("Views/Button/Components/BackgroundUsBlank", "BackgroundUsBlank:Image", new[] { "Picture:Image" }),
             // The learning path's UI bundle (its prefab files name these): the page with its biome and UI canvases (header, progress
@@ -986,6 +1009,18 @@ namespace Host
             .Concat(Tile("JUST_FOR_ME", "JustForMeButtonBehaviour", "", "StudentHomepageButtonView", "CharacterPlaceholder/FallbackCharacter:Image",
                 "CharacterPlaceholder/Mask/CharacterLimiter/Character:Image", "ButtonPlaceholder/ButtonBordersBackgroundLimiter/OfflineBackground:Image"));
 
+        /// <summary>A scroll view at <paramref name="path"/> scrolling one way, its viewport of <paramref name="size"/> holding the content
+        /// (<paramref name="under"/>: the path from the prefab's root to where these children go).</summary>
+        static string[] Scroll(string path, string content, bool horizontal, string size, string under = "")
+        {
+            string at = "@" + (under + path).Replace('/', '.');
+            return new[] { path + "/Viewport:RectTransform.sizeDelta=" + size, path + "/Viewport/" + content + ":RectTransform.sizeDelta=" + size,
+                path + ":ScrollRect,ScrollRect.horizontal=" + horizontal + ",ScrollRect.vertical=" + !horizontal + ",ScrollRect.viewport=" + at + ".Viewport,ScrollRect.content=" + at + ".Viewport." + content };
+        }
+
+        /// <summary>Where the asset storage finds a prefab of the Basics bundle in the build.</summary>
+        static string BasicsPrefab(string asset) => VariantPath("BasicsUI").Replace("/BasicsUI/BasicsUI", "/BasicsUI/" + asset);
+
         /// <summary>A particle effect of the pet park: a one-second burst.</summary>
         const string Burst = "ParticleSystem,ParticleSystem.main.loop=False,ParticleSystem.main.duration=1";
 
@@ -1022,6 +1057,8 @@ namespace Host
             GameObject page = Node(null, root);
             foreach (string path in children)
             {
+                // ":Component…": more on the root, once its children are there (e.g. references to them).
+                if (path.StartsWith(":")) { Node(null, path, page.transform); continue; }
                 GameObject at = page;
                 string[] steps = path.Split('/');
                 for (int i = 0; i < steps.Length; i++)
@@ -1076,7 +1113,7 @@ namespace Host
             {
                 Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
-                    : one == typeof(AnimationClip) ? Clip(s)
+                    : one == typeof(AnimationClip) ? Clip(s) : s.StartsWith("@") ? Ref(go, s, one)
                     : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
                     : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
@@ -1095,8 +1132,7 @@ namespace Host
                 return;
             }
             float[] v = value.Split(' ').Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, invariant, out float x) ? x : 0f).ToArray();
-            Transform at = value.StartsWith("@") ? go.transform.root.Find(value.Substring(1).Replace('.', '/')) : null;
-            object set = at != null ? type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type)
+            object set = value.StartsWith("@") ? Ref(go, value, type)
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
                 : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
@@ -1125,6 +1161,13 @@ namespace Host
                     time = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : 0f });
             }
             return clip;
+        }
+
+        /// <summary>"@Child.Path": that child's component of the type (the child itself for a GameObject).</summary>
+        static object Ref(GameObject go, string value, Type type)
+        {
+            Transform at = go.transform.root.Find(value.Substring(1).Replace('.', '/'));
+            return at == null ? null : type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type);
         }
 
         /// <summary>The field of that name, a base class's private one too.</summary>

@@ -34,58 +34,9 @@ namespace CYDAVIK.Tests.Homepage
             "\"11\": { \"id\": 11, \"type\": \"book\", \"icontext\": \"El Perro\", \"icon_original\": \"art/perro.png\" } } }";
         const string Rompecabezas = "{ \"id\": \"2\", \"activity_info\": { \"20\": { \"id\": 20, \"type\": \"puzzle\", \"icontext\": \"La Casa\", \"icon_original\": \"art/casa.png\" } } }";
 
-        static string BundlePrefab(string asset) => Host.Scenes.VariantPath("BasicsUI").Replace("BasicsUI/BasicsUI", "BasicsUI/" + asset);
-
         public BasicsTests()
         {
             EngineLoop.Reset();
-            // The localized audio player the subpages speak their titles through: a persistent service no scene of the host holds yet.
-            new GameObject("UnityAudioPlayerLocalized").AddComponent<CYDAVIK.UnityAudio.V1.UnityAudioPlayerLocalized>();
-            // The landing page (bundle art): one subpage button in each of its two sections.
-            Resources.RegisterPrefab(BundlePrefab("landingpage_US_MVC_prefab_basicslandingpage"), () =>
-            {
-                var page = new GameObject("Landing", typeof(RectTransform), typeof(CanvasGroup));
-                var manager = page.AddComponent<BasicLandingPageManagerMVC>();
-                manager.m_firstSectionActivities = new[] { SubpageButton(page, "First") };
-                manager.m_secondSectionActivities = new[] { SubpageButton(page, "Second"), SubpageButton(page, "Third") };
-                return page;
-            });
-            // The alphabet subpage (bundle art): a grid filled from an item template.
-            Resources.RegisterPrefab(BundlePrefab("alphabetpage_monoMVC_prefab_basicssubpages"), () => Subpage("AlphabetPage"));
-            // The Spanish activities subpage (bundle art): its section buttons, its scrolling activity grid.
-            Resources.RegisterPrefab(BundlePrefab("actividades_en_espanolpage_monoMVC_prefab_basicssubpages"), () =>
-            {
-                var page = Subpage("EspanolPage");
-                foreach (string button in new[] { "Libros_Button", "ActividadesArtisticas_Button", "Rompecabezas_Button" })
-                {
-                    var go = App.Child(page.transform, "Nav/" + button);
-                    go.AddComponent<BasicsSpanishButton>();
-                    App.Child(go.transform, "Text").AddComponent<TextMeshProUGUI>();
-                }
-                var scroll = App.Child(page.transform, "SA Scroll View").AddComponent<ScrollRect>();
-                App.Child(scroll.transform, "SA Content/ActivityGrid").AddComponent<GridLayoutGroup>();
-                page.AddComponent<BasicsSpanishActivitiesManager>();
-                return page;
-            });
-        }
-
-        static GameObject Subpage(string name)
-        {
-            var page = new GameObject(name, typeof(RectTransform));
-            var view = page.AddComponent<DynamicSubpageView>();
-            view.m_container = App.Child(page.transform, "Grid");
-            view.m_itemPrefab = new GameObject("ItemTemplate", typeof(RectTransform), typeof(Button), typeof(UIItemCell));
-            App.Child(view.m_itemPrefab.transform, "Image").AddComponent<Image>();
-            App.Child(view.m_itemPrefab.transform, "Title").AddComponent<Text>();
-            return page;
-        }
-
-        static GameObject SubpageButton(GameObject page, string name)
-        {
-            var button = App.Child(page.transform, name);
-            App.Child(button.transform, "Activity").AddComponent<Button>();
-            button.AddComponent<UISubpageView>();
-            return button;
         }
 
         static string Text(string name) => App.Find(name).GetComponentInChildren<TextMeshProUGUI>().text;
@@ -162,9 +113,6 @@ namespace CYDAVIK.Tests.Homepage
         public void TheSpanishActivitiesShowTheirIcons()
         {
             var server = Start();
-            var tint = new Material(Shader.Find("UI/Default"));
-            foreach (string colour in new[] { "_TintAR", "_TintBG", "_TintCB" }) tint.SetColor(colour, Color.white);
-            Resources.Load<GameObject>(BundlePrefab("BasicsSpanishActivity")).transform.Find("backgroundImage").GetComponent<Image>().material = tint;
             server.SetAnswer("art/gato.png", CYDAVIK.Tests.Art.ArtContent.Png(4, 4, Color.red));
             server.SetAnswer("art/perro.png", CYDAVIK.Tests.Art.ArtContent.Png(4, 4, Color.blue));
             Press("Third");

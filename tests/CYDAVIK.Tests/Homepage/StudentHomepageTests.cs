@@ -22,35 +22,9 @@ namespace CYDAVIK.Tests.Homepage
             EngineLoop.Reset();
         }
 
-        /// <summary>Boots, then puts the test's layout in place of the host's.</summary>
-        static ServerStandIn Start()
-        {
-            ServerStandIn server = Host.Scenes.Start();
-            Resources.RegisterPrefab("Views/Layouts/StudentHomepageLayoutUI", Layout);
-            return server;
-        }
+        static ServerStandIn Start() => Host.Scenes.Start();
 
         public void Dispose() => EngineLoop.Reset();
-
-        static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.FlattenHierarchy).SetValue(target, value);
-
-        static GameObject Layout()
-        {
-            var page = new GameObject("StudentHomepageLayoutUI", typeof(RectTransform));
-            page.AddComponent<StudentHomepage.V1.StudentHomepage>();
-            var tile = new GameObject("MapButton", typeof(RectTransform));
-            tile.transform.SetParent(page.transform, false);
-            var behaviour = tile.AddComponent<MapButtonBehaviour>();
-            Set(behaviour, "m_propetries", new StudentHomepageItemPropetries { m_navigationId = "SiteMap", m_linkType = LinkType.NATIVE, m_analyticsId = "shp_map" });
-            var view = tile.AddComponent<StudentHomepageButtonView>();
-            Set(view, "m_buttonBehaviour", behaviour);
-            var controller = tile.AddComponent<StudentHomepageButtonViewController>();
-            Set(controller, "m_view", view);
-            Set(controller, "m_behaviour", behaviour);
-            Set(controller, "m_buttonType", StudentHomepageButtonType.MAP);
-            return page;
-        }
 
         static void Run(Func<bool> done, string what) =>
             Assert.True(EngineLoop.RunUntil(done, 3000), what + " (scene " + SceneManager.GetActiveScene().name + ")");
@@ -87,7 +61,7 @@ namespace CYDAVIK.Tests.Homepage
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
             EngineLoop.RunFrames(2);
-            page.GetComponentInChildren<StudentHomepageButtonView>().OnPointerClick(new PointerEventData(EventSystem.current));
+            Tiles.Tap(StudentHomepageButtonType.MAP);
             Assert.Equal("SiteMap", asked.m_scene);
         }
 
@@ -104,30 +78,7 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<StudentHomepage.V1.StudentHomepage>());
         }
 
-        /// <summary>The lesson page's layout (scene art) under the context's center object, as the scene file holds it.</summary>
-        static void LessonsLayout(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name != "MyLessons") return;
-            Transform center = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "centerGameObject");
-            Path(center, "Content/Buttons/BackButton").gameObject.AddComponent<Button>();
-            Path(center, "Content/MyLessonsUI/NoLessonsAvailable").gameObject.SetActive(false);
-            Path(center, "Content/MyLessonsUI/LessonsList/FilterButtons");
-        }
-
-        static Transform Path(Transform parent, string path)
-        {
-            foreach (string name in path.Split('/'))
-            {
-                Transform child = parent.Find(name);
-                if (child == null)
-                {
-                    child = new GameObject(name, typeof(RectTransform)).transform;
-                    child.SetParent(parent, false);
-                }
-                parent = child;
-            }
-            return parent;
-        }
+        static Transform Path(Transform parent, string path) => parent.Find(path);
 
         /// <summary>My Lessons opened from the homepage asks the lessons service (api key sws) for the learner's lessons;
         /// with none assigned it shows the no-lessons view and hides the filter buttons.</summary>
@@ -137,11 +88,9 @@ namespace CYDAVIK.Tests.Homepage
             ServerStandIn server = Start();
             LoginToStudentHomepage();
             Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady && !SceneLoader.instance.IsLoadingProcessActive, "the homepage");
-            SceneManager.sceneLoaded += LessonsLayout;
             Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
             Func<Transform> noLessons = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "NoLessonsAvailable");
             Run(() => noLessons() != null, "the lessons page");
-            SceneManager.sceneLoaded -= LessonsLayout;
             Assert.Equal("[\"1001\"]", server.Requests.Single(r => r.Path == "api/student_get_lessons").Form["arguments"]);
             Assert.False(Path(noLessons().parent, "LessonsList/FilterButtons").gameObject.activeSelf);
         }

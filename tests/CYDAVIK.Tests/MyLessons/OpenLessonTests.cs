@@ -25,63 +25,6 @@ namespace CYDAVIK.Tests.MyLessons
         public OpenLessonTests()
         {
             EngineLoop.Reset();
-            Resources.RegisterPrefab("MyLessons/LessonGroup", () =>
-            {
-                var row = Node(null, "LessonGroup", new Vector2(800, 300));
-                Text(row, "Header/LessonTitle"); Text(row, "Header/CompletionDate/AssignedTime");
-                foreach (string part in new[] { "Header/NewLessonRibbon", "Header/CompleteLessonIcon", "NormalBackground", "CompletedBackground" }) App.Child(row.transform, part);
-                Scroll(App.Child(row.transform, "Activities"), true, "ActivityContent", new Vector2(800, 200));
-                return row;
-            });
-            Resources.RegisterPrefab("MyLessons/MyLessonsActivity", () =>
-            {
-                var item = Node(null, "MyLessonsActivity", new Vector2(150, 150));
-                item.AddComponent<Button>();
-                Text(item, "Title"); Text(item, "CompleteCount/CompleteCountText");
-                App.Child(item.transform, "Thumbnail").AddComponent<RawImage>();
-                App.Child(item.transform, "Background"); App.Child(item.transform, "CompletedBackground");
-                return item;
-            });
-        }
-
-        static GameObject Node(Transform parent, string name, Vector2 size)
-        {
-            var go = parent == null ? new GameObject(name, typeof(RectTransform)) : App.Child(parent, name);
-            ((RectTransform)go.transform).sizeDelta = size;
-            return go;
-        }
-
-        static void Text(GameObject parent, string path)
-        {
-            var go = App.Child(parent.transform, path);
-            go.AddComponent<TextMeshProUGUI>();
-            go.AddComponent<MyLessonsTextPro>();
-        }
-
-        /// <summary>A scroll view that scrolls one way, its viewport of <paramref name="size"/> holding the content.</summary>
-        static void Scroll(GameObject go, bool horizontal, string content, Vector2 size)
-        {
-            var scroll = go.AddComponent<ScrollRect>();
-            scroll.horizontal = horizontal; scroll.vertical = !horizontal;
-            scroll.viewport = (RectTransform)Node(go.transform, "Viewport", size).transform;
-            scroll.content = (RectTransform)Node(scroll.viewport, content, size).transform;
-        }
-
-        /// <summary>The lesson page's layout (scene art) under the context's center object.</summary>
-        static void LessonsLayout(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name != "MyLessons") return;
-            Transform center = App.Find("centerGameObject");
-            App.Child(center, "Content/Buttons/BackButton").AddComponent<Button>();
-            App.Child(center, "Content/MyLessonsUI/NoLessonsAvailable").SetActive(false);
-            GameObject list = App.Child(center, "Content/MyLessonsUI/LessonsList");
-            App.Child(list.transform, "TitleBackground");
-            foreach (string tab in new[] { "MyLessons", "CompletedLessons" })
-            {
-                App.Child(list.transform, "FilterButtons/" + tab).AddComponent<Toggle>();
-                Text(list, "FilterButtons/" + tab + "/TextMeshPro Text");
-            }
-            Scroll(App.Child(list.transform, "Scroll View"), false, "LessonsContent", new Vector2(800, 1000));
         }
 
         /// <summary>The page's own back button (the shell's nav bar has another of that name).</summary>
@@ -94,13 +37,8 @@ namespace CYDAVIK.Tests.MyLessons
         static void Open()
         {
             Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }", "api/student_get_lessons", Lessons);
-            SceneManager.sceneLoaded += LessonsLayout;
-            try
-            {
-                Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
-                App.Run(() => Shows("Circle Song"), "the lesson's activity");
-            }
-            finally { SceneManager.sceneLoaded -= LessonsLayout; }
+            Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            App.Run(() => Shows("Circle Song"), "the lesson's activity");
         }
 
         /// <summary>The assigned lesson shows as a row with its name and its activity (title, times completed); tapping the
