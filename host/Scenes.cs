@@ -128,6 +128,9 @@ namespace Host
             ("StudentHomepageEnterprise", new[] { "@Scenes/StudentHomepageEnterprise/StudentHomepageEnterprise" }),
             // The learning path: the name the homepage tile and my room's door send.
             ("LearningPath", new[] { "LearningPath: LearningPathPageContext" }),
+            // The MonoMVC framework's table forms sample (no code names its scene): the card and row prototypes, the scene's view with its
+            // controller and the table view builder.
+            ("TableScene", new[] { "@Scenes/TableScene/ProtoViewFactory", "@Scenes/TableScene/TableScene" }),
             // Art and puzzles (issue 11)
             // GameController.instance finds its object by name (GameController.CONTAINER_NAME).
             ("JigsawMain", new[] { "GameControl: JigsawGameControl", "ActivityCamera: ActivityCameraController" }),
@@ -779,6 +782,10 @@ namespace Host
                 .Concat(Scroll("Activities", "ActivityContent", true, "800 200")).ToArray()),
             ("MyLessons/MyLessonsActivity", "MyLessonsActivity:RectTransform.sizeDelta=150 150,Button", new[] { "Title:TextMeshProUGUI,MyLessonsTextPro",
                 "CompleteCount/CompleteCountText:TextMeshProUGUI,MyLessonsTextPro", "Thumbnail:RawImage", "Background", "CompletedBackground" }),
+            // The table forms sample's prototypes: cards 19 to 21 (their first and last answer places, 300 apart) and their rows -19 to -21.
+            ("Scenes/TableScene/ProtoViewFactory", "ProtoViewFactory:ProtoViewFactory", Enumerable.Range(19, 3).SelectMany(n => new[] { n + "/answer_first",
+                n + "/answer_last:RectTransform.localPosition=0 -300 0", "-" + n + "/image:Image,Button" }).ToArray()),
+            ("Scenes/TableScene/TableScene", "TableScene:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,TableSceneController", new[] { "Builder:TableViewBuilder" }),
             // A subject page (its bundle's prefab): the builder with its parts; it finds the scene's controller itself. The activities'
             // scroll view spans the screen (the buttons in it count as on screen) and lays them out in a grid.
             (VariantPath("subject_page-ui-prefab").Replace("prefab/subject_page-ui-prefab", "prefab/SubjectPage"), "SubjectPage:SpriteStorage,SubjectPageBuilder,"

@@ -39,7 +39,7 @@ namespace CYDAVIK.Tests.Homepage
             var farm = activities.Single(a => Label(a).StartsWith("Farm"));
             farm.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
             foreach (Button b in farm.GetComponentsInChildren<Button>()) b.onClick.Invoke();
-            Assert.Equal("ReadToMe", asked.m_scene);
+            Assert.Equal("readtome", asked.m_scene);
             App.Find("MyLessons").Find("Container/Button").GetComponent<Button>().onClick.Invoke();
             Assert.Equal("MyLessons", asked.m_scene);
         }

@@ -7,7 +7,7 @@ namespace CYDAVIK.Tests.Homepage
     /// <summary>The loading indicator the pages share: each page's lock keeps it on until that page lets go.</summary>
     public class LoadingIndicatorTests
     {
-        public LoadingIndicatorTests() { EngineLoop.Reset(); new GameObject("RequiredComponents").AddComponent<LoadingIndicatorHandler>(); }
+        public LoadingIndicatorTests() { EngineLoop.Reset(); App.Boot(); EngineLoop.RunFrame(); }
 
         /// <summary>Two locks: the indicator stays while either holds, a hide without a lock does not override them.</summary>
         [Fact]

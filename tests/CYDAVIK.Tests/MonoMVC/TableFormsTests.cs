@@ -3,6 +3,7 @@ using System.IO;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.TableFromsExamples;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,34 +22,13 @@ namespace CYDAVIK.Tests.MonoMVC
             Facade.testCreateModelAndDocumentFromCode = true;
         }
 
-        /// <summary>
-        /// The scene as the sample expects it: a view with the scene controller, the table view
-        /// builder, and the card prototypes 19 to 21 (with their answer markers) and their rows -19 to -21.
-        /// </summary>
+        /// <summary>The sample's scene (the host's art): the card and row prototypes, the view with the scene controller and the table view builder.</summary>
         private static TableViewBuilder BuildScene()
         {
-            var root = new GameObject("TableScene");
-            var factory = new GameObject("ProtoViewFactory").AddComponent<ProtoViewFactory>();
-            for (var protoId = 19; protoId <= 21; protoId++)
-            {
-                var card = new GameObject(protoId.ToString());
-                card.transform.SetParent(factory.transform);
-                new GameObject("answer_first").transform.SetParent(card.transform);
-                var last = new GameObject("answer_last");
-                last.transform.SetParent(card.transform);
-                last.transform.localPosition = new Vector3(0, -300, 0);
-                var row = new GameObject((-protoId).ToString());
-                row.transform.SetParent(factory.transform);
-                var image = new GameObject("image");
-                image.transform.SetParent(row.transform);
-                image.AddComponent<Image>();
-                image.AddComponent<Button>();
-            }
-            root.AddComponent<View>();
-            root.AddComponent<TableSceneController>();
-            var builder = new GameObject("Builder");
-            builder.transform.SetParent(root.transform);
-            return builder.AddComponent<TableViewBuilder>();
+            Host.Scenes.Register();
+            SceneManager.LoadScene("TableScene");
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TableViewBuilder>() != null, 10), "the table scene");
+            return Object.FindObjectOfType<TableViewBuilder>();
         }
 
         private static bool Played()

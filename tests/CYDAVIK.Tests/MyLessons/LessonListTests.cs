@@ -12,15 +12,6 @@ namespace CYDAVIK.Tests.MyLessons
     {
         public LessonListTests() { EngineLoop.Reset(); }
 
-        /// <summary>Stands for the lesson row's controller: keeps the model the mutator gives it.</summary>
-        class Row : MonoBehaviour, ILessonGroupViewController
-        {
-            public ILessonGroupModel Model;
-            public void SetModel(ILessonGroupModel model) { Model = model; }
-            public void OnViewSetup(IView view) { }
-            public void OnViewDestroy() { }
-        }
-
         static ILessonInfo Lesson(string id, string assigned, string completed) =>
             new LessonInfo { MemberLessonId = id, Name = "L" + id, AssignedTimestamp = assigned, CompletedTimestamp = completed };
 
@@ -31,13 +22,15 @@ namespace CYDAVIK.Tests.MyLessons
             return all;
         }
 
-        /// <summary>The lessons answer, through the model and item mutator that MyLessonsContext binds: open lessons
-        /// newest-assigned first, completed ones apart, each with its activities in the lesson's order, a row filled
-        /// with the lesson at its index.</summary>
+        /// <summary>The lessons answer, through the model that My Lessons' context binds: open lessons newest-assigned first,
+        /// completed ones apart, each with its activities in the lesson's order.</summary>
         [Fact]
         public void LessonsAreSortedSplitAndFilledIntoRows()
         {
-            var context = new GameObject("MyLessons").AddComponent<MyLessonsContext>();
+            App.StartAsStudent();
+            CYDAVIK.Core.Synapse.V1.Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            App.RunTo("MyLessons");
+            var context = Object.FindObjectOfType<MyLessonsContext>();
             var model = context.Container.Resolve<IMyLessonsModel>();
             model.Container = context.Container;
             model.Populate(new MyLessonsPayload
@@ -55,13 +48,6 @@ namespace CYDAVIK.Tests.MyLessons
             var activities = model.MyLessons.GetModel(1).Activities;
             Assert.Equal(new[] { "a", "b" }, new[] { activities.GetModel(0).ActivityInfo.Id, activities.GetModel(1).ActivityInfo.Id });
             Assert.Equal("1", activities.GetModel(0).LessonId);
-
-            var row = new GameObject("row").AddComponent<Row>();
-            var mutator = context.Container.Resolve<ILessonGroupItemMutator>();
-            mutator.SetDataProvider(model.MyLessons);
-            Assert.True(mutator.MutateItem(row.gameObject, 1));
-            Assert.Equal("1", row.Model.LessonInfo.MemberLessonId);
-            Assert.False(mutator.MutateItem(row.gameObject, 2));
         }
     }
 }

@@ -78,6 +78,29 @@ namespace CYDAVIK.Tests.MyLessons
             finally { Back(); }
         }
 
+        /// <summary>A long list of lessons (the pooled scroll rect under the list): only the rows the view shows are made, and
+        /// scrolling to the end reuses them for the last lessons.</summary>
+        [Fact]
+        public void ALongListMakesOnlyTheRowsInViewAndReusesThem()
+        {
+            string ids = string.Join(", ", Enumerable.Range(1, 12).Select(n => "\"" + n + "\""));
+            string Each(System.Func<int, string> value) => string.Join(", ", Enumerable.Range(1, 12).Select(n => "\"" + n + "\": " + value(n)));
+            string info = string.Join(", ", Enumerable.Range(1, 12).Select(n => "\"" + n + "\": { \"member_lessons_id\": \"" + n + "\", \"name\": \"Lesson " + n
+                + "\", \"assigned_timestamp\": \"" + (2000 - n) + "\" }"));
+            Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }", "api/student_get_lessons",
+                "{ \"success\": true, \"payload\": { \"member_lesson_ids\": [ " + ids + " ], \"member_lesson_info\": { " + info + " }, \"member_activity_ids\": { " + Each(n => "[]") + " }, \"activity_info\": { " + Each(n => "{}") + " } } }");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            App.Run(() => Titles().Contains("Lesson 1"), "the first lesson");
+            Assert.InRange(Object.FindObjectsOfType<LessonGroupViewController>().Length, 2, 6);
+            var scroll = App.Find("centerGameObject").Find("Content/MyLessonsUI/LessonsList/Scroll View").GetComponent<ScrollRect>();
+            scroll.verticalNormalizedPosition = 0f;
+            App.Run(() => Titles().Contains("Lesson 12"), "the last lesson");
+            Assert.InRange(Object.FindObjectsOfType<LessonGroupViewController>().Length, 2, 6);
+        }
+
+        static string[] Titles() =>
+            Object.FindObjectsOfType<LessonGroupViewController>().Select(r => r.transform.Find("Header/LessonTitle").GetComponent<TextMeshProUGUI>().text).ToArray();
+
         /// <summary>The page's back button leads back to the homepage.</summary>
         [Fact]
         public void BackLeavesForTheHomepage()
