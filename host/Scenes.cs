@@ -817,7 +817,7 @@ namespace Host
             (VariantPath("Pages/JustForMe/AppButton"), "AppButton", new[] { "m_button:Image,Button", "m_button/Container/Button/Icon:Image", "m_button/Container/Button/Label:TextMeshProUGUI" }),
             // A Basics Spanish book's or puzzle's tile: its button, its icon on the tile's icon loader; its background's material tints it.
             (BasicsPrefab("BasicsSpanishActivity"), "BasicsSpanishActivity:Image,BasicsSpanishButton,BasicsSpanishActivity,NonVideoActivityIconLoader",
-                new[] { "backgroundImage:Image.material=BasicsUI/MultiTint" }),
+                new[] { "backgroundImage:Image.material=MultiTint(_TintAR;_TintBG;_TintCB)" }),
             // The Basics landing page (its bundle's): a subpage button in its first section, two in its second.
             (BasicsPrefab("landingpage_US_MVC_prefab_basicslandingpage"), "Landing:CanvasGroup,BasicLandingPageManagerMVC", new[] { "First", "Second", "Third" }
                 .SelectMany(b => new[] { b + "/Activity:Image,Button", b + ":UISubpageView" }).Concat(new[] {
@@ -1139,7 +1139,7 @@ namespace Host
                 return;
             }
             float[] v = value.Split(' ').Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, invariant, out float x) ? x : 0f).ToArray();
-            object set = value.StartsWith("@") ? Ref(go, value, type)
+            object set = value.StartsWith("@") ? Ref(go, value, type) : type == typeof(Material) && value.EndsWith(")") ? Material(value)
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
                 : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
@@ -1168,6 +1168,15 @@ namespace Host
                     time = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : 0f });
             }
             return clip;
+        }
+
+        /// <summary>A material "Name(_Colour;…)" whose shader has these colour properties (white), e.g. a multi-tint one's.</summary>
+        static Material Material(string spec)
+        {
+            string[] parts = spec.TrimEnd(')').Split('(');
+            var material = new Material(Shader.Find("UI/Default")) { name = parts[0] };
+            foreach (string colour in parts[1].Split(';')) material.SetColor(colour, Color.white);
+            return material;
         }
 
         /// <summary>"@Child.Path": that child's component of the type (the child itself for a GameObject).</summary>
