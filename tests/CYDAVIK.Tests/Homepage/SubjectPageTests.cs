@@ -34,15 +34,15 @@ namespace CYDAVIK.Tests.Homepage
             return (T)t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
         }
 
-        /// <summary>The carousel page that shows a subject keeps the subject's key and parameters for the subject page and opens
+        /// <summary>(With the stand-in's own documents.) The carousel page that shows a subject keeps the subject's key and parameters for the subject page and opens
         /// the subject pages (html5/abc/subject_pages: the native page, by the scene mapping), which load that subject's navigation.</summary>
         [Fact]
         public void TheThingsToDoTileOpensTheSubjectPagesWithItsSubject()
         {
-            var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting);
+            var server = Tiles.Start(null);
             Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
             App.RunTo("SubjectPageMain");
-            App.Run(() => server.Requests.Any(r => r.Path == "api/get_navigation_build"), "the subject's navigation");
+            App.Run(() => Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().Any(c => c.CategoryName == "Counting"), "the subject's categories");
             Assert.Equal("[\"math\",\"tk\",\"2017\",\"Kindergarten\"]", server.Requests.Single(r => r.Path == "api/get_navigation_build").Form["arguments"]);
             Assert.Equal("en-tk-ma-kind", Object.FindObjectOfType<SubjectPageController>().navigationId);
         }

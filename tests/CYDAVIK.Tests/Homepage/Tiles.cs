@@ -18,12 +18,12 @@ namespace CYDAVIK.Tests.Homepage
             else tile.GetComponent<StudentHomepageButtonView>().OnPointerClick(click);
         }
 
-        /// <summary>Logs in with <paramref name="homepage"/> as the homepage payload and waits for the tile page;
+        /// <summary>Logs in with <paramref name="homepage"/> as the homepage payload (null: the stand-in's own) and waits for the tile page;
         /// <paramref name="answers"/> are further server answers, path then text.</summary>
         public static Server.ServerStandIn Start(string homepage, params string[] answers)
         {
             Server.ServerStandIn server = App.Boot();
-            server.SetAnswer("api/homepage_build_student", homepage);
+            if (homepage != null) server.SetAnswer("api/homepage_build_student", homepage);
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer(answers[i], answers[i + 1]);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
