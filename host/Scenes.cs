@@ -117,7 +117,7 @@ namespace Host
             Parent("ParentCurriculumLanding", "ParentCurriculumLandingLoader"),
             Parent("ParentCurriculumLevels", "ParentCurriculumLevelsLoader"),
             // Student homepage, learning path, lessons (issue 10)
-            ("MyLessons", new[] { "MyLessons: RectTransform, MyLessonsContext" }),
+            ("MyLessons", new[] { "@Scenes/MyLessons/MyLessons" }),
             // Just For Me: the scene the homepage tile's server link names.
             ("JustForMe", new[] { "JustForMe: RectTransform, JustForMePageLoader" }),
             // Basics landing: the page and its subpages go under the object named SceneController; the subpages' item buttons
@@ -129,6 +129,9 @@ namespace Host
             ("StudentHomepageEnterprise", new[] { "@Scenes/StudentHomepageEnterprise/StudentHomepageEnterprise" }),
             // The learning path: the name the homepage tile and my room's door send.
             ("LearningPath", new[] { "LearningPath: LearningPathPageContext" }),
+            // The MonoMVC framework's table forms sample (no code names its scene): the card and row prototypes, the scene's view with its
+            // controller and the table view builder.
+            ("TableScene", new[] { "@Scenes/TableScene/ProtoViewFactory", "@Scenes/TableScene/TableScene" }),
             // Art and puzzles (issue 11)
             // GameController.instance finds its object by name (GameController.CONTAINER_NAME). Each activity's camera (and the
             // puzzles' main camera, which their pieces are dragged through) frames the 1024 x 768 screen one to one, orthographic.
@@ -782,8 +785,36 @@ namespace Host
             ("Header/CrumbDivider", "CrumbDivider", new string[0]),
             // Student homepage, learning path, lessons (issue 10)
             // The homepage's layout for the market (Resources): the page, which StudentHomepage.Create takes from it.
-            ("Views/Layouts/StudentHomepageLayoutUI", "StudentHomepageLayoutUI:StudentHomepage", new string[0]),
-            ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", new string[0]),
+            // Its tiles, each with its behaviour (a tap's navigation id and link type; the server's payload fills the rest), view and
+            // controller; the carousels (what's new, things to do) scroll. The international layout has its own things to do and
+            // neither basics nor the math cross-link (US only).
+            ("Views/Layouts/StudentHomepageLayoutUI", "StudentHomepageLayoutUI:StudentHomepage", HomepageTiles("ThingsToDoUnitedStatesButtonBehaviour")
+                .Concat(Tile("BASICS", "BasicsButtonBehaviour", "BasicsLandingMain")).Concat(Tile("MASTERY_CROSSLINK", "MasteryCrossLinkButtonBehaviour", "")).ToArray()),
+            ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", HomepageTiles("ThingsToDoInternationalButtonBehaviour").ToArray()),
+            // My Lessons' scene object: under the context's center object the back button, the no-lessons view (hidden), the list with its
+            // filter tabs and its vertical scroll view; a lesson's row (Resources: title, dates, marks, backgrounds, its activities' horizontal
+            // scroll view) and an activity's button (title, count, thumbnail, backgrounds).
+            ("Scenes/MyLessons/MyLessons", "MyLessons:MyLessonsContext", new[] { "Content/Buttons/BackButton:Image,Button", "Content/MyLessonsUI/NoLessonsAvailable:Inactive",
+                "Content/MyLessonsUI/LessonsList/TitleBackground" }.Concat(new[] { "MyLessons", "CompletedLessons" }.SelectMany(t => new[] {
+                "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + ":Toggle", "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + "/TextMeshPro Text:TextMeshProUGUI,MyLessonsTextPro" }))
+                .Concat(Scroll("Content/MyLessonsUI/LessonsList/Scroll View", "LessonsContent", false, "800 1000", "centerGameObject/")).Select(c => "centerGameObject/" + c).ToArray()),
+            ("MyLessons/LessonGroup", "LessonGroup:RectTransform.sizeDelta=800 300", new[] { "Header/LessonTitle:TextMeshProUGUI,MyLessonsTextPro",
+                "Header/CompletionDate/AssignedTime:TextMeshProUGUI,MyLessonsTextPro", "Header/NewLessonRibbon", "Header/CompleteLessonIcon", "NormalBackground", "CompletedBackground" }
+                .Concat(Scroll("Activities", "ActivityContent", true, "800 200")).ToArray()),
+            ("MyLessons/MyLessonsActivity", "MyLessonsActivity:RectTransform.sizeDelta=150 150,Button", new[] { "Title:TextMeshProUGUI,MyLessonsTextPro",
+                "CompleteCount/CompleteCountText:TextMeshProUGUI,MyLessonsTextPro", "Thumbnail:RawImage", "Background", "CompletedBackground" }),
+            // The table forms sample's prototypes: cards 19 to 21 (their first and last answer places, 300 apart) and their rows -19 to -21.
+            ("Scenes/TableScene/ProtoViewFactory", "ProtoViewFactory:ProtoViewFactory", Enumerable.Range(19, 3).SelectMany(n => new[] { n + "/answer_first",
+                n + "/answer_last:RectTransform.localPosition=0 -300 0", "-" + n + "/image:Image,Button" }).ToArray()),
+            ("Scenes/TableScene/TableScene", "TableScene:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,TableSceneController", new[] { "Builder:TableViewBuilder" }),
+            // A subject page (its bundle's prefab): the builder with its parts; it finds the scene's controller itself. The activities'
+            // scroll view spans the screen (the buttons in it count as on screen) and lays them out in a grid.
+            (VariantPath("subject_page-ui-prefab").Replace("prefab/subject_page-ui-prefab", "prefab/SubjectPage"), "SubjectPage:SpriteStorage,SubjectPageBuilder,"
+                + "SubjectPageBuilder.m_subjectPageController=null,SubjectPageBuilder.m_gradeIconSprites=Grade1;Grade2;Grade3;Grade4;Grade5", new[] {
+                "m_activitiesScrollRect:ScrollCallbacks,RectTransform.sizeDelta=1024 768", "m_activityParent:GridLayoutGroup",
+                "m_gradeSelectButton:Image,Button.image=@m_gradeSelectButton", "m_gradeSelectButtonPrefab:Image,Button.image=@m_gradeSelectButtonPrefab" }),
+            // An activity group's popup (Resources; a homepage tile's, a subject page's aggregate activity).
+            ("CategoryPopUp", "CategoryPopUp:ScrollRect,CategoryPopUp", new string[0]),
             // The enterprise homepage's scene object: its center (the context's _centerGameObject) with the page and its buttons (My Lessons
             // with its new-lessons badge, Map, My Tickets with its three ticket images).
             ("Scenes/StudentHomepageEnterprise/StudentHomepageEnterprise", "StudentHomepageEnterprise:StudentHomepageContext", new[] { "Content/StudentHomepageUI",
@@ -805,8 +836,19 @@ namespace Host
             (VariantPath("Pages/JustForMe/Activity"), "Activity", new[] { "ActivityContainer/Icon:Image", "ActivityContainer/Label:TextMeshProUGUI", "ActivityContainer/CheckToggle:Toggle" }),
             // (its button: the child its ConstellationAppButton's m_button names)
             (VariantPath("Pages/JustForMe/AppButton"), "AppButton", new[] { "m_button:Image,Button", "m_button/Container/Button/Icon:Image", "m_button/Container/Button/Label:TextMeshProUGUI" }),
-            // A Basics Spanish book's or puzzle's tile: its button, its icon on the tile's icon loader.
-            (VariantPath("BasicsUI").Replace("/BasicsUI/BasicsUI", "/BasicsUI/BasicsSpanishActivity"), "BasicsSpanishActivity:Image,BasicsSpanishButton,BasicsSpanishActivity,NonVideoActivityIconLoader", new string[0]),
+            // A Basics Spanish book's or puzzle's tile: its button, its icon on the tile's icon loader; its background's material tints it.
+            (BasicsPrefab("BasicsSpanishActivity"), "BasicsSpanishActivity:Image,BasicsSpanishButton,BasicsSpanishActivity,NonVideoActivityIconLoader",
+                new[] { "backgroundImage:Image.material=MultiTint(_TintAR;_TintBG;_TintCB)" }),
+            // The Basics landing page (its bundle's): a subpage button in its first section, two in its second.
+            (BasicsPrefab("landingpage_US_MVC_prefab_basicslandingpage"), "Landing:CanvasGroup,BasicLandingPageManagerMVC", new[] { "First", "Second", "Third" }
+                .SelectMany(b => new[] { b + "/Activity:Image,Button", b + ":UISubpageView" }).Concat(new[] {
+                ":BasicLandingPageManagerMVC.m_firstSectionActivities=@First,BasicLandingPageManagerMVC.m_secondSectionActivities=@Second;@Third" }).ToArray()),
+            // The Basics subpages (their bundle's): a grid filled from an item template; the Spanish activities' section buttons and scrolling activity grid.
+            (BasicsPrefab("alphabetpage_monoMVC_prefab_basicssubpages"), "AlphabetPage:DynamicSubpageView,DynamicSubpageView.m_itemPrefab=BasicsUI/ItemTemplate", new string[0]),
+            (BasicsPrefab("actividades_en_espanolpage_monoMVC_prefab_basicssubpages"), "EspanolPage:DynamicSubpageView,DynamicSubpageView.m_itemPrefab=BasicsUI/ItemTemplate",
+                new[] { "Libros_Button", "ActividadesArtisticas_Button", "Rompecabezas_Button" }.SelectMany(b => new[] { "Nav/" + b + "/Text:TextMeshProUGUI", "Nav/" + b + ":BasicsSpanishButton" })
+                .Concat(new[] { "SA Scroll View:ScrollRect", "SA Scroll View/SA Content/ActivityGrid:GridLayoutGroup", ":BasicsSpanishActivitiesManager" }).ToArray()),
+            ("BasicsUI/ItemTemplate", "ItemTemplate:Button,UIItemCell", new[] { "Image:Image", "Title:Text" }),
             // A carousel tile's page background (Resources): the frame and the picture inside it.
             ("Views/Button/Components/BackgroundUsBlank", "BackgroundUsBlank:Image", new[] { "Picture:Image" }),
             // The learning path's UI bundle (its prefab files name these): the page with its biome and UI canvases (header, progress
@@ -1040,6 +1082,48 @@ namespace Host
         static string Scroller(string at, bool vertical, string size) => "RectTransform.sizeDelta=" + size + ",ScrollRect,ScrollRect.viewport=@" + at + ".Viewport,ScrollRect.content=@" +
             at + ".Viewport.Content,ScrollRect.vertical=" + vertical + ",ScrollRect.horizontal=" + !vertical;
 
+        /// <summary>
+        /// A homepage tile: "&lt;TYPE&gt;Tile/Frame/Slot/&lt;TYPE&gt;Button" (the behaviour shows or hides the tile three levels up) with its
+        /// behaviour (navigation id, link type, analytics id), its view and its controller wired to each other, and its children.
+        /// </summary>
+        static IEnumerable<string> Tile(string type, string behaviour, string navigationId, string view = "StudentHomepageButtonView", params string[] children)
+        {
+            string button = type + "Tile/Frame/Slot/" + type + "Button", at = "=@" + button.Replace('/', '.');
+            string propetries = behaviour + ".m_propetries.";
+            yield return button + ":Image," + behaviour + "," + view + ",StudentHomepageButtonViewController," + propetries + "m_linkType=NATIVE," + propetries + "m_analyticsId=shp_"
+                + type.ToLowerInvariant() + (navigationId != "" ? "," + propetries + "m_navigationId=" + navigationId : "") + "," + view + ".m_buttonBehaviour" + at
+                + ",StudentHomepageButtonViewController.m_view" + at + ",StudentHomepageButtonViewController.m_behaviour" + at + ",StudentHomepageButtonViewController.m_buttonType=" + type;
+            foreach (string child in children) yield return button + "/" + child;
+        }
+
+        /// <summary>The tiles both homepage layouts hold (the market's things to do behaviour given).</summary>
+        static IEnumerable<string> HomepageTiles(string thingsToDo) =>
+            Tile("MY_LEARNING_PATH", "MyLearningPathButtonBehaviour", "LearningPath")
+            .Concat(Tile("MAP", "MapButtonBehaviour", "SiteMap")).Concat(Tile("ZOO", "ZooButtonBehaviour", "Zoo")).Concat(Tile("FARM", "FarmButtonBehaviour", "Farm"))
+            // (the classroom's background for each school and its teachers, picked by name)
+            .Concat(Tile("CLASSROOM", "ClassroomButtonBehaviour", "ClassroomMain").Select((t, i) => i > 0 ? t : t
+                + ",ClassroomButtonBehaviour.m_propetries.m_backgroundSprites=classroom_k_images_student_homepage;classroom_1_images_student_homepage"
+                + ",ClassroomButtonBehaviour.m_propetries.m_characterSprites=" + string.Join(";", new[] { "k", "1" }.SelectMany(g => new[] { "white", "black", "asian", "latin" }
+                .Select(n => "classroom_" + g + "_teacher_" + n)))))
+            .Concat(Tile("FEATURED_ACTIVITIES", "FeaturedActivitiesButtonBehaviour", ""))
+            .Concat(Tile("WHATSNEW", "WhatsNewButtonBehaviour", "", "StudentHomepageScrollableButtonView"))
+            .Concat(Tile("THINGS_TO_DO", thingsToDo, "", "StudentHomepageScrollableButtonView"))
+            // (Just For Me's link is the server's; its offline look: the fallback character, the masked character, the background)
+            .Concat(Tile("JUST_FOR_ME", "JustForMeButtonBehaviour", "", "StudentHomepageButtonView", "CharacterPlaceholder/FallbackCharacter:Image",
+                "CharacterPlaceholder/Mask/CharacterLimiter/Character:Image", "ButtonPlaceholder/ButtonBordersBackgroundLimiter/OfflineBackground:Image"));
+
+        /// <summary>A scroll view at <paramref name="path"/> scrolling one way, its viewport of <paramref name="size"/> holding the content
+        /// (<paramref name="under"/>: the path from the prefab's root to where these children go).</summary>
+        static string[] Scroll(string path, string content, bool horizontal, string size, string under = "")
+        {
+            string at = "@" + (under + path).Replace('/', '.');
+            return new[] { path + "/Viewport:RectTransform.sizeDelta=" + size, path + "/Viewport/" + content + ":RectTransform.sizeDelta=" + size,
+                path + ":ScrollRect,ScrollRect.horizontal=" + horizontal + ",ScrollRect.vertical=" + !horizontal + ",ScrollRect.viewport=" + at + ".Viewport,ScrollRect.content=" + at + ".Viewport." + content };
+        }
+
+        /// <summary>Where the asset storage finds a prefab of the Basics bundle in the build.</summary>
+        static string BasicsPrefab(string asset) => VariantPath("BasicsUI").Replace("/BasicsUI/BasicsUI", "/BasicsUI/" + asset);
+
         /// <summary>A particle effect of the pet park: a one-second burst.</summary>
         const string Burst = "ParticleSystem,ParticleSystem.main.loop=False,ParticleSystem.main.duration=1";
 
@@ -1101,7 +1185,7 @@ namespace Host
             GameObject page = Node(null, root);
             foreach (string path in children)
             {
-                // ":Component,…" adds to the root after the children before it (a component whose Awake finds them).
+                // ":Component…": more on the root, once its children are there (e.g. references to them).
                 if (path.StartsWith(":")) { Node(null, path, page.transform); continue; }
                 GameObject at = page;
                 string[] steps = path.Split('/');
@@ -1140,10 +1224,16 @@ namespace Host
             var invariant = System.Globalization.CultureInfo.InvariantCulture;
             string[] names = assignment[0].Split('.');
             object c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
+            // Through a field too (a plain class's or struct's, e.g. "MapButtonBehaviour.m_propetries.m_navigationId=SiteMap"): a struct is written back.
+            var through = new List<(object owner, FieldInfo field)>();
             for (int i = 1; i < names.Length - 1; i++)
-                c = c.GetType().GetProperty(names[i], Any)?.GetValue(c) ?? c.GetType().GetField(names[i], Any).GetValue(c);
+            {
+                FieldInfo inner = FieldOf(c.GetType(), names[i]);
+                if (inner != null) through.Add((c, inner));
+                c = inner != null ? inner.GetValue(c) : c.GetType().GetProperty(names[i], Any).GetValue(c);
+            }
             string name = names[names.Length - 1], value = assignment[1];
-            FieldInfo f = c.GetType().GetField(name, Any);
+            FieldInfo f = FieldOf(c.GetType(), name);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
             Type type = f?.FieldType ?? p.PropertyType;
             // An array's or a list's values separated by ';', an html colour for a Color32, a ScriptableObject asset (a blank one of that name).
@@ -1152,25 +1242,38 @@ namespace Host
             {
                 Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
-                    : one == typeof(AnimationClip) ? Clip(s)
+                    : one == typeof(AnimationClip) ? Clip(s) : s.StartsWith("@") ? Ref(go, s, one)
                     : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
-                    : typeof(UnityEngine.Object).IsAssignableFrom(one) ? (s.StartsWith("@") ? Ref(go.transform.root.Find(s.Substring(1).Replace('.', '/')), one) : Resources.Load(s, one)) : Convert.ChangeType(s, one, invariant)).ToArray();
+                    : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
                 Array.Copy(items, array, items.Length);
                 object all = type.IsArray ? array : list ? Activator.CreateInstance(type, array) : items[0];
                 if (f != null) f.SetValue(c, all); else p.SetValue(c, all);
+                WriteBack(through, c);
+                return;
+            }
+            // "=null": the art leaves the field empty (the blank placeholder the engine stand-in made for it goes).
+            if (value == "null")
+            {
+                if ((f != null ? f.GetValue(c) : p.GetValue(c)) is Component made && made.transform.parent == go.transform && made.name == name)
+                    UnityEngine.Object.DestroyImmediate(made.gameObject);
+                if (f != null) f.SetValue(c, null); else p.SetValue(c, null);
                 return;
             }
             float[] v = value.Split(' ').Select(n => float.TryParse(n, System.Globalization.NumberStyles.Float, invariant, out float x) ? x : 0f).ToArray();
-            Transform at = value.StartsWith("@") ? go.transform.root.Find(value.Substring(1).Replace('.', '/')) : null;
-            object set = at != null ? Ref(at, type)
+            object set = value.StartsWith("@") ? Ref(go, value, type) : type == typeof(Material) && value.EndsWith(")") ? Material(value)
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
                 : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
+            WriteBack(through, c);
         }
 
-        /// <summary>A child named by "@Child.Path": its component of the type, the child itself for a GameObject.</summary>
-        static object Ref(Transform at, Type type) => at == null ? null : type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type);
+        /// <summary>Writes a value reached through fields back along them (a struct's is a copy).</summary>
+        static void WriteBack(List<(object owner, FieldInfo field)> through, object value)
+        {
+            for (int i = through.Count - 1; i >= 0; value = through[i].owner, i--)
+                through[i].field.SetValue(through[i].owner, value);
+        }
 
         /// <summary>
         /// An animation clip "Name+Function(argument)@time+…" with its events (the function its object is sent, an optional string
@@ -1187,6 +1290,30 @@ namespace Host
                     time = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : 0f });
             }
             return clip;
+        }
+
+        /// <summary>A material "Name(_Colour;…)" whose shader has these colour properties (white), e.g. a multi-tint one's.</summary>
+        static Material Material(string spec)
+        {
+            string[] parts = spec.TrimEnd(')').Split('(');
+            var material = new Material(Shader.Find("UI/Default")) { name = parts[0] };
+            foreach (string colour in parts[1].Split(';')) material.SetColor(colour, Color.white);
+            return material;
+        }
+
+        /// <summary>"@Child.Path": that child's component of the type (the child itself for a GameObject).</summary>
+        static object Ref(GameObject go, string value, Type type)
+        {
+            Transform at = go.transform.root.Find(value.Substring(1).Replace('.', '/'));
+            return at == null ? null : type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type);
+        }
+
+        /// <summary>The field of that name, a base class's private one too.</summary>
+        static FieldInfo FieldOf(Type type, string name)
+        {
+            for (; type != null; type = type.BaseType)
+                if (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f) return f;
+            return null;
         }
 
         static UnityEngine.Object Named(UnityEngine.Object asset, string name)
