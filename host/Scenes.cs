@@ -84,13 +84,14 @@ namespace Host
             ("SubscriptionPageUS", new[] { "SubscriptionPage: SubscriptionPageController" }),
             // Stores (issue 8)
             // No store scene name is in the code (the plaza's buttons are prefab data); MyTicketsLandingPage names "AquariumShop".
-            ("AquariumShop", new[] { "AquariumStore: AquariumStoreContext" }),
+            // Each store scene holds its context with the store UI under its shopping-centre object (Prefabs "Scenes/Stores/…").
+            ("AquariumShop", new[] { "@Scenes/Stores/AquariumStore" }),
             // MyTicketsLandingPage names "HamsterShop"; the other stores' names are their buttons' data, named alike.
-            ("HamsterShop", new[] { "HamsterStore: HamsterStoreContext" }),
-            ("FurnitureShop", new[] { "FurnitureStore: FurnitureStoreContext" }),
-            ("PetShop", new[] { "PetStore: PetStoreContext" }),
-            ("ToyShop", new[] { "ToyStore: ToyStoreContext" }),
-            ("BoysClothingShop", new[] { "BoysClothingStore: BoysClothingStoreContext" }),
+            ("HamsterShop", new[] { "@Scenes/Stores/HamsterStore" }),
+            ("FurnitureShop", new[] { "@Scenes/Stores/FurnitureStore" }),
+            ("PetShop", new[] { "@Scenes/Stores/PetStore" }),
+            ("ToyShop", new[] { "@Scenes/Stores/ToyStore" }),
+            ("BoysClothingShop", new[] { "@Scenes/Stores/BoysClothingStore" }),
             // The clothing landing pages (the plaza's and MyTickets' buttons name them) with the avatar and the store entry.
             ("BoysClothing", new[] { "BoysClothing: BoysClothingLandingPageLoader" }),
             ("GirlsClothing", new[] { "GirlsClothing: GirlsClothingLandingPageLoader" }),
@@ -143,7 +144,7 @@ namespace Host
             // The park (its context and art) and its camera, which shows the park pixel for pixel.
             ("MyPetPark", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384", "@Scenes/MyPetPark/PetPark" }),
             // The pet park's "buy more pets" names the pet store so.
-            ("MyPetParkShopSpecialPet", new[] { "PetStore: PetStoreContext" }),
+            ("MyPetParkShopSpecialPet", new[] { "@Scenes/Stores/PetStore" }),
             // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
             // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
             ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager, OfflineContentManager",
@@ -485,6 +486,44 @@ namespace Host
             (VariantPath("Pages/GirlsClothingUI"), "GirlsClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
                 "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
                 "Content/ClothingStore/Avatar_Platform:Image" }),
+            // The store scenes' content: the context, and the store UI under its shopping-centre object.
+            ("Scenes/Stores/AquariumStore", "AquariumStore:AquariumStoreContext", StoreUI(false)),
+            ("Scenes/Stores/HamsterStore", "HamsterStore:HamsterStoreContext", StoreUI(false)),
+            ("Scenes/Stores/FurnitureStore", "FurnitureStore:FurnitureStoreContext", StoreUI(false)),
+            ("Scenes/Stores/PetStore", "PetStore:PetStoreContext", StoreUI(false)),
+            ("Scenes/Stores/ToyStore", "ToyStore:ToyStoreContext", StoreUI(false)),
+            ("Scenes/Stores/BoysClothingStore", "BoysClothingStore:BoysClothingStoreContext", StoreUI(true)),
+            // The item rows (three cards each, the row's itemCells), a swatch, the purchase modals and their item lines.
+            ("!PrefabsForBuildOnly/Aquarium Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Furniture Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Pet Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Toys Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Hamster Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Shopping/Boys Shopping Item Row", "Row", Row("ClothingItemCellView")),
+            ("!PrefabsForBuildOnly/Shopping/SwatchCell", "SwatchCell", new[] { "Swatch:Image", "Selected:Image", "Unselected:Image" }),
+            // The single-item confirmation with its swatches, and the item display it holds.
+            ("!PrefabsForBuildOnly/PurchaseItemwSwatchesModal", "PurchaseItemwSwatchesModal", new[] { "BG_Overlay:Image", "ScaleAnchor/Modal UI:CanvasGroup" }
+                .Concat(new[] { "TopSection/CloseTab:Image,Button", "GroupPriceTotal/Right Button:Image,TextMeshProButton", "GroupPriceTotal/Left Button:Image,TextMeshProButton",
+                "GroupPriceTotal/Right Button/Text:TextMeshProUGUI", "GroupPriceTotal/Left Button/Text:TextMeshProUGUI", "TopSection/ModalMessage:TextMeshProUGUI",
+                "TopSection/AlreadyOwnMessage:TextMeshProUGUI", "TopSection/ModalTitle:TextMeshProUGUI", "ItemGroup", "GroupPriceTotal/ConfirmMath/MyTicketsCount:TextMeshProUGUI",
+                "GroupPriceTotal/ConfirmMath/ItemForPurchase:TextMeshProUGUI", "GroupPriceTotal/ConfirmMath/ItemForPurchaseCount:TextMeshProUGUI",
+                "GroupPriceTotal/ConfirmMath/TicketsLeftCount:TextMeshProUGUI" }.Select(c => "ScaleAnchor/Modal UI/" + c)).ToArray()),
+            ("!PrefabsForBuildOnly/ItemDisplayWSwatches", "ItemDisplayWSwatches", new[] { "ItemInfo/ItemImage:Image", "ItemInfo/ItemName:TextMeshProUGUI",
+                "ItemInfo/ItemName/ItemTicket/ItemPrice:TextMeshProUGUI", "SwatchBox/Viewport", "SwatchBox/content",
+                "SwatchBox:ScrollRect,ScrollRect.viewport=@SwatchBox.Viewport,ScrollRect.content=@SwatchBox.content" }),
+            // The one-item info modal (insufficient tickets, purchase complete), the outfit (several items) modals, and their item rows.
+            ("!PrefabsForBuildOnly/PurchaseInfoModal", "PurchaseInfoModal", PurchaseModal()),
+            ("!PrefabsForBuildOnly/PurchaseOutfitModal", "PurchaseOutfitModal", PurchaseModal("ConfirmMath/MyTicketsCount", "ConfirmMath/ItemForPurchase",
+                "ConfirmMath/ItemForPurchaseCount", "ConfirmMath/TicketsLeftCount", "GroupPriceTotal/ItemTicket/ItemPrice")),
+            ("!PrefabsForBuildOnly/PurchaseOutfitCompleteModal", "PurchaseOutfitCompleteModal", PurchaseModal("GroupPriceTotal/TotalPrice", "GroupPriceTotal/ItemTicket/ItemPrice")),
+            ("!PrefabsForBuildOnly/ItemLine", "ItemLine:Image", ItemLine),
+            ("!PrefabsForBuildOnly/ItemLineComplete", "ItemLineComplete:Image", ItemLine),
+            ("!PrefabsForBuildOnly/ItemForSale", "ItemForSale", new[] { "ItemImage:Image", "ItemName:TextMeshProUGUI", "ItemName/PurchaseComplete:Image",
+                "ItemName/ItemTicket:Image", "ItemName/ItemTicket/ItemPrice:TextMeshProUGUI" }),
+            ("!PrefabsForBuildOnly/AlreadyOwnedModal", "AlreadyOwnedModal", new[] { "BG_Overlay:Image", "ScaleAnchor/Modal UI:CanvasGroup" }
+                .Concat(new[] { "Buttons/Right Button:Image,TextMeshProButton", "Buttons/Left Button:Image,TextMeshProButton", "Buttons/Right Button/Text:TextMeshProUGUI",
+                "Buttons/Left Button/Text:TextMeshProUGUI", "Header/CloseTab:Image,Button", "Header/ModalTitle:TextMeshProUGUI", "Top/ItemGroup/ItemImage:Image",
+                "Top/ItemGroup/ItemName:TextMeshProUGUI", "Top/ModalMessage:TextMeshProUGUI", "ModalQuestion:TextMeshProUGUI" }.Select(c => "ScaleAnchor/Modal UI/" + c)).ToArray()),
             // Assessments and parent dashboard (issue 9)
             // The parent dashboard home (tablet and phone).
             (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet", ParentsHomeUI),
@@ -972,12 +1011,63 @@ namespace Host
                 .Select(c => "Location_Selector/Locations/" + c)))
             .Select(c => "Content/UIPanel/" + c).ToArray();
 
+        /// <summary>
+        /// A store's UI under its context's shopping-centre object: the back button, the ticket count, the item scrolls (the items' sized, with
+        /// its container and scrollbar), the basket, the category scroll with its template category (normal and pressed, image and label).
+        /// The clothing store's basket holds the avatar viewer: its layers, Refresh, Buy Now (hidden, with its clips and cart animation) and a
+        /// price ticket per category (with their clips; switching calls PriceSwitch), the total's ticket among them.
+        /// </summary>
+        static string[] StoreUI(bool clothing)
+        {
+            const string Items = "Content/Shop Items Content/Items Shop Scroll", Categories = "Content/Shop Category Content/Item Categories";
+            var ui = new List<string> { "Content/ButtonWithParameters/BackButton:Button", "Content/Shop UI Content/Overhead UI/My tickets text:TextMeshProUGUI",
+                "Content/Items Shop Scroll:ScrollRect", Items + "/Container", Items + "/Scrollbar:Scrollbar",
+                Items + ":ScrollRect,RectTransform.sizeDelta=700 600,ScrollRect.content=@" + Items + "/Container,ScrollRect.verticalScrollbar=@" + Items + "/Scrollbar",
+                "Content/Shop Basket Content" };
+            if (clothing)
+            {
+                ui.AddRange(new[] { "Avatar Viewer/Avatar BG/Avatar/Layers", "Avatar Viewer/Avatar BG:Image", "Avatar Viewer/Avatar BG/Avatar:Image", "Avatar Viewer/Refresh:Image,Button",
+                    "Avatar Viewer/Buy Now:Image,Button,Inactive,Animation,Animation.m_Animations=BuyNowOpen;BuyNowJiggle;BuyNowCloseSimple,CartAnimationController" }
+                    .Concat(new[] { "TotalPrice", "Hair", "Glasses", "Skintones", "Tops", "Jacket", "Bottoms", "Leggings", "Socks", "Shoes" }.SelectMany(t => new[] {
+                        t + "/Base/ItemPrice:TextMeshProUGUI", t + "/Base:Animation,Animation.m_Animations=TicketOpen,Inactive",
+                        t + ":Animation,Animation.m_Animations=TicketOpen;TicketSwitch+PriceSwitch;TotalTicketOpen;TotalTicketSwitch+PriceSwitch," + (t == "TotalPrice" ? "CartTotal" : "CartTicket") }
+                        .Select(c => "Avatar Viewer/Avatar BG/Avatar/ItemPrices/" + c)))
+                    .Select(c => "Content/Shop Basket Content/" + c));
+            }
+            ui.AddRange(new[] { "Category Normal", "Category Press" }.SelectMany(s => new[] { s + ":Button", s + "/Category Image:Image", s + "/Category text:TextMeshProUGUI" })
+                .Select(c => Categories + "/Item Scroll Area/Category - Base/" + c));
+            ui.Add(Categories + ":ScrollRect,ScrollRect.content=@" + Categories + "/Item Scroll Area");
+            // A reference "=@Path" is written with the form's dots for its slashes.
+            return ui.Select(c => "_shoppingCenterGameObject/" + string.Join(",", c.Split(',').Select(p => p.Contains("=@") ? p.Replace("=@", "=@_shoppingCenterGameObject/").Replace('/', '.') : p))).ToArray();
+        }
+
+        /// <summary>An item row: three item cards of <paramref name="cell"/>, each with the children the card and its swatch selector find, and the row's itemCells.</summary>
+        static string[] Row(string cell) => new[] { 0, 1, 2 }.SelectMany(i => new[] { "Item Image:Image,Button", "New image:Image", "Swatches/DefaultSwatch/Item Name:TextMeshProUGUI",
+                "CornerButton:Image,Button", "CornerButton/Ticket Image:Image", "CornerButton/Ticket Image/TicketPrice:TextMeshProUGUI", "BGs/Default:Image", "LoadingShadow:Image",
+                "Swatches/DefaultSwatch/Color Wheel:Image,Button", "Swatches/DefaultSwatch/Highlight:Image", "CornerButton/Owned Image:Image", "CornerButton/Selected Image:Image",
+                "Starburst:Image", "BGs/Selected:Image", "Swatches/SelectedSwatch/Swatchscroller/Content",
+                "Swatches/SelectedSwatch/Swatchscroller:ScrollRect,ScrollRect.content=@Item " + i + ".Swatches.SelectedSwatch.Swatchscroller.Content", ":" + cell }
+                .Select(c => "Item " + i + (c.StartsWith(":") ? "" : "/") + c))
+            .Append(":GenericRowCellView,GenericRowCellView.cellIdentifier=Row,GenericRowCellView.itemCells=@Item 0;@Item 1;@Item 2").ToArray();
+
+        /// <summary>A purchase modal: its overlay, window, title, message, close tab, two text buttons, item area and item list, and <paramref name="texts"/> under the window.</summary>
+        static string[] PurchaseModal(params string[] texts) => new[] { "BG_Overlay:Image", "ScaleAnchor/Modal UI:CanvasGroup" }.Concat(new[] { "CloseTab:Image,Button",
+                "ModalTitle:TextMeshProUGUI", "ModalMessage:TextMeshProUGUI", "Right Button:Image,TextMeshProButton", "Left Button:Image,TextMeshProButton",
+                "Right Button/Text:TextMeshProUGUI", "Left Button/Text:TextMeshProUGUI", "ItemGroup" }.Concat(texts.Select(t => t + ":TextMeshProUGUI"))
+                .Concat(new[] { "MultiItemGroup/Content", "MultiItemGroup:ScrollRect,ScrollRect.content=@ScaleAnchor.Modal UI.MultiItemGroup.Content" })
+                .Select(c => "ScaleAnchor/Modal UI/" + c)).ToArray();
+
+        /// <summary>An item's line in the outfit modals: its image, name, price, trash button and owned mark.</summary>
+        static string[] ItemLine => new[] { "ItemImage:Image", "ItemName:TextMeshProUGUI", "ItemTicket/ItemPrice:TextMeshProUGUI", "Trash:Image,Button", "ItemOwned" };
+
         /// <summary>A UI object "Name:Component,…" with its children, each made once along its path.</summary>
         static GameObject Tree(string root, string[] children)
         {
             GameObject page = Node(null, root);
             foreach (string path in children)
             {
+                // ":Component,…": more for the root, once its children are there (a field referring to them).
+                if (path.StartsWith(":")) { Node(page, path, page.transform); continue; }
                 GameObject at = page;
                 string[] steps = path.Split('/');
                 for (int i = 0; i < steps.Length; i++)
@@ -1020,12 +1110,14 @@ namespace Host
             FieldInfo f = c.GetType().GetField(name, Any);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
             Type type = f?.FieldType ?? p.PropertyType;
-            // An array's or a list's values separated by ';', an html colour for a Color32, a ScriptableObject asset (a blank one of that name).
+            // An array's or a list's values separated by ';', an html colour for a Color32, a ScriptableObject asset (a blank one of that name), a clip (Clip), a child's component ("@Child.Path").
             bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             if (type.IsArray || list || type == typeof(Color32) || typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
+                    : one == typeof(AnimationClip) ? Clip(s)
+                    : s.StartsWith("@") ? go.transform.root.Find(s.Substring(1).Replace('.', '/')).GetComponent(one)
                     : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
                     : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
@@ -1040,6 +1132,23 @@ namespace Host
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
                 : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
+        }
+
+        /// <summary>
+        /// An animation clip "Name+Function(argument)@time+…" with its events (the function its object is sent, an optional string
+        /// argument, the time in seconds, 0 if none; a clip with no curves plays for 1 s), e.g. "PopUpClose+OnAnimationComplete(PopUpClose)@1".
+        /// </summary>
+        static AnimationClip Clip(string spec)
+        {
+            string[] parts = spec.Split('+');
+            var clip = new AnimationClip { name = parts[0] };
+            foreach (string e in parts.Skip(1))
+            {
+                string[] at = e.Split('@'), call = at[0].TrimEnd(')').Split('(');
+                clip.AddEvent(new AnimationEvent { functionName = call[0], stringParameter = call.Length > 1 ? call[1] : "",
+                    time = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : 0f });
+            }
+            return clip;
         }
 
         static UnityEngine.Object Named(UnityEngine.Object asset, string name)

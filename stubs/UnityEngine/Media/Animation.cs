@@ -371,7 +371,13 @@ namespace UnityEngine
         public bool IsPlaying(string name) => m_States.Any(s => s.m_Enabled && s.name == name);
         public AnimationState this[string name] => State(name);
         AnimationState State(string name) { EnsureDefault(); return m_States.FirstOrDefault(s => s.name == name); }
-        void EnsureDefault() { if (clip != null && !m_States.Any(s => s.clip == clip)) AddClip(clip, clip.name); }
+        void EnsureDefault()
+        {
+            if (clip != null && !m_States.Any(s => s.clip == clip)) AddClip(clip, clip.name);
+            if (m_Animations != null) foreach (AnimationClip c in m_Animations) if (c != null && !m_States.Any(s => s.clip == c)) AddClip(c, c.name);
+        }
+        /// <summary>The clips the art holds (the component's serialized list): each is a state under its own name.</summary>
+        AnimationClip[] m_Animations;
         public void AddClip(AnimationClip clip, string newName) => AddClip(clip, newName, 0, int.MaxValue, false);
         public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) => AddClip(clip, newName, firstFrame, lastFrame, false);
         public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)

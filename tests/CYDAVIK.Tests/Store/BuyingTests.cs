@@ -14,18 +14,18 @@ namespace CYDAVIK.Tests.Store
     public class BuyingTests : IDisposable
     {
         public BuyingTests() { EngineLoop.Reset(); }
-        public void Dispose() { StoreArt.Close(); EngineLoop.Reset(); }
+        public void Dispose() => EngineLoop.Reset();
 
         static ServerStandIn OpenStore(int points, string scene = "AquariumShop", string store = "STORE_AQUARIUM")
         {
-            ServerStandIn server = StoreArt.Open(scene, points, StoreArt.StoreGet(store), StoreArt.Items("Goldfish:20", "Shark:80"));
+            ServerStandIn server = Stores.Open(scene, points, Stores.StoreGet(store), Stores.Items("Goldfish:20", "Shark:80"));
             server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Goldfish"), "the fish category's items");
             return server;
         }
 
         /// <summary>Taps the ticket on an item's card.</summary>
-        static void TapTicket(string item) => StoreArt.Tap(App.Child(App.Find(item), "CornerButton"));
+        static void TapTicket(string item) => Stores.Tap(App.Child(App.Find(item), "CornerButton"));
 
         static Transform Modal(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent == null);
 
@@ -43,7 +43,7 @@ namespace CYDAVIK.Tests.Store
             TapTicket("Goldfish");
             Transform confirm = Modal("PurchaseItemwSwatchesModal");
             Assert.Equal("30", App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/ConfirmMath/TicketsLeftCount").GetComponent<TextMeshProUGUI>().text);
-            StoreArt.Tap(App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            Stores.Tap(App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
 
             App.Run(() => Modal("PurchaseInfoModal") != null, "the purchase-complete modal");
             Assert.Equal("[[100]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
@@ -52,7 +52,7 @@ namespace CYDAVIK.Tests.Store
 
             NavigationEventRequestedSC sent = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => sent = c);
-            StoreArt.Tap(App.Child(Modal("PurchaseInfoModal"), "ScaleAnchor/Modal UI/Left Button"));
+            Stores.Tap(App.Child(Modal("PurchaseInfoModal"), "ScaleAnchor/Modal UI/Left Button"));
             Assert.Equal(goTo, sent?.m_scene);
         }
 
@@ -67,7 +67,7 @@ namespace CYDAVIK.Tests.Store
             Assert.Null(Modal("PurchaseItemwSwatchesModal"));
             Assert.Contains("30", App.Child(modal, "ScaleAnchor/Modal UI/ModalMessage").GetComponent<TextMeshProUGUI>().text);
 
-            StoreArt.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Right Button"));
+            Stores.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Right Button"));
             Assert.Equal("/html5/abc/path_section", sent?.m_scene);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/shopping_buy");
         }
@@ -76,7 +76,7 @@ namespace CYDAVIK.Tests.Store
         [Fact]
         public void ChoosingASwatchBuysThatVariant()
         {
-            ServerStandIn server = StoreArt.Open("AquariumShop", 50, StoreArt.StoreGet("STORE_AQUARIUM"), StoreArt.Items("Guppy:20:x2"));
+            ServerStandIn server = Stores.Open("AquariumShop", 50, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Guppy:20:x2"));
             server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Guppy"), "the fish");
             Transform selector = App.Find("Guppy-VariantSelector");
@@ -88,7 +88,7 @@ namespace CYDAVIK.Tests.Store
             swatches.GetChild(other).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
             TapTicket("Guppy");
-            StoreArt.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            Stores.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/shopping_buy"), "shopping_buy");
             Assert.Equal("[[" + (100 * (other + 1)) + "]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
         }
@@ -100,7 +100,7 @@ namespace CYDAVIK.Tests.Store
             ServerStandIn server = OpenStore(50);
             server.SetAnswer("api/shopping_buy", "{ \"success\": false, \"payload\": {} }");
             TapTicket("Goldfish");
-            StoreArt.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            Stores.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/shopping_buy"), "shopping_buy");
             EngineLoop.RunUntil(() => false, 60);
 

@@ -12,12 +12,12 @@ namespace CYDAVIK.Tests.Store
     public class StoreTests : IDisposable
     {
         public StoreTests() { EngineLoop.Reset(); }
-        public void Dispose() { StoreArt.Close(); EngineLoop.Reset(); }
+        public void Dispose() => EngineLoop.Reset();
 
         [Fact]
         public void TheStoreShowsItsCategoriesItemsAndTheUsersTickets()
         {
-            ServerStandIn server = StoreArt.Open("AquariumShop", 1234, StoreArt.StoreGet("STORE_AQUARIUM"), StoreArt.Items("Goldfish:20", "Shark:80"));
+            ServerStandIn server = Stores.Open("AquariumShop", 1234, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Goldfish:20", "Shark:80"));
             TextMeshProUGUI tickets = App.Find<TextMeshProUGUI>("My tickets text");
             App.Run(() => tickets.text == "1,234", "the ticket count");
             Assert.Equal("[\"android\",[\"STORE_AQUARIUM\"]]", server.Requests.First(r => r.Path == "api/store_get").Form["arguments"]);
@@ -35,7 +35,7 @@ namespace CYDAVIK.Tests.Store
         [InlineData("zone")]
         public void ALinkWithASubpageOpensThatCategory(string key)
         {
-            ServerStandIn server = StoreArt.Open("AquariumShop", 10, StoreArt.StoreGet("STORE_AQUARIUM"), StoreArt.Items("Fern:5"), null,
+            ServerStandIn server = Stores.Open("AquariumShop", 10, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Fern:5"), null,
                 new System.Collections.Generic.Dictionary<string, string> { { key, "plants" } });
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Fern"), "the plants");
             Assert.Equal("[\"ios\", \"plants\"]", server.Requests.Single(r => r.Path == "api/shopping_get_category_items").Form["arguments"]);
@@ -45,7 +45,7 @@ namespace CYDAVIK.Tests.Store
         [Fact]
         public void TheBackButtonReturnsToTheHomepage()
         {
-            StoreArt.Open("AquariumShop", 10, StoreArt.StoreGet("STORE_AQUARIUM"), StoreArt.Items("Fern:5"));
+            Stores.Open("AquariumShop", 10, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Fern:5"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Fern"), "the store's items");
             UnityEngine.Object.FindObjectOfType<AquariumStoreView>().transform.Find("Content/ButtonWithParameters/BackButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             App.RunTo("StudentHomepageMain");
@@ -55,7 +55,7 @@ namespace CYDAVIK.Tests.Store
         [Fact]
         public void TheStorePreloadsItsAudioAndPlaysItsBackgroundMusic()
         {
-            ServerStandIn server = StoreArt.Open("AquariumShop", 10, StoreArt.StoreGet("STORE_AQUARIUM"), StoreArt.Items("Fern:5"), s =>
+            ServerStandIn server = Stores.Open("AquariumShop", 10, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Fern:5"), s =>
             {
                 s.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"store_aquarium_audio\": { \"background\": \"audio/sea.mp3\" } } } }");
                 s.SetAnswer("audio/sea.mp3", new byte[64]);
