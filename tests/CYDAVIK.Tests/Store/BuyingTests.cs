@@ -16,11 +16,11 @@ namespace CYDAVIK.Tests.Store
         public BuyingTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        static ServerStandIn OpenStore(int points, string scene = "AquariumShop", string store = "STORE_AQUARIUM")
+        /// <summary>Opens a store with the stand-in's documents (its first category lists an item of 20 tickets, then one of 80).</summary>
+        static ServerStandIn OpenStore(int points, string scene = "AquariumShop", string item = "Goldfish")
         {
-            ServerStandIn server = Stores.Open(scene, points, Stores.StoreGet(store), Stores.Items("Goldfish:20", "Shark:80"));
-            server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Goldfish"), "the fish category's items");
+            ServerStandIn server = Stores.Open(scene, points);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == item), "the first category's items");
             return server;
         }
 
@@ -29,24 +29,28 @@ namespace CYDAVIK.Tests.Store
 
         static Transform Modal(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent == null);
 
-        /// <summary>Each store (its scene and store_get key) buys alike; its purchase-complete "go to" opens its own place.</summary>
+        /// <summary>
+        /// Each store (its scene and store_get key; the pet park's special-pet shop is the pet store) buys alike with the stand-in's
+        /// documents; its purchase-complete "go to" opens its own place.
+        /// </summary>
         [Theory]
-        [InlineData("AquariumShop", "STORE_AQUARIUM", "MyAquarium")]
-        [InlineData("FurnitureShop", "STORE_FURNITURE", "MyRoom")]
-        [InlineData("PetShop", "STORE_PETS", "MyPetPark")]
-        [InlineData("ToyShop", "STORE_TOYS", "MyRoom")]
-        [InlineData("HamsterShop", "STORE_HAMSTER", "MyHamster")]
-        public void BuyingAnItemSendsShoppingBuyAndLowersTheTickets(string scene, string store, string goTo)
+        [InlineData("AquariumShop", "STORE_AQUARIUM", "Goldfish", 1100, "MyAquarium")]
+        [InlineData("FurnitureShop", "STORE_FURNITURE", "Chair", 2100, "MyRoom")]
+        [InlineData("PetShop", "STORE_PETS", "Puppy", 3100, "MyPetPark")]
+        [InlineData("MyPetParkShopSpecialPet", "STORE_PETS", "Puppy", 3100, "MyPetPark")]
+        [InlineData("ToyShop", "STORE_TOYS", "Ball", 4100, "MyRoom")]
+        [InlineData("HamsterShop", "STORE_HAMSTER", "Wheel", 5100, "MyHamster")]
+        public void BuyingAnItemSendsShoppingBuyAndLowersTheTickets(string scene, string store, string item, int sku, string goTo)
         {
-            ServerStandIn server = OpenStore(50, scene, store);
+            ServerStandIn server = OpenStore(50, scene, item);
             Assert.Equal("[\"android\",[\"" + store + "\"]]", server.Requests.First(r => r.Path == "api/store_get").Form["arguments"]);
-            TapTicket("Goldfish");
+            TapTicket(item);
             Transform confirm = Modal("PurchaseItemwSwatchesModal");
             Assert.Equal("30", App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/ConfirmMath/TicketsLeftCount").GetComponent<TextMeshProUGUI>().text);
             Stores.Tap(App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
 
             App.Run(() => Modal("PurchaseInfoModal") != null, "the purchase-complete modal");
-            Assert.Equal("[[100]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
+            Assert.Equal("[[" + sku + "]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
             Assert.Equal("30", App.Find<TextMeshProUGUI>("My tickets text").text);
             Assert.Equal(30, UserDataManager.instance.GetCurrentUser().m_points);
 
@@ -76,8 +80,7 @@ namespace CYDAVIK.Tests.Store
         [Fact]
         public void ChoosingASwatchBuysThatVariant()
         {
-            ServerStandIn server = Stores.Open("AquariumShop", 50, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Guppy:20:x2"));
-            server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
+            ServerStandIn server = Stores.Open("AquariumShop", 50, items: Stores.Items("Guppy:20:x2"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Guppy"), "the fish");
             Transform selector = App.Find("Guppy-VariantSelector");
             App.Child(selector, "DefaultSwatch/Color Wheel").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Store
 {
-    /// <summary>The aquarium store, reached from the student homepage by the app's navigation.</summary>
+    /// <summary>The aquarium store, reached from the student homepage by the app's navigation, with the stand-in's documents.</summary>
     public class StoreTests : IDisposable
     {
         public StoreTests() { EngineLoop.Reset(); }
@@ -17,7 +17,7 @@ namespace CYDAVIK.Tests.Store
         [Fact]
         public void TheStoreShowsItsCategoriesItemsAndTheUsersTickets()
         {
-            ServerStandIn server = Stores.Open("AquariumShop", 1234, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Goldfish:20", "Shark:80"));
+            ServerStandIn server = Stores.Open("AquariumShop", 1234);
             TextMeshProUGUI tickets = App.Find<TextMeshProUGUI>("My tickets text");
             App.Run(() => tickets.text == "1,234", "the ticket count");
             Assert.Equal("[\"android\",[\"STORE_AQUARIUM\"]]", server.Requests.First(r => r.Path == "api/store_get").Form["arguments"]);
@@ -35,7 +35,7 @@ namespace CYDAVIK.Tests.Store
         [InlineData("zone")]
         public void ALinkWithASubpageOpensThatCategory(string key)
         {
-            ServerStandIn server = Stores.Open("AquariumShop", 10, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Fern:5"), null,
+            ServerStandIn server = Stores.Open("AquariumShop", 10, parameters:
                 new System.Collections.Generic.Dictionary<string, string> { { key, "plants" } });
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Fern"), "the plants");
             Assert.Equal("[\"ios\", \"plants\"]", server.Requests.Single(r => r.Path == "api/shopping_get_category_items").Form["arguments"]);
@@ -45,8 +45,8 @@ namespace CYDAVIK.Tests.Store
         [Fact]
         public void TheBackButtonReturnsToTheHomepage()
         {
-            Stores.Open("AquariumShop", 10, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Fern:5"));
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Fern"), "the store's items");
+            Stores.Open("AquariumShop", 10);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Goldfish"), "the store's items");
             UnityEngine.Object.FindObjectOfType<AquariumStoreView>().transform.Find("Content/ButtonWithParameters/BackButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             App.RunTo("StudentHomepageMain");
         }
@@ -55,7 +55,7 @@ namespace CYDAVIK.Tests.Store
         [Fact]
         public void TheStorePreloadsItsAudioAndPlaysItsBackgroundMusic()
         {
-            ServerStandIn server = Stores.Open("AquariumShop", 10, Stores.StoreGet("STORE_AQUARIUM"), Stores.Items("Fern:5"), s =>
+            ServerStandIn server = Stores.Open("AquariumShop", 10, answers: s =>
             {
                 s.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"store_aquarium_audio\": { \"background\": \"audio/sea.mp3\" } } } }");
                 s.SetAnswer("audio/sea.mp3", new byte[64]);

@@ -12,12 +12,6 @@ namespace CYDAVIK.Tests.Store
     /// </summary>
     public static class Stores
     {
-        /// <summary>The store_get answer for <paramref name="store"/>: two categories, "Fish" (the default) and "Plants".</summary>
-        public static string StoreGet(string store) =>
-            "{ \"success\": true, \"payload\": { \"" + store + "\": { \"need_more_tickets\": \"vo/need_{0}.mp3\", \"purchase_complete\": \"vo/done_{0}.mp3\", \"categories\": [" +
-            "{ \"label\": \"Fish\", \"type\": \"fish\", \"image\": { \"sdpi\": \"fish.png\", \"hdpi\": \"fish.png\" }, \"audio\": \"fish\", \"analytics\": \"fish\", \"api_argument\": \"fish\", \"navigation\": [\"fish\"] }," +
-            "{ \"label\": \"Plants\", \"type\": \"plants\", \"image\": { \"sdpi\": \"plants.png\", \"hdpi\": \"plants.png\" }, \"audio\": \"plants\", \"analytics\": \"plants\", \"api_argument\": \"plants\", \"navigation\": [\"plants\"] } ] } } }";
-
         /// <summary>Items "name:tickets[:owned|:xN]": one sku each (sku 100 + index), or N skus (sku 100·k + index).</summary>
         public static string Items(params string[] items) =>
             "{ \"success\": true, \"payload\": { \"store_items\": [" + string.Join(",", items.Select((s, i) =>
@@ -29,14 +23,17 @@ namespace CYDAVIK.Tests.Store
                     ", \"swatch_image_path\": \"s.png\", \"store_image_path\": \"i.png\", \"image\": { \"path\": \"i.png\", \"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" }")) + " } }";
             })) + "] } }";
 
-        /// <summary>Boots, logs in with <paramref name="points"/> tickets and goes to <paramref name="scene"/> by the navigation the app uses.</summary>
-        public static ServerStandIn Open(string scene, int points, string storeGet, string items, Action<ServerStandIn> answers = null, System.Collections.Generic.Dictionary<string, string> parameters = null)
+        /// <summary>
+        /// Boots, logs in with <paramref name="points"/> tickets and goes to <paramref name="scene"/> by the navigation the app uses; the store
+        /// and its items are the stand-in's documents unless <paramref name="storeGet"/> or <paramref name="items"/> answer instead.
+        /// </summary>
+        public static ServerStandIn Open(string scene, int points, string storeGet = null, string items = null, Action<ServerStandIn> answers = null, System.Collections.Generic.Dictionary<string, string> parameters = null)
         {
             ServerStandIn server = App.Boot();
             server.SetAnswer("api/member_login", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json")).Replace("\"points\": 0", "\"points\": " + points));
             answers?.Invoke(server);
-            server.SetAnswer("api/store_get", storeGet);
-            server.SetAnswer("api/shopping_get_category_items", items);
+            if (storeGet != null) server.SetAnswer("api/store_get", storeGet);
+            if (items != null) server.SetAnswer("api/shopping_get_category_items", items);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
