@@ -36,7 +36,7 @@ namespace Host
                 "UnityWebviewSessionHandler, ELADeepLinkReceiver, ELAMWSDataCache, ELAWebServicesWrapper, MarketingServicesWrapper, " +
                 "WebServicesController, ELAAppSessionManager, MobilePluginControl, ComponentUpdater, KillSwitch, BundleStorage, " +
                 "ConnectivityManager, RotationHandler, AnalyticsReceiver, ELAAnalyticsTranslator, AnalyticsReporter, MemoryManager, " +
-                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule",
+                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule, RuntimeFontRestorer",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",
@@ -480,8 +480,10 @@ namespace Host
                 "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
             // Stores (issue 8)
             // The clothing landing pages: the toggle to the other store, the store entry and the platform the avatar stands on.
+            // (The Shop button's label names its font, which the font restorer puts back when the page comes from a downloaded bundle.)
             (VariantPath("Pages/BoysClothingUI"), "BoysClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
                 "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
+                "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop/Label:Text,FontInfo,FontInfo.m_fontName=Rounded,FontInfo.m_isFont=True",
                 "Content/ClothingStore/Avatar_Platform:Image" }),
             (VariantPath("Pages/GirlsClothingUI"), "GirlsClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
                 "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
@@ -524,6 +526,14 @@ namespace Host
                 .Concat(new[] { "Buttons/Right Button:Image,TextMeshProButton", "Buttons/Left Button:Image,TextMeshProButton", "Buttons/Right Button/Text:TextMeshProUGUI",
                 "Buttons/Left Button/Text:TextMeshProUGUI", "Header/CloseTab:Image,Button", "Header/ModalTitle:TextMeshProUGUI", "Top/ItemGroup/ItemImage:Image",
                 "Top/ItemGroup/ItemName:TextMeshProUGUI", "Top/ModalMessage:TextMeshProUGUI", "ModalQuestion:TextMeshProUGUI" }.Select(c => "ScaleAnchor/Modal UI/" + c)).ToArray()),
+            // The font sets the font restorer loads after the server's init (English; the foreign set for other languages or one set for all).
+            (VariantPath("EnglishFonts"), "EnglishFonts:FontContainer,FontContainer.m_fonts=Rounded", new string[0]),
+            (VariantPath("Fonts").Replace("Fonts/Fonts", "Fonts/ForeignFonts"), "ForeignFonts:FontContainer,FontContainer.m_fonts=Rounded", new string[0]),
+            // The classroom's sprite manager (its bundle of shared sprites): the calendar's months and the level badges.
+            (VariantPath("Classroom_Assets").Replace("Classroom_Assets/Classroom_Assets", "Classroom_Assets/SpriteManager_ClassroomResSprites"),
+                "SpriteManager_ClassroomResSprites:SpritesManager,SpritesManager.spritesList=" + string.Join(";", Enumerable.Range(1, 12)
+                .Select(m => new DateTime(2000, m, 1).ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture).ToLower())
+                .Concat(Enumerable.Range(1, 12).Select(l => "level" + l.ToString("00")))), new string[0]),
             // Assessments and parent dashboard (issue 9)
             // The parent dashboard home (tablet and phone).
             (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet", ParentsHomeUI),

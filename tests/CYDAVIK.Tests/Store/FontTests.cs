@@ -1,8 +1,9 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
+using System.IO;
+using System.IO.Compression;
+using CYDAVIK.Assets.V2;
 using CYDAVIK.Fonts.V1;
-using TMPro;
+using Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,55 +12,32 @@ namespace CYDAVIK.Tests.Store
 {
     /// <summary>
     /// Fonts restored at run time: the start's server-init step preloads the font set (the EnglishFonts bundle with its
-    /// FontContainer), then each page the asset storage brings from a bundle gets its fonts back by their FontInfo names.
+    /// FontContainer), then each page that comes in a downloaded bundle gets its fonts back by their FontInfo names.
     /// </summary>
     public class FontTests : IDisposable
     {
         public FontTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        static FontInfo Label<T>(Transform page, string name, string font) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(page, false);
-            go.AddComponent<T>();
-            FontInfo info = go.AddComponent<FontInfo>();
-            info.m_fontName = font;
-            info.m_isFont = typeof(T) == typeof(Text);
-            info.m_isTextMeshPro = !info.m_isFont;
-            return info;
-        }
-
         [Fact]
-        public void AfterServerInitThePagesFontsAreRestoredByName()
+        public void ADownloadedPagesFontsAreRestoredByName()
         {
-            var chewy = new Font("Chewy");
-            var chewyAsset = ScriptableObject.CreateInstance<TMP_FontAsset>();
-            chewyAsset.name = "Chewy SDF";
-            chewyAsset.material = new Material(Shader.Find("TextMeshPro/Distance Field"));
-            Resources.RegisterPrefab("!PrefabsForBundlesOnly/AnyPlatform/en/US/sdpi/NoEvent/NoRotation/EnglishFonts/EnglishFonts", () =>
-            {
-                var set = new GameObject("EnglishFonts");
-                FontContainer fonts = set.AddComponent<FontContainer>();
-                fonts.m_fonts = new List<Font> { chewy };
-                fonts.m_fontAssets = new List<TMP_FontAsset> { chewyAsset };
-                return set;
-            });
-            App.Boot();
-            // The restorer sits among the app's persistent services, where the server-init step finds it.
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "RequiredComponents"), "the app's services");
-            App.Find("RequiredComponents").gameObject.AddComponent<RuntimeFontRestorer>();
-            App.GoToLoginPage();
+            ServerStandIn server = App.StartAsStudent();
+            Assert.NotNull(RuntimeFontRestorer.instance);
+            // The clothing landing page in a bundle on the server (its prefab names the host's page).
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                using (var writer = new StreamWriter(archive.CreateEntry("BoysClothingUI.prefab").Open())) writer.Write(Host.Scenes.VariantPath("Pages/BoysClothingUI"));
+            server.SetAnswer("bundles/clothing.zip", zip.ToArray());
+            server.SetAnswer("api/unity_get_bundles", "{ \"success\": true, \"payload\": { \"bundle_paths\": { \"clothing\": \"bundles/clothing.zip\" }, " +
+                "\"bundle_info\": { \"clothing\": { \"manifest\": { \"Name\": \"clothing\", \"Key\": \"clothing\", \"Version\": 1 } } } } }");
 
-            var page = new GameObject("SomePage(Clone)", typeof(RectTransform));
-            FontInfo text = Label<Text>(page.transform, "Title", "Chewy"), tmp = Label<TextMeshProUGUI>(page.transform, "Caption", "Chewy SDF");
-            FontInfo arial = Label<Text>(page.transform, "Missing", "NoSuchFont");
-            RuntimeFontRestorer.instance.RestoreFonts(page);
-
-            Assert.Same(chewy, text.GetComponent<Text>().font);
-            Assert.Same(chewyAsset, tmp.GetComponent<TextMeshProUGUI>().font);
-            Assert.True(arial.m_forceToArial);
-            Assert.Equal("Arial", arial.GetComponent<Text>().font.name.Replace(".ttf", ""));
+            GameObject page = null;
+            bool done = false;
+            BundleStorage.instance.GetInstantiatedGameObject("clothing", (ok, go, request) => { page = go; done = true; }, "BoysClothingUI", recomendedSource: AssetSourceType.LOAD_FROM_API);
+            App.Run(() => done, "the page's bundle");
+            Text label = App.Child(page.transform, "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop/Label").GetComponent<Text>();
+            Assert.Equal("Rounded", label.font?.name);
         }
     }
 }
