@@ -481,10 +481,9 @@ namespace Host
             // Stores (issue 8)
             // The clothing landing pages: the toggle to the other store, the store entry and the platform the avatar stands on.
             // (The Shop button's label names its font, which the font restorer puts back when the page comes from a downloaded bundle.)
-            (VariantPath("Pages/BoysClothingUI"), "BoysClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
-                "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
-                "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop/Label:Text,FontInfo,FontInfo.m_fontName=Rounded,FontInfo.m_isFont=True",
-                "Content/ClothingStore/Avatar_Platform:Image" }),
+            // The boys' landing is also in the Spanish art (the language variant a Spanish-speaking user gets).
+            (VariantPath("Pages/BoysClothingUI"), "BoysClothingUI", BoysClothingUI),
+            (VariantPath("Pages/BoysClothingUI").Replace("/en/", "/es/"), "BoysClothingUI", BoysClothingUI),
             (VariantPath("Pages/GirlsClothingUI"), "GirlsClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
                 "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
                 "Content/ClothingStore/Avatar_Platform:Image" }),
@@ -1020,6 +1019,12 @@ namespace Host
                 "Location_" + n + "_border/Location_Name:CanvasGroup", "Location_" + n + "_border/Location_Name/Text:TextMeshProUGUI" })
                 .Select(c => "Location_Selector/Locations/" + c)))
             .Select(c => "Content/UIPanel/" + c).ToArray();
+
+        /// <summary>The boys' clothing landing: the toggle to the other store, the store entry with its label, the platform the avatar stands on.</summary>
+        static string[] BoysClothingUI => new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
+            "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
+            "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop/Label:Text,FontInfo,FontInfo.m_fontName=Rounded,FontInfo.m_isFont=True",
+            "Content/ClothingStore/Avatar_Platform:Image" };
 
         /// <summary>
         /// A store's UI under its context's shopping-centre object: the back button, the ticket count, the item scrolls (the items' sized, with

@@ -16,30 +16,17 @@ namespace CYDAVIK.Tests.Store
         public AssetTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        static void Art(string variant, string bundle, string name) =>
-            Resources.RegisterPrefab("!PrefabsForBundlesOnly/AnyPlatform/" + variant + "/" + bundle + "/" + bundle.Substring(bundle.LastIndexOf('/') + 1), () => new GameObject(name));
-
-        static string Load(string bundle)
-        {
-            GameObject got = null;
-            bool done = false;
-            BundleStorage.instance.GetInstantiatedGameObject(bundle, (ok, go, request) => { got = go; done = true; });
-            App.Run(() => done, bundle);
-            return got == null ? null : got.name;
-        }
-
-        /// <summary>The variant path follows the user's language (the same page, in each language's art).</summary>
+        /// <summary>The variant path follows the user's language: the art's Spanish variant of a page for a Spanish-speaking user, else the English one.</summary>
         [Fact]
         public void ThePageIsLoadedInTheUsersLanguage()
         {
             App.Boot();
-            App.Run(() => BundleStorage.instance != null && UserDataManager.instance != null, "the asset storage");
-            Art("en/US/sdpi/NoEvent/NoRotation", "Pages/TestUI", "English");
-            Art("es/US/sdpi/NoEvent/NoRotation", "Pages/TestUI", "Spanish");
+            App.Run(() => BundleStorage.instance != null && UserDataManager.instance != null && AssetBundleVariantSelector.instance != null, "the asset storage");
+            string Variant() => AssetBundleVariantSelector.instance.SelectBundleName("Pages/BoysClothingUI", "BoysClothingUI", AssetSourceType.PREFAB_FOR_BUNDLE_ONLY);
 
-            Assert.Equal("English(Clone)", Load("Pages/TestUI"));
+            Assert.Equal(Host.Scenes.VariantPath("Pages/BoysClothingUI"), "!PrefabsForBundlesOnly/" + Variant() + "/BoysClothingUI");
             UserDataManager.instance.nativeUserLanguage = "es";
-            Assert.Equal("Spanish(Clone)", Load("Pages/TestUI"));
+            Assert.Equal(Host.Scenes.VariantPath("Pages/BoysClothingUI").Replace("/en/", "/es/"), "!PrefabsForBundlesOnly/" + Variant() + "/BoysClothingUI");
         }
     
         /// <summary>An asset from the web: unity_get_bundles gives the bundle's manifest and CDN path, the bundle is downloaded and the asset read from it.</summary>
