@@ -55,16 +55,11 @@ namespace CYDAVIK.Tests.Store
         [Fact]
         public void TheStorePreloadsItsAudioAndPlaysItsBackgroundMusic()
         {
-            ServerStandIn server = Stores.Open("AquariumShop", 10, answers: s =>
-            {
-                s.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"store_aquarium_audio\": { \"background\": \"audio/sea.mp3\" } } } }");
-                s.SetAnswer("audio/sea.mp3", new byte[64]);
-            });
-            App.Run(() => server.Requests.Any(r => r.Path == "audio/sea.mp3"), "the music's download");
+            ServerStandIn server = Stores.Open("AquariumShop", 10);
+            App.Run(() => server.Requests.Any(r => r.Path == "store/blank.mp3"), "the sounds' download");
             EngineLoop.RunUntil(() => false, 20);
             Assert.True(CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("aquarium_audio_background"));
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"store_aquarium_audio\"]]");
-            Assert.Contains(server.Requests, r => r.Path == "audio/sea.mp3");
         }
     }
 }
