@@ -36,7 +36,7 @@ namespace Host
                 "UnityWebviewSessionHandler, ELADeepLinkReceiver, ELAMWSDataCache, ELAWebServicesWrapper, MarketingServicesWrapper, " +
                 "WebServicesController, ELAAppSessionManager, MobilePluginControl, ComponentUpdater, KillSwitch, BundleStorage, " +
                 "ConnectivityManager, RotationHandler, AnalyticsReceiver, ELAAnalyticsTranslator, AnalyticsReporter, MemoryManager, " +
-                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule",
+                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule, RuntimeFontRestorer",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",
@@ -85,13 +85,14 @@ namespace Host
             ("SubscriptionPageUS", new[] { "SubscriptionPage: SubscriptionPageController" }),
             // Stores (issue 8)
             // No store scene name is in the code (the plaza's buttons are prefab data); MyTicketsLandingPage names "AquariumShop".
-            ("AquariumShop", new[] { "AquariumStore: AquariumStoreContext" }),
+            // Each store scene holds its context with the store UI under its shopping-centre object (Prefabs "Scenes/Stores/…").
+            ("AquariumShop", new[] { "@Scenes/Stores/AquariumStore" }),
             // MyTicketsLandingPage names "HamsterShop"; the other stores' names are their buttons' data, named alike.
-            ("HamsterShop", new[] { "HamsterStore: HamsterStoreContext" }),
-            ("FurnitureShop", new[] { "FurnitureStore: FurnitureStoreContext" }),
-            ("PetShop", new[] { "PetStore: PetStoreContext" }),
-            ("ToyShop", new[] { "ToyStore: ToyStoreContext" }),
-            ("BoysClothingShop", new[] { "BoysClothingStore: BoysClothingStoreContext" }),
+            ("HamsterShop", new[] { "@Scenes/Stores/HamsterStore" }),
+            ("FurnitureShop", new[] { "@Scenes/Stores/FurnitureStore" }),
+            ("PetShop", new[] { "@Scenes/Stores/PetStore" }),
+            ("ToyShop", new[] { "@Scenes/Stores/ToyStore" }),
+            ("BoysClothingShop", new[] { "@Scenes/Stores/BoysClothingStore" }),
             // The clothing landing pages (the plaza's and MyTickets' buttons name them) with the avatar and the store entry.
             ("BoysClothing", new[] { "BoysClothing: BoysClothingLandingPageLoader" }),
             ("GirlsClothing", new[] { "GirlsClothing: GirlsClothingLandingPageLoader" }),
@@ -150,7 +151,7 @@ namespace Host
             // The park (its context and art) and its camera, which shows the park pixel for pixel.
             ("MyPetPark", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384", "@Scenes/MyPetPark/PetPark" }),
             // The pet park's "buy more pets" names the pet store so.
-            ("MyPetParkShopSpecialPet", new[] { "PetStore: PetStoreContext" }),
+            ("MyPetParkShopSpecialPet", new[] { "@Scenes/Stores/PetStore" }),
             // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
             // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
             ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager, OfflineContentManager",
@@ -503,12 +504,59 @@ namespace Host
                 "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
             // Stores (issue 8)
             // The clothing landing pages: the toggle to the other store, the store entry and the platform the avatar stands on.
-            (VariantPath("Pages/BoysClothingUI"), "BoysClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
-                "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
-                "Content/ClothingStore/Avatar_Platform:Image" }),
+            // (The Shop button's label names its font, which the font restorer puts back when the page comes from a downloaded bundle.)
+            // The boys' landing is also in the Spanish art (the language variant a Spanish-speaking user gets).
+            (VariantPath("Pages/BoysClothingUI"), "BoysClothingUI", BoysClothingUI),
+            (VariantPath("Pages/BoysClothingUI").Replace("/en/", "/es/"), "BoysClothingUI", BoysClothingUI),
             (VariantPath("Pages/GirlsClothingUI"), "GirlsClothingUI", new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
                 "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
                 "Content/ClothingStore/Avatar_Platform:Image" }),
+            // The store scenes' content: the context, and the store UI under its shopping-centre object.
+            ("Scenes/Stores/AquariumStore", "AquariumStore:AquariumStoreContext", StoreUI(false)),
+            ("Scenes/Stores/HamsterStore", "HamsterStore:HamsterStoreContext", StoreUI(false)),
+            ("Scenes/Stores/FurnitureStore", "FurnitureStore:FurnitureStoreContext", StoreUI(false)),
+            ("Scenes/Stores/PetStore", "PetStore:PetStoreContext", StoreUI(false)),
+            ("Scenes/Stores/ToyStore", "ToyStore:ToyStoreContext", StoreUI(false)),
+            ("Scenes/Stores/BoysClothingStore", "BoysClothingStore:BoysClothingStoreContext", StoreUI(true)),
+            // The item rows (three cards each, the row's itemCells), a swatch, the purchase modals and their item lines.
+            ("!PrefabsForBuildOnly/Aquarium Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Furniture Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Pet Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Toys Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Hamster Shopping Item Row", "Row", Row("GenericItemCellView")),
+            ("!PrefabsForBuildOnly/Shopping/Boys Shopping Item Row", "Row", Row("ClothingItemCellView")),
+            ("!PrefabsForBuildOnly/Shopping/SwatchCell", "SwatchCell", new[] { "Swatch:Image", "Selected:Image", "Unselected:Image" }),
+            // The single-item confirmation with its swatches, and the item display it holds.
+            ("!PrefabsForBuildOnly/PurchaseItemwSwatchesModal", "PurchaseItemwSwatchesModal", new[] { "BG_Overlay:Image", "ScaleAnchor/Modal UI:CanvasGroup" }
+                .Concat(new[] { "TopSection/CloseTab:Image,Button", "GroupPriceTotal/Right Button:Image,TextMeshProButton", "GroupPriceTotal/Left Button:Image,TextMeshProButton",
+                "GroupPriceTotal/Right Button/Text:TextMeshProUGUI", "GroupPriceTotal/Left Button/Text:TextMeshProUGUI", "TopSection/ModalMessage:TextMeshProUGUI",
+                "TopSection/AlreadyOwnMessage:TextMeshProUGUI", "TopSection/ModalTitle:TextMeshProUGUI", "ItemGroup", "GroupPriceTotal/ConfirmMath/MyTicketsCount:TextMeshProUGUI",
+                "GroupPriceTotal/ConfirmMath/ItemForPurchase:TextMeshProUGUI", "GroupPriceTotal/ConfirmMath/ItemForPurchaseCount:TextMeshProUGUI",
+                "GroupPriceTotal/ConfirmMath/TicketsLeftCount:TextMeshProUGUI" }.Select(c => "ScaleAnchor/Modal UI/" + c)).ToArray()),
+            ("!PrefabsForBuildOnly/ItemDisplayWSwatches", "ItemDisplayWSwatches", new[] { "ItemInfo/ItemImage:Image", "ItemInfo/ItemName:TextMeshProUGUI",
+                "ItemInfo/ItemName/ItemTicket/ItemPrice:TextMeshProUGUI", "SwatchBox/Viewport", "SwatchBox/content",
+                "SwatchBox:ScrollRect,ScrollRect.viewport=@SwatchBox.Viewport,ScrollRect.content=@SwatchBox.content" }),
+            // The one-item info modal (insufficient tickets, purchase complete), the outfit (several items) modals, and their item rows.
+            ("!PrefabsForBuildOnly/PurchaseInfoModal", "PurchaseInfoModal", PurchaseModal()),
+            ("!PrefabsForBuildOnly/PurchaseOutfitModal", "PurchaseOutfitModal", PurchaseModal("ConfirmMath/MyTicketsCount", "ConfirmMath/ItemForPurchase",
+                "ConfirmMath/ItemForPurchaseCount", "ConfirmMath/TicketsLeftCount", "GroupPriceTotal/ItemTicket/ItemPrice")),
+            ("!PrefabsForBuildOnly/PurchaseOutfitCompleteModal", "PurchaseOutfitCompleteModal", PurchaseModal("GroupPriceTotal/TotalPrice", "GroupPriceTotal/ItemTicket/ItemPrice")),
+            ("!PrefabsForBuildOnly/ItemLine", "ItemLine:Image", ItemLine),
+            ("!PrefabsForBuildOnly/ItemLineComplete", "ItemLineComplete:Image", ItemLine),
+            ("!PrefabsForBuildOnly/ItemForSale", "ItemForSale", new[] { "ItemImage:Image", "ItemName:TextMeshProUGUI", "ItemName/PurchaseComplete:Image",
+                "ItemName/ItemTicket:Image", "ItemName/ItemTicket/ItemPrice:TextMeshProUGUI" }),
+            ("!PrefabsForBuildOnly/AlreadyOwnedModal", "AlreadyOwnedModal", new[] { "BG_Overlay:Image", "ScaleAnchor/Modal UI:CanvasGroup" }
+                .Concat(new[] { "Buttons/Right Button:Image,TextMeshProButton", "Buttons/Left Button:Image,TextMeshProButton", "Buttons/Right Button/Text:TextMeshProUGUI",
+                "Buttons/Left Button/Text:TextMeshProUGUI", "Header/CloseTab:Image,Button", "Header/ModalTitle:TextMeshProUGUI", "Top/ItemGroup/ItemImage:Image",
+                "Top/ItemGroup/ItemName:TextMeshProUGUI", "Top/ModalMessage:TextMeshProUGUI", "ModalQuestion:TextMeshProUGUI" }.Select(c => "ScaleAnchor/Modal UI/" + c)).ToArray()),
+            // The font sets the font restorer loads after the server's init (English; the foreign set for other languages or one set for all).
+            (VariantPath("EnglishFonts"), "EnglishFonts:FontContainer,FontContainer.m_fonts=Rounded", new string[0]),
+            (VariantPath("Fonts").Replace("Fonts/Fonts", "Fonts/ForeignFonts"), "ForeignFonts:FontContainer,FontContainer.m_fonts=Rounded", new string[0]),
+            // The classroom's sprite manager (its bundle of shared sprites): the calendar's months and the level badges.
+            (VariantPath("Classroom_Assets").Replace("Classroom_Assets/Classroom_Assets", "Classroom_Assets/SpriteManager_ClassroomResSprites"),
+                "SpriteManager_ClassroomResSprites:SpritesManager,SpritesManager.spritesList=" + string.Join(";", Enumerable.Range(1, 12)
+                .Select(m => new DateTime(2000, m, 1).ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture).ToLower())
+                .Concat(Enumerable.Range(1, 12).Select(l => "level" + l.ToString("00")))), new string[0]),
             // Assessments and parent dashboard (issue 9)
             // The parent dashboard home (tablet and phone).
             (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet", ParentsHomeUI),
@@ -1178,6 +1226,61 @@ namespace Host
             .Select(c => "Content/UIPanel/" + c)
             // The drawer's opening and closing clips (legacy animation).
             .Append("Content/UIPanel:Animation,Animation.m_Animations=Drawer_Close_To_Open_Legacy;Drawer_Open_To_Close_Legacy").ToArray();
+
+        /// <summary>The boys' clothing landing: the toggle to the other store, the store entry with its label, the platform the avatar stands on.</summary>
+        static string[] BoysClothingUI => new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",
+            "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/toggleglow:Image", "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop:Image,Button",
+            "Content/ClothingStore/FromPSD/Buttons/GlowButtonWithParameters/Shop/Label:Text,FontInfo,FontInfo.m_fontName=Rounded,FontInfo.m_isFont=True",
+            "Content/ClothingStore/Avatar_Platform:Image" };
+
+        /// <summary>
+        /// A store's UI under its context's shopping-centre object: the back button, the ticket count, the item scrolls (the items' sized, with
+        /// its container and scrollbar), the basket, the category scroll with its template category (normal and pressed, image and label).
+        /// The clothing store's basket holds the avatar viewer: its layers, Refresh, Buy Now (hidden, with its clips and cart animation) and a
+        /// price ticket per category (with their clips; switching calls PriceSwitch), the total's ticket among them.
+        /// </summary>
+        static string[] StoreUI(bool clothing)
+        {
+            const string Items = "Content/Shop Items Content/Items Shop Scroll", Categories = "Content/Shop Category Content/Item Categories";
+            var ui = new List<string> { "Content/ButtonWithParameters/BackButton:Button", "Content/Shop UI Content/Overhead UI/My tickets text:TextMeshProUGUI",
+                "Content/Items Shop Scroll:ScrollRect", Items + "/Container", Items + "/Scrollbar:Scrollbar",
+                Items + ":ScrollRect,RectTransform.sizeDelta=700 600,ScrollRect.content=@" + Items + "/Container,ScrollRect.verticalScrollbar=@" + Items + "/Scrollbar",
+                "Content/Shop Basket Content" };
+            if (clothing)
+            {
+                ui.AddRange(new[] { "Avatar Viewer/Avatar BG/Avatar/Layers", "Avatar Viewer/Avatar BG:Image", "Avatar Viewer/Avatar BG/Avatar:Image", "Avatar Viewer/Refresh:Image,Button",
+                    "Avatar Viewer/Buy Now:Image,Button,Inactive,Animation,Animation.m_Animations=BuyNowOpen;BuyNowJiggle;BuyNowCloseSimple,CartAnimationController" }
+                    .Concat(new[] { "TotalPrice", "Hair", "Glasses", "Skintones", "Tops", "Jacket", "Bottoms", "Leggings", "Socks", "Shoes" }.SelectMany(t => new[] {
+                        t + "/Base/ItemPrice:TextMeshProUGUI", t + "/Base:Animation,Animation.m_Animations=TicketOpen,Inactive",
+                        t + ":Animation,Animation.m_Animations=TicketOpen;TicketSwitch+PriceSwitch;TotalTicketOpen;TotalTicketSwitch+PriceSwitch," + (t == "TotalPrice" ? "CartTotal" : "CartTicket") }
+                        .Select(c => "Avatar Viewer/Avatar BG/Avatar/ItemPrices/" + c)))
+                    .Select(c => "Content/Shop Basket Content/" + c));
+            }
+            ui.AddRange(new[] { "Category Normal", "Category Press" }.SelectMany(s => new[] { s + ":Button", s + "/Category Image:Image", s + "/Category text:TextMeshProUGUI" })
+                .Select(c => Categories + "/Item Scroll Area/Category - Base/" + c));
+            ui.Add(Categories + ":ScrollRect,ScrollRect.content=@" + Categories + "/Item Scroll Area");
+            // A reference "=@Path" is written with the form's dots for its slashes.
+            return ui.Select(c => "_shoppingCenterGameObject/" + string.Join(",", c.Split(',').Select(p => p.Contains("=@") ? p.Replace("=@", "=@_shoppingCenterGameObject/").Replace('/', '.') : p))).ToArray();
+        }
+
+        /// <summary>An item row: three item cards of <paramref name="cell"/>, each with the children the card and its swatch selector find, and the row's itemCells.</summary>
+        static string[] Row(string cell) => new[] { 0, 1, 2 }.SelectMany(i => new[] { "Item Image:Image,Button", "New image:Image", "Swatches/DefaultSwatch/Item Name:TextMeshProUGUI",
+                "CornerButton:Image,Button", "CornerButton/Ticket Image:Image", "CornerButton/Ticket Image/TicketPrice:TextMeshProUGUI", "BGs/Default:Image", "LoadingShadow:Image",
+                "Swatches/DefaultSwatch/Color Wheel:Image,Button", "Swatches/DefaultSwatch/Highlight:Image", "CornerButton/Owned Image:Image", "CornerButton/Selected Image:Image",
+                "Starburst:Image", "BGs/Selected:Image", "Swatches/SelectedSwatch/Swatchscroller/Content",
+                "Swatches/SelectedSwatch/Swatchscroller:ScrollRect,ScrollRect.content=@Item " + i + ".Swatches.SelectedSwatch.Swatchscroller.Content", ":" + cell }
+                .Select(c => "Item " + i + (c.StartsWith(":") ? "" : "/") + c))
+            .Append(":GenericRowCellView,GenericRowCellView.cellIdentifier=Row,GenericRowCellView.itemCells=@Item 0;@Item 1;@Item 2").ToArray();
+
+        /// <summary>A purchase modal: its overlay, window, title, message, close tab, two text buttons, item area and item list, and <paramref name="texts"/> under the window.</summary>
+        static string[] PurchaseModal(params string[] texts) => new[] { "BG_Overlay:Image", "ScaleAnchor/Modal UI:CanvasGroup" }.Concat(new[] { "CloseTab:Image,Button",
+                "ModalTitle:TextMeshProUGUI", "ModalMessage:TextMeshProUGUI", "Right Button:Image,TextMeshProButton", "Left Button:Image,TextMeshProButton",
+                "Right Button/Text:TextMeshProUGUI", "Left Button/Text:TextMeshProUGUI", "ItemGroup" }.Concat(texts.Select(t => t + ":TextMeshProUGUI"))
+                .Concat(new[] { "MultiItemGroup/Content", "MultiItemGroup:ScrollRect,ScrollRect.content=@ScaleAnchor.Modal UI.MultiItemGroup.Content" })
+                .Select(c => "ScaleAnchor/Modal UI/" + c)).ToArray();
+
+        /// <summary>An item's line in the outfit modals: its image, name, price, trash button and owned mark.</summary>
+        static string[] ItemLine => new[] { "ItemImage:Image", "ItemName:TextMeshProUGUI", "ItemTicket/ItemPrice:TextMeshProUGUI", "Trash:Image,Button", "ItemOwned" };
 
         /// <summary>A UI object "Name:Component,…" with its children, each made once along its path.</summary>
         static GameObject Tree(string root, string[] children)
