@@ -140,17 +140,19 @@ namespace Host
             // LoginPopupSystem's holiday popup opens it.
             ("HolidayCard", new[] { "HolidayCard: HolidayCardLoader" }),
             // Pet park, offline, classroom (issue 12)
-            // The park (its context and art) and its camera, which shows the park pixel for pixel.
-            ("MyPetPark", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384", "@Scenes/MyPetPark/PetPark" }),
+            // The park (its context and art), its camera, which shows the park pixel for pixel, and the EventSystem (a card chosen in the first-pet modal is its selected object).
+            ("MyPetPark", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384", "EventSystem: EventSystem", "@Scenes/MyPetPark/PetPark" }),
             // The pet park's "buy more pets" names the pet store so.
             ("MyPetParkShopSpecialPet", new[] { "PetStore: PetStoreContext" }),
             // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
             // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
             ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager, OfflineContentManager",
                 "AppLinks: RectTransform, DeeplinkManager, DeeplinkManager.m_ButtonPrefab=OfflineExperience/DeeplinkButton", "Logout: ParentGateHandler",
-                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "@Scenes/OfflineExperience_2/RearrangeView" }),
+                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "@Scenes/OfflineExperience_2/Home",
+                // The heart that favourites an activity (its animator shows the state).
+                "HeartButton: Animator, HeartButtonToggle" }),
             // The offline screen (the Just For Me button's offline link), its video player and the activity log it writes.
-            ("OfflineContentInit", new[] { "OfflineContent: DisplayOfflineData", "VideoController: VideoController",
+            ("OfflineContentInit", new[] { "OfflineContent: DisplayOfflineData", "@Scenes/OfflineContentInit/VideoPlayer",
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter" }),
             // No code names the classroom's scene: named after the context of its audio and texts.
             ("ClassroomMain", new[] { "ClassroomControl: RectTransform, ClassroomControl" }),
@@ -878,12 +880,21 @@ namespace Host
                 "MyVideoItem_OfflineExperience:OfflineActivityDataContainer,OfflineExperienceAnimatedButton", new string[0]),
             // An app's link in the offline home: its icon and label are the button's placeholders.
             ("OfflineExperience/DeeplinkButton", "DeeplinkButton:Image,Button,DeeplinkButton", new string[0]),
-            // The offline home's reorder view (scene content): its app grid, inactive until shown, holding the tiles' grid layout in a
-            // vertical layout, and the ghost that keeps a held tile's place.
-            ("Scenes/OfflineExperience_2/RearrangeView", "RearrangeView:RearrangeView", new[] { "m_appGrid/Scroll:VerticalLayoutGroup,ContentSizeFitter",
-                "m_appGrid/Scroll/Content:GridLayoutGroup", "Ghost", "m_appGrid:RearrangeableGrid,RearrangeableGrid.contentParent=@m_appGrid.Scroll.Content,RearrangeableGrid.ghostNode=@Ghost,Inactive" }),
+            // The offline home's views (scene content), in the order they wake: the loading thumbnails' tint for each section (the background
+            // finds it), the background (its image, tinted for each section), and the reorder view: its app grid, inactive until shown,
+            // holding the tiles' grid layout in a vertical layout, the ghost that keeps a held tile's place.
+            ("Scenes/OfflineExperience_2/Home", "Home", new[] {
+                "LoadingThumbnail:LoadingThumbnailController," + string.Join(",", new[] { "myDownloadsColors", "myFavoritesColors", "myLessonsColors",
+                    "relatedActivitiesColors", "reorderModeColors" }.SelectMany(c => new[] { "m_rTint", "m_gTint", "m_bTint" }.Select(t => "LoadingThumbnailController." + c + "." + t + "=1 1 1"))),
+                "Background:Image,BackgroundController", "RearrangeView:RearrangeView,RearrangeView.m_backgroundController=@Background",
+                "RearrangeView/m_appGrid/Scroll:VerticalLayoutGroup,ContentSizeFitter", "RearrangeView/m_appGrid/Scroll/Content:GridLayoutGroup", "RearrangeView/Ghost",
+                "RearrangeView/m_appGrid:RearrangeableGrid,RearrangeableGrid.contentParent=@RearrangeView.m_appGrid.Scroll.Content,RearrangeableGrid.ghostNode=@RearrangeView.Ghost,Inactive" }),
             // An app's tile in the offline home's reorder grid: the node the grid moves, its grab handle.
             ("Prefabs/RearrangeAppItem", "RearrangeAppItem:Image,GridNode,RearrangeAppObject", new[] { "Grab:Image,RearrangeGrabButton" }),
+            // The offline screen's video player (scene content): the lyrics button in its own container (the player hides the container
+            // when a video has no lyrics), the easing of its controls' fades.
+            ("Scenes/OfflineContentInit/VideoPlayer", "VideoPlayer", new[] { "VideoController/Controls/LyricsContainer/LyricsButton:Image",
+                "VideoController:VideoController,VideoController.lyricsButton=@VideoController.Controls.LyricsContainer.LyricsButton,VideoController.localLerpCurve=0 0 1 1" }),
             // The pet park (scene content): its context, and the art under the context's centre object, holding the children the
             // views find by path. The particle effects are one-second bursts; the bag and the hose pour into the bowls (the bag's
             // particles into the trigger over the food bowl, the hose's stream hits the water bowl's collider); the soap makes
@@ -916,19 +927,35 @@ namespace Host
                 "Content/ParkActions/Wash/RinseCursor/RinseHoseAttachPointA", "Content/ParkActions/Wash/RinseHoseAttachPointB",
                 "Content/PetPark:Canvas", "Content/PetPark/PetSpace/PetSpawn",
                 "Content/ParkActions/Water/Cursor:Inactive", "Content/ParkActions/Wash/SoapCursor:Inactive", "Content/ParkActions/Wash/RinseCursor:Inactive",
+                "Content/ParkActions/Feed/Cursor/ParticleSystem:ParticleSystem.trigger.SetCollider=0 @_centerGameObject.Content.ParkActions.Feed.FoodBowl.FoodBowlFront",
             }.Concat(new[] { "Feed", "Water", "Wash", "Play", "Learn" }.SelectMany(b => new[] { ":CanvasGroup,Image,Button", "/Text:TextMeshProUGUI", "/bad", "/meh", "/good" }
                 .Select(c => "Content/PetParkUI/InteractionBar/" + b + "Button" + c))).Select(c => "_centerGameObject/" + c).ToArray()),
             // The pet park's card and modals (Resources), with the children their views find by path.
             ("!PrefabsForBuildOnly/PetSelectionCard", "PetSelectionCard", new[] { "ABCSpinner", "Data/Name:TextMeshProUGUI", "Data/Pet:Image",
                 "Data/Mood/good", "Data/Mood/meh", "Data/Mood/bad", "Data/Badges" }),
+            // The first-pet modal's cards: the first is on, so it is the chosen pet until another is tapped.
             ("FirstPetModal", "FirstPetModal", new[] { "BG_Overlay:Image,Button", "Modal/panel/Accept:Image", "Modal/panel/Cancel:Image", "Modal/panel/CloseTab:Image,Button",
-                "Modal/panel/Content/ItemGroup/Pet0:Toggle",
+                "Modal/panel/Content/ItemGroup/Pet0:Toggle,Toggle.m_IsOn=True",
                 "Modal/panel/Content/ItemGroup/Pet0/Image:Image", "Modal/panel/Content/ItemGroup/Pet1:Toggle", "Modal/panel/Content/ItemGroup/Pet1/Image:Image", "Modal/panel/Content/NameInputField:TMP_InputField" }),
             ("BadgeModal", "BadgeModal", new[] { "BG_Overlay:Image,Button", "Modal/panel/PetName/PetName:TextMeshProUGUI", "Modal/panel/PetName/BadgeLevel:TextMeshProUGUI",
                 "Modal/panel/PetName/Badges", "Modal/panel/ActivitiesCompleted:TextMeshProUGUI", "Modal/panel/ActivitiesNeeded:TextMeshProUGUI",
                 "Modal/panel/Badges/BadgeList", "Modal/panel/Accept:Image", "Modal/panel/Cancel:Image", "Modal/panel/CloseTab:Image,Button" }),
             ("PopupBadge", "PopupBadge", new[] { "Content/BG_Overlay:Image,Button", "Content/UIPanel/PopupContent/Badges", "Content/UIPanel/Footer/GotoButton:Image",
                 "Content/UIPanel/Footer/CTAButtonLeft:Image", "Content/UIPanel/CloseButton:Image,Button" }),
+            // The classroom's bundles in the build (Classroom.Create): each room with its hotspots (a scene, a subject page, an activity group,
+            // a web page) and the math cross-link; the teachers (Spine) with a voice and a talking animation for each greeting the server
+            // may name; the shared sprite sheet and the grade toggle.
+            (ClassroomAsset("Classroom_Kinder", "ClassroomKindergartenUI"), "ClassroomKindergartenUI:Classroom", ClassroomUI),
+            (ClassroomAsset("Classroom_FirstGrade", "Classroom1stGradeUI"), "Classroom1stGradeUI:Classroom", ClassroomUI),
+            ClassroomTeacher("Classroom_Kinder", "TeacherCaucasianK"), ClassroomTeacher("Classroom_Kinder", "TeacherAfricanK"),
+            ClassroomTeacher("Classroom_Kinder", "TeacherAsianK"), ClassroomTeacher("Classroom_Kinder", "TeacherHispanicK"),
+            ClassroomTeacher("Classroom_FirstGrade", "TeacherCaucasian1st"), ClassroomTeacher("Classroom_FirstGrade", "TeacherAfrican1st"),
+            ClassroomTeacher("Classroom_FirstGrade", "TeacherAsian1st"), ClassroomTeacher("Classroom_FirstGrade", "TeacherHispanic1st"),
+            (ClassroomAsset("Classroom_Assets", "SpriteManager_ClassroomResSprites"), "SpriteManager_ClassroomResSprites:SpritesManager", new string[0]),
+            (ClassroomAsset("Classroom_Assets", "ClassroomToggle"), "ClassroomToggle:Image,Button,ClassroomItem", new string[0]),
+            // An activity group's popup (a scroll list) and its activity buttons (Resources).
+            ("CategoryPopUp", "CategoryPopUp:ScrollRect,CategoryPopUp", new string[0]),
+            ("SubjectPageActivityButton", "SubjectPageActivityButton:ActivityButton", new string[0]),
             // Books, library, movies, video (issue 13)
             // The video page: the player, its scrubber, time labels, the lyrics line in its animator, the buttons in their group.
             (VariantPath("Pages/VideoPlayerUI"), "VideoPlayerUI", new[] { "MediaPlayer:MediaPlayerCtrl", "Scrubber:Slider", "StartTimeText:TextMeshProUGUI",
@@ -941,6 +968,23 @@ namespace Host
                 "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
         };
+
+        /// <summary>Where the asset storage finds a classroom bundle's asset in the build.</summary>
+        static string ClassroomAsset(string bundle, string asset) => VariantPath(bundle).Substring(0, VariantPath(bundle).LastIndexOf('/') + 1) + asset;
+
+        /// <summary>A classroom room's hotspots, each a ClassroomItem with its inspector data, and the math cross-link with its button.</summary>
+        static string[] ClassroomUI => new[] {
+            "Hotspots/Basics:ClassroomItem,ClassroomItem.m_linkType=UNITY,ClassroomItem.m_navigationId=BasicsLandingMain,ClassroomItem.m_id=classroom-basics,ClassroomItem.m_jsonParams=[\"Basics\"]",
+            "Hotspots/Math:ClassroomItem,ClassroomItem.m_linkType=UNITY,ClassroomItem.m_navigationId=SubjectPageMain,ClassroomItem.m_id=classroom-math-pres," +
+                "ClassroomItem.m_jsonParams=[\"T-K Classroom\",\"math\",\"Math\",\"Preschool\"]",
+            "Hotspots/Letters:ClassroomItem,ClassroomItem.m_linkType=ACTIVITY_GROUP,ClassroomItem.m_navigationId=SubjectPageMain,ClassroomItem.m_id=classroom-letters," +
+                "ClassroomItem.m_jsonParams=[12],ClassroomItem.m_groupActivityName=Letters",
+            "Hotspots/Songs:ClassroomItem,ClassroomItem.m_navigationId=/html5/abc/songs,ClassroomItem.m_id=classroom-songs,ClassroomItem.m_jsonParams=[\"Songs\"]",
+            "MathMastery/Button:Image,Button", "MathMastery:MasteryCrossLinkClassroomItem" };
+
+        /// <summary>A classroom teacher (Spine): a voice and a talking animation for each of the six greetings.</summary>
+        static (string, string, string[]) ClassroomTeacher(string bundle, string name) => (ClassroomAsset(bundle, name), name + ":SkeletonGraphic,Button,Teacher," +
+            "Teacher.TEACHER_VOS=" + string.Join(";", Enumerable.Range(1, 6).Select(i => "greeting_" + i)) + ",Teacher.SPINE_SEQUENCES=talk;talk;talk;talk;talk;talk", new string[0]);
 
         /// <summary>A particle effect of the pet park: a one-second burst.</summary>
         const string Burst = "ParticleSystem,ParticleSystem.main.loop=False,ParticleSystem.main.duration=1";
@@ -979,7 +1023,10 @@ namespace Host
             foreach (string path in children)
             {
                 GameObject at = page;
-                string[] steps = path.Split('/');
+                // The path is what comes before the first ':' (a value after it may hold '/').
+                int colon = path.IndexOf(':');
+                string[] steps = (colon < 0 ? path : path.Substring(0, colon)).Split('/');
+                if (colon >= 0) steps[steps.Length - 1] += path.Substring(colon);
                 for (int i = 0; i < steps.Length; i++)
                 {
                     Transform found = at.transform.Find(steps[i].Split(':')[0]);
@@ -992,10 +1039,11 @@ namespace Host
 
         static GameObject Node(GameObject parent, string spec, Transform found = null)
         {
-            string[] parts = spec.Split(':');
+            // The name, then its components and values after the first ':', split at the commas outside a value's [ ] (a JSON list).
+            string[] parts = spec.Split(new[] { ':' }, 2);
             GameObject go = found != null ? found.gameObject : parent == null ? new GameObject(parts[0], typeof(RectTransform)) : Child(parent, parts[0]);
             if (parts.Length > 1)
-                foreach (string name in parts[1].Split(','))
+                foreach (string name in System.Text.RegularExpressions.Regex.Split(parts[1], @",(?![^\[]*\])"))
                     if (name == "Inactive") go.SetActive(false);
                     else if (name.Contains('=')) Set(go, name.Split('='));
                     else go.AddComponent(typeof(Canvas).Assembly.GetType("UnityEngine." + name) ?? typeof(Button).Assembly.GetType("UnityEngine.UI." + name)
@@ -1015,10 +1063,27 @@ namespace Host
             string[] names = assignment[0].Split('.');
             object c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
             for (int i = 1; i < names.Length - 1; i++)
-                c = c.GetType().GetProperty(names[i], Any).GetValue(c);
+            {
+                // Through a module (a property) or a serialized plain class (a field; never empty in Unity, so one is made where it is).
+                FieldInfo inner = c.GetType().GetField(names[i], Any);
+                object next = inner != null ? inner.GetValue(c) : c.GetType().GetProperty(names[i], Any).GetValue(c);
+                if (next == null && inner != null) inner.SetValue(c, next = Activator.CreateInstance(inner.FieldType, true));
+                c = next;
+            }
             string name = names[names.Length - 1], value = assignment[1];
             FieldInfo f = c.GetType().GetField(name, Any);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
+            // A setting the art holds that the engine sets by a call: "Component.module.Method=arg arg" (numbers, or @Child.Path for that
+            // child's component of the parameter's type past its transform), e.g. the particle trigger's collider.
+            MethodInfo call = f == null && p == null ? c.GetType().GetMethod(name, Any) : null;
+            if (call != null)
+            {
+                string[] args = value.Split(' ');
+                call.Invoke(c, call.GetParameters().Select((q, i) => args[i].StartsWith("@")
+                    ? go.transform.root.Find(args[i].Substring(1).Replace('.', '/')).GetComponents(q.ParameterType).First(x => !(x is Transform))
+                    : Convert.ChangeType(args[i], q.ParameterType, invariant)).ToArray());
+                return;
+            }
             Type type = f?.FieldType ?? p.PropertyType;
             // An array's or a list's values separated by ';', an html colour for a Color32, a ScriptableObject asset (a blank one of that name).
             bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
@@ -1038,7 +1103,10 @@ namespace Host
             Transform at = value.StartsWith("@") ? go.transform.root.Find(value.Substring(1).Replace('.', '/')) : null;
             object set = at != null ? type == typeof(GameObject) ? at.gameObject : (object)at.GetComponent(type)
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
-                : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
+                : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2])
+                // An easing curve: "startTime startValue endTime endValue".
+                : type == typeof(AnimationCurve) ? AnimationCurve.EaseInOut(v[0], v[1], v[2], v[3])
+                : type == typeof(Color) ? new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1f) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
         }
 

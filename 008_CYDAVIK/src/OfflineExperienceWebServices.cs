@@ -208,9 +208,8 @@ public class OfflineExperienceWebServices : MonoBehaviour
 		}
 		else //no Internet, offline log in
 		{			
-			// Offline, the subscription is checked against a fresh UserDataModel, not stored user
-			// data.
-			CheckForExpiredSubscription(new UserDataModel());
+			// Offline, the subscription is checked against the loaded user data (the last login's).
+			CheckForExpiredSubscription(UserDataManager.instance.GetUserDataModel());
 			LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
 		}
 

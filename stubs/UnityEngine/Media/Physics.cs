@@ -229,8 +229,8 @@ namespace UnityEngine
             internal ParticleSystem s;
             public bool enabled { get => s.m_TriggerEnabled; set => s.m_TriggerEnabled = value; }
             public int maxColliderCount => int.MaxValue;
-            public Component GetCollider(int index) => s.m_TriggerColliders.TryGetValue(index, out var c) ? c : null;
-            public void SetCollider(int index, Component collider) => s.m_TriggerColliders[index] = collider;
+            public Component GetCollider(int index) => index < s.m_TriggerColliders.Count ? s.m_TriggerColliders[index] : null;
+            public void SetCollider(int index, Component collider) { while (s.m_TriggerColliders.Count <= index) s.m_TriggerColliders.Add(null); s.m_TriggerColliders[index] = collider; }
             public ParticleSystemOverlapAction inside { get; set; }
             public ParticleSystemOverlapAction outside { get; set; }
             public ParticleSystemOverlapAction enter { get; set; }
@@ -244,7 +244,8 @@ namespace UnityEngine
             public ParticleSystemMinMaxCurve limit { get => s.m_Limit; set => s.m_Limit = value; }
         }
         bool m_TriggerEnabled, m_LimitEnabled; float m_Dampen; ParticleSystemMinMaxCurve m_Limit = 1f;
-        readonly Dictionary<int, Component> m_TriggerColliders = new Dictionary<int, Component>();
+        // A list (not read-only), so an instance of a prefab holds its own colliders, as the art's trigger module does.
+        List<Component> m_TriggerColliders = new List<Component>();
         public TriggerModule trigger => new TriggerModule { s = this };
         public LimitVelocityOverLifetimeModule limitVelocityOverLifetime => new LimitVelocityOverLifetimeModule { s = this };
         /// <summary>The older start colour property (the main module's start colour).</summary>

@@ -75,7 +75,7 @@ namespace UnityEngine
 
         void Triggers()
         {
-            var colliders = m_TriggerColliders.Values.OfType<Collider2D>().Where(c => c && c.isActiveAndEnabled).ToArray();
+            var colliders = m_TriggerColliders.OfType<Collider2D>().Where(c => c && c.isActiveAndEnabled).ToArray();
             var inside = new HashSet<uint>();
             foreach (ParticleSystemTriggerEventType t in new[] { ParticleSystemTriggerEventType.Inside, ParticleSystemTriggerEventType.Outside,
                 ParticleSystemTriggerEventType.Enter, ParticleSystemTriggerEventType.Exit })

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using CYDAVIK.Classroom.V1;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Sprites;
 using CYDAVIK.Classroom.SubjectPage;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.Webview;
@@ -28,59 +26,6 @@ namespace CYDAVIK.Tests.Classroom
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>Where the asset storage finds an asset of a bundle in the build.</summary>
-        static string Bundle(string bundle, string asset)
-        {
-            string x = Host.Scenes.VariantPath("x");
-            return x.Substring(0, x.Length - 3) + bundle + "/" + asset;
-        }
-
-        /// <summary>The classroom bundles' prefabs (art): the rooms, the sprite sheet, the grade toggle, the teachers.</summary>
-        static void RegisterBundles()
-        {
-            foreach (var (bundle, room) in new[] { ("Classroom_Kinder", "ClassroomKindergartenUI"), ("Classroom_FirstGrade", "Classroom1stGradeUI") })
-            {
-                Resources.RegisterPrefab(Bundle(bundle, room), () =>
-                {
-                    var go = new GameObject(room, typeof(RectTransform), typeof(Room));
-                    Hotspot(go, "Basics", "BasicsLandingMain", "classroom-basics", "[\"Basics\"]");
-                    Hotspot(go, "Math", "SubjectPageMain", "classroom-math-pres", "[\"T-K Classroom\",\"math\",\"Math\",\"Preschool\"]");
-                    Hotspot(go, "Letters", "SubjectPageMain", "classroom-letters", "[12]", LinkType.ACTIVITY_GROUP, "Letters");
-                    App.Child(go.transform, "MathMastery/Button").AddComponent<Button>();
-                    go.transform.Find("MathMastery").gameObject.AddComponent<MasteryCrossLinkClassroomItem>();
-                    return go;
-                });
-                foreach (string teacher in new[] { "TeacherCaucasian", "TeacherAfrican", "TeacherAsian", "TeacherHispanic" })
-                {
-                    string name = teacher + (bundle == "Classroom_Kinder" ? "K" : "1st");
-                    Resources.RegisterPrefab(Bundle(bundle, name), () => TeacherArt(name));
-                }
-            }
-            Resources.RegisterPrefab(Bundle("Classroom_Assets", "SpriteManager_ClassroomResSprites"), () => new GameObject("SpriteManager_ClassroomResSprites", typeof(SpritesManager)));
-            // The activity group's popup (a scroll list) and its activity buttons (Resources).
-            Resources.RegisterPrefab("CategoryPopUp", () => new GameObject("CategoryPopUp", typeof(RectTransform), typeof(ScrollRect), typeof(CategoryPopUp)));
-            Resources.RegisterPrefab("SubjectPageActivityButton", () => new GameObject("SubjectPageActivityButton", typeof(RectTransform), typeof(ActivityButton)));
-            Resources.RegisterPrefab(Bundle("Classroom_Assets", "ClassroomToggle"), () => new GameObject("ClassroomToggle", typeof(RectTransform), typeof(Image), typeof(Button), typeof(ClassroomItem)));
-        }
-
-        /// <summary>A teacher (Spine) with a voice and a talking animation for each greeting the server may name (the art's lists).</summary>
-        static GameObject TeacherArt(string name)
-        {
-            var teacher = new GameObject(name, typeof(RectTransform), typeof(Spine.Unity.SkeletonGraphic), typeof(Button), typeof(Teacher)).GetComponent<Teacher>();
-            typeof(Teacher).GetField("TEACHER_VOS", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(teacher, Enumerable.Range(1, 6).Select(i => "greeting_" + i).ToArray());
-            typeof(Teacher).GetField("SPINE_SEQUENCES", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(teacher, Enumerable.Repeat("talk", 6).ToArray());
-            return teacher.gameObject;
-        }
-
-        /// <summary>A hotspot of the room with its inspector data: a link to a scene (or an activity group), a subject page's id and params.</summary>
-        static void Hotspot(GameObject room, string name, string navigationId, string id, string jsonParams, LinkType link = LinkType.UNITY, string group = null)
-        {
-            var item = App.Child(room.transform, "Hotspots/" + name).AddComponent<ClassroomItem>();
-            foreach (var (field, value) in new (string, object)[] { ("m_linkType", link), ("m_navigationId", navigationId), ("m_id", id), ("m_jsonParams", jsonParams),
-                ("m_groupActivityName", group) })
-                typeof(ClassroomItem).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(item, value);
-        }
-
         static void Tap(string hotspot)
         {
             var item = App.Find<ClassroomItem>(hotspot);
@@ -89,13 +34,11 @@ namespace CYDAVIK.Tests.Classroom
             item.OnPointerUp(e);
         }
 
-        static ServerStandIn OpenClassroom(int level = 3, Action<ServerStandIn> answers = null)
+        static ServerStandIn OpenClassroom(int level = 3)
         {
             ServerStandIn server = App.StartAsStudent();
-            answers?.Invoke(server);
             server.SetAnswer("api/user_get_classroom_info", "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": " + level +
                 ", \"name\": \"Path\" }, \"teacher\": \"TEACHER_WHITE\", \"greeting\": \"WELCOME_START_NEXT_LESSON\" } }");
-            RegisterBundles();
             Transmitter.instance.Send(new NavigationEventRequestedSC("ClassroomMain"));
             App.RunTo("ClassroomMain");
             App.Run(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.m_teacherPlaceholder.childCount == 1, "the classroom and its teacher");
@@ -199,8 +142,6 @@ namespace CYDAVIK.Tests.Classroom
         public void AWebHotspotOpensItsPageInTheWebview()
         {
             OpenClassroom();
-            Hotspot(ClassroomControl.ClassroomInstance.gameObject, "Songs", "/html5/abc/songs", "classroom-songs", "[\"Songs\"]");
-            EngineLoop.RunFrames(2);
             Tap("Songs");
             App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/songs"), "the web page");
         }
@@ -208,13 +149,7 @@ namespace CYDAVIK.Tests.Classroom
         [Fact]
         public void TheTeacherGreetsInTheLocalizedVoiceThenTheClassroomMusicPlays()
         {
-            ServerStandIn server = OpenClassroom(3, s =>
-            {
-                s.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"ClassroomMain_en-US\": { " +
-                    "\"greeting_6\": \"classroom/greeting.mp3\", \"classroom_music\": \"classroom/music.mp3\" } } } }");
-                s.SetAnswer("classroom/greeting.mp3", new byte[64]);
-                s.SetAnswer("classroom/music.mp3", new byte[64]);
-            });
+            ServerStandIn server = OpenClassroom();
             // The greeting the server names (WELCOME_START_NEXT_LESSON, the sixth) plays with the teacher's talking animation.
             var teacher = ClassroomControl.ClassroomInstance.m_teacherPlaceholder.GetChild(0).GetComponent<Spine.Unity.SkeletonGraphic>();
             App.Run(() => teacher.AnimationState.GetCurrent(0)?.Animation?.Name == "talk", "the teacher talking");

@@ -21,7 +21,7 @@ namespace CYDAVIK.Tests.Offline
     /// <summary>
     /// The offline home's logout and app links (behind the parent gate) and favourites (its heart button): kept in PlayerPrefs, sent to the server when online, queued as offline
     /// events while offline and sent once the session is validated again. The offline home (OfflineExperience_2) opens from the
-    /// offline warning; the tests that stay online put its pieces on an object after the login.
+    /// offline warning.
     /// </summary>
     public class OfflineHomeTests : IDisposable
     {
@@ -35,21 +35,18 @@ namespace CYDAVIK.Tests.Offline
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        static HeartButtonToggle OpenOfflineHome(bool offline = false)
+        /// <summary>The offline home, its heart given an activity (as the activity's view does).</summary>
+        static HeartButtonToggle OpenOfflineHome()
         {
             App.StartAsStudent();
-            if (offline) GoOffline();
-            else new GameObject("OfflineHome", typeof(OfflineExperienceWebServices), typeof(OfflineEventsManager), typeof(FavoritesManager),
-                typeof(OfflineContentManager));
-            var heart = new GameObject("HeartButton", typeof(Animator)).AddComponent<HeartButtonToggle>();
-            var activity = new OfflineActivityData { m_activityInfo = new OfflineActivityData.ActivityInfo { m_id = 101, m_name = "ABC Song" } };
-            heart.Init(false, activity);
-            EngineLoop.RunFrames(2);
+            GoOffline();
+            var heart = UnityEngine.Object.FindObjectOfType<HeartButtonToggle>();
+            heart.Init(false, new OfflineActivityData { m_activityInfo = new OfflineActivityData.ActivityInfo { m_id = 101, m_name = "ABC Song" } });
             return heart;
         }
 
         /// <summary>Losing the connection, the offline warning's "offline" button opens the offline home.</summary>
-        static void GoOffline()
+        internal static void GoOffline()
         {
             ConnectivityManager.Instance.OnConnectivityEvent("false");
             App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>() != null && !WindowsManager.instance.popupIsLoading, "the offline warning");
@@ -71,19 +68,22 @@ namespace CYDAVIK.Tests.Offline
         {
             HeartButtonToggle heart = OpenOfflineHome();
             ServerStandIn server = Host.Scenes.Server;
+            // Back online, once the session is validated again.
+            ConnectivityManager.Instance.OnConnectivityEvent("true");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/member_revalidate"), "the revalidated session");
+            EngineLoop.RunFrames(5);
             heart.ToggleFavorite();
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_add_favorite_activity"), "the added favourite");
-            Assert.EndsWith("[{\"activity_id\":101}]]", server.Requests.Single(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
             Assert.Contains("101", PlayerPrefs.GetString("FavoriteOrderJSon"));
             heart.ToggleFavorite();
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_delete_favorite_activity"), "the removed favourite");
             Assert.DoesNotContain("101", PlayerPrefs.GetString("FavoriteOrderJSon"));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_delete_favorite_activity"), "the removed favourite");
+            Assert.EndsWith("[{\"activity_id\":101}]]", server.Requests.Single(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
         }
 
         [Fact]
         public void OfflineAFavouriteIsQueuedAndSentOnceTheSessionIsValidatedAgain()
         {
-            HeartButtonToggle heart = OpenOfflineHome(offline: true);
+            HeartButtonToggle heart = OpenOfflineHome();
             ServerStandIn server = Host.Scenes.Server;
             heart.ToggleFavorite();
             EngineLoop.RunFrames(10);

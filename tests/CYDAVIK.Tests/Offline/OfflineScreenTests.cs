@@ -9,7 +9,6 @@ using CYDAVIK.Tests.Homepage;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace CYDAVIK.Tests.Offline
@@ -25,16 +24,7 @@ namespace CYDAVIK.Tests.Offline
             PlayerPrefs.DeleteKey("processeventstartingfileindexkey");
         }
 
-        public void Dispose() { SceneManager.sceneLoaded -= PlaceLyricsButton; EngineLoop.Reset(); }
-
-        /// <summary>The player as the scene holds it: the lyrics button in its own container (the player hides the container), its easing curve.</summary>
-        static void PlaceLyricsButton(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name != "OfflineContentInit") return;
-            var player = UnityEngine.Object.FindObjectOfType<VideoController>();
-            player.lyricsButton.transform.SetParent(App.Child(player.transform, "Controls/LyricsContainer").transform, false);
-            player.localLerpCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
-        }
+        public void Dispose() { EngineLoop.Reset(); }
 
         static string Events => Path.Combine(Application.persistentDataPath, "ProcessEvent");
 
@@ -46,7 +36,6 @@ namespace CYDAVIK.Tests.Offline
             // (GetHierarchy drops what is still downloading, so the files are awaited first.)
             App.Run(() => new[] { "101/icon.png", "101/sound.mp3", "101/video.mp4", "categories/Songs/icon.png" }
                 .All(f => File.Exists(Path.Combine(OfflineDownloadTests.Root, f))), "the downloads");
-            SceneManager.sceneLoaded += PlaceLyricsButton;
             Transmitter.instance.Send(new NavigationEventRequestedSC("OfflineContentInit"));
             App.RunTo("OfflineContentInit");
             return server;

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Constellation.Popups.V1;
-using CYDAVIK.AppSession.V1;
+using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Popups;
-using CYDAVIK.OfflineExperience;
 using Newtonsoft.Json.Linq;
 using Server;
 using UnityEngine;
@@ -14,34 +13,54 @@ using Xunit;
 
 namespace CYDAVIK.Tests.PetPark
 {
-    /// <summary>The offline subscription gate: a revalidated session whose subscription ended (plus the buffer days) shows the popup.</summary>
+    /// <summary>The offline subscription gate: a subscription ended (plus the buffer days) shows the popup, on entering the offline home and on the session revalidated there.</summary>
     public class OfflineSubscriptionTests : IDisposable
     {
         public OfflineSubscriptionTests() { EngineLoop.Reset(); }
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>Whether the program asks for the expired popup after it restores the session with the offline pieces alive; the revalidated subscription ended this many days ago.</summary>
+        /// <summary>A server document with the subscription's end this many days ago.</summary>
+        static string Ended(string document, double endedDaysAgo)
+        {
+            JObject doc = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", document + ".json")));
+            doc["payload"]["subscription_info"]["current_subscription_ends_timestamp"] = DateTimeOffset.UtcNow.AddDays(-endedDaysAgo).ToUnixTimeSeconds();
+            return doc.ToString();
+        }
+
+        static List<string> OpenedPopups()
+        {
+            var opened = new List<string>();
+            Transmitter.instance.AddListener<OpenPopupSC>(c => opened.Add(c.m_popup));
+            return opened;
+        }
+
+        /// <summary>Whether the program asks for the expired popup when, back online in the offline home, it restores the session; the revalidated subscription ended this many days ago.</summary>
         static bool RestoreAsksForExpiredPopup(double endedDaysAgo)
         {
             ServerStandIn server = App.StartAsStudent();
-            JObject doc = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_revalidate.json")));
-            doc["payload"]["subscription_info"]["current_subscription_ends_timestamp"] = (long)(DateTimeOffset.UtcNow.AddDays(-endedDaysAgo).ToUnixTimeSeconds());
-            server.SetAnswer("api/member_revalidate", doc.ToString());
-            var offline = new GameObject("OfflineContent");
-            offline.AddComponent<OfflineExperienceWebServices>();
-            offline.AddComponent<OfflineContentManager>();
-            EngineLoop.RunFrames(2);
+            server.SetAnswer("api/member_revalidate", Ended("member_revalidate", endedDaysAgo));
+            Offline.OfflineHomeTests.GoOffline();
             int before = server.Requests.Count(r => r.Path == "api/member_revalidate");
-            var opened = new List<string>();
-            Transmitter.instance.AddListener<OpenPopupSC>(c => opened.Add(c.m_popup));
-
-            // The reconnect restores the session (OfflineContentManager sends this after the next resource enumeration; the
-            // shell it regenerates first has no art here).
-            Transmitter.instance.Send(new RestoreSessionSC());
+            List<string> opened = OpenedPopups();
+            ConnectivityManager.Instance.OnConnectivityEvent("true");
             App.Run(() => server.Requests.Count(r => r.Path == "api/member_revalidate") > before, "the revalidation");
             EngineLoop.RunFrames(30);
             return opened.Contains(AppPopups.MEMBERSHIPVERIFICATIONPOPUP);
+        }
+
+        /// <summary>Entering the offline home checks the subscription of the user logged in.</summary>
+        [Fact]
+        public void GoingOfflineWithASubscriptionEndedBeyondTheBufferDaysShowsTheExpiredPopup()
+        {
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/member_login", Ended("member_login", 30));
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            List<string> opened = OpenedPopups();
+            Offline.OfflineHomeTests.GoOffline();
+            App.Run(() => opened.Contains(AppPopups.MEMBERSHIPVERIFICATIONPOPUP), "the expired popup");
         }
 
         [Fact]

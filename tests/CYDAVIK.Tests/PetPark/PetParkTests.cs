@@ -16,38 +16,17 @@ namespace CYDAVIK.Tests.PetPark
     /// <summary>The pet park, reached from the student homepage by the app's navigation ("MyPetPark").</summary>
     public class PetParkTests : IDisposable
     {
-        const string Assets = "{ \"success\": true, \"payload\": { \"asset_info\": { \"pet_park\": { \"pet_park_background\": \"pets/background.mp3\" } } } }";
-
         public PetParkTests() { EngineLoop.Reset(); }
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>The pet's Spine export: every animation the park plays, one second long.</summary>
-        static readonly string Skeleton = "{ \"skeleton\": { \"width\": 100, \"height\": 100 }, \"skins\": { \"Default Skin\": {} }, \"animations\": {" + string.Join(",",
-            new[] { "idleRelaxed01", "idleRelaxed02", "idleRelaxed03", "idleRelaxed04", "idleRelaxed05", "idleStand", "relaxToPlay", "play", "relaxToEat", "eat", "relaxToStand",
-                "standToRelax", "playToRelax", "eatToRelax", "pet", "celebrate", "happy", "neut", "meh", "sad" }
-            .Select(a => "\"" + a + "\": { \"events\": [ { \"time\": 1, \"name\": \"end\" } ] }")) + "} }";
-
         static ServerStandIn OpenPark(Func<string, string> info = null)
         {
-            // The server's content paths start with "/", the content root (as the live server gives it) has no trailing one.
-            ServerStandIn server = App.Boot();
-            const string Init = "ws/default/Resource/Enumerate/init";
-            server.SetAnswer(Init, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", Init + ".json")).Replace("\"cdn_content_root_url\": \"{server}/\"", "\"cdn_content_root_url\": \"{server}\""));
-            App.GoToLoginPage();
-            App.Login("kid@example.test", "secret");
-            App.RunTo("StudentHomepageMain");
-            server.SetAnswer("api/unity_get_assets", Assets);
-            server.SetAnswer("pets/rex.json", Skeleton);
-            server.SetAnswer("pets/rex.atlas", "");
-            server.SetAnswer("pets/rex.png", "png");
+            ServerStandIn server = App.StartAsStudent();
             if (info != null)
                 server.SetAnswer("api/pet_park_get_info", info(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "pet_park_get_info.json"))));
             Transmitter.instance.Send(new NavigationEventRequestedSC("MyPetPark"));
             App.RunTo("MyPetPark");
-            // The bag pours its pellets into the trigger over the food bowl (the trigger module's collider: a call, not a value host data holds).
-            Transform feed = UnityEngine.Object.FindObjectOfType<PetParkContext>().transform.Find("_centerGameObject/Content/ParkActions/Feed");
-            feed.Find("Cursor/ParticleSystem").GetComponent<ParticleSystem>().trigger.SetCollider(0, feed.Find("FoodBowl/FoodBowlFront").GetComponent<BoxCollider2D>());
             return server;
         }
 
@@ -161,6 +140,18 @@ namespace CYDAVIK.Tests.PetPark
             Assert.Equal("[502,\"Whiskers\"]", server.Requests.Single(r => r.Path == "api/pet_park_add_pet").Form["arguments"].Replace(" ", ""));
         }
 
+        /// <summary>The first card is on in the art: Accept with no card tapped adopts it.</summary>
+        [Fact]
+        public void AcceptWithNoCardTappedAdoptsTheFirstPet()
+        {
+            ServerStandIn server = OpenPark(doc => NoPet);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "FirstPetModal"), "the first-pet modal");
+            App.Run(() => App.Find("Pet0").GetComponent<PointerEventHandler>() != null, "the pet cards");
+            Tap(App.Find("Accept").gameObject);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/pet_park_add_pet"), "the adopted pet");
+            Assert.StartsWith("[501,", server.Requests.Single(r => r.Path == "api/pet_park_add_pet").Form["arguments"].Replace(" ", ""));
+        }
+
         [Fact]
         public void CancellingTheFirstPetGoesBackToTheHomepage()
         {
@@ -210,7 +201,6 @@ namespace CYDAVIK.Tests.PetPark
         public void FeedingPoursFoodOverTheBowlUntilItIsFullThenThePetEats()
         {
             ServerStandIn server = OpenPark();
-            server.SetAnswer("pets/bag.png", "png");
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
             Tap(App.Find("FeedButton").gameObject);
             // The bag comes in beside the bowl (no pouring there), then is held above it.
@@ -223,7 +213,6 @@ namespace CYDAVIK.Tests.PetPark
         public void TheBagPoursOnlyAboveTheBowl()
         {
             ServerStandIn server = OpenPark();
-            server.SetAnswer("pets/bag.png", "png");
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
             Tap(App.Find("FeedButton").gameObject);
             var bag = Park("Content/ParkActions/Feed/Cursor/ParticleSystem").GetComponent<ParticleSystem>();

@@ -486,6 +486,14 @@ namespace CYDAVIK.DalneTia.UserData
         }
 
         /// <summary>
+        /// The loaded user data model (the login's payload, with its subscription)
+        /// </summary>
+        public UserDataModel GetUserDataModel()
+        {
+            return m_userData;
+        }
+
+        /// <summary>
         /// Grabs the current user data model out of the loaded user data model
         /// </summary>
         /// <returns>The current user data model.</returns>
