@@ -128,15 +128,14 @@ namespace CYDAVIK.Tests.Offline
             songs.onClick.Invoke();
             App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
             var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
-            // A swipe to the right, then the end of the gate's close animation (an animation event of the art).
+            // A swipe to the right; the gate's close clip ends it (an animation event of the art).
             Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             Input.SetMouseButton(0, true);
             EngineLoop.RunFrames(2);
             Input.mousePosition += new Vector3(200, 0, 0);
             Input.SetMouseButton(0, false);
             EngineLoop.RunFrames(2);
-            gate.OnAnimationComplete("PopUpClose");
-            Assert.Equal("https://apps.example/songs", Application.lastOpenedURL);
+            App.Run(() => Application.lastOpenedURL == "https://apps.example/songs", "the app's store page");
         }
     
         /// <summary>The offline home's reorder view, switched to the apps as the home's mode toggle does.</summary>
@@ -192,7 +191,8 @@ namespace CYDAVIK.Tests.Offline
             Input.mousePosition += new Vector3(200, 0, 0);
             Input.SetMouseButton(0, false);
             EngineLoop.RunFrames(2);
-            gate.OnAnimationComplete("PopUpClose");
+            // The gate's close clip ends it (an animation event of the art).
+            App.Run(() => gate == null, "the gate's close clip played");
             ConnectivityManager.Instance.OnConnectivityEvent("true");
             // (The app's other analytics use the same endpoint.)
             App.Run(() => server.Requests.Any(r => r.Path == "api/log_event" && r.Form["arguments"].Contains("offline_parentgate")), "the sent event log");
