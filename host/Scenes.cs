@@ -950,14 +950,16 @@ namespace Host
                 + "Animator.runtimeAnimatorController.m_Clips=PopUpOpen;PopUpClose+OnAnimationComplete(PopUpClose)@1", new string[0]),
             // The classroom's bundles in the build (Classroom.Create): each room with its hotspots (a scene, a subject page, an activity group,
             // a web page) and the math cross-link; the teachers (Spine) with a voice and a talking animation for each greeting the server
-            // may name; the shared sprite sheet and the grade toggle.
+            // may name; the shared sprite sheet (the level icons and the calendar's months) and the grade toggle.
             (ClassroomAsset("Classroom_Kinder", "ClassroomKindergartenUI"), "ClassroomKindergartenUI:Classroom", ClassroomUI),
             (ClassroomAsset("Classroom_FirstGrade", "Classroom1stGradeUI"), "Classroom1stGradeUI:Classroom", ClassroomUI),
             ClassroomTeacher("Classroom_Kinder", "TeacherCaucasianK"), ClassroomTeacher("Classroom_Kinder", "TeacherAfricanK"),
             ClassroomTeacher("Classroom_Kinder", "TeacherAsianK"), ClassroomTeacher("Classroom_Kinder", "TeacherHispanicK"),
             ClassroomTeacher("Classroom_FirstGrade", "TeacherCaucasian1st"), ClassroomTeacher("Classroom_FirstGrade", "TeacherAfrican1st"),
             ClassroomTeacher("Classroom_FirstGrade", "TeacherAsian1st"), ClassroomTeacher("Classroom_FirstGrade", "TeacherHispanic1st"),
-            (ClassroomAsset("Classroom_Assets", "SpriteManager_ClassroomResSprites"), "SpriteManager_ClassroomResSprites:SpritesManager", new string[0]),
+            (ClassroomAsset("Classroom_Assets", "SpriteManager_ClassroomResSprites"), "SpriteManager_ClassroomResSprites:SpritesManager,SpritesManager.spritesList="
+                + string.Join(";", Enumerable.Range(1, 12).Select(l => "level" + l.ToString("00")).Concat(System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.MonthNames
+                .Take(12).Select(m => m.ToLowerInvariant()))), new string[0]),
             (ClassroomAsset("Classroom_Assets", "ClassroomToggle"), "ClassroomToggle:Image,Button,ClassroomItem", new string[0]),
             // An activity group's popup (a scroll list) and its activity buttons (Resources).
             ("CategoryPopUp", "CategoryPopUp:ScrollRect,CategoryPopUp", new string[0]),

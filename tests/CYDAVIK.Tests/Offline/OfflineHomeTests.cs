@@ -97,19 +97,41 @@ namespace CYDAVIK.Tests.Offline
             Assert.Contains("101", events);
         }
 
+        /// <summary>The parent gate that opened, swiped to the right; its close clip then ends it (an animation event of the art).</summary>
+        static ParentGatePopUp SwipeTheGate()
+        {
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
+            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            Input.SetMouseButton(0, true);
+            EngineLoop.RunFrames(2);
+            Input.mousePosition += new Vector3(200, 0, 0);
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunFrames(2);
+            return gate;
+        }
+
+        /// <summary>The offline home's logout button (the parent gate's).</summary>
+        static void TapLogout()
+        {
+            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
+            var e = new PointerEventData(null);
+            button.OnPointerDown(e);
+            button.OnPointerClick(e);
+        }
+
         [Fact]
-        public void LogoutAsksForTheParentGateFirst()
+        public void LogoutAsksForTheParentGateFirstThenForAConfirmation()
         {
             App.StartAsStudent();
             GoOffline();
             var opened = new List<string>();
             Transmitter.instance.AddListener<OpenPopupSC>(c => opened.Add(c.m_popup));
             Transmitter.instance.AddListener<ShowMessageSC>(c => opened.Add(c.controllerType?.Name));
-            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
-            var e = new PointerEventData(null);
-            button.OnPointerDown(e);
-            button.OnPointerClick(e);
+            TapLogout();
             Assert.Equal(new[] { AppPopups.PARENTGATESWIPE }, opened);
+            SwipeTheGate();
+            App.Run(() => UnityEngine.Object.FindObjectOfType<LogoutConfirmationWindow>() != null, "the logout confirmation");
         }
 
         [Fact]
@@ -126,15 +148,7 @@ namespace CYDAVIK.Tests.Offline
             Assert.Empty(opened);
             ConnectivityManager.Instance.OnConnectivityEvent("true");
             songs.onClick.Invoke();
-            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
-            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
-            // A swipe to the right; the gate's close clip ends it (an animation event of the art).
-            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            Input.SetMouseButton(0, true);
-            EngineLoop.RunFrames(2);
-            Input.mousePosition += new Vector3(200, 0, 0);
-            Input.SetMouseButton(0, false);
-            EngineLoop.RunFrames(2);
+            SwipeTheGate();
             App.Run(() => Application.lastOpenedURL == "https://apps.example/songs", "the app's store page");
         }
     
@@ -179,19 +193,8 @@ namespace CYDAVIK.Tests.Offline
             App.StartAsStudent();
             GoOffline();
             ServerStandIn server = Host.Scenes.Server;
-            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
-            var e = new PointerEventData(null);
-            button.OnPointerDown(e);
-            button.OnPointerClick(e);
-            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
-            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
-            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            Input.SetMouseButton(0, true);
-            EngineLoop.RunFrames(2);
-            Input.mousePosition += new Vector3(200, 0, 0);
-            Input.SetMouseButton(0, false);
-            EngineLoop.RunFrames(2);
-            // The gate's close clip ends it (an animation event of the art).
+            TapLogout();
+            ParentGatePopUp gate = SwipeTheGate();
             App.Run(() => gate == null, "the gate's close clip played");
             ConnectivityManager.Instance.OnConnectivityEvent("true");
             // (The app's other analytics use the same endpoint.)
