@@ -930,9 +930,11 @@ namespace Host
                 "Content/PetPark:Canvas", "Content/PetPark/PetSpace/PetSpawn",
                 "Content/ParkActions/Water/Cursor:Inactive", "Content/ParkActions/Wash/SoapCursor:Inactive", "Content/ParkActions/Wash/RinseCursor:Inactive",
                 "Content/ParkActions/Feed/Cursor/ParticleSystem:ParticleSystem.trigger.SetCollider=0 @_centerGameObject.Content.ParkActions.Feed.FoodBowl.FoodBowlFront",
+                // The name bar's badge for each level (named as the levels), hidden until it is the pet's.
+                "Content/PetParkUI/PetName/Badges/bronze:Image,Inactive", "Content/PetParkUI/PetName/Badges/silver:Image,Inactive",
             }.Concat(new[] { "Feed", "Water", "Wash", "Play", "Learn" }.SelectMany(b => new[] { ":CanvasGroup,Image,Button", "/Text:TextMeshProUGUI", "/bad", "/meh", "/good" }
                 .Select(c => "Content/PetParkUI/InteractionBar/" + b + "Button" + c))).Select(c => "_centerGameObject/" + c).ToArray()),
-            // The pet park's card and modals (Resources), with the children their views find by path.
+            // The pet park's card and modals (Resources), with the children their views find by path (the badges named as the levels' display names).
             ("!PrefabsForBuildOnly/PetSelectionCard", "PetSelectionCard", new[] { "ABCSpinner", "Data/Name:TextMeshProUGUI", "Data/Pet:Image",
                 "Data/Mood/good", "Data/Mood/meh", "Data/Mood/bad", "Data/Badges" }),
             // The first-pet modal's cards: the first is on, so it is the chosen pet until another is tapped.
@@ -941,8 +943,11 @@ namespace Host
                 "Modal/panel/Content/ItemGroup/Pet0/Image:Image", "Modal/panel/Content/ItemGroup/Pet1:Toggle", "Modal/panel/Content/ItemGroup/Pet1/Image:Image", "Modal/panel/Content/NameInputField:TMP_InputField" }),
             ("BadgeModal", "BadgeModal", new[] { "BG_Overlay:Image,Button", "Modal/panel/PetName/PetName:TextMeshProUGUI", "Modal/panel/PetName/BadgeLevel:TextMeshProUGUI",
                 "Modal/panel/PetName/Badges", "Modal/panel/ActivitiesCompleted:TextMeshProUGUI", "Modal/panel/ActivitiesNeeded:TextMeshProUGUI",
-                "Modal/panel/Badges/BadgeList", "Modal/panel/Accept:Image", "Modal/panel/Cancel:Image", "Modal/panel/CloseTab:Image,Button" }),
-            ("PopupBadge", "PopupBadge", new[] { "Content/BG_Overlay:Image,Button", "Content/UIPanel/PopupContent/Badges", "Content/UIPanel/Footer/GotoButton:Image",
+                "Modal/panel/Badges/BadgeList", "Modal/panel/PetName/Badges/Bronze:Image,Inactive", "Modal/panel/PetName/Badges/Silver:Image,Inactive",
+                // (the activity badges in level order, faint until reached)
+                "Modal/panel/Badges/BadgeList/Bronze:Image,Image.color=1 1 1 0.3", "Modal/panel/Badges/BadgeList/Silver:Image,Image.color=1 1 1 0.3", "Modal/panel/Accept:Image", "Modal/panel/Cancel:Image", "Modal/panel/CloseTab:Image,Button" }),
+            ("PopupBadge", "PopupBadge", new[] { "Content/BG_Overlay:Image,Button", "Content/UIPanel/PopupContent/Badges",
+                "Content/UIPanel/PopupContent/Badges/Bronze:Image,Inactive", "Content/UIPanel/PopupContent/Badges/Silver:Image,Inactive", "Content/UIPanel/Footer/GotoButton:Image",
                 "Content/UIPanel/Footer/CTAButtonLeft:Image", "Content/UIPanel/CloseButton:Image,Button" }),
             // The swipe gate with its animator's clips (it is its own animator): the end of its close clip tells it it closed (the offline
             // home's app links and logout go on from there). Registered after the services' entry, which it stands for.

@@ -178,6 +178,8 @@ namespace CYDAVIK.Tests.PetPark
             Transform panel = App.Find("BadgeModal").Find("Modal/panel");
             Assert.Equal("3 activities completed!", panel.Find("ActivitiesCompleted").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("7 more activities to the next badge.", panel.Find("ActivitiesNeeded").GetComponent<TextMeshProUGUI>().text);
+            Assert.True(panel.Find("Badges/BadgeList/Bronze").GetComponent<Image>().color.a >= 1f);
+            Assert.True(panel.Find("Badges/BadgeList/Silver").GetComponent<Image>().color.a < 1f);
             Tap(panel.Find("Accept").gameObject);
             App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/lesson.php?lessonid=345&pathid=12"), "the next lesson");
         }
@@ -188,6 +190,7 @@ namespace CYDAVIK.Tests.PetPark
             OpenPark(doc => doc.Replace("\"did_learn_interaction\": false", "\"did_learn_interaction\": true")
                 .Replace("\"badge_info\": { \"level\": \"bronze\", \"activity_count\": 3 }", "\"badge_info\": { \"level\": \"silver\", \"activity_count\": 10 }"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "PopupBadge"), "the level-up modal");
+            Assert.True(App.Find("PopupBadge").Find("Content/UIPanel/PopupContent/Badges/Silver").gameObject.activeSelf);
             Tap(App.Find("PopupBadge").Find("Content/UIPanel/Footer/GotoButton").gameObject);
             App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/lesson.php?lessonid=345&pathid=12"), "the next lesson");
         }
