@@ -21,7 +21,7 @@ namespace CYDAVIK.Tests.Offline
     /// <summary>
     /// The offline home's logout and app links (behind the parent gate) and favourites (its heart button): kept in PlayerPrefs, sent to the server when online, queued as offline
     /// events while offline and sent once the session is validated again. The offline home (OfflineExperience_2) opens from the
-    /// offline warning; the tests that stay online put its pieces on an object after the login.
+    /// offline warning.
     /// </summary>
     public class OfflineHomeTests : IDisposable
     {
@@ -35,21 +35,18 @@ namespace CYDAVIK.Tests.Offline
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        static HeartButtonToggle OpenOfflineHome(bool offline = false)
+        /// <summary>The offline home, its heart given an activity (as the activity's view does).</summary>
+        static HeartButtonToggle OpenOfflineHome()
         {
             App.StartAsStudent();
-            if (offline) GoOffline();
-            else new GameObject("OfflineHome", typeof(OfflineExperienceWebServices), typeof(OfflineEventsManager), typeof(FavoritesManager),
-                typeof(OfflineContentManager));
-            var heart = new GameObject("HeartButton", typeof(Animator)).AddComponent<HeartButtonToggle>();
-            var activity = new OfflineActivityData { m_activityInfo = new OfflineActivityData.ActivityInfo { m_id = 101, m_name = "ABC Song" } };
-            heart.Init(false, activity);
-            EngineLoop.RunFrames(2);
+            GoOffline();
+            var heart = UnityEngine.Object.FindObjectOfType<HeartButtonToggle>();
+            heart.Init(false, new OfflineActivityData { m_activityInfo = new OfflineActivityData.ActivityInfo { m_id = 101, m_name = "ABC Song" } });
             return heart;
         }
 
         /// <summary>Losing the connection, the offline warning's "offline" button opens the offline home.</summary>
-        static void GoOffline()
+        internal static void GoOffline()
         {
             ConnectivityManager.Instance.OnConnectivityEvent("false");
             App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>() != null && !WindowsManager.instance.popupIsLoading, "the offline warning");
@@ -71,19 +68,22 @@ namespace CYDAVIK.Tests.Offline
         {
             HeartButtonToggle heart = OpenOfflineHome();
             ServerStandIn server = Host.Scenes.Server;
+            // Back online, once the session is validated again.
+            ConnectivityManager.Instance.OnConnectivityEvent("true");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/member_revalidate"), "the revalidated session");
+            EngineLoop.RunFrames(5);
             heart.ToggleFavorite();
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_add_favorite_activity"), "the added favourite");
-            Assert.EndsWith("[{\"activity_id\":101}]]", server.Requests.Single(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
             Assert.Contains("101", PlayerPrefs.GetString("FavoriteOrderJSon"));
             heart.ToggleFavorite();
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_delete_favorite_activity"), "the removed favourite");
             Assert.DoesNotContain("101", PlayerPrefs.GetString("FavoriteOrderJSon"));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_delete_favorite_activity"), "the removed favourite");
+            Assert.EndsWith("[{\"activity_id\":101}]]", server.Requests.Single(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
         }
 
         [Fact]
         public void OfflineAFavouriteIsQueuedAndSentOnceTheSessionIsValidatedAgain()
         {
-            HeartButtonToggle heart = OpenOfflineHome(offline: true);
+            HeartButtonToggle heart = OpenOfflineHome();
             ServerStandIn server = Host.Scenes.Server;
             heart.ToggleFavorite();
             EngineLoop.RunFrames(10);
@@ -97,19 +97,41 @@ namespace CYDAVIK.Tests.Offline
             Assert.Contains("101", events);
         }
 
+        /// <summary>The parent gate that opened, swiped to the right; its close clip then ends it (an animation event of the art).</summary>
+        static ParentGatePopUp SwipeTheGate()
+        {
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
+            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
+            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            Input.SetMouseButton(0, true);
+            EngineLoop.RunFrames(2);
+            Input.mousePosition += new Vector3(200, 0, 0);
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunFrames(2);
+            return gate;
+        }
+
+        /// <summary>The offline home's logout button (the parent gate's).</summary>
+        static void TapLogout()
+        {
+            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
+            var e = new PointerEventData(null);
+            button.OnPointerDown(e);
+            button.OnPointerClick(e);
+        }
+
         [Fact]
-        public void LogoutAsksForTheParentGateFirst()
+        public void LogoutAsksForTheParentGateFirstThenForAConfirmation()
         {
             App.StartAsStudent();
             GoOffline();
             var opened = new List<string>();
             Transmitter.instance.AddListener<OpenPopupSC>(c => opened.Add(c.m_popup));
             Transmitter.instance.AddListener<ShowMessageSC>(c => opened.Add(c.controllerType?.Name));
-            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
-            var e = new PointerEventData(null);
-            button.OnPointerDown(e);
-            button.OnPointerClick(e);
+            TapLogout();
             Assert.Equal(new[] { AppPopups.PARENTGATESWIPE }, opened);
+            SwipeTheGate();
+            App.Run(() => UnityEngine.Object.FindObjectOfType<LogoutConfirmationWindow>() != null, "the logout confirmation");
         }
 
         [Fact]
@@ -126,17 +148,8 @@ namespace CYDAVIK.Tests.Offline
             Assert.Empty(opened);
             ConnectivityManager.Instance.OnConnectivityEvent("true");
             songs.onClick.Invoke();
-            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
-            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
-            // A swipe to the right, then the end of the gate's close animation (an animation event of the art).
-            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            Input.SetMouseButton(0, true);
-            EngineLoop.RunFrames(2);
-            Input.mousePosition += new Vector3(200, 0, 0);
-            Input.SetMouseButton(0, false);
-            EngineLoop.RunFrames(2);
-            gate.OnAnimationComplete("PopUpClose");
-            Assert.Equal("https://apps.example/songs", Application.lastOpenedURL);
+            SwipeTheGate();
+            App.Run(() => Application.lastOpenedURL == "https://apps.example/songs", "the app's store page");
         }
     
         /// <summary>The offline home's reorder view, switched to the apps as the home's mode toggle does.</summary>
@@ -180,19 +193,9 @@ namespace CYDAVIK.Tests.Offline
             App.StartAsStudent();
             GoOffline();
             ServerStandIn server = Host.Scenes.Server;
-            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
-            var e = new PointerEventData(null);
-            button.OnPointerDown(e);
-            button.OnPointerClick(e);
-            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
-            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
-            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            Input.SetMouseButton(0, true);
-            EngineLoop.RunFrames(2);
-            Input.mousePosition += new Vector3(200, 0, 0);
-            Input.SetMouseButton(0, false);
-            EngineLoop.RunFrames(2);
-            gate.OnAnimationComplete("PopUpClose");
+            TapLogout();
+            ParentGatePopUp gate = SwipeTheGate();
+            App.Run(() => gate == null, "the gate's close clip played");
             ConnectivityManager.Instance.OnConnectivityEvent("true");
             // (The app's other analytics use the same endpoint.)
             App.Run(() => server.Requests.Any(r => r.Path == "api/log_event" && r.Form["arguments"].Contains("offline_parentgate")), "the sent event log");
