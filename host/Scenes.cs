@@ -36,7 +36,9 @@ namespace Host
                 "UnityWebviewSessionHandler, ELADeepLinkReceiver, ELAMWSDataCache, ELAWebServicesWrapper, MarketingServicesWrapper, " +
                 "WebServicesController, ELAAppSessionManager, MobilePluginControl, ComponentUpdater, KillSwitch, BundleStorage, " +
                 "ConnectivityManager, RotationHandler, AnalyticsReceiver, ELAAnalyticsTranslator, AnalyticsReporter, MemoryManager, " +
-                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule",
+                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule, MyLessonsRotationModule, IAPManager",
+                // The sound recorder the page's recording calls use (RecorderController.Instance), kept with the persistent services.
+                "RequiredComponents/SoundRecorderController: AudioSource, RecorderController",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",
@@ -166,7 +168,8 @@ namespace Host
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
-        public static readonly string[] LoginPrefabs = { "Pages/LoginUI_Phone", "Pages/LoginUI_Tablet" };
+        public static readonly string[] LoginPrefabs = { "Pages/LoginUI_Phone", "Pages/LoginUI_Tablet", "Pages/LoginUI_Phone_Amazon", "Pages/LoginUI_Tablet_Amazon",
+            "Pages/LoginUI_Phone_INTL", "Pages/LoginUI_Tablet_INTL" };
 
         /// <summary>The server stand-in the program talks to, once started.</summary>
         public static ServerStandIn Server { get; private set; }
@@ -193,6 +196,9 @@ namespace Host
                         // "@Path": an instance of the prefab registered under that path (Prefabs), as the scene holds it.
                         if (root.StartsWith("@")) { UnityEngine.Object.Instantiate(Resources.Load<GameObject>(root.Substring(1))).name = Path.GetFileName(root); continue; }
                         string[] parts = root.Split(':');
+                        // "Parent/Name": a child of an earlier root (it lives as long as its parent).
+                        string[] under = parts[0].Trim().Split('/');
+                        parts[0] = under.Last();
                         List<string> names = parts[1].Split(',').Select(n => n.Trim()).ToList();
                         // A root named as the camera is the camera's settings.
                         var go = parts[0].Trim() == camera.name ? camera : names.Remove("RectTransform") ? new GameObject(parts[0].Trim(), typeof(RectTransform)) : new GameObject(parts[0].Trim());
@@ -201,6 +207,7 @@ namespace Host
                         // m_windowsPrefabInBuild; Resources GroupedPages/<Loader> is the loader's page list.
                         bool windows = names.Any(n => Find(n) is Type t && (typeof(WindowsManager).IsAssignableFrom(t) || typeof(GroupedPagesLoader).IsAssignableFrom(t)));
                         go.SetActive(!windows);
+                        if (under.Length > 1) go.transform.SetParent(GameObject.Find(under[0]).transform, false);
                         foreach (string name in names)
                         {
                             Type type = Find(name);
@@ -307,11 +314,11 @@ namespace Host
             // The connection's return: back online, stay offline, close.
             ("WindowsManager/Popup_OnlineWarning", "Popup_OnlineWarning", new[] { "Content/UIPanel/ReturnToOnlineButton:Image,Button",
                 "Content/UIPanel/StayOfflineButton:Image,Button", "Content/UIPanel/CloseButton:Image,Button" }),
-            // The age gate (landscape and portrait): its camera, the swipe's hit box with the fill's mask, the fill and the handle.
-            ("WindowsManager/Popup_AgeGate", "Popup_AgeGate", new[] { "Camera:Camera", "Content/UIPanel/SwipeBackgroundHitBox:Image",
+            // The age gate (landscape and portrait): its camera (orthographic, a pixel of the 1024x768 screen to a unit), the swipe's hit box with the fill's mask, the fill and the handle.
+            ("WindowsManager/Popup_AgeGate", "Popup_AgeGate", new[] { "Camera:Camera,Camera.orthographic=True,Camera.orthographicSize=384", "Content/UIPanel/SwipeBackgroundHitBox:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask:Image", "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask/SwipeFill:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeHandle:Image", "Content/UIPanel/CloseButton:Image,Button" }),
-            ("WindowsManager/Popup_AgeGate_Portrait", "Popup_AgeGate_Portrait", new[] { "Camera:Camera", "Content/UIPanel/SwipeBackgroundHitBox:Image",
+            ("WindowsManager/Popup_AgeGate_Portrait", "Popup_AgeGate_Portrait", new[] { "Camera:Camera,Camera.orthographic=True,Camera.orthographicSize=512", "Content/UIPanel/SwipeBackgroundHitBox:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask:Image", "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask/SwipeFill:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeHandle:Image", "Content/UIPanel/CloseButton:Image,Button" }),
             // New session (a library's master account) and a teacher's end of session: confirm, cancel, close; the teacher's message.
@@ -376,8 +383,13 @@ namespace Host
             ("WindowsManager/CN_Level_Announcements", "CN_Level_Announcements", new[] { "PopupContent/Header/Image:Image", "CTAButtonRight:Image,Button",
                 "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
             // Logging out (the change-user popup's logout button): confirm, cancel, close.
-            ("WindowsManager/Popup_LogoutConfirmation", "Popup_LogoutConfirmation", new[] { "ConfirmButton", "CancelButton", "CloseButton" }
-                .Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
+            ("WindowsManager/Popup_LogoutConfirmation", "Popup_LogoutConfirmation", new[] { "title:TextMeshProUGUI", "message:TextMeshProUGUI", "ConfirmButton:Image,Button",
+                "CancelButton:Image,Button", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // The parent password and a feature unavailable: the windows; each loads its art (Resources Popup_Password, Popup_FeatureUnavailable_Unity).
+            ("WindowsManager/Password_PopUp_Loader", "Password_PopUp_Loader", new string[0]),
+            ("WindowsManager/Popup_FeatureUnavailable", "Popup_FeatureUnavailable", new string[0]),
+            // An app popup the server may name (OpenPopupSC): the popup and its UI.
+            (VariantPath(Constellation.Popups.V1.AppPopups.OOPSPOPUP), Constellation.Popups.V1.AppPopups.OOPSPOPUP + ":GenericSingleButtonPopUp", new[] { "UI" }),
             // Shell and landing pages (issue 7)
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",

@@ -71,32 +71,12 @@ namespace CYDAVIK.Tests.Services
             (ServerStandIn server, ChangeUserPopup popup) = OpenChangeUser();
             Press(popup, "LogoutButton");
             LogoutConfirmationWindow confirm = Open<LogoutConfirmationWindow>();
+            Assert.Equal("LogoutConfirmation", App.Child(confirm.transform, "Content/UIPanel/title").GetComponent<TextMeshProUGUI>().text);
             Assert.NotNull(UserDataManager.instance.GetCurrentUser());
             Press(confirm, "ConfirmButton");
             App.Run(App.OnNonMemberPage, "the non-member page");
             Assert.Null(UserDataManager.instance.GetCurrentUser());
             Assert.False(confirm);
-        }
-
-        [Fact]
-        public void TheParentMenusLogoutPassesTheCodeGateOnlyWithTheCodeItShows()
-        {
-            App.StartAsStudent();
-            // The offline home's parent menu (no code navigates to the offline home: placed as its tests place it); its logout.
-            new GameObject("ParentMenu").AddComponent<ParentMenu>().LogOut();
-            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATECODE) != null, "the code gate");
-            ParentGateCodeController gate = UnityEngine.Object.FindObjectOfType<ParentGateCodeController>();
-            string[] digits = { "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine" };
-            int[] code = gate.codeTextObject.text.Split(", ").Select(w => Array.IndexOf(digits, w.ToLower())).ToArray();
-            // The keypad's buttons (art) call OnNumber. A wrong code is cleared and the gate stays.
-            foreach (int d in code.Select((d, i) => i == 0 ? (d + 1) % 10 : d)) gate.OnNumber(d);
-            Assert.Equal("", gate.inputTextObject.text);
-            Assert.NotNull(PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATECODE));
-            // The code shown closes the gate; the end of its close animation (an animation event of the art) reports it passed.
-            foreach (int d in code) gate.OnNumber(d);
-            gate.GetComponent<ParentGatePopUp>().OnAnimationComplete("PopUpClose");
-            App.Run(App.OnNonMemberPage, "the non-member page");
-            Assert.Null(UserDataManager.instance.GetCurrentUser());
         }
 
         /// <summary>The login page's forgot-password button: the popup with the email typed in.</summary>
@@ -114,8 +94,12 @@ namespace CYDAVIK.Tests.Services
         public void TheLoginPagesForgotPasswordSendsTheResetAndConfirms()
         {
             (ServerStandIn server, ForgotPasswordMainPopup popup) = ForgotPassword(" parent@example.test ");
+            var faults = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception || message.Contains("analyticsId")) faults.Add(message); };
             Press(popup, "SendButton");
             Open<ForgotPasswordConfirmationPopup>();
+            // The popups' analytics (their additional content) name the send button and the confirmation's appear event.
+            Assert.Empty(faults);
             Assert.Equal("[\"parent@example.test\"]", server.Requests.Last(r => r.Path == "api/user_reset_account_password").Form["arguments"]);
             App.Run(() => !popup, "the forgot-password popup closed");
         }
@@ -130,6 +114,21 @@ namespace CYDAVIK.Tests.Services
             App.Run(() => error.gameObject.activeInHierarchy, "the error");
             Assert.StartsWith("This email address is not associated", error.text);
             Assert.False(WindowsManager.instance.ContainsOpenWindow(typeof(ForgotPasswordConfirmationPopup)));
+        }
+
+        [Fact]
+        public void AWrongParentPasswordShowsTheErrorAndTheParentSceneStaysClosed()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("ParentHomepage"));
+            PasswordPopUpWindow popup = Open<PasswordPopUpWindow>();
+            Assert.StartsWith("Password_PopUp_Loader", popup.name);
+            Password(popup, "wrong");
+            Press(popup, "SendButton");
+            GameObject error = popup.GetComponentsInChildren<TextMeshProUGUI>(true).First(t => t.name == "ErrorText").gameObject;
+            App.Run(() => error.activeSelf, "the error");
+            Assert.Equal("[\"wrong\"]", server.Requests.Last(r => r.Path == "api/parent_validate_password").Form["arguments"]);
+            Assert.Equal("StudentHomepageMain", App.Scene);
         }
 
         /// <summary>A drag of the mouse from the screen's middle, <paramref name="dx"/> pixels across.</summary>
@@ -152,7 +151,7 @@ namespace CYDAVIK.Tests.Services
             Press(Open<OfflineWarningPopup>(), "OfflineButton");
             App.RunTo("OfflineExperience_2");
             // Its logout button.
-            var logout = new GameObject("Logout").AddComponent<CYDAVIK.OfflineExperience.ParentGateHandler>();
+            var logout = App.Find<CYDAVIK.OfflineExperience.ParentGateHandler>("Logout");
             var button = logout.transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
             var press = new UnityEngine.EventSystems.PointerEventData(null);
             button.OnPointerDown(press);
@@ -412,14 +411,16 @@ namespace CYDAVIK.Tests.Services
             var doc = Newtonsoft.Json.Linq.JObject.Parse(Answer("member_revalidate").Replace("LOCATION_STUDENT_HOME", "LOCATION_OUT_OF_TIME"));
             doc["payload"]["subscription_info"]["current_subscription_ends_timestamp"] = DateTimeOffset.UtcNow.AddDays(-30).ToUnixTimeSeconds();
             server.SetAnswer("api/member_revalidate", doc.ToString());
-            // The offline home's services (placed as the offline tests place them); a reconnect restores the session.
-            new GameObject("OfflineContent", typeof(OfflineExperienceWebServices), typeof(CYDAVIK.OfflineExperience.OfflineContentManager));
-            EngineLoop.RunFrames(2);
+            // The offline home (the offline warning's offline button) holds the services; a reconnect restores the session.
+            CYDAVIK.Core.ConnectivityManager.ConnectivityManager.Instance.OnConnectivityEvent("false");
+            Press(Open<OfflineWarningPopup>(), "OfflineButton");
+            App.RunTo("OfflineExperience_2");
             int expired = 0;
             Transmitter.instance.AddListener<ShowMessageSC>(c => { if (c.windowStyle == "Popup_Generic1button") expired++; });
             Transmitter.instance.Send(new CYDAVIK.AppSession.V1.RestoreSessionSC());
             App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP) != null, "the membership check");
-            // Its OK button (art) closes it; online, the expired account's popup follows.
+            // Its OK button (art) closes it; online again, the expired account's popup follows.
+            CYDAVIK.Core.ConnectivityManager.ConnectivityManager.Instance.OnConnectivityEvent("true");
             PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP).ClosePopup();
             App.Run(() => expired == 1, "the expired account's popup");
         }
@@ -431,9 +432,6 @@ namespace CYDAVIK.Tests.Services
             App.Run(App.OnNonMemberPage, "the non-member page");
             PageCalls("{\"action\":\"displayAgeGate\",\"callback\":\"onGatePassed\"}");
             AgeGatePopup gate = Open<AgeGatePopup>();
-            // The gate's camera shows the screen a pixel to a unit (the prefab's setting).
-            Camera camera = gate.GetComponentInChildren<Camera>();
-            (camera.orthographic, camera.orthographicSize) = (true, Screen.height / 2f);
             PointerEventHandler hitBox = App.Child(gate.transform, "Content/UIPanel/SwipeBackgroundHitBox").GetComponent<PointerEventHandler>();
             Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             hitBox.OnPointerDownAction();

@@ -84,8 +84,7 @@ namespace CYDAVIK.Tests.Services
         {
             ServerStandIn server = App.Boot();
             App.GoToLoginPage();
-            // A lessons account: its rotation module (on the persistent object, as in the scene) gives a key and a local remapping.
-            GameObject.Find("RequiredComponents").AddComponent<MyLessonsRotationModule>();
+            // A lessons account: the rotation module on the persistent object gives a key and a local remapping.
             foreach (string api in new[] { "member_login", "member_revalidate" })
                 server.SetAnswer("api/" + api, Answer(api).Replace("\"flags\": 0", "\"flags\": 0, \"is_gs_lessons\": true"));
             server.SetAnswer("api/store_get", "{ \"success\": true, \"payload\": { \"ROTATION_EMSMYLESSONSREMAPPING_0\": { \"scenes\": { \"AquariumShop\": \"readtome\" }, \"blacklist\": [\"TheaterVideo\"] } } }");
@@ -159,11 +158,6 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void ThePagesRecordingIsSavedAsWavAndUploadedUnderItsCid()
         {
-            // The recorder lives on its own persistent object, as the scene holds it.
-            var recorder = new GameObject("SoundRecorderController");
-            UnityEngine.Object.DontDestroyOnLoad(recorder);
-            recorder.AddComponent<AudioSource>();
-            recorder.AddComponent<RecorderController>();
             ServerStandIn server = App.StartAsStudent();
             PageCalls("{\"action\":\"startRecording\",\"cid\":\"c42\",\"type\":\"activity\"}");
             EngineLoop.RunFrames(10);
@@ -403,7 +397,6 @@ namespace CYDAVIK.Tests.Services
         {
             ServerStandIn server = App.Boot();
             App.GoToLoginPage();
-            GameObject.Find("RequiredComponents").AddComponent<MyLessonsRotationModule>();
             foreach (string api in new[] { "member_login", "member_revalidate" })
                 server.SetAnswer("api/" + api, Answer(api).Replace("\"flags\": 0", "\"flags\": 0, \"is_gs_lessons\": true"));
             server.SetAnswer("api/store_get", "{ \"success\": false, \"payload\": null }");
@@ -457,6 +450,9 @@ namespace CYDAVIK.Tests.Services
             PageCalls("{\"action\":\"printFileFromURL\",\"imageUrl\":\"/images/cert.png\"}");
             App.Run(() => popup != null, "the printer's answer");
             Assert.Equal("POPUP_FEATURE_UNAVAILABLE_DEVICE", popup.m_popup);
+            // The window of its style, holding its art (Popup_FeatureUnavailable_Unity).
+            App.Run(() => UnityEngine.Object.FindObjectOfType<FeatureUnavailablePopup>() != null, "the popup");
+            Assert.StartsWith("Popup_FeatureUnavailable", UnityEngine.Object.FindObjectOfType<FeatureUnavailablePopup>().name);
             Assert.Contains(server.Requests, r => r.Path == "images/cert.png");
         }
 
@@ -470,6 +466,16 @@ namespace CYDAVIK.Tests.Services
             PageCalls("{\"action\":\"restoreTransactions\",\"successCallback\":\"store.restored\",\"failureCallback\":\"alert(1)\"}");
             App.Run(() => asked != null, "the restore request");
             Assert.Equal(("store.restored", null), (asked.successCallback, asked.failureCallback));
+        }
+
+        [Fact]
+        public void ARestoreFindsNothingBoughtAndThePageHearsTheFailure()
+        {
+            App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            PageCalls("{\"action\":\"restoreTransactions\",\"successCallback\":\"store.restored\",\"failureCallback\":\"store.failed\"}");
+            App.Run(() => UnityWebviewController.instance.m_Webview.EvaluatedJavaScript.Contains("store.failed()"), "the page's failure callback");
+            Assert.DoesNotContain("store.restored", UnityWebviewController.instance.m_Webview.EvaluatedJavaScript);
         }
 
         [Fact]

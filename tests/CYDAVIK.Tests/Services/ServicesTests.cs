@@ -105,14 +105,6 @@ namespace CYDAVIK.Tests.Services
 
         static void OpenOopsPopup()
         {
-            // The popup's prefab (art): a root holding the popup script and its UI child.
-            Resources.RegisterPrefab(Host.Scenes.VariantPath(AppPopups.OOPSPOPUP), () =>
-            {
-                var root = new GameObject(AppPopups.OOPSPOPUP, typeof(RectTransform));
-                new GameObject("UI", typeof(RectTransform)).transform.SetParent(root.transform, false);
-                root.AddComponent<GenericSingleButtonPopUp>();
-                return root;
-            });
             BootToNonMemberPage();
             bool opened = false;
             Transmitter.instance.AddListener<PopupInstantiatedSC>(c => opened = true);

@@ -226,5 +226,18 @@ namespace CYDAVIK.Tests.Start
             Run(() => server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init") == 2 && OnNonMemberPage(), "the second enumeration");
             Assert.Single(prompts);
         }
+
+        [Fact]
+        public void AnotherMarketsLoginPageLogsInThroughItsInternationalArt()
+        {
+            Boot();
+            Run(OnNonMemberPage, "the non-member page");
+            // A CN build (its config's market).
+            typeof(CYDAVIK.Core.V1.AppData.AppData).GetField("m_market", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, CYDAVIK.Core.V1.AppData.MarketInfo.CN);
+            GoToLoginPage();
+            Login("kid@example.test", "secret");
+            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
+        }
     }
 }
