@@ -39,6 +39,8 @@ namespace Host
                 "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule, MyLessonsRotationModule, IAPManager",
                 // The sound recorder the page's recording calls use (RecorderController.Instance), kept with the persistent services.
                 "RequiredComponents/SoundRecorderController: AudioSource, RecorderController",
+                // The research SDK the deep link receiver hands invitation links to (it keeps its own object).
+                "UserzoomSDK: UserzoomSDK",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",

@@ -43,7 +43,8 @@ namespace UnityEngine
             m_Coroutines.Add(c);
             EngineLoop.AddCoroutine(c);
             c.Step();
-            return c;
+            // As in Unity, a coroutine that ends within its first step gives no Coroutine.
+            return c.m_Done ? null : c;
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.Stop(); }

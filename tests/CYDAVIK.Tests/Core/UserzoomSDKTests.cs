@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Deeplink.V1;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace CYDAVIK.Tests.Core
@@ -10,22 +11,20 @@ namespace CYDAVIK.Tests.Core
         public UserzoomSDKTests() { EngineLoop.Reset(); }
 
         [Fact]
-        public void FirstInstanceStaysTheHandleAcrossSceneLoadsAndACopyIsReported()
+        public void AResearchInvitationLinkIsHandedToTheSdkThatOutlivesTheScenes()
         {
-            List<string> errors = new List<string>();
-            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
-            SceneManager.RegisterScene("UserzoomTestScene", () => new GameObject("SceneObject"));
-
-            UserzoomSDK first = new GameObject("sdk").AddComponent<UserzoomSDK>();
-            SceneManager.LoadScene("UserzoomTestScene");
-            EngineLoop.RunFrame();
-            UserzoomSDK second = new GameObject("copy").AddComponent<UserzoomSDK>();
-
-            Assert.Same(first, UserzoomSDK.instance);
-            Assert.True(first != null);
-            Assert.Equal("UserzoomSDK", first.name);
-            Assert.Equal(new[] { "multiple UserZoomSDK instances" }, errors);
-            Assert.True(second != null);
+            App.StartAsStudent();
+            var faults = new List<string>();
+            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) faults.Add(text); };
+            int navigations = 0;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => navigations++);
+            // The first scene's SDK object, still there on the homepage.
+            Assert.Equal("UserzoomSDK", UserzoomSDK.instance.name);
+            DeepLinkReceiver.Instance.OnDeepLinkMessage("userzoom://invite?study=1");
+            EngineLoop.RunFrames(5);
+            // The app-specific link is consumed: no error, no navigation.
+            Assert.Empty(faults);
+            Assert.Equal(0, navigations);
         }
     }
 }

@@ -196,6 +196,8 @@ namespace CYDAVIK.Tests.Services
             // After a minute of play the minute is reported and the server's answer expires the time.
             App.Run(() => expired, "the expiry", 2500);
             Assert.Equal("[\"1001\",60]", server.Requests.Last(r => r.Path == "api/user_update_timer_activity").Form["arguments"]);
+            // On the homepage (no page loading in the webview) the time-out popup opens.
+            App.Run(() => UnityEngine.Object.FindObjectOfType<UserTimeLimitExpiredPopup>() != null, "the time-out popup");
         }
 
         [Fact]

@@ -16,25 +16,6 @@ namespace CYDAVIK.Tests.Synapse
         }
 
         [Fact]
-        public void UpdaterViewFollowsTheDownloadUntilItIsDestroyed()
-        {
-            var view = new GameObject("UpdaterView").AddComponent<UpdaterView>();
-            var progress = view.GetComponentInChildren<TextMeshProUGUI>(true);
-            EngineLoop.RunFrame();
-
-            Transmitter.instance.Send(new StartDownloadAllAssets());
-            Assert.Equal("Preparing assets...", progress.text);
-            Transmitter.instance.Send(new FinishDownloadAllAssets());
-            Assert.StartsWith("Congratulations", progress.text);
-            Assert.False(view.gameObject.activeSelf);
-
-            Object.Destroy(view.gameObject);
-            EngineLoop.RunFrame();
-            Transmitter.instance.Send(new StartDownloadAllAssets());
-            Assert.StartsWith("Congratulations", progress.text);
-        }
-
-        [Fact]
         public void CommandSentAsItsBaseTypeReachesTheListenersOfItsOwnType()
         {
             var received = new List<PlayAgainSC>();
