@@ -339,7 +339,8 @@ namespace CYDAVIK.Tests.Services
             EngineLoop.RunFrames(30);
             Assert.Equal("monthly", asked);
             Assert.Equal("1001", UnityWebviewController.instance.iap_memberId);
-            // The store stays unpaid: no purchase reaches the server.
+            // The store stays unpaid: no purchase reaches the server, and the page's progress indicator ends.
+            Assert.False(CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.IsShowing());
             Assert.DoesNotContain(server.Requests.Skip(requests), r => r.Path.Contains("purchase") || r.Path.Contains("subscri"));
         }
 
