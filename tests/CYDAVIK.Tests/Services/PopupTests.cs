@@ -425,21 +425,28 @@ namespace CYDAVIK.Tests.Services
             App.Run(() => expired == 1, "the expired account's popup");
         }
 
-        /// <summary>The page asks for the age gate; the child swipes the handle <paramref name="pixels"/> to the right of its start.</summary>
-        static AgeGatePopup SwipeTheAgeGate(float pixels)
+        /// <summary>The child swipes the open age gate's handle <paramref name="pixels"/> to the right of its start.</summary>
+        static AgeGatePopup SwipeAcross(float pixels)
         {
-            App.Boot();
-            App.Run(App.OnNonMemberPage, "the non-member page");
-            PageCalls("{\"action\":\"displayAgeGate\",\"callback\":\"onGatePassed\"}");
             AgeGatePopup gate = Open<AgeGatePopup>();
             PointerEventHandler hitBox = App.Child(gate.transform, "Content/UIPanel/SwipeBackgroundHitBox").GetComponent<PointerEventHandler>();
-            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            // The handle starts in the panel's middle (moved right past the shell's nav bar where the shell shows).
+            Input.mousePosition = new Vector3(Screen.width / 2f + App.Child(gate.transform, "Content/UIPanel").transform.localPosition.x, Screen.height / 2f, 0);
             hitBox.OnPointerDownAction();
             Input.mousePosition += new Vector3(pixels, 0, 0);
             EngineLoop.RunFrames(2);
             hitBox.OnPointerUpAction();
             EngineLoop.RunFrames(2);
             return gate;
+        }
+
+        /// <summary>The page asks for the age gate; the child swipes it <paramref name="pixels"/> across.</summary>
+        static AgeGatePopup SwipeTheAgeGate(float pixels)
+        {
+            App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            PageCalls("{\"action\":\"displayAgeGate\",\"callback\":\"onGatePassed\"}");
+            return SwipeAcross(pixels);
         }
 
         static bool GatePassed() => CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.EvaluatedJavaScript.Any(js => js == "onGatePassed()");
@@ -490,8 +497,9 @@ namespace CYDAVIK.Tests.Services
             App.Run(() => server.Requests.Any(r => r.Path == "api/popup_response"), "the rating");
             Newtonsoft.Json.Linq.JArray args = Newtonsoft.Json.Linq.JArray.Parse(server.Requests.Last(r => r.Path == "api/popup_response").Form["arguments"]);
             Assert.Equal(("rateapp", 1, 1), ((string)args[0], (int)args[1]["rated"], (int)args[1]["noshow"]));
-            Open<AgeGatePopup>();
             Assert.Null(Application.lastOpenedURL);
+            SwipeAcross(90);
+            Assert.Equal(AppData.StoreURL[AppData.Store], Application.lastOpenedURL);
         }
     
         /// <summary>The scenes the app asks for from now on.</summary>
