@@ -36,7 +36,11 @@ namespace Host
                 "UnityWebviewSessionHandler, ELADeepLinkReceiver, ELAMWSDataCache, ELAWebServicesWrapper, MarketingServicesWrapper, " +
                 "WebServicesController, ELAAppSessionManager, MobilePluginControl, ComponentUpdater, KillSwitch, BundleStorage, " +
                 "ConnectivityManager, RotationHandler, AnalyticsReceiver, ELAAnalyticsTranslator, AnalyticsReporter, MemoryManager, " +
-                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule, RuntimeFontRestorer",
+                "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule, MyLessonsRotationModule, IAPManager, RuntimeFontRestorer",
+                // The sound recorder the page's recording calls use (RecorderController.Instance), kept with the persistent services.
+                "RequiredComponents/SoundRecorderController: AudioSource, RecorderController",
+                // The research SDK the deep link receiver hands invitation links to (it keeps its own object).
+                "UserzoomSDK: UserzoomSDK",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
                 "ShellLoader: ShellLoader",
                 "TimeLimitWarningLoader: TimeLimitWarningLoader",
@@ -177,7 +181,8 @@ namespace Host
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
-        public static readonly string[] LoginPrefabs = { "Pages/LoginUI_Phone", "Pages/LoginUI_Tablet" };
+        public static readonly string[] LoginPrefabs = { "Pages/LoginUI_Phone", "Pages/LoginUI_Tablet", "Pages/LoginUI_Phone_Amazon", "Pages/LoginUI_Tablet_Amazon",
+            "Pages/LoginUI_Phone_INTL", "Pages/LoginUI_Tablet_INTL" };
 
         /// <summary>The server stand-in the program talks to, once started.</summary>
         public static ServerStandIn Server { get; private set; }
@@ -204,6 +209,9 @@ namespace Host
                         // "@Path": an instance of the prefab registered under that path (Prefabs), as the scene holds it.
                         if (root.StartsWith("@")) { UnityEngine.Object.Instantiate(Resources.Load<GameObject>(root.Substring(1))).name = Path.GetFileName(root); continue; }
                         string[] parts = root.Split(':');
+                        // "Parent/Name": a child of an earlier root (it lives as long as its parent).
+                        string[] under = parts[0].Trim().Split('/');
+                        parts[0] = under.Last();
                         List<string> names = parts[1].Split(',').Select(n => n.Trim()).ToList();
                         // A root named as the camera is the camera's settings.
                         var go = parts[0].Trim() == camera.name ? camera : names.Remove("RectTransform") ? new GameObject(parts[0].Trim(), typeof(RectTransform)) : new GameObject(parts[0].Trim());
@@ -212,6 +220,7 @@ namespace Host
                         // m_windowsPrefabInBuild; Resources GroupedPages/<Loader> is the loader's page list.
                         bool windows = names.Any(n => Find(n) is Type t && (typeof(WindowsManager).IsAssignableFrom(t) || typeof(GroupedPagesLoader).IsAssignableFrom(t)));
                         go.SetActive(!windows);
+                        if (under.Length > 1) go.transform.SetParent(GameObject.Find(under[0]).transform, false);
                         foreach (string name in names)
                         {
                             Type type = Find(name);
@@ -320,11 +329,11 @@ namespace Host
             // The connection's return: back online, stay offline, close.
             ("WindowsManager/Popup_OnlineWarning", "Popup_OnlineWarning", new[] { "Content/UIPanel/ReturnToOnlineButton:Image,Button",
                 "Content/UIPanel/StayOfflineButton:Image,Button", "Content/UIPanel/CloseButton:Image,Button" }),
-            // The age gate (landscape and portrait): its camera, the swipe's hit box with the fill's mask, the fill and the handle.
-            ("WindowsManager/Popup_AgeGate", "Popup_AgeGate", new[] { "Camera:Camera", "Content/UIPanel/SwipeBackgroundHitBox:Image",
+            // The age gate (landscape and portrait): its camera (orthographic, a pixel of the 1024x768 screen to a unit), the swipe's hit box with the fill's mask, the fill and the handle.
+            ("WindowsManager/Popup_AgeGate", "Popup_AgeGate", new[] { "Camera:Camera,Camera.orthographic=True,Camera.orthographicSize=384", "Content/UIPanel/SwipeBackgroundHitBox:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask:Image", "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask/SwipeFill:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeHandle:Image", "Content/UIPanel/CloseButton:Image,Button" }),
-            ("WindowsManager/Popup_AgeGate_Portrait", "Popup_AgeGate_Portrait", new[] { "Camera:Camera", "Content/UIPanel/SwipeBackgroundHitBox:Image",
+            ("WindowsManager/Popup_AgeGate_Portrait", "Popup_AgeGate_Portrait", new[] { "Camera:Camera,Camera.orthographic=True,Camera.orthographicSize=512", "Content/UIPanel/SwipeBackgroundHitBox:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask:Image", "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask/SwipeFill:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeHandle:Image", "Content/UIPanel/CloseButton:Image,Button" }),
             // New session (a library's master account) and a teacher's end of session: confirm, cancel, close; the teacher's message.
@@ -336,7 +345,9 @@ namespace Host
             // are its controller's texts (their placeholders).
             (VariantPath("ParentGateCode"), "ParentGateCode:ParentGateCodeController,ParentGatePopUp,ParentGatePopUp.m_parentGateType=PARENTGATECODE", new string[0]),
             // The parent gate asking for a swipe to the right (the default type): its controller adds the swipe detection.
-            (VariantPath("ParentGateSwipe"), "ParentGateSwipe:ParentGateSwipeController,ParentGatePopUp", new string[0]),
+            // (It is its own animator: the end of its close clip tells it it closed, and the offline home's app links and logout go on from there.)
+            (VariantPath("ParentGateSwipe"), "ParentGateSwipe:ParentGateSwipeController,ParentGatePopUp,ParentGatePopUp.animator=@,Animator.runtimeAnimatorController=ParentGatePopUp,"
+                + "Animator.runtimeAnimatorController.m_Clips=PopUpOpen;PopUpClose+OnAnimationComplete(PopUpClose)@1", new string[0]),
             // The membership check (an offline subscription that ended): the popup; its OK button (art) closes it.
             (VariantPath("MembershipVerificationPopUp"), "MembershipVerificationPopUp:MembershipVerificationPopUp", new string[0]),
             // Forgot password (the login page's button) and its confirmation: the windows, and the art each loads for the device
@@ -389,8 +400,13 @@ namespace Host
             ("WindowsManager/CN_Level_Announcements", "CN_Level_Announcements", new[] { "PopupContent/Header/Image:Image", "CTAButtonRight:Image,Button",
                 "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
             // Logging out (the change-user popup's logout button): confirm, cancel, close.
-            ("WindowsManager/Popup_LogoutConfirmation", "Popup_LogoutConfirmation", new[] { "ConfirmButton", "CancelButton", "CloseButton" }
-                .Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
+            ("WindowsManager/Popup_LogoutConfirmation", "Popup_LogoutConfirmation", new[] { "title:TextMeshProUGUI", "message:TextMeshProUGUI", "ConfirmButton:Image,Button",
+                "CancelButton:Image,Button", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
+            // The parent password and a feature unavailable: the windows; each loads its art (Resources Popup_Password, Popup_FeatureUnavailable_Unity).
+            ("WindowsManager/Password_PopUp_Loader", "Password_PopUp_Loader", new string[0]),
+            ("WindowsManager/Popup_FeatureUnavailable", "Popup_FeatureUnavailable", new string[0]),
+            // An app popup the server may name (OpenPopupSC): the popup and its UI.
+            (VariantPath(Constellation.Popups.V1.AppPopups.OOPSPOPUP), Constellation.Popups.V1.AppPopups.OOPSPOPUP + ":GenericSingleButtonPopUp", new[] { "UI" }),
             // Shell and landing pages (issue 7)
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
@@ -1086,10 +1102,6 @@ namespace Host
             ("PopupBadge", "PopupBadge", new[] { "Content/BG_Overlay:Image,Button", "Content/UIPanel/PopupContent/Badges",
                 "Content/UIPanel/PopupContent/Badges/Bronze:Image,Inactive", "Content/UIPanel/PopupContent/Badges/Silver:Image,Inactive", "Content/UIPanel/Footer/GotoButton:Image",
                 "Content/UIPanel/Footer/CTAButtonLeft:Image", "Content/UIPanel/CloseButton:Image,Button" }),
-            // The swipe gate with its animator's clips (it is its own animator): the end of its close clip tells it it closed (the offline
-            // home's app links and logout go on from there). Registered after the services' entry, which it stands for.
-            (VariantPath("ParentGateSwipe"), "ParentGateSwipe:ParentGateSwipeController,ParentGatePopUp,ParentGatePopUp.animator=@,Animator.runtimeAnimatorController=ParentGatePopUp,"
-                + "Animator.runtimeAnimatorController.m_Clips=PopUpOpen;PopUpClose+OnAnimationComplete(PopUpClose)@1", new string[0]),
             // The classroom's bundles in the build (Classroom.Create): each room with its hotspots (a scene, a subject page, an activity group,
             // a web page) and the math cross-link; the teachers (Spine) with a voice and a talking animation for each greeting the server
             // may name; the grade toggle (the shared sprite sheet is the stores' entry).

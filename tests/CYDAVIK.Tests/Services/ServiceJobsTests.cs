@@ -84,8 +84,7 @@ namespace CYDAVIK.Tests.Services
         {
             ServerStandIn server = App.Boot();
             App.GoToLoginPage();
-            // A lessons account: its rotation module (on the persistent object, as in the scene) gives a key and a local remapping.
-            GameObject.Find("RequiredComponents").AddComponent<MyLessonsRotationModule>();
+            // A lessons account: the rotation module on the persistent object gives a key and a local remapping.
             foreach (string api in new[] { "member_login", "member_revalidate" })
                 server.SetAnswer("api/" + api, Answer(api).Replace("\"flags\": 0", "\"flags\": 0, \"is_gs_lessons\": true"));
             server.SetAnswer("api/store_get", "{ \"success\": true, \"payload\": { \"ROTATION_EMSMYLESSONSREMAPPING_0\": { \"scenes\": { \"AquariumShop\": \"readtome\" }, \"blacklist\": [\"TheaterVideo\"] } } }");
@@ -159,11 +158,6 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void ThePagesRecordingIsSavedAsWavAndUploadedUnderItsCid()
         {
-            // The recorder lives on its own persistent object, as the scene holds it.
-            var recorder = new GameObject("SoundRecorderController");
-            UnityEngine.Object.DontDestroyOnLoad(recorder);
-            recorder.AddComponent<AudioSource>();
-            recorder.AddComponent<RecorderController>();
             ServerStandIn server = App.StartAsStudent();
             PageCalls("{\"action\":\"startRecording\",\"cid\":\"c42\",\"type\":\"activity\"}");
             EngineLoop.RunFrames(10);
@@ -202,6 +196,8 @@ namespace CYDAVIK.Tests.Services
             // After a minute of play the minute is reported and the server's answer expires the time.
             App.Run(() => expired, "the expiry", 2500);
             Assert.Equal("[\"1001\",60]", server.Requests.Last(r => r.Path == "api/user_update_timer_activity").Form["arguments"]);
+            // On the homepage (no page loading in the webview) the time-out popup opens.
+            App.Run(() => UnityEngine.Object.FindObjectOfType<UserTimeLimitExpiredPopup>() != null, "the time-out popup");
         }
 
         [Fact]
@@ -343,7 +339,8 @@ namespace CYDAVIK.Tests.Services
             EngineLoop.RunFrames(30);
             Assert.Equal("monthly", asked);
             Assert.Equal("1001", UnityWebviewController.instance.iap_memberId);
-            // The store stays unpaid: no purchase reaches the server.
+            // The store stays unpaid: no purchase reaches the server, and the page's progress indicator ends.
+            Assert.False(CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.IsShowing());
             Assert.DoesNotContain(server.Requests.Skip(requests), r => r.Path.Contains("purchase") || r.Path.Contains("subscri"));
         }
 
@@ -403,7 +400,6 @@ namespace CYDAVIK.Tests.Services
         {
             ServerStandIn server = App.Boot();
             App.GoToLoginPage();
-            GameObject.Find("RequiredComponents").AddComponent<MyLessonsRotationModule>();
             foreach (string api in new[] { "member_login", "member_revalidate" })
                 server.SetAnswer("api/" + api, Answer(api).Replace("\"flags\": 0", "\"flags\": 0, \"is_gs_lessons\": true"));
             server.SetAnswer("api/store_get", "{ \"success\": false, \"payload\": null }");
@@ -457,6 +453,9 @@ namespace CYDAVIK.Tests.Services
             PageCalls("{\"action\":\"printFileFromURL\",\"imageUrl\":\"/images/cert.png\"}");
             App.Run(() => popup != null, "the printer's answer");
             Assert.Equal("POPUP_FEATURE_UNAVAILABLE_DEVICE", popup.m_popup);
+            // The window of its style, holding its art (Popup_FeatureUnavailable_Unity).
+            App.Run(() => UnityEngine.Object.FindObjectOfType<FeatureUnavailablePopup>() != null, "the popup");
+            Assert.StartsWith("Popup_FeatureUnavailable", UnityEngine.Object.FindObjectOfType<FeatureUnavailablePopup>().name);
             Assert.Contains(server.Requests, r => r.Path == "images/cert.png");
         }
 
@@ -470,6 +469,16 @@ namespace CYDAVIK.Tests.Services
             PageCalls("{\"action\":\"restoreTransactions\",\"successCallback\":\"store.restored\",\"failureCallback\":\"alert(1)\"}");
             App.Run(() => asked != null, "the restore request");
             Assert.Equal(("store.restored", null), (asked.successCallback, asked.failureCallback));
+        }
+
+        [Fact]
+        public void ARestoreFindsNothingBoughtAndThePageHearsTheFailure()
+        {
+            App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            PageCalls("{\"action\":\"restoreTransactions\",\"successCallback\":\"store.restored\",\"failureCallback\":\"store.failed\"}");
+            App.Run(() => UnityWebviewController.instance.m_Webview.EvaluatedJavaScript.Contains("store.failed()"), "the page's failure callback");
+            Assert.DoesNotContain("store.restored", UnityWebviewController.instance.m_Webview.EvaluatedJavaScript);
         }
 
         [Fact]
