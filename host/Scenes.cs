@@ -588,7 +588,9 @@ namespace Host
                 .Select(c => "MyAccountBilling_CreditCard_Details/ScrollRect/Viewport/" + c)
                 .Concat(new[] { "CardNumberButton", "CardholderNameButton", "CVVButton", "BillingZipCodeButton" }
                 .Select(c => "MyAccountBilling_CreditCard_Edit/ScrollRect/Viewport/Content/" + c + "/UserInput/TextboxEditPanel/TextBoxEdit:InputField"))
-                .Concat(new[] { "Month_Dropdown", "Year_Dropdown" }.Select(c => "MyAccountBilling_CreditCard_Edit/ScrollRect/Viewport/Content/ExpirationDateButton/UserInput/" + c + ":TMP_Dropdown"))
+                .Concat(new[] { ("Month_Dropdown", Enumerable.Range(1, 12).Select(m => m.ToString("00"))), ("Year_Dropdown", Enumerable.Range(2026, 11).Select(y => y.ToString())) }
+                .SelectMany(d => new[] { d.Item1 + ":TMP_Dropdown", d.Item1 + "/Label:TextMeshProUGUI", d.Item1 + ":TMP_Dropdown.captionText=@" + Expiry.Replace('/', '.') + d.Item1 + ".Label",
+                d.Item1 + ":TMP_Dropdown.options=" + string.Join(";", d.Item2) }).Select(c => Expiry + c))
                 .Concat(new[] { "Details/ButtonWithParameters/Details_Edit_button", "Details/ButtonWithParameters/CreditCard_TransactionHistoryButton",
                 "Details/ButtonWithParameters/CreditCard_CustomerSupportButton", "Edit/ButtonWithParameters/Edit_Cancel_button", "Edit/ButtonWithParameters/Edit_Done_button",
                 "BillingError/UIPanel/ButtonWithParameters/Billing_Error_Ok_button", "ServerError/UIPanel/ButtonWithParameters/Server_Error_Ok_button",
@@ -626,6 +628,16 @@ namespace Host
             ("AssessmentCenter/AssessmentsList/ALECompleted", "ALECompleted:AssessmentListElementCompleted", new string[0]),
             ("ConfirmPopup", "ConfirmPopup:ConfirmPopup", new string[0]),
             ("AssessmentCenterWarningModal", "AssessmentCenterWarningModal:AssessmentCenterWarningModal", new string[0]),
+            // The center's tour (first visit, TakeTourButton): its slides (a title and a text each; the pictures blank), a bullet for each made from the template.
+            ("TourPopup", "TourPopup:CanvasGroup,TourPopup,TourPopup.m_content=Assessments|Take an assessment with your child.;Results|See how your child did in each skill.;" +
+                "Lessons|Open the lessons for the skills to work on.", new string[0]),
+            // The bell's notifications: the list's item template, whose dismiss button is its clickable listener.
+            ("ParentAssessmentNotificationPopup", "ParentAssessmentNotificationPopup:ParentAssessmentNotificationPopupView", new[] { "m_itemPrefab/DismissButton:Image,Button",
+                "m_itemPrefab:ParentAssessmentNotificationItemView.m_clickableListeners=@m_itemPrefab.DismissButton" }),
+            // The full report's window (tablet): its tabs (table, bars, progress), each a toggle with its image and its label.
+            ("TABLET/ResultWindow", "ResultWindow:CanvasGroup,ResultScreen", new[] { "Table", "Bars", "Progress" }.SelectMany(t => new[] { "Tabs/" + t + ":TabElement",
+                "Tabs/" + t + "/m_button:Image", "Tabs/" + t + "/m_button:Toggle.image=@Tabs." + t + ".m_button", "Tabs/" + t + "/m_button/Label:TextMeshProUGUI,TextMeshProUGUI.text=" + t })
+                .Concat(new[] { ":ResultScreen.m_tabElements=@Tabs.Table;@Tabs.Bars;@Tabs.Progress" }).ToArray()),
             // Taking an assessment: its context, and under the context's view object the back button, the card decks and the question panel
             // (skill labels on the progress panel; under the card parent skip, no response in the panel's toggle group, submit with its arrow, the audio
             // player, the question's place).
@@ -953,6 +965,9 @@ namespace Host
                 "Assessments/NotificationIcon/Image/number:TextMeshProUGUI" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/" + b))
             .Concat(new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView:ScrollRect", "Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook" }).ToArray();
 
+        /// <summary>The credit card's expiry (the month's and the year's dropdowns, each with its caption and options).</summary>
+        const string Expiry = "MyAccountBilling_CreditCard_Edit/ScrollRect/Viewport/Content/ExpirationDateButton/UserInput/";
+
         /// <summary>The parent password re-prompt (each device's): its content camera, buttons, input, error text and outline.</summary>
         static string[] PasswordUI => new[] { "ContentCamera:Camera", "BackButton:Image,Button",
             "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" };
@@ -1020,12 +1035,15 @@ namespace Host
             FieldInfo f = c.GetType().GetField(name, Any);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
             Type type = f?.FieldType ?? p.PropertyType;
-            // An array's or a list's values separated by ';', an html colour for a Color32, a ScriptableObject asset (a blank one of that name).
+            // An array's or a list's values separated by ';' (children's components by "@Child.Path", plain items by their text fields), an html colour for a Color32,
+            // a ScriptableObject asset (a blank one of that name).
             bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             if (type.IsArray || list || type == typeof(Color32) || typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
+                    : s.StartsWith("@") ? go.transform.root.Find(s.Substring(1).Replace('.', '/')).GetComponent(one)
+                    : one.IsClass && one != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(one) ? Plain(one, s)
                     : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
                     : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
@@ -1040,6 +1058,15 @@ namespace Host
                 : typeof(UnityEngine.Object).IsAssignableFrom(type) ? Resources.Load(value, type) : type.IsEnum ? Enum.Parse(type, value)
                 : type == typeof(Vector2) ? new Vector2(v[0], v[1]) : type == typeof(Vector3) ? new Vector3(v[0], v[1], v[2]) : Convert.ChangeType(value, type, invariant);
             if (f != null) f.SetValue(c, set); else p.SetValue(c, set);
+        }
+
+        /// <summary>An item of a plain serialized class (a list's entry, e.g. a dropdown's option): its text fields in their order, from the values separated by '|'.</summary>
+        static object Plain(Type type, string values)
+        {
+            object item = Activator.CreateInstance(type, true);
+            foreach (var (field, value) in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string)).Zip(values.Split('|')))
+                field.SetValue(item, value);
+            return item;
         }
 
         static UnityEngine.Object Named(UnityEngine.Object asset, string name)

@@ -22,8 +22,6 @@ namespace CYDAVIK.Tests.Assessments
         public AssessmentCenterTests() { EngineLoop.Reset(); PlayerPrefs.DeleteKey("isAssessmentFirstTime"); Prepare = null; }
         public void Dispose() => EngineLoop.Reset();
 
-        const string Members = "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"avatar\": \"avatar.png\", \"type_of_user\": \"child\" } ] } }";
-
         static Transform Center;
         /// <summary>A test's own server set-up, run before the login.</summary>
         static System.Action<ServerStandIn> Prepare;
@@ -32,7 +30,6 @@ namespace CYDAVIK.Tests.Assessments
         static ServerStandIn OpenCenter(params string[] answers)
         {
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/assessment_get_member_info", Members);
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
             Prepare?.Invoke(server);
             App.GoToLoginPage();
@@ -65,6 +62,9 @@ namespace CYDAVIK.Tests.Assessments
         public void TheTourOpensOnlyTheFirstTime()
         {
             OpenCenter();
+            var tour = Object.FindObjectOfType<TourPopup>();
+            Assert.Equal("Assessments", tour.transform.Find("m_title").GetComponent<Text>().text);
+            Assert.Equal(3, tour.transform.Find("m_bulletContainer").childCount);
             Assert.Equal(0, PlayerPrefs.GetInt("isAssessmentFirstTime", 1));
         }
 
@@ -81,15 +81,8 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheBellListsTheNotificationsAndAClickDismissesOne()
         {
-            // The popup's art: the modal with its item template, whose button dismisses the item.
-            Resources.RegisterPrefab(ParentAssessmentNotificationPopupView.PREFAB_NAME, () =>
-            {
-                var popup = new GameObject("ParentAssessmentNotificationPopup", typeof(RectTransform), typeof(ParentAssessmentNotificationPopupView));
-                var item = popup.GetComponentInChildren<ParentAssessmentNotificationItemView>(true);
-                typeof(ParentAssessmentNotificationItemView).GetField("m_clickableListeners", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .SetValue(item, new[] { App.Child(item.transform, "DismissButton").AddComponent<Button>() });
-                return popup;
-            });
+            // The parent has seen the tour (two popups of one priority can't be ordered).
+            PlayerPrefs.SetInt("isAssessmentFirstTime", 0);
             ServerStandIn server = OpenCenter("user_get_assessment_notifications", "{ \"success\": true, \"payload\": { \"notification_info\": { " +
                 "\"5\": { \"id\": 5, \"user_id\": 1001, \"assessment_id\": 7, \"type\": \"IN_PROGRESS\" }, \"6\": { \"id\": 6, \"type\": \"TOUR\" } }, " +
                 "\"assessment_info\": { \"7\": { \"assessment_id\": 7, \"assessment_name\": \"Reading\" } }, \"user_info\": { \"1001\": { \"id\": 1001, \"username\": \"Student\" } } } }");
@@ -155,11 +148,12 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void PickingAnotherChildLoadsThatChildsAssessments()
         {
-            ServerStandIn server = OpenCenter("assessment_get_member_info", Members.Replace("} ] }", "}, { \"id\": \"1002\", \"firstname\": \"Zoe\", \"type_of_user\": \"child\" } ] }"));
-            var zoe = Object.FindObjectsOfType<ProfileComboBoxItem>().Single(i => i.itemData != null && i.itemData.userId == "1002" && i.transform.parent.name == "m_ItemContainer");
-            Assert.Equal("Zoe", zoe.transform.Find("m_itemLabel").GetComponent<TextMeshProUGUI>().text);
-            zoe.transform.Find("m_itemBtn").GetComponent<Button>().onClick.Invoke();
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_home_info" && r.Form["arguments"].StartsWith("[\"1002\",")), "Zoe's assessments");
+            // The stand-in's family: Student and Sibling.
+            ServerStandIn server = OpenCenter();
+            var sibling = Object.FindObjectsOfType<ProfileComboBoxItem>().Single(i => i.itemData != null && i.itemData.userId == "1002" && i.transform.parent.name == "m_ItemContainer");
+            Assert.Equal("Sibling", sibling.transform.Find("m_itemLabel").GetComponent<TextMeshProUGUI>().text);
+            sibling.transform.Find("m_itemBtn").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_home_info" && r.Form["arguments"].StartsWith("[\"1002\",")), "the sibling's assessments");
         }
 
         [Fact]
@@ -239,19 +233,6 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheFullReportShowsTheTakenAssessmentsSkillResults()
         {
-            // The result window's art: its tabs (table, bars, progress: each a toggle with its image and label).
-            Resources.RegisterPrefab("TABLET/ResultWindow", () =>
-            {
-                var window = new GameObject("ResultWindow", typeof(RectTransform), typeof(CanvasGroup), typeof(ResultScreen));
-                TabElement[] tabs = new[] { "Table", "Bars", "Progress" }.Select(n => App.Child(window.transform, "Tabs/" + n).AddComponent<TabElement>()).ToArray();
-                foreach (TabElement tab in tabs)
-                {
-                    tab.tabButton.image = tab.tabButton.gameObject.AddComponent<Image>();
-                    App.Child(tab.tabButton.transform, "Label").AddComponent<TextMeshProUGUI>().text = tab.name;
-                }
-                typeof(ResultScreen).GetField("m_tabElements", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(window.GetComponent<ResultScreen>(), tabs);
-                return window;
-            });
             // Letters taken once: its skill "Letter names", 8 of 10 right.
             OpenCenter("user_get_assessment_center_home_info", Taken(80).Replace("\"skill_results\": { \"assessment_instances\": {} }",
                 "\"skill_results\": { \"assessment_instances\": { \"8\": [55] }, \"instance_info\": { \"55\": { \"assessment_instance_id\": 55, \"assessment_id\": 8, " +

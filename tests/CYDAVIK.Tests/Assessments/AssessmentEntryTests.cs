@@ -21,8 +21,6 @@ namespace CYDAVIK.Tests.Assessments
         internal static ServerStandIn Enter(string key, string value, params string[] answers)
         {
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/assessment_get_member_info",
-                "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"avatar\": \"avatar.png\" } ] } }");
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");

@@ -69,8 +69,7 @@ namespace CYDAVIK.Tests.Assessments
             foreach (var (dropdown, text) in new[] { ("Month_Dropdown", "12"), ("Year_Dropdown", "2031") })
             {
                 var choice = Page<ParentMyAccountBillingCreditCardPage>(Edit + "ExpirationDateButton/UserInput/" + dropdown).GetComponent<TMP_Dropdown>();
-                choice.captionText = App.Child(choice.transform, "Label").AddComponent<TextMeshProUGUI>();
-                choice.AddOptions(new List<string> { text });
+                choice.value = choice.options.FindIndex(o => o.text == text);
             }
             EngineLoop.RunFrames(20);
             ParentDashboardTests.Tap(Page<ParentMyAccountBillingCreditCardPage>("MyAccountBilling_CreditCard_Edit/ButtonWithParameters/Edit_Done_button"));

@@ -29,7 +29,7 @@ namespace CYDAVIK.Tests.Assessments
         internal static bool Ready(string name) => Live<PointerEventHandler>(name) != null;
 
         /// <summary>
-        /// After login, a parent scene asked for by name, through the password popup (accepted by this test's answer),
+        /// After login, a parent scene asked for by name, through the password popup (the account's password),
         /// with the test's answers ("endpoint", json, …).
         /// </summary>
         internal static ServerStandIn EnterParentScene(string scene, params string[] answers) => EnterParentScene(scene, null, answers);
@@ -38,7 +38,6 @@ namespace CYDAVIK.Tests.Assessments
         internal static ServerStandIn EnterParentScene(string scene, System.Action atHome, string[] answers)
         {
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
@@ -52,7 +51,7 @@ namespace CYDAVIK.Tests.Assessments
             {
                 if (frame++ % 15 == 5)
                 {
-                    foreach (InputField field in Object.FindObjectsOfType<InputField>().Where(f => f.name == "PasswordInput")) field.text = "parentpass";
+                    foreach (InputField field in Object.FindObjectsOfType<InputField>().Where(f => f.name == "PasswordInput")) field.text = "secret";
                     foreach (Button send in Object.FindObjectsOfType<Button>().Where(b => b.name == "SendButton")) send.onClick.Invoke();
                 }
                 return server.Requests.Any(r => r.Path == "api/parent_validate_password");
@@ -182,7 +181,6 @@ namespace CYDAVIK.Tests.Assessments
         static CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement OpenMyActivity(ServerStandIn server, string activity)
         {
             server.SetAnswer("api/parent_get_subscription_info", AssessmentSubscription);
-            server.SetAnswer("api/assessment_get_member_info", "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"type_of_user\": \"child\" } ] } }");
             server.SetAnswer("api/user_get_assessment_center_home_info", AssessmentCenterTests.Home);
             server.SetAnswer("api/user_get_assessment_activity_info", activity);
             Tap("Assessments");
@@ -309,7 +307,7 @@ namespace CYDAVIK.Tests.Assessments
             var timer = Object.FindObjectOfType<ParentDashboardPasswordTimer>();
             typeof(ParentDashboardPasswordTimer).GetField("m_lastFocusTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(timer, System.DateTime.Now.AddSeconds(-601));
             App.Run(() => password.IsPopupActive, "the password prompt");
-            password.transform.Find("PasswordInputField").GetComponent<InputField>().text = "parentpass";
+            password.transform.Find("PasswordInputField").GetComponent<InputField>().text = "secret";
             int asked = server.Requests.Count(r => r.Path == "api/parent_validate_password");
             password.transform.Find("ContinueButton").GetComponent<Button>().onClick.Invoke();
             App.Run(() => !password.IsPopupActive, "the prompt's end");

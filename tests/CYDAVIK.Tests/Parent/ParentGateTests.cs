@@ -28,10 +28,9 @@ namespace CYDAVIK.Tests.Parent
             UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(t => t.name == name);
 
         /// <summary>Logs in to the student homepage, asks for the parent homepage and types the password into the popup.</summary>
-        static ServerStandIn EnterParentPassword(string password, string answer)
+        static ServerStandIn EnterParentPassword(string password)
         {
             ServerStandIn server = Host.Scenes.Start();
-            if (answer != null) server.SetAnswer("api/parent_validate_password", answer);
             Run(() => UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null && !SceneLoader.instance.IsLoadingProcessActive
                 && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php"), "the non-member page");
             UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
@@ -53,9 +52,9 @@ namespace CYDAVIK.Tests.Parent
         [Fact]
         public void TheRightPasswordOpensTheParentHomepage()
         {
-            // The stand-in refuses by default; this test's own answer accepts the password.
-            ServerStandIn server = EnterParentPassword("parentpass", "{ \"success\": true, \"payload\": { \"valid\": true } }");
-            Assert.Equal("[\"parentpass\"]", server.Requests.Single(r => r.Path == "api/parent_validate_password").Form["arguments"]);
+            // The account's own password (the one it logged in with).
+            ServerStandIn server = EnterParentPassword("secret");
+            Assert.Equal("[\"secret\"]", server.Requests.Single(r => r.Path == "api/parent_validate_password").Form["arguments"]);
             Run(() => Scene == "ParentHomepage", "the parent homepage");
             // The page's loader asks for its build after the password passed.
             Run(() => server.Requests.FindLastIndex(r => r.Path == "api/homepage_build_parent")
@@ -65,7 +64,7 @@ namespace CYDAVIK.Tests.Parent
         [Fact]
         public void AWrongPasswordShowsTheErrorAndStaysOnTheStudentHomepage()
         {
-            EnterParentPassword("wrong", null);
+            EnterParentPassword("wrong");
             Run(() => Find<TextMeshProUGUI>("ErrorText") != null && Find<TextMeshProUGUI>("ErrorText").gameObject.activeSelf, "the error text");
             EngineLoop.RunFrames(30);
             Assert.Equal("StudentHomepageMain", Scene);
