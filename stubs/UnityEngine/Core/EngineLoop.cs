@@ -47,6 +47,9 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance();
+            // What the last frame made starts before this frame's callbacks (answers, finished loads), as the engine's start step comes before its updates.
+            foreach (Behaviour b in Snapshot())
+                if (!b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Messages.Call(b, "Start"); }
             int n = s_Posted.Count;
             for (int i = 0; i < n && s_Posted.TryDequeue(out Action a); i++) Safe(a);
             SceneManagement.SceneManager.ProcessPending();

@@ -52,7 +52,7 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal("[\"1001\"]", server.Requests.Last(r => r.Path == "api/user_get_assessment_modal_warnings").Form["arguments"]);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_home_info"), "the center's assessments");
             Assert.StartsWith("[\"1001\",", server.Requests.Last(r => r.Path == "api/user_get_assessment_center_home_info").Form["arguments"]);
-            Assert.Equal("New", App.Child(Center, "NavigationBar/_titleText").GetComponent<Text>().text);
+            App.Run(() => App.Child(Center, "NavigationBar/_titleText").GetComponent<Text>().text == "New", "the banner");
             Assert.Equal("A reading test", App.Child(Center, "NavigationBar/_bodyText").GetComponent<Text>().text);
             Assert.Equal(new[] { "Parent Home", "Assessment Center" },
                 App.Child(Center, "Header/BottomBar/Left").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToArray());

@@ -36,13 +36,10 @@ namespace CYDAVIK.Tests.Assessments
             "\"answer_info\": { \"1\": { \"answer_id\": 1, \"question_id\": 901, \"answer_text\": \"Apple\", \"answer_value\": \"1\", \"answer_position\": 0 }, " +
             "\"2\": { \"answer_id\": 2, \"question_id\": 901, \"answer_text\": \"Banana\", \"answer_value\": \"0\", \"answer_position\": 1 } } } }";
 
-        /// <summary>This answer over a network (a real one takes frames: the experience's view is made meanwhile).</summary>
-        static System.Func<ServerStandIn.Request, byte[]> Slow(string json) => r => { System.Threading.Thread.Sleep(300); return System.Text.Encoding.UTF8.GetBytes(json); };
-
         static ServerStandIn Start(bool audio = true)
         {
             ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
-            server.SetAnswer("api/user_start_assessment", Slow(Screen));
+            server.SetAnswer("api/user_start_assessment", Screen);
             Show(server, audio);
             return server;
         }
@@ -66,6 +63,8 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal("Kindergarten (Skill 1 of 1)", App.Find<TMP_Text>("GroupNameLabel").text);
             Assert.Equal("Colors", App.Find<TMP_Text>("SkillNameLabel").text);
             Assert.Contains(server.Requests, r => r.Path == "api/assessment_get_next_screen");
+            // "No response" stays off until the child picks it.
+            Assert.False(Context.GetContext<AEContext>().Container.Resolve<IQuestionPanelViewController>().NoResponseToggle.isOn);
             Object.FindObjectsOfType<AnswerView>().First(a => a.text.text == "Apple").toggle.isOn = true;
             App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
             App.Find<Button>("Submit").onClick.Invoke();
@@ -80,7 +79,7 @@ namespace CYDAVIK.Tests.Assessments
             string emphasis = Screen.Replace("\"questions_info\"", "\"screen_events\": { \"900\": [5] }, \"screen_event_info\": { \"5\": { \"id\": 5, " +
                 "\"screen_id\": 900, \"type\": \"EMPHASIZE_ANSWER\", \"time\": 100, \"target_id\": 1 } }, \"questions_info\"").Replace("\"Apple\"", "\"Red apple\"");
             ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
-            server.SetAnswer("api/user_start_assessment", Slow(emphasis));
+            server.SetAnswer("api/user_start_assessment", emphasis);
             server.SetAnswer("AssessmentScreens/900/question.mp3", Books.BookPlayerTests.Narration(1));
             Show(server, false);
             Transform apple = Object.FindObjectsOfType<AnswerView>().First(a => a.text.text == "Red apple").transform;
@@ -92,7 +91,7 @@ namespace CYDAVIK.Tests.Assessments
         public void AWordPickedInATextQuestionsLineIsTheAnswerSubmitted()
         {
             ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
-            server.SetAnswer("api/user_start_assessment", Slow(Screen.Replace("single-image-multi-answer-horizontal", "text-question-multi-answer")));
+            server.SetAnswer("api/user_start_assessment", Screen.Replace("single-image-multi-answer-horizontal", "text-question-multi-answer"));
             App.Run(() => Object.FindObjectOfType<TextQuestionMultiAnswerQuestionCardView>() != null, "the text question");
             var label = Object.FindObjectOfType<TextQuestionMultiAnswerQuestionCardView>().transform.Find("_textLabel").GetComponent<TextMeshProUGUI>();
             // The pointer over the middle of the line's second word, Banana.
@@ -112,7 +111,7 @@ namespace CYDAVIK.Tests.Assessments
         public void AWordTappedGoesIntoTheSentencesBlankAndIsTheAnswerSubmitted()
         {
             ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
-            server.SetAnswer("api/user_start_assessment", Slow(Screen.Replace("single-image-multi-answer-horizontal", "text-question-select-a-word").Replace("Which one is red?", "The _ is red.")));
+            server.SetAnswer("api/user_start_assessment", Screen.Replace("single-image-multi-answer-horizontal", "text-question-select-a-word").Replace("Which one is red?", "The _ is red."));
             App.Run(() => Object.FindObjectsOfType<TextQuestionSelectAWordAnswerView>().Length == 2, "the words");
             EngineLoop.RunFrames(5);
             Object.FindObjectsOfType<TextQuestionSelectAWordAnswerView>().First(a => a.text.text == "Apple")._dropItem.OnPointerClick(null);
@@ -157,7 +156,7 @@ namespace CYDAVIK.Tests.Assessments
                 "user_submit_screen", "{ \"success\": true, \"payload\": { \"completed\": true, \"context_destination\": { \"destination\": \"completion_screen\", " +
                 "\"options\": { \"completion_theme\": \"completionScreenThemeAssessmentPlayerDefault\" } } } }",
                 "user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105 } }");
-            server.SetAnswer("api/user_restart_assessment", Slow(Screen));
+            server.SetAnswer("api/user_restart_assessment", Screen);
             Tickets = null;
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => Tickets = c.TicketMachineData);
             Show(server);
@@ -187,7 +186,7 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = AssessmentEntryTests.Enter(null, null, "user_get_assessment_center_home_info", AssessmentCenterTests.Home.Replace(
                 "\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"NEW\"",
                 "\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"START\", \"assessment_instance_id\": 55, \"progress\": 40"));
-            server.SetAnswer("api/user_resume_assessment", Slow(Screen));
+            server.SetAnswer("api/user_resume_assessment", Screen);
             App.Run(() => Object.FindObjectOfType<AssessmentListElementInProgress>() != null, "the row in progress");
             Object.FindObjectOfType<AssessmentListElementInProgress>().transform.Find("_takeAssessmentButton").GetComponent<Button>().onClick.Invoke();
             Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
@@ -245,7 +244,7 @@ namespace CYDAVIK.Tests.Assessments
             string two = Screen.Replace("single-image-multi-answer-horizontal", "multi-image-multi-answer-horizontal").Replace("\"answer_ids\": [1, 2] }",
                 "\"answer_ids\": [1, 2] }, \"902\": { \"question_id\": 902, \"screen_id\": 900, \"question_text\": \"And this one?\", \"answer_ids\": [] }");
             ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home);
-            server.SetAnswer("api/user_start_assessment", Slow(two));
+            server.SetAnswer("api/user_start_assessment", two);
             Show(server);
             Transform sub = Object.FindObjectsOfType<QuestionCardView>().First(c => c.name == "subQuestion_901").transform;
             Assert.Equal(2, sub.GetComponentsInChildren<AnswerView>().Length);
@@ -264,6 +263,15 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectOfType<PAContext>() != null && Object.FindObjectOfType<AssessmentExperienceView>() == null, "the center");
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_get_assessment_center_home_info") > loads, "the center's data again");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_submit_screen");
+            // A second run in the same scene takes its own question panel.
+            App.Run(() => Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the center's rows");
+            Object.FindObjectsOfType<AssessmentListElementUnStarted>().First(r => r.transform.Find("_assessmentTitleLabel").GetComponent<TMP_Text>().text == "Kindergarten Full")
+                .transform.Find("_takeAssessmentButton").GetComponent<Button>().onClick.Invoke();
+            Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_assessment") == 2, "the second start");
+            Show(server);
+            Answer();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the second run's answer");
         }
 
         [Fact]
@@ -300,7 +308,7 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home,
                 "user_skip_assessment_skill", Screen.Replace("[300]", "[300, 301]").Replace("\"skill_id\": 300", "\"skill_id\": 301").Replace("Colors", "Shapes")
                 .Replace("Which one is red?", "Which one is round?"));
-            server.SetAnswer("api/user_start_assessment", Slow(Screen.Replace("[300]", "[300, 301]").Replace("{ \"300\": [2] }", "{ \"300\": [2], \"301\": [2] }")));
+            server.SetAnswer("api/user_start_assessment", Screen.Replace("[300]", "[300, 301]").Replace("{ \"300\": [2] }", "{ \"300\": [2], \"301\": [2] }"));
             Show(server);
             App.Run(() => App.Find<Button>("SkipButton").interactable, "the skip button");
             App.Find<Button>("SkipButton").onClick.Invoke();

@@ -69,6 +69,19 @@ namespace CYDAVIK.KrakenIoc.Core.V1
             }
         }
 
+        /// <summary>
+        /// Disposes the singletons this container's own bindings built (the services that listen on
+        /// the shared dispatcher take their listeners off in Dispose), when its context goes.
+        /// </summary>
+        public void DisposeSingletons()
+        {
+            foreach (IDisposable instance in _bindings.Values.SelectMany(b => b.Values).Where(b => b.IsSingleton)
+                .Select(b => b.Instance).OfType<IDisposable>().Where(i => !(i is UnityEngine.Object)).Distinct().ToList())
+            {
+                instance.Dispose();
+            }
+        }
+
         public T Resolve<T>(string category = null)
         {
             return (T) Resolve(typeof(T), null, category);

@@ -8,7 +8,7 @@ namespace CYDAVIK.KrakenIoc.Core.V1
     /// <summary>
     /// A scene's scope of bindings. On Awake it makes its container, registers itself for
     /// GetContext and runs OnSetupBindings (subclasses call the base first); Start runs OnStart,
-    /// OnDestroy runs OnDestroyed and then unregisters the context.
+    /// OnDestroy runs OnDestroyed, disposes the container's singletons and then unregisters the context.
     /// </summary>
     public class Context : MonoBehaviour, IContext
     {
@@ -58,6 +58,7 @@ namespace CYDAVIK.KrakenIoc.Core.V1
         protected virtual void OnDestroy()
         {
             OnDestroyed();
+            ((Container) Container).DisposeSingletons();
             _contexts.Remove(this);
         }
 
