@@ -620,7 +620,9 @@ namespace Host
                 "Header/BottomBar/Right/TakeTourButton:Image,Button", "Header/BottomBar/Left/BackButton:Image,Button", "Header/TopBar/HomeButton:Image,Button" }
                 .Select(c => "_assessmentCenterGameObject/" + c).ToArray()),
             // The center's list rows, its confirm popup and its warning popup: each its component (the engine fills their serialized children).
-            ("AssessmentCenter/AssessmentsList/ALEGradeLevel", "ALEGradeLevel:AssessmentListElementGradeLevel", new string[0]),
+            // A grade's skill groups sit in their own section (a grade with none drops the section, not the grade).
+            ("AssessmentCenter/AssessmentsList/ALEGradeLevel", "ALEGradeLevel:AssessmentListElementGradeLevel", new[] { "SkillGroupsSection/SkillGroups",
+                ":AssessmentListElementGradeLevel._skillGroupsParent=@SkillGroupsSection.SkillGroups" }),
             ("AssessmentCenter/AssessmentsList/ALESkillGroup", "ALESkillGroup:AssessmentListElementSkillGroup", new string[0]),
             ("AssessmentCenter/AssessmentsList/ALEUnStarted", "ALEUnStarted:AssessmentListElementUnStarted", new string[0]),
             ("AssessmentCenter/AssessmentsList/ALEUnStartedFull", "ALEUnStartedFull:AssessmentListElementUnStarted", new string[0]),

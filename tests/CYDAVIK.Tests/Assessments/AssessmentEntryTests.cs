@@ -37,6 +37,9 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = Enter(null, null);
             App.Run(() => Exists("ParentAssessmentCenter"), "the assessment center home view");
             Assert.Equal("AssessmentsMain", App.Scene);
+            // The stand-in's center: one grade with its full assessment.
+            App.Run(() => Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementUnStarted>() != null, "the center's assessment");
+            Assert.Equal("Kindergarten Full", Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementUnStarted>().transform.Find("_assessmentTitleLabel").GetComponent<TMPro.TMP_Text>().text);
             Assert.Contains(server.Requests, r => r.Path == "ws/asm/Resource/Enumerate/init");
             Assert.Contains(server.Requests, r => r.Path == "api/assessment_get_member_info");
         }

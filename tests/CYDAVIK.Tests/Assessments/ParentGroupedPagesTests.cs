@@ -9,6 +9,7 @@ using CYDAVIK.ParentDashboard.V1;
 using Server;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Assessments
@@ -58,6 +59,8 @@ namespace CYDAVIK.Tests.Assessments
             EngineLoop.RunFrames(20);
             ParentDashboardTests.Tap(App.Find("HowToVideos"));
             Assert.Equal(1f, Object.FindObjectOfType<ParentHowToVideosPage>().GetComponent<CanvasGroup>().alpha);
+            // The video's picture from the CDN (the stand-in's 2 x 2 picture).
+            App.Run(() => App.Find("AddingAChild").GetComponentsInChildren<Image>().Any(i => i.sprite != null && i.sprite.texture != null && i.sprite.texture.width == 2), "the video's picture");
             EngineLoop.RunFrames(20);
             ParentDashboardTests.Tap(App.Find("AddingAChild"));
             var player = Object.FindObjectOfType<ParentHowToVideoPlayerPage>();
