@@ -151,8 +151,8 @@ namespace CYDAVIK.Tests.Assessments
         /// <summary>Plays assessment 7 from the activity 4321 to its end (5 tickets).</summary>
         static ServerStandIn Play()
         {
-            ServerStandIn server = AssessmentEntryTests.Enter("cid", "4321", "user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 88, " +
-                "\"engine_info\": { \"content_info\": { \"assessment_info\": { \"assessment_id\": 7 } } } } }",
+            // The stand-in's activity 4321 is the assessment 7.
+            ServerStandIn server = AssessmentEntryTests.Enter("cid", "4321",
                 "user_submit_screen", "{ \"success\": true, \"payload\": { \"completed\": true, \"context_destination\": { \"destination\": \"completion_screen\", " +
                 "\"options\": { \"completion_theme\": \"completionScreenThemeAssessmentPlayerDefault\" } } } }",
                 "user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105 } }");
