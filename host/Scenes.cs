@@ -641,8 +641,8 @@ namespace Host
                 "Tabs/" + t + "/m_button:Image", "Tabs/" + t + "/m_button:Toggle.image=@Tabs." + t + ".m_button", "Tabs/" + t + "/m_button/Label:TextMeshProUGUI,TextMeshProUGUI.text=" + t })
                 .Concat(new[] { ":ResultScreen.m_tabElements=@Tabs.Table;@Tabs.Bars;@Tabs.Progress" }).ToArray()),
             // Taking an assessment: its context, and under the context's view object the back button, the card decks and the question panel
-            // (skill labels on the progress panel; under the card parent skip, no response in the panel's toggle group, which lets it be off until the panel sets it, submit with its arrow, the audio
-            // player, the question's place).
+            // (skill labels on the progress panel; under the card parent skip, no response in the panel's toggle group (which lets it be off until the panel
+            // sets it), submit with its arrow, the audio player, the question's place).
             ("AssessmentExperience", "AssessmentExperience:AEContext", new[] { "_experienceGameObject:CanvasGroup" }.Concat(new[] { "BackButton:Image,Button",
                 "QuestionDeck", "DiscardedDeck", "ActiveCard", "QuestionCardController:CanvasGroup,ToggleGroup,ToggleGroup.allowSwitchOff=True" }.Concat(new[] {
                 "QuestionCardProgressPanel/AssessmentSkillInfo/GroupNameLabel:TextMeshProUGUI", "QuestionCardProgressPanel/AssessmentSkillInfo/SkillNameLabel:TextMeshProUGUI",
