@@ -136,7 +136,7 @@ namespace CYDAVIK.Tests.Assessments
             int frames = 0;
             System.Action watch = () => { if (Object.FindObjectOfType<PAContext>() != null && ++frames > 3) centerUp.Set(); };
             EngineLoop.Updated += watch;
-            Prepare = server => server.SetAnswer("api/user_get_assessment_center_home_info", r => { centerUp.Wait(30000); return System.Text.Encoding.UTF8.GetBytes(twoGrades); });
+            Prepare = server => server.SetAnswer("api/user_get_assessment_center_home_info", r => { centerUp.Wait(5000); return System.Text.Encoding.UTF8.GetBytes(twoGrades); });
             try { OpenCenter(); } finally { EngineLoop.Updated -= watch; }
             App.Run(() => Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the center's rows");
             var highlight = typeof(AssessmentListElement).GetField("_highlight", BindingFlags.NonPublic | BindingFlags.Instance);
