@@ -678,7 +678,9 @@ namespace Host
                 .Select(c => "MyAccountBilling_CreditCard_Details/ScrollRect/Viewport/" + c)
                 .Concat(new[] { "CardNumberButton", "CardholderNameButton", "CVVButton", "BillingZipCodeButton" }
                 .Select(c => "MyAccountBilling_CreditCard_Edit/ScrollRect/Viewport/Content/" + c + "/UserInput/TextboxEditPanel/TextBoxEdit:InputField"))
-                .Concat(new[] { "Month_Dropdown", "Year_Dropdown" }.Select(c => "MyAccountBilling_CreditCard_Edit/ScrollRect/Viewport/Content/ExpirationDateButton/UserInput/" + c + ":TMP_Dropdown"))
+                .Concat(new[] { ("Month_Dropdown", Enumerable.Range(1, 12).Select(m => m.ToString("00"))), ("Year_Dropdown", Enumerable.Range(2026, 11).Select(y => y.ToString())) }
+                .SelectMany(d => new[] { d.Item1 + ":TMP_Dropdown", d.Item1 + "/Label:TextMeshProUGUI", d.Item1 + ":TMP_Dropdown.captionText=@" + Expiry.Replace('/', '.') + d.Item1 + ".Label",
+                d.Item1 + ":TMP_Dropdown.options=" + string.Join(";", d.Item2) }).Select(c => Expiry + c))
                 .Concat(new[] { "Details/ButtonWithParameters/Details_Edit_button", "Details/ButtonWithParameters/CreditCard_TransactionHistoryButton",
                 "Details/ButtonWithParameters/CreditCard_CustomerSupportButton", "Edit/ButtonWithParameters/Edit_Cancel_button", "Edit/ButtonWithParameters/Edit_Done_button",
                 "BillingError/UIPanel/ButtonWithParameters/Billing_Error_Ok_button", "ServerError/UIPanel/ButtonWithParameters/Server_Error_Ok_button",
@@ -708,7 +710,9 @@ namespace Host
                 "Header/BottomBar/Right/TakeTourButton:Image,Button", "Header/BottomBar/Left/BackButton:Image,Button", "Header/TopBar/HomeButton:Image,Button" }
                 .Select(c => "_assessmentCenterGameObject/" + c).ToArray()),
             // The center's list rows, its confirm popup and its warning popup: each its component (the engine fills their serialized children).
-            ("AssessmentCenter/AssessmentsList/ALEGradeLevel", "ALEGradeLevel:AssessmentListElementGradeLevel", new string[0]),
+            // A grade's skill groups sit in their own section (a grade with none drops the section, not the grade).
+            ("AssessmentCenter/AssessmentsList/ALEGradeLevel", "ALEGradeLevel:AssessmentListElementGradeLevel", new[] { "SkillGroupsSection/SkillGroups",
+                ":AssessmentListElementGradeLevel._skillGroupsParent=@SkillGroupsSection.SkillGroups" }),
             ("AssessmentCenter/AssessmentsList/ALESkillGroup", "ALESkillGroup:AssessmentListElementSkillGroup", new string[0]),
             ("AssessmentCenter/AssessmentsList/ALEUnStarted", "ALEUnStarted:AssessmentListElementUnStarted", new string[0]),
             ("AssessmentCenter/AssessmentsList/ALEUnStartedFull", "ALEUnStartedFull:AssessmentListElementUnStarted", new string[0]),
@@ -716,11 +720,21 @@ namespace Host
             ("AssessmentCenter/AssessmentsList/ALECompleted", "ALECompleted:AssessmentListElementCompleted", new string[0]),
             ("ConfirmPopup", "ConfirmPopup:ConfirmPopup", new string[0]),
             ("AssessmentCenterWarningModal", "AssessmentCenterWarningModal:AssessmentCenterWarningModal", new string[0]),
+            // The center's tour (first visit, TakeTourButton): its slides (a title and a text each; the pictures blank), a bullet for each made from the template.
+            ("TourPopup", "TourPopup:CanvasGroup,TourPopup,TourPopup.m_content=Assessments|Take an assessment with your child.;Results|See how your child did in each skill.;" +
+                "Lessons|Open the lessons for the skills to work on.", new string[0]),
+            // The bell's notifications: the list's item template, whose dismiss button is its clickable listener.
+            ("ParentAssessmentNotificationPopup", "ParentAssessmentNotificationPopup:ParentAssessmentNotificationPopupView", new[] { "m_itemPrefab/DismissButton:Image,Button",
+                "m_itemPrefab:ParentAssessmentNotificationItemView.m_clickableListeners=@m_itemPrefab.DismissButton" }),
+            // The full report's window (tablet): its tabs (table, bars, progress), each a toggle with its image and its label.
+            ("TABLET/ResultWindow", "ResultWindow:CanvasGroup,ResultScreen", new[] { "Table", "Bars", "Progress" }.SelectMany(t => new[] { "Tabs/" + t + ":TabElement",
+                "Tabs/" + t + "/m_button:Image", "Tabs/" + t + "/m_button:Toggle.image=@Tabs." + t + ".m_button", "Tabs/" + t + "/m_button/Label:TextMeshProUGUI,TextMeshProUGUI.text=" + t })
+                .Concat(new[] { ":ResultScreen.m_tabElements=@Tabs.Table;@Tabs.Bars;@Tabs.Progress" }).ToArray()),
             // Taking an assessment: its context, and under the context's view object the back button, the card decks and the question panel
-            // (skill labels on the progress panel; under the card parent skip, no response in the panel's toggle group, submit with its arrow, the audio
-            // player, the question's place).
+            // (skill labels on the progress panel; under the card parent skip, no response in the panel's toggle group (which lets it be off until the panel
+            // sets it), submit with its arrow, the audio player, the question's place).
             ("AssessmentExperience", "AssessmentExperience:AEContext", new[] { "_experienceGameObject:CanvasGroup" }.Concat(new[] { "BackButton:Image,Button",
-                "QuestionDeck", "DiscardedDeck", "ActiveCard", "QuestionCardController:CanvasGroup,ToggleGroup" }.Concat(new[] {
+                "QuestionDeck", "DiscardedDeck", "ActiveCard", "QuestionCardController:CanvasGroup,ToggleGroup,ToggleGroup.allowSwitchOff=True" }.Concat(new[] {
                 "QuestionCardProgressPanel/AssessmentSkillInfo/GroupNameLabel:TextMeshProUGUI", "QuestionCardProgressPanel/AssessmentSkillInfo/SkillNameLabel:TextMeshProUGUI",
                 "CardParent:CanvasGroup", "CardParent/SkipButton:Image,Button",
                 "CardParent/isNoResponse:Toggle,Toggle.m_Group=@_experienceGameObject.QuestionCardController", "CardParent/Submit:Image,Button", "CardParent/Submit/CenterAnchor/Arrow",
@@ -1261,6 +1275,9 @@ namespace Host
         static string[] PuzzleUI => new[] { "puzzleArea:RectTransform.sizeDelta=400 300", "listenButton:Button", "ToolBox:ToolBox", "ToolBox/ToolSubBar:RectTransform.anchoredPosition=450 0,RectTransform.sizeDelta=100 700",
             "ToolBox/ToolSubBar/Content", "ToolBox:ToolBox.m_container=@ToolBox.ToolSubBar.Content" };
 
+        /// <summary>The credit card's expiry (the month's and the year's dropdowns, each with its caption and options).</summary>
+        const string Expiry = "MyAccountBilling_CreditCard_Edit/ScrollRect/Viewport/Content/ExpirationDateButton/UserInput/";
+
         /// <summary>The parent password re-prompt (each device's): its content camera, buttons, input, error text and outline.</summary>
         static string[] PasswordUI => new[] { "ContentCamera:Camera", "BackButton:Image,Button",
             "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" };
@@ -1418,13 +1435,15 @@ namespace Host
                 return;
             }
             Type type = f?.FieldType ?? p.PropertyType;
-            // An array's or a list's values separated by ';', an html colour for a Color32, a ScriptableObject asset (a blank one of that name).
+            // An array's or a list's values separated by ';' (children's components by "@Child.Path", plain items by their text fields), an html colour for a Color32,
+            // a ScriptableObject asset (a blank one of that name).
             bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             if (type.IsArray || list || type == typeof(Color32) || typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 Type one = type.IsArray ? type.GetElementType() : list ? type.GetGenericArguments()[0] : type;
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
                     : one == typeof(AnimationClip) ? Clip(s) : s.StartsWith("@") ? Ref(go, s, one)
+                    : one.IsClass && one != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(one) ? Plain(one, s)
                     : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
                     : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
@@ -1499,6 +1518,15 @@ namespace Host
             for (; type != null; type = type.BaseType)
                 if (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f) return f;
             return null;
+        }
+
+        /// <summary>An item of a plain serialized class (a list's entry, e.g. a dropdown's option): its text fields in their order, from the values separated by '|'.</summary>
+        static object Plain(Type type, string values)
+        {
+            object item = Activator.CreateInstance(type, true);
+            foreach (var (field, value) in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string)).Zip(values.Split('|')))
+                field.SetValue(item, value);
+            return item;
         }
 
         static UnityEngine.Object Named(UnityEngine.Object asset, string name)

@@ -21,8 +21,6 @@ namespace CYDAVIK.Tests.Assessments
         internal static ServerStandIn Enter(string key, string value, params string[] answers)
         {
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/assessment_get_member_info",
-                "{ \"success\": true, \"payload\": { \"member_info\": [ { \"id\": \"1001\", \"firstname\": \"Student\", \"avatar\": \"avatar.png\" } ] } }");
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
@@ -39,6 +37,9 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = Enter(null, null);
             App.Run(() => Exists("ParentAssessmentCenter"), "the assessment center home view");
             Assert.Equal("AssessmentsMain", App.Scene);
+            // The stand-in's center: one grade with its full assessment.
+            App.Run(() => Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementUnStarted>() != null, "the center's assessment");
+            Assert.Equal("Kindergarten Full", Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementUnStarted>().transform.Find("_assessmentTitleLabel").GetComponent<TMPro.TMP_Text>().text);
             Assert.Contains(server.Requests, r => r.Path == "ws/asm/Resource/Enumerate/init");
             Assert.Contains(server.Requests, r => r.Path == "api/assessment_get_member_info");
         }
@@ -57,9 +58,9 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ACidStartsTheAssessmentActivity()
         {
-            ServerStandIn server = Enter("cid", "4321");
+            ServerStandIn server = Enter("cid", "4401");
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_activity"), "the activity's start");
-            Assert.Contains("4321", server.Requests.First(r => r.Path == "api/user_start_activity").Form["arguments"]);
+            Assert.Contains("4401", server.Requests.First(r => r.Path == "api/user_start_activity").Form["arguments"]);
             Assert.False(Exists("ParentAssessmentCenter"));
         }
 
