@@ -1,10 +1,9 @@
-using System.IO;
-using System.IO.Compression;
-using System.Text;
+using System.Collections.Generic;
+using System.Linq;
 using CYDAVIK.BookPlayer.V1.Animation;
-using CYDAVIK.BookPlayer.V1.AssetBundle;
-using CYDAVIK.BookPlayer.V1.Book;
-using CYDAVIK.BookPlayer.V1.JSON;
+using CYDAVIK.BookPlayer.V1.Audio;
+using CYDAVIK.BookPlayerUI.V1.UI;
+using CYDAVIK.Core.Synapse.V1;
 using UnityEngine;
 using Xunit;
 
@@ -13,27 +12,19 @@ namespace CYDAVIK.Tests.Art
     /// <summary>The graphic player as the book player runs it: a page's animation loaded from the book's bundle.</summary>
     public class GraphicPlayerTests
     {
-        AnimationManager m_manager;
-
-        /// <summary>A book whose bundle holds one 4-frame animation at 30 frames a second (one frame per engine frame).</summary>
-        public GraphicPlayerTests()
-        {
-            EngineLoop.Reset();
-            var zip = new MemoryStream();
-            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-            using (var entry = new StreamWriter(archive.CreateEntry("anim/wave.json").Open(), Encoding.UTF8))
-                entry.Write("{ \"id\": \"wave\", \"width\": 64, \"height\": 32, \"totalFrames\": 4, \"frameRate\": 30 }");
-            new GameObject("BookContentManager").AddComponent<BookContentManager>().BookBundle = AssetBundle.LoadFromMemory(zip.ToArray());
-            var flip = new GameObject("Book", typeof(RectTransform)).AddComponent<PageFlipAnimator>();
-            m_manager = new GameObject("AnimationManager").AddComponent<AnimationManager>();
-            var tap = new JsonAnimation { id = "wave", animation_path = "wave", playOnClick = true, width = 64, height = 32 };
-            m_manager.Initialize("book", new[] { new JsonPage { Animations = new[] { tap } } }, flip);
-        }
-
+        /// <summary>Book 21645's cover holds a tap animation, anim/wave.json in its bundle: 4 frames at 30 a second (one frame per engine frame).</summary>
         [Fact]
         public void ATapAnimationPlaysItsFramesOnceAndATapOnItsLastFrameRewindsIt()
         {
-            BookAnimation wave = m_manager.AnimationList[0];
+            EngineLoop.Reset();
+            App.StartAsStudent();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("BookPlayerMain", new Dictionary<string, string> { { "cid", "21645" } }));
+            BookplayerAudioPlayer narration = null;
+            App.Run(() => (narration = Object.FindObjectsOfType<BookplayerAudioPlayer>().FirstOrDefault(a => a.name == "AudioPlayer")) != null
+                && narration.IsAudioPlaying(), "the narration playing");
+            // Taps play only while the narration is paused (the narration's timeline stops tap animations).
+            App.Find<UIFooterManager>(UIFooterManager.INSTANCE_NAME).PausePlay();
+            BookAnimation wave = Assert.Single(narration.AnimationManager.AnimationList);
             Assert.Equal(4, wave.GraphicAnim.GetTotalFrames());
             Assert.Equal(new Vector2(64, 32), wave.GraphicAnim.GetSize());
 
