@@ -463,6 +463,9 @@ namespace Host
             ("TicketMachine", "TicketMachine:Canvas,TicketMachine", new[] { "m_tab", "m_playAgain", "m_favorite", "m_shopping", "m_learningPath", "m_morePuzzles", "m_continue" }
                 .Select(b => b + "/Label:TextMeshProUGUI").Concat(new[] { "m_playAgain:PlayAgainButtonController", "m_favorite:FavoritesButtonController",
                 "m_continue:ContinueButtonController", "m_morePuzzles:MoreButtonController",
+                // Translated labels (Ticket Machine segment): Play Again's text, and the More button's, set from the activity's end.
+                "m_playAgain/Label/text:TextMeshProUGUI,TextMeshProUGUI.text=Play Again", "m_playAgain/Label:TextToTranslate_TicketMachine",
+                "m_morePuzzles/Label:TextToTranslate_TicketMachine,TextToTranslate_TicketMachine.text=@", ":TicketMachine.m_moreText=@m_morePuzzles.Label",
                 "m_gafMovieClip:GAFMovieClip.m_Sequences=" + string.Join(";", Enumerable.Range(0, 7).Select(i => "Tickets" + i + " 1 10")) }).ToArray()),
             // The music keyboard (bundle sp_keyboard): the scene controller with its view and audio player; the notes loader (the
             // controller's and the view's reference) with the songs loader and the song button; the keys, the labels' on and off

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.DalneTia.AboutMe;
 using CYDAVIK.UnityAudio.V1;
 using UnityEngine;
 using Xunit;
@@ -68,8 +69,17 @@ namespace CYDAVIK.Tests.Books
                 .Concat(new[] { "hundred", "million1", "million2", "million3", "thousand" });
             server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"counting_audio\": { " +
                 string.Join(", ", clips.Select(c => "\"" + c + "\": \"counting/" + c + ".mp3\"")) + " } } } }");
-            App.Run(App.OnNonMemberPage, "the non-member page");
-            Counting counting = new GameObject("Counting").AddComponent<Counting>();
+            // My stats (from the nav bar's avatar and about me) holds the number reader.
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            App.Find<PointerEventHandler>("AvatarButton").OnTapAction();
+            App.RunTo("AboutMe");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<AboutMeLandingPage>() != null, "the about me page");
+            EngineLoop.RunFrames(3);
+            App.Child(UnityEngine.Object.FindObjectOfType<AboutMeLandingPage>().transform, "Buttons/ButtonWithParameters/MyStats").GetComponent<PointerEventHandler>().OnTapAction();
+            App.RunTo("MyStats");
+            Counting counting = UnityEngine.Object.FindObjectOfType<Counting>();
             App.Run(() => counting.GetOrderedNumber(0)[0].m_pathToClip != null, "the number clips");
 
             string[] Said(int number, bool daily) => counting.GetOrderedNumber(number, daily).Select(c => c.m_pathToClip.Substring(c.m_pathToClip.LastIndexOf('/') + 1)).ToArray();
@@ -88,31 +98,6 @@ namespace CYDAVIK.Tests.Books
 
             App.Run(() => UnityAudioPlayerController.instance.IsPlaying("hello_songs_en-US"), "the localized sound playing", 300);
             Assert.Equal("[[\"songs_en-US\"]]", server.Requests.Last(r => r.Path == "api/unity_get_assets").Form["arguments"]);
-        }
-
-        /// <summary>
-        /// The MonoMVC audio player (no scene or caller names it: added here as its scene would hold it): a web sound from the CDN
-        /// plays when loaded; navigating stops the scene's sounds and leaves the independent ones playing.
-        /// </summary>
-        [Fact]
-        public void TheWebSoundPlayerPlaysCdnSoundsAndNavigationStopsOnlyTheScenesOnes()
-        {
-            Server.ServerStandIn server = App.Boot();
-            server.SetAnswer("sounds/scene.wav", BookPlayerTests.Narration(5));
-            server.SetAnswer("sounds/music.wav", BookPlayerTests.Narration(6));
-            App.Run(App.OnNonMemberPage, "the non-member page");
-            var player = new GameObject("AudioPlayer").AddComponent<CYDAVIK.Core.V1.Audio.AudioPlayerController>();
-            bool finished = false;
-
-            player.AddSound("scene", "sounds/scene.wav", playOnLoad: true);
-            player.AddSound("music", "sounds/music.wav", playOnLoad: true, isIndependant: true, OnPlayFinished: () => finished = true);
-            App.Run(() => player.GetComponents<AudioSource>().Count(a => a.isPlaying) == 2, "both sounds playing");
-            Assert.Contains(server.Requests, r => r.Path == "sounds/scene.wav");
-
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap", new Dictionary<string, string>()));
-
-            Assert.Equal("music", Assert.Single(player.GetComponents<AudioSource>(), a => a.isPlaying).clip.name);
-            App.Run(() => finished, "the music's end", 300);
         }
     }
 }

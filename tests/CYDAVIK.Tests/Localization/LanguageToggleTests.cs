@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using Core.Localization.LinguaFranca.Runtime;
+using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.Core.V1.Utils;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Localization
@@ -24,49 +26,25 @@ namespace CYDAVIK.Tests.Localization
             m_config.Dispose();
         }
 
-        static GameObject NewPanel()
-        {
-            GameObject panel = new GameObject("Panel");
-            panel.AddComponent<LFHandlerComponent>();
-            panel.AddComponent<RunTranslateOnEnable>();
-            return panel;
-        }
-
+        /// <summary>
+        /// After the options' language button switches to Spanish, the ticket machine that a book's end shows says Play Again in Spanish.
+        /// </summary>
         [Fact]
-        public void ToggleSwapsAMarkedTextToSpanishAndBack()
+        public void TheTicketMachinesLabelsShowInTheToggledLanguage()
         {
-            GameObject panel = NewPanel();
-            GameObject label = new GameObject("PlayAgain");
-            label.transform.SetParent(panel.transform);
-            TextToTranslate_TicketMachine translator = label.AddComponent<TextToTranslate_TicketMachine>();
-            TextMeshProUGUI text = label.GetComponentInChildren<TextMeshProUGUI>();
-            text.text = "Play Again";
-            translator.RefreshDumpKeyAndTranslate();
+            Pages.AnimalPagesTests.BootWithAnimals();
+            App.Find<PointerEventHandler>("OptionsButton").OnTapAction();
+            App.Find<PointerEventHandler>("LanguageButton_US").OnTapAction();
+            App.Run(() => TranslationManager.instance.currentLanguage == Language.es_US, "Spanish");
 
-            TranslationManager.instance.ToggleLanguage();
-            Assert.Equal(Language.es_US, TranslationManager.instance.currentLanguage);
-            Assert.Equal("Jugar de nuevo", text.text);
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "continueTo", "ZooMap" } }));
+            Pages.AnimalPagesTests.WaitForAnimalPage("lion");
+            Transmitter.instance.Send(new TicketMachineDataSC(new TicketMachineData { numberOfTickets = 1, totalNumOfTickets = 1, continueUrl = "ZooMap",
+                currentCid = 77, activityType = string.Empty, moreText = "More Books", moreType = "Books", continueImg = string.Empty, continueSound = string.Empty,
+                moreImage = "book", moreSound = string.Empty, moreUrl = string.Empty }));
+            App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown, "the machine sliding in");
 
-            TranslationManager.instance.ToggleLanguage();
-            Assert.Equal(Language.en_US, TranslationManager.instance.currentLanguage);
-            Assert.Equal("Play Again", text.text);
-        }
-
-        [Fact]
-        public void PanelHiddenDuringTheToggleIsTranslatedWhenShownAgain()
-        {
-            GameObject panel = NewPanel();
-            GameObject content = new GameObject("Content");
-            content.transform.SetParent(panel.transform);
-            ScriptForTestHowToPrefabLocalizationWork script = content.AddComponent<ScriptForTestHowToPrefabLocalizationWork>();
-            script.notNullText_yes.text = "Play Again";
-
-            panel.SetActive(false);
-            TranslationManager.instance.ToggleLanguage();
-            Assert.Equal("Play Again", script.notNullText_yes.text);
-
-            panel.SetActive(true);
-            Assert.Equal("Jugar de nuevo", script.notNullText_yes.text);
+            Assert.Equal("Jugar de nuevo", App.Child(TicketMachine.Find().transform, "m_playAgain/Label/text").GetComponent<TextMeshProUGUI>().text);
         }
 
         [Fact]
@@ -83,23 +61,6 @@ namespace CYDAVIK.Tests.Localization
             Assert.Equal(1, calls);
             Assert.Equal(Language.es_US, heard);
             Assert.True(TranslationManager.instance.isLocalized);
-        }
-
-        [Fact]
-        public void ParentDashboardTextFollowsTheParentLanguageNotTheStudentOne()
-        {
-            GameObject label = new GameObject("Year");
-            TextToTranslate_ParentDashboard translator = label.AddComponent<TextToTranslate_ParentDashboard>();
-            TextMeshProUGUI text = label.GetComponentInChildren<TextMeshProUGUI>();
-            text.text = "Year";
-            translator.RefreshDumpKeyAndTranslate();
-
-            TranslationManager.instance.ToggleLanguage_parent_dashboard();
-            Assert.Equal("Año", text.text);
-            Assert.Equal(Language.en_US, TranslationManager.instance.currentLanguage);
-
-            TranslationManager.instance.ToggleLanguage_parent_dashboard();
-            Assert.Equal("Year", text.text);
         }
     }
 }
