@@ -720,9 +720,11 @@ namespace Host
             ("AssessmentCenter/AssessmentsList/ALECompleted", "ALECompleted:AssessmentListElementCompleted", new string[0]),
             ("ConfirmPopup", "ConfirmPopup:ConfirmPopup", new string[0]),
             ("AssessmentCenterWarningModal", "AssessmentCenterWarningModal:AssessmentCenterWarningModal", new string[0]),
-            // The center's tour (first visit, TakeTourButton): its slides (a title and a text each; the pictures blank), a bullet for each made from the template.
+            // The center's tour (first visit, TakeTourButton): its slides (a title and a text each; the pictures blank), a bullet for each made from the template;
+            // its buttons call the tour's Next, Prev and OnGotIt.
             ("TourPopup", "TourPopup:CanvasGroup,TourPopup,TourPopup.m_content=Assessments|Take an assessment with your child.;Results|See how your child did in each skill.;" +
-                "Lessons|Open the lessons for the skills to work on.", new string[0]),
+                "Lessons|Open the lessons for the skills to work on.", new[] { "m_nextButton:Button.onClick=+@TourPopup.Next", "m_prevButton:Button.onClick=+@TourPopup.Prev",
+                "m_gotItButton:Button.onClick=+@TourPopup.OnGotIt" }),
             // The bell's notifications: the list's item template, whose dismiss button is its clickable listener.
             ("ParentAssessmentNotificationPopup", "ParentAssessmentNotificationPopup:ParentAssessmentNotificationPopupView", new[] { "m_itemPrefab/DismissButton:Image,Button",
                 "m_itemPrefab:ParentAssessmentNotificationItemView.m_clickableListeners=@m_itemPrefab.DismissButton" }),
@@ -1263,12 +1265,13 @@ namespace Host
         /// lines, and the colour pickers' seven tones (the middle one the colour itself) with their selection frames.
         /// </summary>
         static string[] ToolBoxButtons => new[] { "ActiveTool:ActiveToolView" }
-            .Concat(Row("m_toolBoxPanel", "ToolPanel", "m_toolsList", 6)).Concat(Row("m_toolShapePanel", "ShapePanel", "m_shapesList", 8))
-            .Concat(Row("m_toolLinePanel", "LinePanel", "m_linesList", 9))
-            .Concat(new[] { "m_toolSetPanel/m_colorPicker", "m_colorPickerPanel" }.SelectMany(p => Row(p, "ColorPicker", "m_colorToneFrames", 7).Concat(Row(p, "ColorPicker", "m_colorTones", 7)))).ToArray();
+            .Concat(Row("m_toolBoxPanel", "ToolPanel", "m_toolsList", 6, "OnButtonToolClick")).Concat(Row("m_toolShapePanel", "ShapePanel", "m_shapesList", 8, "OnButtonShapeClick"))
+            .Concat(Row("m_toolLinePanel", "LinePanel", "m_linesList", 9, "OnButtonLineClick"))
+            .Concat(new[] { "m_toolSetPanel/m_colorPicker", "m_colorPickerPanel" }.SelectMany(p => Row(p, "ColorPicker", "m_colorToneFrames", 7).Concat(Row(p, "ColorPicker", "m_colorTones", 7, "OnButtonToneClick")))).ToArray();
 
-        /// <summary>A panel's row of buttons (images) and the panel's array of them.</summary>
-        static IEnumerable<string> Row(string panel, string component, string field, int count) => Enumerable.Range(0, count).Select(i => panel + "/" + field + i + ":Image")
+        /// <summary>A panel's row of images and the panel's array of them; buttons whose tap calls the panel's <paramref name="click"/> with the button itself, where given.</summary>
+        static IEnumerable<string> Row(string panel, string component, string field, int count, string click = null) => Enumerable.Range(0, count).Select(i => panel + "/" + field + i + ":Image"
+                + (click == null ? "" : ",Button,Button.onClick=+@" + panel.Replace('/', '.') + "." + component + "." + click + "(@" + panel.Replace('/', '.') + "." + field + i + ")"))
             .Append(panel + ":" + component + "." + field + "=" + string.Join(";", Enumerable.Range(0, count).Select(i => "@" + panel.Replace('/', '.') + "." + field + i)));
 
         /// <summary>The puzzles' UI: the board's area, the listen button, the tray (a bar beside the board whose content holds the pieces) with its container.</summary>
@@ -1401,7 +1404,9 @@ namespace Host
         /// A value the prefab holds in a component's serialized field or setting: "Component.field=Value" (an enum's name, a plain value, a
         /// vector "x y z"; through a module or a field: "ParticleSystem.main.loop=False", "ActivityCameraController.cameraMain.orthographic=True"),
         /// "Component.field=@Child.Path" (that child's component of the field's type, the child itself for a GameObject; dots for the path's
-        /// slashes; in an array "@A;@B"), or "Component.field=Path" for a field holding an asset (the prefab registered under that path).
+        /// slashes; in an array "@A;@B"), or "Component.field=Path" for a field holding an asset (the prefab registered under that path);
+        /// an editor-set listener of an event "Button.onClick=+@Child.Path.Component.Method" or "…Method(arg)" (arg: a constant, or
+        /// @Child.Path for that child; "+@Component.Method" for the root's).
         /// </summary>
         static void Set(GameObject go, string[] assignment)
         {
@@ -1423,6 +1428,15 @@ namespace Host
             string name = names[names.Length - 1], value = assignment[1];
             FieldInfo f = FieldOf(c.GetType(), name);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
+            if (value.StartsWith("+@"))
+            {
+                var listener = System.Text.RegularExpressions.Regex.Match(value.Substring(2), @"^(?:(.*)\.)?([^.()]+)\.([^.()]+)(?:\((.*)\))?$").Groups;
+                Transform target = go.transform.root.Find(listener[1].Value.Replace('.', '/'));
+                string arg = listener[4].Success ? listener[4].Value : null;
+                ((UnityEngine.Events.UnityEventBase)(f != null ? f.GetValue(c) : p.GetValue(c))).AddPersistentListener(target.GetComponents<Component>().First(x => x.GetType().Name == listener[2].Value),
+                    listener[3].Value, arg != null && arg.StartsWith("@") ? go.transform.root.Find(arg.Substring(1).Replace('.', '/')).gameObject : (object)arg);
+                return;
+            }
             // A setting the art holds that the engine sets by a call: "Component.module.Method=arg arg" (numbers, or @Child.Path for that
             // child's component of the parameter's type past its transform), e.g. the particle trigger's collider.
             MethodInfo call = f == null && p == null ? c.GetType().GetMethod(name, Any) : null;

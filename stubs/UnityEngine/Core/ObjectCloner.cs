@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: what Object.Instantiate does (clones a GameObject with children and components, remapping references into the clone).
+// Stand-in for the Unity engine: what Object.Instantiate does (clones a GameObject with children and components, remapping references into the clone, persistent listeners' targets too).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -106,7 +106,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Objects inside the cloned tree become their clones; arrays and lists are copied; events start empty.</summary>
+        /// <summary>Objects inside the cloned tree become their clones; arrays and lists are copied; events keep only their persistent calls.</summary>
         static object Remap(object value, Dictionary<Object, Object> map)
         {
             switch (value)
@@ -126,8 +126,14 @@ namespace UnityEngine
                 foreach (object item in (IList)value) nl.Add(Remap(item, map));
                 return nl;
             }
-            for (Type b = type; b != null; b = b.BaseType)
-                if (b.Name == "UnityEventBase") return Activator.CreateInstance(type, true);
+            if (value is Events.UnityEventBase e)
+            {
+                // The runtime listeners stay behind; the persistent ones come along, their targets inside the tree remapped.
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(type, true);
+                foreach (var (target, method, argument) in e.m_PersistentCalls)
+                    copy.m_PersistentCalls.Add(((Object)Remap(target, map), method, Remap(argument, map)));
+                return copy;
+            }
             return value;
         }
     }

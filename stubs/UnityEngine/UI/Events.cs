@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.Events (UnityAction, UnityEvent) whose listeners are really called.
+// Stand-in for the Unity engine: UnityEngine.Events (UnityAction, UnityEvent) whose listeners are really called, the persistent
+// ones the editor sets (a target's method by name, with an optional constant argument) before the runtime ones.
 using System;
 using System.Collections.Generic;
 
@@ -14,14 +15,31 @@ namespace UnityEngine.Events
     public abstract partial class UnityEventBase
     {
         private readonly List<Delegate> m_Calls = new List<Delegate>();
+        /// <summary>The editor's listeners: a target object's method by name, with no argument or a constant one; Instantiate copies them.</summary>
+        internal readonly List<(Object target, string method, object argument)> m_PersistentCalls = new List<(Object, string, object)>();
+
+        /// <summary>What the editor's inspector does (UnityEventTools.AddPersistentListener and its argument's field): the art sets it.</summary>
+        public void AddPersistentListener(Object target, string method, object argument = null) { m_PersistentCalls.Add((target, method, argument)); }
+
+        /// <summary>The persistent calls, each on its target while that lives (a method of the argument's kind, else one with none).</summary>
+        protected void InvokePersistent()
+        {
+            foreach (var (target, method, argument) in m_PersistentCalls.ToArray())
+            {
+                if (target == null) continue;
+                var m = System.Linq.Enumerable.First(target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public),
+                    x => x.Name == method && x.GetParameters().Length == (argument == null ? 0 : 1));
+                m.Invoke(target, argument == null ? new object[0] : new[] { argument });
+            }
+        }
 
         protected void AddCall(Delegate call) { if (call != null) m_Calls.Add(call); }
         protected void RemoveCall(Delegate call) { m_Calls.RemoveAll(c => c.Equals(call)); }
         protected Delegate[] Calls() { return m_Calls.ToArray(); }
 
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        /// <summary>No scene or prefab wires listeners here: the ones the code adds play that part, so they are counted.</summary>
-        public int GetPersistentEventCount() { return m_Calls.Count; }
+        /// <summary>The persistent ones, and the ones the code adds, which play that part where no prefab wires listeners.</summary>
+        public int GetPersistentEventCount() { return m_PersistentCalls.Count + m_Calls.Count; }
     }
 
     [Serializable]
@@ -29,7 +47,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { AddCall(call); }
         public void RemoveListener(UnityAction call) { RemoveCall(call); }
-        public void Invoke() { foreach (UnityAction c in Calls()) c(); }
+        public void Invoke() { InvokePersistent(); foreach (UnityAction c in Calls()) c(); }
     }
 
     [Serializable]
@@ -37,7 +55,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
         public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Calls()) c(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(); foreach (UnityAction<T0> c in Calls()) c(arg0); }
     }
 
     [Serializable]
@@ -45,7 +63,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in Calls()) c(arg0, arg1); }
+        public void Invoke(T0 arg0, T1 arg1) { InvokePersistent(); foreach (UnityAction<T0, T1> c in Calls()) c(arg0, arg1); }
     }
 
     [Serializable]
@@ -53,7 +71,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
         public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> c in Calls()) c(arg0, arg1, arg2); }
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { InvokePersistent(); foreach (UnityAction<T0, T1, T2> c in Calls()) c(arg0, arg1, arg2); }
     }
 
     [Serializable]
@@ -61,6 +79,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddCall(call); }
         public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (UnityAction<T0, T1, T2, T3> c in Calls()) c(arg0, arg1, arg2, arg3); }
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { InvokePersistent(); foreach (UnityAction<T0, T1, T2, T3> c in Calls()) c(arg0, arg1, arg2, arg3); }
     }
 }

@@ -40,14 +40,14 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(0, model.toolbox.GetSelectedToolContainer().selectedToolId);
             Assert.Equal(ColorPicker.DEFAULT_COLOR, doc.primaryColor);
 
-            // The tool panel's third tool, then a darker tone of the tool set's colour picker (the buttons the prefab's arrays hold).
+            // A tap on the tool panel's third tool, then on a darker tone of the tool set's colour picker (the buttons the prefab's arrays hold).
             var tools = toolbox.GetComponentInChildren<ToolPanel>(true);
-            tools.OnButtonToolClick(Buttons(tools, "m_toolsList")[2]);
+            Buttons(tools, "m_toolsList")[2].GetComponent<Button>().onClick.Invoke();
             var picker = toolbox.GetComponentInChildren<ToolSet>(true).GetComponentInChildren<ColorPicker>(true);
             GameObject tone = Buttons(picker, "m_colorTones")[1];
             Color colour = tone.GetComponent<Image>().color;
             Assert.NotEqual(ColorPicker.DEFAULT_COLOR, colour);
-            picker.OnButtonToneClick(tone);
+            tone.GetComponent<Button>().onClick.Invoke();
             EngineLoop.RunFrames(2);
             Assert.Equal(2, model.toolbox.GetSelectedToolContainer().selectedToolId);
             Assert.Equal(2, toolbox.currentSelectTool);

@@ -70,11 +70,11 @@ namespace CYDAVIK.Tests.Art
             // Free colouring (the mode after the page's fill mode), the tool panel's thick marker, a red tone of the colour picker.
             toolSet.colorModeNavigationList.nextButton.onClick.Invoke();
             var tools = toolbox.GetComponentInChildren<ToolPanel>(true);
-            tools.OnButtonToolClick(ArtToolBoxTests.Buttons(tools, "m_toolsList")[3]);
+            ArtToolBoxTests.Buttons(tools, "m_toolsList")[3].GetComponent<Button>().onClick.Invoke();
             var picker = toolSet.GetComponentInChildren<ColorPicker>(true);
             GameObject tone = ArtToolBoxTests.Buttons(picker, "m_colorTones")[1];
             Color colour = tone.GetComponent<Image>().color;
-            picker.OnButtonToneClick(tone);
+            tone.GetComponent<Button>().onClick.Invoke();
             EngineLoop.RunFrames(2);
             Stroke(new Vector2(5, 15), new Vector2(8, 15));
             Assert.Equal((Color32)colour, (Color32)page.texture.GetPixel(6, 15));
@@ -168,7 +168,7 @@ namespace CYDAVIK.Tests.Art
             }
             Assert.Equal((int)ArtToolBox.ToolContainerState.SHAPE_TOOL, tools.selectedToolContainerId);
             var shapes = toolbox.GetComponentInChildren<ShapePanel>(true);
-            shapes.OnButtonShapeClick(ArtToolBoxTests.Buttons(shapes, "m_shapesList")[0]);
+            ArtToolBoxTests.Buttons(shapes, "m_shapesList")[0].GetComponent<Button>().onClick.Invoke();
             EngineLoop.RunFrames(3);
 
             // The frame stands in the middle of the page, free drawing blocked meanwhile; set, the square goes on the page there.
@@ -198,7 +198,7 @@ namespace CYDAVIK.Tests.Art
             }
             Assert.Equal((int)ArtToolBox.ToolContainerState.LINE_TOOL, tools.selectedToolContainerId);
             var lines = toolbox.GetComponentInChildren<LinePanel>(true);
-            lines.OnButtonLineClick(ArtToolBoxTests.Buttons(lines, "m_linesList")[0]);
+            ArtToolBoxTests.Buttons(lines, "m_linesList")[0].GetComponent<Button>().onClick.Invoke();
             EngineLoop.RunFrames(2);
 
             Stroke(new Vector2(5, 15), new Vector2(30, 15));

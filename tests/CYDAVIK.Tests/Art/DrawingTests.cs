@@ -40,7 +40,7 @@ namespace CYDAVIK.Tests.Art
                 EngineLoop.RunFrames(2);
             }
             var tools = ArtToolBox.Find().GetComponentInChildren<ToolPanel>(true);
-            tools.OnButtonToolClick(ArtToolBoxTests.Buttons(tools, "m_toolsList")[3]);
+            ArtToolBoxTests.Buttons(tools, "m_toolsList")[3].GetComponent<Button>().onClick.Invoke();
             EngineLoop.RunFrames(2);
         }
 

@@ -66,6 +66,13 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal("Assessments", tour.transform.Find("m_title").GetComponent<Text>().text);
             Assert.Equal(3, tour.transform.Find("m_bulletContainer").childCount);
             Assert.Equal(0, PlayerPrefs.GetInt("isAssessmentFirstTime", 1));
+            // Next twice, Prev, Next: the last slide, where "Got it" closes the tour.
+            foreach (string b in new[] { "m_nextButton", "m_nextButton", "m_prevButton", "m_nextButton" }) tour.transform.Find(b).GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("Lessons", tour.transform.Find("m_title").GetComponent<Text>().text);
+            Assert.False(tour.transform.Find("m_nextButton").gameObject.activeSelf);
+            tour.transform.Find("m_gotItButton").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(30);
+            Assert.True(tour == null || !tour.gameObject.activeInHierarchy);
         }
 
         [Fact]
