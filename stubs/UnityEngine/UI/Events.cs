@@ -29,7 +29,10 @@ namespace UnityEngine.Events
                 if (target == null) continue;
                 var m = System.Linq.Enumerable.First(target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public),
                     x => x.Name == method && x.GetParameters().Length == (argument == null ? 0 : 1));
-                m.Invoke(target, argument == null ? new object[0] : new[] { argument });
+                // A constant written as text (a number, a flag) becomes the parameter's kind, as the inspector's argument field holds it.
+                Type kind = argument == null ? null : m.GetParameters()[0].ParameterType;
+                m.Invoke(target, argument == null ? new object[0] : new[] { kind.IsInstanceOfType(argument) ? argument
+                    : kind.IsEnum ? Enum.Parse(kind, (string)argument) : Convert.ChangeType(argument, kind, System.Globalization.CultureInfo.InvariantCulture) });
             }
         }
 
