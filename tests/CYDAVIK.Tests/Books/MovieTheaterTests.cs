@@ -39,17 +39,17 @@ namespace CYDAVIK.Tests.Books
         }
 
         /// <summary>Opens the theater (its two category pages on the CDN) and waits for that thumbnail.</summary>
-        static Transform OpenTheater(ServerStandIn server, string thumbnail)
+        static Transform OpenTheater(ServerStandIn server, string thumbnail, bool oneVideoAPage = false)
         {
-            server.SetAnswer("theater/az_songs", Page("1", "Theater A-Z Songs", "12", "11"));
-            server.SetAnswer("theater/more_videos", Page("4", "Theater More Videos", "40", "41"));
+            server.SetAnswer("theater/az_songs", oneVideoAPage ? Page("1", "Theater A-Z Songs", "11") : Page("1", "Theater A-Z Songs", "12", "11"));
+            server.SetAnswer("theater/more_videos", oneVideoAPage ? Page("4", "Theater More Videos", "40") : Page("4", "Theater More Videos", "40", "41"));
             foreach (string icon in new[] { "11", "12", "40", "41" })
                 server.SetAnswer("icons/" + icon + ".png", "not a real png");
             Transmitter.instance.Send(new NavigationEventRequestedSC("MovieTheater"));
             Transform list = null;
             App.Run(() => (list = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "ButtonWithParameters" && t.Find(thumbnail) != null)) != null, thumbnail);
             // Both pages in (each page asks for its icons once it has it).
-            App.Run(() => server.Requests.Count(r => r.Path.StartsWith("icons/")) >= 4, "both pages");
+            App.Run(() => server.Requests.Count(r => r.Path.StartsWith("icons/")) >= (oneVideoAPage ? 2 : 4), "both pages");
             EngineLoop.RunFrames(5);
             return list;
         }
@@ -77,6 +77,18 @@ namespace CYDAVIK.Tests.Books
             Assert.Equal("[\"12\",\"11\"]", asked.m_parameters["cids"]);
             Assert.Equal("Theater A-Z Songs", asked.m_parameters["videoCategory"]);
             Assert.Equal("movie theater", asked.m_parameters["videoLocation"]);
+        }
+
+        /// <summary>Pages of one video each: the second category's page shows its video too (one shown-flag a page).</summary>
+        [Fact]
+        public void PagesOfOneVideoEachShowEachCategorysVideo()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            Transform list = OpenTheater(server, "Video 11", true);
+
+            Tap(App.Find("Theater More Videos").gameObject);
+            EngineLoop.RunFrames(5);
+            Assert.NotNull(list.Find("Video 40"));
         }
 
         [Fact]

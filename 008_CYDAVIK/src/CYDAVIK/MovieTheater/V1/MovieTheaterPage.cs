@@ -67,8 +67,7 @@ namespace CYDAVIK.MovieTheater.V1
         private float m_dir;
         private Coroutine m_growPlayAll;
         /// <summary>
-        /// Sized from the activity count of the last page that was parsed, yet indexed by page
-        /// position in LoadPage_AfterImageLoaded.
+        /// One flag per parsed page, indexed by page position in LoadPage_AfterImageLoaded.
         /// </summary>
         private bool[] m_pageHasAnimated;
         /// <summary>
@@ -206,7 +205,7 @@ namespace CYDAVIK.MovieTheater.V1
                             // Add throws on a page id that is already present; the catch below
                             // only logs the error.
                             m_pageMap.Add(payload.id, payload);
-                            m_pageHasAnimated = new bool[payload.activityInfo.Count];
+                            m_pageHasAnimated = new bool[m_pageMap.Count];
 
 
                             foreach (KeyValuePair<string, ActivityInfo> kvp in payload.activityInfo)
