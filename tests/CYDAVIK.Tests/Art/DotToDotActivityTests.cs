@@ -74,6 +74,11 @@ namespace CYDAVIK.Tests.Art
             App.Run(() => ArtToolBox.Find() != null && Facade.instance.currentModel.activeDocument != doc, "the colouring toolbox");
             EngineLoop.RunFrames(30);
 
+            // A stroke on the colouring page lands on its page.
+            var page = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+            ArtContent.Stroke(UnityEngine.Object.FindObjectOfType<DotToPaintingDrawingController>(), new Vector2(5, 5), new Vector2(8, 5));
+            Assert.Equal(1f, page.GetActiveLayer().texture.GetPixel(6, 5).a);
+
             // Done ends the activity: the end dialog opens and the result goes to the server.
             server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 103, \"meta_type\": \"Art\" } }");
             TicketMachineDataSC tickets = null;

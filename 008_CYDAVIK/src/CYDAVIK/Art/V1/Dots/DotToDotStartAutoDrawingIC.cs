@@ -103,7 +103,7 @@ namespace CYDAVIK.Art.V1.Dots
                 }
                 else if (doc.currentDotIndex == doc.dots.GetMaxId())
                 {
-                    returnList.Add(new BlockDrawingInputOC(true));
+                    returnList.Add(new BlockDrawingInputOC(true, model.drawingLineTimeInterval));
                     returnList.Add(new PrepareToChangeActivityTypeOC(activeLayer1.texture, 2));
                     return returnList;
                 }
