@@ -64,19 +64,12 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void CountingSaysANumberAsItsClipsInOrder()
         {
-            Server.ServerStandIn server = App.Boot();
+            // My stats (from the nav bar's avatar and about me) holds the number reader; it asks for its clips as it opens.
+            Server.ServerStandIn server = CYDAVIK.Tests.Pages.AboutMeTests.OpenAboutMe(0, null);
             var clips = Enumerable.Range(0, 100).Concat(Enumerable.Range(1, 10).Select(h => h * 100)).SelectMany(n => new[] { n + "", n + "t" })
                 .Concat(new[] { "hundred", "million1", "million2", "million3", "thousand" });
             server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"counting_audio\": { " +
                 string.Join(", ", clips.Select(c => "\"" + c + "\": \"counting/" + c + ".mp3\"")) + " } } } }");
-            // My stats (from the nav bar's avatar and about me) holds the number reader.
-            App.GoToLoginPage();
-            App.Login("kid@example.test", "secret");
-            App.RunTo("StudentHomepageMain");
-            App.Find<PointerEventHandler>("AvatarButton").OnTapAction();
-            App.RunTo("AboutMe");
-            App.Run(() => UnityEngine.Object.FindObjectOfType<AboutMeLandingPage>() != null, "the about me page");
-            EngineLoop.RunFrames(3);
             App.Child(UnityEngine.Object.FindObjectOfType<AboutMeLandingPage>().transform, "Buttons/ButtonWithParameters/MyStats").GetComponent<PointerEventHandler>().OnTapAction();
             App.RunTo("MyStats");
             Counting counting = UnityEngine.Object.FindObjectOfType<Counting>();

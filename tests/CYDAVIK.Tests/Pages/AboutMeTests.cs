@@ -18,7 +18,7 @@ namespace CYDAVIK.Tests.Pages
         public void Dispose() => EngineLoop.Reset();
 
         /// <summary>Logs in as a student with these points and avatar, and taps the nav bar's avatar.</summary>
-        static ServerStandIn OpenAboutMe(int points, string daily)
+        internal static ServerStandIn OpenAboutMe(int points, string daily)
         {
             ServerStandIn server = App.Boot();
             var login = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json")));
