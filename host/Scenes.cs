@@ -1172,12 +1172,11 @@ namespace Host
             // the shelves' vertical scroll view and the back button.
             ("Scenes/LibraryExperience/MyLibrary", "MyLibrary:MyLibraryContext", new[] { "Content/Header:Animator", "Content/Header/buttons/Categories",
                 "Content/Header/Category_Menu/Categories", "Content/Header/Category_Menu/Shade", "Content/Header/Category_Menu/Close", "Content/Header/UI/Library UI",
-                "Content/Header/UI/Category UI/Icon:Image", "Content/Header/UI/Category UI/ShelfName:TextMeshProUGUI", "Content/Scroll View/Viewport/Content",
-                "Content/Scroll View/Viewport:RectTransform.sizeDelta=1000 600", "Content/Scroll View:Animator," + Scroller("_controllerViewTarget.Content.Scroll View", true, "1000 600"),
-                "BackButton:Button" }.Select(c => "_controllerViewTarget/" + c).ToArray()),
+                "Content/Header/UI/Category UI/Icon:Image", "Content/Header/UI/Category UI/ShelfName:TextMeshProUGUI", "Content/Scroll View:Animator,RectTransform.sizeDelta=1000 600",
+                "BackButton:Button" }.Concat(Scroll("Content/Scroll View", "Content", false, "1000 600", "_controllerViewTarget/")).Select(c => "_controllerViewTarget/" + c).ToArray()),
             // A shelf's row (its books' horizontal scroll view, the plaque), a category's row, a book, a category button.
-            ("Prefab/Slot_Main", "Slot_Main:RectTransform.sizeDelta=1000 200", new[] { "Scroller/Viewport/Content", "Scroller/Viewport/All_Books:CanvasGroup",
-                "Scroller/Viewport:RectTransform.sizeDelta=1000 200", "Scroller:" + Scroller("Scroller", false, "1000 200"), "Plaque:Image", "Plaque/Title:TextMeshProUGUI", "BOOKS:HorizontalLayoutGroup" }),
+            ("Prefab/Slot_Main", "Slot_Main:RectTransform.sizeDelta=1000 200", new[] { "Scroller:RectTransform.sizeDelta=1000 200", "Scroller/Viewport/All_Books:CanvasGroup" }
+                .Concat(Scroll("Scroller", "Content", true, "1000 200")).Concat(new[] { "Plaque:Image", "Plaque/Title:TextMeshProUGUI", "BOOKS:HorizontalLayoutGroup" }).ToArray()),
             ("Prefab/Slot_Category", "Slot_Category:RectTransform.sizeDelta=1000 200", new[] { "BOOKS:HorizontalLayoutGroup", "Plaque/Title:TextMeshProUGUI" }),
             ("Prefab/Book", "Book:RectTransform.sizeDelta=120 160", new[] { "Cover:Image", "Shadow:Image", "CompleteCheck", "LoadingShadow" }),
             ("Prefab/Category_Button", "Category_Button:Image,Button", new[] { "Text:TextMeshProUGUI" }),
@@ -1188,10 +1187,6 @@ namespace Host
 
         /// <summary>A book player UI asset in its bundle's folder.</summary>
         static string BookUI(string asset) => VariantPath("BookPlayerUI").Replace("BookPlayerUI/BookPlayerUI", "BookPlayerUI/" + asset);
-
-        /// <summary>A scroll view (at that path from the prefab's root) of that size over its Viewport and Viewport/Content, as Unity's Scroll View.</summary>
-        static string Scroller(string at, bool vertical, string size) => "RectTransform.sizeDelta=" + size + ",ScrollRect,ScrollRect.viewport=@" + at + ".Viewport,ScrollRect.content=@" +
-            at + ".Viewport.Content,ScrollRect.vertical=" + vertical + ",ScrollRect.horizontal=" + !vertical;
 
         /// <summary>
         /// A homepage tile: "&lt;TYPE&gt;Tile/Frame/Slot/&lt;TYPE&gt;Button" (the behaviour shows or hides the tile three levels up) with its
