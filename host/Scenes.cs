@@ -299,7 +299,7 @@ namespace Host
             // The password popup (Resources): the input, its texts and the window's buttons, named as OnWindowButtonPressed reads them.
             ("Popup_Password", "Popup_Password", new[]
             {
-                "Content/SectionText:TextMeshProUGUI", "Content/ErrorText:TextMeshProUGUI", "Content/PasswordInput:InputField",
+                "Content/SectionText:TextMeshProUGUI", "Content/ErrorText:TextMeshProUGUI,TextMeshProUGUI.text=The password was incorrect. Please try again.", "Content/PasswordInput:InputField",
                 "Content/SendButton:Image,Button", "Content/CloseButton:Image,Button", "Content/ForgotPasswordButton:Image,Button",
             }),
             // Services (issue 6)

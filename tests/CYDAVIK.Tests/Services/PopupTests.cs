@@ -127,6 +127,7 @@ namespace CYDAVIK.Tests.Services
             Press(popup, "SendButton");
             GameObject error = popup.GetComponentsInChildren<TextMeshProUGUI>(true).First(t => t.name == "ErrorText").gameObject;
             App.Run(() => error.activeSelf, "the error");
+            Assert.NotEmpty(error.GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("[\"wrong\"]", server.Requests.Last(r => r.Path == "api/parent_validate_password").Form["arguments"]);
             Assert.Equal("StudentHomepageMain", App.Scene);
         }
