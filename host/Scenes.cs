@@ -964,7 +964,13 @@ namespace Host
                 "Title:TextMeshProUGUI", "SingleActivity/ActivityContainer", "MultiActivity/Viewport/ActivityContainer", "PrintReview/ButtonPanel/CTAButton:Image,Button",
                 "PrintReview/PreviewPanel/Thumbnail:RawImage,AspectRatioFitter" }.Concat(new[] { "1", "2", "3" }.SelectMany(n => new[] { "PrintReview/SubHeader/Option" + n + ":Toggle",
                 "PrintReview/SubHeader/Option" + n + "/Label:TextMeshProUGUI" })).Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
-            (VariantPath("prizePopup"), "prizePopup:Animator", new[] { "Overlay:Image,Button" }.Concat(new[] { "PrizeConfirmation/GiftBoxContainer:Animator", "PrizeSelection/CTAButton:Image,Button",
+            // (Its animator goes up and down through the states its PopupAnimationController reads: idle after down closes it. The choice's
+            // button turns to the gift box: editor-set, before the claim's own listener.)
+            (VariantPath("prizePopup"), "prizePopup:Animator,Animator.runtimeAnimatorController=prizePopup,"
+                + "Animator.runtimeAnimatorController.m_Transitions=Any>PopupUp?PopupUp;PopupUp>PopupHold;Any>PopupDown?PopupDown;PopupDown>PopupIdle",
+                new[] { "Overlay:Image,Button" }.Concat(new[] { "PrizeConfirmation/GiftBoxContainer:Animator", "PrizeSelection/CTAButton:Image,Button,"
+                + "Button.onClick=+@DynamicContainer.PopupContainer.PrizeSelection.GameObject.SetActive(False),"
+                + "Button.onClick=+@DynamicContainer.PopupContainer.PrizeConfirmation.GameObject.SetActive(True)",
                 "PrizeSelection/PrizesPanel:ToggleGroup", "PrizeSelection/Title:TextMeshProUGUI", "PrizeConfirmation/GiftBoxContainer/PrizeImage:RawImage", "PrizeConfirmation/GiftBoxContainer/Title:TextMeshProUGUI",
                 "PrizeConfirmation/GiftBoxContainer/TitleClaimed:TextMeshProUGUI", "PrizeSelection/TicketsPanel/SubHeader/TicketCounter/Label:TextMeshProUGUI",
                 "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_Continue:Image,Button", "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo:Image,Button",
@@ -1404,7 +1410,7 @@ namespace Host
         /// "Component.field=@Child.Path" (that child's component of the field's type, the child itself for a GameObject; dots for the path's
         /// slashes; in an array "@A;@B"), or "Component.field=Path" for a field holding an asset (the prefab registered under that path);
         /// an editor-set listener of an event "Button.onClick=+@Child.Path.Component.Method" or "…Method(arg)" (arg: a constant, or
-        /// @Child.Path for that child; "+@Component.Method" for the root's).
+        /// @Child.Path for that child; "+@Component.Method" for the root's; "GameObject" for the child itself, e.g. "…Panel.GameObject.SetActive(False)").
         /// </summary>
         static void Set(GameObject go, string[] assignment)
         {
@@ -1431,7 +1437,8 @@ namespace Host
                 var listener = System.Text.RegularExpressions.Regex.Match(value.Substring(2), @"^(?:(.*)\.)?([^.()]+)\.([^.()]+)(?:\((.*)\))?$").Groups;
                 Transform target = go.transform.root.Find(listener[1].Value.Replace('.', '/'));
                 string arg = listener[4].Success ? listener[4].Value : null;
-                ((UnityEngine.Events.UnityEventBase)(f != null ? f.GetValue(c) : p.GetValue(c))).AddPersistentListener(target.GetComponents<Component>().First(x => x.GetType().Name == listener[2].Value),
+                ((UnityEngine.Events.UnityEventBase)(f != null ? f.GetValue(c) : p.GetValue(c))).AddPersistentListener(listener[2].Value == "GameObject" ? target.gameObject
+                    : (UnityEngine.Object)target.GetComponents<Component>().First(x => x.GetType().Name == listener[2].Value),
                     listener[3].Value, arg != null && arg.StartsWith("@") ? go.transform.root.Find(arg.Substring(1).Replace('.', '/')).gameObject : (object)arg);
                 return;
             }

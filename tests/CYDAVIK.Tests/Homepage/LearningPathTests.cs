@@ -40,7 +40,21 @@ namespace CYDAVIK.Tests.Homepage
 
         static Transform Popup(string name) => Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)");
 
-        static void Press(Transform t, string path = null) => (path == null ? t : t.Find(path)).GetComponent<Button>().onClick.Invoke();
+        /// <summary>Closes the prize popup as the learner does, by its overlay (its animator goes down to idle).</summary>
+        static void ClosePrizePopup()
+        {
+            Transform popup = Popup("prizePopup");
+            Press(popup, "Overlay");
+            App.Run(() => !popup.gameObject.activeSelf, "the prize popup closed");
+        }
+
+        /// <summary>Presses a button the learner sees (active in the hierarchy).</summary>
+        static void Press(Transform t, string path = null)
+        {
+            Button button = (path == null ? t : t.Find(path)).GetComponent<Button>();
+            Assert.True(button.gameObject.activeInHierarchy, button.name + " is shown");
+            button.onClick.Invoke();
+        }
 
         /// <summary>The tile opens the learning path: its 2017 UI bundle, then the learner's biome (biome_build_path from the
         /// start), its bundle, the dots (an activity, the lesson's prize, the graduation at the last biome's end), the progress
@@ -102,8 +116,8 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("[\"7\",\"3\"]", server.Requests.Single(r => r.Path == "api/complete_biome_fact").Form["arguments"]);
         }
 
-        /// <summary>The lesson's prize dot (the avatar's next stop once the lesson is done): the learner picks a prize, the server gives it for the lesson, and the popup leads to
-        /// the prize's shop.</summary>
+        /// <summary>The lesson's prize dot (the avatar's next stop once the lesson is done): the learner picks a prize, the choice turns to the gift box, the server gives the prize
+        /// for the lesson, and the gift box leads to the prize's shop.</summary>
         [Fact]
         public void ThePrizeDotGivesThePickedPrize()
         {
@@ -114,6 +128,7 @@ namespace CYDAVIK.Tests.Homepage
             Press(choice, "CTAButton");
             App.Run(() => server.Requests.Any(r => r.Path == "api/complete_biome_lesson"), "the prize claim");
             Assert.Equal("[\"5\",\"fish_1\"]", server.Requests.Single(r => r.Path == "api/complete_biome_lesson").Form["arguments"]);
+            Assert.False(choice.gameObject.activeSelf);
             Transform goTo = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo");
             App.Run(() => goTo.Find("ButtonContent/TextHighlight/Text").GetComponent<TMP_Text>().text == "Go to My Aquarium", "the way to the shop");
             Press(goTo);
@@ -126,6 +141,7 @@ namespace CYDAVIK.Tests.Homepage
         {
             Open(Biome().Replace("\"point_index\": 0", "\"point_index\": 1"));
             App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "the prize dot's popup");
+            ClosePrizePopup();
             Press(App.Find("Dot3"));
             Transform popup = Popup("graduationPopup");
             App.Run(() => popup.Find("DynamicContainer/PopupContainer/Text").GetComponent<TMP_Text>().text == "You have completed Level 3!", "the graduation popup");
@@ -168,7 +184,7 @@ namespace CYDAVIK.Tests.Homepage
             Assert.False(avatar.GetComponent<Animator>().GetBool("IsMoving"));
         }
 
-        /// <summary>On the last dot of a biome that is not the last, the next button walks the avatar to the path's end, and the
+        /// <summary>On the last dot of a biome that is not the last, with its prize popup closed, the next button walks the avatar to the path's end, and the
         /// learner's next biome is built (biome_build_path again) with the avatar walking in from its start to its first dot.</summary>
         [Fact]
         public void TheNextButtonWalksOnToTheNextBiome()
@@ -177,6 +193,7 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "the last dot");
             server.SetAnswer("api/biome_build_path", Biome());
             Assert.DoesNotContain(Object.FindObjectsOfType<ActivityTemplateView>(), t => Label(t) == "Circle Song");
+            ClosePrizePopup();
             Press(App.Find("BackgroundContainer"), "NextButton");
             App.Run(() => Object.FindObjectsOfType<ActivityTemplateView>().Any(t => Label(t) == "Circle Song"), "the next biome's first dot");
             Assert.Equal(2, server.Requests.Count(r => r.Path == "api/biome_build_path" && r.Form["arguments"] == "[0,\"android\",\"2017\"]"));
