@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using CYDAVIK.BookPlayer.V1.Audio;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.MyLibrary.V1;
 using CYDAVIK.MyLibrary.V1.ViewControllers;
 using Server;
@@ -13,7 +15,7 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Books
 {
-    /// <summary>My library: its shelves from my_library_build_library, a book's cover, and opening the book.</summary>
+    /// <summary>My library: its shelves from my_library_build_library, a book's cover, and opening the book in the book player.</summary>
     public class LibraryTests : IDisposable
     {
         public LibraryTests() { EngineLoop.Reset(); }
@@ -43,10 +45,12 @@ namespace CYDAVIK.Tests.Books
             Assert.Contains(server.Requests, r => r.Path == "library/covers/21645.png");
 
             MovieTheaterTests.Tap(cover.gameObject);
-            Assert.Equal("/html5/book.php?cid=21645&lessonid=7&pathid=3", asked.m_scene);
-            Assert.Equal("LibraryExperience", asked.m_parameters["continueTo"]);
-            Assert.Equal("3", asked.m_parameters["pathId"]);
-            App.Run(() => server.Requests.Any(r => r.Path == "html5/book.php"), "the book's page");
+            Assert.Equal("/html5/bookplayer?cid=21645&lessonid=7&pathid=3", asked.m_originalSceneName);
+            App.RunTo("BookPlayerMain");
+            Assert.Equal("LibraryExperience", SceneLoader.instance.navigateParameters["continueTo"]);
+            Assert.Equal("3", SceneLoader.instance.navigateParameters["pathId"]);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<BookplayerAudioPlayer>().Any(a => a.name == "AudioPlayer" && a.IsAudioPlaying()), "the book read");
+            Assert.StartsWith("[\"21645\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"]);
         }
     
         [Fact]
@@ -55,7 +59,7 @@ namespace CYDAVIK.Tests.Books
             ServerStandIn server = App.StartAsStudent();
             server.SetAnswer("api/my_library_get_categories", "{ \"success\": true, \"payload\": { \"general_category_info\": { \"all\": { \"audio\": \"a.mp3\" } }, " +
                 "\"categories\": { \"animals\": { \"info\": { \"label\": \"All Animals\", \"category_key\": \"animals\" }, \"activities\": [" +
-                string.Join(",", Enumerable.Range(1, 9).Select(i => "{ \"id\": " + (100 + i) + ", \"type\": \"book\", \"url\": \"html5/book.php\", \"icon_original\": \"c/" + i + ".png\", \"sound\": \"s.mp3\", \"category_key\": \"animals\" }")) + "] } } } }");
+                string.Join(",", Enumerable.Range(1, 9).Select(i => "{ \"id\": " + (100 + i) + ", \"type\": \"book\", \"url\": \"html5/bookplayer\", \"icon_original\": \"c/" + i + ".png\", \"sound\": \"s.mp3\", \"category_key\": \"animals\" }")) + "] } } } }");
             Image cover = OpenLibrary(server);
 
             MovieTheaterTests.Tap(cover.transform.parent.parent.parent.parent.parent.Find("Plaque").gameObject);
