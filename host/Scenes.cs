@@ -1139,7 +1139,7 @@ namespace Host
             // The theater: category toggles (named after the pages), the thumbnail template and play-all, the scroll handle.
             (VariantPath("Pages/MovieTheaterUI"), "MovieTheaterUI", new[] { "Theater A-Z Songs", "Theater Classic Songs", "Theater Original Songs", "Theater More Videos" }
                 .Select(c => "Header/ButtonWithParameters/" + c + ":Image,Toggle").Concat(new[] { "Mask/Content/ButtonWithParameters/PlayButton:Image",
-                "Mask/Content/ButtonWithParameters/PlayButton/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail:Image",
+                "Mask/Content/ButtonWithParameters/PlayButton/Icon:Image,Image.sprite=theater_play_all", "Mask/Content/ButtonWithParameters/VideoThumbnail:Image",
                 "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
             // The book player's UI bundle: the book (pages, their text layers, the covers), the footer's buttons, the audio slider,

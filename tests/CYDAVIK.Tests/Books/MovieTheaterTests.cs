@@ -4,6 +4,7 @@ using System.Reflection;
 using CYDAVIK.MovieTheater.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.UnityAudio.V1;
+using CYDAVIK.Video.V1;
 using Server;
 using TMPro;
 using UnityEngine;
@@ -110,6 +111,24 @@ namespace CYDAVIK.Tests.Books
             Assert.Null(list.Find("Video 11"));
         }
     
+        /// <summary>Back from a video: the theater's page again, its thumbnails and Play All grown to full size (Play All's icon is art).</summary>
+        [Fact]
+        public void BackFromAVideoShowsTheTheatersThumbnailsAndPlayAll()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            Tap(OpenTheater(server, "Video 11").Find("Video 11").gameObject);
+            App.RunTo("TheaterVideo");
+            Transform back = null;
+            App.Run(() => (back = UnityEngine.Object.FindObjectsOfType<VideoPlayer>().FirstOrDefault()?.transform.Find("Buttons/ButtonWithParameters/BackButton")) != null
+                && back.GetComponent<PointerEventHandler>() != null, "the video's back button");
+
+            Tap(back.gameObject);
+
+            App.RunTo("MovieTheater");
+            App.Run(() => new[] { "Video 11", "Video 12", "PlayButton" }.All(n => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == n && t.localScale == Vector3.one)),
+                "thumbnails and Play All shown");
+        }
+
         [Fact]
         public void HoldingAThumbnailPlaysItsPreviewSound()
         {
