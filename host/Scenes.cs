@@ -1000,8 +1000,9 @@ namespace Host
                 "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,FreeDrawSceneController,FreeDrawViewBuilder,FreeDrawToolboxController" }),
             // The dot-to-dot UI (its activity controller loads it): the level button for each device (level number in its second
             // text), the board (dots, labels, layers, the drawing surface that turns into the colouring one), the pencil marker, the
-            // view builder with its dot, star and label prefabs, the scene controller, the line animator, the holder the toolbox comes in.
-            ("DotToDotUI", "DotToDotUI:Canvas,CanvasScaler,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View", new[] { "BackButton", "Title:Text" }
+            // view builder with its dot, star and label prefabs, the scene controller (with the modal and ticket machine layer it puts over the
+            // board), the line animator, the holder the toolbox comes in.
+            ("DotToDotUI", "DotToDotUI:Canvas,CanvasScaler,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View", new[] { "BackButton", "Title:Text", "ModalAndTicketMachine" }
                 .Concat(new[] { "PhoneUI", "TabletUI" }.SelectMany(h => new[] { h + "/LevelButton:Image,Button", h + "/LevelButton/Label:TextMeshProUGUI", h + "/LevelButton/Level:TextMeshProUGUI" }))
                 .Concat(new[] { "Board/LocalScaleParentObject/Dots", "Board/LocalScaleParentObject/Labels", "Board/LocalScaleParentObject/LayerViewSet:LayerViewSet",
                 "Board/Circle", "Board/Scaler", "ToolboxHolder", "ToolMarker:ActiveToolView", "Board/LocalScaleParentObject/DrawingSurface:Image,DotToDotDrawingController," +
@@ -1010,7 +1011,7 @@ namespace Host
                 "Board:DotToDotViewBuilder,DotToDotViewBuilder.m_dotViewContainer=@Board.LocalScaleParentObject.Dots,DotToDotViewBuilder.m_circleContainer=@Board.Circle," +
                 "DotToDotViewBuilder.m_scaleParentObject=@Board.LocalScaleParentObject,DotToDotViewBuilder.m_globalScaleParentObject=@Board,DotToDotViewBuilder.m_scalerObject=@Board.Scaler," +
                 "DotToDotViewBuilder.m_labelParent=@Board.LocalScaleParentObject.Labels", "Board/m_dotPrefab:Image", "Board/m_starPrefab:Image", "Board/m_defaulLabelPrefab/Text:Text",
-                "Controller:DotToDotSceneController,DotToDotDrawingAnimator" }).ToArray()),
+                "Controller:DotToDotSceneController,DotToDotSceneController.m_modalAndTicketMachine=@ModalAndTicketMachine,DotToDotDrawingAnimator" }).ToArray()),
             // The level selector the art activities and the puzzles make (Resources); its level buttons come from LevelSelectButton.
             // Its hand button's label is translated (TextToTranslate).
             ("LevelSelector", "LevelSelector:LevelSelectorView", new[] { "m_handednessButton/m_handText:TextToTranslate" }),

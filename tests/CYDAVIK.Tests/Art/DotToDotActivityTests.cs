@@ -73,6 +73,11 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(1f, at(44));
             App.Run(() => ArtToolBox.Find() != null && Facade.instance.currentModel.activeDocument != doc, "the colouring toolbox");
             EngineLoop.RunFrames(30);
+            // The dots and their helpers are put away, and the modals and the ticket machine stay over the board.
+            Transform ui = UnityEngine.Object.FindObjectOfType<DotToDotSceneController>().transform.parent;
+            Assert.False(App.Child(ui, "Board/LocalScaleParentObject/Dots").activeSelf);
+            Transform modals = App.Child(ui, "ModalAndTicketMachine").transform;
+            Assert.Equal(modals.parent.childCount - 1, modals.GetSiblingIndex());
 
             // A stroke on the colouring page lands on its page.
             var page = (DrawingDocument)Facade.instance.currentModel.activeDocument;

@@ -113,9 +113,11 @@ namespace CYDAVIK.Art.V1.Dots
             SetScalerPosition();
             SetCirclePosition(document.currentDotIndex, document);
 
-            // The handler is added again on every build, so after n builds the controller receives
-            // n calls for each circle move.
+            // The handlers are added again on every build, so after n builds the controller receives
+            // n calls for each circle move. Before each board zoom or move the modals and the ticket
+            // machine go on top of the board.
             DotCircleMoved += drControl.OnDotCircleMoved;
+            StartScalingAndMoving += FindObjectOfType<DotToDotSceneController>().SetModalAndTickectMachineAsLast;
 
             drControl.ChangeAutoDrawingState(document.levelInfo.isClickNeeded);
 
@@ -204,8 +206,7 @@ namespace CYDAVIK.Art.V1.Dots
         /// </summary>
         public void ResetBoardScaling()
         {
-            // StartScalingAndMoving has no null check, so a listener must be attached before the
-            // board is reset.
+            // StartScalingAndMoving has no null check; BuildNewDocument attaches its listener.
             StartScalingAndMoving();
             StartCoroutine(MoveAndScaleBoard(new Rect(0, 0, 1f, 1f)));
             isScalingNeeded = false;
