@@ -1413,13 +1413,14 @@ namespace Host
             var invariant = System.Globalization.CultureInfo.InvariantCulture;
             string[] names = assignment[0].Split('.');
             object c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
-            // Through a field too (a plain class's or struct's, e.g. "MapButtonBehaviour.m_propetries.m_navigationId=SiteMap"): a struct is written back.
+            // Through a field too (a plain class's or struct's, e.g. "MapButtonBehaviour.m_propetries.m_navigationId=SiteMap"): a struct is written back
+            // (along the fields since the last property: what a property gives, e.g. a camera's transform, is not a field's value).
             var through = new List<(object owner, FieldInfo field)>();
             for (int i = 1; i < names.Length - 1; i++)
             {
                 // Through a module (a property) or a serialized plain class (a field; never empty in Unity, so one is made where it is).
                 FieldInfo inner = FieldOf(c.GetType(), names[i]);
-                if (inner != null) through.Add((c, inner));
+                if (inner != null) through.Add((c, inner)); else through.Clear();
                 object next = inner != null ? inner.GetValue(c) : c.GetType().GetProperty(names[i], Any).GetValue(c);
                 if (next == null && inner != null) inner.SetValue(c, next = Activator.CreateInstance(inner.FieldType, true));
                 c = next;

@@ -242,10 +242,12 @@ namespace UnityEngine
         internal override void DestroyNow()
         {
             if (m_Destroyed) return;
-            foreach (Transform child in transform.m_Children.ToArray()) child.gameObject.DestroyNow();
+            // As in Unity, an object's own components get OnDestroy before its children's (their children are still there).
             bool wasActive = activeInHierarchy;
             foreach (Component c in m_Components.ToArray().Reverse())
-                if (IsAlive(c)) c.DestroyComponent(wasActive);
+                if (!(c is Transform) && IsAlive(c)) c.DestroyComponent(wasActive);
+            foreach (Transform child in transform.m_Children.ToArray()) child.gameObject.DestroyNow();
+            if (IsAlive(transform)) transform.DestroyComponent(wasActive);
             if (transform.parent != null) transform.parent.m_Children.Remove(transform);
             base.DestroyNow();
         }

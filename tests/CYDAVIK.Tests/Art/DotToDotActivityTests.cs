@@ -96,6 +96,20 @@ namespace CYDAVIK.Tests.Art
         }
 
         [Fact]
+        public void LeavingTheDotsForTheHomepageLetsGoOfTheLayersPictures()
+        {
+            Open();
+            LayerView picture = LayerViewSet.instance.GetAllLayers()[0];
+            Assert.NotNull(picture.texture);
+            var faults = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
+            Transmitter.instance.Send(new NavigationEventRequestedSC("StudentHomepageMain"));
+            App.RunTo("StudentHomepageMain");
+            Assert.Empty(faults);
+            Assert.Null(picture.texture);
+        }
+
+        [Fact]
         public void TheLevelButtonSlidesTheLevelSelectorIn()
         {
             Open();
