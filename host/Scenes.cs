@@ -176,8 +176,9 @@ namespace Host
             ("MovieTheater", new[] { "MovieTheater: MovieTheaterPageLoader" }),
             // The library: a book opened from it comes back with continueTo = "LibraryExperience" (BookItemViewController).
             ("LibraryExperience", new[] { "@Scenes/LibraryExperience/MyLibrary" }),
-            // The book player puts its book under the scene's "Canvas" (GameObject.Find).
-            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas", "BookPlayerMain: BookPlayerMainController", TicketMachine }),
+            // The book player puts its book under the scene's "Canvas" (GameObject.Find); a tap on a page finds the animations under the
+            // finger through the scene's EventSystem and the Canvas' raycaster.
+            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas, GraphicRaycaster", "EventSystem: EventSystem", "BookPlayerMain: BookPlayerMainController", TicketMachine }),
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
@@ -1143,13 +1144,14 @@ namespace Host
                 "Mask/Content/ButtonWithParameters/PlayButton/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail:Image",
                 "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
-            // The book player's UI bundle: the book (pages, their text layers, the covers), the footer's buttons, the audio slider,
+            // The book player's UI bundle: the book (pages, their text layers, the covers, the input a tap on a page goes to), the footer's buttons, the audio slider,
             // the settings' highlight colours, the main UI, back and read-again buttons, the highlights, animations, container, background.
             (BookUI("pageflipanimator_prefab_bookplayer"), "PageFlipAnimator:PageFlipAnimator,PagesLoader,PageInput,BookBorderAnimator,ShadowAnimator,BookResizer",
                 new[] { "m_pageLeft", "m_pageLeftNew", "m_pageLeftAnimated", "m_pageRight", "m_pageRightNew", "m_pageRightAnimated", "m_coverContentsFront" }
                 .SelectMany(p => new[] { p + ":RawImage", p + "/PageTxt:RawImage" }).Concat(new[] { "m_coverBorderMiddle:Image,Skew", "m_coverEdge:Image,Skew",
                 "m_coverSpineMiddle:Image", "m_userName:Text", "m_pageContainer:Image,Mask", "m_FrontCoverController:Image", "m_BackCoverController:Image",
-                "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage" }).ToArray()),
+                "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage",
+                "m_InputGrabber:Image,EventSystems.EventTrigger,EventTrigger.triggers=PointerClick+@PageInput.OnAnimationClicked" }).ToArray()),
             (BookUI("footer_prefab_bookplayerUI"), "Footer:CYDAVIK.BookPlayerUI.V1.UI.UIFooterManager", new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead",
                 "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle").Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
             (BookUI("audioslider_prefab_bookplayerUI"), "AudioSlider:Slider,AudioSlider", new string[0]),
@@ -1428,6 +1430,13 @@ namespace Host
             string name = names[names.Length - 1], value = assignment[1];
             FieldInfo f = FieldOf(c.GetType(), name);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
+            // An event trigger's entry: "EventTrigger.triggers=PointerClick+@Child.Path.Component.Method" (the event's type, then its listener as below).
+            if (c is UnityEngine.EventSystems.EventTrigger trigger && value.Contains("+@"))
+            {
+                var entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = Enum.Parse<UnityEngine.EventSystems.EventTriggerType>(value.Remove(value.IndexOf('+'))) };
+                trigger.triggers.Add(entry);
+                (c, f, p, value) = (entry, FieldOf(entry.GetType(), "callback"), null, value.Substring(value.IndexOf('+')));
+            }
             if (value.StartsWith("+@"))
             {
                 var listener = System.Text.RegularExpressions.Regex.Match(value.Substring(2), @"^(?:(.*)\.)?([^.()]+)\.([^.()]+)(?:\((.*)\))?$").Groups;

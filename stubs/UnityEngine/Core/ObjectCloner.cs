@@ -106,8 +106,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Objects inside the cloned tree become their clones; arrays and lists are copied; events keep only their persistent calls.</summary>
-        static object Remap(object value, Dictionary<Object, Object> map)
+        /// <summary>
+        /// Objects inside the cloned tree become their clones; arrays and lists are copied; events keep only their persistent calls;
+        /// a serializable plain class (an event trigger's entry) is copied, as Unity serializes it by value (to its depth limit of 10).
+        /// </summary>
+        static object Remap(object value, Dictionary<Object, Object> map, int depth = 0)
         {
             switch (value)
             {
@@ -116,14 +119,14 @@ namespace UnityEngine
                 case Array a:
                     Array na = (Array)a.Clone();
                     if (!a.GetType().GetElementType().IsValueType)
-                        for (int i = 0; i < na.Length; i++) na.SetValue(Remap(na.GetValue(i), map), i);
+                        for (int i = 0; i < na.Length; i++) na.SetValue(Remap(na.GetValue(i), map, depth), i);
                     return na;
             }
             Type type = value.GetType();
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList nl = (IList)Activator.CreateInstance(type);
-                foreach (object item in (IList)value) nl.Add(Remap(item, map));
+                foreach (object item in (IList)value) nl.Add(Remap(item, map, depth));
                 return nl;
             }
             if (value is Events.UnityEventBase e)
@@ -132,6 +135,16 @@ namespace UnityEngine
                 var copy = (Events.UnityEventBase)Activator.CreateInstance(type, true);
                 foreach (var (target, method, argument) in e.m_PersistentCalls)
                     copy.m_PersistentCalls.Add(((Object)Remap(target, map), method, Remap(argument, map)));
+                return copy;
+            }
+            if (type.IsClass && type.IsSerializable && !(value is Delegate) && depth < 10 && !(type.Namespace ?? "").StartsWith("System")
+                && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                object copy = Activator.CreateInstance(type, true);
+                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(Fields))
+                        if (IsSerialized(f)) f.SetValue(copy, Remap(f.GetValue(value), map, depth + 1));
+                (copy as ISerializationCallbackReceiver)?.OnAfterDeserialize();
                 return copy;
             }
             return value;

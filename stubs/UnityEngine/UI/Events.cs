@@ -21,14 +21,20 @@ namespace UnityEngine.Events
         /// <summary>What the editor's inspector does (UnityEventTools.AddPersistentListener and its argument's field): the art sets it.</summary>
         public void AddPersistentListener(Object target, string method, object argument = null) { m_PersistentCalls.Add((target, method, argument)); }
 
-        /// <summary>The persistent calls, each on its target while that lives (a method of the argument's kind, else one with none).</summary>
-        protected void InvokePersistent()
+        /// <summary>
+        /// The persistent calls, each on its target while that lives (a method of the argument's kind, else one with none; with no
+        /// constant argument, a method taking the event's own argument gets it, as the inspector's dynamic listeners do).
+        /// </summary>
+        protected void InvokePersistent(object dynamicArgument = null)
         {
             foreach (var (target, method, argument) in m_PersistentCalls.ToArray())
             {
                 if (target == null) continue;
-                var m = System.Linq.Enumerable.First(target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public),
-                    x => x.Name == method && x.GetParameters().Length == (argument == null ? 0 : 1));
+                var methods = System.Linq.Enumerable.Where(target.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public), x => x.Name == method);
+                var dynamic = argument == null && dynamicArgument != null ? System.Linq.Enumerable.FirstOrDefault(methods, x => x.GetParameters().Length == 1
+                    && x.GetParameters()[0].ParameterType.IsInstanceOfType(dynamicArgument)) : null;
+                if (dynamic != null) { dynamic.Invoke(target, new[] { dynamicArgument }); continue; }
+                var m = System.Linq.Enumerable.First(methods, x => x.GetParameters().Length == (argument == null ? 0 : 1));
                 // A constant written as text (a number, a flag) becomes the parameter's kind, as the inspector's argument field holds it.
                 Type kind = argument == null ? null : m.GetParameters()[0].ParameterType;
                 m.Invoke(target, argument == null ? new object[0] : new[] { kind.IsInstanceOfType(argument) ? argument
@@ -58,7 +64,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
         public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0) { InvokePersistent(); foreach (UnityAction<T0> c in Calls()) c(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (UnityAction<T0> c in Calls()) c(arg0); }
     }
 
     [Serializable]
