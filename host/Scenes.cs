@@ -176,8 +176,9 @@ namespace Host
             ("MovieTheater", new[] { "MovieTheater: MovieTheaterPageLoader" }),
             // The library: a book opened from it comes back with continueTo = "LibraryExperience" (BookItemViewController).
             ("LibraryExperience", new[] { "@Scenes/LibraryExperience/MyLibrary" }),
-            // The book player puts its book under the scene's "Canvas" (GameObject.Find).
-            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas", "BookPlayerMain: BookPlayerMainController", TicketMachine }),
+            // The book player puts its book under the scene's "Canvas" (GameObject.Find); a tap on a page finds the animations under the
+            // finger through the scene's EventSystem and the Canvas' raycaster.
+            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas, GraphicRaycaster", "EventSystem: EventSystem", "BookPlayerMain: BookPlayerMainController", TicketMachine }),
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
@@ -1006,8 +1007,9 @@ namespace Host
                 "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,FreeDrawSceneController,FreeDrawViewBuilder,FreeDrawToolboxController" }),
             // The dot-to-dot UI (its activity controller loads it): the level button for each device (level number in its second
             // text), the board (dots, labels, layers, the drawing surface that turns into the colouring one), the pencil marker, the
-            // view builder with its dot, star and label prefabs, the scene controller, the line animator, the holder the toolbox comes in.
-            ("DotToDotUI", "DotToDotUI:Canvas,CanvasScaler,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View", new[] { "BackButton", "Title:Text" }
+            // view builder with its dot, star and label prefabs, the scene controller (with the modal and ticket machine layer it puts over the
+            // board), the line animator, the holder the toolbox comes in.
+            ("DotToDotUI", "DotToDotUI:Canvas,CanvasScaler,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View", new[] { "BackButton", "Title:Text", "ModalAndTicketMachine" }
                 .Concat(new[] { "PhoneUI", "TabletUI" }.SelectMany(h => new[] { h + "/LevelButton:Image,Button", h + "/LevelButton/Label:TextMeshProUGUI", h + "/LevelButton/Level:TextMeshProUGUI" }))
                 .Concat(new[] { "Board/LocalScaleParentObject/Dots", "Board/LocalScaleParentObject/Labels", "Board/LocalScaleParentObject/LayerViewSet:LayerViewSet",
                 "Board/Circle", "Board/Scaler", "ToolboxHolder", "ToolMarker:ActiveToolView", "Board/LocalScaleParentObject/DrawingSurface:Image,DotToDotDrawingController," +
@@ -1016,7 +1018,7 @@ namespace Host
                 "Board:DotToDotViewBuilder,DotToDotViewBuilder.m_dotViewContainer=@Board.LocalScaleParentObject.Dots,DotToDotViewBuilder.m_circleContainer=@Board.Circle," +
                 "DotToDotViewBuilder.m_scaleParentObject=@Board.LocalScaleParentObject,DotToDotViewBuilder.m_globalScaleParentObject=@Board,DotToDotViewBuilder.m_scalerObject=@Board.Scaler," +
                 "DotToDotViewBuilder.m_labelParent=@Board.LocalScaleParentObject.Labels", "Board/m_dotPrefab:Image", "Board/m_starPrefab:Image", "Board/m_defaulLabelPrefab/Text:Text",
-                "Controller:DotToDotSceneController,DotToDotDrawingAnimator" }).ToArray()),
+                "Controller:DotToDotSceneController,DotToDotSceneController.m_modalAndTicketMachine=@ModalAndTicketMachine,DotToDotDrawingAnimator" }).ToArray()),
             // The level selector the art activities and the puzzles make (Resources); its level buttons come from LevelSelectButton.
             // Its hand button's label is translated (TextToTranslate).
             ("LevelSelector", "LevelSelector:LevelSelectorView", new[] { "m_handednessButton/m_handText:TextToTranslate" }),
@@ -1148,13 +1150,14 @@ namespace Host
                 "Mask/Content/ButtonWithParameters/PlayButton/Icon:Image,Image.sprite=theater_play_all", "Mask/Content/ButtonWithParameters/VideoThumbnail:Image",
                 "Mask/Content/ButtonWithParameters/VideoThumbnail/Icon:Image", "Mask/Content/ButtonWithParameters/VideoThumbnail/Title:TextMeshProUGUI",
                 "Scrollbar/Sliding Area/Handle:Image" }).Select(c => "Content/MovieTheater/ScreenTarget/NavigationUI/TheaterScroll/" + c).ToArray()),
-            // The book player's UI bundle: the book (pages, their text layers, the covers), the footer's buttons, the audio slider,
+            // The book player's UI bundle: the book (pages, their text layers, the covers, the input a tap on a page goes to), the footer's buttons, the audio slider,
             // the settings' highlight colours, the main UI, back and read-again buttons, the highlights, animations, container, background.
             (BookUI("pageflipanimator_prefab_bookplayer"), "PageFlipAnimator:PageFlipAnimator,PagesLoader,PageInput,BookBorderAnimator,ShadowAnimator,BookResizer",
                 new[] { "m_pageLeft", "m_pageLeftNew", "m_pageLeftAnimated", "m_pageRight", "m_pageRightNew", "m_pageRightAnimated", "m_coverContentsFront" }
                 .SelectMany(p => new[] { p + ":RawImage", p + "/PageTxt:RawImage" }).Concat(new[] { "m_coverBorderMiddle:Image,Skew", "m_coverEdge:Image,Skew",
                 "m_coverSpineMiddle:Image", "m_userName:Text", "m_pageContainer:Image,Mask", "m_FrontCoverController:Image", "m_BackCoverController:Image",
-                "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage" }).ToArray()),
+                "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage",
+                "m_InputGrabber:Image,EventSystems.EventTrigger,EventTrigger.triggers=PointerClick+@PageInput.OnAnimationClicked" }).ToArray()),
             (BookUI("footer_prefab_bookplayerUI"), "Footer:CYDAVIK.BookPlayerUI.V1.UI.UIFooterManager", new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead",
                 "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle").Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
             (BookUI("audioslider_prefab_bookplayerUI"), "AudioSlider:Slider,AudioSlider", new string[0]),
@@ -1418,13 +1421,14 @@ namespace Host
             var invariant = System.Globalization.CultureInfo.InvariantCulture;
             string[] names = assignment[0].Split('.');
             object c = go.GetComponents<Component>().First(x => x.GetType().Name == names[0]);
-            // Through a field too (a plain class's or struct's, e.g. "MapButtonBehaviour.m_propetries.m_navigationId=SiteMap"): a struct is written back.
+            // Through a field too (a plain class's or struct's, e.g. "MapButtonBehaviour.m_propetries.m_navigationId=SiteMap"): a struct is written back
+            // (along the fields since the last property: what a property gives, e.g. a camera's transform, is not a field's value).
             var through = new List<(object owner, FieldInfo field)>();
             for (int i = 1; i < names.Length - 1; i++)
             {
                 // Through a module (a property) or a serialized plain class (a field; never empty in Unity, so one is made where it is).
                 FieldInfo inner = FieldOf(c.GetType(), names[i]);
-                if (inner != null) through.Add((c, inner));
+                if (inner != null) through.Add((c, inner)); else through.Clear();
                 object next = inner != null ? inner.GetValue(c) : c.GetType().GetProperty(names[i], Any).GetValue(c);
                 if (next == null && inner != null) inner.SetValue(c, next = Activator.CreateInstance(inner.FieldType, true));
                 c = next;
@@ -1432,6 +1436,13 @@ namespace Host
             string name = names[names.Length - 1], value = assignment[1];
             FieldInfo f = FieldOf(c.GetType(), name);
             PropertyInfo p = f == null ? c.GetType().GetProperty(name, Any) : null;
+            // An event trigger's entry: "EventTrigger.triggers=PointerClick+@Child.Path.Component.Method" (the event's type, then its listener as below).
+            if (c is UnityEngine.EventSystems.EventTrigger trigger && value.Contains("+@"))
+            {
+                var entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = Enum.Parse<UnityEngine.EventSystems.EventTriggerType>(value.Remove(value.IndexOf('+'))) };
+                trigger.triggers.Add(entry);
+                (c, f, p, value) = (entry, FieldOf(entry.GetType(), "callback"), null, value.Substring(value.IndexOf('+')));
+            }
             if (value.StartsWith("+@"))
             {
                 var listener = System.Text.RegularExpressions.Regex.Match(value.Substring(2), @"^(?:(.*)\.)?([^.()]+)\.([^.()]+)(?:\((.*)\))?$").Groups;

@@ -73,6 +73,11 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(1f, at(44));
             App.Run(() => ArtToolBox.Find() != null && Facade.instance.currentModel.activeDocument != doc, "the colouring toolbox");
             EngineLoop.RunFrames(30);
+            // The dots and their helpers are put away, and the modals and the ticket machine stay over the board.
+            Transform ui = UnityEngine.Object.FindObjectOfType<DotToDotSceneController>().transform.parent;
+            Assert.False(App.Child(ui, "Board/LocalScaleParentObject/Dots").activeSelf);
+            Transform modals = App.Child(ui, "ModalAndTicketMachine").transform;
+            Assert.Equal(modals.parent.childCount - 1, modals.GetSiblingIndex());
 
             // A stroke on the colouring page lands on its page.
             var page = (DrawingDocument)Facade.instance.currentModel.activeDocument;
@@ -88,6 +93,20 @@ namespace CYDAVIK.Tests.Art
             Assert.StartsWith("[\"8\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
             Assert.Equal(7001, tickets.TicketMachineData.currentCid);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
+        }
+
+        [Fact]
+        public void LeavingTheDotsForTheHomepageLetsGoOfTheLayersPictures()
+        {
+            Open();
+            LayerView picture = LayerViewSet.instance.GetAllLayers()[0];
+            Assert.NotNull(picture.texture);
+            var faults = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
+            Transmitter.instance.Send(new NavigationEventRequestedSC("StudentHomepageMain"));
+            App.RunTo("StudentHomepageMain");
+            Assert.Empty(faults);
+            Assert.Null(picture.texture);
         }
 
         [Fact]
