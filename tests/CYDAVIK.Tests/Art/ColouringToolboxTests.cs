@@ -139,14 +139,14 @@ namespace CYDAVIK.Tests.Art
             {
                 server.SetAnswer("api/unity_get_assets", r => ArtContent.Text(!r.Form["arguments"].Contains("ArtToolBox_") ? "{ \"success\": false }" :
                     "{ \"success\": true, \"payload\": { \"asset_info\": { \"" + (asked = "ArtToolBox_" + r.Form["arguments"].Split(new[] { "ArtToolBox_" }, StringSplitOptions.None)[1].Split('"')[0]) +
-                    "\": { " + string.Join(", ", keys.Select(k => "\"" + k + "\": \"vo/" + k + ".wav\"")) + " } } } }"));
+                    "\": { " + string.Join(", ", keys.Select(k => "\"" + k + "\": \"/vo/" + k + ".wav\"")) + " } } } }"));
                 server.SetAnswer("vo/undo.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(1));
             };
             ServerStandIn server = Open(voices);
             Assert.Equal("ArtToolBox_en-US", asked);
             // The toolbox preloads its voice-overs once it has them; the undo button then speaks.
             App.Run(() => server.Requests.Any(r => r.Path == "vo/undo.wav"), "the voice-overs preloaded");
-            string undo = ActivityControllerBase.contentUrl + "vo/undo.wav";
+            string undo = ActivityControllerBase.contentUrl + "/vo/undo.wav";
             Assert.False(UnityAudioPlayerController.instance.IsPlaying(undo));
             ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).undoButton.onClick.Invoke();
             App.Run(() => UnityAudioPlayerController.instance.IsPlaying(undo), "the undo voice-over");

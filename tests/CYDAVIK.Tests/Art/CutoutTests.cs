@@ -23,7 +23,7 @@ namespace CYDAVIK.Tests.Art
         const string Start = "{ \"success\": true, \"payload\": { \"game_result_id\": 88, \"engine_info\": { \"activity_info\": { \"id\": 5555, \"type\": \"cutout\" }, " +
             "\"unity_bundle_info\": { \"bundle_info\": { \"cutout5555\": {} }, \"bundle_paths\": { \"cutout5555\": \"bundles/cutout5555\" } }, " +
             "\"content_info\": { \"background_image_path\": \"board.png\", \"level\": 1, \"level_info\": { \"1\": { \"click_to_snap\": false } }, " +
-            "\"number_of_levels\": 1, \"generic_puzzle_info\": { \"background_music_paths\": [\"music/bg.mp3\"] }, \"puzzle_completion_audio_path\": \"audio/done.mp3\", " +
+            "\"number_of_levels\": 1, \"generic_puzzle_info\": { \"background_music_paths\": [\"/music/bg.mp3\"] }, \"puzzle_completion_audio_path\": \"/audio/done.mp3\", " +
             "\"cutout_pieces\": [ { \"id\": 1, \"x\": 0, \"y\": 0, \"name\": \"sun\", \"image_path\": \"sun.png\" }, { \"id\": 2, \"x\": 20, \"y\": 10, \"name\": \"moon\", \"image_path\": \"moon.png\" } ] } } } }";
 
         public CutoutTests()
@@ -80,18 +80,18 @@ namespace CYDAVIK.Tests.Art
         public void TheIntroPlaysAtTheStartAndTheListenButtonPlaysItAgain()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start.Replace("\"cutout_pieces\"", "\"activity_start_audio_path\": \"audio/intro.wav\", \"cutout_pieces\""));
+            server.SetAnswer("api/user_start_activity", Start.Replace("\"cutout_pieces\"", "\"activity_start_audio_path\": \"/audio/intro.wav\", \"cutout_pieces\""));
             server.SetAnswer("audio/intro.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(1));
             ArtContent.ServeBundles(server, "cutout5555", new Dictionary<string, byte[]> { { "board.png", ArtContent.Png(40, 30, Color.white) },
                 { "sun.png", ArtContent.Png(10, 10, Color.yellow) }, { "moon.png", ArtContent.Png(10, 10, Color.gray) } });
             Transmitter.instance.Send(new NavigationEventRequestedSC("CutoutMain", new Dictionary<string, string> { { "cid", "5555" } }));
-            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("audio/intro.wav"), "the intro");
+            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("/audio/intro.wav"), "the intro");
             Transform listen = UnityEngine.Object.FindObjectOfType<PuzzleUiRoot>().listenButton;
             Assert.True(listen.gameObject.activeSelf);
 
-            App.Run(() => !UnityAudioPlayerController.instance.IsPlaying("audio/intro.wav"), "the intro's end");
+            App.Run(() => !UnityAudioPlayerController.instance.IsPlaying("/audio/intro.wav"), "the intro's end");
             listen.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("audio/intro.wav"), "the intro again");
+            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("/audio/intro.wav"), "the intro again");
         }
     }
 }

@@ -32,7 +32,7 @@ namespace CYDAVIK.Tests.Art
             ServerStandIn server = App.StartAsStudent();
             ArtContent.ServeBundles(server, "none", null);
             server.SetAnswer("api/user_start_user_art_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 9, \"engine_info\": { \"activity_info\": { \"id\": 6002 }, " +
-                "\"content_info\": { \"background_image_path\": \"/9.png\", \"background_music_paths\": [\"music/bg.mp3\"] } } } }");
+                "\"content_info\": { \"background_image_path\": \"/9.png\", \"background_music_paths\": [\"/music/bg.mp3\"] } } } }");
             server.SetAnswer("9.png", ArtContent.Png(20, 10, Color.green));
             Transmitter.instance.Send(new NavigationEventRequestedSC("FreeDrawMain", new Dictionary<string, string> { { "file", "/userart/9.png" } }));
             App.Run(() => ArtToolBox.Find() != null && Facade.instance.currentModel != null && Facade.instance.currentModel.activeDocument != null, "free draw's picture and toolbox");

@@ -23,7 +23,7 @@ namespace CYDAVIK.Tests.Art
         const string Start = "{ \"success\": true, \"payload\": { \"game_result_id\": 99, \"engine_info\": { \"activity_info\": { \"id\": 4321, \"type\": \"jigsaw\" }, " +
             "\"unity_bundle_info\": { \"bundle_info\": { \"jigsaw4321\": {} }, \"bundle_paths\": { \"jigsaw4321\": \"bundles/jigsaw4321\" } }, " +
             "\"content_info\": { \"background_image_path\": \"picture.png\", \"level\": 1, \"number_of_levels\": 1, \"level_info\": { \"1\": { \"rows\": 2, \"columns\": 2 } }, " +
-            "\"generic_puzzle_info\": { \"background_music_paths\": [\"music/bg.mp3\"] }, \"puzzle_completion_audio_path\": \"audio/done.mp3\" } } } }";
+            "\"generic_puzzle_info\": { \"background_music_paths\": [\"/music/bg.mp3\"] }, \"puzzle_completion_audio_path\": \"/audio/done.mp3\" } } } }";
 
         public JigsawTests()
         {
@@ -105,16 +105,16 @@ namespace CYDAVIK.Tests.Art
             ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
             // The puzzles' shared sounds (the snap) under their assets key.
             server.SetAnswer("api/unity_get_assets", r => ArtContent.Text(r.Form["arguments"].Contains(GameController.ASSETS_KEY)
-                ? "{ \"success\": true, \"payload\": { \"asset_info\": { \"Activity_Assets\": { \"puzzlepiece5\": \"audio/snap.wav\" } } } }" : "{ \"success\": false }"));
+                ? "{ \"success\": true, \"payload\": { \"asset_info\": { \"Activity_Assets\": { \"puzzlepiece5\": \"/audio/snap.wav\" } } } }" : "{ \"success\": false }"));
             server.SetAnswer("audio/snap.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(2));
             List<JigsawPiece> pieces = OpenBoard(server, 4);
-            App.Run(() => UnityAudioPlayerController.instance.IsSoundReady("audio/snap.wav"), "the snap sound loaded");
+            App.Run(() => UnityAudioPlayerController.instance.IsSoundReady("/audio/snap.wav"), "the snap sound loaded");
             // Dropped away from its slot, a piece stays loose and silent; on its slot it snaps in with the snap sound.
             Drop(pieces[0], pieces[0].worldPosition + new Vector2(300, 300));
             Assert.False(pieces[0].isPlaced);
-            Assert.False(UnityAudioPlayerController.instance.IsPlaying("audio/snap.wav"));
+            Assert.False(UnityAudioPlayerController.instance.IsPlaying("/audio/snap.wav"));
             Drop(pieces[1], pieces[1].worldPosition);
-            Assert.True(UnityAudioPlayerController.instance.IsPlaying("audio/snap.wav"));
+            Assert.True(UnityAudioPlayerController.instance.IsPlaying("/audio/snap.wav"));
             foreach (JigsawPiece piece in pieces.Skip(2))
                 Drop(piece, piece.worldPosition);
             Assert.All(pieces.Skip(1), p => Assert.True(p.isPlaced));

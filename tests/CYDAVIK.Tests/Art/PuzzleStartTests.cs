@@ -25,7 +25,7 @@ namespace CYDAVIK.Tests.Art
 
         static string Start(string activity, string type) =>
             "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { \"activity_info\": { \"id\": 4321, \"type\": \"" + type + "\" }, " +
-            "\"unity_bundle_info\": { \"bundle_info\": { \"" + activity + "\": {} } }, \"content_info\": { \"background_music_paths\": [\"music/bg.mp3\"] } } } }";
+            "\"unity_bundle_info\": { \"bundle_info\": { \"" + activity + "\": {} } }, \"content_info\": { \"background_music_paths\": [\"/music/bg.mp3\"] } } } }";
 
         /// <summary>The bundle keys the activity asked for, in order (a failed request is sent again).</summary>
         static List<string> BundleKeys(ServerStandIn server) => server.Requests.Where(r => r.Path == "api/unity_get_bundles")

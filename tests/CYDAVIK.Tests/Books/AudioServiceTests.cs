@@ -84,7 +84,7 @@ namespace CYDAVIK.Tests.Books
         public void ALocalizedSoundPlaysFromItsContextsAssetsInTheChildsLanguage()
         {
             Server.ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"songs_en-US\": { \"hello\": \"audio/hello.wav\" } } } }");
+            server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"songs_en-US\": { \"hello\": \"/audio/hello.wav\" } } } }");
             server.SetAnswer("audio/hello.wav", BookPlayerTests.Narration(2));
 
             UnityAudioPlayerLocalized.instance.PlaySound(new SoundConfigParamObject { m_localizedKey = "hello", m_localizationContext = "songs", m_groupType = AudioGroupType.CONTENT_AUDIO });

@@ -24,7 +24,7 @@ namespace CYDAVIK.Tests.Books
 
         /// <summary>A music video (cid 13358) whose two lyric lines start at 1 s and 3 s, with a glossary.</summary>
         const string Song = "{ \"success\": true, \"payload\": { \"game_result_id\": 78, \"engine_info\": { \"activity_info\": { \"id\": 13358, \"type\": \"music video\", " +
-            "\"name\": \"Song\" }, \"content_info\": { \"has_glossary\": true, \"movie_path\": \"videos/song.mp4\", \"lyrics\": { \"lines\": [ " +
+            "\"name\": \"Song\" }, \"content_info\": { \"has_glossary\": true, \"movie_path\": \"/videos/song.mp4\", \"lyrics\": { \"lines\": [ " +
             "{ \"words\": [ { \"start_time\": 1, \"end_time\": 2, \"chars\": [ { \"char\": \"Hi\", \"color\": 16711680 } ] } ] }, " +
             "{ \"words\": [ { \"start_time\": 3, \"end_time\": 4, \"chars\": [ { \"char\": \"Bye\", \"color\": 255 } ] } ] } ] } } } } }";
 
@@ -57,7 +57,7 @@ namespace CYDAVIK.Tests.Books
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
 
             MediaPlayerCtrl player = Watch(server, "5001", "animation", "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { " +
-                "\"activity_info\": { \"id\": 5001, \"type\": \"animation\", \"name\": \"Clip\" }, \"content_info\": { \"activity_id\": 5001, \"video_path\": \"videos/clip.mp4\" } } } }");
+                "\"activity_info\": { \"id\": 5001, \"type\": \"animation\", \"name\": \"Clip\" }, \"content_info\": { \"activity_id\": 5001, \"video_path\": \"/videos/clip.mp4\" } } } }");
             Assert.EndsWith("/clip.mp4", player.m_strFileName);
             App.Run(() => tickets != null, "the tickets", 600);
 

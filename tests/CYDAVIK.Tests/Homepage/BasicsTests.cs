@@ -17,7 +17,7 @@ namespace CYDAVIK.Tests.Homepage
     {
         // The assets answer: where the landing page and the alphabet subpage documents lie on the CDN.
         const string Assets = "{ \"success\": true, \"payload\": { \"asset_info\": { \"landing_page_es_US_payload\": " +
-            "{ \"landing_page_payload\": \"basics/landing\", \"alphabet_payload\": \"basics/alphabet\", \"actividades_en_espanol_payload\": \"basics/espanol\" } } } }";
+            "{ \"landing_page_payload\": \"/basics/landing\", \"alphabet_payload\": \"/basics/alphabet\", \"actividades_en_espanol_payload\": \"/basics/espanol\" } } } }";
         const string Landing = "{ \"analyticsPageView\": [ { \"url\": \"/basics\", \"area\": \"basics\", \"page_detail\": \"landing\" } ], \"sections\": [" +
             " { \"sectionName\": \"Reading\", \"subpages\": [ { \"id\": \"1\", \"name\": \"Alphabet\", \"pageType\": \"ALPHABET\", \"linkType\": \"UNITY\" } ] }," +
             " { \"sectionName\": \"Fun\", \"subpages\": [ { \"id\": \"2\", \"name\": \"Games\", \"pageType\": \"GAMES\", \"linkType\": \"NATIVE\", \"navigationId\": \"html5/abc/games\" }," +
@@ -28,8 +28,8 @@ namespace CYDAVIK.Tests.Homepage
         // The Spanish activities: the subpage document, the navigation build naming the section pages, and two of those pages.
         const string Espanol = "{ \"subpageName\": \"actividades_en_espanol\", \"subpageType\": \"ACTIVIDADES_EN_ESPANOL\", \"analyticsPageView\": [ { \"url\": \"/basics/es\" } ], \"content\": [] }";
         const string SpanishBuild = "{ \"success\": true, \"payload\": { \"page_files\": { " +
-            "\"1\": { \"page_id\": 1, \"page_name\": \"en_Basics_Spanish Books_Books\", \"url\": \"basics/libros\" }, " +
-            "\"2\": { \"page_id\": 2, \"page_name\": \"en_Basics_Spanish Books_Puzzles\", \"url\": \"basics/rompecabezas\" } } } }";
+            "\"1\": { \"page_id\": 1, \"page_name\": \"en_Basics_Spanish Books_Books\", \"url\": \"/basics/libros\" }, " +
+            "\"2\": { \"page_id\": 2, \"page_name\": \"en_Basics_Spanish Books_Puzzles\", \"url\": \"/basics/rompecabezas\" } } } }";
         const string Libros = "{ \"id\": \"1\", \"activity_info\": { \"10\": { \"id\": 10, \"type\": \"book\", \"icontext\": \"El Gato\", \"icon_original\": \"art/gato.png\" }, " +
             "\"11\": { \"id\": 11, \"type\": \"book\", \"icontext\": \"El Perro\", \"icon_original\": \"art/perro.png\" } } }";
         const string Rompecabezas = "{ \"id\": \"2\", \"activity_info\": { \"20\": { \"id\": 20, \"type\": \"puzzle\", \"icontext\": \"La Casa\", \"icon_original\": \"art/casa.png\" } } }";

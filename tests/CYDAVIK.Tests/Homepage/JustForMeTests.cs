@@ -52,7 +52,7 @@ namespace CYDAVIK.Tests.Homepage
         public void TheAppTrayLinksToTheOtherApps()
         {
             var server = Tiles.Start(Shown, "api/constellation_app_enumerate_apps", "{ \"success\": true, \"payload\": { \"apps\": [ { \"app_label\": \"Music\", " +
-                "\"icon_path\": \"apps/music.png\", \"deep_link\": \"cydavik.musicvideos.com\", \"store_url\": \"https://store.example.test/music\" } ] } }");
+                "\"icon_path\": \"/apps/music.png\", \"deep_link\": \"cydavik.musicvideos.com\", \"store_url\": \"https://store.example.test/music\" } ] } }");
             Tiles.Tap(StudentHomepageButtonType.JUST_FOR_ME);
             App.Run(() => Object.FindObjectsOfType<ConstellationAppButton>().Any(), "the app tray");
             App.Find("AppTrayButtonContainer").Find("Button").GetComponent<Button>().onClick.Invoke();

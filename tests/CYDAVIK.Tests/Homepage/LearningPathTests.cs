@@ -93,7 +93,7 @@ namespace CYDAVIK.Tests.Homepage
         public void AHotspotTellsItsSubjectsFact()
         {
             var server = Open(null, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"ocean_LearningPath_en-US\": " +
-                "{ \"turtles\": \"facts/turtles.wav\" }, \"abcmouse_vo_LearningPath_en-US\": {} } } }", "facts/turtles.wav", PathArt.Wav());
+                "{ \"turtles\": \"/facts/turtles.wav\" }, \"abcmouse_vo_LearningPath_en-US\": {} } } }", "facts/turtles.wav", PathArt.Wav());
             App.Run(() => server.Requests.Any(r => r.Path == "facts/turtles.wav"), "the fact's sound");
             EngineLoop.RunFrames(5);
             Press(App.Find("HotSpotsContainer"), "Turtle");

@@ -64,11 +64,11 @@ namespace CYDAVIK.Tests.Homepage
         public void AHeldButtonSpeaksItsLabelInsteadOfNavigating()
         {
             Transform center = Page("3", out var server, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": " +
-                "{ \"new_shp_en-US\": { \"map\": \"vo/map.wav\" } } } }", "vo/map.wav", PathArt.Wav());
+                "{ \"new_shp_en-US\": { \"map\": \"/vo/map.wav\" } } } }", "vo/map.wav", PathArt.Wav());
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"new_shp_en-US\"]]");
             var hold = center.Find("Content/Buttons/Map/MapButton").GetComponent<CYDAVIK.StudentHomepage.V1.UI.TapAndHoldSoundHandler>();
             var voice = typeof(CYDAVIK.StudentHomepage.V1.UI.TapAndHoldSoundHandler).GetField("audioUrl", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            App.Run(() => (string)voice.GetValue(hold) == "vo/map.wav", "the label's voice");
+            App.Run(() => (string)voice.GetValue(hold) == "/vo/map.wav", "the label's voice");
             hold.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
             App.Run(() => server.Requests.Any(r => r.Path == "vo/map.wav"), "the spoken label");
             Assert.Null(Press(center, "Map/MapButton"));

@@ -16,7 +16,7 @@ namespace CYDAVIK.Tests.Homepage
     {
         const string Homepage = "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"things_to_do_info\": [ { \"display_method\": \"subject_pages\", \"image_path\": \"art/math.png\", " +
             "\"url\": \"en-tk-ma-kind,[\\\"math\\\",\\\"tk\\\",\\\"2017\\\",\\\"Kindergarten\\\"]\" } ] } }";
-        const string Navigation = "{ \"success\": true, \"payload\": { \"navigation_grade_level_info\": [ \"Kindergarten\" ], \"page_files\": { \"9\": { \"page_id\": 9, \"page_name\": \"Counting\", \"url\": \"sp/counting\" } }, " +
+        const string Navigation = "{ \"success\": true, \"payload\": { \"navigation_grade_level_info\": [ \"Kindergarten\" ], \"page_files\": { \"9\": { \"page_id\": 9, \"page_name\": \"Counting\", \"url\": \"/sp/counting\" } }, " +
             "\"navigation_nodes\": [ { \"key\": \"en-tk-ma-kind\", \"label\": \"Math\", \"child_nodes\": [ { \"key\": \"en-tk-ma-count\", \"label\": \"Counting\", \"page_id\": \"9\" } ] } ] } }";
 
         // The category's page of activities (on the CDN).

@@ -54,8 +54,8 @@ namespace CYDAVIK.Tests.Pages
         [Fact]
         public void AKeyPressPlaysItsNote()
         {
-            OpenFromTheMusicPage("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Notes_Audio_en\": { \"Note_c\": \"notes/c.wav\", " +
-                "\"Note_d\": \"notes/d.wav\" }, \"Keyboard_Songs_en\": {} } } }", "notes/c.wav", Wav(), "notes/d.wav", Wav());
+            OpenFromTheMusicPage("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Notes_Audio_en\": { \"Note_c\": \"/notes/c.wav\", " +
+                "\"Note_d\": \"/notes/d.wav\" }, \"Keyboard_Songs_en\": {} } } }", "notes/c.wav", Wav(), "notes/d.wav", Wav());
             NotesLoader loader = UnityEngine.Object.FindObjectOfType<NotesLoader>();
             App.Run(() => loader.KeyboardModel?.SoundNotes != null && loader.KeyboardModel.SoundNotes.ContainsKey("Note_c"), "the notes");
             App.Run(() => Host.Scenes.Server.Requests.Any(r => r.Path == "notes/c.wav"), "the note's sound");
@@ -73,7 +73,7 @@ namespace CYDAVIK.Tests.Pages
         [Fact]
         public void ASongPlaysItsTuneAndHighlightsItsKeys()
         {
-            OpenFromTheMusicPage("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Notes_Audio_en\": {}, \"Keyboard_Songs_en\": { \"Song_1\": \"songs/twinkle.json\" } } } }",
+            OpenFromTheMusicPage("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Notes_Audio_en\": {}, \"Keyboard_Songs_en\": { \"Song_1\": \"/songs/twinkle.json\" } } } }",
                 "songs/twinkle.json", "{ \"name\": \"Twinkle\", \"musicPath\": \"twinkle.wav\", \"notes\": [ { \"Id\": \"C\", \"Begin\": 0.1, \"End\": 0.3 }, { \"Id\": \"D\", \"Begin\": 0.5, \"End\": 0.9 } ] }",
                 "songs/twinkle.wav", Wav());
             Transform song = App.Find("SongButton");

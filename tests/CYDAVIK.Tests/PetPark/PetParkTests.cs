@@ -22,11 +22,7 @@ namespace CYDAVIK.Tests.PetPark
 
         static ServerStandIn OpenPark(Func<string, string> info = null)
         {
-            // The server's content paths start with "/", the content root (as the live server gives it, and as the code joins it) has no
-            // trailing one: the pet's files are found only so.
             ServerStandIn server = App.Boot();
-            const string Init = "ws/default/Resource/Enumerate/init";
-            server.SetAnswer(Init, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", Init + ".json")).Replace("\"cdn_content_root_url\": \"{server}/\"", "\"cdn_content_root_url\": \"{server}\""));
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");

@@ -48,7 +48,7 @@ namespace CYDAVIK.Tests.Services
             ServerStandIn server = StartActivity("{ \"id\": 6001, \"type\": \"painter\", \"url\": \"/html5/color/painter\" }");
             ArtContent.ServeBundles(server, "none", null);
             server.SetAnswer("api/user_start_user_art_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 9, \"engine_info\": { \"activity_info\": { \"id\": 6001 }, " +
-                "\"content_info\": { \"background_image_path\": \"\", \"background_music_paths\": [\"music/bg.mp3\"] } } } }");
+                "\"content_info\": { \"background_image_path\": \"\", \"background_music_paths\": [\"/music/bg.mp3\"] } } } }");
             App.RunTo("FreeDrawMain");
             App.Run(() => ArtToolBox.Find() != null, "free draw's toolbox");
         }

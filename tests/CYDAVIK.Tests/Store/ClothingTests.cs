@@ -27,15 +27,15 @@ namespace CYDAVIK.Tests.Store
         }
 
         const string Categories = "[" +
-            "{ \"label\": \"Tops\", \"type\": \"SHIRT\", \"image\": { \"sdpi\": \"t.png\", \"hdpi\": \"t.png\" }, \"audio\": \"t\", \"analytics\": \"tops\", \"api_argument\": \"tops\", \"navigation\": [\"tops\"] }," +
-            "{ \"label\": \"Hair\", \"type\": \"HAIR\", \"image\": { \"sdpi\": \"h.png\", \"hdpi\": \"h.png\" }, \"audio\": \"h\", \"analytics\": \"hair\", \"api_argument\": \"hair\", \"navigation\": [\"hair\"] } ]";
+            "{ \"label\": \"Tops\", \"type\": \"SHIRT\", \"image\": { \"sdpi\": \"/t.png\", \"hdpi\": \"t.png\" }, \"audio\": \"t\", \"analytics\": \"tops\", \"api_argument\": \"tops\", \"navigation\": [\"tops\"] }," +
+            "{ \"label\": \"Hair\", \"type\": \"HAIR\", \"image\": { \"sdpi\": \"/h.png\", \"hdpi\": \"h.png\" }, \"audio\": \"h\", \"analytics\": \"hair\", \"api_argument\": \"hair\", \"navigation\": [\"hair\"] } ]";
 
         static ServerStandIn OpenClothing(int points, string scene = "BoysClothingShop", string avatar = "[]", string store = "STORE_BOYS_CLOTHING", bool owned = false, bool boy = false)
         {
             string storeGet = "{ \"success\": true, \"payload\": { \"" + store + "\": { \"need_more_tickets\": \"\", \"purchase_complete\": \"\", \"categories\": " + Categories +
-                ", \"avatar_default\": { \"avatar_items\": { \"skin\": " + Item("skin", 1, "av/skin.png") + ", \"pants\": " + Item("pants", 3, "av/pants.png") + ", \"shirt\": " + Item("shirt", 2, "av/shirt.png") + " } } } } }";
+                ", \"avatar_default\": { \"avatar_items\": { \"skin\": " + Item("skin", 1, "/av/skin.png") + ", \"pants\": " + Item("pants", 3, "/av/pants.png") + ", \"shirt\": " + Item("shirt", 2, "/av/shirt.png") + " } } } } }";
             string items = "{ \"success\": true, \"payload\": { \"store_items\": [ { \"item_id\": 7, \"name\": \"Red Shirt\", \"tickets\": \"20\", \"is_new\": true, \"item_properties\": [], \"skus\": { \"700\": " +
-                "{ \"is_owned\": " + (owned ? "true" : "false") + ", \"swatch_image_path\": \"s.png\", \"store_image_path\": \"i.png\", \"image\": { \"path\": \"av/red.png\", \"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" } } } ] } }";
+                "{ \"is_owned\": " + (owned ? "true" : "false") + ", \"swatch_image_path\": \"/s.png\", \"store_image_path\": \"/i.png\", \"image\": { \"path\": \"/av/red.png\", \"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" } } } ] } }";
             ServerStandIn server = Stores.Open(scene, points, storeGet, items, s =>
             {
                 if (boy)
@@ -116,7 +116,7 @@ namespace CYDAVIK.Tests.Store
         {
             ServerStandIn server = TryOnTheRedShirt();
             server.SetAnswer("api/shopping_get_category_items", "{ \"success\": true, \"payload\": { \"store_items\": [ { \"item_id\": 8, \"name\": \"Cool Hair\", \"tickets\": \"30\", \"is_new\": false, " +
-                "\"item_properties\": [], \"skus\": { \"800\": { \"is_owned\": false, \"swatch_image_path\": \"s.png\", \"store_image_path\": \"i.png\", \"image\": { \"path\": \"av/hair.png\", " +
+                "\"item_properties\": [], \"skus\": { \"800\": { \"is_owned\": false, \"swatch_image_path\": \"/s.png\", \"store_image_path\": \"/i.png\", \"image\": { \"path\": \"/av/hair.png\", " +
                 "\"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" } } } ] } }");
             server.SetAnswer("av/hair.png", Png(new Color32(255, 255, 0, 255)));
             server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
@@ -158,7 +158,7 @@ namespace CYDAVIK.Tests.Store
         [InlineData("GirlsClothing", "STORE_GIRLS_CLOTHING", null, null)]
         public void TheLandingPageShowsTheFlattenedAvatarAndItsButtonsNavigate(string scene, string store, string button, string next)
         {
-            ServerStandIn server = OpenClothing(100, "ShoppingPlaza", "{ \"skin\": " + Item("skin", 1, "av/skin.png") + ", \"shirt\": " + Item("shirt", 700, "av/red.png") + " }", store, boy: scene == "BoysClothing");
+            ServerStandIn server = OpenClothing(100, "ShoppingPlaza", "{ \"skin\": " + Item("skin", 1, "/av/skin.png") + ", \"shirt\": " + Item("shirt", 700, "/av/red.png") + " }", store, boy: scene == "BoysClothing");
             // The plaza's button for this store.
             App.Run(() => UnityEngine.Object.FindObjectOfType<ShoppingPlazaLandingPage>() != null, "the shopping plaza");
             EngineLoop.RunFrames(3);

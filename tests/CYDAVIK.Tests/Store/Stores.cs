@@ -20,7 +20,7 @@ namespace CYDAVIK.Tests.Store
                 int skus = p.Length > 2 && p[2].StartsWith("x") ? int.Parse(p[2].Substring(1)) : 1;
                 return "{ \"item_id\": " + (i + 1) + ", \"name\": \"" + p[0] + "\", \"tickets\": \"" + p[1] + "\", \"is_new\": false, \"item_properties\": [], \"skus\": { " +
                     string.Join(",", Enumerable.Range(0, skus).Select(k => "\"" + (100 * (k + 1) + i) + "\": { \"is_owned\": " + (p.Length > 2 && p[2] == "owned" ? "true" : "false") +
-                    ", \"swatch_image_path\": \"s.png\", \"store_image_path\": \"i.png\", \"image\": { \"path\": \"i.png\", \"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" }")) + " } }";
+                    ", \"swatch_image_path\": \"/s.png\", \"store_image_path\": \"/i.png\", \"image\": { \"path\": \"i.png\", \"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" }")) + " } }";
             })) + "] } }";
 
         /// <summary>
