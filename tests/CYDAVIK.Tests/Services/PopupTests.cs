@@ -21,7 +21,9 @@ namespace CYDAVIK.Tests.Services
     {
         public PopupTests() { EngineLoop.Reset(); }
 
-        public void Dispose() { EngineLoop.Reset(); }
+        static readonly string Zone = Environment.GetEnvironmentVariable("TZ");
+
+        public void Dispose() { EngineLoop.Reset(); Environment.SetEnvironmentVariable("TZ", Zone); TimeZoneInfo.ClearCachedData(); }
 
         static T Open<T>() where T : Window
         {
@@ -197,6 +199,10 @@ namespace CYDAVIK.Tests.Services
             UserTimeLimitExtendTimePopup extend = Open<UserTimeLimitExtendTimePopup>();
             Assert.Equal("[\"parent-pw\"]", server.Requests.Last(r => r.Path == "api/parent_validate_password").Form["arguments"]);
             App.Run(() => !expired, "the expiry popup closed");
+            // The extension stops at local midnight (the popup's cap): the parent adds it at local noon.
+            int hours = 12 - DateTime.UtcNow.Hour;
+            Environment.SetEnvironmentVariable("TZ", hours == 0 ? "Etc/GMT" : "Etc/GMT" + (hours > 0 ? "-" : "+") + Math.Abs(hours));
+            TimeZoneInfo.ClearCachedData();
             Press(extend, "Add15Minutes");
             // From now on the server counts the extended time.
             server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": false, \"timelimit\": 160, \"timeused\": 130 } }");
