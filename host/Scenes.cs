@@ -1038,6 +1038,8 @@ namespace Host
             // The art activities' end dialog (save, print, make a puzzle): each text button is its own button.
             ("ArtAcrtivityEndModal", "ArtAcrtivityEndModal:ArtActivityEndDilaog", new[] { "m_saveButton", "m_printButton", "m_makePuzzleButton" }
                 .Select(b => b + ":Button,TextButton.m_baseButton=@" + b).ToArray()),
+            // The end dialog's answer to a save: its message and the button that closes it.
+            ("ConfirmSavingModal", "ConfirmSavingModal:ConfirmSavingDilaog", new[] { "m_cancelButton:Button,TextButton.m_baseButton=@m_cancelButton" }),
             // The toolbox's shape frame (tablet): its scale and rotate buttons hold their controllers; a 20 x 20 frame.
             ("ShapeFrameTablet", "ShapeFrameTablet:ShapeFrame", new[] { "m_buttonScale:ScaleController", "m_buttonRotate:RotationController", "m_frame:RectTransform.sizeDelta=20 20" }),
             // The puzzles' UI for each device: the UI layer, the board's area (400 x 300), the listen button, the tray the pieces

@@ -46,10 +46,20 @@ namespace CYDAVIK.Tests.Art
             App.Find<TextButton>("m_printButton").onClick.Invoke();
             Assert.Equal("POPUP_FEATURE_UNAVAILABLE_DEVICE", popup.m_popup);
 
+            // Save sends the picture to the server, and the dialog's answer says it is saved; its button closes the answer.
+            App.Find<TextButton>("m_saveButton").onClick.Invoke();
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ConfirmSavingDilaog>() != null, "the save's answer");
+            Transform saved = UnityEngine.Object.FindObjectOfType<ConfirmSavingDilaog>().transform;
+            Assert.Equal("Your picture has been saved.", App.Child(saved, "m_messagePro").GetComponent<TMPro.TMP_Text>().text);
+            App.Child(saved, "m_cancelButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            EngineLoop.RunFrames(30);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ConfirmSavingDilaog>());
+
             App.Find<TextButton>("m_makePuzzleButton").onClick.Invoke();
             App.RunTo("JigsawMain");
 
-            ServerStandIn.Request save = server.Requests.Single(r => r.Path == "api/save_user_art");
+            Assert.Equal(2, server.Requests.Count(r => r.Path == "api/save_user_art"));
+            ServerStandIn.Request save = server.Requests.Last(r => r.Path == "api/save_user_art");
             Assert.Matches("name=\"?userart\"?; filename=\"?[0-9]+\\.jpg", save.Body);
             // The puzzle starts from the saved picture (the user-art start with the path the save answered, under the user-art root, not the
             // activity start).
