@@ -51,10 +51,8 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void ShapesDroppedOnTheirPlacesCompleteThePuzzle()
         {
+            // The stand-in's cut-out 5555 (a sun and a moon, its music and completion sound).
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start);
-            ArtContent.ServeBundles(server, "cutout5555", new Dictionary<string, byte[]> { { "board.png", ArtContent.Png(40, 30, Color.white) },
-                { "sun.png", ArtContent.Png(10, 10, Color.yellow) }, { "moon.png", ArtContent.Png(10, 10, Color.gray) } });
             Transmitter.instance.Send(new NavigationEventRequestedSC("CutoutMain", new Dictionary<string, string> { { "cid", "5555" } }));
             App.Run(() => CutoutGameControl.instance != null && CutoutGameControl.instance.board != null && CutoutGameControl.instance.board.pieces.Count == 2, "the board's pieces");
             EngineLoop.RunFrames(2);

@@ -49,9 +49,9 @@ namespace CYDAVIK.Tests.Art
         }
 
         /// <summary>From the homepage (the app's navigation with the activity's cid) to the board cut into <paramref name="count"/> pieces.</summary>
-        static List<JigsawPiece> OpenBoard(ServerStandIn server, int count)
+        static List<JigsawPiece> OpenBoard(ServerStandIn server, int count, string cid = "4321")
         {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", "4321" } }));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", cid } }));
             App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == count, "the board's pieces");
             EngineLoop.RunFrames(2);
             return JigsawGameControl.instance.board.pieces;
@@ -100,14 +100,13 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void PiecesDroppedOnTheirPlacesCompleteThePuzzle()
         {
+            // The stand-in's jigsaw 4322 (2 x 2, its music and completion sound).
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start);
-            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
             // The puzzles' shared sounds (the snap) under their assets key.
             server.SetAnswer("api/unity_get_assets", r => ArtContent.Text(r.Form["arguments"].Contains(GameController.ASSETS_KEY)
                 ? "{ \"success\": true, \"payload\": { \"asset_info\": { \"Activity_Assets\": { \"puzzlepiece5\": \"/audio/snap.wav\" } } } }" : "{ \"success\": false }"));
             server.SetAnswer("audio/snap.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(2));
-            List<JigsawPiece> pieces = OpenBoard(server, 4);
+            List<JigsawPiece> pieces = OpenBoard(server, 4, "4322");
             App.Run(() => UnityAudioPlayerController.instance.IsSoundReady("/audio/snap.wav"), "the snap sound loaded");
             // Dropped away from its slot, a piece stays loose and silent; on its slot it snaps in with the snap sound.
             Drop(pieces[0], pieces[0].worldPosition + new Vector2(300, 300));
