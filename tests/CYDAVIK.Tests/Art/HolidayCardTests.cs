@@ -38,6 +38,7 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal("HolidayCard", App.Scene);
             Assert.Contains("holidaycard", server.Requests.Single(r => r.Path == "api/popup_response").Form["arguments"]);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<CYDAVIK.HolidayCard.V1.HolidayCardPlayer>());
+            App.Run(() => UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>().GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the card's video playing");
             // The card's page content (Resources) shows it without the app's shell.
             App.Run(() => shell == false, "the shell hidden");
 
