@@ -1276,7 +1276,10 @@ namespace Host
         static string[] ToolBoxButtons => new[] { "ActiveTool:ActiveToolView" }
             .Concat(Row("m_toolBoxPanel", "ToolPanel", "m_toolsList", 6, "OnButtonToolClick")).Concat(Row("m_toolShapePanel", "ShapePanel", "m_shapesList", 8, "OnButtonShapeClick"))
             .Concat(Row("m_toolLinePanel", "LinePanel", "m_linesList", 9, "OnButtonLineClick"))
-            .Concat(new[] { "m_toolSetPanel/m_colorPicker", "m_colorPickerPanel" }.SelectMany(p => Row(p, "ColorPicker", "m_colorToneFrames", 7).Concat(Row(p, "ColorPicker", "m_colorTones", 7, "OnButtonToneClick")))).ToArray();
+            .Concat(new[] { "m_toolSetPanel/m_colorPicker", "m_colorPickerPanel" }.SelectMany(p => Row(p, "ColorPicker", "m_colorToneFrames", 7).Concat(Row(p, "ColorPicker", "m_colorTones", 7, "OnButtonToneClick"))))
+            // The tool set's palette and black-and-white buttons open its colour picker with their tones.
+            .Concat(new[] { ("m_buttonPallete", "OnPalleteColorClick"), ("m_buttonBW", "OnPalleteBlackWhiteClick") }.Select(b => "m_toolSetPanel/" + b.Item1
+                + ":Image,Button,Button.onClick=+@m_toolSetPanel.ToolSet." + b.Item2 + "(@m_toolSetPanel." + b.Item1 + ")")).ToArray();
 
         /// <summary>A panel's row of images and the panel's array of them; buttons whose tap calls the panel's <paramref name="click"/> with the button itself, where given.</summary>
         static IEnumerable<string> Row(string panel, string component, string field, int count, string click = null) => Enumerable.Range(0, count).Select(i => panel + "/" + field + i + ":Image"

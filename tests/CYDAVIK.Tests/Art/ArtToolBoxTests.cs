@@ -43,7 +43,13 @@ namespace CYDAVIK.Tests.Art
             // A tap on the tool panel's third tool, then on a darker tone of the tool set's colour picker (the buttons the prefab's arrays hold).
             var tools = toolbox.GetComponentInChildren<ToolPanel>(true);
             Buttons(tools, "m_toolsList")[2].GetComponent<Button>().onClick.Invoke();
-            var picker = toolbox.GetComponentInChildren<ToolSet>(true).GetComponentInChildren<ColorPicker>(true);
+            // The tool set's palette button opens its colour picker.
+            var toolSet = toolbox.GetComponentInChildren<ToolSet>(true);
+            var picker = toolSet.GetComponentInChildren<ColorPicker>(true);
+            Assert.False(picker.gameObject.activeInHierarchy);
+            App.Child(toolSet.transform, "m_buttonPallete").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Assert.True(picker.gameObject.activeInHierarchy);
             GameObject tone = Buttons(picker, "m_colorTones")[1];
             Color colour = tone.GetComponent<Image>().color;
             Assert.NotEqual(ColorPicker.DEFAULT_COLOR, colour);
