@@ -221,5 +221,25 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal("POPUP_ERROR_OCCURED", popup.m_popup);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/unity_get_bundles");
         }
+
+        /// <summary>From the homepage's Things To Do tile to the subject page, whose button for the colouring page opens it (the server
+        /// names the activity's scene by its cid).</summary>
+        [Fact]
+        public void TheSubjectPagesButtonForThePageOpensIt()
+        {
+            ServerStandIn server = Homepage.Tiles.Start(null, "sp/counting", "{ \"id\": \"9\", \"name\": \"Counting\", \"activity_ids\": [ 6002 ], \"activity_info\": " +
+                "{ \"6002\": { \"id\": 6002, \"name\": \"Colouring\", \"type\": \"painting\", \"icontext\": \"Colouring\", \"icon\": \"art/math.png\" } } }");
+            Homepage.Tiles.Tap(CYDAVIK.StudentHomepage.V1.StudentHomepageButtonType.THINGS_TO_DO);
+            App.RunTo("SubjectPageMain");
+            CYDAVIK.Classroom.SubjectPage.ActivityButton button = null;
+            App.Run(() => (button = UnityEngine.Object.FindObjectsOfType<CYDAVIK.Classroom.SubjectPage.ActivityButton>().FirstOrDefault(b => b.name.EndsWith("(Clone)"))) != null, "the page's button");
+            EngineLoop.RunFrames(60);
+            // A finger's tap on the button.
+            button.OnPointerDown(new PointerEventData(null));
+            button.GetComponent<Button>().onClick.Invoke();
+            App.RunTo("ColoringPagesMain");
+            Assert.StartsWith("[\"6002\"", server.Requests.Single(r => r.Path == "api/activity_location_info").Form["arguments"]);
+            App.Run(() => Facade.instance != null && Facade.instance.currentModel?.activeDocument is PaintingPagesDocument, "the colouring page");
+        }
     }
 }
