@@ -908,7 +908,7 @@ namespace Host
                 "Content/Buttons/Map/MapButton:Image,Button", "Content/Buttons/MyTickets/MyTicketsButton:Image,Button" }
                 .Concat(Enumerable.Range(1, 3).Select(n => "Content/Buttons/MyTickets/MyTicketsButton/MyTickets" + n + ":Image")).Select(c => "_centerGameObject/" + c).ToArray()),
             // A subject page's (and an activity group's) activity button (Resources).
-            ("SubjectPageActivityButton", "SubjectPageActivityButton:ActivityButton", new string[0]),
+            ("SubjectPageActivityButton", "SubjectPageActivityButton:Image,Button,ActivityButton,ActivityButton.m_button=null", new string[0]),
             // Just For Me: the page (scroll list, app tray, header buttons) and its templates for a related video, an activity, an app.
             (VariantPath("Pages/JustForMe"), "JustForMe", new[]
             {
@@ -1038,6 +1038,8 @@ namespace Host
             // The art activities' end dialog (save, print, make a puzzle): each text button is its own button.
             ("ArtAcrtivityEndModal", "ArtAcrtivityEndModal:ArtActivityEndDilaog", new[] { "m_saveButton", "m_printButton", "m_makePuzzleButton" }
                 .Select(b => b + ":Button,TextButton.m_baseButton=@" + b).ToArray()),
+            // The end dialog's answer to a save: its message and the button that closes it.
+            ("ConfirmSavingModal", "ConfirmSavingModal:ConfirmSavingDilaog", new[] { "m_cancelButton:Button,TextButton.m_baseButton=@m_cancelButton" }),
             // The toolbox's shape frame (tablet): its scale and rotate buttons hold their controllers; a 20 x 20 frame.
             ("ShapeFrameTablet", "ShapeFrameTablet:ShapeFrame", new[] { "m_buttonScale:ScaleController", "m_buttonRotate:RotationController", "m_frame:RectTransform.sizeDelta=20 20" }),
             // The puzzles' UI for each device: the UI layer, the board's area (400 x 300), the listen button, the tray the pieces
@@ -1274,7 +1276,10 @@ namespace Host
         static string[] ToolBoxButtons => new[] { "ActiveTool:ActiveToolView" }
             .Concat(Row("m_toolBoxPanel", "ToolPanel", "m_toolsList", 6, "OnButtonToolClick")).Concat(Row("m_toolShapePanel", "ShapePanel", "m_shapesList", 8, "OnButtonShapeClick"))
             .Concat(Row("m_toolLinePanel", "LinePanel", "m_linesList", 9, "OnButtonLineClick"))
-            .Concat(new[] { "m_toolSetPanel/m_colorPicker", "m_colorPickerPanel" }.SelectMany(p => Row(p, "ColorPicker", "m_colorToneFrames", 7).Concat(Row(p, "ColorPicker", "m_colorTones", 7, "OnButtonToneClick")))).ToArray();
+            .Concat(new[] { "m_toolSetPanel/m_colorPicker", "m_colorPickerPanel" }.SelectMany(p => Row(p, "ColorPicker", "m_colorToneFrames", 7).Concat(Row(p, "ColorPicker", "m_colorTones", 7, "OnButtonToneClick"))))
+            // The tool set's palette and black-and-white buttons open its colour picker with their tones.
+            .Concat(new[] { ("m_buttonPallete", "OnPalleteColorClick"), ("m_buttonBW", "OnPalleteBlackWhiteClick") }.Select(b => "m_toolSetPanel/" + b.Item1
+                + ":Image,Button,Button.onClick=+@m_toolSetPanel.ToolSet." + b.Item2 + "(@m_toolSetPanel." + b.Item1 + ")")).ToArray();
 
         /// <summary>A panel's row of images and the panel's array of them; buttons whose tap calls the panel's <paramref name="click"/> with the button itself, where given.</summary>
         static IEnumerable<string> Row(string panel, string component, string field, int count, string click = null) => Enumerable.Range(0, count).Select(i => panel + "/" + field + i + ":Image"
