@@ -212,6 +212,8 @@ namespace CYDAVIK.Tests.PetPark
             // The bag comes in beside the bowl (no pouring there), then is held above it.
             Drag(frame => frame < 20 ? new Vector3(100f, 100f) : new Vector3(512f, 600f), () => Completed(server) != null, "the pet fed");
             Assert.Equal("[7,\"eat\"]", Completed(server));
+            // The food landing in the bowl sounds the park's common bowl sound.
+            Assert.Contains(server.Requests, r => r.Path == "pets/bowl.mp3");
             Assert.False(Park("Content/ParkActions/Feed/FoodBowl").gameObject.activeSelf);
         }
 
