@@ -136,6 +136,8 @@ namespace CYDAVIK.Tests.PetPark
             ServerStandIn server = OpenPark(doc => NoPet);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "FirstPetModal"), "the first-pet modal");
             App.Run(() => App.Find("Pet1").GetComponent<PointerEventHandler>() != null, "the pet cards");
+            // The park's welcome (one of its preloaded sounds) greets the new owner.
+            App.Run(() => UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("pet_park_welcome_to_pet_park"), "the welcome");
             Tap(App.Find("Pet1").gameObject);
             App.Find("FirstPetModal").Find("Modal/panel/Content/NameInputField").GetComponent<TMP_InputField>().text = "Whiskers";
             Tap(App.Find("Accept").gameObject);
