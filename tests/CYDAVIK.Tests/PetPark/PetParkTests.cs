@@ -136,6 +136,8 @@ namespace CYDAVIK.Tests.PetPark
             ServerStandIn server = OpenPark(doc => NoPet);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "FirstPetModal"), "the first-pet modal");
             App.Run(() => App.Find("Pet1").GetComponent<PointerEventHandler>() != null, "the pet cards");
+            // The park's welcome (one of its preloaded sounds) greets the new owner.
+            App.Run(() => UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("pet_park_welcome_to_pet_park"), "the welcome");
             Tap(App.Find("Pet1").gameObject);
             App.Find("FirstPetModal").Find("Modal/panel/Content/NameInputField").GetComponent<TMP_InputField>().text = "Whiskers";
             Tap(App.Find("Accept").gameObject);
@@ -212,6 +214,8 @@ namespace CYDAVIK.Tests.PetPark
             // The bag comes in beside the bowl (no pouring there), then is held above it.
             Drag(frame => frame < 20 ? new Vector3(100f, 100f) : new Vector3(512f, 600f), () => Completed(server) != null, "the pet fed");
             Assert.Equal("[7,\"eat\"]", Completed(server));
+            // The food landing in the bowl sounds the park's common bowl sound.
+            Assert.Contains(server.Requests, r => r.Path == "pets/bowl.mp3");
             Assert.False(Park("Content/ParkActions/Feed/FoodBowl").gameObject.activeSelf);
         }
 
