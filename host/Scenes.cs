@@ -1159,7 +1159,7 @@ namespace Host
                 "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage",
                 "m_InputGrabber:Image,EventSystems.EventTrigger,EventTrigger.triggers=PointerClick+@PageInput.OnAnimationClicked" }).ToArray()),
             (BookUI("footer_prefab_bookplayerUI"), "Footer:CYDAVIK.BookPlayerUI.V1.UI.UIFooterManager", new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead",
-                "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle").Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
+                "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle" + (b == "ButtonGlossary" ? ",Toggle.onValueChanged=+@UIFooterManager.OpenGlossary" : "")).Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
             (BookUI("audioslider_prefab_bookplayerUI"), "AudioSlider:Slider,AudioSlider", new string[0]),
             (BookUI("settingspanelui_prefab_bookplayerUI"), "SettingsPanel:UISettingsPanelManager", new[] { "ColorButton1", "ColorButton2", "ColorButton3", "ColorButton4",
                 "ColorButton5", "ColorButtonOff" }.SelectMany(b => new[] { b + ":Image,Toggle", b + "/Border:Image" }).Concat(new[] { "Checkers" })

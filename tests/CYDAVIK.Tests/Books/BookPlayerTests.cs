@@ -123,7 +123,7 @@ namespace CYDAVIK.Tests.Books
             BookplayerAudioPlayer narration = OpenBook();
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("Glossary_21645"));
 
-            App.Find<UIFooterManager>(UIFooterManager.INSTANCE_NAME).OpenGlossary();
+            App.Find("FooterInstance").Find("Buttons/ButtonGlossary/Button").GetComponent<Toggle>().isOn = true;
             EngineLoop.RunFrames(2);
             Assert.True(App.Find("GlossaryPanel").gameObject.activeSelf);
             Assert.False(narration.IsAudioPlaying());
