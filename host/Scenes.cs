@@ -1174,9 +1174,10 @@ namespace Host
             (BookUI("background_prefab_bookplayer"), "Background:Image", new string[0]),
             // The glossary's word cell (its own bundle).
             (BookUI("glossarycell_prefab_bookplayer").Replace("BookPlayerUI", "GlossaryUI"), "Cell:Image,Button", new[] { "Word:Text" }),
-            // The read-to-me page: the overlay, the player, its scrubber, time labels and lyrics line.
+            // The read-to-me page: the overlay, the player, its scrubber, time labels and lyrics line, the video's buttons in their group.
             (VariantPath("ReadToMeUI"), "ReadToMeUI", new[] { "OverlayImage:Image", "MediaPlayer:MediaPlayerCtrl", "Scrubber:Slider", "StartTimeText:TextMeshProUGUI",
-                "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI" }),
+                "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI" }
+                .Concat(new[] { "PlayButton", "PauseButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image")).ToArray()),
             // The library (scene content): under the context's view target the header (its buttons, category menu, shelf name and icon),
             // the shelves' vertical scroll view and the back button.
             ("Scenes/LibraryExperience/MyLibrary", "MyLibrary:MyLibraryContext", new[] { "Content/Header:Animator", "Content/Header/buttons/Categories",

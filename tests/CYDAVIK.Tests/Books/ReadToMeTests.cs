@@ -29,6 +29,9 @@ namespace CYDAVIK.Tests.Books
             App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
                 && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
             Assert.EndsWith("/story.mp4", player.m_strFileName);
+            MovieTheaterTests.Tap(App.Find("PauseButton").gameObject);
+            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
+            MovieTheaterTests.Tap(App.Find("PlayButton").gameObject);
             player.SeekTo(skipToMs);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity", 600);
 
