@@ -29,6 +29,7 @@ namespace CYDAVIK.Tests.Books
             App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
                 && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
             Assert.EndsWith("/story.mp4", player.m_strFileName);
+            Assert.Contains(server.Requests, r => r.Path == "images/story.png");
             MovieTheaterTests.Tap(App.Find("PauseButton").gameObject);
             Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
             MovieTheaterTests.Tap(App.Find("PlayButton").gameObject);

@@ -34,7 +34,7 @@ namespace CYDAVIK.Tests.Books
         /// </summary>
         static MediaPlayerCtrl Watch(ServerStandIn server, string cid, string type, string activity)
         {
-            server.SetAnswer("api/user_start_activity", r => { Thread.Sleep(300); return Encoding.UTF8.GetBytes(activity); });
+            if (activity != null) server.SetAnswer("api/user_start_activity", r => { Thread.Sleep(300); return Encoding.UTF8.GetBytes(activity); });
             server.SetAnswer("videos/clip.mp4", "not a real mp4");
             server.SetAnswer("videos/song.mp4", "not a real mp4");
             App.Run(App.OnNonMemberPage, "the non-member page");
@@ -51,21 +51,20 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void ATheaterVideoPlaysToItsEndAndGivesItsTickets()
         {
+            // The stand-in's own documents: animation 801 (game result 801) and the activity's end (3 points).
             ServerStandIn server = App.Boot();
-            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105, \"meta_type\": \"video\" } }");
             TicketMachineData tickets = null;
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
 
-            MediaPlayerCtrl player = Watch(server, "5001", "animation", "{ \"success\": true, \"payload\": { \"game_result_id\": 77, \"engine_info\": { " +
-                "\"activity_info\": { \"id\": 5001, \"type\": \"animation\", \"name\": \"Clip\" }, \"content_info\": { \"activity_id\": 5001, \"video_path\": \"/videos/clip.mp4\" } } } }");
-            Assert.EndsWith("/clip.mp4", player.m_strFileName);
-            App.Run(() => tickets != null, "the tickets", 600);
+            Watch(server, "801", "animation", null);
+            Assert.Contains(server.Requests, r => r.Path == "videos/801.mp4");
+            App.Run(() => tickets != null, "the tickets", 900);
 
             Assert.Equal("TheaterVideo", App.Scene);
-            Assert.Contains("\"cid\":\"5001\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"].Replace(" ", ""));
-            Assert.Contains("77", server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"]);
-            Assert.Equal(5, tickets.numberOfTickets);
-            Assert.Equal(5001, tickets.currentCid);
+            Assert.Contains("\"cid\":\"801\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"].Replace(" ", ""));
+            Assert.StartsWith("[\"801\"", server.Requests.Single(r => r.Path == "api/user_end_activity").Form["arguments"]);
+            Assert.Equal(3, tickets.numberOfTickets);
+            Assert.Equal(801, tickets.currentCid);
             App.Run(() => CYDAVIK.Core.V1.TicketMachine.TicketMachine.Find() != null, "the ticket machine shown");
         }
 
