@@ -1157,7 +1157,9 @@ namespace Host
                 .SelectMany(p => new[] { p + ":RawImage", p + "/PageTxt:RawImage" }).Concat(new[] { "m_coverBorderMiddle:Image,Skew", "m_coverEdge:Image,Skew",
                 "m_coverSpineMiddle:Image", "m_userName:Text", "m_pageContainer:Image,Mask", "m_FrontCoverController:Image", "m_BackCoverController:Image",
                 "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage",
-                "m_InputGrabber:Image,EventSystems.EventTrigger,EventTrigger.triggers=PointerClick+@PageInput.OnAnimationClicked" }).ToArray()),
+                "m_InputGrabber:Image,EventSystems.EventTrigger,EventTrigger.triggers=PointerClick+@PageInput.OnAnimationClicked",
+                // The animator's loader is its own PagesLoader (Initialize takes it): no loader object of its own is in the prefab.
+                "m_pageLoader:Inactive" }).ToArray()),
             (BookUI("footer_prefab_bookplayerUI"), "Footer:CYDAVIK.BookPlayerUI.V1.UI.UIFooterManager", new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead",
                 "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle" + (b == "ButtonGlossary" ? ",Toggle.onValueChanged=+@UIFooterManager.OpenGlossary" : "")).Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
             (BookUI("audioslider_prefab_bookplayerUI"), "AudioSlider:Slider,AudioSlider", new string[0]),

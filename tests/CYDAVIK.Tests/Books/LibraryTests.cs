@@ -51,6 +51,13 @@ namespace CYDAVIK.Tests.Books
             Assert.Equal("3", SceneLoader.instance.navigateParameters["pathId"]);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<BookplayerAudioPlayer>().Any(a => a.name == "AudioPlayer" && a.IsAudioPlaying()), "the book read");
             Assert.StartsWith("[\"21645\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"]);
+
+            // The book's back button returns to the library, and the book is taken down without a fault.
+            var faults = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception && stack.Contains("BookPlayer")) faults.Add(message); };
+            App.Find("UIBackButton").Find("Button").GetComponent<Button>().onClick.Invoke();
+            App.RunTo("LibraryExperience");
+            Assert.Empty(faults);
         }
     
         [Fact]
