@@ -1159,9 +1159,11 @@ namespace Host
                 .SelectMany(p => new[] { p + ":RawImage", p + "/PageTxt:RawImage" }).Concat(new[] { "m_coverBorderMiddle:Image,Skew", "m_coverEdge:Image,Skew",
                 "m_coverSpineMiddle:Image", "m_userName:Text", "m_pageContainer:Image,Mask", "m_FrontCoverController:Image", "m_BackCoverController:Image",
                 "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage",
-                "m_InputGrabber:Image,EventSystems.EventTrigger,EventTrigger.triggers=PointerClick+@PageInput.OnAnimationClicked" }).ToArray()),
+                "m_InputGrabber:Image,EventSystems.EventTrigger,EventTrigger.triggers=PointerClick+@PageInput.OnAnimationClicked",
+                // The animator's loader is its own PagesLoader (Initialize takes it): no loader object of its own is in the prefab.
+                "m_pageLoader:Inactive" }).ToArray()),
             (BookUI("footer_prefab_bookplayerUI"), "Footer:CYDAVIK.BookPlayerUI.V1.UI.UIFooterManager", new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead",
-                "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle").Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
+                "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle" + (b == "ButtonGlossary" ? ",Toggle.onValueChanged=+@UIFooterManager.OpenGlossary" : "")).Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
             (BookUI("audioslider_prefab_bookplayerUI"), "AudioSlider:Slider,AudioSlider", new string[0]),
             (BookUI("settingspanelui_prefab_bookplayerUI"), "SettingsPanel:UISettingsPanelManager", new[] { "ColorButton1", "ColorButton2", "ColorButton3", "ColorButton4",
                 "ColorButton5", "ColorButtonOff" }.SelectMany(b => new[] { b + ":Image,Toggle", b + "/Border:Image" }).Concat(new[] { "Checkers" })
@@ -1176,9 +1178,10 @@ namespace Host
             (BookUI("background_prefab_bookplayer"), "Background:Image", new string[0]),
             // The glossary's word cell (its own bundle).
             (BookUI("glossarycell_prefab_bookplayer").Replace("BookPlayerUI", "GlossaryUI"), "Cell:Image,Button", new[] { "Word:Text" }),
-            // The read-to-me page: the overlay, the player, its scrubber, time labels and lyrics line.
+            // The read-to-me page: the overlay, the player, its scrubber, time labels and lyrics line, the video's buttons in their group.
             (VariantPath("ReadToMeUI"), "ReadToMeUI", new[] { "OverlayImage:Image", "MediaPlayer:MediaPlayerCtrl", "Scrubber:Slider", "StartTimeText:TextMeshProUGUI",
-                "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI" }),
+                "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI" }
+                .Concat(new[] { "PlayButton", "PauseButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image")).ToArray()),
             // The library (scene content): under the context's view target the header (its buttons, category menu, shelf name and icon),
             // the shelves' vertical scroll view and the back button.
             ("Scenes/LibraryExperience/MyLibrary", "MyLibrary:MyLibraryContext", new[] { "Content/Header:Animator", "Content/Header/buttons/Categories",
