@@ -78,6 +78,18 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<StudentHomepage.V1.StudentHomepage>());
         }
 
+        /// <summary>A page left before its payload comes (an activity opened at once) builds no tile page in the next scene.</summary>
+        [Fact]
+        public void APayloadAfterTheHomepageWasLeftBuildsNoPage()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
+            App.RunTo("SiteMap");
+            EngineLoop.RunFrames(60);
+            Assert.Contains(server.Requests, r => r.Path == "api/homepage_build_student");
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<StudentHomepage.V1.StudentHomepage>());
+        }
+
         static Transform Path(Transform parent, string path) => parent.Find(path);
 
         /// <summary>My Lessons opened from the homepage asks the lessons service (api key sws) for the learner's lessons;

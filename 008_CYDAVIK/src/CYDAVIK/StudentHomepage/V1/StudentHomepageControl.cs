@@ -9,7 +9,8 @@ namespace CYDAVIK.StudentHomepage.V1
     /// Starts the student homepage: requests the homepage payload, then builds the tile page
     /// (StudentHomepage) for the market and the learner's school, and reports IsReady. The payload
     /// and the page are kept statically for the tiles. A failed request leaves no payload and no
-    /// page, but still reports ready so the scene can go on.
+    /// page, but still reports ready so the scene can go on. A payload that comes after the control's
+    /// scene was left builds no page.
     /// </summary>
     public class StudentHomepageControl : MonoBehaviour
     {
@@ -58,6 +59,11 @@ namespace CYDAVIK.StudentHomepage.V1
 
         private void OnHomepageInfo(StudentHomepageCYDAVIKWebServicesResponse<StudentHomepageInfoPayload> response)
         {
+            if (this == null)
+            {
+                return;
+            }
+
             if (response == null || !response.m_success || response.m_payload == null)
             {
                 OnHomepageInfoFailed();
