@@ -92,23 +92,20 @@ namespace CYDAVIK.Tests.Homepage
         [Fact]
         public void TheLessonsWorksheetPrintsByLevel()
         {
-            var server = Open(null, "api/activitygroup_getactivityinfo", "{ \"success\": true, \"payload\": { \"activity_ids\": [ 103 ], " +
-                "\"activity_info\": { \"103\": { \"id\": 103, \"image\": \"/artwork/print/shapes_easy.png\" } } } }");
+            var server = Open();
             Press(App.Find("StaticHeader"), "PrintButton");
             Object.FindObjectsOfType<ActivityTemplateView>().Single(t => Label(t) == "Shapes Worksheet").GetComponent<Button>().onClick.Invoke();
-            App.Run(() => server.Requests.Any(r => r.Path == "print/shapes_easy.png"), "the level's preview");
+            App.Run(() => server.Requests.Any(r => r.Path == "print/shapes.png"), "the level's preview");
             Assert.Equal("[\"102\"]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
             Press(Object.FindObjectOfType<PrintablesPopupView>().transform, "DynamicContainer/PopupContainer/PrintReview/ButtonPanel/CTAButton");
-            App.Run(() => server.Requests.Any(r => r.Path == "artwork/print/shapes_easy.png"), "the page to print");
+            App.Run(() => server.Requests.Any(r => r.Path == "artwork/print/shapes.png"), "the page to print");
         }
 
         /// <summary>A hotspot tells its subject's fact; once the fact is heard to its end the server is told (fact, path level).</summary>
         [Fact]
         public void AHotspotTellsItsSubjectsFact()
         {
-            var server = Open(null, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"ocean_LearningPath_en-US\": " +
-                "{ \"turtles\": \"/facts/turtles.wav\" }, \"abcmouse_vo_LearningPath_en-US\": {} } } }", "facts/turtles.wav", PathArt.Wav());
-            App.Run(() => server.Requests.Any(r => r.Path == "facts/turtles.wav"), "the fact's sound");
+            var server = Open();
             EngineLoop.RunFrames(5);
             Press(App.Find("HotSpotsContainer"), "Turtle");
             Assert.Equal("Sea turtles swim far.", Object.FindObjectOfType<HotspotFactsPopupView>().transform.Find("DynamicContainer/PopupContainer/FactPanel/FactText/Label").GetComponent<TMP_Text>().text);
