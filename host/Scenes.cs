@@ -898,7 +898,10 @@ namespace Host
             (VariantPath("subject_page-ui-prefab").Replace("prefab/subject_page-ui-prefab", "prefab/SubjectPage"), "SubjectPage:SpriteStorage,SubjectPageBuilder,"
                 + "SubjectPageBuilder.m_subjectPageController=null,SubjectPageBuilder.m_gradeIconSprites=Grade1;Grade2;Grade3;Grade4;Grade5", new[] {
                 "m_activitiesScrollRect:ScrollCallbacks,RectTransform.sizeDelta=1024 768", "m_activityParent:GridLayoutGroup",
-                "m_gradeSelectButton:Image,Button.image=@m_gradeSelectButton", "m_gradeSelectButtonPrefab:Image,Button.image=@m_gradeSelectButtonPrefab" }),
+                "m_gradeSelectButton:Image,Button.image=@m_gradeSelectButton", "m_gradeSelectButtonPrefab:Image,Button.image=@m_gradeSelectButtonPrefab",
+                // (a category's button is on the category itself, which hears the same press)
+                "m_subjectCategoryPrefab:Image,Button,SubjectPageCategory.m_categoryButton=@m_subjectCategoryPrefab",
+                "m_subjectSubCategoryPrefab:Image,Button,SubjectPageSubCategory.m_categoryButton=@m_subjectSubCategoryPrefab" }),
             // An activity group's popup (Resources; a homepage tile's, a subject page's aggregate activity).
             ("CategoryPopUp", "CategoryPopUp:ScrollRect,CategoryPopUp", new string[0]),
             // The enterprise homepage's scene object: its center (the context's _centerGameObject) with the page and its buttons (My Lessons
@@ -1211,6 +1214,8 @@ namespace Host
             foreach (string child in children) yield return button + "/" + child;
         }
 
+        static string Carousel(string type) => "m_scrollSnapRect:ScrollRect.content=@" + type + "Tile.Frame.Slot." + type + "Button.m_scrollablePanel";
+
         /// <summary>The tiles both homepage layouts hold (the market's things to do behaviour given).</summary>
         static IEnumerable<string> HomepageTiles(string thingsToDo) =>
             Tile("MY_LEARNING_PATH", "MyLearningPathButtonBehaviour", "LearningPath")
@@ -1221,8 +1226,9 @@ namespace Host
                 + ",ClassroomButtonBehaviour.m_propetries.m_characterSprites=" + string.Join(";", new[] { "k", "1" }.SelectMany(g => new[] { "white", "black", "asian", "latin" }
                 .Select(n => "classroom_" + g + "_teacher_" + n)))))
             .Concat(Tile("FEATURED_ACTIVITIES", "FeaturedActivitiesButtonBehaviour", ""))
-            .Concat(Tile("WHATSNEW", "WhatsNewButtonBehaviour", "", "StudentHomepageScrollableButtonView"))
-            .Concat(Tile("THINGS_TO_DO", thingsToDo, "", "StudentHomepageScrollableButtonView"))
+            // (a carousel's snap scroller pages the panel that holds its pages)
+            .Concat(Tile("WHATSNEW", "WhatsNewButtonBehaviour", "", "StudentHomepageScrollableButtonView", Carousel("WHATSNEW")))
+            .Concat(Tile("THINGS_TO_DO", thingsToDo, "", "StudentHomepageScrollableButtonView", Carousel("THINGS_TO_DO")))
             // (Just For Me's link is the server's; its offline look: the fallback character, the masked character, the background)
             .Concat(Tile("JUST_FOR_ME", "JustForMeButtonBehaviour", "", "StudentHomepageButtonView", "CharacterPlaceholder/FallbackCharacter:Image",
                 "CharacterPlaceholder/Mask/CharacterLimiter/Character:Image", "ButtonPlaceholder/ButtonBordersBackgroundLimiter/OfflineBackground:Image"));

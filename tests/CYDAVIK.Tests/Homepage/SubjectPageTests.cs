@@ -47,6 +47,24 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("en-tk-ma-kind", Object.FindObjectOfType<SubjectPageController>().navigationId);
         }
 
+        /// <summary>(With the stand-in's own documents.) The carousel's next arrow turns to the music page, which opens the music
+        /// subject page; a tap on its Keyboard category (the category hears the press its button clicks) opens the keyboard with its notes.</summary>
+        [Fact]
+        public void TheCarouselsNextPageOpensTheMusicPageAndItsKeyboard()
+        {
+            var server = Tiles.Start(null);
+            App.Find("THINGS_TO_DOButton").Find("m_scrollSnapRect/nextButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
+            App.RunTo("SubjectPageMain");
+            CYDAVIK.SubjectPage.SubjectPageCategory keyboard = null;
+            App.Run(() => (keyboard = Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().FirstOrDefault(c => c.APIKey == "en-tk-mu-kb-kind")) != null, "the keyboard category");
+            Assert.Equal("[\"music\",\"tk\",\"2017\",\"Kindergarten\"]", server.Requests.Single(r => r.Path == "api/get_navigation_build").Form["arguments"]);
+            keyboard.OnPointerDown(null);
+            keyboard.OnPointerUp(null);
+            keyboard.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Run(() => Object.FindObjectOfType<NotesLoader>()?.KeyboardModel?.SoundNotes?.ContainsKey("Note_c") == true, "the keyboard's notes");
+        }
+
         /// <summary>The subject page scene opened with a subject's key and parameters (as the classroom opens it) asks the server
         /// for that subject's navigation, takes the grade and the classroom from the answer, heads the page with the subject and
         /// lists its category, loads the category's page of activities and asks for their play counts.</summary>
