@@ -92,6 +92,20 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("[0]", PlayerPrefs.GetString("SUBPAGE_PLAYER_PREFS"));
         }
     
+        /// <summary>(With the stand-in's own documents.) The landing page's Alphabet opens its subpage with its letters, and tells the
+        /// analytics its page (wall, category and section).</summary>
+        [Fact]
+        public void TheStandInsDocumentsOpenTheAlphabet()
+        {
+            Tiles.Start(null);
+            Tiles.Tap(StudentHomepageButtonType.BASICS);
+            App.RunTo("BasicsLandingMain");
+            App.Run(() => BasicLandingPageManagerMVC.Instance != null && BasicLandingPageManagerMVC.Instance.m_txtSectionOne.text == "Reading", "the landing page");
+            Press("First");
+            App.Run(() => Object.FindObjectOfType<DynamicSubpageView>()?.m_container.transform.childCount == 1, "the alphabet subpage");
+            Assert.Equal("basics::reading::alphabet::", CYDAVIK.Analytics.V1.AnalyticsTranslator.instance.GetPageDetail());
+        }
+
         /// <summary>Basics Spanish activities: the subpage asks for the Basics navigation build in English, lays out the books page's
         /// activities, and its Puzzles button loads that section's page.</summary>
         [Fact]
