@@ -77,17 +77,17 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("[12]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
         }
 
-        /// <summary>The What's New carousel shows a page per news item of the payload; a tap opens the current item's link.</summary>
+        /// <summary>(With the stand-in's own documents.) The What's New carousel shows a page per news item of the payload; its next
+        /// arrow turns to the next page, and a tap opens the current item's link.</summary>
         [Fact]
         public void TheWhatsNewTileOpensTheCurrentNewsLink()
         {
-            Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"whats_new_info\": { \"news_ids\": [ 4, 5 ], \"news_info\": { " +
-                "\"4\": { \"news_id\": 4, \"title\": \"Dinosaurs\", \"link\": \"html5/abc/dinosaurs\", \"html5_image\": \"art/dinos.png\" }, " +
-                "\"5\": { \"news_id\": 5, \"title\": \"Music\", \"link\": \"html5/abc/music\", \"html5_image\": \"art/music.png\" } } } } }");
+            Tiles.Start(null);
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            App.Find("WHATSNEWButton").Find("m_scrollSnapRect/nextButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Tiles.Tap(StudentHomepageButtonType.WHATSNEW);
-            Assert.Equal("html5/abc/dinosaurs", asked.m_originalSceneName);
+            Assert.Equal("html5/abc/music", asked.m_originalSceneName);
         }
     }
 }
