@@ -337,10 +337,12 @@ namespace Host
             ("WindowsManager/Popup_AgeGate_Portrait", "Popup_AgeGate_Portrait", new[] { "Camera:Camera,Camera.orthographic=True,Camera.orthographicSize=512", "Content/UIPanel/SwipeBackgroundHitBox:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask:Image", "Content/UIPanel/SwipeBackgroundHitBox/SwipeFillMask/SwipeFill:Image",
                 "Content/UIPanel/SwipeBackgroundHitBox/SwipeHandle:Image", "Content/UIPanel/CloseButton:Image,Button" }),
-            // New session (a library's master account) and a teacher's end of session: confirm, cancel, close; the teacher's message.
+            // New session (a library's master account) and ending the session: confirm, cancel, close; the message (the prefab's own text,
+            // the code's LOG_OUT_TEXT; a teacher's end of session writes its own).
             ("WindowsManager/Popup_StartNewSessionConfirmation", "Popup_StartNewSessionConfirmation", new[] { "ConfirmButton", "CancelButton", "CloseButton" }
                 .Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
-            ("WindowsManager/Popup_EndSessionConfirmation", "Popup_EndSessionConfirmation", new[] { "Message:TextMeshProUGUI", "ConfirmButton:Image,Button",
+            ("WindowsManager/Popup_EndSessionConfirmation", "Popup_EndSessionConfirmation", new[] { "Message:TextMeshProUGUI,TextMeshProUGUI.text=" +
+                CYDAVIK.DalneTia.Popups.TeacherLogoutConfirmationWindow.LOG_OUT_TEXT, "ConfirmButton:Image,Button",
                 "CancelButton:Image,Button", "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
             // The parent gate asking for a code (PopupManager's app popup): its type is the prefab's value; the code and the input
             // are its controller's texts (their placeholders).

@@ -556,6 +556,7 @@ namespace CYDAVIK.Tests.Services
             // The device's back button on the homepage, the first page after login.
             Transmitter.instance.Send(new NativeBackButtonPressedSC());
             EndSessionConfirmationWindow popup = Open<EndSessionConfirmationWindow>();
+            Assert.Equal(TeacherLogoutConfirmationWindow.LOG_OUT_TEXT, popup.GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.False(Application.isQuitting);
             Press(popup, "ConfirmButton");
             Assert.True(Application.isQuitting);

@@ -219,6 +219,10 @@ namespace CYDAVIK.Tests.Start
             var prompts = new System.Collections.Generic.List<ShowMessageSC>();
             Transmitter.instance.AddListener<ShowMessageSC>(c => { if (c.windowStyle == "Popup_KillSwitchInformative") prompts.Add(c); });
             Run(OnNonMemberPage, "the non-member page");
+            // Shown after the move to the page, which closed every window: it stays there.
+            Run(() => UnityEngine.Object.FindObjectOfType<KillSwitchWindow>() != null, "the prompt");
+            EngineLoop.RunFrames(100);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<KillSwitchWindow>());
             Assert.Equal("A new version", Assert.Single(prompts).message);
             Assert.Contains("\"display_count\":1", PlayerPrefs.GetString(KillSwitch.PROMPT_STORE_KEY));
             // The next enumeration (a logout) finds the prompt shown within its 24 hours: no second prompt.

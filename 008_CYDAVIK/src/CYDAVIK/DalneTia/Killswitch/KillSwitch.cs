@@ -6,6 +6,7 @@ using CYDAVIK.Analytics.V1;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.ResourceEnumerate;
 using CYDAVIK.Core.V1.AppData;
+using CYDAVIK.Core.V1.Scenes;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -55,11 +56,22 @@ namespace CYDAVIK.DalneTia.Killswitch
 
             LoadPromptData();
             Transmitter.instance.AddListener<KillSwitchSC>(HandleSC);
+            Transmitter.instance.AddListener<NavigationEventHandledSC>(HandleSC);
         }
 
         private void OnDestroy()
         {
             Transmitter.instance.RemoveListener<KillSwitchSC>(HandleSC);
+            Transmitter.instance.RemoveListener<NavigationEventHandledSC>(HandleSC);
+        }
+
+        /// <summary>
+        /// Each move to a page (after it closed every window) shows the stored restrictive prompt
+        /// again, or the informative prompt that is due.
+        /// </summary>
+        public void HandleSC(NavigationEventHandledSC command)
+        {
+            DisplayNextPrompt();
         }
 
         public static void DisplayNextPrompt()
@@ -322,10 +334,6 @@ namespace CYDAVIK.DalneTia.Killswitch
                     }
                 }
             }
-
-            // With no restrictive prompt, the informative prompt that is due is shown.
-            if (!hasRestrictive)
-                DisplayNextPrompt();
         }
 
         public bool ShouldExclude(KillSwitchPromptData payloadData)
