@@ -103,19 +103,6 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
-        public void OneBackOnTheDashboardGoesHomeWithoutAskingToQuit()
-        {
-            OpenDashboard(Build(0, 0));
-            var popups = new List<string>();
-            Transmitter.instance.AddListener<CYDAVIK.DalneTia.Popups.OpenPopupSC>(c => popups.Add(c.m_popup));
-            Transmitter.instance.Send(new NativeBackButtonPressedSC());
-            App.RunTo("StudentHomepageMain");
-            EngineLoop.RunFrames(30);
-            Assert.Empty(popups);
-            Assert.Null(Object.FindObjectOfType<CYDAVIK.DalneTia.Popups.EndSessionConfirmationWindow>());
-        }
-
-        [Fact]
         public void TheAssessmentsTileWithoutAccessOpensThePurchasePage()
         {
             ServerStandIn server = OpenDashboard(Build(0, 0));

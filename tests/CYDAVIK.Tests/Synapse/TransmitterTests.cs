@@ -34,7 +34,7 @@ namespace CYDAVIK.Tests.Synapse
         }
 
         [Fact]
-        public void TheLatestListenerHearsFirstAndListenersChangedDuringASendOrThrowingDoNotDisturbTheOthers()
+        public void ListenersChangedDuringASendAndThrowingListenersDoNotDisturbTheOthers()
         {
             var calls = new List<string>();
             System.Action<PlayAgainSC> late = c => calls.Add("late");
@@ -47,9 +47,9 @@ namespace CYDAVIK.Tests.Synapse
                 throw new System.InvalidOperationException("listener failure");
             };
             System.Action<PlayAgainSC> last = c => calls.Add("last");
-            Transmitter.instance.AddListener(last);
-            Transmitter.instance.AddListener(removed);
             Transmitter.instance.AddListener(first);
+            Transmitter.instance.AddListener(removed);
+            Transmitter.instance.AddListener(last);
             try
             {
                 Transmitter.instance.Send(new PlayAgainSC());

@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace CYDAVIK.Core.Synapse.V1
 {
     /// <summary>
     /// The app's message hub. Send hands a command to the listeners added for the command's exact
-    /// runtime type (a LoadPageSC does not reach NavigationEventRequestedSC listeners), the latest
-    /// added first: a page that handles the back press itself hears it before the action stack
-    /// added at the start, which then finds the page's scene load showing the loading indicator and
-    /// leaves the press alone. Listeners added during a send wait for the next one; listeners
+    /// runtime type (a LoadPageSC does not reach NavigationEventRequestedSC listeners), in the
+    /// order they were added. Listeners added during a send wait for the next one; listeners
     /// removed during a send are not called any more. A command that can be reversed is then
     /// passed on to the action stack as a HandleReversableCommandSC.
     /// </summary>
@@ -92,7 +89,7 @@ namespace CYDAVIK.Core.Synapse.V1
             List<Listener> list;
             if (m_listeners.TryGetValue(command.GetType(), out list) && list.Count > 0)
             {
-                foreach (Listener listener in list.ToArray().Reverse())
+                foreach (Listener listener in list.ToArray())
                 {
                     if (listener.removed)
                     {
