@@ -103,6 +103,14 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void BackOnTheDashboardGoesToTheStudentHomepage()
+        {
+            OpenDashboard(Build(0, 0));
+            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            App.RunTo("StudentHomepageMain");
+        }
+
+        [Fact]
         public void TheAssessmentsTileWithoutAccessOpensThePurchasePage()
         {
             ServerStandIn server = OpenDashboard(Build(0, 0));
