@@ -232,6 +232,20 @@ namespace CYDAVIK.Tests.Start
         }
 
         [Fact]
+        public void ASavedSessionsInformativePromptShowsOnTheHomepageNotOnTheUpdater()
+        {
+            PlayerPrefs.SetString(AppSessionManager.TOKEN_PLAYER_PREFS, "token-1001");
+            PlayerPrefs.SetString(AppSessionManager.CONTENT_HASH_PLAYER_PREFS, "saved-hash");
+            ServerStandIn server = Boot();
+            string enumerate = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "ws", "default", "Resource", "Enumerate", "init.json"));
+            server.SetAnswer("ws/default/Resource/Enumerate/init", enumerate.Replace("\"inform\": []",
+                "\"inform\": [ { \"identifier\": \"new-version\", \"title\": \"New\", \"message\": \"A new version\", \"repeat_freq\": 24, \"display_max\": 3 } ]"));
+            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
+            EngineLoop.RunFrames(100);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<KillSwitchWindow>());
+        }
+
+        [Fact]
         public void AnotherMarketsLoginPageLogsInThroughItsInternationalArt()
         {
             Boot();

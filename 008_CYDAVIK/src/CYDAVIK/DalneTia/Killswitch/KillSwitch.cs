@@ -7,6 +7,7 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.ResourceEnumerate;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.V1.Scenes;
+using CYDAVIK.WebServices.V1;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -67,11 +68,15 @@ namespace CYDAVIK.DalneTia.Killswitch
 
         /// <summary>
         /// Each move to a page (after it closed every window) shows the stored restrictive prompt
-        /// again, or the informative prompt that is due.
+        /// again, or the informative prompt that is due. The post-login updater moves on by
+        /// itself, which would close the prompt unseen.
         /// </summary>
         public void HandleSC(NavigationEventHandledSC command)
         {
-            DisplayNextPrompt();
+            string updater;
+            MWSDataCache.m_locationMap.TryGetValue("LOCATION_UPDATER_AFTER_LOGIN", out updater);
+            if (command.scene != updater)
+                DisplayNextPrompt();
         }
 
         public static void DisplayNextPrompt()
