@@ -895,6 +895,11 @@ namespace Host
             ("Scenes/TableScene/ProtoViewFactory", "ProtoViewFactory:ProtoViewFactory", Enumerable.Range(19, 3).SelectMany(n => new[] { n + "/answer_first",
                 n + "/answer_last:RectTransform.localPosition=0 -300 0", "-" + n + "/image:Image,Button" }).ToArray()),
             ("Scenes/TableScene/TableScene", "TableScene:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,TableSceneController", new[] { "Builder:TableViewBuilder" }),
+            // The data-driven page system's prefabs (examples/ddps-page.json names them): a page with its content, a text, an image, a button.
+            (VariantPath("DDPS/Page"), "Page:Canvas", new[] { "Content" }),
+            (VariantPath("DDPS/Text"), "Text:TextMeshProUGUI", new string[0]),
+            (VariantPath("DDPS/Image"), "Image:Image", new string[0]),
+            (VariantPath("DDPS/Button"), "Button:Image,Button", new string[0]),
             // A subject page (its bundle's prefab): the builder with its parts; it finds the scene's controller itself. The activities'
             // scroll view spans the screen (the buttons in it count as on screen) and lays them out in a grid.
             (VariantPath("subject_page-ui-prefab").Replace("prefab/subject_page-ui-prefab", "prefab/SubjectPage"), "SubjectPage:SpriteStorage,SubjectPageBuilder,"
