@@ -111,6 +111,12 @@ namespace CYDAVIK.Tests.Art
             Tap(UnityEngine.Object.FindObjectOfType<PaintByDrawingController>(), new Vector2(30, 15));
             Assert.Equal(Color.red, doc.layers.GetById(1).color);
             Assert.False(doc.layers.GetById(1).isPaintedCorrectly);
+
+            // The selector's third level, the last the stand-in's start names, gives its board too.
+            UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 3).OnPointerClick(new PointerEventData(null));
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 3, "the third start");
+            Assert.StartsWith("[\"4321\",\"\",\"3\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
+            App.Run(() => (Facade.instance.currentModel.activeDocument as PaintByDocument)?.level.id == 3, "the level 3 picture");
         }
     }
 }
