@@ -3,11 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using CYDAVIK.Classroom.SubjectPage;
+using CYDAVIK.Classroom.V1;
 using CYDAVIK.Core.V1.Doodle;
+using CYDAVIK.Pages.V1;
+using CYDAVIK.StudentHomepage.V1;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace CYDAVIK.Tests.Art
 {
@@ -43,6 +49,25 @@ namespace CYDAVIK.Tests.Art
                 return Text("{ \"success\": true, \"payload\": { \"bundle_paths\": { \"" + asked + "\": \"bundles/" + asked + "\" }, " +
                     "\"bundle_info\": { \"" + asked + "\": { \"manifest\": { \"Key\": \"" + asked + "\", \"Name\": \"" + asked + "\" } } } } }");
             });
+        }
+
+        /// <summary>From the homepage's Things To Do tile to the stand-in's subject page, whose button for activity <paramref name="cid"/> a finger
+        /// taps (the server names the activity's scene by its cid); <paramref name="answers"/>, the test's own server answers, come just before.</summary>
+        public static ServerStandIn FromHomepage(string cid, Action<ServerStandIn> answers = null)
+        {
+            ServerStandIn server = Homepage.Tiles.Start(null);
+            Homepage.Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
+            App.RunTo("SubjectPageMain");
+            FieldInfo info = typeof(BaseActivityButton<ActivityGroupInfo>).GetField("m_info", BindingFlags.NonPublic | BindingFlags.Instance);
+            ActivityButton button = null;
+            App.Run(() => (button = UnityEngine.Object.FindObjectsOfType<ActivityButton>().FirstOrDefault(b => b.gameObject.activeInHierarchy
+                && (info.GetValue(b) as ActivityButtonInfo<ActivityGroupInfo>)?.m_info?.m_id.ToString() == cid)) != null, "the subject page's button for " + cid);
+            EngineLoop.RunFrames(60);
+            answers?.Invoke(server);
+            button.OnPointerDown(new PointerEventData(null));
+            button.GetComponent<Button>().onClick.Invoke();
+            App.Run(() => server.Requests.Any(r => r.Path == "api/activity_location_info" && r.Form["arguments"].StartsWith("[\"" + cid + "\"")), "the activity's location");
+            return server;
         }
 
         /// <summary>A finger from one texture pixel to another: the tool's hot spot follows it, and lifting it ends the stroke.</summary>

@@ -31,10 +31,13 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void FreeDrawOpensTheToolboxAndItsToolAndColourGoToTheModel()
         {
-            FreeDrawTests.Open();
+            // The subject page's Free Draw: a start naming no picture, a page with no picture under its one layer.
+            ServerStandIn server = FreeDrawTests.Open("6003");
+            Assert.StartsWith("[\"freedraw\",\"\",", server.Requests.Single(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
             ArtToolBox toolbox = ArtToolBox.Find();
             var model = (DrawingModel)Facade.instance.currentModel;
             var doc = (DrawingDocument)model.activeDocument;
+            Assert.Equal(doc.layers.GetMinId(), doc.GetActiveLayer().id);
             // Initialize: the draw tools' first tool, in the picker's default green.
             Assert.Equal(0, toolbox.currentToolContainer);
             Assert.Equal(0, model.toolbox.GetSelectedToolContainer().selectedToolId);

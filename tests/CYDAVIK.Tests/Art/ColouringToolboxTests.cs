@@ -33,21 +33,15 @@ namespace CYDAVIK.Tests.Art
         }
 
         /// <summary>
-        /// From the homepage to the page with its toolbox: the app's navigation to the colouring page's scene with the activity's cid.
+        /// From the homepage's subject page to the colouring page with its toolbox (the server names the page's scene by its cid).
         /// </summary>
         internal static ServerStandIn Open(Action<ServerStandIn> answers = null)
         {
-            ServerStandIn server = App.StartAsStudent();
-            answers?.Invoke(server);
-            GoToThePage();
+            ServerStandIn server = ArtContent.FromHomepage("6002", answers);
+            App.RunTo("ColoringPagesMain");
             App.Run(() => UnityEngine.Object.FindObjectOfType<ArtToolBox>() != null, "the colouring page's toolbox");
             EngineLoop.RunFrames(3);
             return server;
-        }
-
-        static void GoToThePage()
-        {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ColoringPagesMain", new Dictionary<string, string> { { "cid", "6002" } }));
         }
 
         static void Stroke(Vector2 from, Vector2 to) => ArtContent.Stroke(PaintingPagesDrawingController.instance, from, to);
@@ -212,34 +206,15 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void AStartTheServerRefusesShowsTheErrorPopupAndLoadsNothing()
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", "{ \"success\": false, \"payload\": {} }");
             OpenPopupSC popup = null;
-            Transmitter.instance.AddListener<OpenPopupSC>(c => popup = c);
-            GoToThePage();
+            ServerStandIn server = ArtContent.FromHomepage("6002", s =>
+            {
+                s.SetAnswer("api/user_start_activity", "{ \"success\": false, \"payload\": {} }");
+                Transmitter.instance.AddListener<OpenPopupSC>(c => popup = c);
+            });
             App.Run(() => popup != null, "the error popup");
             Assert.Equal("POPUP_ERROR_OCCURED", popup.m_popup);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/unity_get_bundles");
-        }
-
-        /// <summary>From the homepage's Things To Do tile to the subject page, whose button for the colouring page opens it (the server
-        /// names the activity's scene by its cid).</summary>
-        [Fact]
-        public void TheSubjectPagesButtonForThePageOpensIt()
-        {
-            ServerStandIn server = Homepage.Tiles.Start(null, "sp/counting", "{ \"id\": \"9\", \"name\": \"Counting\", \"activity_ids\": [ 6002 ], \"activity_info\": " +
-                "{ \"6002\": { \"id\": 6002, \"name\": \"Colouring\", \"type\": \"painting\", \"icontext\": \"Colouring\", \"icon\": \"art/math.png\" } } }");
-            Homepage.Tiles.Tap(CYDAVIK.StudentHomepage.V1.StudentHomepageButtonType.THINGS_TO_DO);
-            App.RunTo("SubjectPageMain");
-            CYDAVIK.Classroom.SubjectPage.ActivityButton button = null;
-            App.Run(() => (button = UnityEngine.Object.FindObjectsOfType<CYDAVIK.Classroom.SubjectPage.ActivityButton>().FirstOrDefault(b => b.name.EndsWith("(Clone)"))) != null, "the page's button");
-            EngineLoop.RunFrames(60);
-            // A finger's tap on the button.
-            button.OnPointerDown(new PointerEventData(null));
-            button.GetComponent<Button>().onClick.Invoke();
-            App.RunTo("ColoringPagesMain");
-            Assert.StartsWith("[\"6002\"", server.Requests.Single(r => r.Path == "api/activity_location_info").Form["arguments"]);
-            App.Run(() => Facade.instance != null && Facade.instance.currentModel?.activeDocument is PaintingPagesDocument, "the colouring page");
         }
     }
 }

@@ -51,9 +51,8 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void ShapesDroppedOnTheirPlacesCompleteThePuzzle()
         {
-            // The stand-in's cut-out 5555 (a sun and a moon, its music and completion sound).
-            ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("CutoutMain", new Dictionary<string, string> { { "cid", "5555" } }));
+            // The stand-in's cut-out 5555 (a sun and a moon, its music and completion sound), from the homepage's subject page.
+            ServerStandIn server = ArtContent.FromHomepage("5555");
             App.Run(() => CutoutGameControl.instance != null && CutoutGameControl.instance.board != null && CutoutGameControl.instance.board.pieces.Count == 2, "the board's pieces");
             EngineLoop.RunFrames(2);
 

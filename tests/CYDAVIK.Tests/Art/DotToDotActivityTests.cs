@@ -32,12 +32,11 @@ namespace CYDAVIK.Tests.Art
         }
 
         /// <summary>
-        /// From the homepage to the dots: the app's navigation to the dot-to-dot scene with the activity's cid.
+        /// From the homepage's subject page to the dots (the server names the dot-to-dot scene by the activity's cid).
         /// </summary>
         static ServerStandIn Open()
         {
-            ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("DotToDotMain", new Dictionary<string, string> { { "cid", "7001" } }));
+            ServerStandIn server = ArtContent.FromHomepage("7001");
             App.Run(() => UnityEngine.Object.FindObjectOfType<DotView>() != null, "the dots");
             EngineLoop.RunFrames(30);
             return server;

@@ -31,14 +31,14 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void TheDialogPrintsAndSavesTheMergedPictureAndMakesAPuzzleOfIt()
         {
-            // A line over free draw's green picture (20 x 10), then done.
+            // A line over free draw's saved picture (white, 40 x 40), then done.
             ServerStandIn server = FreeDrawTests.Open();
             FreeDrawTests.Stroke(new Vector2(2, 5), new Vector2(6, 5));
             ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).doneButton.onClick.Invoke();
             App.Run(() => ArtActivitySaver.Find() != null && ArtActivitySaver.Find().IsArtReady(), "the merged picture");
             Texture2D picture = ArtActivitySaver.Find().GetArt();
             Assert.Equal(ColorPicker.DEFAULT_COLOR, picture.GetPixel(4, 5));
-            Assert.Equal(Color.green, picture.GetPixel(15, 5));
+            Assert.Equal(Color.white, picture.GetPixel(15, 5));
 
             // Print hands the picture to the device's printer plug-in; this device has none, so the app says the feature is unavailable.
             OpenPopupSC popup = null;

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>Free drawing from the start over a reopened picture (saved as /userart/9.png, 20 x 10, green), with the art toolbox.</summary>
+    /// <summary>Free drawing from the start over the stand-in's saved picture (/userart/saved/1.png, 40 x 40, white), with the art toolbox.</summary>
     public class FreeDrawTests : IDisposable
     {
         public FreeDrawTests()
@@ -26,15 +26,12 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        /// <summary>From the homepage to free draw over the picture, as the app's navigation opens a saved picture by its file.</summary>
-        internal static ServerStandIn Open()
+        /// <summary>From the homepage's subject page to free draw: its My Picture (6004) opens the saved picture by its file, its Free Draw
+        /// (6003) a blank page.</summary>
+        internal static ServerStandIn Open(string cid = "6004")
         {
-            ServerStandIn server = App.StartAsStudent();
-            ArtContent.ServeBundles(server, "none", null);
-            server.SetAnswer("api/user_start_user_art_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 9, \"engine_info\": { \"activity_info\": { \"id\": 6002 }, " +
-                "\"content_info\": { \"background_image_path\": \"/9.png\", \"background_music_paths\": [\"/music/bg.mp3\"] } } } }");
-            server.SetAnswer("9.png", ArtContent.Png(20, 10, Color.green));
-            Transmitter.instance.Send(new NavigationEventRequestedSC("FreeDrawMain", new Dictionary<string, string> { { "file", "/userart/9.png" } }));
+            ServerStandIn server = ArtContent.FromHomepage(cid);
+            App.RunTo("FreeDrawMain");
             App.Run(() => ArtToolBox.Find() != null && Facade.instance.currentModel != null && Facade.instance.currentModel.activeDocument != null, "free draw's picture and toolbox");
             EngineLoop.RunFrames(3);
             return server;
@@ -47,9 +44,10 @@ namespace CYDAVIK.Tests.Art
         {
             ServerStandIn server = Open();
             // The start names the picture by its path under the user-art root; the picture is the bottom layer, at its own size.
-            Assert.StartsWith("[\"freedraw\",\"/9.png\",", server.Requests.Single(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
+            Assert.StartsWith("[\"freedraw\",\"/saved/1.png\",", server.Requests.Single(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
+            Assert.Contains(server.Requests, r => r.Path == "saved/1.png");
             var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
-            Assert.Equal(new Vector2(20, 10), new Vector2(doc.width, doc.height));
+            Assert.Equal(new Vector2(40, 40), new Vector2(doc.width, doc.height));
             Layer picture = doc.layers.GetById(doc.layers.GetMinId()), drawing = doc.GetActiveLayer();
             Assert.NotSame(picture, drawing);
 
@@ -57,12 +55,12 @@ namespace CYDAVIK.Tests.Art
             Stroke(new Vector2(2, 5), new Vector2(6, 5));
             Assert.Equal(ColorPicker.DEFAULT_COLOR, drawing.texture.GetPixel(4, 5));
             Assert.Equal(0f, drawing.texture.GetPixel(15, 5).a);
-            Assert.Equal(Color.green, picture.texture.GetPixel(4, 5));
+            Assert.Equal(Color.white, picture.texture.GetPixel(4, 5));
 
             ToolSet toolSet = ArtToolBox.Find().GetComponentInChildren<ToolSet>(true);
             toolSet.undoButton.onClick.Invoke();
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(4, 5).a);
-            Assert.Equal(Color.green, picture.texture.GetPixel(4, 5));
+            Assert.Equal(Color.white, picture.texture.GetPixel(4, 5));
 
             Stroke(new Vector2(2, 5), new Vector2(6, 5));
             toolSet.doneButton.onClick.Invoke();

@@ -48,10 +48,16 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.RunFrames(10);
         }
 
-        /// <summary>From the homepage (the app's navigation with the activity's cid) to the board cut into <paramref name="count"/> pieces.</summary>
-        static List<JigsawPiece> OpenBoard(ServerStandIn server, int count, string cid = "4321")
+        /// <summary>From the homepage (the app's navigation with the cid of the test's own start) to the board cut into <paramref name="count"/> pieces.</summary>
+        static List<JigsawPiece> OpenBoard(ServerStandIn server, int count)
         {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", cid } }));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", "4321" } }));
+            return Board(count);
+        }
+
+        /// <summary>The board, once it is cut into <paramref name="count"/> pieces.</summary>
+        static List<JigsawPiece> Board(int count)
+        {
             App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == count, "the board's pieces");
             EngineLoop.RunFrames(2);
             return JigsawGameControl.instance.board.pieces;
@@ -100,13 +106,15 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void PiecesDroppedOnTheirPlacesCompleteThePuzzle()
         {
-            // The stand-in's jigsaw 4322 (2 x 2, its music and completion sound).
-            ServerStandIn server = App.StartAsStudent();
-            // The puzzles' shared sounds (the snap) under their assets key.
-            server.SetAnswer("api/unity_get_assets", r => ArtContent.Text(r.Form["arguments"].Contains(GameController.ASSETS_KEY)
-                ? "{ \"success\": true, \"payload\": { \"asset_info\": { \"Activity_Assets\": { \"puzzlepiece5\": \"/audio/snap.wav\" } } } }" : "{ \"success\": false }"));
-            server.SetAnswer("audio/snap.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(2));
-            List<JigsawPiece> pieces = OpenBoard(server, 4, "4322");
+            // The stand-in's jigsaw 4322 (2 x 2, its music and completion sound), from the homepage's subject page; the puzzles' shared
+            // sounds (the snap) under their assets key.
+            ServerStandIn server = ArtContent.FromHomepage("4322", s =>
+            {
+                s.SetAnswer("api/unity_get_assets", r => ArtContent.Text(r.Form["arguments"].Contains(GameController.ASSETS_KEY)
+                    ? "{ \"success\": true, \"payload\": { \"asset_info\": { \"Activity_Assets\": { \"puzzlepiece5\": \"/audio/snap.wav\" } } } }" : "{ \"success\": false }"));
+                s.SetAnswer("audio/snap.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(2));
+            });
+            List<JigsawPiece> pieces = Board(4);
             App.Run(() => UnityAudioPlayerController.instance.IsSoundReady("/audio/snap.wav"), "the snap sound loaded");
             // Dropped away from its slot, a piece stays loose and silent; on its slot it snaps in with the snap sound.
             Drop(pieces[0], pieces[0].worldPosition + new Vector2(300, 300));

@@ -46,11 +46,10 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.RunFrames(3);
         }
 
-        /// <summary>From the homepage to the paint-by board, ready for taps (the stand-in's start, bundles and pictures).</summary>
+        /// <summary>From the homepage's subject page to the paint-by board, ready for taps (the stand-in's start, bundles and pictures).</summary>
         static ServerStandIn Open()
         {
-            ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("PaintByMain", new Dictionary<string, string> { { "cid", "4321" } }));
+            ServerStandIn server = ArtContent.FromHomepage("4321");
             App.Run(() => UnityEngine.Object.FindObjectOfType<PaintByDrawingController>() != null && !UnityEngine.Object.FindObjectOfType<PaintByDrawingController>().isBlocked, "the paint-by board");
             return server;
         }
