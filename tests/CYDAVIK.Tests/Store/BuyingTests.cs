@@ -3,6 +3,7 @@ using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.DalneTia.UserData;
+using CYDAVIK.DalneTia.Webview;
 using Server;
 using TMPro;
 using UnityEngine;
@@ -71,8 +72,14 @@ namespace CYDAVIK.Tests.Store
             Assert.Null(Modal("PurchaseItemwSwatchesModal"));
             Assert.Contains("30", App.Child(modal, "ScaleAnchor/Modal UI/ModalMessage").GetComponent<TextMeshProUGUI>().text);
 
+            // Earn Tickets opens the learning path's page in the webview, which the stand-in serves.
+            bool? loaded = null;
+            UnityWebviewController.instance.m_Webview.OnLoadComplete += (view, ok, error) => { if (view.currentUrl.EndsWith("/html5/abc/path_section")) loaded = ok; };
             Stores.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Right Button"));
             Assert.Equal("/html5/abc/path_section", sent?.m_scene);
+            App.RunTo("GenericEmptyWebview");
+            App.Run(() => loaded != null, "the page's load");
+            Assert.True(loaded);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/shopping_buy");
         }
     
