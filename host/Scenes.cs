@@ -549,7 +549,7 @@ namespace Host
             ("!PrefabsForBuildOnly/Toys Shopping Item Row", "Row", Row("GenericItemCellView")),
             ("!PrefabsForBuildOnly/Hamster Shopping Item Row", "Row", Row("GenericItemCellView")),
             ("!PrefabsForBuildOnly/Shopping/Boys Shopping Item Row", "Row", Row("ClothingItemCellView")),
-            ("!PrefabsForBuildOnly/Shopping/SwatchCell", "SwatchCell", new[] { "Swatch:Image", "Selected:Image", "Unselected:Image" }),
+            ("!PrefabsForBuildOnly/Shopping/SwatchCell", "SwatchCell", new[] { "Swatch:Image", "Selected:Image,Inactive", "Unselected:Image" }),
             // The single-item confirmation with its swatches, and the item display it holds.
             ("!PrefabsForBuildOnly/PurchaseItemwSwatchesModal", "PurchaseItemwSwatchesModal", new[] { "BG_Overlay:Image", "ScaleAnchor/Modal UI:CanvasGroup" }
                 .Concat(new[] { "TopSection/CloseTab:Image,Button", "GroupPriceTotal/Right Button:Image,TextMeshProButton", "GroupPriceTotal/Left Button:Image,TextMeshProButton",

@@ -90,17 +90,19 @@ namespace CYDAVIK.Tests.Store
             ServerStandIn server = Stores.Open("AquariumShop", 50, items: Stores.Items("Guppy:20:x2"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Guppy"), "the fish");
             Transform selector = App.Find("Guppy-VariantSelector");
-            App.Child(selector, "DefaultSwatch/Color Wheel").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Stores.Tap(App.Child(selector, "DefaultSwatch/Color Wheel"));
             Transform swatches = App.Child(selector, "SelectedSwatch/Swatchscroller/Content").transform;
-            Assert.Equal(2, swatches.childCount);
-            // The store pre-selects a variant; the other swatch is chosen.
-            int other = swatches.GetChild(0).Find("Selected").gameObject.activeSelf ? 1 : 0;
-            swatches.GetChild(other).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            // Each swatch shows one outline: the chosen one "Selected", the other "Unselected".
+            string Outlines() => string.Join(",", swatches.Cast<Transform>().Select(c => string.Join("+", new[] { "Selected", "Unselected" }.Where(o => c.Find(o).gameObject.activeSelf))));
+            // The store pre-selects the first variant; the second swatch is chosen.
+            Assert.Equal("Selected,Unselected", Outlines());
+            Stores.Tap(swatches.GetChild(1).gameObject);
+            Assert.Equal("Unselected,Selected", Outlines());
 
             TapTicket("Guppy");
             Stores.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/shopping_buy"), "shopping_buy");
-            Assert.Equal("[[" + (100 * (other + 1)) + "]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
+            Assert.Equal("[[200]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
         }
     
         /// <summary>A purchase the server refuses leaves the tickets as they were, shows no purchase-complete, and lets the user try again.</summary>
