@@ -51,7 +51,10 @@ namespace CYDAVIK.Tests.Store
             App.RunTo("StudentHomepageMain");
         }
     
-        /// <summary>The store preloads its audio (unity_get_assets under its assets key) and starts its background music once that has loaded.</summary>
+        /// <summary>
+        /// The store preloads its audio (unity_get_assets under its assets key) and starts its background music once that has loaded;
+        /// a category's tap loads and plays the voice its store_get entry names.
+        /// </summary>
         [Fact]
         public void TheStorePreloadsItsAudioAndPlaysItsBackgroundMusic()
         {
@@ -60,6 +63,10 @@ namespace CYDAVIK.Tests.Store
             EngineLoop.RunUntil(() => false, 20);
             Assert.True(CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("aquarium_audio_background"));
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"store_aquarium_audio\"]]");
+
+            Stores.Tap(App.Child(App.Find("Category - 1"), "Category Normal"));
+            App.Run(() => GameObject.Find("[~Sound2D] aquarium_audio_Plants") != null, "the category's voice");
+            Assert.Contains(server.Requests, r => r.Path == "store/plants.mp3");
         }
     }
 }
