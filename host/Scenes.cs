@@ -426,7 +426,8 @@ namespace Host
                 .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
             (VariantPath("Pages/ShoppingPlazaLandingUI").Replace("NoEvent", "Autumn"), "ShoppingPlazaLandingUI", new[] { "BoysClothing", "GirlsClothing", "Furniture", "PetsShop", "ToyStore" }
                 .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
-            (VariantPath("Pages/FurnitureShopLandingUI"), "FurnitureShopLandingUI", new[] { "Buttons/GlowButtonWithParameters/Bedroom:Image,Button" }),
+            (VariantPath("Pages/FurnitureShopLandingUI"), "FurnitureShopLandingUI", new[] { "Buttons/GlowButtonWithParameters/Bedroom:Image,Button",
+                "Buttons/GlowButtonWithParameters/Furniture:Image,Button" }),
             (VariantPath("Pages/PetsShopUI"), "PetsShopUI", new[] { "Buttons/GlowButtonWithParameters/Hamsters:Image,Button", "Buttons/GlowButtonWithParameters/Fish:Image,Button",
                 "Buttons/GlowButtonWithParameters/Pets:Image,Button" }),
             (VariantPath("Pages/ToyStoreUI"), "ToyStoreUI", new[] { "Buttons/GlowButtonWithParameters/Toys:Image,Button" }),

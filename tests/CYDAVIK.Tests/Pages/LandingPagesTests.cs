@@ -38,7 +38,8 @@ namespace CYDAVIK.Tests.Pages
             App.RunTo("ShoppingPlaza");
             Tap<ShoppingPlazaLandingPage>("Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/Furniture");
             App.RunTo("FurnitureShopLanding");
-            App.Run(() => UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>() != null, "the furniture shop landing page");
+            Tap<FurnitureShopLandingPage>("Buttons/GlowButtonWithParameters/Furniture");
+            App.RunTo("FurnitureShop");
         }
 
         [Fact]
