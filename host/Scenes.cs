@@ -426,7 +426,8 @@ namespace Host
                 .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
             (VariantPath("Pages/ShoppingPlazaLandingUI").Replace("NoEvent", "Autumn"), "ShoppingPlazaLandingUI", new[] { "BoysClothing", "GirlsClothing", "Furniture", "PetsShop", "ToyStore" }
                 .Select(b => "Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + b + ":Image,Button").ToArray()),
-            (VariantPath("Pages/FurnitureShopLandingUI"), "FurnitureShopLandingUI", new[] { "Buttons/GlowButtonWithParameters/Bedroom:Image,Button" }),
+            (VariantPath("Pages/FurnitureShopLandingUI"), "FurnitureShopLandingUI", new[] { "Buttons/GlowButtonWithParameters/Bedroom:Image,Button",
+                "Buttons/GlowButtonWithParameters/Furniture:Image,Button" }),
             (VariantPath("Pages/PetsShopUI"), "PetsShopUI", new[] { "Buttons/GlowButtonWithParameters/Hamsters:Image,Button", "Buttons/GlowButtonWithParameters/Fish:Image,Button",
                 "Buttons/GlowButtonWithParameters/Pets:Image,Button" }),
             (VariantPath("Pages/ToyStoreUI"), "ToyStoreUI", new[] { "Buttons/GlowButtonWithParameters/Toys:Image,Button" }),
@@ -549,7 +550,7 @@ namespace Host
             ("!PrefabsForBuildOnly/Toys Shopping Item Row", "Row", Row("GenericItemCellView")),
             ("!PrefabsForBuildOnly/Hamster Shopping Item Row", "Row", Row("GenericItemCellView")),
             ("!PrefabsForBuildOnly/Shopping/Boys Shopping Item Row", "Row", Row("ClothingItemCellView")),
-            ("!PrefabsForBuildOnly/Shopping/SwatchCell", "SwatchCell", new[] { "Swatch:Image", "Selected:Image", "Unselected:Image" }),
+            ("!PrefabsForBuildOnly/Shopping/SwatchCell", "SwatchCell", new[] { "Swatch:Image", "Selected:Image,Inactive", "Unselected:Image" }),
             // The single-item confirmation with its swatches, and the item display it holds.
             ("!PrefabsForBuildOnly/PurchaseItemwSwatchesModal", "PurchaseItemwSwatchesModal", new[] { "BG_Overlay:Image", "ScaleAnchor/Modal UI:CanvasGroup" }
                 .Concat(new[] { "TopSection/CloseTab:Image,Button", "GroupPriceTotal/Right Button:Image,TextMeshProButton", "GroupPriceTotal/Left Button:Image,TextMeshProButton",
