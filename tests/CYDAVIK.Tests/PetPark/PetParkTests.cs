@@ -217,6 +217,10 @@ namespace CYDAVIK.Tests.PetPark
             // The food landing in the bowl sounds the park's common bowl sound.
             Assert.Contains(server.Requests, r => r.Path == "pets/bowl.mp3");
             Assert.False(Park("Content/ParkActions/Feed/FoodBowl").gameObject.activeSelf);
+            // A second feed in the same visit pours again (the bag's cursor, hidden after the first, is shown before it is used).
+            App.Run(() => UnityEngine.Object.FindObjectOfType<PetParkUICanvasView>().Raycaster.enabled, "the park taking taps again");
+            Tap(App.Find("FeedButton").gameObject);
+            Drag(frame => frame < 20 ? new Vector3(100f, 100f) : new Vector3(512f, 600f), () => server.Requests.Count(r => r.Path == "api/pet_park_complete_interaction") == 2, "the pet fed again");
         }
 
         [Fact]
@@ -291,6 +295,8 @@ namespace CYDAVIK.Tests.PetPark
             App.Find<Button>("HeartButton").onClick.Invoke();
             Assert.True(pet.CheckAnimation("celebrate"));
             App.Run(() => !pet.CheckAnimation("celebrate") && Bubble.alpha == 1f, "the celebration's end");
+            // Its sound is the park's common celebrate sound.
+            Assert.Contains(server.Requests, r => r.Path == "pets/celebrate.mp3");
             Assert.Null(Completed(server));
         }
 

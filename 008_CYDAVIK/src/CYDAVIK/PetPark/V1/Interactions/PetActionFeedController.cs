@@ -107,8 +107,8 @@ namespace CYDAVIK.PetPark.V1.Interactions
 			base.ActionStart();
 			_currentStateIndex = 0;
 
-			Timing.RunCoroutine(DoInputUpdate(), ROUTINE_TAG);
 			View.Cursor.gameObject.SetActive(true);
+			Timing.RunCoroutine(DoInputUpdate(), ROUTINE_TAG);
 
 			View.FoodBowl.gameObject.SetActive(true);
 			View.FoodBowl.Play("FoodBowlEnter");
