@@ -351,8 +351,14 @@ namespace Host
             // (It is its own animator: the end of its close clip tells it it closed, and the offline home's app links and logout go on from there.)
             (VariantPath("ParentGateSwipe"), "ParentGateSwipe:ParentGateSwipeController,ParentGatePopUp,ParentGatePopUp.animator=@,Animator.runtimeAnimatorController=ParentGatePopUp,"
                 + "Animator.runtimeAnimatorController.m_Clips=PopUpOpen;PopUpClose+OnAnimationComplete(PopUpClose)@1", new string[0]),
-            // The membership check (an offline subscription that ended): the popup; its OK button (art) closes it.
-            (VariantPath("MembershipVerificationPopUp"), "MembershipVerificationPopUp:MembershipVerificationPopUp", new string[0]),
+            // The membership check (an offline subscription that ended): the popup, its own animator (the end of its close clip removes it),
+            // its title and message (the code's parent copy) and its OK button, which closes it.
+            (VariantPath("MembershipVerificationPopUp"), "MembershipVerificationPopUp:MembershipVerificationPopUp,MembershipVerificationPopUp.animator=@,"
+                + "Animator.runtimeAnimatorController=MembershipVerificationPopUp,Animator.runtimeAnimatorController.m_Clips=PopUpOpen;PopUpClose+OnAnimationComplete(PopUpClose)@1",
+                new[] { "title:TextMeshProUGUI,TextMeshProUGUI.text=Membership Verification",
+                "message:TextMeshProUGUI,TextMeshProUGUI.text=Please go online so we can briefly verify your member status.",
+                "OkButton:Image,Button,Button.onClick=+@MembershipVerificationPopUp.ClosePopup", "OkButton/label_0:TextMeshProUGUI,TextMeshProUGUI.text=OK" }
+                .Select(c => "Content/UIPanel/" + c).Append(":MembershipVerificationPopUp.m_UIObject=@Content").ToArray()),
             // Forgot password (the login page's button) and its confirmation: the windows, and the art each loads for the device
             // (Resources) outside the paywall: the email's label and input, the error text in its container, send, support, close.
             ("WindowsManager/LoginPopup_ForgotPassword", "LoginPopup_ForgotPassword", new string[0]),

@@ -49,7 +49,10 @@ namespace CYDAVIK.Tests.PetPark
             return opened.Contains(AppPopups.MEMBERSHIPVERIFICATIONPOPUP);
         }
 
-        /// <summary>Entering the offline home checks the subscription of the user logged in.</summary>
+        /// <summary>
+        /// Entering the offline home checks the subscription of the user logged in. The popup asks to go online; its OK closes it
+        /// (back does not), and while still offline it comes back after the loader.
+        /// </summary>
         [Fact]
         public void GoingOfflineWithASubscriptionEndedBeyondTheBufferDaysShowsTheExpiredPopup()
         {
@@ -60,7 +63,15 @@ namespace CYDAVIK.Tests.PetPark
             App.RunTo("StudentHomepageMain");
             List<string> opened = OpenedPopups();
             Offline.OfflineHomeTests.GoOffline();
-            App.Run(() => opened.Contains(AppPopups.MEMBERSHIPVERIFICATIONPOPUP), "the expired popup");
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP) != null, "the expired popup");
+            CYDAVIKPopUp popup = PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP);
+            Assert.Equal("Please go online so we can briefly verify your member status.", App.Child(popup.transform, "Content/UIPanel/message").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            EngineLoop.RunFrames(30);
+            Assert.True(popup != null);
+            App.Child(popup.transform, "Content/UIPanel/OkButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Run(() => popup == null, "the popup closed");
+            App.Run(() => opened.Count(p => p == AppPopups.MEMBERSHIPVERIFICATIONPOPUP) == 2, "the popup again, still offline");
         }
 
         [Fact]
