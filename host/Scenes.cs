@@ -158,7 +158,7 @@ namespace Host
             ("MyPetParkShopSpecialPet", new[] { "@Scenes/Stores/PetStore" }),
             // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
             // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
-            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager, OfflineContentManager",
+            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager",
                 "AppLinks: RectTransform, DeeplinkManager, DeeplinkManager.m_ButtonPrefab=OfflineExperience/DeeplinkButton", "Logout: ParentGateHandler",
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "@Scenes/OfflineExperience_2/Home",
                 // The heart that favourites an activity (its animator shows the state).
@@ -1076,14 +1076,17 @@ namespace Host
             // An app's link in the offline home: its icon and label are the button's placeholders.
             ("OfflineExperience/DeeplinkButton", "DeeplinkButton:Image,Button,DeeplinkButton", new string[0]),
             // The offline home's views (scene content), in the order they wake: the loading thumbnails' tint for each section (the background
-            // finds it), the background (its image, tinted for each section), and the reorder view: its app grid, inactive until shown,
-            // holding the tiles' grid layout in a vertical layout, the ghost that keeps a held tile's place.
+            // finds it), the background (its image, tinted for each section), and the reorder view, hidden until the page's mode toggle shows it:
+            // its app grid, inactive until shown, holding the tiles' grid layout in a vertical layout, the ghost that keeps a held tile's place.
+            // The content manager switches the views; the mode toggle's two events call it.
             ("Scenes/OfflineExperience_2/Home", "Home", new[] {
                 "LoadingThumbnail:LoadingThumbnailController," + string.Join(",", new[] { "myDownloadsColors", "myFavoritesColors", "myLessonsColors",
                     "relatedActivitiesColors", "reorderModeColors" }.SelectMany(c => new[] { "m_rTint", "m_gTint", "m_bTint" }.Select(t => "LoadingThumbnailController." + c + "." + t + "=1 1 1"))),
-                "Background:Image,BackgroundController", "RearrangeView:RearrangeView,RearrangeView.m_backgroundController=@Background",
+                "Background:Image,BackgroundController", "RearrangeView:RearrangeView,RearrangeView.m_backgroundController=@Background,Inactive",
                 "RearrangeView/m_appGrid/Scroll:VerticalLayoutGroup,ContentSizeFitter", "RearrangeView/m_appGrid/Scroll/Content:GridLayoutGroup", "RearrangeView/Ghost",
-                "RearrangeView/m_appGrid:RearrangeableGrid,RearrangeableGrid.contentParent=@RearrangeView.m_appGrid.Scroll.Content,RearrangeableGrid.ghostNode=@RearrangeView.Ghost,Inactive" }),
+                "RearrangeView/m_appGrid:RearrangeableGrid,RearrangeableGrid.contentParent=@RearrangeView.m_appGrid.Scroll.Content,RearrangeableGrid.ghostNode=@RearrangeView.Ghost,Inactive",
+                ":OfflineContentManager,OfflineContentManager.m_reorderView=@RearrangeView", "ModeToggle:Image,Button,ModeToggle,Button.onClick=+@ModeToggle.ModeToggle.ToggleMode,"
+                + "ModeToggle.toggleA=+@OfflineContentManager.ToggleReorderView,ModeToggle.toggleB=+@OfflineContentManager.ToggleReorderView" }),
             // An app's tile in the offline home's reorder grid: the node the grid moves, its grab handle.
             ("Prefabs/RearrangeAppItem", "RearrangeAppItem:Image,GridNode,RearrangeAppObject", new[] { "Grab:Image,RearrangeGrabButton" }),
             // The offline screen's video player (scene content): the lyrics button in its own container (the player hides the container

@@ -54,6 +54,8 @@ namespace UnityEngine
                 r.OnAfterDeserialize();
                 return r;
             }
+            // A serialized event: Unity deserializes one (without listeners where the art sets none).
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(ft) && !ft.IsAbstract) return Activator.CreateInstance(ft, true);
             if (!IsObjectType(ft) || ft.IsAbstract || ft.IsInterface || ft.ContainsGenericParameters) return null;
             if (ft == typeof(Object) || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || ft == typeof(ScriptableObject)) return null;
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))

@@ -152,23 +152,21 @@ namespace CYDAVIK.Tests.Offline
             App.Run(() => Application.lastOpenedURL == "https://apps.example/songs", "the app's store page");
         }
     
-        /// <summary>The offline home's reorder view, switched to the apps as the home's mode toggle does.</summary>
-        static RearrangeView ReorderApps()
-        {
-            var view = UnityEngine.Object.FindObjectOfType<RearrangeView>();
-            view.SetUpReorderView(RearrangeView.ItemType.APPS);
-            EngineLoop.RunFrames(2);
-            return view;
-        }
-
         static string[] SavedAppOrder() => JsonConvert.DeserializeObject<AppOrderJson>(PlayerPrefs.GetString("AppOrderJSon")).m_apps;
 
+        /// <summary>
+        /// The page's mode toggle shows the apps to reorder; one dropped on another saves the new order, and the toggle again leaves
+        /// with the order sent on (offline: queued as an offline event).
+        /// </summary>
         [Fact]
         public void DroppingAnAppOnAnotherSavesTheNewOrder()
         {
             App.StartAsStudent();
             GoOffline();
-            RearrangeView view = ReorderApps();
+            Button toggle = App.Find<Button>("ModeToggle");
+            toggle.onClick.Invoke();
+            var view = UnityEngine.Object.FindObjectOfType<RearrangeView>();
+            App.Run(() => view.AppPositions != null && view.AppPositions.Count > 1, "the reorder view's tiles in place");
             Assert.Equal(new[] { "songs", "reading" }, SavedAppOrder());
             Transform songs = view.ContentParent.transform.GetChild(0), reading = view.ContentParent.transform.GetChild(1);
             var grid = view.GetComponentInChildren<RearrangeableGrid>();
@@ -184,6 +182,10 @@ namespace CYDAVIK.Tests.Offline
             ((IPointerUpHandler)grab).OnPointerUp(e);
             App.Run(() => SavedAppOrder()[0] == "reading", "the new order");
             Assert.Equal(new[] { "reading", "songs" }, SavedAppOrder());
+            EngineLoop.RunFrames(2);
+            toggle.onClick.Invoke();
+            Assert.False(view.gameObject.activeSelf);
+            Assert.Contains("\"app_sequence\":[\"reading\",\"songs\"],\"event_type\":\"set_apps_order\"", PlayerPrefs.GetString("OfflineEventsJson"));
         }
 
         /// <summary>The offline home records what is done there (here the passed parent gate) and sends it to the event log once back online.</summary>

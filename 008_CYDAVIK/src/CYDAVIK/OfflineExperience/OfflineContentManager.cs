@@ -141,6 +141,28 @@ namespace CYDAVIK.OfflineExperience
 			return m_apps;
 		}
 
+		/// <summary>
+		/// The page's mode toggle (both its events): the reorder view with the apps in place of the
+		/// activity view, and back once their order is saved on the server (or queued offline).
+		/// </summary>
+		public void ToggleReorderView()
+		{
+			m_toggleStatus = !m_toggleStatus;
+			RearrangeView reorderView = m_reorderView.GetComponent<RearrangeView>();
+			if (m_toggleStatus)
+			{
+				m_activityView.SetActive(false);
+				m_reorderView.SetActive(true);
+				reorderView.SetUpReorderView(RearrangeView.ItemType.APPS);
+				return;
+			}
+			reorderView.SaveOrderToServer(() =>
+			{
+				m_reorderView.SetActive(false);
+				m_activityView.SetActive(true);
+			});
+		}
+
 		public bool IsActivityVideo(string p_type)
 		{
 			// A substring match, so any type containing "video", "animation" or "nav" counts; a
