@@ -158,7 +158,7 @@ namespace Host
             ("MyPetParkShopSpecialPet", new[] { "@Scenes/Stores/PetStore" }),
             // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
             // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
-            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager, OfflineContentManager",
+            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager",
                 "AppLinks: RectTransform, DeeplinkManager, DeeplinkManager.m_ButtonPrefab=OfflineExperience/DeeplinkButton", "Logout: ParentGateHandler",
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "@Scenes/OfflineExperience_2/Home",
                 // The heart that favourites an activity (its animator shows the state).
@@ -351,8 +351,14 @@ namespace Host
             // (It is its own animator: the end of its close clip tells it it closed, and the offline home's app links and logout go on from there.)
             (VariantPath("ParentGateSwipe"), "ParentGateSwipe:ParentGateSwipeController,ParentGatePopUp,ParentGatePopUp.animator=@,Animator.runtimeAnimatorController=ParentGatePopUp,"
                 + "Animator.runtimeAnimatorController.m_Clips=PopUpOpen;PopUpClose+OnAnimationComplete(PopUpClose)@1", new string[0]),
-            // The membership check (an offline subscription that ended): the popup; its OK button (art) closes it.
-            (VariantPath("MembershipVerificationPopUp"), "MembershipVerificationPopUp:MembershipVerificationPopUp", new string[0]),
+            // The membership check (an offline subscription that ended): the popup, its own animator (the end of its close clip removes it),
+            // its title and message (the code's parent copy) and its OK button, which closes it.
+            (VariantPath("MembershipVerificationPopUp"), "MembershipVerificationPopUp:MembershipVerificationPopUp,MembershipVerificationPopUp.animator=@,"
+                + "Animator.runtimeAnimatorController=MembershipVerificationPopUp,Animator.runtimeAnimatorController.m_Clips=PopUpOpen;PopUpClose+OnAnimationComplete(PopUpClose)@1",
+                new[] { "title:TextMeshProUGUI,TextMeshProUGUI.text=Membership Verification",
+                "message:TextMeshProUGUI,TextMeshProUGUI.text=Please go online so we can briefly verify your member status.",
+                "OkButton:Image,Button,Button.onClick=+@MembershipVerificationPopUp.ClosePopup", "OkButton/label_0:TextMeshProUGUI,TextMeshProUGUI.text=OK" }
+                .Select(c => "Content/UIPanel/" + c).Append(":MembershipVerificationPopUp.m_UIObject=@Content").ToArray()),
             // Forgot password (the login page's button) and its confirmation: the windows, and the art each loads for the device
             // (Resources) outside the paywall: the email's label and input, the error text in its container, send, support, close.
             ("WindowsManager/LoginPopup_ForgotPassword", "LoginPopup_ForgotPassword", new string[0]),
@@ -1076,14 +1082,17 @@ namespace Host
             // An app's link in the offline home: its icon and label are the button's placeholders.
             ("OfflineExperience/DeeplinkButton", "DeeplinkButton:Image,Button,DeeplinkButton", new string[0]),
             // The offline home's views (scene content), in the order they wake: the loading thumbnails' tint for each section (the background
-            // finds it), the background (its image, tinted for each section), and the reorder view: its app grid, inactive until shown,
-            // holding the tiles' grid layout in a vertical layout, the ghost that keeps a held tile's place.
+            // finds it), the background (its image, tinted for each section), and the reorder view, hidden until the page's mode toggle shows it:
+            // its app grid, inactive until shown, holding the tiles' grid layout in a vertical layout, the ghost that keeps a held tile's place.
+            // The content manager switches the views; the mode toggle's two events call it.
             ("Scenes/OfflineExperience_2/Home", "Home", new[] {
                 "LoadingThumbnail:LoadingThumbnailController," + string.Join(",", new[] { "myDownloadsColors", "myFavoritesColors", "myLessonsColors",
                     "relatedActivitiesColors", "reorderModeColors" }.SelectMany(c => new[] { "m_rTint", "m_gTint", "m_bTint" }.Select(t => "LoadingThumbnailController." + c + "." + t + "=1 1 1"))),
-                "Background:Image,BackgroundController", "RearrangeView:RearrangeView,RearrangeView.m_backgroundController=@Background",
+                "Background:Image,BackgroundController", "RearrangeView:RearrangeView,RearrangeView.m_backgroundController=@Background,Inactive",
                 "RearrangeView/m_appGrid/Scroll:VerticalLayoutGroup,ContentSizeFitter", "RearrangeView/m_appGrid/Scroll/Content:GridLayoutGroup", "RearrangeView/Ghost",
-                "RearrangeView/m_appGrid:RearrangeableGrid,RearrangeableGrid.contentParent=@RearrangeView.m_appGrid.Scroll.Content,RearrangeableGrid.ghostNode=@RearrangeView.Ghost,Inactive" }),
+                "RearrangeView/m_appGrid:RearrangeableGrid,RearrangeableGrid.contentParent=@RearrangeView.m_appGrid.Scroll.Content,RearrangeableGrid.ghostNode=@RearrangeView.Ghost,Inactive",
+                ":OfflineContentManager,OfflineContentManager.m_reorderView=@RearrangeView", "ModeToggle:Image,Button,ModeToggle,Button.onClick=+@ModeToggle.ModeToggle.ToggleMode,"
+                + "ModeToggle.toggleA=+@OfflineContentManager.ToggleReorderView,ModeToggle.toggleB=+@OfflineContentManager.ToggleReorderView" }),
             // An app's tile in the offline home's reorder grid: the node the grid moves, its grab handle.
             ("Prefabs/RearrangeAppItem", "RearrangeAppItem:Image,GridNode,RearrangeAppObject", new[] { "Grab:Image,RearrangeGrabButton" }),
             // The offline screen's video player (scene content): the lyrics button in its own container (the player hides the container
