@@ -316,7 +316,7 @@ namespace Host
             // Time limit: the expiry's password gate (input, its outline, error text, the footer's blocker and buttons), the extension
             // (its panel's translator and animator, the time shown, the error text, the steps and submit), the two confirmations.
             ("WindowsManager/Popup_UserTimeLimit_TimeOut", "Popup_UserTimeLimit_TimeOut", new[] { "PasswordInputField:InputField", "Outline:Image",
-                "ErrorText:TextMeshProUGUI", "Footer/Blocker", "Footer/AdjustTimeLimitButton:Image,Button", "Footer/DisableTimeLimitButton:Image,Button",
+                "ErrorText:TextMeshProUGUI,TextMeshProUGUI.text=The password was incorrect. Please try again.", "Footer/Blocker", "Footer/AdjustTimeLimitButton:Image,Button", "Footer/DisableTimeLimitButton:Image,Button",
                 "ForgotPasswordButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
             ("WindowsManager/Popup_UserTimeLimit_AdjustTime", "Popup_UserTimeLimit_AdjustTime", new[] { "Content/UIPanel:LFHandlerComponent,Animator" }
                 .Concat(new[] { "TimeIndicatorText:TextMeshProUGUI,TextToTranslate_Popups", "ErrorText:TextMeshProUGUI,TextToTranslate_Popups", "Add15Minutes:Image,Button",
@@ -364,7 +364,7 @@ namespace Host
             // The time left (the time-limit dial): its panel's translator, the time shown, the password's input, outline and error,
             // the footer's blocker and buttons.
             ("WindowsManager/Popup_UserTimeLimit_TimeLeft", "Popup_UserTimeLimit_TimeLeft", new[] { "Content/UIPanel:LFHandlerComponent" }.Concat(new[] {
-                "SectionText:TextMeshProUGUI,TextToTranslate_Popups", "ErrorText:TextMeshProUGUI", "PasswordInputField:InputField", "Outline:Image", "Footer/Blocker",
+                "SectionText:TextMeshProUGUI,TextToTranslate_Popups", "ErrorText:TextMeshProUGUI,TextMeshProUGUI.text=The password was incorrect. Please try again.", "PasswordInputField:InputField", "Outline:Image", "Footer/Blocker",
                 "Footer/AdjustTimeLimitButton:Image,Button", "Footer/DisableTimeLimitButton:Image,Button", "ForgotPasswordButton:Image,Button", "CloseButton:Image,Button" }
                 .Select(c => "Content/UIPanel/" + c)).ToArray()),
             // A library's login (the page's openPopup): email, password, the failure message and the buttons.
@@ -393,7 +393,7 @@ namespace Host
             // The kill switch's prompts: title, message and the buttons named as the prompt's callback reads them, with their labels.
             ("WindowsManager/Popup_KillSwitchRestrictive", "Popup_KillSwitchRestrictive", new[] { "title", "message", "Update/label_0" }
                 .Select(c => "Content/UIPanel/" + c + ":TextMeshProUGUI,TextToTranslate_Popups").Prepend("Content/UIPanel/Update:Image,Button").ToArray()),
-            ("WindowsManager/Popup_KillSwitchInformative", "Popup_KillSwitchInformative", new[] { "title", "message", "Download/label_0", "Remind Me Later/label_1" }
+            ("WindowsManager/Popup_KillSwitchInformative", "Popup_KillSwitchInformative", new[] { "title", "message", "Download/label_1", "Remind Me Later/label_0" }
                 .Select(c => "Content/UIPanel/" + c + ":TextMeshProUGUI,TextToTranslate_Popups")
                 .Prepend("Content/UIPanel/Remind Me Later:Image,Button").Prepend("Content/UIPanel/Download:Image,Button").ToArray()),
             // An error occurred (the server's popup key): back home, close. The Just For Me message (a post-login popup): close.

@@ -234,6 +234,7 @@ namespace CYDAVIK.Tests.Services
             Press(expired, "AdjustTimeLimitButton");
             Transform error = expired.transform.Find("Content/UIPanel/ErrorText");
             App.Run(() => error.gameObject.activeSelf, "the error text");
+            Assert.Equal("The password was incorrect. Please try again.", error.GetComponent<TextMeshProUGUI>().text);
             Assert.False(WindowsManager.instance.ContainsOpenWindow(typeof(UserTimeLimitExtendTimePopup)));
             Assert.True(expired);
         }
@@ -250,8 +251,13 @@ namespace CYDAVIK.Tests.Services
             UserTimeLimitTimeLeftPopup popup = Open<UserTimeLimitTimeLeftPopup>();
             // The server's time left as the code words it.
             Assert.Equal("50 min", popup.GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == "SectionText").text);
-            server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
-            Password(popup, "parent-pw");
+            // Not the account's password (the stand-in's check): the error shows.
+            Password(popup, "wrong");
+            Press(popup, "AdjustTimeLimitButton");
+            TextMeshProUGUI error = App.Child(popup.transform, "Content/UIPanel/ErrorText").GetComponent<TextMeshProUGUI>();
+            App.Run(() => error.gameObject.activeSelf, "the error text");
+            Assert.Equal("The password was incorrect. Please try again.", error.text);
+            Password(popup, "secret");
             Press(popup, "AdjustTimeLimitButton");
             Open<UserTimeLimitExtendTimePopup>();
             App.Run(() => !popup, "the time-left popup closed");

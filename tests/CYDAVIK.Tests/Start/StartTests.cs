@@ -222,8 +222,12 @@ namespace CYDAVIK.Tests.Start
             // Shown after the move to the page, which closed every window: it stays there.
             Run(() => UnityEngine.Object.FindObjectOfType<KillSwitchWindow>() != null, "the prompt");
             EngineLoop.RunFrames(100);
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<KillSwitchWindow>());
+            KillSwitchWindow window = UnityEngine.Object.FindObjectOfType<KillSwitchWindow>();
+            Assert.NotNull(window);
             Assert.Equal("A new version", Assert.Single(prompts).message);
+            // Each button reads what it does (its callback goes by the button's name).
+            foreach (string button in new[] { KillSwitch.INFORMATIVE_CANCEL_TEXT, KillSwitch.INFORMATIVE_STORE_TEXT })
+                Assert.Equal(button, window.transform.Find("Content/UIPanel/" + button).GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.Contains("\"display_count\":1", PlayerPrefs.GetString(KillSwitch.PROMPT_STORE_KEY));
             // The next enumeration (a logout) finds the prompt shown within its 24 hours: no second prompt.
             Transmitter.instance.Send(new LogoutSC());
