@@ -1,7 +1,7 @@
 // Stand-in for the app's server: a plain HTTP server on 127.0.0.1 (a free port) that answers each request path from a
 // JSON file named after the path (under stubs/Server/data, or an answer a test set), and records the requests it got.
 // A file under data/ is served as it is (pictures, sounds, content files), a folder as a zip (a bundle, fetched with no arguments), and data/<path>/<value>.json
-// answers a request whose arguments hold that value (a document per activity, say) before data/<path>.json.
+// answers a request whose arguments hold that value (a document per activity, say), or whose session token is that value, before data/<path>.json.
 // "{server}" in an answer stands for the stand-in's own address. It computes no results of its own; its one rule beside
 // the documents: the parent password is valid when it is the password the account logged in with.
 using System;
@@ -107,7 +107,7 @@ namespace Server
                 fileBytes = File.ReadAllBytes(path);
             else if (body == null)
             {
-                string file = Directory.Exists(path) ? arguments.Where(a => a.Length > 0 && a.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
+                string file = Directory.Exists(path) ? arguments.Append(request.Form.GetValueOrDefault("token", "")).Where(a => a.Length > 0 && a.IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
                     .Select(a => Path.Combine(path, a + ".json")).FirstOrDefault(File.Exists) : null;
                 file = file ?? path + ".json";
                 if (File.Exists(file))

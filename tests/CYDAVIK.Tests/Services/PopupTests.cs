@@ -59,12 +59,12 @@ namespace CYDAVIK.Tests.Services
             (ServerStandIn server, ChangeUserPopup popup) = OpenChangeUser();
             App.Run(() => popup.GetComponent<CanvasGroup>().alpha == 1, "the family");
             Button sibling = popup.GetComponentsInChildren<Button>().First(b => b.transform.Find("Username")?.GetComponent<TextMeshProUGUI>().text == "Sibling");
-            server.SetAnswer("api/user_change", Answer("user_change")
-                .Replace("\"1001\"", "\"1002\"").Replace("\"Student\"", "\"Sibling\""));
             sibling.onClick.Invoke();
             App.Run(() => UserDataManager.instance.GetUserID() == "1002", "the new user");
             Assert.Equal("[\"1002\",\"\"]", server.Requests.Last(r => r.Path == "api/user_change").Form["arguments"]);
             Assert.False(popup);
+            // The nav bar, rebuilt, names the picked child.
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.name == "AvatarNameText" && t.text == "Sibling"), "the sibling's name in the nav bar");
         }
     
         [Fact]

@@ -55,17 +55,16 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void ThePagesChangeUserSwitchesTheAccountAndAnnouncesIt()
         {
+            // The server answers for the other child (the page's change, then the session's revalidation with that child's token).
             ServerStandIn server = App.StartAsStudent();
-            // The server now answers for the other child (the page's change, then the session's revalidation).
-            foreach (string api in new[] { "user_change", "member_revalidate" })
-                server.SetAnswer("api/" + api, Answer(api).Replace("\"1001\"", "\"1002\"").Replace("\"Student\"", "\"Sibling\""));
             bool updated = false;
             Transmitter.instance.AddListener<UserDataUpdatedSC>(c => updated = true);
             PageCalls("{\"action\":\"changeUser\",\"newUserId\":\"1002\"}");
-            App.Run(() => UserDataManager.instance.GetUserID() == "1002", "the new user");
-            EngineLoop.RunFrames(3);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/member_revalidate"), "the session's revalidation");
+            Assert.Equal("token-1002", server.Requests.Last(r => r.Path == "api/member_revalidate").Form["token"]);
+            App.Run(() => !SceneLoader.instance.IsLoadingProcessActive && UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.name == "AvatarNameText" && t.text == "Sibling"), "the sibling's name in the nav bar");
             Assert.True(updated);
-            Assert.Equal("Sibling", UserDataManager.instance.GetUserName());
+            Assert.Equal("1002", UserDataManager.instance.GetUserID());
             Assert.Equal("[\"1002\",\"\"]", server.Requests.Last(r => r.Path == "api/user_change").Form["arguments"]);
         }
 
