@@ -940,8 +940,9 @@ namespace Host
                 new[] { "Libros_Button", "ActividadesArtisticas_Button", "Rompecabezas_Button" }.SelectMany(b => new[] { "Nav/" + b + "/Text:TextMeshProUGUI", "Nav/" + b + ":BasicsSpanishButton" })
                 .Concat(new[] { "SA Scroll View:ScrollRect", "SA Scroll View/SA Content/ActivityGrid:GridLayoutGroup", ":BasicsSpanishActivitiesManager" }).ToArray()),
             ("BasicsUI/ItemTemplate", "ItemTemplate:Button,UIItemCell", new[] { "Image:Image", "Title:Text" }),
-            // A carousel tile's page background (Resources): the frame and the picture inside it.
+            // A carousel tile's page background (Resources; the US one and the other markets'): the frame and the picture inside it.
             ("Views/Button/Components/BackgroundUsBlank", "BackgroundUsBlank:Image", new[] { "Picture:Image" }),
+            ("Views/Button/Components/BackgroundIntBlank", "BackgroundIntBlank:Image", new[] { "Picture:Image" }),
             // The learning path's UI bundle (its prefab files name these): the page with its biome and UI canvases (header, progress
             // bar, mascot button), the popups, the path dots' icons.
             (VariantPath("learningpathmainPage"), "learningpathmainPage", new[] { "BiomeCanvas/BiomeCamera:Camera", "BiomeCanvas/Content", "UICanvas/UICamera:Camera" }

@@ -260,6 +260,9 @@ namespace CYDAVIK.Tests.Start
             GoToLoginPage();
             Login("kid@example.test", "secret");
             Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
+            // Its homepage's things-to-do tile: a page per entry of the homepage's answer, each with its background downloaded.
+            Run(() => UnityEngine.Object.FindObjectsOfType<CYDAVIK.StudentHomepage.V1.ThingsToDoInternationalButtonBehaviour>()
+                .Any(b => b.GetComponentsInChildren<Image>().Count(i => i.name == "Picture" && i.sprite != null) == 2), "the things-to-do pages");
         }
     }
 }
