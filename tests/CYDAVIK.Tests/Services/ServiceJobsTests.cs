@@ -200,6 +200,20 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
+        public void InTheCNMarketGoingOfflineShowsTheOfflinePageCopiedAtTheStart()
+        {
+            App.StartAsStudent();
+            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
+            CYDAVIK.Core.ConnectivityManager.ConnectivityManager.Instance.OnConnectivityEvent("false");
+            // No warning there: the webview shows the page that the start copied from the streaming assets its index lists.
+            UniWebView webview = UnityWebviewController.instance.m_Webview;
+            string page = Application.persistentDataPath + "/OfflineContent/offline.html";
+            App.Run(() => webview.currentUrl == "file://" + page && !UniWebViewPlugin.IsLoading(webview.name), "the offline page");
+            Assert.False(webview.IsHidden());
+            Assert.True(File.Exists(page));
+        }
+
+        [Fact]
         public void AnActivityStartsWithItsLessonArgumentsAndEndsWithTheServersGameResult()
         {
             ServerStandIn server = App.StartAsStudent();
