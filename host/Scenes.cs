@@ -39,6 +39,8 @@ namespace Host
                 "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule, MyLessonsRotationModule, IAPManager, RuntimeFontRestorer",
                 // The sound recorder the page's recording calls use (RecorderController.Instance), kept with the persistent services.
                 "RequiredComponents/SoundRecorderController: AudioSource, RecorderController",
+                // The debugger's wrapper (a debug build loads the debugger's init prefab and adds the shake opener), kept with the services.
+                "RequiredComponents/SRDebugger: SRDebuggerWrapper",
                 // The research SDK the deep link receiver hands invitation links to (it keeps its own object).
                 "UserzoomSDK: UserzoomSDK",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
@@ -304,6 +306,8 @@ namespace Host
                 "Content/SendButton:Image,Button", "Content/CloseButton:Image,Button", "Content/ForgotPasswordButton:Image,Button",
             }),
             // Services (issue 6)
+            // The debugger's init prefab (Resources SRDebugger.Init, which the wrapper loads in a debug build): the debugger's own init.
+            ("SRDebugger.Init", "SRDebugger.Init:SRDebuggerInit", new string[0]),
             // The windows manager's popups ("WindowsManager/<style>": its m_windowsPrefabInBuild, keyed by the style ShowMessageSC
             // names). Change user: the window shows through its canvas group and holds the art (Resources) for the device; the
             // parent's button with its name, avatar and mark, the children's grid, and the child's button (Resources).

@@ -3,12 +3,13 @@ using System.Linq;
 using CYDAVIK.ArtActivities.UI;
 using CYDAVIK.Tests.Art;
 using Server;
+using SRDebugger.Services;
 using UnityEngine;
 using Xunit;
 
 namespace CYDAVIK.Tests.Services
 {
-    /// <summary>The debug panel's Activity-Test options: an activity started by its cid opens the scene that the ScenesMap resource names.</summary>
+    /// <summary>The debug panel's Activity-Test options (the panel a shake opens): an activity started by its cid opens the scene that the ScenesMap resource names.</summary>
     public class DebugOptionsTests : IDisposable
     {
         public DebugOptionsTests()
@@ -26,8 +27,10 @@ namespace CYDAVIK.Tests.Services
             ServerStandIn server = App.StartAsStudent();
             server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 7, \"engine_info\": { \"activity_info\": " + activityInfo + ", " +
                 "\"unity_bundle_info\": { \"bundle_info\": { \"page6001\": {} }, \"bundle_paths\": { \"page6001\": \"bundles/page6001\" } }, \"content_info\": {} } } }");
-            SROptions.Current.cidValue = "6001";
-            SROptions.Current.TestActivityByCID();
+            // On the debug panel, which a shake opens: the activity's cid typed in, then Start Activity.
+            DebugService panel = App.OpenDebugPanel();
+            panel.Choose("Activity CID", "6001");
+            panel.Choose("Start Activity");
             return server;
         }
 

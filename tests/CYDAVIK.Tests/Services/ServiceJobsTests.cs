@@ -242,8 +242,9 @@ namespace CYDAVIK.Tests.Services
             using (var other = new ServerStandIn(Path.Combine(AppContext.BaseDirectory, "ServerData")))
                 try
                 {
-                    SROptions.Current.APIServer = other.Url;
-                    SROptions.Current.SetServer();
+                    SRDebugger.Services.DebugService panel = App.OpenDebugPanel();
+                    panel.Choose("API Server", other.Url);
+                    panel.Choose("Set Server");
                     App.Run(App.OnNonMemberPage, "the non-member page");
                     Assert.Contains(other.Requests, r => r.Path.EndsWith("Resource/Enumerate/init"));
                     int before = first.Requests.Count;
