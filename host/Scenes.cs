@@ -39,6 +39,8 @@ namespace Host
                 "PopupManager, PopupUIContainer, UserTimeLimitController, HardwareNavigationHandler, LoginPopupSystem, LastSessionControl, JPEMSModule, MyLessonsRotationModule, IAPManager, RuntimeFontRestorer",
                 // The sound recorder the page's recording calls use (RecorderController.Instance), kept with the persistent services.
                 "RequiredComponents/SoundRecorderController: AudioSource, RecorderController",
+                // The debugger's wrapper (a debug build loads the debugger's init prefab and adds the shake opener), kept with the services.
+                "RequiredComponents/SRDebugger: SRDebuggerWrapper",
                 // The research SDK the deep link receiver hands invitation links to (it keeps its own object).
                 "UserzoomSDK: UserzoomSDK",
                 // These loaders keep their own object (DontDestroyOnLoad) and destroy an older loader's whole object.
@@ -304,6 +306,8 @@ namespace Host
                 "Content/SendButton:Image,Button", "Content/CloseButton:Image,Button", "Content/ForgotPasswordButton:Image,Button",
             }),
             // Services (issue 6)
+            // The debugger's init prefab (Resources SRDebugger.Init, which the wrapper loads in a debug build): the debugger's own init.
+            ("SRDebugger.Init", "SRDebugger.Init:SRDebuggerInit", new string[0]),
             // The windows manager's popups ("WindowsManager/<style>": its m_windowsPrefabInBuild, keyed by the style ShowMessageSC
             // names). Change user: the window shows through its canvas group and holds the art (Resources) for the device; the
             // parent's button with its name, avatar and mark, the children's grid, and the child's button (Resources).
@@ -316,7 +320,7 @@ namespace Host
             // Time limit: the expiry's password gate (input, its outline, error text, the footer's blocker and buttons), the extension
             // (its panel's translator and animator, the time shown, the error text, the steps and submit), the two confirmations.
             ("WindowsManager/Popup_UserTimeLimit_TimeOut", "Popup_UserTimeLimit_TimeOut", new[] { "PasswordInputField:InputField", "Outline:Image",
-                "ErrorText:TextMeshProUGUI", "Footer/Blocker", "Footer/AdjustTimeLimitButton:Image,Button", "Footer/DisableTimeLimitButton:Image,Button",
+                "ErrorText:TextMeshProUGUI,TextMeshProUGUI.text=The password was incorrect. Please try again.", "Footer/Blocker", "Footer/AdjustTimeLimitButton:Image,Button", "Footer/DisableTimeLimitButton:Image,Button",
                 "ForgotPasswordButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
             ("WindowsManager/Popup_UserTimeLimit_AdjustTime", "Popup_UserTimeLimit_AdjustTime", new[] { "Content/UIPanel:LFHandlerComponent,Animator" }
                 .Concat(new[] { "TimeIndicatorText:TextMeshProUGUI,TextToTranslate_Popups", "ErrorText:TextMeshProUGUI,TextToTranslate_Popups", "Add15Minutes:Image,Button",
@@ -370,7 +374,7 @@ namespace Host
             // The time left (the time-limit dial): its panel's translator, the time shown, the password's input, outline and error,
             // the footer's blocker and buttons.
             ("WindowsManager/Popup_UserTimeLimit_TimeLeft", "Popup_UserTimeLimit_TimeLeft", new[] { "Content/UIPanel:LFHandlerComponent" }.Concat(new[] {
-                "SectionText:TextMeshProUGUI,TextToTranslate_Popups", "ErrorText:TextMeshProUGUI", "PasswordInputField:InputField", "Outline:Image", "Footer/Blocker",
+                "SectionText:TextMeshProUGUI,TextToTranslate_Popups", "ErrorText:TextMeshProUGUI,TextMeshProUGUI.text=The password was incorrect. Please try again.", "PasswordInputField:InputField", "Outline:Image", "Footer/Blocker",
                 "Footer/AdjustTimeLimitButton:Image,Button", "Footer/DisableTimeLimitButton:Image,Button", "ForgotPasswordButton:Image,Button", "CloseButton:Image,Button" }
                 .Select(c => "Content/UIPanel/" + c)).ToArray()),
             // A library's login (the page's openPopup): email, password, the failure message and the buttons.
@@ -399,7 +403,7 @@ namespace Host
             // The kill switch's prompts: title, message and the buttons named as the prompt's callback reads them, with their labels.
             ("WindowsManager/Popup_KillSwitchRestrictive", "Popup_KillSwitchRestrictive", new[] { "title", "message", "Update/label_0" }
                 .Select(c => "Content/UIPanel/" + c + ":TextMeshProUGUI,TextToTranslate_Popups").Prepend("Content/UIPanel/Update:Image,Button").ToArray()),
-            ("WindowsManager/Popup_KillSwitchInformative", "Popup_KillSwitchInformative", new[] { "title", "message", "Download/label_0", "Remind Me Later/label_1" }
+            ("WindowsManager/Popup_KillSwitchInformative", "Popup_KillSwitchInformative", new[] { "title", "message", "Download/label_1", "Remind Me Later/label_0" }
                 .Select(c => "Content/UIPanel/" + c + ":TextMeshProUGUI,TextToTranslate_Popups")
                 .Prepend("Content/UIPanel/Remind Me Later:Image,Button").Prepend("Content/UIPanel/Download:Image,Button").ToArray()),
             // An error occurred (the server's popup key): back home, close. The Just For Me message (a post-login popup): close.
@@ -952,8 +956,9 @@ namespace Host
                 new[] { "Libros_Button", "ActividadesArtisticas_Button", "Rompecabezas_Button" }.SelectMany(b => new[] { "Nav/" + b + "/Text:TextMeshProUGUI", "Nav/" + b + ":BasicsSpanishButton" })
                 .Concat(new[] { "SA Scroll View:ScrollRect", "SA Scroll View/SA Content/ActivityGrid:GridLayoutGroup", ":BasicsSpanishActivitiesManager" }).ToArray()),
             ("BasicsUI/ItemTemplate", "ItemTemplate:Button,UIItemCell", new[] { "Image:Image", "Title:Text" }),
-            // A carousel tile's page background (Resources): the frame and the picture inside it.
+            // A carousel tile's page background (Resources; the US one and the other markets'): the frame and the picture inside it.
             ("Views/Button/Components/BackgroundUsBlank", "BackgroundUsBlank:Image", new[] { "Picture:Image" }),
+            ("Views/Button/Components/BackgroundIntBlank", "BackgroundIntBlank:Image", new[] { "Picture:Image" }),
             // The learning path's UI bundle (its prefab files name these): the page with its biome and UI canvases (header, progress
             // bar, mascot button), the popups, the path dots' icons.
             (VariantPath("learningpathmainPage"), "learningpathmainPage", new[] { "BiomeCanvas/BiomeCamera:Camera", "BiomeCanvas/Content", "UICanvas/UICamera:Camera" }

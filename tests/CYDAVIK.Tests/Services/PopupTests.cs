@@ -59,12 +59,12 @@ namespace CYDAVIK.Tests.Services
             (ServerStandIn server, ChangeUserPopup popup) = OpenChangeUser();
             App.Run(() => popup.GetComponent<CanvasGroup>().alpha == 1, "the family");
             Button sibling = popup.GetComponentsInChildren<Button>().First(b => b.transform.Find("Username")?.GetComponent<TextMeshProUGUI>().text == "Sibling");
-            server.SetAnswer("api/user_change", Answer("user_change")
-                .Replace("\"1001\"", "\"1002\"").Replace("\"Student\"", "\"Sibling\""));
             sibling.onClick.Invoke();
             App.Run(() => UserDataManager.instance.GetUserID() == "1002", "the new user");
             Assert.Equal("[\"1002\",\"\"]", server.Requests.Last(r => r.Path == "api/user_change").Form["arguments"]);
             Assert.False(popup);
+            // The nav bar, rebuilt, names the picked child.
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.name == "AvatarNameText" && t.text == "Sibling"), "the sibling's name in the nav bar");
         }
     
         [Fact]
@@ -234,6 +234,7 @@ namespace CYDAVIK.Tests.Services
             Press(expired, "AdjustTimeLimitButton");
             Transform error = expired.transform.Find("Content/UIPanel/ErrorText");
             App.Run(() => error.gameObject.activeSelf, "the error text");
+            Assert.Equal("The password was incorrect. Please try again.", error.GetComponent<TextMeshProUGUI>().text);
             Assert.False(WindowsManager.instance.ContainsOpenWindow(typeof(UserTimeLimitExtendTimePopup)));
             Assert.True(expired);
         }
@@ -250,8 +251,13 @@ namespace CYDAVIK.Tests.Services
             UserTimeLimitTimeLeftPopup popup = Open<UserTimeLimitTimeLeftPopup>();
             // The server's time left as the code words it.
             Assert.Equal("50 min", popup.GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == "SectionText").text);
-            server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
-            Password(popup, "parent-pw");
+            // Not the account's password (the stand-in's check): the error shows.
+            Password(popup, "wrong");
+            Press(popup, "AdjustTimeLimitButton");
+            TextMeshProUGUI error = App.Child(popup.transform, "Content/UIPanel/ErrorText").GetComponent<TextMeshProUGUI>();
+            App.Run(() => error.gameObject.activeSelf, "the error text");
+            Assert.Equal("The password was incorrect. Please try again.", error.text);
+            Password(popup, "secret");
             Press(popup, "AdjustTimeLimitButton");
             Open<UserTimeLimitExtendTimePopup>();
             App.Run(() => !popup, "the time-left popup closed");

@@ -55,17 +55,16 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void ThePagesChangeUserSwitchesTheAccountAndAnnouncesIt()
         {
+            // The server answers for the other child (the page's change, then the session's revalidation with that child's token).
             ServerStandIn server = App.StartAsStudent();
-            // The server now answers for the other child (the page's change, then the session's revalidation).
-            foreach (string api in new[] { "user_change", "member_revalidate" })
-                server.SetAnswer("api/" + api, Answer(api).Replace("\"1001\"", "\"1002\"").Replace("\"Student\"", "\"Sibling\""));
             bool updated = false;
             Transmitter.instance.AddListener<UserDataUpdatedSC>(c => updated = true);
             PageCalls("{\"action\":\"changeUser\",\"newUserId\":\"1002\"}");
-            App.Run(() => UserDataManager.instance.GetUserID() == "1002", "the new user");
-            EngineLoop.RunFrames(3);
+            App.Run(() => server.Requests.Any(r => r.Path == "api/member_revalidate"), "the session's revalidation");
+            Assert.Equal("token-1002", server.Requests.Last(r => r.Path == "api/member_revalidate").Form["token"]);
+            App.Run(() => !SceneLoader.instance.IsLoadingProcessActive && UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.name == "AvatarNameText" && t.text == "Sibling"), "the sibling's name in the nav bar");
             Assert.True(updated);
-            Assert.Equal("Sibling", UserDataManager.instance.GetUserName());
+            Assert.Equal("1002", UserDataManager.instance.GetUserID());
             Assert.Equal("[\"1002\",\"\"]", server.Requests.Last(r => r.Path == "api/user_change").Form["arguments"]);
         }
 
@@ -201,6 +200,20 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
+        public void InTheCNMarketGoingOfflineShowsTheOfflinePageCopiedAtTheStart()
+        {
+            App.StartAsStudent();
+            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
+            CYDAVIK.Core.ConnectivityManager.ConnectivityManager.Instance.OnConnectivityEvent("false");
+            // No warning there: the webview shows the page that the start copied from the streaming assets its index lists.
+            UniWebView webview = UnityWebviewController.instance.m_Webview;
+            string page = Application.persistentDataPath + "/OfflineContent/offline.html";
+            App.Run(() => webview.currentUrl == "file://" + page && !UniWebViewPlugin.IsLoading(webview.name), "the offline page");
+            Assert.False(webview.IsHidden());
+            Assert.True(File.Exists(page));
+        }
+
+        [Fact]
         public void AnActivityStartsWithItsLessonArgumentsAndEndsWithTheServersGameResult()
         {
             ServerStandIn server = App.StartAsStudent();
@@ -229,8 +242,9 @@ namespace CYDAVIK.Tests.Services
             using (var other = new ServerStandIn(Path.Combine(AppContext.BaseDirectory, "ServerData")))
                 try
                 {
-                    SROptions.Current.APIServer = other.Url;
-                    SROptions.Current.SetServer();
+                    SRDebugger.Services.DebugService panel = App.OpenDebugPanel();
+                    panel.Choose("API Server", other.Url);
+                    panel.Choose("Set Server");
                     App.Run(App.OnNonMemberPage, "the non-member page");
                     Assert.Contains(other.Requests, r => r.Path.EndsWith("Resource/Enumerate/init"));
                     int before = first.Requests.Count;

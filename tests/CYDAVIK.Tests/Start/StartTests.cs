@@ -222,8 +222,12 @@ namespace CYDAVIK.Tests.Start
             // Shown after the move to the page, which closed every window: it stays there.
             Run(() => UnityEngine.Object.FindObjectOfType<KillSwitchWindow>() != null, "the prompt");
             EngineLoop.RunFrames(100);
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<KillSwitchWindow>());
+            KillSwitchWindow window = UnityEngine.Object.FindObjectOfType<KillSwitchWindow>();
+            Assert.NotNull(window);
             Assert.Equal("A new version", Assert.Single(prompts).message);
+            // Each button reads what it does (its callback goes by the button's name).
+            foreach (string button in new[] { KillSwitch.INFORMATIVE_CANCEL_TEXT, KillSwitch.INFORMATIVE_STORE_TEXT })
+                Assert.Equal(button, window.transform.Find("Content/UIPanel/" + button).GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.Contains("\"display_count\":1", PlayerPrefs.GetString(KillSwitch.PROMPT_STORE_KEY));
             // The next enumeration (a logout) finds the prompt shown within its 24 hours: no second prompt.
             Transmitter.instance.Send(new LogoutSC());
@@ -256,6 +260,9 @@ namespace CYDAVIK.Tests.Start
             GoToLoginPage();
             Login("kid@example.test", "secret");
             Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
+            // Its homepage's things-to-do tile: a page per entry of the homepage's answer, each with its background downloaded.
+            Run(() => UnityEngine.Object.FindObjectsOfType<CYDAVIK.StudentHomepage.V1.ThingsToDoInternationalButtonBehaviour>()
+                .Any(b => b.GetComponentsInChildren<Image>().Count(i => i.name == "Picture" && i.sprite != null) == 2), "the things-to-do pages");
         }
     }
 }
