@@ -67,8 +67,9 @@ namespace Host
             ("FurnitureShopLanding", new[] { "FurnitureShopLanding: FurnitureShopLandingPageLoader" }),
             ("PetsShopLanding", new[] { "PetsShopLanding: PetsShopLandingPageLoader" }),
             ("ToyStoreLanding", new[] { "ToyStoreLanding: ToyStoreLandingPageLoader" }),
-            // The animal page hides the scene's background while it shows, and its activity's end brings the ticket machine.
-            ("AnimalPage", new[] { "Background: BackgroundHandler", "AnimalPage: AnimalPageLoader", "TicketMachineManager: RectTransform, Canvas, TicketMachineManager" }),
+            // The animal page hides the scene's background while it shows, and its activity's end brings the ticket machine (its
+            // favorite's confirmation goes under the UILayer).
+            ("AnimalPage", new[] { "Background: BackgroundHandler", "AnimalPage: AnimalPageLoader", "TicketMachineManager: RectTransform, Canvas, TicketMachineManager", UILayer }),
             ("ZooMap", new[] { "ZooMap: ZooMapPageLoader" }),
             // A teacher's go-to (LOCATION_CLASS_LOGIN): pick a student.
             ("TeacherLanding", new[] { "TeacherLanding: TeacherLandingPageLoader" }),
@@ -170,15 +171,15 @@ namespace Host
             ("ClassroomMain", new[] { "ClassroomControl: RectTransform, ClassroomControl" }),
             // Books, library, movies, video (issue 13)
             // A video's, a read-to-me's and a book's end send TicketMachineDataSC: the scene's ticket machine manager shows the tickets.
-            ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader", TicketMachine }),
-            ("readtome", new[] { "ReadToMe: ReadToMeLoader", TicketMachine }),
+            ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader", TicketMachine, UILayer }),
+            ("readtome", new[] { "ReadToMe: ReadToMeLoader", TicketMachine, UILayer }),
             // No code names the theater's scene (the scene map reaches it); named after its loader.
             ("MovieTheater", new[] { "MovieTheater: MovieTheaterPageLoader" }),
             // The library: a book opened from it comes back with continueTo = "LibraryExperience" (BookItemViewController).
             ("LibraryExperience", new[] { "@Scenes/LibraryExperience/MyLibrary" }),
             // The book player puts its book under the scene's "Canvas" (GameObject.Find); a tap on a page finds the animations under the
             // finger through the scene's EventSystem and the Canvas' raycaster.
-            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas, GraphicRaycaster", "EventSystem: EventSystem", "BookPlayerMain: BookPlayerMainController", TicketMachine }),
+            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas, GraphicRaycaster", "EventSystem: EventSystem", "BookPlayerMain: BookPlayerMainController", TicketMachine, UILayer }),
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
@@ -465,11 +466,13 @@ namespace Host
             // The ticket machine (Resources): its buttons' labels and controllers; its animation's intro and falling-tickets sequences (one per count).
             ("TicketMachine", "TicketMachine:Canvas,TicketMachine", new[] { "m_tab", "m_playAgain", "m_favorite", "m_shopping", "m_learningPath", "m_morePuzzles", "m_continue" }
                 .Select(b => b + "/Label:TextMeshProUGUI").Concat(new[] { "m_playAgain:PlayAgainButtonController", "m_favorite:FavoritesButtonController",
-                "m_continue:ContinueButtonController", "m_morePuzzles:MoreButtonController",
+                "m_continue:ContinueButtonController", "m_morePuzzles:MoreButtonController", "m_shopping:ShoppingButtonController", "m_learningPath:LearningPathButtonController",
                 // Translated labels (Ticket Machine segment): Play Again's text, and the More button's, set from the activity's end.
                 "m_playAgain/Label/text:TextMeshProUGUI,TextMeshProUGUI.text=Play Again", "m_playAgain/Label:TextToTranslate_TicketMachine",
                 "m_morePuzzles/Label:TextToTranslate_TicketMachine,TextToTranslate_TicketMachine.text=@", ":TicketMachine.m_moreText=@m_morePuzzles.Label",
                 "m_gafMovieClip:GAFMovieClip.m_Sequences=" + string.Join(";", Enumerable.Range(0, 7).Select(i => "Tickets" + i + " 1 10")) }).ToArray()),
+            // The favorite's confirmation (Resources): the modal with its canvas group; its texts and buttons are its own references.
+            ("FavoritesPopUp", "FavoritesPopUp:CanvasGroup,FavoritesPopupModal", new string[0]),
             // The music keyboard (bundle sp_keyboard): the scene controller with its view and audio player; the notes loader (the
             // controller's and the view's reference) with the songs loader and the song button; the keys, the labels' on and off
             // buttons and their toggle; the highlight player and the toggle pointing at the keys.
@@ -1203,6 +1206,8 @@ namespace Host
 
         /// <summary>The ticket machine manager a scene holds (its canvas shows the machine).</summary>
         const string TicketMachine = "TicketMachineManager: RectTransform, Canvas, TicketMachineManager";
+        /// <summary>The UILayer a scene with the ticket machine holds (the favorite's confirmation goes under it).</summary>
+        const string UILayer = "UILayer: RectTransform, UILayer";
 
         /// <summary>A book player UI asset in its bundle's folder.</summary>
         static string BookUI(string asset) => VariantPath("BookPlayerUI").Replace("BookPlayerUI/BookPlayerUI", "BookPlayerUI/" + asset);

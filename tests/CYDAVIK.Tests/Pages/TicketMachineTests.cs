@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.TicketMachine;
+using CYDAVIK.Core.V1.UI;
 using Server;
 using UnityEngine;
 using Xunit;
@@ -34,6 +36,8 @@ namespace CYDAVIK.Tests.Pages
             return machine;
         }
 
+        static void Tap(TicketMachine machine, string button) => Store.Stores.Tap(App.Child(machine.transform, button));
+
         [Fact]
         public void TheMachineCountsTheTicketsUpAndItsButtonsAddTheFavoriteAndContinue()
         {
@@ -45,11 +49,26 @@ namespace CYDAVIK.Tests.Pages
             // The animal page's activity has no More button; play again and continue show.
             App.Run(() => machine.playAgain.gameObject.activeSelf && machine.continueButton.gameObject.activeSelf, "play again and continue");
             Assert.False(machine.morePuzzles.gameObject.activeSelf);
-            machine.favorite.GetComponent<FavoritesButtonController>().OnTapAction();
+            Tap(machine, "m_favorite");
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_add_favorite_activity"), "the favorite's request");
-            Assert.Equal("[1001, [{\"activity_id\":77}]]", server.Requests.Last(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
-            machine.continueButton.GetComponent<ContinueButtonController>().OnTapAction();
+            Assert.Equal("[1001, [{\"activity_id\":77}]]", server.Requests.Single(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
+            // The server's answer brings the confirmation under the scene's UILayer.
+            App.Run(() => App.Find("UILayer").GetComponentInChildren<FavoritesPopupModal>() != null, "the favorite's confirmation");
+            Assert.Contains(App.Find("UILayer").GetComponentInChildren<FavoritesPopupModal>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(),
+                t => t.text == "This activity has been added to your favorites.");
+            Tap(machine, "m_continue");
             App.RunTo("ZooMap");
+        }
+
+        [Fact]
+        public void GoShoppingOpensTheShoppingPlazaAndStayOnLearningPathTheLearningPath()
+        {
+            ServerStandIn server = AnimalPagesTests.BootWithAnimals();
+            Tap(EndActivity(server), "m_shopping");
+            App.RunTo("ShoppingPlaza");
+            Tap(EndActivity(server), "m_learningPath");
+            App.Run(() => SceneLoader.instance.currentSceneName == "/html5/abc/path_section" && !SceneLoader.instance.IsLoadingProcessActive, "the learning path's page");
+            Assert.EndsWith("/html5/abc/path_section", CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.currentUrl);
         }
 
         [Fact]
@@ -57,7 +76,7 @@ namespace CYDAVIK.Tests.Pages
         {
             ServerStandIn server = AnimalPagesTests.BootWithAnimals();
             TicketMachine machine = EndActivity(server, "Books");
-            machine.morePuzzles.GetComponent<MoreButtonController>().OnTapAction();
+            Tap(machine, "m_morePuzzles");
             App.RunTo("LibraryExperience");
         }
 
@@ -67,7 +86,7 @@ namespace CYDAVIK.Tests.Pages
             ServerStandIn server = AnimalPagesTests.BootWithAnimals();
             TicketMachine machine = EndActivity(server);
             int starts = server.Requests.Count(r => r.Path == "api/user_start_activity");
-            machine.playAgain.GetComponent<PlayAgainButtonController>().OnTapAction();
+            Tap(machine, "m_playAgain");
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") > starts, "the activity's restart");
         }
     }
