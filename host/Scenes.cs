@@ -474,12 +474,12 @@ namespace Host
             // The favorite's confirmation (Resources): the modal with its canvas group; its texts and buttons are its own references.
             ("FavoritesPopUp", "FavoritesPopUp:CanvasGroup,FavoritesPopupModal", new string[0]),
             // The music keyboard (bundle sp_keyboard): the scene controller with its view and audio player; the notes loader (the
-            // controller's and the view's reference) with the songs loader and the song button; the keys, the labels' on and off
-            // buttons and their toggle; the highlight player and the toggle pointing at the keys.
+            // controller's and the view's reference) with the songs loader and the song button; the keys (each a button, which
+            // selects the pressed key), the labels' on and off buttons and their toggle; the highlight player and the toggle pointing at the keys.
             ("!PrefabsForBundlesOnly/AnyPlatform/international/AnyCountry/sdpi/NoEvent/NoRotation/sp_keyboard/Keyboard", "Keyboard:Keyboard", new[] {
                 "KeyboardScene:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,KeyboardSceneController,KeyboardView,AudioPlayer", "KeyboardScene/m_NotesLoader:SongsLoader",
                 "KeyboardScene/m_NotesLoader/m_musicButtonManager:SongButtonsView", "KeyboardScene/m_NotesLoader/m_musicButtonManager/m_contentParent/SongButton:Button,MusicPlayButton",
-                "KeyboardScene/Keys/Key_C:Image,UIKeyButton,UIKeyButton.m_note=C", "KeyboardScene/Keys/Key_D:Image,UIKeyButton,UIKeyButton.m_note=D", "KeyboardScene/Keys:KeyboardManager",
+                "KeyboardScene/Keys/Key_C:Image,Button,UIKeyButton,UIKeyButton.m_note=C", "KeyboardScene/Keys/Key_D:Image,Button,UIKeyButton,UIKeyButton.m_note=D", "KeyboardScene/Keys:KeyboardManager",
                 "KeyboardScene/m_highlightPlayer:HighlightPlayer.m_keyboardManager=@KeyboardScene.Keys", "KeyboardScene/Labels/On/Button:Button,ShowLabelsButton,ShowLabelsButton.m_on=True",
                 "KeyboardScene/Labels/Off/Button:Button,ShowLabelsButton", "KeyboardScene/Labels:UIToogleNotes,UIToogleNotes.m_keyboardManager=@KeyboardScene.Keys,KeyLabelsView" }),
             // A roster's avatar button (teacher landing).

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using CYDAVIK.UnityAudio.V1;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -33,10 +32,7 @@ namespace CYDAVIK.Tests.Pages
             CYDAVIK.SubjectPage.SubjectPageCategory category = null;
             App.Run(() => (category = UnityEngine.Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().FirstOrDefault(c => c.APIKey == "en-tk-mu-kb-kind")) != null
                 && Keyboard.KeyboardObject != null, "the keyboard category");
-            // A tap: pointer down, up, then the button's click.
-            category.OnPointerDown(null);
-            category.OnPointerUp(null);
-            ((Button)typeof(CYDAVIK.SubjectPage.SubjectPageCategory).GetField("m_categoryButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(category)).onClick.Invoke();
+            Store.Stores.Tap(category.gameObject);
             FieldInfo opened = typeof(CYDAVIK.SubjectPage.SubjectPageBuilder).GetField("m_keyboard", BindingFlags.Instance | BindingFlags.NonPublic);
             App.Run(() => (GameObject)opened.GetValue(CYDAVIK.SubjectPage.SubjectPageBuilder.Instance) != null, "the keyboard");
             return (GameObject)opened.GetValue(CYDAVIK.SubjectPage.SubjectPageBuilder.Instance);
@@ -60,10 +56,8 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => loader.KeyboardModel?.SoundNotes != null && loader.KeyboardModel.SoundNotes.ContainsKey("Note_c"), "the notes");
             App.Run(() => Host.Scenes.Server.Requests.Any(r => r.Path == "notes/c.wav"), "the note's sound");
             EngineLoop.RunFrames(10);
-            // A press on the C key (its pointer-down trigger, with the key selected as the event system has it).
-            GameObject key = App.Find("Key_C").gameObject;
-            EventSystem.current.SetSelectedGameObject(key);
-            key.GetComponent<EventTrigger>().triggers[0].callback.Invoke(null);
+            // A finger's press on the C key: the key's button selects it, its trigger plays the selected key's note.
+            Store.Stores.Tap(App.Find("Key_C").gameObject);
             App.Run(() => UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("Note_c"), "the C note playing", 300);
             Assert.False(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("Note_d"));
         }
@@ -79,7 +73,7 @@ namespace CYDAVIK.Tests.Pages
             Transform song = App.Find("SongButton");
             App.Run(() => song.GetComponent<MusicPlayButton>().MusicEntry != null, "the song");
             Assert.EndsWith("songs/twinkle.wav", song.GetComponent<MusicPlayButton>().MusicEntry.musicPath);
-            song.GetComponent<Button>().onClick.Invoke();
+            Store.Stores.Tap(song.gameObject);
             App.Run(() => Host.Scenes.Server.Requests.Any(r => r.Path == "songs/twinkle.wav"), "the tune");
             UIKeyButton c = App.Find("Key_C").GetComponent<UIKeyButton>(), d = App.Find("Key_D").GetComponent<UIKeyButton>();
             App.Run(() => c.GetComponent<Image>().sprite == c.m_pressedSprite, "the C key lit", 300);
@@ -96,10 +90,10 @@ namespace CYDAVIK.Tests.Pages
             EngineLoop.RunFrames(3);
             Transform labels = App.Find("Labels");
             GameObject name = App.Find("Key_C").Find("m_name").gameObject;
-            labels.Find("On/Button").GetComponent<Button>().onClick.Invoke();
+            Store.Stores.Tap(labels.Find("On/Button").gameObject);
             App.Run(() => labels.GetComponent<UIToogleNotes>().m_notesOnObject.activeSelf, "the labels on", 100);
             Assert.True(name.activeSelf);
-            labels.Find("Off/Button").GetComponent<Button>().onClick.Invoke();
+            Store.Stores.Tap(labels.Find("Off/Button").gameObject);
             App.Run(() => !name.activeSelf, "the keys' names hidden", 100);
         }
     }
