@@ -526,9 +526,9 @@ namespace Host
             (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/Ticket"), "Ticket:Image", new[] { "Number:TextMeshProUGUI" }),
             (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/Tally"), "Tally", new[] { "Tick1:Image", "Tick2:Image", "Tick3:Image", "Tick4:Image", "Tick5:Image" }),
             (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/CarouselDot"), "CarouselDot:Image,Button", new string[0]),
-            // My stats: each count's text is "<Stat>Amount".
+            // My stats: each stat a button (its handler group, which the page's data names) whose count's text is "<Stat>Amount".
             (VariantPath("Pages/MyStatsUI"), "MyStatsUI", new[] { "BooksRead", "ArtCompletions", "PuzzlesCompleted", "SongsPlayed", "TotalActivities", "GamesPlayed",
-                "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
+                "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/ButtonHandler/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
             // Stores (issue 8)
             // The clothing landing pages: the toggle to the other store, the store entry and the platform the avatar stands on.
             // (The Shop button's label names its font, which the font restorer puts back when the page comes from a downloaded bundle.)

@@ -29,7 +29,7 @@ namespace CYDAVIK.Tests.Pages
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            App.Find<PointerEventHandler>("AvatarButton").OnTapAction();
+            Store.Stores.Tap(App.Find("AvatarButton").gameObject);
             App.RunTo("AboutMe");
             App.Run(() => UnityEngine.Object.FindObjectOfType<AboutMeLandingPage>() != null, "the about me page");
             EngineLoop.RunFrames(3);
@@ -38,8 +38,7 @@ namespace CYDAVIK.Tests.Pages
 
         static string Text(string name) => UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>().FirstOrDefault(t => t.name == name)?.text;
 
-        static void Tap<T>(string path) where T : Component =>
-            UnityEngine.Object.FindObjectOfType<T>().transform.Find(path).GetComponent<PointerEventHandler>().OnTapAction();
+        static void Tap<T>(string path) where T : Component => Store.Stores.Tap(App.Child(UnityEngine.Object.FindObjectOfType<T>().transform, path));
 
         [Fact]
         public void TheAvatarOpensAboutMeWithTheNameAndAvatarAndMyTicketsShowsTheDailyAndTotalTickets()
@@ -62,16 +61,23 @@ namespace CYDAVIK.Tests.Pages
             App.RunTo("FurnitureShopLanding");
         }
 
+        /// <summary>My stats shows the counts, and a tap on a stat says it: its start, its number and its noun.</summary>
         [Fact]
-        public void MyStatsShowsTheCountsOfTheUsageStatistics()
+        public void MyStatsShowsTheCountsOfTheUsageStatisticsAndATapSaysOne()
         {
-            OpenAboutMe(0, "{ \"success\": true, \"payload\": { \"daily\": { \"tickets_earned\": 4 }, \"cumulative\": { \"activities_completed\": 9," +
+            ServerStandIn server = OpenAboutMe(0, "{ \"success\": true, \"payload\": { \"daily\": { \"tickets_earned\": 4 }, \"cumulative\": { \"activities_completed\": 9," +
                 " \"activities_completed_by_type\": { \"books\": 5, \"Art\": 2, \"puzzles\": 1, \"songs\": 0, \"Games\": 1 }, \"stars_earned\": { \"white_stars\": 3, \"gold_stars\": 1 } } } }");
             Tap<AboutMeLandingPage>("Buttons/ButtonWithParameters/MyStats");
             App.RunTo("MyStats");
             App.Run(() => Text("BooksReadAmount") == "5", "the books count");
             Assert.Equal("9", Text("TotalActivitiesAmount"));
             Assert.Equal("4", Text("TicketsEarnedTodayAmount"));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/unity_get_assets" && r.Form["arguments"].Contains("my_stats_page_audio")), "the stats' sounds");
+            EngineLoop.RunFrames(10);
+            var content = new[] { CYDAVIK.UnityAudio.V1.AudioGroupType.CONTENT_AUDIO };
+            Assert.False(CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundTypePlayingOrDownloading(content));
+            Tap<MyStatsLandingPage>("Content/Stats/ButtonHandler/BooksRead");
+            App.Run(() => CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundTypePlayingOrDownloading(content), "the books' sentence", 300);
         }
     }
 }
