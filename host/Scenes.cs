@@ -71,6 +71,7 @@ namespace Host
             // favorite's confirmation goes under the UILayer).
             ("AnimalPage", new[] { "Background: BackgroundHandler", "AnimalPage: AnimalPageLoader", "TicketMachineManager: RectTransform, Canvas, TicketMachineManager", UILayer }),
             ("ZooMap", new[] { "ZooMap: ZooMapPageLoader" }),
+            ("FarmMap", new[] { "FarmMap: FarmMapPageLoader" }),
             // A teacher's go-to (LOCATION_CLASS_LOGIN): pick a student.
             ("TeacherLanding", new[] { "TeacherLanding: TeacherLandingPageLoader" }),
             // The teacher's home (LOCATION_TEACHER_HOME, the options' teacher switch): no other page serves it; the landing
@@ -431,8 +432,9 @@ namespace Host
             (VariantPath("Pages/PetsShopUI"), "PetsShopUI", new[] { "Buttons/GlowButtonWithParameters/Hamsters:Image,Button", "Buttons/GlowButtonWithParameters/Fish:Image,Button",
                 "Buttons/GlowButtonWithParameters/Pets:Image,Button" }),
             (VariantPath("Pages/ToyStoreUI"), "ToyStoreUI", new[] { "Buttons/GlowButtonWithParameters/Toys:Image,Button" }),
-            // The zoo map: its animals' buttons (loaded content, with their handler and parameters in the data) go under Map.
+            // The zoo and farm maps: their animals' buttons (loaded content, with their handler and parameters in the data) go under Map.
             (VariantPath("Pages/ZooMapUI"), "ZooMapUI", new[] { "Map" }),
+            (VariantPath("Pages/FarmMapUI"), "FarmMapUI", new[] { "Map" }),
             // Teacher landing: the containers the roster's avatar buttons go into, the teacher's panel and divider (hidden for a
             // single teacher), the student panel's heading and the dropdown's list, held by the page's own references.
             (VariantPath("Pages/TeacherLandingUI"), "TeacherLandingUI:TeacherLandingPage", new[] { "Content/UIPanel/Body/StudentContainer/BottomPanel/ScrollView_Student/Viewport/Content",
@@ -450,13 +452,15 @@ namespace Host
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image", "Content/UIPanel/Body/ImagePanel/Spacer" }),
             (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_ClassroomPopup"), "ClassroomLinkedAccount_ClassroomPopup",
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
-            // The animal page: the movie player with its thumbnail, the popups' and facts player's places, the HUD's map and
-            // facts buttons, the art activities button and the back button in their handler groups.
+            // The animal page: the movie player with its thumbnail, the popups' and facts player's places, the HUD's facts
+            // button, the art activities button and the back button in their handler groups, and the map button's group (the
+            // animal's data places its zoo or farm map button there, a blank button of always-in-build art).
             (VariantPath("Pages/AnimalPageUI"), "AnimalPageUI", new[] { "Content/BG_Placeholder/MovieTexture:RawImage,MediaPlayerCtrl",
                 "Content/BG_Placeholder/Thumbnail:Image", "Content/PopUpsPlaceholder", "Content/FactsPlayerPlaceholder",
-                "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap:Image", "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton:Image",
+                "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler", "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton:Image",
                 "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image", "Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities:Image",
                 "Content/UIPanel/NavigationPanel/HUD/CenterPanel/CarouselLeftPlaceholder", "Content/UIPanel/NavigationPanel/HUD/CenterPanel/CarouselRightPlaceholder" }),
+            ("!PrefabsForBuildOnly/AnimalPages/MapButton", "MapButton:Image", new string[0]),
             // The animal page's activities chooser (always-in-build popup) and an activity's button in it.
             ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupActivities", "CommonAnimalPagePopupActivities:ActivitiesPopup", new string[0]),
             (VariantPath("PopUps/ActivityTemplate"), "ActivityTemplate:Image,ActivityPopupButtonHandler,ActivityPopupButtonHandler.m_starIcons=Stars0;Stars1;Stars2;Stars3", new string[0]),

@@ -18,7 +18,7 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => UnityEngine.Object.FindObjectOfType<T>() != null, typeof(T).Name);
             EngineLoop.RunFrames(3);
             T page = UnityEngine.Object.FindObjectOfType<T>();
-            page.transform.Find(path).GetComponent<PointerEventHandler>().OnTapAction();
+            Store.Stores.Tap(App.Child(page.transform, path));
             return page;
         }
 
@@ -41,8 +41,9 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>() != null, "the furniture shop landing page");
         }
 
+        /// <summary>The cow's map button (its data's) opens the farm map, whose cow goes back to its page.</summary>
         [Fact]
-        public void TheSiteMapsFarmOpensTheFarmWhoseCowOpensItsAnimalPage()
+        public void TheSiteMapsFarmOpensTheFarmWhoseCowOpensItsAnimalPageAndItsMapTheFarmMap()
         {
             AnimalPagesTests.BootWithAnimals();
             Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
@@ -52,6 +53,13 @@ namespace CYDAVIK.Tests.Pages
             Tap<FarmLandingPage>("Buttons/ButtonWithParameters/Cow");
             App.RunTo("AnimalPage");
             App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AnimalPages.AnimalPage>()?.GetPageID() == "cow", "the cow's page");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AnimalPages.AnimalPage>().GetMapName() == "FarmMap", "the cow's map button");
+            Tap<CYDAVIK.DalneTia.AnimalPages.AnimalPage>("Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/FarmMap");
+            App.RunTo("FarmMap");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.Farm.FarmMapPage>()?.transform.Find("Map/Cow")?.GetComponent<PointerEventHandler>() != null, "the farm map's cow");
+            Tap<CYDAVIK.DalneTia.Farm.FarmMapPage>("Map/Cow");
+            App.RunTo("AnimalPage");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AnimalPages.AnimalPage>()?.GetPageID() == "cow", "the cow's page again");
         }
 
         [Fact]
