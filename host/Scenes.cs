@@ -488,9 +488,10 @@ namespace Host
                 "KeyboardScene/Labels/Off/Button:Button,ShowLabelsButton", "KeyboardScene/Labels:UIToogleNotes,UIToogleNotes.m_keyboardManager=@KeyboardScene.Keys,KeyLabelsView" }),
             // A roster's avatar button (teacher landing).
             (VariantPath("Pages/TeacherLandingUI/TeacherLandingAvatarButton"), "TeacherLandingAvatarButton:Image,TeacherLandingAvatarButton", new string[0]),
-            // Toddler time: the crank and the animated toys (each an AnimationTrigger button holding its animation), the ladybug slider.
+            // Toddler time: the crank and the animated toys (each an AnimationTrigger button holding its animation, named after the
+            // page's sound it plays), the ladybug slider.
             (VariantPath("Pages/ToddlerTimeCompoundUI"), "ToddlerTimeCompoundUI", new[] { "Buttons/AnimationTrigger/Crank:Image", "LadybugSlider:Slider" }
-                .Concat(new[] { "Monkey", "Train", "Balloon" }.Select(t => "Buttons/AnimationTrigger/" + t + "/Animation:Animator")).ToArray()),
+                .Concat(new[] { "monkey", "train", "balloon" }.Select(t => "Buttons/AnimationTrigger/toddler_time_" + t + "/Animation:Animator")).ToArray()),
             // Parent homepage (always-in-build art): the bottom section's button group that the what's-new carousel (loaded content,
             // its component named in the page's data) goes into; the carousel's panels and arrows, its thumbnails and page dots.
             ("!PrefabsForBuildOnly/UIComponents/ParentHomepageUI", "ParentHomepageUI", new[] { "Content/UIPanel/BottomSection/ParentHomepageButtonHandler" }),

@@ -16,24 +16,28 @@ namespace CYDAVIK.Tests.Pages
         public ToddlerTimeTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
+        /// <summary>The crank sets some of the toys going: each plays its own sound (the page's, named as the toy), and its animation
+        /// starts with it.</summary>
         [Fact]
-        public void TheCrankStartsSomeOfTheToysAnimations()
+        public void TheCrankStartsSomeOfTheToysWithTheirSounds()
         {
             ServerStandIn server = App.StartAsStudent();
             Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
             App.Run(() => UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>()?.transform.Find("Buttons/GoToScene/ToddlerTime").GetComponent<PointerEventHandler>() != null, "the site map");
             EngineLoop.RunFrames(3);
             // The site map's GoToScene button navigates to the scene it is named after.
-            UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>().transform.Find("Buttons/GoToScene/ToddlerTime").GetComponent<PointerEventHandler>().OnTapAction();
+            Store.Stores.Tap(UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>().transform.Find("Buttons/GoToScene/ToddlerTime").gameObject);
             App.RunTo("ToddlerTime");
             App.Run(() => UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>()?.transform.Find("Buttons/AnimationTrigger/Crank").GetComponent<PointerEventHandler>() != null, "the page's buttons");
-            App.Run(() => server.Requests.Any(r => r.Path == "api/unity_get_assets" && r.Form["arguments"].Contains("toddler_time_page_audio")), "the page's sounds");
             Animator[] toys = UnityEngine.Object.FindObjectsOfType<Animator>();
             Assert.Equal(3, toys.Length);
+            // The page's sounds loaded (as its loading indicator waits for), the toys' among them.
+            App.Run(() => toys.All(a => UnityAudioPlayerController.instance.GetConfig(a.transform.parent.name) != null), "the toys' sounds");
             // The toys' animators wait (disabled) until a toy is triggered.
             Assert.All(toys, a => Assert.False(a.enabled));
-            UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().transform.Find("Buttons/AnimationTrigger/Crank").GetComponent<PointerEventHandler>().OnTapAction();
+            Store.Stores.Tap(UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().transform.Find("Buttons/AnimationTrigger/Crank").gameObject);
             App.Run(() => toys.Any(a => a.enabled), "a toy's animation");
+            Assert.All(toys.Where(a => a.enabled), a => Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying(a.transform.parent.name)));
         }
 
         [Fact]
