@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.UnityAudio.V1;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,10 @@ namespace CYDAVIK.Tests.Pages
             return page;
         }
 
+        static UnityAudioPlayerController Audio => UnityAudioPlayerController.instance;
+
+        /// <summary>The site map loads its buttons' sounds and its Zoo opens the zoo, whose keeper greets with her voice-over and
+        /// intro once her sound has loaded.</summary>
         [Fact]
         public void TheSiteMapsButtonsOpenTheZooAndTheShoppingPlazasOpenTheFurnitureShop()
         {
@@ -29,9 +34,15 @@ namespace CYDAVIK.Tests.Pages
             // What the homepage's Map tile sends.
             Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
             App.RunTo("SiteMap");
+            // The Zoo's tap sound (its data's) from the page's sounds; the tap plays it, and its move to the zoo stops it, as every move does.
+            App.Run(() => Audio.GetConfig("sitemap_zoo")?.m_pathToClip?.EndsWith("/audio/blank.wav") == true, "the site map's sounds");
             Tap<SiteMapLandingPage>("Buttons/ButtonWithParameters/Zoo");
             App.RunTo("Zoo");
             App.Run(() => UnityEngine.Object.FindObjectOfType<ZooLandingPage>() != null, "the zoo page");
+            App.Run(() => Audio.IsSoundPlayingDownloadingOrDelaying("zoo_landing_zookeeper_vo"), "the keeper's voice-over");
+            Spine.Unity.SkeletonGraphic keeper = App.Child(UnityEngine.Object.FindObjectOfType<ZooLandingPage>().transform,
+                "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper").GetComponent<Spine.Unity.SkeletonGraphic>();
+            App.Run(() => keeper.AnimationState.GetCurrent(0)?.Animation.Name == "ZooGirl_LandingPage", "the keeper's intro", 300);
             Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
             App.RunTo("SiteMap");
             Tap<SiteMapLandingPage>("Buttons/GlowButtonWithParameters/ShoppingPlaza");

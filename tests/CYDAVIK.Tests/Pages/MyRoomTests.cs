@@ -7,7 +7,6 @@ using CYDAVIK.DalneTia.UserData;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Pages
@@ -29,10 +28,6 @@ namespace CYDAVIK.Tests.Pages
             App.RunTo("MyRoom");
             App.Run(() => LocationSelector.Instance != null && LocationSelector.Instance.LocationCurrentGet()?.roomAvatar != null, "the bedroom with the avatar");
             EngineLoop.RunFrames(30);
-            // The engine stand-in fills the public avatar field of each room the code adds at run time with a blank avatar; Unity
-            // leaves it empty until the room loads its avatar.
-            foreach (Location room in UnityEngine.Object.FindObjectsOfType<Location>().Where(l => l.roomAvatar != null && l.roomAvatar.GetComponent<Image>() == null))
-                room.roomAvatar = null;
             return server;
         }
 
@@ -47,17 +42,24 @@ namespace CYDAVIK.Tests.Pages
             thing.OnPointerUp(ev);
         }
 
-        /// <summary>The selector's down arrow opens it and turns to the kitchen, its middle slot selects it; returns the kitchen.</summary>
+        static bool Playing(string sound) => CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying(sound);
+
+        /// <summary>The selector's down arrow opens it (its grow sound) and turns to the kitchen (its navigate sound), its middle slot
+        /// selects it; returns the kitchen.</summary>
         static Location ScrollToTheKitchen()
         {
             Transform selector = LocationSelector.Instance.transform;
-            selector.Find("VerticalBars/Go UP").GetComponent<Button>().onClick.Invoke();
-            App.Run(() => LocationSelector.Instance.LocationCurrentGet().name == "Location - Kitchen" && InputManager.Instance.CanButtonBeClicked(), "the kitchen in the middle");
-            selector.Find("Locations/Location_0").GetComponent<Button>().onClick.Invoke();
+            Store.Stores.Tap(App.Child(selector, "VerticalBars/Go UP"));
+            Assert.True(Playing("my_room_sfx_location_grow"));
+            bool navigating = false;
+            App.Run(() => (navigating |= Playing("my_room_location_navigate")) && LocationSelector.Instance.LocationCurrentGet().name == "Location - Kitchen"
+                && InputManager.Instance.CanButtonBeClicked(), "the kitchen in the middle");
+            Store.Stores.Tap(App.Child(selector, "Locations/Location_0"));
             App.Run(() => !LocationSelector.Instance.IsOpen(), "the selector closed");
             return LocationSelector.Instance.LocationCurrentGet();
         }
 
+        /// <summary>The bedroom opens my room, which greets with its welcome.</summary>
         [Fact]
         public void TheFurnitureShopsBedroomOpensMyRoomWithTheRoomsInfo()
         {
@@ -65,7 +67,7 @@ namespace CYDAVIK.Tests.Pages
             Transmitter.instance.Send(new NavigationEventRequestedSC("FurnitureShopLanding"));
             App.Run(() => UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>()?.transform.Find("Buttons/GlowButtonWithParameters/Bedroom").GetComponent<PointerEventHandler>() != null, "the furniture shop");
             EngineLoop.RunFrames(3);
-            UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>().transform.Find("Buttons/GlowButtonWithParameters/Bedroom").GetComponent<PointerEventHandler>().OnTapAction();
+            Store.Stores.Tap(UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>().transform.Find("Buttons/GlowButtonWithParameters/Bedroom").gameObject);
             App.RunTo("MyRoom");
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_get_info"), "the room's info");
             Assert.Equal("[\"android\"]", server.Requests.First(r => r.Path == "api/my_room_get_info").Form["arguments"]);
@@ -77,6 +79,7 @@ namespace CYDAVIK.Tests.Pages
             Assert.True(rooms.Single(r => r.name == "Bedroom").acquired);
             Assert.False(rooms.Single(r => r.name == "Kitchen").acquired);
             Assert.Equal(500, rooms.Single(r => r.name == "Kitchen").tickets);
+            App.Run(() => Playing("my_rooom_vo_welcome"), "the welcome");
         }
 
         [Fact]
@@ -99,9 +102,9 @@ namespace CYDAVIK.Tests.Pages
             Location kitchen = ScrollToTheKitchen();
             // Choosing a room not yet bought saves no last location.
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_save_last_location");
-            kitchen.GetComponentInChildren<ButtonBuyNow>().OnButtonClicked(null);
+            Store.Stores.Tap(kitchen.GetComponentInChildren<ButtonBuyNow>().gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the purchase's confirmation");
-            UnityEngine.Object.FindObjectOfType<SpendTicketsModal>().transform.Find("m_acceptButton").GetComponent<PointerEventHandler>().OnTapAction();
+            Store.Stores.Tap(App.Child(UnityEngine.Object.FindObjectOfType<SpendTicketsModal>().transform, "m_acceptButton"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_buy_room"), "the room's purchase");
             Assert.Equal("[\"android\",\"2\"]", server.Requests.Last(r => r.Path == "api/my_room_buy_room").Form["arguments"]);
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_save_last_location"), "the kitchen kept as the last location");
@@ -114,12 +117,12 @@ namespace CYDAVIK.Tests.Pages
         public void AKitchenDearerThanTheTicketsIsNotBought()
         {
             ServerStandIn server = EnterMyRoom(498);
-            ScrollToTheKitchen().GetComponentInChildren<ButtonBuyNow>().OnButtonClicked(null);
+            Store.Stores.Tap(ScrollToTheKitchen().GetComponentInChildren<ButtonBuyNow>().gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the tickets-short modal");
             var modal = UnityEngine.Object.FindObjectOfType<SpendTicketsModal>();
             Assert.Contains(modal.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.Contains("You need <color=red>2</color> more tickets"));
             // Its accept leads to earning tickets, not to the purchase.
-            modal.transform.Find("m_acceptButton").GetComponent<PointerEventHandler>().OnTapAction();
+            Store.Stores.Tap(App.Child(modal.transform, "m_acceptButton"));
             EngineLoop.RunFrames(10);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_buy_room");
         }
