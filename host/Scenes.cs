@@ -69,9 +69,11 @@ namespace Host
             ("FurnitureShopLanding", new[] { "FurnitureShopLanding: FurnitureShopLandingPageLoader" }),
             ("PetsShopLanding", new[] { "PetsShopLanding: PetsShopLandingPageLoader" }),
             ("ToyStoreLanding", new[] { "ToyStoreLanding: ToyStoreLandingPageLoader" }),
-            // The animal page hides the scene's background while it shows, and its activity's end brings the ticket machine.
-            ("AnimalPage", new[] { "Background: BackgroundHandler", "AnimalPage: AnimalPageLoader", "TicketMachineManager: RectTransform, Canvas, TicketMachineManager" }),
+            // The animal page hides the scene's background while it shows, and its activity's end brings the ticket machine (its
+            // favorite's confirmation goes under the UILayer).
+            ("AnimalPage", new[] { "Background: BackgroundHandler", "AnimalPage: AnimalPageLoader", "TicketMachineManager: RectTransform, Canvas, TicketMachineManager", UILayer }),
             ("ZooMap", new[] { "ZooMap: ZooMapPageLoader" }),
+            ("FarmMap", new[] { "FarmMap: FarmMapPageLoader" }),
             // A teacher's go-to (LOCATION_CLASS_LOGIN): pick a student.
             ("TeacherLanding", new[] { "TeacherLanding: TeacherLandingPageLoader" }),
             // The teacher's home (LOCATION_TEACHER_HOME, the options' teacher switch): no other page serves it; the landing
@@ -172,15 +174,15 @@ namespace Host
             ("ClassroomMain", new[] { "ClassroomControl: RectTransform, ClassroomControl" }),
             // Books, library, movies, video (issue 13)
             // A video's, a read-to-me's and a book's end send TicketMachineDataSC: the scene's ticket machine manager shows the tickets.
-            ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader", TicketMachine }),
-            ("readtome", new[] { "ReadToMe: ReadToMeLoader", TicketMachine }),
+            ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader", TicketMachine, UILayer }),
+            ("readtome", new[] { "ReadToMe: ReadToMeLoader", TicketMachine, UILayer }),
             // No code names the theater's scene (the scene map reaches it); named after its loader.
             ("MovieTheater", new[] { "MovieTheater: MovieTheaterPageLoader" }),
             // The library: a book opened from it comes back with continueTo = "LibraryExperience" (BookItemViewController).
             ("LibraryExperience", new[] { "@Scenes/LibraryExperience/MyLibrary" }),
             // The book player puts its book under the scene's "Canvas" (GameObject.Find); a tap on a page finds the animations under the
             // finger through the scene's EventSystem and the Canvas' raycaster.
-            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas, GraphicRaycaster", "EventSystem: EventSystem", "BookPlayerMain: BookPlayerMainController", TicketMachine }),
+            ("BookPlayerMain", new[] { "Canvas: RectTransform, Canvas, GraphicRaycaster", "EventSystem: EventSystem", "BookPlayerMain: BookPlayerMainController", TicketMachine, UILayer }),
         };
 
         /// <summary>The login page prefabs (art): blank UI holding the children LoginPage finds by name.</summary>
@@ -441,8 +443,9 @@ namespace Host
             (VariantPath("Pages/PetsShopUI"), "PetsShopUI", new[] { "Buttons/GlowButtonWithParameters/Hamsters:Image,Button", "Buttons/GlowButtonWithParameters/Fish:Image,Button",
                 "Buttons/GlowButtonWithParameters/Pets:Image,Button" }),
             (VariantPath("Pages/ToyStoreUI"), "ToyStoreUI", new[] { "Buttons/GlowButtonWithParameters/Toys:Image,Button" }),
-            // The zoo map: its animals' buttons (loaded content, with their handler and parameters in the data) go under Map.
+            // The zoo and farm maps: their animals' buttons (loaded content, with their handler and parameters in the data) go under Map.
             (VariantPath("Pages/ZooMapUI"), "ZooMapUI", new[] { "Map" }),
+            (VariantPath("Pages/FarmMapUI"), "FarmMapUI", new[] { "Map" }),
             // Teacher landing: the containers the roster's avatar buttons go into, the teacher's panel and divider (hidden for a
             // single teacher), the student panel's heading and the dropdown's list, held by the page's own references.
             (VariantPath("Pages/TeacherLandingUI"), "TeacherLandingUI:TeacherLandingPage", new[] { "Content/UIPanel/Body/StudentContainer/BottomPanel/ScrollView_Student/Viewport/Content",
@@ -460,13 +463,15 @@ namespace Host
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image", "Content/UIPanel/Body/ImagePanel/Spacer" }),
             (VariantPath("Pages/ClassroomLinkedAccountUI/ClassroomLinkedAccount_ClassroomPopup"), "ClassroomLinkedAccount_ClassroomPopup",
                 new[] { "Content/UIPanel/ButtonHandler/ConfirmButton:Image", "Content/UIPanel/ButtonHandler/CloseButton:Image" }),
-            // The animal page: the movie player with its thumbnail, the popups' and facts player's places, the HUD's map and
-            // facts buttons, the art activities button and the back button in their handler groups.
+            // The animal page: the movie player with its thumbnail, the popups' and facts player's places, the HUD's facts
+            // button, the art activities button and the back button in their handler groups, and the map button's group (the
+            // animal's data places its zoo or farm map button there, a blank button of always-in-build art).
             (VariantPath("Pages/AnimalPageUI"), "AnimalPageUI", new[] { "Content/BG_Placeholder/MovieTexture:RawImage,MediaPlayerCtrl",
                 "Content/BG_Placeholder/Thumbnail:Image", "Content/PopUpsPlaceholder", "Content/FactsPlayerPlaceholder",
-                "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap:Image", "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton:Image",
+                "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler", "Content/UIPanel/BackButtonPlaceHolder/ButtonHandler/BackButton:Image",
                 "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton/Glow:Image", "Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities:Image",
                 "Content/UIPanel/NavigationPanel/HUD/CenterPanel/CarouselLeftPlaceholder", "Content/UIPanel/NavigationPanel/HUD/CenterPanel/CarouselRightPlaceholder" }),
+            ("!PrefabsForBuildOnly/AnimalPages/MapButton", "MapButton:Image", new string[0]),
             // The animal page's activities chooser (always-in-build popup) and an activity's button in it.
             ("!PrefabsForBuildOnly/PopUps/CommonAnimalPagePopupActivities", "CommonAnimalPagePopupActivities:ActivitiesPopup", new string[0]),
             (VariantPath("PopUps/ActivityTemplate"), "ActivityTemplate:Image,ActivityPopupButtonHandler,ActivityPopupButtonHandler.m_starIcons=Stars0;Stars1;Stars2;Stars3", new string[0]),
@@ -476,25 +481,28 @@ namespace Host
             // The ticket machine (Resources): its buttons' labels and controllers; its animation's intro and falling-tickets sequences (one per count).
             ("TicketMachine", "TicketMachine:Canvas,TicketMachine", new[] { "m_tab", "m_playAgain", "m_favorite", "m_shopping", "m_learningPath", "m_morePuzzles", "m_continue" }
                 .Select(b => b + "/Label:TextMeshProUGUI").Concat(new[] { "m_playAgain:PlayAgainButtonController", "m_favorite:FavoritesButtonController",
-                "m_continue:ContinueButtonController", "m_morePuzzles:MoreButtonController",
+                "m_continue:ContinueButtonController", "m_morePuzzles:MoreButtonController", "m_shopping:ShoppingButtonController", "m_learningPath:LearningPathButtonController",
                 // Translated labels (Ticket Machine segment): Play Again's text, and the More button's, set from the activity's end.
                 "m_playAgain/Label/text:TextMeshProUGUI,TextMeshProUGUI.text=Play Again", "m_playAgain/Label:TextToTranslate_TicketMachine",
                 "m_morePuzzles/Label:TextToTranslate_TicketMachine,TextToTranslate_TicketMachine.text=@", ":TicketMachine.m_moreText=@m_morePuzzles.Label",
                 "m_gafMovieClip:GAFMovieClip.m_Sequences=" + string.Join(";", Enumerable.Range(0, 7).Select(i => "Tickets" + i + " 1 10")) }).ToArray()),
+            // The favorite's confirmation (Resources): the modal with its canvas group; its texts and buttons are its own references.
+            ("FavoritesPopUp", "FavoritesPopUp:CanvasGroup,FavoritesPopupModal", new string[0]),
             // The music keyboard (bundle sp_keyboard): the scene controller with its view and audio player; the notes loader (the
-            // controller's and the view's reference) with the songs loader and the song button; the keys, the labels' on and off
-            // buttons and their toggle; the highlight player and the toggle pointing at the keys.
+            // controller's and the view's reference) with the songs loader and the song button; the keys (each a button, which
+            // selects the pressed key), the labels' on and off buttons and their toggle; the highlight player and the toggle pointing at the keys.
             ("!PrefabsForBundlesOnly/AnyPlatform/international/AnyCountry/sdpi/NoEvent/NoRotation/sp_keyboard/Keyboard", "Keyboard:Keyboard", new[] {
                 "KeyboardScene:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,KeyboardSceneController,KeyboardView,AudioPlayer", "KeyboardScene/m_NotesLoader:SongsLoader",
                 "KeyboardScene/m_NotesLoader/m_musicButtonManager:SongButtonsView", "KeyboardScene/m_NotesLoader/m_musicButtonManager/m_contentParent/SongButton:Button,MusicPlayButton",
-                "KeyboardScene/Keys/Key_C:Image,UIKeyButton,UIKeyButton.m_note=C", "KeyboardScene/Keys/Key_D:Image,UIKeyButton,UIKeyButton.m_note=D", "KeyboardScene/Keys:KeyboardManager",
+                "KeyboardScene/Keys/Key_C:Image,Button,UIKeyButton,UIKeyButton.m_note=C", "KeyboardScene/Keys/Key_D:Image,Button,UIKeyButton,UIKeyButton.m_note=D", "KeyboardScene/Keys:KeyboardManager",
                 "KeyboardScene/m_highlightPlayer:HighlightPlayer.m_keyboardManager=@KeyboardScene.Keys", "KeyboardScene/Labels/On/Button:Button,ShowLabelsButton,ShowLabelsButton.m_on=True",
                 "KeyboardScene/Labels/Off/Button:Button,ShowLabelsButton", "KeyboardScene/Labels:UIToogleNotes,UIToogleNotes.m_keyboardManager=@KeyboardScene.Keys,KeyLabelsView" }),
             // A roster's avatar button (teacher landing).
             (VariantPath("Pages/TeacherLandingUI/TeacherLandingAvatarButton"), "TeacherLandingAvatarButton:Image,TeacherLandingAvatarButton", new string[0]),
-            // Toddler time: the crank and the animated toys (each an AnimationTrigger button holding its animation), the ladybug slider.
+            // Toddler time: the crank and the animated toys (each an AnimationTrigger button holding its animation, named after the
+            // page's sound it plays), the ladybug slider.
             (VariantPath("Pages/ToddlerTimeCompoundUI"), "ToddlerTimeCompoundUI", new[] { "Buttons/AnimationTrigger/Crank:Image", "LadybugSlider:Slider" }
-                .Concat(new[] { "Monkey", "Train", "Balloon" }.Select(t => "Buttons/AnimationTrigger/" + t + "/Animation:Animator")).ToArray()),
+                .Concat(new[] { "monkey", "train", "balloon" }.Select(t => "Buttons/AnimationTrigger/toddler_time_" + t + "/Animation:Animator")).ToArray()),
             // Parent homepage (always-in-build art): the bottom section's button group that the what's-new carousel (loaded content,
             // its component named in the page's data) goes into; the carousel's panels and arrows, its thumbnails and page dots.
             ("!PrefabsForBuildOnly/UIComponents/ParentHomepageUI", "ParentHomepageUI", new[] { "Content/UIPanel/BottomSection/ParentHomepageButtonHandler" }),
@@ -534,9 +542,9 @@ namespace Host
             (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/Ticket"), "Ticket:Image", new[] { "Number:TextMeshProUGUI" }),
             (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/Tally"), "Tally", new[] { "Tick1:Image", "Tick2:Image", "Tick3:Image", "Tick4:Image", "Tick5:Image" }),
             (VariantPath("Pages/MyTicketsUI").Replace("/MyTicketsUI/MyTicketsUI", "/MyTicketsUI/CarouselDot"), "CarouselDot:Image,Button", new string[0]),
-            // My stats: each count's text is "<Stat>Amount".
+            // My stats: each stat a button (its handler group, which the page's data names) whose count's text is "<Stat>Amount".
             (VariantPath("Pages/MyStatsUI"), "MyStatsUI", new[] { "BooksRead", "ArtCompletions", "PuzzlesCompleted", "SongsPlayed", "TotalActivities", "GamesPlayed",
-                "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
+                "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/ButtonHandler/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
             // Stores (issue 8)
             // The clothing landing pages: the toggle to the other store, the store entry and the platform the avatar stands on.
             // (The Shop button's label names its font, which the font restorer puts back when the page comes from a downloaded bundle.)
@@ -1223,6 +1231,8 @@ namespace Host
 
         /// <summary>The ticket machine manager a scene holds (its canvas shows the machine).</summary>
         const string TicketMachine = "TicketMachineManager: RectTransform, Canvas, TicketMachineManager";
+        /// <summary>The UILayer a scene with the ticket machine holds (the favorite's confirmation goes under it).</summary>
+        const string UILayer = "UILayer: RectTransform, UILayer";
 
         /// <summary>A book player UI asset in its bundle's folder.</summary>
         static string BookUI(string asset) => VariantPath("BookPlayerUI").Replace("BookPlayerUI/BookPlayerUI", "BookPlayerUI/" + asset);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.UnityAudio.V1;
 using UnityEngine;
 using Xunit;
 
@@ -18,10 +19,14 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => UnityEngine.Object.FindObjectOfType<T>() != null, typeof(T).Name);
             EngineLoop.RunFrames(3);
             T page = UnityEngine.Object.FindObjectOfType<T>();
-            page.transform.Find(path).GetComponent<PointerEventHandler>().OnTapAction();
+            Store.Stores.Tap(App.Child(page.transform, path));
             return page;
         }
 
+        static UnityAudioPlayerController Audio => UnityAudioPlayerController.instance;
+
+        /// <summary>The site map loads its buttons' sounds and its Zoo opens the zoo, whose keeper greets with her voice-over and
+        /// intro once her sound has loaded.</summary>
         [Fact]
         public void TheSiteMapsButtonsOpenTheZooAndTheShoppingPlazasOpenTheFurnitureShop()
         {
@@ -29,9 +34,15 @@ namespace CYDAVIK.Tests.Pages
             // What the homepage's Map tile sends.
             Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
             App.RunTo("SiteMap");
+            // The Zoo's tap sound (its data's) from the page's sounds; the tap plays it, and its move to the zoo stops it, as every move does.
+            App.Run(() => Audio.GetConfig("sitemap_zoo")?.m_pathToClip?.EndsWith("/audio/blank.wav") == true, "the site map's sounds");
             Tap<SiteMapLandingPage>("Buttons/ButtonWithParameters/Zoo");
             App.RunTo("Zoo");
             App.Run(() => UnityEngine.Object.FindObjectOfType<ZooLandingPage>() != null, "the zoo page");
+            App.Run(() => Audio.IsSoundPlayingDownloadingOrDelaying("zoo_landing_zookeeper_vo"), "the keeper's voice-over");
+            Spine.Unity.SkeletonGraphic keeper = App.Child(UnityEngine.Object.FindObjectOfType<ZooLandingPage>().transform,
+                "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper").GetComponent<Spine.Unity.SkeletonGraphic>();
+            App.Run(() => keeper.AnimationState.GetCurrent(0)?.Animation.Name == "ZooGirl_LandingPage", "the keeper's intro", 300);
             Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
             App.RunTo("SiteMap");
             Tap<SiteMapLandingPage>("Buttons/GlowButtonWithParameters/ShoppingPlaza");
@@ -42,8 +53,9 @@ namespace CYDAVIK.Tests.Pages
             App.RunTo("FurnitureShop");
         }
 
+        /// <summary>The cow's map button (its data's) opens the farm map, whose cow goes back to its page.</summary>
         [Fact]
-        public void TheSiteMapsFarmOpensTheFarmWhoseCowOpensItsAnimalPage()
+        public void TheSiteMapsFarmOpensTheFarmWhoseCowOpensItsAnimalPageAndItsMapTheFarmMap()
         {
             AnimalPagesTests.BootWithAnimals();
             Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
@@ -53,6 +65,13 @@ namespace CYDAVIK.Tests.Pages
             Tap<FarmLandingPage>("Buttons/ButtonWithParameters/Cow");
             App.RunTo("AnimalPage");
             App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AnimalPages.AnimalPage>()?.GetPageID() == "cow", "the cow's page");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AnimalPages.AnimalPage>().GetMapName() == "FarmMap", "the cow's map button");
+            Tap<CYDAVIK.DalneTia.AnimalPages.AnimalPage>("Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/FarmMap");
+            App.RunTo("FarmMap");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.Farm.FarmMapPage>()?.transform.Find("Map/Cow")?.GetComponent<PointerEventHandler>() != null, "the farm map's cow");
+            Tap<CYDAVIK.DalneTia.Farm.FarmMapPage>("Map/Cow");
+            App.RunTo("AnimalPage");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AnimalPages.AnimalPage>()?.GetPageID() == "cow", "the cow's page again");
         }
 
         [Fact]
