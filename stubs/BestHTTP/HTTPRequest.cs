@@ -15,8 +15,9 @@ namespace BestHTTP
     /// <summary>
     /// Fields go as an urlencoded form, or multipart when binary data is added; RawData, when set, is the body.
     /// Send makes the state Queued; the response and the final state (Finished, Error, TimedOut, Aborted) are set when
-    /// the answer arrives, and the callback follows at the start of the next frame. As an IEnumerator the request keeps
-    /// a coroutine waiting until it has ended.
+    /// the answer arrives, and the callback follows at the start of a frame, never before the second frame after Send: as over a
+    /// network, an answer takes longer than a frame, so what the sending frame started (a coroutine's next step) comes first. As an
+    /// IEnumerator the request keeps a coroutine waiting until it has ended.
     /// </summary>
     public sealed class HTTPRequest : IEnumerator<HTTPRequest>, IDisposable
     {
@@ -29,7 +30,7 @@ namespace BestHTTP
         CancellationTokenSource m_Abort;
         // The engine's resets so far (a test's fresh start): a request sent before one never calls back into the app after it.
         static int s_Resets;
-        int m_Reset;
+        int m_Reset, m_SentFrame;
         static HTTPRequest() { EngineLoop.Resetting += () => s_Resets++; }
 
         public HTTPRequest(Uri uri) : this(uri, HTTPMethods.Get, null) { }
@@ -76,6 +77,7 @@ namespace BestHTTP
             if (m_State != HTTPRequestStates.Initial) return this;
             m_State = HTTPRequestStates.Queued;
             m_Reset = s_Resets;
+            m_SentFrame = Time.frameCount;
             m_Abort = new CancellationTokenSource();
             HttpRequestMessage message = BuildMessage();
             Task.Run(() => Run(message));
@@ -177,8 +179,10 @@ namespace BestHTTP
                     m_State = state;
                 }
             }
-            EngineLoop.Post(() => { if (m_Reset == s_Resets) Callback?.Invoke(this, m_Response); });
+            Deliver();
         }
+
+        void Deliver() => EngineLoop.Post(() => { if (m_Reset != s_Resets) return; if (Time.frameCount <= m_SentFrame + 1) Deliver(); else Callback?.Invoke(this, m_Response); });
 
         public HTTPRequest Current => null;
         object IEnumerator.Current => null;

@@ -42,7 +42,13 @@ namespace UnityEngine
         public Vector2 sizeDelta { get => m_SizeDelta; set { if (m_SizeDelta == value) return; m_SizeDelta = value; hasChanged = true; DimensionsChanged(); } }
 
         void KeepAnchored(Action change) { Vector2 a = anchoredPosition; Rect r = rect; change(); anchoredPosition = a; if (rect != r) DimensionsChanged(); }
-        void DimensionsChanged() { if (m_GameObject != null) m_GameObject.Notify("OnRectTransformDimensionsChange", true); }
+        /// <summary>To this object, and on to each child whose rect follows its parent's size (anchors apart): a child of fixed size keeps its rect.</summary>
+        void DimensionsChanged()
+        {
+            if (m_GameObject == null) return;
+            m_GameObject.Notify("OnRectTransformDimensionsChange", false);
+            foreach (Transform child in m_Children.ToArray()) if (child is RectTransform r && r.m_AnchorMin != r.m_AnchorMax) r.DimensionsChanged();
+        }
 
         public Rect rect
         {
