@@ -1149,7 +1149,9 @@ namespace Host
             // Books, library, movies, video (issue 13)
             // The video page: the player, its scrubber, time labels, the lyrics line in its animator, the buttons in their group.
             (VariantPath("Pages/VideoPlayerUI"), "VideoPlayerUI", new[] { "MediaPlayer:MediaPlayerCtrl", "Scrubber:Slider", "StartTimeText:TextMeshProUGUI",
-                "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI", "Buttons/ButtonWithParameters/LyricsButton:Image,Toggle" }
+                "EndTimeText:TextMeshProUGUI", "Lyrics:Animator,Animator.runtimeAnimatorController=Lyrics,Animator.runtimeAnimatorController.m_Clips=LyricsAnimUp;LyricsAnimDown",
+                // (the lyrics toggle shows the state the page sets: a tap goes to the page only)
+                "Lyrics/LyricsText:TextMeshProUGUI", "Buttons/ButtonWithParameters/LyricsButton:Image,Toggle,Toggle.interactable=False" }
                 .Concat(new[] { "PlayButton", "PauseButton", "GlossaryButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image")).ToArray()),
             // The theater: category toggles (named after the pages), the thumbnail template and play-all, the scroll handle.
             (VariantPath("Pages/MovieTheaterUI"), "MovieTheaterUI", new[] { "Theater A-Z Songs", "Theater Classic Songs", "Theater Original Songs", "Theater More Videos" }

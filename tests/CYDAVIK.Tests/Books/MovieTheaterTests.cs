@@ -30,14 +30,8 @@ namespace CYDAVIK.Tests.Books
             "], \"activity_info\": {" + string.Join(",", videos.Select(v => "\"" + v + "\": { \"id\": \"" + v + "\", \"name\": \"Video " + v +
             "\", \"icon_original\": \"icons/" + v + ".png\", \"icontext\": \"Title " + v + "\", \"type\": \"music video\", \"sound\": \"sounds/" + v + ".mp3\" }")) + "} }";
 
-        /// <summary>A finger's quick tap on a button's pointer handler.</summary>
-        internal static void Tap(GameObject button)
-        {
-            var handler = button.GetComponent<PointerEventHandler>();
-            var data = new PointerEventData(EventSystem.current);
-            handler.OnPointerDown(data);
-            handler.OnPointerUp(data);
-        }
+        /// <summary>A finger's quick tap: pointer down, up and click to every handler on the object.</summary>
+        internal static void Tap(GameObject button) => Store.Stores.Tap(button);
 
         /// <summary>Opens the theater (its two category pages on the CDN) and waits for that thumbnail.</summary>
         static Transform OpenTheater(ServerStandIn server, string thumbnail, bool oneVideoAPage = false)

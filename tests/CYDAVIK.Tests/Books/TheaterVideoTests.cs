@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
-using System.Threading;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Webview;
 using Server;
@@ -29,12 +27,12 @@ namespace CYDAVIK.Tests.Books
             "{ \"words\": [ { \"start_time\": 3, \"end_time\": 4, \"chars\": [ { \"char\": \"Bye\", \"color\": 255 } ] } ] } ] } } } } }";
 
         /// <summary>
-        /// Starts the videos as the movie theater's tap navigates (the activity's answer, this, coming after the page's own data as over a
-        /// network), and waits for the first one playing.
+        /// Starts the videos as the movie theater's tap navigates (the activity's answer, this, or the stand-in's), and waits for the
+        /// first one playing.
         /// </summary>
         static MediaPlayerCtrl Watch(ServerStandIn server, string cid, string type, string activity)
         {
-            if (activity != null) server.SetAnswer("api/user_start_activity", r => { Thread.Sleep(300); return Encoding.UTF8.GetBytes(activity); });
+            if (activity != null) server.SetAnswer("api/user_start_activity", activity);
             server.SetAnswer("videos/clip.mp4", "not a real mp4");
             server.SetAnswer("videos/song.mp4", "not a real mp4");
             App.Run(App.OnNonMemberPage, "the non-member page");
@@ -98,27 +96,40 @@ namespace CYDAVIK.Tests.Books
             MediaPlayerCtrl player = Watch(server, "13358", "music video", Song);
             var lyrics = App.Find<TextMeshProUGUI>("LyricsText");
             Assert.True(App.Find("LyricsButton").gameObject.activeSelf);
+            var animator = App.Find<Animator>("Lyrics");
+            Assert.True(new[] { "LyricsAnimUp", "LyricsAnimDown" }.All(state => animator.HasState(0, Animator.StringToHash(state))));
 
             App.Run(() => player.GetSeekPosition() >= 1500, "the first line");
             Assert.Equal("<color=#FF0000>Hi</color> ", lyrics.text);
             App.Run(() => player.GetSeekPosition() >= 3500, "the second line");
             Assert.Equal("<color=#0000FF>Bye</color> ", lyrics.text);
 
+            // The button shows the lyrics up, as the page sets it; a tap later, down.
             Tap("LyricsButton");
             Assert.True(App.Find<Toggle>("LyricsButton").isOn);
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("LyricsAnimUp"));
+            EngineLoop.RunFrames(20);
+            Tap("LyricsButton");
+            Assert.False(App.Find<Toggle>("LyricsButton").isOn);
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("LyricsAnimDown"));
         }
 
+        /// <summary>(The stand-in's music video 702, with a glossary.)</summary>
         [Fact]
         public void TheGlossaryButtonPausesTheVideoAndOpensTheGlossaryPopup()
         {
             ServerStandIn server = App.Boot();
-            MediaPlayerCtrl player = Watch(server, "13358", "music video", Song);
+            MediaPlayerCtrl player = Watch(server, "702", "music video", null);
             Assert.True(App.Find("GlossaryButton").gameObject.activeSelf);
+            bool? loaded = null;
+            UnityWebviewController.instance.m_Webview.OnLoadComplete += (view, ok, error) => { if (view.currentUrl.Contains("movie_glossary.php")) loaded = ok; };
 
             Tap("GlossaryButton");
 
             Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
-            App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/popups/glossary.php?cid=13358"), "the glossary popup");
+            App.Run(() => loaded != null, "the glossary popup");
+            Assert.True(loaded);
+            Assert.Contains("/html5/popups/movie_glossary.php?cid=702", UnityWebviewController.instance.m_Webview.currentUrl);
         }
     }
 }

@@ -68,14 +68,12 @@ namespace CYDAVIK.Tests.Pages
             Assert.False(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("Note_d"));
         }
 
-        /// <summary>A song from the server (its JSON beside its tune on the CDN) fills the song button; pressing it plays the tune
-        /// and lights its keys in turn as the tune reaches their notes.</summary>
+        /// <summary>(The stand-in's song.) A song from the server (its JSON beside its tune on the CDN) fills the song button; pressing
+        /// it plays the tune and lights its keys in turn as the tune reaches their notes.</summary>
         [Fact]
         public void ASongPlaysItsTuneAndHighlightsItsKeys()
         {
-            OpenFromTheMusicPage("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Notes_Audio_en\": {}, \"Keyboard_Songs_en\": { \"Song_1\": \"/songs/twinkle.json\" } } } }",
-                "songs/twinkle.json", "{ \"name\": \"Twinkle\", \"musicPath\": \"twinkle.wav\", \"notes\": [ { \"Id\": \"C\", \"Begin\": 0.1, \"End\": 0.3 }, { \"Id\": \"D\", \"Begin\": 0.5, \"End\": 0.9 } ] }",
-                "songs/twinkle.wav", Wav());
+            OpenFromTheMusicPage();
             Transform song = App.Find("SongButton");
             App.Run(() => song.GetComponent<MusicPlayButton>().MusicEntry != null, "the song");
             Assert.EndsWith("songs/twinkle.wav", song.GetComponent<MusicPlayButton>().MusicEntry.musicPath);
