@@ -1165,19 +1165,24 @@ namespace Host
                 new[] { "m_pageLeft", "m_pageLeftNew", "m_pageLeftAnimated", "m_pageRight", "m_pageRightNew", "m_pageRightAnimated", "m_coverContentsFront" }
                 .SelectMany(p => new[] { p + ":RawImage", p + "/PageTxt:RawImage" }).Concat(new[] { "m_coverBorderMiddle:Image,Skew", "m_coverEdge:Image,Skew",
                 "m_coverSpineMiddle:Image", "m_userName:Text", "m_pageContainer:Image,Mask", "m_FrontCoverController:Image", "m_BackCoverController:Image",
-                "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage",
+                "m_FrontCoverController/m_Contents:RawImage", "m_BackCoverController/m_Contents:RawImage", "m_FrontCoverController/m_Contents/PageTxt:RawImage",
+                "m_BackCoverController/m_Contents/PageTxt:RawImage",
                 "m_InputGrabber:Image,EventSystems.EventTrigger,EventTrigger.triggers=PointerClick+@PageInput.OnAnimationClicked",
                 // The animator's loader is its own PagesLoader (Initialize takes it): no loader object of its own is in the prefab.
                 "m_pageLoader:Inactive" }).ToArray()),
-            (BookUI("footer_prefab_bookplayerUI"), "Footer:CYDAVIK.BookPlayerUI.V1.UI.UIFooterManager", new[] { "ButtonGlossary", "ButtonShowHide", "ButtonPauseToRead",
-                "ButtonSlower", "ButtonSettings" }.Select(b => "Buttons/" + b + "/Button:Image,Toggle" + (b == "ButtonGlossary" ? ",Toggle.onValueChanged=+@UIFooterManager.OpenGlossary" : "")).Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image", "m_unfocusButton:Image,Button" }).ToArray()),
+            (BookUI("footer_prefab_bookplayerUI"), "Footer:CYDAVIK.BookPlayerUI.V1.UI.UIFooterManager,RectTransform.sizeDelta=800 100", new[] { ("ButtonGlossary", "OpenGlossary"), ("ButtonShowHide", "ShowHideAction"),
+                ("ButtonPauseToRead", "PauseAfterPage"), ("ButtonSlower", "SlowDown"), ("ButtonSettings", "More") }.Select(b => "Buttons/" + b.Item1 + "/Button:Image,Toggle,Toggle.onValueChanged=+@UIFooterManager." + b.Item2)
+                .Concat(new[] { "m_sliderContainer", "m_playPauseButton:Image,Button,Button.onClick=+@UIFooterManager.PausePlay", "m_unfocusButton:Image,Button,Button.onClick=+@UIFooterManager.ClosePanels",
+                "Buttons/ButtonShowHide:RectTransform.sizeDelta=80 80" }).ToArray()),
             (BookUI("audioslider_prefab_bookplayerUI"), "AudioSlider:Slider,AudioSlider", new string[0]),
-            (BookUI("settingspanelui_prefab_bookplayerUI"), "SettingsPanel:UISettingsPanelManager", new[] { "ColorButton1", "ColorButton2", "ColorButton3", "ColorButton4",
-                "ColorButton5", "ColorButtonOff" }.SelectMany(b => new[] { b + ":Image,Toggle", b + "/Border:Image" }).Concat(new[] { "Checkers" })
-                .Select(b => "Components/HighlightColors/HighlightColorButtons/" + b).ToArray()),
+            // (closed until the settings button opens it; each colour toggle, in the panel's group, hands its palette colour to ColorSelect)
+            (BookUI("settingspanelui_prefab_bookplayerUI"), "SettingsPanel:UISettingsPanelManager", new[] { ("ColorButton1", "FDF558"), ("ColorButton2", "A0CB69"), ("ColorButton3", "F0666E"),
+                ("ColorButton4", "8ECEEC"), ("ColorButton5", "FFFFFF"), ("ColorButtonOff", "off") }.SelectMany(b => new[] { b.Item1 + ":Image,Toggle,Toggle.group=@m_toggleGroup,"
+                + "Toggle.onValueChanged=+@UISettingsPanelManager.ColorSelect(" + b.Item2 + ")", b.Item1 + "/Border:Image" }).Concat(new[] { "Checkers" })
+                .Select(b => "Components/HighlightColors/HighlightColorButtons/" + b).Append(":Inactive").ToArray()),
             (BookUI("mainui_prefab_bookplayerUI"), "MainUI:UIMainManager", new[] { "SettingsContainerPanel" }),
             (BookUI("backbutton_prefab_bookplayerUI"), "BackButton:UIBackButtonManager", new[] { "Button:Image,Button" }),
-            (BookUI("repeatbutton_prefab_bookplayerUI"), "RepeatButton:UIReadAgainButtonManager", new[] { "Button:Image,Button" }),
+            (BookUI("repeatbutton_prefab_bookplayerUI"), "RepeatButton:UIReadAgainButtonManager", new[] { "Button:Image,Button,Button.onClick=+@UIReadAgainButtonManager.ReadAgain" }),
             (BookUI("highlightPlayer_prefab_bookPlayer"), "HighlightPlayer:CYDAVIK.BookPlayer.V1.Highlight.HighlightPlayer", new string[0]),
             (BookUI("highlight_prefab_bookplayer"), "Highlight:Image,CYDAVIK.BookPlayer.V1.Highlight.Highlight", new string[0]),
             (BookUI("animationManager_prefab_bookplayer"), "AnimationManager:AnimationManager", new string[0]),

@@ -96,6 +96,9 @@ namespace CYDAVIK.Tests.Books
             Assert.False(App.Find("FooterInstance").Find("Buttons/ButtonGlossary/Button").gameObject.activeSelf);
         }
 
+        /// <summary>A tap on the footer's control at that path.</summary>
+        static void Tap(string control) => MovieTheaterTests.Tap(App.Child(App.Find(UIFooterManager.INSTANCE_NAME), control));
+
         [Fact]
         public void WithPauseAfterPageTheNarrationWaitsAtTheEndOfEachPageUntilPlay()
         {
@@ -103,17 +106,85 @@ namespace CYDAVIK.Tests.Books
             BookplayerAudioPlayer narration = OpenBook();
             PageFlipAnimator book = UnityEngine.Object.FindObjectsOfType<PageFlipAnimator>().First(a => a.name == PageFlipAnimator.INSTANCE_NAME);
             ReadTo(narration, 2f);
-            var footer = App.Find<UIFooterManager>(UIFooterManager.INSTANCE_NAME);
-            footer.transform.Find("Buttons/ButtonPauseToRead/Button").GetComponent<Toggle>().isOn = true;
-            footer.PauseAfterPage();
+            Tap("Buttons/ButtonPauseToRead/Button");
 
             EngineLoop.RunFrames(120);
             Assert.False(narration.IsAudioPlaying());
             Assert.Equal(1, book.CurrentFlip);
             Assert.InRange(narration.GetCurrentAudioTime(), 3.9f, 4.2f);
 
-            footer.Play();
+            // The play/pause button reads on, and pauses again.
+            Tap("m_playPauseButton");
             App.Run(() => book.CurrentFlip == 2 && narration.IsAudioPlaying(), "the next page read");
+            Tap("m_playPauseButton");
+            Assert.False(narration.IsAudioPlaying());
+        }
+
+        [Fact]
+        public void TheSlowerButtonReadsOnFromTheSlowNarration()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            BookplayerAudioPlayer narration = OpenBook();
+            ReadTo(narration, 1f);
+
+            Tap("Buttons/ButtonSlower/Button");
+
+            App.Run(() => narration.m_useSlowerAudio && narration.IsAudioPlaying(), "the slow narration read");
+            Assert.Contains(server.Requests, r => r.Path == "books/21645_slow.mp3");
+        }
+
+        /// <summary>The settings button opens the highlight colours (the book's own chosen); a colour lights the words, and the unfocus
+        /// button closes the panel.</summary>
+        [Fact]
+        public void TheSettingsColourLightsTheWordsAndTheUnfocusButtonClosesIt()
+        {
+            App.StartAsStudent();
+            BookplayerAudioPlayer narration = OpenBook();
+            GameObject panel = App.Find(UISettingsPanelManager.CONTAINER_NAME).GetChild(0).gameObject;
+            Assert.False(panel.activeSelf);
+
+            Tap("Buttons/ButtonSettings/Button");
+            Assert.True(panel.activeSelf);
+            Assert.True(App.Find<Toggle>("ColorButton1").isOn);
+            ReadTo(narration, 3.5f);
+            MovieTheaterTests.Tap(App.Find("ColorButton3").gameObject);
+            Assert.False(App.Find<Toggle>("ColorButton1").isOn);
+            Color lit = UnityEngine.Object.FindObjectsOfType<BookHighlight>().Single(h => h.gameObject.activeInHierarchy).m_highlightForeground.color;
+            Assert.Equal(new[] { 0xF0, 0x66, 0x6E, 0x80 }, new[] { lit.r, lit.g, lit.b, lit.a }.Select(c => (int)Math.Round(c * 255)).ToArray());
+
+            Tap("m_unfocusButton");
+            EngineLoop.RunFrames(2);
+            Assert.False(panel.activeSelf);
+        }
+
+        [Fact]
+        public void TheShowHideButtonSlidesTheFooterAwayAndBack()
+        {
+            App.StartAsStudent();
+            OpenBook();
+            RectTransform footer = App.Find<RectTransform>(UIFooterManager.INSTANCE_NAME);
+            Assert.Equal(0f, footer.anchoredPosition.x);
+
+            // Out to its show/hide button's width (an 800-wide footer, an 80-wide button), then back.
+            Tap("Buttons/ButtonShowHide/Button");
+            App.Run(() => footer.anchoredPosition.x == -720f, "the footer hidden", 100);
+            Tap("Buttons/ButtonShowHide/Button");
+            App.Run(() => footer.anchoredPosition.x == 0f, "the footer shown", 100);
+        }
+
+        [Fact]
+        public void TheRepeatButtonReadsThePageAgain()
+        {
+            App.StartAsStudent();
+            BookplayerAudioPlayer narration = OpenBook();
+            PageFlipAnimator book = UnityEngine.Object.FindObjectsOfType<PageFlipAnimator>().First(a => a.name == PageFlipAnimator.INSTANCE_NAME);
+            ReadTo(narration, 3f);
+
+            // Pages 1-2 began at 1.5 s.
+            MovieTheaterTests.Tap(App.Child(App.Find(UIReadAgainButtonManager.INSTANCE_NAME), "Button"));
+            EngineLoop.RunFrames(1);
+            Assert.InRange(narration.GetCurrentAudioTime(), 1.5f, 1.8f);
+            Assert.Equal(1, book.CurrentFlip);
         }
 
         [Fact]
@@ -123,12 +194,12 @@ namespace CYDAVIK.Tests.Books
             BookplayerAudioPlayer narration = OpenBook();
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("Glossary_21645"));
 
-            App.Find("FooterInstance").Find("Buttons/ButtonGlossary/Button").GetComponent<Toggle>().isOn = true;
+            Tap("Buttons/ButtonGlossary/Button");
             EngineLoop.RunFrames(2);
             Assert.True(App.Find("GlossaryPanel").gameObject.activeSelf);
             Assert.False(narration.IsAudioPlaying());
 
-            App.Find("GlossaryPanel").Find("cat").GetComponent<Button>().onClick.Invoke();
+            MovieTheaterTests.Tap(App.Child(App.Find("GlossaryPanel"), "cat"));
             App.Run(() => server.Requests.Any(r => r.Path == "glossary/cat.mp3"), "the word's sound");
         }
 
