@@ -413,7 +413,8 @@ namespace Host
             // Shell and landing pages (issue 7)
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
-                "Buttons/GlowButtonWithParameters/ShoppingPlaza:Image,Button", "Buttons/GoToScene/ToddlerTime:Image" }),
+                "Buttons/GlowButtonWithParameters/ShoppingPlaza:Image,Button", "Buttons/GoToScene/ToddlerTime:Image", "Buttons/GoToLibraryWithGlow/Library:Image",
+                "Buttons/ButtonWithParameters/MovieTheater:Image", "Buttons/ButtonWithParameters/ReadToMe:Image" }),
             (VariantPath("Pages/ZooUI"), "ZooUI", new[] { "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper:Image,SkeletonGraphic",
                 "Buttons/ButtonWithParameters/Lion:Image" }),
             (VariantPath("Pages/FarmUI"), "FarmUI", new[] { "Buttons/AnimationButtonWithParameters/Farmer/Farmer:Image,SkeletonGraphic", "Buttons/ButtonWithParameters/Cow:Image" }),

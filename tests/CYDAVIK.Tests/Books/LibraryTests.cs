@@ -6,6 +6,7 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.MyLibrary.V1;
 using CYDAVIK.MyLibrary.V1.ViewControllers;
+using CYDAVIK.StudentHomepage.V1;
 using Server;
 using TMPro;
 using UnityEngine;
@@ -22,10 +23,22 @@ namespace CYDAVIK.Tests.Books
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>Opens the library from the student homepage and waits for a book's cover on its shelf.</summary>
+        /// <summary>From the student homepage's map tile to the site map, and a tap on its button there (the way into the library,
+        /// the theater, a story).</summary>
+        internal static void FromTheSiteMap(string button)
+        {
+            App.Run(() => StudentHomepageControl.homepageInstance != null && StudentHomepageControl.instance.IsReady && !SceneLoader.instance.IsLoadingProcessActive, "the homepage");
+            Homepage.Tiles.Tap(StudentHomepageButtonType.MAP);
+            Transform at = null;
+            App.Run(() => (at = UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>()?.transform.Find("Buttons/" + button)) != null
+                && at.GetComponent<PointerEventHandler>() != null, "the site map's " + button);
+            MovieTheaterTests.Tap(at.gameObject);
+        }
+
+        /// <summary>Opens the library from the student homepage (through the site map) and waits for a book's cover on its shelf.</summary>
         static Image OpenLibrary(ServerStandIn server)
         {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("LibraryExperience"));
+            FromTheSiteMap("GoToLibraryWithGlow/Library");
             Image cover = null;
             App.Run(() => (cover = UnityEngine.Object.FindObjectsOfType<Image>().FirstOrDefault(i => i.name == "Cover" && i.sprite != null && i.gameObject.activeInHierarchy)) != null, "a book's cover");
             return cover;
@@ -37,7 +50,11 @@ namespace CYDAVIK.Tests.Books
             ServerStandIn server = App.StartAsStudent();
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            var faults = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message + " " + stack); };
             Image cover = OpenLibrary(server);
+            // The shelves are built without a fault (a row's scroller is sized before its books are handed to it).
+            Assert.Empty(faults);
 
             Transform row = cover.transform.parent.parent.parent.parent.parent;
             Assert.Equal("Animals", row.Find("Plaque/Title").GetComponent<TextMeshProUGUI>().text);
@@ -53,11 +70,10 @@ namespace CYDAVIK.Tests.Books
             Assert.StartsWith("[\"21645\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"]);
 
             // The book's back button returns to the library, and the book is taken down without a fault.
-            var faults = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception && stack.Contains("BookPlayer")) faults.Add(message); };
+            faults.Clear();
             App.Find("UIBackButton").Find("Button").GetComponent<Button>().onClick.Invoke();
             App.RunTo("LibraryExperience");
-            Assert.Empty(faults);
+            Assert.DoesNotContain(faults, f => f.Contains("BookPlayer"));
         }
     
         [Fact]

@@ -33,14 +33,14 @@ namespace CYDAVIK.Tests.Books
         /// <summary>A finger's quick tap: pointer down, up and click to every handler on the object.</summary>
         internal static void Tap(GameObject button) => Store.Stores.Tap(button);
 
-        /// <summary>Opens the theater (its two category pages on the CDN) and waits for that thumbnail.</summary>
+        /// <summary>Opens the theater from the site map (its two category pages on the CDN) and waits for that thumbnail.</summary>
         static Transform OpenTheater(ServerStandIn server, string thumbnail, bool oneVideoAPage = false)
         {
             server.SetAnswer("theater/az_songs", oneVideoAPage ? Page("1", "Theater A-Z Songs", "11") : Page("1", "Theater A-Z Songs", "12", "11"));
             server.SetAnswer("theater/more_videos", oneVideoAPage ? Page("4", "Theater More Videos", "40") : Page("4", "Theater More Videos", "40", "41"));
             foreach (string icon in new[] { "11", "12", "40", "41" })
                 server.SetAnswer("icons/" + icon + ".png", "not a real png");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("MovieTheater"));
+            LibraryTests.FromTheSiteMap("ButtonWithParameters/MovieTheater");
             Transform list = null;
             App.Run(() => (list = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "ButtonWithParameters" && t.Find(thumbnail) != null)) != null, thumbnail);
             // Both pages in (each page asks for its icons once it has it).

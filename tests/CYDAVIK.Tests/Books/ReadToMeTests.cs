@@ -17,14 +17,12 @@ namespace CYDAVIK.Tests.Books
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>Opens the read-to-me page as the activity starter does, lets the video play (after skipping to this point,
+        /// <summary>Opens the read-to-me story from the site map's button, lets the video play (after skipping to this point,
         /// in ms) to its end, and gives the arguments of the end-of-activity request.</summary>
         static string WatchAndEnd(int skipToMs)
         {
-            ServerStandIn server = App.Boot();
-            App.Run(App.OnNonMemberPage, "the non-member page");
-
-            Transmitter.instance.Send(new NavigationEventRequestedSC("readtome", new Dictionary<string, string> { { "cid", "6001" } }));
+            ServerStandIn server = Homepage.Tiles.Start(null);
+            LibraryTests.FromTheSiteMap("ButtonWithParameters/ReadToMe");
             MediaPlayerCtrl player = null;
             App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
                 && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
