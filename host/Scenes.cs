@@ -582,12 +582,12 @@ namespace Host
                 .Select(m => new DateTime(2000, m, 1).ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture).ToLower())
                 .Concat(Enumerable.Range(1, 12).Select(l => "level" + l.ToString("00")))), new string[0]),
             // Assessments and parent dashboard (issue 9)
-            // The parent dashboard home (tablet and phone).
-            (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet", ParentsHomeUI),
-            (VariantPath("ParentsHome_phone"), "ParentsHome_phone", ParentsHomeUI),
-            // The WeChat page (the dashboard's WeChat tile shows it): its canvas; its camera is the placeholder of its field.
-            (VariantPath("WeChat_PopUp_tablet"), "WeChat_PopUp_tablet:Canvas,CanvasScaler,GraphicRaycaster", new string[0]),
-            (VariantPath("WeChat_PopUp_phone"), "WeChat_PopUp_phone:Canvas,CanvasScaler,GraphicRaycaster", new string[0]),
+            // The parent dashboard home (tablet and phone) with its page.
+            (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet:ParentDashboardHome", ParentsHomeUI),
+            (VariantPath("ParentsHome_phone"), "ParentsHome_phone:ParentDashboardHome", ParentsHomeUI),
+            // The WeChat page (the dashboard's WeChat tile shows it): its canvas and page; its camera is the placeholder of its field.
+            (VariantPath("WeChat_PopUp_tablet"), "WeChat_PopUp_tablet:Canvas,CanvasScaler,GraphicRaycaster,WeChatPage", new string[0]),
+            (VariantPath("WeChat_PopUp_phone"), "WeChat_PopUp_phone:Canvas,CanvasScaler,GraphicRaycaster,WeChatPage", new string[0]),
             // The phone's notice that assessments are for tablets (the dashboard's assessments tile on a phone).
             (VariantPath("AssessmentCenter_Phone"), "AssessmentCenter_Phone:ParentDashboardAssessmentAvailabilityPopup", new string[0]),
             // The parent password re-prompt (tablet, phone): shown through its canvas and content camera.
@@ -630,11 +630,11 @@ namespace Host
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/ButtonWithParameters/FAQ:Image,Button",
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/GroupedPageButton/HowToVideos:Image,Button" }),
             // How-to videos (tablet): a video's tile (its data names the video) with its thumbnail; the player page with its controls (its
-            // media player is the placeholder of its field).
+            // page's media player is the placeholder of its field).
             (VariantPath("CustomerSupport_HowToVideos_Tablet"), "CustomerSupport_HowToVideos_Tablet:CanvasGroup", new[] { "Content/UIPanel/ButtonWithParameters/BackButton",
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/HowToVideosButton/AddingAChild:Image",
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/HowToVideosButton/AddingAChild/ImageBG:Image" }),
-            (VariantPath("CustomerSupport_HowToVideoPlayer_Tablet"), "CustomerSupport_HowToVideoPlayer_Tablet:CanvasGroup", new[] { "Content/UIPanel:CanvasGroup",
+            (VariantPath("CustomerSupport_HowToVideoPlayer_Tablet"), "CustomerSupport_HowToVideoPlayer_Tablet:CanvasGroup,ParentHowToVideoPlayerPage", new[] { "Content/UIPanel:CanvasGroup",
                 "Content/UIPanel/ButtonWithParameters/BackButton", "Content/UIPanel/Controls/Scrubber:Slider", "Content/UIPanel/Controls/Scrubber/HowToVideosHandle:Image,PointerEventHandler",
                 "Content/UIPanel/Controls/CurrentPosition:TextMeshProUGUI", "Content/UIPanel/Controls/TotalLength:TextMeshProUGUI", "Content/UIPanel/Controls/PlayPauseButton:Image,Button",
                 "Content/UIPanel/Controls/PlayPauseButton/IconPlay:Image", "Content/UIPanel/Controls/PlayPauseButton/IconPause:Image" }),
@@ -657,8 +657,8 @@ namespace Host
             ("MyActivityActivityListElement", "MyActivityActivityListElement:MyActivityActivityListElement", new[] { "Label:TextMeshProUGUI", ":MyActivityActivityListElement._label=@Label" }),
             // The full report's table row: a colour for each result state.
             ("TABLET/TableGraphItem", "TableGraphItem:ResultTableItem,ResultTableItem.m_colors=#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF", new string[0]),
-            // My account (tablet): membership, billing with its badge, the cancellation policy and customer support in their button group.
-            (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
+            // My account (tablet), with its page: membership, billing with its badge, the cancellation policy and customer support in their button group.
+            (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup,ParentMyAccountPage", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
                 "CancellationPolicy", "CustomerSupport" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + b)
                 .Concat(new[] { "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
             // Choosing a child (tablet): the cards' grid and the back button; a card: its button, name, avatar and icons.
@@ -925,8 +925,8 @@ namespace Host
             (VariantPath("Pages/JustForMe/Panel"), "Panel", new[] { "VideoContainer/VideoButton/ActivityContainer/Icon:Image",
                 "VideoContainer/VideoButton/ActivityContainer/Label:TextMeshProUGUI", "VideoContainer/CurriculumButton", "ActivityGridContainer" }),
             (VariantPath("Pages/JustForMe/Activity"), "Activity", new[] { "ActivityContainer/Icon:Image", "ActivityContainer/Label:TextMeshProUGUI", "ActivityContainer/CheckToggle:Toggle" }),
-            // (its button: the child its ConstellationAppButton's m_button names)
-            (VariantPath("Pages/JustForMe/AppButton"), "AppButton", new[] { "m_button:Image,Button", "m_button/Container/Button/Icon:Image", "m_button/Container/Button/Label:TextMeshProUGUI" }),
+            // (its button on itself: the code adds its ConstellationAppButton, whose m_button is then the object's own)
+            (VariantPath("Pages/JustForMe/AppButton"), "AppButton:Image,Button", new[] { "Container/Button/Icon:Image", "Container/Button/Label:TextMeshProUGUI" }),
             // A Basics Spanish book's or puzzle's tile: its button, its icon on the tile's icon loader; its background's material tints it.
             (BasicsPrefab("BasicsSpanishActivity"), "BasicsSpanishActivity:Image,BasicsSpanishButton,BasicsSpanishActivity,NonVideoActivityIconLoader",
                 new[] { "backgroundImage:Image.material=MultiTint(_TintAR;_TintBG;_TintCB)" }),

@@ -11,6 +11,7 @@ namespace UnityEngine
         /// <summary>
         /// A component the app's own code (or another stand-in) adds at run time stands for one its prefab held only in the fields
         /// the code marks [SerializeField]; its public fields stay as the code leaves them (runtime state, such as a container it makes).
+        /// Its references to engine objects stay empty, as in Unity (no prefab filled them in).
         /// </summary>
         static partial void Skip(Component c, ref Func<FieldInfo, bool> skip)
         {
@@ -18,7 +19,7 @@ namespace UnityEngine
             {
                 Type t = frame.GetMethod()?.DeclaringType;
                 if (t == null || t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace == "TMPro")) continue;
-                if (t.Assembly == typeof(GameObject).Assembly) skip = f => !f.IsDefined(typeof(SerializeField), false);
+                if (t.Assembly == typeof(GameObject).Assembly) skip = f => !f.IsDefined(typeof(SerializeField), false) || typeof(Object).IsAssignableFrom(f.FieldType);
                 return;
             }
         }

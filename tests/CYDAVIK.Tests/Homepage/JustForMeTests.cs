@@ -35,10 +35,8 @@ namespace CYDAVIK.Tests.Homepage
 
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
-            // A tap: the finger goes down (a hold would play the sound instead), the button (its serialized reference) clicks.
-            var farm = activities.Single(a => Label(a).StartsWith("Farm"));
-            farm.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            foreach (Button b in farm.GetComponentsInChildren<Button>()) b.onClick.Invoke();
+            // One tap on the activity (a hold would play the sound instead).
+            Store.Stores.Tap(activities.Single(a => Label(a).StartsWith("Farm")).gameObject);
             Assert.Equal("readtome", asked.m_scene);
             App.Find("MyLessons").Find("Container/Button").GetComponent<Button>().onClick.Invoke();
             Assert.Equal("MyLessons", asked.m_scene);
@@ -58,9 +56,8 @@ namespace CYDAVIK.Tests.Homepage
             App.Find("AppTrayButtonContainer").Find("Button").GetComponent<Button>().onClick.Invoke();
             App.Run(() => server.Requests.Any(r => r.Path == "apps/music.png"), "the app's icon");
             var app = Object.FindObjectOfType<ConstellationAppButton>();
-            Assert.Equal("Music", app.transform.Find("m_button/Container/Button/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
-            app.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            app.transform.Find("m_button").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("Music", app.transform.Find("Container/Button/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Store.Stores.Tap(app.gameObject);
             Assert.Equal("https://store.example.test/music", Application.lastOpenedURL);
         }
 
