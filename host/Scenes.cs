@@ -962,27 +962,27 @@ namespace Host
                 "SingleActivity/ActivityContainer", "SingleActivity/ActivityStars", "MultiActivity/Scroll View/Viewport/ActivityContainer/Title:TextMeshProUGUI" }
                 .Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
             (VariantPath("activityTemplate"), "activityTemplate:Image,Button", new[] { "ButtonContent/ActivityThumbnail:RawImage", "ButtonContent/ImageBG", "ButtonContent/Label:TextMeshProUGUI" }),
-            (VariantPath("funFactPopup"), "funFactPopup:Animator", new[] { "Overlay:Image,Button", "DynamicContainer/Pointer/MeshImage" }.Concat(new[] { "PlayButton:Toggle", "Thumbnail:MeshImage,MeshImage.m_Material=UIColor",
+            (VariantPath("funFactPopup"), "funFactPopup:Animator," + PathPopupAnimator, new[] { "Overlay:Image,Button", "DynamicContainer/Pointer/MeshImage" }.Concat(new[] { "PlayButton:Toggle", "Thumbnail:MeshImage,MeshImage.m_Material=UIColor",
                 "FactPanel/Text:TextMeshProUGUI", "FactPanel/FactCounter/StarContainer1:Toggle", "FactPanel/FactCounter/StarContainer2:Toggle", "FactPanel/FactCounter/StarContainer3:Toggle",
                 "FactPanel/FactText/Label:TextMeshProUGUI", "FactPanel/FactText/Title:TextMeshProUGUI", "PlayButton/ButtonContent/PlayCounter:Image", "FactPanel/FactCounter/StarContainer1/Star:Image,Button",
                 "FactPanel/FactCounter/StarContainer2/Star:Image,Button", "FactPanel/FactCounter/StarContainer3/Star:Image,Button" }.Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
-            (VariantPath("printablesPopup"), "printablesPopup:Animator", new[] { "Overlay:Image,Button", "Tweenpoint" }.Concat(new[] { "MultiActivity:ScrollRect", "SubTitle:TextMeshProUGUI",
+            (VariantPath("printablesPopup"), "printablesPopup:Animator," + PathPopupAnimator, new[] { "Overlay:Image,Button", "Tweenpoint" }.Concat(new[] { "MultiActivity:ScrollRect", "SubTitle:TextMeshProUGUI",
                 "Title:TextMeshProUGUI", "SingleActivity/ActivityContainer", "MultiActivity/Viewport/ActivityContainer", "PrintReview/ButtonPanel/CTAButton:Image,Button",
                 "PrintReview/PreviewPanel/Thumbnail:RawImage,AspectRatioFitter" }.Concat(new[] { "1", "2", "3" }.SelectMany(n => new[] { "PrintReview/SubHeader/Option" + n + ":Toggle",
                 "PrintReview/SubHeader/Option" + n + "/Label:TextMeshProUGUI" })).Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
-            // (Its animator goes up and down through the states its PopupAnimationController reads: idle after down closes it. The choice's
-            // button turns to the gift box: editor-set, before the claim's own listener.)
-            (VariantPath("prizePopup"), "prizePopup:Animator,Animator.runtimeAnimatorController=prizePopup,"
-                + "Animator.runtimeAnimatorController.m_Transitions=Any>PopupUp?PopupUp;PopupUp>PopupHold;Any>PopupDown?PopupDown;PopupDown>PopupIdle",
-                new[] { "Overlay:Image,Button" }.Concat(new[] { "PrizeConfirmation/GiftBoxContainer:Animator", "PrizeSelection/CTAButton:Image,Button,"
+            // (The choice's button turns to the gift box: editor-set, before the claim's own listener; it takes taps once a prize of the group is picked.)
+            (VariantPath("prizePopup"), "prizePopup:Animator," + PathPopupAnimator,
+                new[] { "Overlay:Image,Button" }.Concat(new[] { "PrizeConfirmation/GiftBoxContainer:Animator", "PrizeSelection/CTAButton:Image,Button,Button.interactable=False,"
                 + "Button.onClick=+@DynamicContainer.PopupContainer.PrizeSelection.GameObject.SetActive(False),"
                 + "Button.onClick=+@DynamicContainer.PopupContainer.PrizeConfirmation.GameObject.SetActive(True)",
-                "PrizeSelection/PrizesPanel:ToggleGroup", "PrizeSelection/Title:TextMeshProUGUI", "PrizeConfirmation/GiftBoxContainer/PrizeImage:RawImage", "PrizeConfirmation/GiftBoxContainer/Title:TextMeshProUGUI",
+                "PrizeSelection/PrizesPanel:ToggleGroup,ToggleGroup.allowSwitchOff=True", "PrizeSelection/Title:TextMeshProUGUI", "PrizeConfirmation/GiftBoxContainer/PrizeImage:RawImage", "PrizeConfirmation/GiftBoxContainer/Title:TextMeshProUGUI",
                 "PrizeConfirmation/GiftBoxContainer/TitleClaimed:TextMeshProUGUI", "PrizeSelection/TicketsPanel/SubHeader/TicketCounter/Label:TextMeshProUGUI",
                 "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_Continue:Image,Button", "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo:Image,Button",
                 "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo/ButtonContent/TextHighlight:TextMeshProUGUI",
                 "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo/ButtonContent/TextHighlight/Text:TextMeshProUGUI" }.Concat(Enumerable.Range(1, 6).SelectMany(n => new[] {
-                "PrizeSelection/PrizesPanel/PrizeContainer" + n + ":Toggle,Animator", "PrizeSelection/PrizesPanel/PrizeContainer" + n + "/ButtonContent/Icon:RawImage" }))
+                "PrizeSelection/PrizesPanel/PrizeContainer" + n + ":Toggle,Animator,Toggle.group=@DynamicContainer.PopupContainer.PrizeSelection.PrizesPanel,"
+                + "Toggle.onValueChanged=+@DynamicContainer.PopupContainer.PrizeSelection.CTAButton.Button.set_interactable",
+                "PrizeSelection/PrizesPanel/PrizeContainer" + n + "/ButtonContent/Icon:RawImage" }))
                 .Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
             (VariantPath("graduationPopup"), "graduationPopup:Animator", new[] { "DynamicContainer/PopupContainer/CTAButton:Image,Button", "DynamicContainer/PopupContainer/Text:TextMeshProUGUI" }),
             (VariantPath("noAccountPopup"), "noAccountPopup:Animator", new[] { "Overlay:Image,Button" }.Concat(new[] { "Text:TextMeshProUGUI", "Title:TextMeshProUGUI",
@@ -996,7 +996,10 @@ namespace Host
                 .Concat(new[] { "DottedLine", "Highlight", "IconContainer", "CurrentPoint" }.Select(c => d + "/" + c))).Select(c => "PathDotsContainer/" + c))
                 .Concat(new[] { "PathDotsContainer/PathEnd", "BackgroundContainer/NextButton:Image,Button", "BackgroundContainer/PreviousButton:Image,Button", "HotSpotsContainer/Turtle:Image,Button" })
                 .Select(c => "Viewport/" + c).ToArray()),
-            (VariantPath("ThumbnailData"), "ThumbnailData:EnvironmentThumbnails", new string[0]),
+            // (a blank thumbnail for the hotspot's subject: its fact popup's picture)
+            (VariantPath("ThumbnailData"), "ThumbnailData:EnvironmentThumbnails,EnvironmentThumbnails._thumbnailGroups=Environment,"
+                + "EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList=turtle,EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList.0.thumbnailImage=turtle,"
+                + "EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList.0.thumbnailKey=turtle.png", new string[0]),
             // The boy's avatar (a biome bundle's): its GAF animation (whose textures the bundle holds) and its colour material.
             (VariantPath("AvatarBoy"), "AvatarBoy:MeshRenderer,Animator,GAFAnimator,GAFAnimator.m_GAFAsset=AvatarBoy,MeshRenderer.sharedMaterial=AvatarColorChange", new string[0]),
             // Art and puzzles (issue 11)
@@ -1272,6 +1275,10 @@ namespace Host
         /// <summary>A particle effect of the pet park: a one-second burst.</summary>
         const string Burst = "ParticleSystem,ParticleSystem.main.loop=False,ParticleSystem.main.duration=1";
 
+        /// <summary>The learning path popups' animator: up and down through the states their PopupAnimationController reads (idle after down closes them).</summary>
+        const string PathPopupAnimator = "Animator.runtimeAnimatorController=PathPopup,"
+            + "Animator.runtimeAnimatorController.m_Transitions=Any>PopupUp?PopupUp;PopupUp>PopupHold;Any>PopupDown?PopupDown;PopupDown>PopupIdle";
+
         /// <summary>The parent dashboard home: the tiles in their button groups (WeChat's is the CN market's), the badges, the language toggle's icons.</summary>
         static string[] ParentsHomeUI => new[] { "BackButton", "LanguageToggle/Container/Button/ImageBG_EN:Image",
                 "LanguageToggle/Container/Button/ImageBG_ES:Image", "LanguageToggle/Container/Button/ImageBG_CN:Image", "LanguageToggle/Container/Button/ImageBG_TW:Image",
@@ -1445,7 +1452,9 @@ namespace Host
                 // Through a module (a property) or a serialized plain class (a field; never empty in Unity, so one is made where it is).
                 FieldInfo inner = FieldOf(c.GetType(), names[i]);
                 if (inner != null) through.Add((c, inner)); else through.Clear();
-                object next = inner != null ? inner.GetValue(c) : c.GetType().GetProperty(names[i], Any).GetValue(c);
+                // (a list's item by its index, e.g. "EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList=…")
+                object next = inner != null ? inner.GetValue(c) : c is System.Collections.IList items && int.TryParse(names[i], out int at) ? items[at]
+                    : c.GetType().GetProperty(names[i], Any).GetValue(c);
                 if (next == null && inner != null) inner.SetValue(c, next = Activator.CreateInstance(inner.FieldType, true));
                 c = next;
             }

@@ -48,12 +48,19 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => !popup.gameObject.activeSelf, "the prize popup closed");
         }
 
-        /// <summary>Presses a button the learner sees (active in the hierarchy).</summary>
+        /// <summary>Taps a button the learner sees (active in the hierarchy).</summary>
         static void Press(Transform t, string path = null)
         {
             Button button = (path == null ? t : t.Find(path)).GetComponent<Button>();
             Assert.True(button.gameObject.activeInHierarchy, button.name + " is shown");
-            button.onClick.Invoke();
+            Store.Stores.Tap(button.gameObject);
+        }
+
+        /// <summary>Taps the popup's overlay, which closes it once its animator has gone down to idle.</summary>
+        static void CloseByOverlay(Component popup)
+        {
+            Press(popup.transform, "Overlay");
+            App.Run(() => !popup.gameObject.activeSelf, popup.name + " closed");
         }
 
         /// <summary>The tile opens the learning path: its 2017 UI bundle, then the learner's biome (biome_build_path from the
@@ -88,7 +95,7 @@ namespace CYDAVIK.Tests.Homepage
         }
 
         /// <summary>The header's print button lists the lesson's printables; a worksheet in levels (an activity group) asks for its
-        /// levels (activitygroup_getactivityinfo), and printing fetches the chosen level's page.</summary>
+        /// levels (activitygroup_getactivityinfo), and printing fetches the chosen level's page. The overlay closes the popup.</summary>
         [Fact]
         public void TheLessonsWorksheetPrintsByLevel()
         {
@@ -99,35 +106,46 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("[\"102\"]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
             Press(Object.FindObjectOfType<PrintablesPopupView>().transform, "DynamicContainer/PopupContainer/PrintReview/ButtonPanel/CTAButton");
             App.Run(() => server.Requests.Any(r => r.Path == "artwork/print/shapes.png"), "the page to print");
+            CloseByOverlay(Object.FindObjectOfType<PrintablesPopupView>());
         }
 
-        /// <summary>A hotspot tells its subject's fact; once the fact is heard to its end the server is told (fact, path level).</summary>
+        /// <summary>A hotspot tells its subject's fact with its picture (the biome's thumbnails); once the fact is heard to its end the
+        /// server is told (fact, path level). The overlay closes the popup.</summary>
         [Fact]
         public void AHotspotTellsItsSubjectsFact()
         {
             var server = Open();
             EngineLoop.RunFrames(5);
             Press(App.Find("HotSpotsContainer"), "Turtle");
-            Assert.Equal("Sea turtles swim far.", Object.FindObjectOfType<HotspotFactsPopupView>().transform.Find("DynamicContainer/PopupContainer/FactPanel/FactText/Label").GetComponent<TMP_Text>().text);
+            var popup = Object.FindObjectOfType<HotspotFactsPopupView>();
+            Assert.Equal("Sea turtles swim far.", popup.transform.Find("DynamicContainer/PopupContainer/FactPanel/FactText/Label").GetComponent<TMP_Text>().text);
+            Assert.Equal("turtle", ((Sprite)typeof(MeshImage).GetField("m_sprite", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(popup.transform.Find("DynamicContainer/PopupContainer/Thumbnail").GetComponent<MeshImage>())).name);
             App.Run(() => server.Requests.Any(r => r.Path == "api/complete_biome_fact"), "the heard fact");
             Assert.Equal("[\"7\",\"3\"]", server.Requests.Single(r => r.Path == "api/complete_biome_fact").Form["arguments"]);
+            CloseByOverlay(popup);
         }
 
-        /// <summary>The lesson's prize dot (the avatar's next stop once the lesson is done): the learner picks a prize, the choice turns to the gift box, the server gives the prize
-        /// for the lesson, and the gift box leads to the prize's shop.</summary>
+        /// <summary>The lesson's prize dot (the avatar's next stop once the lesson is done): with no prize picked the choice's button does nothing;
+        /// the learner picks a prize, the choice turns to the gift box with its picture, the server gives the prize for the lesson, and the gift box
+        /// leads to the prize's shop.</summary>
         [Fact]
         public void ThePrizeDotGivesThePickedPrize()
         {
             var server = Open(Biome().Replace("\"point_index\": 0", "\"point_index\": 1"));
             App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "the prize popup");
             Transform choice = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeSelection");
-            choice.Find("PrizesPanel/PrizeContainer1").GetComponent<Toggle>().isOn = true;
+            Press(choice, "CTAButton");
+            Assert.True(choice.gameObject.activeSelf);
+            App.Run(() => choice.Find("PrizesPanel/PrizeContainer1/ButtonContent/Icon").GetComponent<RawImage>().texture != null, "the prize's picture");
+            Store.Stores.Tap(choice.Find("PrizesPanel/PrizeContainer1").gameObject);
             Press(choice, "CTAButton");
             App.Run(() => server.Requests.Any(r => r.Path == "api/complete_biome_lesson"), "the prize claim");
             Assert.Equal("[\"5\",\"fish_1\"]", server.Requests.Single(r => r.Path == "api/complete_biome_lesson").Form["arguments"]);
             Assert.False(choice.gameObject.activeSelf);
             Transform goTo = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo");
             App.Run(() => goTo.Find("ButtonContent/TextHighlight/Text").GetComponent<TMP_Text>().text == "Go to My Aquarium", "the way to the shop");
+            Assert.NotNull(Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeConfirmation/GiftBoxContainer/PrizeImage").GetComponent<RawImage>().texture);
             Press(goTo);
             Assert.Equal("MyAquarium", m_asked.m_originalSceneName);
         }
@@ -198,14 +216,25 @@ namespace CYDAVIK.Tests.Homepage
 
         /// <summary>Once the path is shown the mascot asks for the next activity: its voice (unity_get_assets) plays while the
         /// mouth follows the lip-sync keyframes of Resources LearningPath/ABCMouseVO/clickonthenextactivity.spk. (The mascot
-        /// button's animator goes down, then to its ButtonHold clip, whose event starts the voice.)</summary>
+        /// button's animator goes down, then to its ButtonHold clip, whose event starts the voice.) Tapped, it asks to click on the
+        /// pictures (the biome's voice and lip-sync), then for the next activity again.</summary>
         [Fact]
         public void TheMascotsMouthFollowsItsLipSync()
         {
             Open();
             Animator mascot = App.Find("ABCmouseButton").GetComponent<Animator>();
+            var mouth = mascot.transform.Find("ButtonContent/ABCmouse/mouth").GetComponent<SVGImporter.SVGFrameAnimator>();
             App.Run(() => mascot.GetCurrentAnimatorStateInfo(0).IsName("ButtonUp"), "the end of the lip-sync");
-            Assert.Equal(4f, mascot.transform.Find("ButtonContent/ABCmouse/mouth").GetComponent<SVGImporter.SVGFrameAnimator>().frameIndex);
+            Assert.Equal(4f, mouth.frameIndex);
+            // (The biome's voices load after the path shows.)
+            App.Run(() => Object.FindObjectsOfType<Transform>(true).Any(t => t.name == "[~Sound2D] clickonthepictures"), "the pictures prompt's voice");
+            for (int tap = 0; tap < 2; tap++)
+            {
+                Press(mascot.transform);
+                App.Run(() => !mascot.GetCurrentAnimatorStateInfo(0).IsName("ButtonUp"), "the mascot pressed");
+                App.Run(() => mascot.GetCurrentAnimatorStateInfo(0).IsName("ButtonUp"), "the end of the prompt");
+                Assert.Equal(4f, mouth.frameIndex);
+            }
         }
 
         /// <summary>The header's back button leads home.</summary>
