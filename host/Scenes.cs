@@ -880,11 +880,12 @@ namespace Host
                 .Concat(Tile("BASICS", "BasicsButtonBehaviour", "BasicsLandingMain")).Concat(Tile("MASTERY_CROSSLINK", "MasteryCrossLinkButtonBehaviour", "")).ToArray()),
             ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", HomepageTiles("ThingsToDoInternationalButtonBehaviour").ToArray()),
             // My Lessons' scene object: under the context's center object the back button, the no-lessons view (hidden), the list with its
-            // filter tabs and its vertical scroll view; a lesson's row (Resources: title, dates, marks, backgrounds, its activities' horizontal
+            // filter tabs (one group) and its vertical scroll view; a lesson's row (Resources: title, dates, marks, backgrounds, its activities' horizontal
             // scroll view) and an activity's button (title, count, thumbnail, backgrounds).
             ("Scenes/MyLessons/MyLessons", "MyLessons:MyLessonsContext", new[] { "Content/Buttons/BackButton:Image,Button", "Content/MyLessonsUI/NoLessonsAvailable:Inactive",
-                "Content/MyLessonsUI/LessonsList/TitleBackground" }.Concat(new[] { "MyLessons", "CompletedLessons" }.SelectMany(t => new[] {
-                "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + ":Toggle", "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + "/TextMeshPro Text:TextMeshProUGUI,MyLessonsTextPro" }))
+                "Content/MyLessonsUI/LessonsList/TitleBackground", "Content/MyLessonsUI/LessonsList/FilterButtons:ToggleGroup" }.Concat(new[] { "MyLessons", "CompletedLessons" }.SelectMany(t => new[] {
+                "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + ":Toggle,Toggle.group=@centerGameObject.Content.MyLessonsUI.LessonsList.FilterButtons",
+                "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + "/TextMeshPro Text:TextMeshProUGUI,MyLessonsTextPro" }))
                 .Concat(Scroll("Content/MyLessonsUI/LessonsList/Scroll View", "LessonsContent", false, "800 1000", "centerGameObject/")).Select(c => "centerGameObject/" + c).ToArray()),
             ("MyLessons/LessonGroup", "LessonGroup:RectTransform.sizeDelta=800 300", new[] { "Header/LessonTitle:TextMeshProUGUI,MyLessonsTextPro",
                 "Header/CompletionDate/AssignedTime:TextMeshProUGUI,MyLessonsTextPro", "Header/NewLessonRibbon", "Header/CompleteLessonIcon", "NormalBackground", "CompletedBackground" }

@@ -62,18 +62,22 @@ namespace CYDAVIK.Tests.MyLessons
         }
 
         /// <summary>The Completed tab lists the finished lessons instead, marked done; the page remembers the tab until the
-        /// learner goes back.</summary>
+        /// learner goes back. The tabs are one group: one tap on My Lessons turns the list back.</summary>
         [Fact]
         public void TheCompletedTabListsTheFinishedLessons()
         {
             Open();
-            App.Find<Toggle>("CompletedLessons").isOn = true;
+            Transform tabs = App.Find("FilterButtons");
+            Store.Stores.Tap(tabs.Find("CompletedLessons").gameObject);
             try
             {
                 App.Run(() => Shows("Red Game"), "the completed lesson");
                 Transform title = Object.FindObjectsOfType<TextMeshProUGUI>().Single(t => t.text == "Colors").transform;
                 Assert.True(title.parent.Find("CompleteLessonIcon").gameObject.activeSelf);
                 Assert.False(Shows("Circle Song"));
+                Assert.False(tabs.Find("MyLessons").GetComponent<Toggle>().isOn);
+                Store.Stores.Tap(tabs.Find("MyLessons").gameObject);
+                App.Run(() => Shows("Circle Song") && !Shows("Red Game"), "the open lessons again");
             }
             finally { Back(); }
         }
