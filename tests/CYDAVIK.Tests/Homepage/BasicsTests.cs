@@ -121,6 +121,28 @@ namespace CYDAVIK.Tests.Homepage
             Tap("Libros_Button");
         }
 
+        /// <summary>(With the stand-in's own documents.) The Spanish activities' sections each show their page (puzzles, art, books), and
+        /// a book opens in the book player (activity_location_info).</summary>
+        [Fact]
+        public void TheStandInsSpanishActivitiesOpenTheirBook()
+        {
+            var server = Tiles.Start(null);
+            Tiles.Tap(StudentHomepageButtonType.BASICS);
+            App.RunTo("BasicsLandingMain");
+            App.Run(() => BasicLandingPageManagerMVC.Instance != null && BasicLandingPageManagerMVC.Instance.m_txtSectionOne.text == "Reading", "the landing page");
+            Press("Second");
+            App.Run(() => Names().Contains("El Gato"), "the books");
+            Tap("Rompecabezas_Button");
+            App.Run(() => Names().SequenceEqual(new[] { "Rompe cabez as" }), "the puzzles");
+            Tap("ActividadesArtisticas_Button");
+            App.Run(() => Names().SequenceEqual(new[] { "Color ear" }), "the art activities");
+            Tap("Libros_Button");
+            App.Run(() => Names().SequenceEqual(new[] { "El Gato" }), "the books again");
+            Store.Stores.Tap(Object.FindObjectOfType<BasicsSpanishActivity>().gameObject);
+            App.RunTo("BookPlayerMain");
+            Assert.Equal("[\"10\",[]]", server.Requests.Single(r => r.Path == "api/activity_location_info").Form["arguments"]);
+        }
+
         /// <summary>A section's book and puzzle tiles load their icons from the CDN onto their icon loaders, which tint the
         /// tile's background (art: its material has the multi-tint shader's colours).</summary>
         [Fact]

@@ -63,7 +63,7 @@ namespace CYDAVIK.Tests.Homepage
         }
     
         /// <summary>Past level 6 (the learner's path level from the login) the featured tile shows instead of the cross-link; a tap
-        /// opens the payload's featured activity as an activity group.</summary>
+        /// opens the payload's featured activity as an activity group, whose first activity (the stand-in's) opens its page.</summary>
         [Fact]
         public void TheFeaturedTileOpensTheFeaturedActivitysGroup()
         {
@@ -75,6 +75,11 @@ namespace CYDAVIK.Tests.Homepage
             Tiles.Tap(StudentHomepageButtonType.FEATURED_ACTIVITIES);
             App.Run(() => Object.FindObjectOfType<CategoryPopUp>()?.GetComponentsInChildren<ActivityButton>().Length == 2, "the featured group's activities");
             Assert.Equal("[12]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
+            EngineLoop.RunFrames(60);
+            Store.Stores.Tap(Object.FindObjectOfType<CategoryPopUp>().GetComponentsInChildren<ActivityButton>()[0].gameObject);
+            App.RunTo("GenericEmptyWebview");
+            Assert.Equal("[\"201\",[]]", server.Requests.Single(r => r.Path == "api/activity_location_info").Form["arguments"]);
+            Assert.EndsWith("/html5/games/letter_a", CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.currentUrl);
         }
 
         /// <summary>(With the stand-in's own documents.) The What's New carousel shows a page per news item of the payload; its next

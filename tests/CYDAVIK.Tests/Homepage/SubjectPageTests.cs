@@ -35,7 +35,8 @@ namespace CYDAVIK.Tests.Homepage
         }
 
         /// <summary>(With the stand-in's own documents.) The carousel page that shows a subject keeps the subject's key and parameters for the subject page and opens
-        /// the subject pages (html5/abc/subject_pages: the native page, by the scene mapping), which load that subject's navigation.</summary>
+        /// the subject pages (html5/abc/subject_pages: the native page, by the scene mapping), which load that subject's navigation. A tap on
+        /// the category's activity asks where it lies (activity_location_info) and opens it.</summary>
         [Fact]
         public void TheThingsToDoTileOpensTheSubjectPagesWithItsSubject()
         {
@@ -45,6 +46,12 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().Any(c => c.CategoryName == "Counting"), "the subject's categories");
             Assert.Equal("[\"math\",\"tk\",\"2017\",\"Kindergarten\"]", server.Requests.Single(r => r.Path == "api/get_navigation_build").Form["arguments"]);
             Assert.Equal("en-tk-ma-kind", Object.FindObjectOfType<SubjectPageController>().navigationId);
+            App.Run(() => App.Find("m_activityParent").GetComponentInChildren<ActivityButton>() != null, "the category's activity");
+            EngineLoop.RunFrames(60);
+            Store.Stores.Tap(App.Find("m_activityParent").GetComponentInChildren<ActivityButton>().gameObject);
+            App.RunTo("GenericEmptyWebview");
+            Assert.Equal("[\"31\",[]]", server.Requests.Single(r => r.Path == "api/activity_location_info").Form["arguments"]);
+            Assert.EndsWith("/html5/abc/one", CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.currentUrl);
         }
 
         /// <summary>(With the stand-in's own documents.) The carousel's next arrow turns to the music page, which opens the music
