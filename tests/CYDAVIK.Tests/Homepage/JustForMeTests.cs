@@ -20,8 +20,8 @@ namespace CYDAVIK.Tests.Homepage
         }
 
         /// <summary>The tile leads to the page the server names; the page lays out each related video with its activities
-        /// (labels without bracketed notes), a read-to-me activity opens the book reader with its id, the header's My Lessons
-        /// button the learner's lessons.</summary>
+        /// (labels without bracketed notes); one tap on a read-to-me activity opens the book reader on its story (user_start_activity
+        /// with its id).</summary>
         [Fact]
         public void TheTileOpensThePageOfRelatedActivities()
         {
@@ -38,14 +38,15 @@ namespace CYDAVIK.Tests.Homepage
             // One tap on the activity (a hold would play the sound instead).
             Store.Stores.Tap(activities.Single(a => Label(a).StartsWith("Farm")).gameObject);
             Assert.Equal("readtome", asked.m_scene);
-            App.Find("MyLessons").Find("Container/Button").GetComponent<Button>().onClick.Invoke();
-            Assert.Equal("MyLessons", asked.m_scene);
+            App.RunTo("readtome");
+            App.Run(() => Object.FindObjectOfType<MediaPlayerCtrl>()?.m_strFileName?.EndsWith("/story.mp4") == true, "the book's story");
+            Assert.StartsWith("[\"12\"", server.Requests.Single(r => r.Path == "api/user_start_activity").Form["arguments"]);
         }
 
         static string Label(JustForMeActivity a) => a.transform.Find("ActivityContainer/Label").GetComponent<TMPro.TextMeshProUGUI>().text;
 
-        /// <summary>The page's app tray lists the other apps (constellation_app_enumerate_apps); opened, it loads their icons; an
-        /// app that is not on the device opens its store page.</summary>
+        /// <summary>The page's app tray lists the other apps (constellation_app_enumerate_apps); opened, it loads their icons; one tap on an
+        /// app that is not on the device opens its store page. The header's My Lessons button leads to the learner's lessons.</summary>
         [Fact]
         public void TheAppTrayLinksToTheOtherApps()
         {
@@ -53,12 +54,14 @@ namespace CYDAVIK.Tests.Homepage
                 "\"icon_path\": \"/apps/music.png\", \"deep_link\": \"cydavik.musicvideos.com\", \"store_url\": \"https://store.example.test/music\" } ] } }");
             Tiles.Tap(StudentHomepageButtonType.JUST_FOR_ME);
             App.Run(() => Object.FindObjectsOfType<ConstellationAppButton>().Any(), "the app tray");
-            App.Find("AppTrayButtonContainer").Find("Button").GetComponent<Button>().onClick.Invoke();
+            Store.Stores.Tap(App.Find("AppTrayButtonContainer").Find("Button").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "apps/music.png"), "the app's icon");
             var app = Object.FindObjectOfType<ConstellationAppButton>();
             Assert.Equal("Music", app.transform.Find("Container/Button/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
             Store.Stores.Tap(app.gameObject);
             Assert.Equal("https://store.example.test/music", Application.lastOpenedURL);
+            Store.Stores.Tap(App.Find("MyLessons").Find("Container/Button").gameObject);
+            App.RunTo("MyLessons");
         }
 
         /// <summary>Switched off by the server (show_button false), the tile hides itself.</summary>

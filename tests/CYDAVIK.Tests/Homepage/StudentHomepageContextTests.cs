@@ -58,19 +58,19 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("SiteMap", Press(center, "Map/MapButton"));
         }
 
-        /// <summary>Held, a button speaks its label (unity_get_assets key new_shp_ and the language, the clip from the CDN), and
-        /// the click that ends the hold leads nowhere.</summary>
+        /// <summary>(With the stand-in's own documents.) Held, a button speaks its label (unity_get_assets key new_shp_ and the language,
+        /// a voice for each button, the clip from the CDN), and the click that ends the hold leads nowhere.</summary>
         [Fact]
         public void AHeldButtonSpeaksItsLabelInsteadOfNavigating()
         {
-            Transform center = Page("3", out var server, "api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": " +
-                "{ \"new_shp_en-US\": { \"map\": \"/vo/map.wav\" } } } }", "vo/map.wav", PathArt.Wav());
+            Transform center = Page("3", out var server);
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"new_shp_en-US\"]]");
-            var hold = center.Find("Content/Buttons/Map/MapButton").GetComponent<CYDAVIK.StudentHomepage.V1.UI.TapAndHoldSoundHandler>();
             var voice = typeof(CYDAVIK.StudentHomepage.V1.UI.TapAndHoldSoundHandler).GetField("audioUrl", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            App.Run(() => (string)voice.GetValue(hold) == "/vo/map.wav", "the label's voice");
-            hold.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            App.Run(() => server.Requests.Any(r => r.Path == "vo/map.wav"), "the spoken label");
+            var holds = new[] { "Map/MapButton", "MyLessons/MyLessonsButton", "MyTickets/MyTicketsButton" }
+                .Select(b => center.Find("Content/Buttons/" + b).GetComponent<CYDAVIK.StudentHomepage.V1.UI.TapAndHoldSoundHandler>()).ToArray();
+            App.Run(() => holds.All(h => (string)voice.GetValue(h) == "/vo/next.wav"), "the labels' voices");
+            holds[0].OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            App.Run(() => server.Requests.Any(r => r.Path == "vo/next.wav"), "the spoken label");
             Assert.Null(Press(center, "Map/MapButton"));
         }
 
