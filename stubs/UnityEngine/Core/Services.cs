@@ -14,7 +14,9 @@ namespace UnityEngine.Profiling
         public static long GetTotalAllocatedMemoryLong() => GC.GetTotalMemory(false);
         public static long GetTotalReservedMemoryLong() => Environment.WorkingSet;
         public static long GetTotalUnusedReservedMemoryLong() => Math.Max(0, Environment.WorkingSet - GC.GetTotalMemory(false));
-        public static long GetMonoHeapSizeLong() => GC.GetGCMemoryInfo().HeapSizeBytes;
+        // The space reserved for managed memory (what the heap may grow to), never below the used size, as on a device; not the
+        // last collection's heap, which the used size passes between collections.
+        public static long GetMonoHeapSizeLong() => GC.GetGCMemoryInfo().TotalAvailableMemoryBytes;
         public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
         [Obsolete] public static uint GetTotalAllocatedMemory() => (uint)Math.Min(uint.MaxValue, GetTotalAllocatedMemoryLong());
         [Obsolete] public static uint GetTotalReservedMemory() => (uint)Math.Min(uint.MaxValue, GetTotalReservedMemoryLong());

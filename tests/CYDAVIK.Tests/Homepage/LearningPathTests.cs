@@ -227,7 +227,7 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => mascot.GetCurrentAnimatorStateInfo(0).IsName("ButtonUp"), "the end of the lip-sync");
             Assert.Equal(4f, mouth.frameIndex);
             // (The biome's voices load after the path shows.)
-            App.Run(() => Object.FindObjectsOfType<Transform>(true).Any(t => t.name == "[~Sound2D] clickonthepictures"), "the pictures prompt's voice", 20000);
+            App.Run(() => Object.FindObjectsOfType<Transform>(true).Any(t => t.name == "[~Sound2D] clickonthepictures"), "the pictures prompt's voice");
             for (int tap = 0; tap < 2; tap++)
             {
                 Press(mascot.transform);
