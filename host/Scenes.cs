@@ -602,12 +602,12 @@ namespace Host
                 .Select(m => new DateTime(2000, m, 1).ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture).ToLower())
                 .Concat(Enumerable.Range(1, 12).Select(l => "level" + l.ToString("00")))), new string[0]),
             // Assessments and parent dashboard (issue 9)
-            // The parent dashboard home (tablet and phone).
-            (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet", ParentsHomeUI),
-            (VariantPath("ParentsHome_phone"), "ParentsHome_phone", ParentsHomeUI),
-            // The WeChat page (the dashboard's WeChat tile shows it): its canvas; its camera is the placeholder of its field.
-            (VariantPath("WeChat_PopUp_tablet"), "WeChat_PopUp_tablet:Canvas,CanvasScaler,GraphicRaycaster", new string[0]),
-            (VariantPath("WeChat_PopUp_phone"), "WeChat_PopUp_phone:Canvas,CanvasScaler,GraphicRaycaster", new string[0]),
+            // The parent dashboard home (tablet and phone) with its page.
+            (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet:ParentDashboardHome", ParentsHomeUI),
+            (VariantPath("ParentsHome_phone"), "ParentsHome_phone:ParentDashboardHome", ParentsHomeUI),
+            // The WeChat page (the dashboard's WeChat tile shows it): its canvas and page; its camera is the placeholder of its field.
+            (VariantPath("WeChat_PopUp_tablet"), "WeChat_PopUp_tablet:Canvas,CanvasScaler,GraphicRaycaster,WeChatPage", new string[0]),
+            (VariantPath("WeChat_PopUp_phone"), "WeChat_PopUp_phone:Canvas,CanvasScaler,GraphicRaycaster,WeChatPage", new string[0]),
             // The phone's notice that assessments are for tablets (the dashboard's assessments tile on a phone).
             (VariantPath("AssessmentCenter_Phone"), "AssessmentCenter_Phone:ParentDashboardAssessmentAvailabilityPopup", new string[0]),
             // The parent password re-prompt (tablet, phone): shown through its canvas and content camera.
@@ -650,11 +650,11 @@ namespace Host
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/ButtonWithParameters/FAQ:Image,Button",
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/GroupedPageButton/HowToVideos:Image,Button" }),
             // How-to videos (tablet): a video's tile (its data names the video) with its thumbnail; the player page with its controls (its
-            // media player is the placeholder of its field).
+            // page's media player is the placeholder of its field).
             (VariantPath("CustomerSupport_HowToVideos_Tablet"), "CustomerSupport_HowToVideos_Tablet:CanvasGroup", new[] { "Content/UIPanel/ButtonWithParameters/BackButton",
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/HowToVideosButton/AddingAChild:Image",
                 "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content/HowToVideosButton/AddingAChild/ImageBG:Image" }),
-            (VariantPath("CustomerSupport_HowToVideoPlayer_Tablet"), "CustomerSupport_HowToVideoPlayer_Tablet:CanvasGroup", new[] { "Content/UIPanel:CanvasGroup",
+            (VariantPath("CustomerSupport_HowToVideoPlayer_Tablet"), "CustomerSupport_HowToVideoPlayer_Tablet:CanvasGroup,ParentHowToVideoPlayerPage", new[] { "Content/UIPanel:CanvasGroup",
                 "Content/UIPanel/ButtonWithParameters/BackButton", "Content/UIPanel/Controls/Scrubber:Slider", "Content/UIPanel/Controls/Scrubber/HowToVideosHandle:Image,PointerEventHandler",
                 "Content/UIPanel/Controls/CurrentPosition:TextMeshProUGUI", "Content/UIPanel/Controls/TotalLength:TextMeshProUGUI", "Content/UIPanel/Controls/PlayPauseButton:Image,Button",
                 "Content/UIPanel/Controls/PlayPauseButton/IconPlay:Image", "Content/UIPanel/Controls/PlayPauseButton/IconPause:Image" }),
@@ -677,8 +677,8 @@ namespace Host
             ("MyActivityActivityListElement", "MyActivityActivityListElement:MyActivityActivityListElement", new[] { "Label:TextMeshProUGUI", ":MyActivityActivityListElement._label=@Label" }),
             // The full report's table row: a colour for each result state.
             ("TABLET/TableGraphItem", "TableGraphItem:ResultTableItem,ResultTableItem.m_colors=#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF", new string[0]),
-            // My account (tablet): membership, billing with its badge, the cancellation policy and customer support in their button group.
-            (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
+            // My account (tablet), with its page: membership, billing with its badge, the cancellation policy and customer support in their button group.
+            (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup,ParentMyAccountPage", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
                 "CancellationPolicy", "CustomerSupport" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + b)
                 .Concat(new[] { "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
             // Choosing a child (tablet): the cards' grid and the back button; a card: its button, name, avatar and icons.
@@ -900,11 +900,12 @@ namespace Host
                 .Concat(Tile("BASICS", "BasicsButtonBehaviour", "BasicsLandingMain")).Concat(Tile("MASTERY_CROSSLINK", "MasteryCrossLinkButtonBehaviour", "")).ToArray()),
             ("Views/Layouts/StudentHomepageLayoutUIInternational", "StudentHomepageLayoutUIInternational:StudentHomepage", HomepageTiles("ThingsToDoInternationalButtonBehaviour").ToArray()),
             // My Lessons' scene object: under the context's center object the back button, the no-lessons view (hidden), the list with its
-            // filter tabs and its vertical scroll view; a lesson's row (Resources: title, dates, marks, backgrounds, its activities' horizontal
+            // filter tabs (one group) and its vertical scroll view; a lesson's row (Resources: title, dates, marks, backgrounds, its activities' horizontal
             // scroll view) and an activity's button (title, count, thumbnail, backgrounds).
             ("Scenes/MyLessons/MyLessons", "MyLessons:MyLessonsContext", new[] { "Content/Buttons/BackButton:Image,Button", "Content/MyLessonsUI/NoLessonsAvailable:Inactive",
-                "Content/MyLessonsUI/LessonsList/TitleBackground" }.Concat(new[] { "MyLessons", "CompletedLessons" }.SelectMany(t => new[] {
-                "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + ":Toggle", "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + "/TextMeshPro Text:TextMeshProUGUI,MyLessonsTextPro" }))
+                "Content/MyLessonsUI/LessonsList/TitleBackground", "Content/MyLessonsUI/LessonsList/FilterButtons:ToggleGroup" }.Concat(new[] { "MyLessons", "CompletedLessons" }.SelectMany(t => new[] {
+                "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + ":Toggle,Toggle.group=@centerGameObject.Content.MyLessonsUI.LessonsList.FilterButtons",
+                "Content/MyLessonsUI/LessonsList/FilterButtons/" + t + "/TextMeshPro Text:TextMeshProUGUI,MyLessonsTextPro" }))
                 .Concat(Scroll("Content/MyLessonsUI/LessonsList/Scroll View", "LessonsContent", false, "800 1000", "centerGameObject/")).Select(c => "centerGameObject/" + c).ToArray()),
             ("MyLessons/LessonGroup", "LessonGroup:RectTransform.sizeDelta=800 300", new[] { "Header/LessonTitle:TextMeshProUGUI,MyLessonsTextPro",
                 "Header/CompletionDate/AssignedTime:TextMeshProUGUI,MyLessonsTextPro", "Header/NewLessonRibbon", "Header/CompleteLessonIcon", "NormalBackground", "CompletedBackground" }
@@ -950,8 +951,8 @@ namespace Host
             (VariantPath("Pages/JustForMe/Panel"), "Panel", new[] { "VideoContainer/VideoButton/ActivityContainer/Icon:Image",
                 "VideoContainer/VideoButton/ActivityContainer/Label:TextMeshProUGUI", "VideoContainer/CurriculumButton", "ActivityGridContainer" }),
             (VariantPath("Pages/JustForMe/Activity"), "Activity", new[] { "ActivityContainer/Icon:Image", "ActivityContainer/Label:TextMeshProUGUI", "ActivityContainer/CheckToggle:Toggle" }),
-            // (its button: the child its ConstellationAppButton's m_button names)
-            (VariantPath("Pages/JustForMe/AppButton"), "AppButton", new[] { "m_button:Image,Button", "m_button/Container/Button/Icon:Image", "m_button/Container/Button/Label:TextMeshProUGUI" }),
+            // (its button on itself: the code adds its ConstellationAppButton, whose m_button is then the object's own)
+            (VariantPath("Pages/JustForMe/AppButton"), "AppButton:Image,Button", new[] { "Container/Button/Icon:Image", "Container/Button/Label:TextMeshProUGUI" }),
             // A Basics Spanish book's or puzzle's tile: its button, its icon on the tile's icon loader; its background's material tints it.
             (BasicsPrefab("BasicsSpanishActivity"), "BasicsSpanishActivity:Image,BasicsSpanishButton,BasicsSpanishActivity,NonVideoActivityIconLoader",
                 new[] { "backgroundImage:Image.material=MultiTint(_TintAR;_TintBG;_TintCB)" }),
@@ -988,27 +989,27 @@ namespace Host
                 "SingleActivity/ActivityContainer", "SingleActivity/ActivityStars", "MultiActivity/Scroll View/Viewport/ActivityContainer/Title:TextMeshProUGUI" }
                 .Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
             (VariantPath("activityTemplate"), "activityTemplate:Image,Button", new[] { "ButtonContent/ActivityThumbnail:RawImage", "ButtonContent/ImageBG", "ButtonContent/Label:TextMeshProUGUI" }),
-            (VariantPath("funFactPopup"), "funFactPopup:Animator", new[] { "Overlay:Image,Button", "DynamicContainer/Pointer/MeshImage" }.Concat(new[] { "PlayButton:Toggle", "Thumbnail:MeshImage,MeshImage.m_Material=UIColor",
+            (VariantPath("funFactPopup"), "funFactPopup:Animator," + PathPopupAnimator, new[] { "Overlay:Image,Button", "DynamicContainer/Pointer/MeshImage" }.Concat(new[] { "PlayButton:Toggle", "Thumbnail:MeshImage,MeshImage.m_Material=UIColor",
                 "FactPanel/Text:TextMeshProUGUI", "FactPanel/FactCounter/StarContainer1:Toggle", "FactPanel/FactCounter/StarContainer2:Toggle", "FactPanel/FactCounter/StarContainer3:Toggle",
                 "FactPanel/FactText/Label:TextMeshProUGUI", "FactPanel/FactText/Title:TextMeshProUGUI", "PlayButton/ButtonContent/PlayCounter:Image", "FactPanel/FactCounter/StarContainer1/Star:Image,Button",
                 "FactPanel/FactCounter/StarContainer2/Star:Image,Button", "FactPanel/FactCounter/StarContainer3/Star:Image,Button" }.Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
-            (VariantPath("printablesPopup"), "printablesPopup:Animator", new[] { "Overlay:Image,Button", "Tweenpoint" }.Concat(new[] { "MultiActivity:ScrollRect", "SubTitle:TextMeshProUGUI",
+            (VariantPath("printablesPopup"), "printablesPopup:Animator," + PathPopupAnimator, new[] { "Overlay:Image,Button", "Tweenpoint" }.Concat(new[] { "MultiActivity:ScrollRect", "SubTitle:TextMeshProUGUI",
                 "Title:TextMeshProUGUI", "SingleActivity/ActivityContainer", "MultiActivity/Viewport/ActivityContainer", "PrintReview/ButtonPanel/CTAButton:Image,Button",
                 "PrintReview/PreviewPanel/Thumbnail:RawImage,AspectRatioFitter" }.Concat(new[] { "1", "2", "3" }.SelectMany(n => new[] { "PrintReview/SubHeader/Option" + n + ":Toggle",
                 "PrintReview/SubHeader/Option" + n + "/Label:TextMeshProUGUI" })).Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
-            // (Its animator goes up and down through the states its PopupAnimationController reads: idle after down closes it. The choice's
-            // button turns to the gift box: editor-set, before the claim's own listener.)
-            (VariantPath("prizePopup"), "prizePopup:Animator,Animator.runtimeAnimatorController=prizePopup,"
-                + "Animator.runtimeAnimatorController.m_Transitions=Any>PopupUp?PopupUp;PopupUp>PopupHold;Any>PopupDown?PopupDown;PopupDown>PopupIdle",
-                new[] { "Overlay:Image,Button" }.Concat(new[] { "PrizeConfirmation/GiftBoxContainer:Animator", "PrizeSelection/CTAButton:Image,Button,"
+            // (The choice's button turns to the gift box: editor-set, before the claim's own listener; it takes taps once a prize of the group is picked.)
+            (VariantPath("prizePopup"), "prizePopup:Animator," + PathPopupAnimator,
+                new[] { "Overlay:Image,Button" }.Concat(new[] { "PrizeConfirmation/GiftBoxContainer:Animator", "PrizeSelection/CTAButton:Image,Button,Button.interactable=False,"
                 + "Button.onClick=+@DynamicContainer.PopupContainer.PrizeSelection.GameObject.SetActive(False),"
                 + "Button.onClick=+@DynamicContainer.PopupContainer.PrizeConfirmation.GameObject.SetActive(True)",
-                "PrizeSelection/PrizesPanel:ToggleGroup", "PrizeSelection/Title:TextMeshProUGUI", "PrizeConfirmation/GiftBoxContainer/PrizeImage:RawImage", "PrizeConfirmation/GiftBoxContainer/Title:TextMeshProUGUI",
+                "PrizeSelection/PrizesPanel:ToggleGroup,ToggleGroup.allowSwitchOff=True", "PrizeSelection/Title:TextMeshProUGUI", "PrizeConfirmation/GiftBoxContainer/PrizeImage:RawImage", "PrizeConfirmation/GiftBoxContainer/Title:TextMeshProUGUI",
                 "PrizeConfirmation/GiftBoxContainer/TitleClaimed:TextMeshProUGUI", "PrizeSelection/TicketsPanel/SubHeader/TicketCounter/Label:TextMeshProUGUI",
                 "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_Continue:Image,Button", "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo:Image,Button",
                 "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo/ButtonContent/TextHighlight:TextMeshProUGUI",
                 "PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo/ButtonContent/TextHighlight/Text:TextMeshProUGUI" }.Concat(Enumerable.Range(1, 6).SelectMany(n => new[] {
-                "PrizeSelection/PrizesPanel/PrizeContainer" + n + ":Toggle,Animator", "PrizeSelection/PrizesPanel/PrizeContainer" + n + "/ButtonContent/Icon:RawImage" }))
+                "PrizeSelection/PrizesPanel/PrizeContainer" + n + ":Toggle,Animator,Toggle.group=@DynamicContainer.PopupContainer.PrizeSelection.PrizesPanel,"
+                + "Toggle.onValueChanged=+@DynamicContainer.PopupContainer.PrizeSelection.CTAButton.Button.set_interactable",
+                "PrizeSelection/PrizesPanel/PrizeContainer" + n + "/ButtonContent/Icon:RawImage" }))
                 .Select(c => "DynamicContainer/PopupContainer/" + c)).ToArray()),
             (VariantPath("graduationPopup"), "graduationPopup:Animator", new[] { "DynamicContainer/PopupContainer/CTAButton:Image,Button", "DynamicContainer/PopupContainer/Text:TextMeshProUGUI" }),
             (VariantPath("noAccountPopup"), "noAccountPopup:Animator", new[] { "Overlay:Image,Button" }.Concat(new[] { "Text:TextMeshProUGUI", "Title:TextMeshProUGUI",
@@ -1022,7 +1023,10 @@ namespace Host
                 .Concat(new[] { "DottedLine", "Highlight", "IconContainer", "CurrentPoint" }.Select(c => d + "/" + c))).Select(c => "PathDotsContainer/" + c))
                 .Concat(new[] { "PathDotsContainer/PathEnd", "BackgroundContainer/NextButton:Image,Button", "BackgroundContainer/PreviousButton:Image,Button", "HotSpotsContainer/Turtle:Image,Button" })
                 .Select(c => "Viewport/" + c).ToArray()),
-            (VariantPath("ThumbnailData"), "ThumbnailData:EnvironmentThumbnails", new string[0]),
+            // (a blank thumbnail for the hotspot's subject: its fact popup's picture)
+            (VariantPath("ThumbnailData"), "ThumbnailData:EnvironmentThumbnails,EnvironmentThumbnails._thumbnailGroups=Environment,"
+                + "EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList=turtle,EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList.0.thumbnailImage=turtle,"
+                + "EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList.0.thumbnailKey=turtle.png", new string[0]),
             // The boy's avatar (a biome bundle's): its GAF animation (whose textures the bundle holds) and its colour material.
             (VariantPath("AvatarBoy"), "AvatarBoy:MeshRenderer,Animator,GAFAnimator,GAFAnimator.m_GAFAsset=AvatarBoy,MeshRenderer.sharedMaterial=AvatarColorChange", new string[0]),
             // Art and puzzles (issue 11)
@@ -1310,6 +1314,10 @@ namespace Host
         /// <summary>A particle effect of the pet park: a one-second burst.</summary>
         const string Burst = "ParticleSystem,ParticleSystem.main.loop=False,ParticleSystem.main.duration=1";
 
+        /// <summary>The learning path popups' animator: up and down through the states their PopupAnimationController reads (idle after down closes them).</summary>
+        const string PathPopupAnimator = "Animator.runtimeAnimatorController=PathPopup,"
+            + "Animator.runtimeAnimatorController.m_Transitions=Any>PopupUp?PopupUp;PopupUp>PopupHold;Any>PopupDown?PopupDown;PopupDown>PopupIdle";
+
         /// <summary>The parent dashboard home: the tiles in their button groups (WeChat's is the CN market's), the badges, the language toggle's icons.</summary>
         static string[] ParentsHomeUI => new[] { "BackButton", "LanguageToggle/Container/Button/ImageBG_EN:Image",
                 "LanguageToggle/Container/Button/ImageBG_ES:Image", "LanguageToggle/Container/Button/ImageBG_CN:Image", "LanguageToggle/Container/Button/ImageBG_TW:Image",
@@ -1483,7 +1491,9 @@ namespace Host
                 // Through a module (a property) or a serialized plain class (a field; never empty in Unity, so one is made where it is).
                 FieldInfo inner = FieldOf(c.GetType(), names[i]);
                 if (inner != null) through.Add((c, inner)); else through.Clear();
-                object next = inner != null ? inner.GetValue(c) : c.GetType().GetProperty(names[i], Any).GetValue(c);
+                // (a list's item by its index, e.g. "EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList=…")
+                object next = inner != null ? inner.GetValue(c) : c is System.Collections.IList items && int.TryParse(names[i], out int at) ? items[at]
+                    : c.GetType().GetProperty(names[i], Any).GetValue(c);
                 if (next == null && inner != null) inner.SetValue(c, next = Activator.CreateInstance(inner.FieldType, true));
                 c = next;
             }
