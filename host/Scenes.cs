@@ -750,11 +750,12 @@ namespace Host
                 "CardParent/AudioPlayer/PlayButton:Image,Button", "CardParent/QuestionParent" }.Select(c => "QuestionCardController/" + c))
                 .Select(c => "_experienceGameObject/" + c)).ToArray()),
             // A question card (its front holds the question); the progress bar (its parts are the config's placeholders; the stars' and the avatar's tweens);
-            // the skip and leave popups.
+            // the skip and leave popups (the leave popup's words are the art's).
             ("AssessmentExperience/NewCard", "NewCard:CanvasGroup", new[] { "CardFront:CanvasGroup", "ImageBack", "ImageComplete" }),
             ("AssessmentExperience/ProgressBarNew", "ProgressBarNew:ProgressBarConfig", new[] { "GoldStar:DoTweenScale,DoTweenRotate,DoTweenColor", "AvatarAnimation:DoTweenMove" }),
             ("AssessmentExperience/SkipSkillPopup", "SkipSkillPopup:CanvasGroup,SkipSkillPopup", new string[0]),
-            ("AssessmentExperience/CancelSkillPopup", "CancelSkillPopup:CanvasGroup,CancelSkillPopup", new string[0]),
+            ("AssessmentExperience/CancelSkillPopup", "CancelSkillPopup:CanvasGroup,CancelSkillPopup", new[] { "m_title:Text.text=Are you sure you want to leave the assessment?",
+                "m_message:Text.text=You can come back to it later." }),
             // The question templates (AEContext.SetupTemplates) and their answers (AssessmentCenterConstants.AE_PREFAB_MAP): each its card or answer view.
             // An answer's text input shows only for its answer type. Rods and cubes,
             // the child's name and the coins hold what their logic finds. Template 16's words are picked on its label (its selector's camera orthographic) and boxed.
@@ -831,12 +832,22 @@ namespace Host
             ("Answers/Answer_0203", "Answer_0203:AnswerView", new[] { "inputFieldContainer:Inactive" }),
             ("Answers/Answer_0204", "Answer_0204:AnswerView", new[] { "inputFieldContainer:Inactive" }),
             ("Answers/Answer_Other", "Answer_Other:AnswerView", new[] { "inputFieldContainer:Inactive" }),
-            // The completion screen of the assessment center (its theme on the view's Viewport; its buttons tell the theme when pressed).
-            ("UI/CompleteTheme0Balloons", "CompleteTheme0Balloons", new[] { "Viewport:CompletionScreenTheme0" }.Concat(new[] { "_buttonBack", "_buttonNext", "_buttonAssign",
+            // The completion screen of the assessment center (its theme on the view's Viewport, with its mouse's picture; its buttons tell the theme when pressed).
+            ("UI/CompleteTheme0Balloons", "CompleteTheme0Balloons", new[] { "Viewport:CompletionScreenTheme0", "Viewport/_mouse1:Image.sprite=CompleteTheme0Mouse" }.Concat(new[] { "_buttonBack", "_buttonNext", "_buttonAssign",
                 "_buttonCenter" }.Select(b => "Viewport/" + b + ":CommandDispatchButton")).ToArray()),
             // The full report's list of takes and its table (the tablet's; its rows' container is the graph's placeholder).
             ("RotateList", "RotateList:RotateList", new string[0]),
             ("TABLET/ResultTableGraph", "ResultTableGraph:TableGraph", new string[0]),
+            // The full report's bars (a bar and its skill's label per result, a colour for each result state) and its progress lines (the dates under
+            // the lines in the scrolling panel, a toggle for each skill's line in the grid and one for all, a colour for each line).
+            ("TABLET/BarGraph", "BarGraph:BarGraph", new string[0]),
+            ("TABLET/BarGraphItem", "BarGraphItem:ResultBarItem,ResultBarItem.m_colors=#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF,ResultBarItem.m_textColors=#000000;#000000;#000000;#000000;#000000", new string[0]),
+            ("TABLET/LineGraph", "LineGraph:RectTransform.sizeDelta=600 300", new[] { "m_graphScrollPanel", "m_graphScrollPanel/Lines", "m_graphScrollPanel/Dates", "m_toggleAll:Toggle",
+                "m_toggleScrollPanel/Grid:GridLayoutGroup", "m_scrollBarGraph:Scrollbar", ":LineGraph,LineGraph.m_itemsContainer=@m_graphScrollPanel.Lines,LineGraph.m_graphStepParent=@m_graphScrollPanel.Dates," +
+                "LineGraph.m_toggleGrid=@m_toggleScrollPanel.Grid,LineGraph.m_colors=#FF0000;#00FF00;#0000FF;#FFFF00" }),
+            ("TABLET/LinesContainer", "LinesContainer:LineContainer", new string[0]),
+            ("TABLET/ToggleLineContainer", "ToggleLineContainer:Toggle,ToggleLineContainer", new string[0]),
+            ("TABLET/GraphStepPanel", "GraphStepPanel:GraphStepPanel", new string[0]),
             // The assessment player's completion screen: its words and its banner's stars (hidden until the score shows them).
             ("UI/ASMTPlayerCompleteTheme", "ASMTPlayerCompleteTheme", new[] { "Text:TextMeshProUGUI,Inactive", "Banner/Banner:Inactive", "Banner/Banner/Left:Inactive",
                 "Banner/Banner/Middle:Inactive", "Banner/Banner/Right:Inactive" }.Select(c => "Offset/SortingLayer30/MainPanel/Middle/Container/" + c).ToArray()),
@@ -1481,7 +1492,7 @@ namespace Host
                 return;
             }
             Type type = f?.FieldType ?? p.PropertyType;
-            // An array's or a list's values separated by ';' (children's components by "@Child.Path", plain items by their text fields), an html colour for a Color32,
+            // An array's or a list's values separated by ';' (children's components by "@Child.Path", plain items by their text fields), an html colour for a Color32 or a Color,
             // a ScriptableObject asset (a blank one of that name).
             bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
             if (type.IsArray || list || type == typeof(Color32) || typeof(ScriptableObject).IsAssignableFrom(type))
@@ -1490,7 +1501,7 @@ namespace Host
                 object[] items = value.Split(';').Select(s => typeof(ScriptableObject).IsAssignableFrom(one) ? Named(ScriptableObject.CreateInstance(one), s)
                     : one == typeof(AnimationClip) ? Clip(s) : s.StartsWith("@") ? Ref(go, s, one)
                     : one.IsClass && one != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(one) ? Plain(one, s)
-                    : one == typeof(Color32) && ColorUtility.TryParseHtmlString(s, out Color colour) ? (Color32)colour
+                    : (one == typeof(Color32) || one == typeof(Color)) && ColorUtility.TryParseHtmlString(s, out Color colour) ? one == typeof(Color) ? colour : (object)(Color32)colour
                     : typeof(UnityEngine.Object).IsAssignableFrom(one) ? Resources.Load(s, one) : Convert.ChangeType(s, one, invariant)).ToArray();
                 Array array = Array.CreateInstance(one, items.Length);
                 Array.Copy(items, array, items.Length);

@@ -131,19 +131,30 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
-        public void AfterTheLastScreenTheCenterCompletionScreenShowsTheScore()
+        public void TheStandInsAssessmentTakenFromTheCenterEndsOnItsCompletionScreenAndGoesBackToTheCenter()
         {
-            // The submission's answer: the run is completed, to the assessment center's completion screen (stubs' user_submit_screen).
-            ServerStandIn server = Start();
-            Answer();
+            // The stand-in's own documents: its one screen ("Let's begin!", no answer to pick) is submitted, and the run is completed to the center's completion screen.
+            ServerStandIn server = AssessmentEntryTests.Enter(null, null);
+            App.Run(() => Object.FindObjectOfType<AssessmentListElementUnStarted>() != null, "the center's assessment");
+            Object.FindObjectOfType<AssessmentListElementUnStarted>().transform.Find("_takeAssessmentButton").GetComponent<Button>().onClick.Invoke();
+            Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Run(() => Object.FindObjectsOfType<QuestionCardView>().Any(c => c.transform.Find("_textLabel").GetComponent<TMP_Text>().text == "Let's begin!"), "the first screen");
+            App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
+            App.Find<Button>("Submit").onClick.Invoke();
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_completion_screen_info"), "the completion screen's data");
-            Assert.StartsWith("[\"1001\",7,55,", server.Requests.First(r => r.Path == "api/user_get_completion_screen_info").Form["arguments"]);
+            Assert.StartsWith("[\"1001\",7,1,", server.Requests.First(r => r.Path == "api/user_get_completion_screen_info").Form["arguments"]);
             App.Run(() => Object.FindObjectOfType<CompletionScreenTheme0>() != null, "the completion screen");
             var screen = App.Find("CompletionScreenPA");
             EngineLoop.RunFrames(60);
             Assert.Equal("80%", App.Child(screen, "Viewport/_score").GetComponent<TMP_Text>().text);
             Assert.Equal("Kindergarten Full Completed", App.Child(screen, "Viewport/_thisAssessmentName").GetComponent<TMP_Text>().text);
             Assert.True(App.Child(screen, "Viewport/_panelAllCompleteFull").activeSelf);
+            // The center button leaves the completion screen (it unloads the pictures it showed) for the center.
+            var faults = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
+            App.Child(screen, "Viewport/_buttonCenter").GetComponent<Button>().onClick.Invoke();
+            App.Run(() => Object.FindObjectOfType<CompletionScreenTheme0>() == null && Object.FindObjectOfType<PAContext>() != null, "the center");
+            Assert.Empty(faults);
         }
 
         static TicketMachineData Tickets;
@@ -259,6 +270,7 @@ namespace CYDAVIK.Tests.Assessments
             Object.FindObjectOfType<AssessmentExperienceView>().transform.Find("BackButton").GetComponent<Button>().onClick.Invoke();
             App.Run(() => Object.FindObjectOfType<CancelSkillPopup>() != null, "the leave popup");
             Assert.Equal("AssessmentsMain", App.Scene);
+            Assert.Equal("Are you sure you want to leave the assessment?", Object.FindObjectOfType<CancelSkillPopup>().transform.Find("m_title").GetComponent<Text>().text);
             Object.FindObjectOfType<CancelSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
             App.Run(() => Object.FindObjectOfType<PAContext>() != null && Object.FindObjectOfType<AssessmentExperienceView>() == null, "the center");
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_get_assessment_center_home_info") > loads, "the center's data again");
@@ -318,6 +330,25 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectsOfType<QuestionCardView>().Any(c => c.transform.Find("_textLabel").GetComponent<TMP_Text>().text == "Which one is round?"), "its screen");
             Assert.Equal("[55]", server.Requests.First(r => r.Path == "api/user_skip_assessment_skill").Form["arguments"]);
             Assert.NotNull(Object.FindObjectOfType<AssessmentExperienceView>());
+        }
+
+        [Fact]
+        public void SkippingTheLastSkillEndsTheRunOnTheCompletionScreen()
+        {
+            // Two skills (300, 301): the first answered, whose answer is the first screen of Shapes (301); then Shapes skipped (the stand-in's skip answer).
+            ServerStandIn server = AssessmentEntryTests.Enter("AssessmentId", "7", "user_get_assessment_center_home_info", AssessmentCenterTests.Home,
+                "user_submit_screen", Screen.Replace("[300]", "[300, 301]").Replace("\"skill_id\": 300", "\"skill_id\": 301").Replace("Colors", "Shapes"));
+            server.SetAnswer("api/user_start_assessment", Screen.Replace("[300]", "[300, 301]").Replace("{ \"300\": [2] }", "{ \"300\": [2], \"301\": [2] }"));
+            Show(server);
+            Answer();
+            App.Run(() => App.Find<TMP_Text>("SkillNameLabel").text == "Shapes", "the next skill");
+            App.Run(() => App.Find<Button>("SkipButton").interactable, "the skip button");
+            App.Find<Button>("SkipButton").onClick.Invoke();
+            App.Run(() => Object.FindObjectOfType<SkipSkillPopup>() != null, "the skip popup");
+            Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Run(() => Object.FindObjectOfType<CompletionScreenTheme0>() != null, "the completion screen");
+            Assert.Equal("[55]", server.Requests.Single(r => r.Path == "api/user_skip_assessment_skill").Form["arguments"]);
+            Assert.StartsWith("[\"1001\",7,55,", server.Requests.First(r => r.Path == "api/user_get_completion_screen_info").Form["arguments"]);
         }
 
         [Fact]

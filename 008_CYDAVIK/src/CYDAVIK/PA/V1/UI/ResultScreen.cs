@@ -99,7 +99,7 @@ namespace CYDAVIK.PA.V1.UI
 					m_graphContent = TableGraph.Create(m_contentContainer);
 					// currentIndex is used to index m_instances, which also holds instances that
 					// are not COMPLETED, while the rotate list holds only the completed ones.
-					if (m_result != null && m_result.count >= m_assessmentsList.currentIndex)
+					if (m_parameters != null && m_parameters.m_instances.Count > m_assessmentsList.currentIndex)
 					{
 						ResultGraph.Parameters parameters = new ResultGraph.Parameters();
 						parameters.m_skillsInfo = m_parameters.m_skillsInfo;
@@ -112,7 +112,7 @@ namespace CYDAVIK.PA.V1.UI
 					break;
 				case 1:	// Assessments Bar Graph
 					m_graphContent = BarGraph.Create(m_contentContainer);
-					if (m_result != null && m_result.count >= m_assessmentsList.currentIndex)
+					if (m_parameters != null && m_parameters.m_instances.Count > m_assessmentsList.currentIndex)
 					{
 						ResultGraph.Parameters parameters = new ResultGraph.Parameters();
 						parameters.m_skillsInfo = m_parameters.m_skillsInfo;
