@@ -877,8 +877,11 @@ namespace Host
                 "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/FirstName/GroupedPageButton/FirstNameButton:ToggleDropdownAnimatorController",
                 "Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content/FirstName/GroupedPageButton/FirstNameButton/m_animator/Container/Button/TextboxEditPanel/TextBoxEdit:InputField",
                 "Content/UIPanel/Footer_button/DeleteProfile:Inactive", "Content/UIPanel/Footer_button/DeleteProfile/ButtonWithParameters/DeleteProfileButton:Image,Button" }),
+            // The settings' confirmation (delete a child, a setting for all users): its title and text, its confirm and cancel buttons.
             (VariantPath("Settings_ConfimationAllUsers_Tablet"), "Settings_ConfimationAllUsers_Tablet:ParentSettingAllUserConfirmationPopup", new[] { "Content/UIPanel/Header/Title:TextMeshProUGUI",
-                "Content/UIPanel/CenterPanel/VerticalPanelScrollView_ParentHomePage/Viewport/Content/UITextPanel:TextMeshProUGUI" }),
+                "Content/UIPanel/CenterPanel/VerticalPanelScrollView_ParentHomePage/Viewport/Content/UITextPanel:TextMeshProUGUI",
+                "Content/UIPanel/Footer_button/ConfirmButton:Image,Button,Button.onClick=+@ParentSettingAllUserConfirmationPopup.OnConfirmButtonClicked",
+                "Content/UIPanel/Footer_button/CancelButton:Image,Button,Button.onClick=+@ParentSettingAllUserConfirmationPopup.OnCancelButtonClicked" }),
             // The assessment center's breadcrumbs: a button with its title.
             ("Header/Crumb", "Crumb:Image,Button", new[] { "Text:TextMeshProUGUI" }),
             ("Header/CrumbDivider", "CrumbDivider", new string[0]),

@@ -6,6 +6,7 @@ using System.Reflection;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.ParentDashboard.V1;
 using Core.Localization.LinguaFranca.Runtime;
+using CYDAVIK.DalneTia.Webview;
 using Server;
 using TMPro;
 using UnityEngine;
@@ -83,6 +84,15 @@ namespace CYDAVIK.Tests.Assessments
             handler.OnPointerUp(e);
         }
 
+        /// <summary>Waits until the webview has loaded the page at that path and the stand-in answered it.</summary>
+        internal static void PageLoads(string path)
+        {
+            bool? loaded = null;
+            UnityWebviewController.instance.m_Webview.OnLoadComplete += (view, ok, error) => { if (view.currentUrl.Contains(path)) loaded = ok; };
+            App.Run(() => loaded != null, "the page " + path);
+            Assert.True(loaded, "the page " + path);
+        }
+
         [Fact]
         public void TheDashboardShowsTheBadgeCountsOfItsBuild()
         {
@@ -119,6 +129,7 @@ namespace CYDAVIK.Tests.Assessments
             Tap("Assessments");
             App.Run(() => urls.Count > 0, "the purchase popup");
             Assert.StartsWith("/html5/popups/assessment_purchase?no_frame=1", urls[0]);
+            PageLoads("/html5/popups/assessment_purchase?");
             Assert.Contains(server.Requests, r => r.Path == "api/parent_get_subscription_info");
             Assert.Equal("ParentDashHome", App.Scene);
         }

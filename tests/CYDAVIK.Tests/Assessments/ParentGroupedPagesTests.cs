@@ -33,6 +33,7 @@ namespace CYDAVIK.Tests.Assessments
             ParentDashboardTests.Tap(App.Find("ContactUsButton"));
             App.Run(() => urls.Count > 0, "the contact us page");
             Assert.StartsWith("/html5/customer_support?no_frame=1", urls[0]);
+            ParentDashboardTests.PageLoads("/html5/customer_support?");
             ParentDashboardTests.Tap(App.Find("FAQ"));
             Assert.Equal(new[] { "ParentFAQs" }, scenes);
         }
@@ -177,18 +178,19 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheFaqsListTheQuestionsAndAQuestionOpensItsAnswer()
         {
-            ParentDashboardTests.EnterParentScene("ParentFAQs", "parent_get_faq_content", "{ \"success\": true, \"payload\": { \"faqs\": [ { \"question_tx\": \"How do I add a child?\", " +
-                "\"analytics_id\": \"add child\", \"elements\": [ { \"element_type\": \"TEXT\", \"body_tx\": \"Open Settings and choose Add Child.\" } ] } ] } }");
-            App.Run(() => Object.FindObjectsOfType<FaqContainer>().Length == 1, "the questions");
-            Transform question = Object.FindObjectOfType<FaqContainer>().transform;
-            Assert.Equal("How do I add a child?", question.Find("GroupedPageButton/QuestionButton/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+            // The stand-in's two questions.
+            ParentDashboardTests.EnterParentScene("ParentFAQs");
+            App.Run(() => Object.FindObjectsOfType<FaqContainer>().Length == 2, "the questions");
+            string Question(FaqContainer faq) => faq.transform.Find("GroupedPageButton/QuestionButton/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text;
+            Assert.Equal(new[] { "How do I add a child?", "How do I change my child's teacher?" }, Object.FindObjectsOfType<FaqContainer>().Select(Question).OrderBy(q => q).ToArray());
+            Transform question = Object.FindObjectsOfType<FaqContainer>().Single(f => Question(f) == "How do I add a child?").transform;
             var pages = new List<string>();
             Transmitter.instance.AddListener<LoadPageSC>(c => pages.Add(c.m_page));
             question.Find("GroupedPageButton/QuestionButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.Equal(new[] { "ParentFAQsContainer" }, pages);
             Transform answer = Object.FindObjectOfType<ParentFAQsContentPage>().transform;
             Assert.Equal("How do I add a child?", answer.Find("Content/UIPanel/SubHeader/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Assert.Equal(new[] { "Open Settings and choose Add Child." }, answer.Find("Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content")
+            Assert.Equal(new[] { "Open Select Child and choose Add Child." }, answer.Find("Content/UIPanel/CenterPanel/VerticalPanelScrollView/Viewport/Content")
                 .GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).ToArray());
         }
     }

@@ -188,14 +188,17 @@ namespace CYDAVIK.Tests.Assessments
             return (server, popup);
         }
 
+        /// <summary>A button of the confirmation popup's footer.</summary>
+        static void Press(ParentSettingAllUserConfirmationPopup popup, string button) =>
+            App.Child(popup.transform, "Content/UIPanel/Footer_button/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
         [Fact]
         public void DeletingAChildAsksFirstThenDeletesItAndReturnsToTheChildren()
         {
             var (server, popup) = AskToDeleteTheSibling();
             var asked = new List<string>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
-            // The popup's confirm button.
-            popup.OnConfirmButtonClicked();
+            Press(popup, "ConfirmButton");
             App.Run(() => asked.Count > 0, "the way back to the children");
             Assert.Equal("[\"1002\"]", server.Requests.Single(r => r.Path == "api/parent_delete_child").Form["arguments"]);
             Assert.Equal(new[] { "ParentSelectChildPage" }, asked);
@@ -208,7 +211,7 @@ namespace CYDAVIK.Tests.Assessments
             server.SetAnswer("api/parent_delete_child", "{ \"success\": false, \"payload\": { \"error\": { \"code\": 500 } } }");
             var asked = new List<string>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
-            popup.OnConfirmButtonClicked();
+            Press(popup, "ConfirmButton");
             App.Run(() => asked.Count > 0, "the way back to the children");
             Assert.Equal(new[] { "ParentSelectChildPage" }, asked);
         }
@@ -229,8 +232,7 @@ namespace CYDAVIK.Tests.Assessments
         public void CancellingTheDeleteKeepsTheChild()
         {
             var (server, popup) = AskToDeleteTheSibling();
-            // The popup's cancel button.
-            popup.OnCancelButtonClicked();
+            Press(popup, "CancelButton");
             EngineLoop.RunFrames(30);
             Assert.True(popup == null);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/parent_delete_child");

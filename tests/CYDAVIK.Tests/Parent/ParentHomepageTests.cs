@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.ParentHomePage;
+using CYDAVIK.DalneTia.Webview;
 using Server;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,11 +19,8 @@ namespace CYDAVIK.Tests.Parent
         [Fact]
         public void TheWhatsNewCarouselLeadsToTheNewsLink()
         {
+            // The stand-in's news: Assessments, then New songs.
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/homepage_build_parent", "{ \"success\": true, \"payload\": { \"featured_info\": { \"activity_info\": {}, \"prize_points\": 0 }," +
-                " \"assessment_center_info\": { \"show_button\": \"FALSE\", \"has_access\": \"FALSE\" }, \"welcome_back_info\": null," +
-                " \"whats_new_info\": { \"news_ids\": [42], \"news_info\": { \"42\": { \"news_id\": 42, \"title\": \"New songs\", \"html5_image\": \"news/42.png\"," +
-                " \"link\": \"/html5/parents/news/42\" } } } } }");
             Transmitter.instance.Send(new NavigationEventRequestedSC("ParentHomepage"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the password popup");
             EngineLoop.RunFrames(5);
@@ -30,11 +28,16 @@ namespace CYDAVIK.Tests.Parent
             App.Find<Button>("SendButton").onClick.Invoke();
             App.RunTo("ParentHomepage");
             // The carousel asks for each news item's picture at the CDN root.
-            App.Run(() => server.Requests.Any(r => r.Path == "news/42.png"), "the news picture's request");
+            App.Run(() => server.Requests.Any(r => r.Path == "art/math.png") && server.Requests.Any(r => r.Path == "art/music.png"), "the news pictures' requests");
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Carousel" && t.childCount == 2), "a dot for each news item");
             string link = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => link = c.m_scene);
+            // The right arrow turns to the second item, whose page the tap opens.
+            App.Find<Button>("ArrowButtonR").onClick.Invoke();
+            EngineLoop.RunFrames(30);
             App.Find<Button>("WhatsNew").onClick.Invoke();
-            Assert.Equal("/html5/parents/news/42", link);
+            Assert.Equal("/html5/parents/news/2", link);
+            App.Run(() => App.Scene == "GenericEmptyWebview" && UnityWebviewController.instance.m_Webview.currentUrl.EndsWith("/html5/parents/news/2"), "the news page");
         }
     }
 }
