@@ -93,8 +93,8 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = OpenCenter("user_get_assessment_notifications", "{ \"success\": true, \"payload\": { \"notification_info\": { " +
                 "\"5\": { \"id\": 5, \"user_id\": 1001, \"assessment_id\": 7, \"type\": \"IN_PROGRESS\" }, \"6\": { \"id\": 6, \"type\": \"TOUR\" } }, " +
                 "\"assessment_info\": { \"7\": { \"assessment_id\": 7, \"assessment_name\": \"Reading\" } }, \"user_info\": { \"1001\": { \"id\": 1001, \"username\": \"Student\" } } } }");
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_notifications"), "the notifications");
-            EngineLoop.RunFrames(10);
+            // The bell lists the notifications the center has received (their answer may come later than their request).
+            App.Run(() => CYDAVIK.PA.V3.Notifications.NotificationService.Instance.GetNotificationCountByType(CYDAVIK.PA.V3.Notifications.NotificationType.ParentAssessmentNotification) == 2, "the notifications");
             App.Child(Center, "Header/BottomBar/Right/ParentNotificationsHeaderBadge").GetComponent<Button>().onClick.Invoke();
             var items = Object.FindObjectsOfType<ParentAssessmentNotificationItemView>().Where(i => i.gameObject.activeInHierarchy).ToList();
             Assert.Equal(new[] { "Student has not finished the Reading assessment.", "Take a tour of the Assessment Center." },
