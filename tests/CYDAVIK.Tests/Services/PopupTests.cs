@@ -284,7 +284,8 @@ namespace CYDAVIK.Tests.Services
             App.Run(() => server.Requests.Any(r => r.Path == "api/popup_response"), "the feedback");
             Newtonsoft.Json.Linq.JArray args = Newtonsoft.Json.Linq.JArray.Parse(server.Requests.Last(r => r.Path == "api/popup_response").Form["arguments"]);
             Assert.Equal(("feedback_lessons", "More songs please"), ((string)args[0], (string)args[1]["feedback"]["1"]));
-            Assert.False(popup);
+            // The request can reach the stand-in before the frame ends, where the closed popup goes.
+            App.Run(() => !popup, "the popup closed");
         }
 
         [Fact]
