@@ -347,6 +347,7 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectOfType<SkipSkillPopup>() != null, "the skip popup");
             Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
             App.Run(() => Object.FindObjectOfType<CompletionScreenTheme0>() != null, "the completion screen");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_completion_screen_info"), "the completion screen's data");
             Assert.Equal("[55]", server.Requests.Single(r => r.Path == "api/user_skip_assessment_skill").Form["arguments"]);
             Assert.StartsWith("[\"1001\",7,55,", server.Requests.First(r => r.Path == "api/user_get_completion_screen_info").Form["arguments"]);
         }
