@@ -93,8 +93,8 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = OpenCenter("user_get_assessment_notifications", "{ \"success\": true, \"payload\": { \"notification_info\": { " +
                 "\"5\": { \"id\": 5, \"user_id\": 1001, \"assessment_id\": 7, \"type\": \"IN_PROGRESS\" }, \"6\": { \"id\": 6, \"type\": \"TOUR\" } }, " +
                 "\"assessment_info\": { \"7\": { \"assessment_id\": 7, \"assessment_name\": \"Reading\" } }, \"user_info\": { \"1001\": { \"id\": 1001, \"username\": \"Student\" } } } }");
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_notifications"), "the notifications");
-            EngineLoop.RunFrames(10);
+            // The bell lists the notifications the center has received (their answer may come later than their request).
+            App.Run(() => CYDAVIK.PA.V3.Notifications.NotificationService.Instance.GetNotificationCountByType(CYDAVIK.PA.V3.Notifications.NotificationType.ParentAssessmentNotification) == 2, "the notifications");
             App.Child(Center, "Header/BottomBar/Right/ParentNotificationsHeaderBadge").GetComponent<Button>().onClick.Invoke();
             var items = Object.FindObjectsOfType<ParentAssessmentNotificationItemView>().Where(i => i.gameObject.activeInHierarchy).ToList();
             Assert.Equal(new[] { "Student has not finished the Reading assessment.", "Take a tour of the Assessment Center." },
@@ -252,6 +252,20 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal("Letters\t\t2026-12-01", Text(Object.FindObjectOfType<RotateList>(), "m_label"));
             var row = Object.FindObjectOfType<ResultTableItem>();
             Assert.Equal(new[] { "Letter names", "8 of 10", "80%", "PROFICIENT" }, new[] { "m_label", "m_score", "m_correct", "m_proficiency" }.Select(l => Text(row, l)).ToArray());
+            // The bars tab: the skill's bar, three quarters long (proficiency 3 of 4).
+            Transform window = Object.FindObjectOfType<ResultScreen>().transform;
+            App.Child(window, "Tabs/Bars/m_button").GetComponent<Toggle>().isOn = true;
+            var bar = Object.FindObjectOfType<ResultBarItem>();
+            Assert.Equal("Letter names", bar.transform.Find("m_label").GetComponent<Text>().text);
+            Assert.Equal(0.75f, bar.transform.Find("m_barImage").GetComponent<RectTransform>().anchorMax.x);
+            // The progress tab: the skill's line with its toggle, over the month of the take.
+            App.Child(window, "Tabs/Progress/m_button").GetComponent<Toggle>().isOn = true;
+            Assert.Single(Object.FindObjectsOfType<LineContainer>());
+            Assert.Equal("Letter names", Object.FindObjectOfType<ToggleLineContainer>().transform.Find("m_toggleText").GetComponent<Text>().text);
+            Assert.Contains("1. Dec", Object.FindObjectsOfType<GraphStepPanel>().Select(p => p.transform.Find("m_dateText").GetComponent<Text>().text));
+            // Back to the table: its row again.
+            App.Child(window, "Tabs/Table/m_button").GetComponent<Toggle>().isOn = true;
+            Assert.Equal("8 of 10", Text(Object.FindObjectOfType<ResultTableItem>(), "m_score"));
         }
 
         [Fact]
