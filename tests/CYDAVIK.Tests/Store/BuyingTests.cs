@@ -94,15 +94,16 @@ namespace CYDAVIK.Tests.Store
             Transform swatches = App.Child(selector, "SelectedSwatch/Swatchscroller/Content").transform;
             // Each swatch shows one outline: the chosen one "Selected", the other "Unselected".
             string Outlines() => string.Join(",", swatches.Cast<Transform>().Select(c => string.Join("+", new[] { "Selected", "Unselected" }.Where(o => c.Find(o).gameObject.activeSelf))));
-            // The store pre-selects the first variant; the second swatch is chosen.
-            Assert.Equal("Selected,Unselected", Outlines());
-            Stores.Tap(swatches.GetChild(1).gameObject);
-            Assert.Equal("Unselected,Selected", Outlines());
+            // The store pre-selects an unowned variant at random (ItemFactory); the other swatch is chosen.
+            int other = Outlines() == "Selected,Unselected" ? 1 : 0;
+            Assert.Equal(other == 1 ? "Selected,Unselected" : "Unselected,Selected", Outlines());
+            Stores.Tap(swatches.GetChild(other).gameObject);
+            Assert.Equal(other == 1 ? "Unselected,Selected" : "Selected,Unselected", Outlines());
 
             TapTicket("Guppy");
             Stores.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/shopping_buy"), "shopping_buy");
-            Assert.Equal("[[200]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
+            Assert.Equal("[[" + 100 * (other + 1) + "]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
         }
     
         /// <summary>A purchase the server refuses leaves the tickets as they were, shows no purchase-complete, and lets the user try again.</summary>
