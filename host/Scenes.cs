@@ -162,11 +162,9 @@ namespace Host
             ("MyPetParkShopSpecialPet", new[] { "@Scenes/Stores/PetStore" }),
             // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
             // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
-            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager, FavoritesManager",
+            ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager",
                 "AppLinks: RectTransform, DeeplinkManager, DeeplinkManager.m_ButtonPrefab=OfflineExperience/DeeplinkButton", "Logout: ParentGateHandler",
-                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "@Scenes/OfflineExperience_2/Home",
-                // The heart that favourites an activity (its animator shows the state).
-                "HeartButton: Animator, HeartButtonToggle" }),
+                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "@Scenes/OfflineExperience_2/Home" }),
             // The offline screen (the Just For Me button's offline link), its video player and the activity log it writes.
             ("OfflineContentInit", new[] { "OfflineContent: DisplayOfflineData", "@Scenes/OfflineContentInit/VideoPlayer",
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter" }),
@@ -280,7 +278,8 @@ namespace Host
         public static readonly (string path, string root, string[] children)[] Prefabs =
         {
             // Shell: the nav bar's buttons (each in a ShellButtonHandler group that the shell's content names; avatar and home
-            // two levels under their container, the navigation panel's buttons one level; change user in its group), the options panel and the content parent.
+            // two levels under their container, the navigation panel's buttons one level: change user, language and new session each in a group of its own,
+            // each group so named, as the shell hides a button by its group), the options panel and the content parent.
             (VariantPath("ShellUI"), "ShellUI:Canvas,CanvasGroup", new[]
             {
                 // The options panel stays closed (inactive) until the options button opens it.
@@ -294,6 +293,8 @@ namespace Host
                 "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/Language/LanguageButton:Image,Button",
                 "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/Language/LanguageButton/Icon:Image",
                 "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/NewSession/NewSessionButton:Image,Button",
+                "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/Language:RectTransform.name=ShellButtonHandler",
+                "NavBar/NavBarButtonSet/NavigationButtons/NavigationPanel/NewSession:RectTransform.name=ShellButtonHandler",
                 "Content",
             }.Concat(new[] { "Teacher", "ParentDashboard", "ParentHomepage", "Assessments", "Language", "Language_US", "ChangeUser_Phone",
                 "Settings", "ImageSettings_INTL", "Privacy", "NewSession_Option", "TimeLimit", "Printables" }

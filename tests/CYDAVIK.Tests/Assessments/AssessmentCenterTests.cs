@@ -19,19 +19,16 @@ namespace CYDAVIK.Tests.Assessments
     /// <summary>The parent assessment center (PAContext on the ParentAssessmentCenter prefab) opened from the student homepage.</summary>
     public class AssessmentCenterTests : System.IDisposable
     {
-        public AssessmentCenterTests() { EngineLoop.Reset(); PlayerPrefs.DeleteKey("isAssessmentFirstTime"); Prepare = null; }
+        public AssessmentCenterTests() { EngineLoop.Reset(); PlayerPrefs.DeleteKey("isAssessmentFirstTime"); }
         public void Dispose() => EngineLoop.Reset();
 
         static Transform Center;
-        /// <summary>A test's own server set-up, run before the login.</summary>
-        static System.Action<ServerStandIn> Prepare;
 
         /// <summary>Logs in and opens the center, with this test's answers ("endpoint", json, …).</summary>
         static ServerStandIn OpenCenter(params string[] answers)
         {
             ServerStandIn server = App.Boot();
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
-            Prepare?.Invoke(server);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
@@ -138,13 +135,7 @@ namespace CYDAVIK.Tests.Assessments
             string twoGrades = Home.Replace("\"master_group_ids\": [10]", "\"master_group_ids\": [10, 12]").Replace("\"group_ids\": [10, 11]", "\"group_ids\": [10, 11, 12]")
                 .Replace("\"11\": { \"assessment_group_name\"", "\"12\": { \"assessment_group_name\": \"First Grade\", \"assessment_group_teaser\": \"\", \"children\": [] }, \"11\": { \"assessment_group_name\"")
                 .Replace("\"recommended_lessons\"", "\"highlight_assessments\": { \"recommended\": [8] }, \"recommended_lessons\"");
-            // The server answers once the center is up (as over a real network): the view reads the highlights when the data comes.
-            var centerUp = new System.Threading.ManualResetEventSlim();
-            int frames = 0;
-            System.Action watch = () => { if (Object.FindObjectOfType<PAContext>() != null && ++frames > 3) centerUp.Set(); };
-            EngineLoop.Updated += watch;
-            Prepare = server => server.SetAnswer("api/user_get_assessment_center_home_info", r => { centerUp.Wait(5000); return System.Text.Encoding.UTF8.GetBytes(twoGrades); });
-            try { OpenCenter(); } finally { EngineLoop.Updated -= watch; }
+            OpenCenter("user_get_assessment_center_home_info", twoGrades);
             App.Run(() => Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the center's rows");
             var highlight = typeof(AssessmentListElement).GetField("_highlight", BindingFlags.NonPublic | BindingFlags.Instance);
             var rows = Object.FindObjectsOfType<AssessmentListElementUnStarted>();

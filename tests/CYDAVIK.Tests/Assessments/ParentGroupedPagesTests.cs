@@ -153,7 +153,7 @@ namespace CYDAVIK.Tests.Assessments
             ParentDashboardTests.Tap(App.Find("BackgroundMusicButton"));
             App.Run(() => Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>() != null, "the confirmation");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/parent_set_user_settings");
-            Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>().OnConfirmButtonClicked();
+            Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>().transform.Find("Content/UIPanel/Footer_button/ConfirmButton").GetComponent<Button>().onClick.Invoke();
             App.Run(() => server.Requests.Count(r => r.Path == "api/parent_set_user_settings") == 2, "a save for each child");
             Assert.Equal(new[] { "[[{\"member_id\":1001,", "[[{\"member_id\":1002," }, server.Requests.Where(r => r.Path == "api/parent_set_user_settings")
                 .Select(r => r.Form["arguments"].Substring(0, 20)).OrderBy(a => a).ToArray());

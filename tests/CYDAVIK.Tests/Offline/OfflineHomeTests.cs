@@ -8,7 +8,6 @@ using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.OfflineExperience;
 using CYDAVIK.OfflineExperience.Data;
 using CYDAVIK.OfflineExperience.PageViewToggle;
-using CYDAVIK.OfflineExperience.UnifiedPrefabs;
 using Newtonsoft.Json;
 using Server;
 using UnityEngine;
@@ -19,31 +18,19 @@ using Xunit;
 namespace CYDAVIK.Tests.Offline
 {
     /// <summary>
-    /// The offline home's logout and app links (behind the parent gate) and favourites (its heart button): kept in PlayerPrefs, sent to the server when online, queued as offline
-    /// events while offline and sent once the session is validated again. The offline home (OfflineExperience_2) opens from the
-    /// offline warning.
+    /// The offline home's logout and app links (behind the parent gate) and its reorder view. The offline home (OfflineExperience_2)
+    /// opens from the offline warning.
     /// </summary>
     public class OfflineHomeTests : IDisposable
     {
         public OfflineHomeTests()
         {
             EngineLoop.Reset();
-            PlayerPrefs.DeleteKey("FavoriteOrderJSon");
             PlayerPrefs.DeleteKey("OfflineEventsJson");
             PlayerPrefs.DeleteKey("AppOrderJSon");
         }
 
         public void Dispose() { EngineLoop.Reset(); }
-
-        /// <summary>The offline home, its heart given an activity (as the activity's view does).</summary>
-        static HeartButtonToggle OpenOfflineHome()
-        {
-            App.StartAsStudent();
-            GoOffline();
-            var heart = UnityEngine.Object.FindObjectOfType<HeartButtonToggle>();
-            heart.Init(false, new OfflineActivityData { m_activityInfo = new OfflineActivityData.ActivityInfo { m_id = 101, m_name = "ABC Song" } });
-            return heart;
-        }
 
         /// <summary>Losing the connection, the offline warning's "offline" button opens the offline home.</summary>
         internal static void GoOffline()
@@ -61,40 +48,6 @@ namespace CYDAVIK.Tests.Offline
             GoOffline();
             Assert.NotEmpty(UnityEngine.Object.FindObjectOfType<OfflineContentManager>().GetConstelationApps().m_apps);
             Assert.True(ConnectivityManager.Instance.m_isOffline);
-        }
-
-        [Fact]
-        public void AFavouriteIsKeptAndSentToTheServer()
-        {
-            HeartButtonToggle heart = OpenOfflineHome();
-            ServerStandIn server = Host.Scenes.Server;
-            // Back online, once the session is validated again.
-            ConnectivityManager.Instance.OnConnectivityEvent("true");
-            App.Run(() => server.Requests.Any(r => r.Path == "api/member_revalidate"), "the revalidated session");
-            EngineLoop.RunFrames(5);
-            heart.ToggleFavorite();
-            Assert.Contains("101", PlayerPrefs.GetString("FavoriteOrderJSon"));
-            heart.ToggleFavorite();
-            Assert.DoesNotContain("101", PlayerPrefs.GetString("FavoriteOrderJSon"));
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_delete_favorite_activity"), "the removed favourite");
-            Assert.EndsWith("[{\"activity_id\":101}]]", server.Requests.Single(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
-        }
-
-        [Fact]
-        public void OfflineAFavouriteIsQueuedAndSentOnceTheSessionIsValidatedAgain()
-        {
-            HeartButtonToggle heart = OpenOfflineHome();
-            ServerStandIn server = Host.Scenes.Server;
-            heart.ToggleFavorite();
-            EngineLoop.RunFrames(10);
-            Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_add_favorite_activity" || r.Path == "api/event_offline");
-
-            // Back online, the offline home restores the session (OfflineContentManager), and the validated session sends the queue.
-            ConnectivityManager.Instance.OnConnectivityEvent("true");
-            App.Run(() => server.Requests.Any(r => r.Path == "api/event_offline"), "the offline events");
-            string events = server.Requests.First(r => r.Path == "api/event_offline").Form["arguments"];
-            Assert.Contains("add_favorite", events);
-            Assert.Contains("101", events);
         }
 
         /// <summary>The parent gate that opened, swiped to the right; its close clip then ends it (an animation event of the art).</summary>

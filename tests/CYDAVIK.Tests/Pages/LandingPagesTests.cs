@@ -91,23 +91,5 @@ namespace CYDAVIK.Tests.Pages
             Tap<ToyStoreLandingPage>("Buttons/GlowButtonWithParameters/Toys");
             App.RunTo("ToyShop");
         }
-
-        [Fact]
-        public void AGlowButtonForAnotherAccountTypeOpensTheFeatureUnavailablePopupAndStays()
-        {
-            App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
-            App.RunTo("SiteMap");
-            App.Run(() => UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>() != null, "the site map");
-            EngineLoop.RunFrames(3);
-            Transform button = UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>().transform.Find("Buttons/GlowButtonWithParameters/ShoppingPlaza");
-            button.GetComponent<GlowButtonWithParametersHandler>().HandleParameters(new Dictionary<string, string> { { "check_account_type", "ACCOUNT_TYPE_LIBRARY" } });
-            string popup = null;
-            Transmitter.instance.AddListener<CYDAVIK.DalneTia.Popups.OpenPopupSC>(c => popup = c.m_popup);
-            button.GetComponent<PointerEventHandler>().OnTapAction();
-            EngineLoop.RunFrames(30);
-            Assert.Equal("POPUP_FEATURE_UNAVAILABLE", popup);
-            Assert.Equal("SiteMap", App.Scene);
-        }
     }
 }

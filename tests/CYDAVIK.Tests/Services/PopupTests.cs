@@ -160,12 +160,10 @@ namespace CYDAVIK.Tests.Services
             button.OnPointerDown(press);
             button.OnPointerClick(press);
             App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
-            var gate = (ParentGatePopUp)PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE);
             Swipe(-200);
             Assert.NotNull(PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE));
+            // The swipe to the right passes; the end of its close clip (an animation event of the art) reports it.
             Swipe(200);
-            // The end of its close animation (an animation event of the art) reports the gate passed.
-            gate.OnAnimationComplete("PopUpClose");
             Open<LogoutConfirmationWindow>();
         }
 
@@ -431,11 +429,10 @@ namespace CYDAVIK.Tests.Services
             App.RunTo("OfflineExperience_2");
             int expired = 0;
             Transmitter.instance.AddListener<ShowMessageSC>(c => { if (c.windowStyle == "Popup_Generic1button") expired++; });
-            Transmitter.instance.Send(new CYDAVIK.AppSession.V1.RestoreSessionSC());
-            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP) != null, "the membership check");
-            // Its OK button (art) closes it; online again, the expired account's popup follows.
             CYDAVIK.Core.ConnectivityManager.ConnectivityManager.Instance.OnConnectivityEvent("true");
-            PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP).ClosePopup();
+            App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP) != null, "the membership check");
+            // Its OK button closes it; online, the expired account's popup follows.
+            Press(PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP), "OkButton");
             App.Run(() => expired == 1, "the expired account's popup");
         }
 
@@ -527,8 +524,15 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void ANewSessionChangesToTheAccountMasterAndGoesWhereTheServerSays()
         {
-            ServerStandIn server = App.StartAsStudent();
-            CYDAVIK.DalneTia.Shell.Shell.instance.OnStartNewSessionPressed();
+            // A library's account: the nav bar's new-session button (shown on a 16:9 screen) in place of change-user.
+            Screen.SetResolution(1280, 720, true);
+            ServerStandIn server = App.Boot();
+            foreach (string api in new[] { "member_login", "member_revalidate" })
+                server.SetAnswer("api/" + api, Answer(api).Replace("\"master_account_account_type_group\": \"parent\"", "\"master_account_account_type_group\": \"library\""));
+            App.GoToLoginPage();
+            App.Login("library@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            App.Find<PointerEventHandler>("NewSessionButton").OnTapAction();
             StartNewSessionConfirmationWindow popup = Open<StartNewSessionConfirmationWindow>();
             var asked = Asked();
             Press(popup, "ConfirmButton");
@@ -540,13 +544,14 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void ATeachersChangeUserEndsTheSessionThroughTeacherChange()
         {
+            Screen.SetResolution(1280, 720, true);
             ServerStandIn server = App.Boot();
             server.SetAnswer("api/member_login", Answer("member_login")
                 .Replace("\"master_account_account_type_group\": \"parent\"", "\"master_account_account_type_group\": \"teacher\""));
             App.GoToLoginPage();
             App.Login("teacher@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            CYDAVIK.DalneTia.Shell.Shell.instance.OnChangeUserPressed();
+            App.Find<PointerEventHandler>("ChangeUserButton").OnTapAction();
             TeacherLogoutConfirmationWindow popup = Open<TeacherLogoutConfirmationWindow>();
             EngineLoop.RunFrames(2);
             Assert.Equal(TeacherLogoutConfirmationWindow.END_SESSION_TEXT, popup.GetComponentInChildren<TextMeshProUGUI>().text);

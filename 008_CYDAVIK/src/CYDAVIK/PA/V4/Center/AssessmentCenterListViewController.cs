@@ -212,6 +212,7 @@ namespace CYDAVIK.PA.V4.Center
         private void BuildPage()
         {
             CYDAVIKLog.Log(AssessmentLogCat.PACenter, "Assessment Center Build Page");
+            ExtractHighlightData();
 
             List<AssessmentCenterData> data = _assessmentDataService.AssessmentCenterData;
 
