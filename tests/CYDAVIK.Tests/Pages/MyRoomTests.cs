@@ -22,8 +22,12 @@ namespace CYDAVIK.Tests.Pages
         /// 500 tickets, each room's art a bundle) and waits for the bedroom with its avatar.</summary>
         static ServerStandIn EnterMyRoom(int tickets = 0)
         {
-            ServerStandIn server = App.StartAsStudent();
-            UserDataManager.instance.AddPoints(tickets);
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/member_login", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json"))
+                .Replace("\"points\": 0", "\"points\": " + tickets));
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
             Transmitter.instance.Send(new NavigationEventRequestedSC("MyRoom"));
             App.RunTo("MyRoom");
             App.Run(() => LocationSelector.Instance != null && LocationSelector.Instance.LocationCurrentGet()?.roomAvatar != null, "the bedroom with the avatar");

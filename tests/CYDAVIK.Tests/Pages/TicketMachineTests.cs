@@ -11,24 +11,23 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Pages
 {
-    /// <summary>The ticket machine at an animal activity's end: it slides in, counts the tickets up, and its buttons act.</summary>
+    /// <summary>The ticket machine at an activity's end (an animal page's, a book's): it slides in, counts the tickets up, and its buttons act.</summary>
     public class TicketMachineTests : IDisposable
     {
         public TicketMachineTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>Opens the lion's page as an activity (continuing to the zoo map), whose first fact plays and ends it; or, given a more
-        /// type, opens the page and sends an activity's end with its More button (as a book's end does). Waits for the count-up.</summary>
-        static TicketMachine EndActivity(ServerStandIn server, string moreType = null)
+        /// <summary>Opens the lion's page as an activity (continuing to the zoo map), whose first fact plays and ends it, and waits for the machine.</summary>
+        static TicketMachine EndActivity(ServerStandIn server)
         {
-            var page = new Dictionary<string, string> { { "id", "lion" }, { "continueTo", "ZooMap" } };
-            if (moreType == null) page["cid"] = "77";
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", page));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "continueTo", "ZooMap" }, { "cid", "77" } }));
             AnimalPagesTests.WaitForAnimalPage("lion");
-            if (moreType != null)
-                Transmitter.instance.Send(new TicketMachineDataSC(new TicketMachineData { numberOfTickets = 3, totalNumOfTickets = 3, continueUrl = "ZooMap",
-                    currentCid = 77, activityType = string.Empty, moreText = "More", moreType = moreType, continueImg = string.Empty, continueSound = string.Empty,
-                    moreImage = "puzzle", moreSound = string.Empty, moreUrl = string.Empty }));
+            return Shown();
+        }
+
+        /// <summary>Waits for the machine sliding in and its count-up.</summary>
+        static TicketMachine Shown()
+        {
             App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown, "the machine sliding in");
             TicketMachine machine = TicketMachine.Find();
             // The earned tickets count up one by one on the ticket icon, the total from 0 to the server's 3.
@@ -71,11 +70,15 @@ namespace CYDAVIK.Tests.Pages
             Assert.EndsWith("/html5/abc/path_section", CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.currentUrl);
         }
 
+        /// <summary>A book read to its end (the stand-in's book 21645): the server names its type (meta_type), which the More button follows.</summary>
         [Fact]
         public void MoreAfterABookOpensTheLibrary()
         {
-            ServerStandIn server = AnimalPagesTests.BootWithAnimals();
-            TicketMachine machine = EndActivity(server, "Books");
+            ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 3, \"meta_type\": \"Books\" } }");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("BookPlayerMain", new Dictionary<string, string> { { "cid", "21645" } }));
+            TicketMachine machine = Shown();
+            Assert.Equal("BookPlayerMain", App.Scene);
             Tap(machine, "m_morePuzzles");
             App.RunTo("LibraryExperience");
         }
