@@ -5,6 +5,7 @@ using CYDAVIK.Assessments.V1.Commands;
 using CYDAVIK.Assessments.V1.Completion;
 using CYDAVIK.Assessments.V1.UI;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
@@ -307,7 +308,9 @@ namespace CYDAVIK.Tests.Assessments
         public void PlayingAgainFromTheTicketMachineStartsTheActivityAgain()
         {
             ServerStandIn server = Play();
-            Transmitter.instance.Send(new PlayAgainSC());
+            App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown && !TicketMachine.Find().awardingTickets
+                && TicketMachine.Find().playAgain.gameObject.activeInHierarchy, "the machine's play again");
+            Store.Stores.Tap(App.Child(TicketMachine.Find().transform, "m_playAgain"));
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_restart_assessment") == 2, "the second run");
             Assert.Equal(2, server.Requests.Count(r => r.Path == "api/user_start_activity"));
             Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "CompletionScreenASMTPlayer");

@@ -116,7 +116,10 @@ namespace CYDAVIK.Tests.Assessments
         public void BackOnTheDashboardGoesToTheStudentHomepage()
         {
             OpenDashboard(Build(0, 0));
-            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            // The device's back button (the escape key on the stand-in's Android).
+            Input.SetKey(KeyCode.Escape, true);
+            EngineLoop.RunFrames(1);
+            Input.SetKey(KeyCode.Escape, false);
             App.RunTo("StudentHomepageMain");
         }
 
@@ -322,7 +325,7 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = OpenDashboard(Build(0, 0));
             var password = Object.FindObjectOfType<ParentDashboardPassword>();
             Assert.False(password.IsPopupActive);
-            // Ten minutes without a touch.
+            // The clock ten minutes on without a touch (the timer keeps only the clock's reading at the last touch; the stand-in's clock is the machine's).
             var timer = Object.FindObjectOfType<ParentDashboardPasswordTimer>();
             typeof(ParentDashboardPasswordTimer).GetField("m_lastFocusTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(timer, System.DateTime.Now.AddSeconds(-601));
             App.Run(() => password.IsPopupActive, "the password prompt");

@@ -1,8 +1,6 @@
-using System.Collections.Generic;
+using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.MyLessons.Sample;
-using CYDAVIK.MyLessons.V1;
 using CYDAVIK.MyLessons.V1.Interfaces;
-using CYDAVIK.UIServices.V1.Interfaces;
 using UnityEngine;
 using Xunit;
 
@@ -12,34 +10,22 @@ namespace CYDAVIK.Tests.MyLessons
     {
         public LessonListTests() { EngineLoop.Reset(); }
 
-        static ILessonInfo Lesson(string id, string assigned, string completed) =>
-            new LessonInfo { MemberLessonId = id, Name = "L" + id, AssignedTimestamp = assigned, CompletedTimestamp = completed };
-
-        static Dictionary<string, IActivityInfo> Activities(params string[] ids)
-        {
-            var all = new Dictionary<string, IActivityInfo>();
-            foreach (var id in ids) all[id] = new ActivityInfo { Id = id };
-            return all;
-        }
-
         /// <summary>The lessons answer, through the model that My Lessons' context binds: open lessons newest-assigned first,
         /// completed ones apart, each with its activities in the lesson's order.</summary>
         [Fact]
         public void LessonsAreSortedSplitAndFilledIntoRows()
         {
-            App.StartAsStudent();
-            CYDAVIK.Core.Synapse.V1.Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            // Lesson 1 (assigned at 100, activities a and b), 2 (300, completed stamp empty, c) and 3 (200, completed at 400).
+            Homepage.Tiles.Start(null, "api/student_get_lessons", "{ \"success\": true, \"payload\": { \"member_lesson_ids\": [ \"1\", \"2\", \"3\" ], \"member_lesson_info\": { " +
+                "\"1\": { \"member_lessons_id\": \"1\", \"name\": \"L1\", \"assigned_timestamp\": \"100\" }, " +
+                "\"2\": { \"member_lessons_id\": \"2\", \"name\": \"L2\", \"assigned_timestamp\": \"300\", \"completed_timestamp\": \"\" }, " +
+                "\"3\": { \"member_lessons_id\": \"3\", \"name\": \"L3\", \"assigned_timestamp\": \"200\", \"completed_timestamp\": \"400\" } }, " +
+                "\"member_activity_ids\": { \"1\": [ \"a\", \"b\" ], \"2\": [ \"c\" ], \"3\": [] }, " +
+                "\"activity_info\": { \"1\": { \"b\": { \"id\": \"b\" }, \"a\": { \"id\": \"a\" } }, \"2\": { \"c\": { \"id\": \"c\" } }, \"3\": {} } } }");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
             App.RunTo("MyLessons");
-            var context = Object.FindObjectOfType<MyLessonsContext>();
-            var model = context.Container.Resolve<IMyLessonsModel>();
-            model.Container = context.Container;
-            model.Populate(new MyLessonsPayload
-            {
-                MemberLessonIds = new List<string> { "1", "2", "3" },
-                MemberLessonInfo = new Dictionary<string, ILessonInfo> { { "1", Lesson("1", "100", null) }, { "2", Lesson("2", "300", "") }, { "3", Lesson("3", "200", "400") } },
-                MemberActivityIds = new Dictionary<string, List<string>> { { "1", new List<string> { "a", "b" } }, { "2", new List<string> { "c" } }, { "3", new List<string>() } },
-                ActivityInfo = new Dictionary<string, Dictionary<string, IActivityInfo>> { { "1", Activities("b", "a") }, { "2", Activities("c") }, { "3", Activities() } }
-            });
+            var model = Object.FindObjectOfType<MyLessonsContext>().Container.Resolve<IMyLessonsModel>();
+            App.Run(() => model.Payload != null && model.Container != null, "the lessons' answer");
 
             Assert.Equal(2, model.MyLessons.NumItems);
             Assert.Equal("2", model.MyLessons.GetModel(0).LessonInfo.MemberLessonId);

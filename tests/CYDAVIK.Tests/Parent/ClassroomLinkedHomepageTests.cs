@@ -66,8 +66,6 @@ namespace CYDAVIK.Tests.Parent
             AgeGatePopup gate = null;
             App.Run(() => (gate = UnityEngine.Object.FindObjectOfType<AgeGatePopup>()) != null && !WindowsManager.instance.popupIsLoading, "the age gate");
             // A swipe of the handle across the whole gate (its camera shows the screen a pixel to a unit).
-            Camera camera = gate.GetComponentInChildren<Camera>();
-            (camera.orthographic, camera.orthographicSize) = (true, Screen.height / 2f);
             PointerEventHandler hitBox = gate.transform.Find("Content/UIPanel/SwipeBackgroundHitBox").GetComponent<PointerEventHandler>();
             Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             hitBox.OnPointerDownAction();
