@@ -27,7 +27,7 @@ namespace CYDAVIK.Tests.Localization
         }
 
         /// <summary>
-        /// After the options' language button switches to Spanish, the ticket machine that a book's end shows says Play Again in Spanish.
+        /// After the options' language button switches to Spanish, the ticket machine that an animal activity's end shows says Play Again in Spanish.
         /// </summary>
         [Fact]
         public void TheTicketMachinesLabelsShowInTheToggledLanguage()
@@ -37,11 +37,9 @@ namespace CYDAVIK.Tests.Localization
             App.Find<PointerEventHandler>("LanguageButton_US").OnTapAction();
             App.Run(() => TranslationManager.instance.currentLanguage == Language.es_US, "Spanish");
 
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "continueTo", "ZooMap" } }));
+            // The lion's page opened as an activity: its first fact plays out and the activity's end shows the ticket machine.
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" }, { "continueTo", "ZooMap" } }));
             Pages.AnimalPagesTests.WaitForAnimalPage("lion");
-            Transmitter.instance.Send(new TicketMachineDataSC(new TicketMachineData { numberOfTickets = 1, totalNumOfTickets = 1, continueUrl = "ZooMap",
-                currentCid = 77, activityType = string.Empty, moreText = "More Books", moreType = "Books", continueImg = string.Empty, continueSound = string.Empty,
-                moreImage = "book", moreSound = string.Empty, moreUrl = string.Empty }));
             App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown, "the machine sliding in");
 
             Assert.Equal("Jugar de nuevo", App.Child(TicketMachine.Find().transform, "m_playAgain/Label/text").GetComponent<TextMeshProUGUI>().text);

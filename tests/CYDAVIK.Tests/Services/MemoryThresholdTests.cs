@@ -30,10 +30,14 @@ namespace CYDAVIK.Tests.Services
                 SystemInfo.deviceName + "\", \"memory_threshhold\": 4294967295 } ] }");
             App.Boot();
             ReleaseMemorySC released = null;
+            int collections = 0;
             Transmitter.instance.AddListener<ReleaseMemorySC>(c => released = c);
-            // The heap is compared every 5 s.
-            App.Run(() => released != null, "the release", 400);
+            // The heap is compared every 5 s; the collections are counted up to the frame of the release.
+            App.Run(() => { if (released == null) collections = GC.CollectionCount(2); return released != null; }, "the release", 400);
             Assert.True(released.m_immediate && released.m_garbageCollect && released.m_resourceUnload);
+            // Immediate: the memory is collected at once.
+            EngineLoop.RunFrames(2);
+            Assert.True(GC.CollectionCount(2) > collections);
         }
     }
 }

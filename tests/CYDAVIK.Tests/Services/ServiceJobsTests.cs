@@ -144,17 +144,6 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
-        public void ReleaseMemorySCCollectsAtOnceWhenImmediate()
-        {
-            App.Boot();
-            App.Run(App.OnNonMemberPage, "the non-member page");
-            int collections = GC.CollectionCount(2);
-            Transmitter.instance.Send(new ReleaseMemorySC(true, true, true));
-            EngineLoop.RunFrames(2);
-            Assert.True(GC.CollectionCount(2) > collections);
-        }
-
-        [Fact]
         public void ThePagesRecordingIsSavedAsWavAndUploadedUnderItsCid()
         {
             ServerStandIn server = App.StartAsStudent();

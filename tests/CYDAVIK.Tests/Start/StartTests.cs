@@ -140,13 +140,24 @@ namespace CYDAVIK.Tests.Start
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/member_revalidate");
         }
 
+        /// <summary>Taps the button of that name on the open window of type <typeparamref name="T"/>.</summary>
+        static void Press<T>(string button) where T : Window
+        {
+            Run(() => UnityEngine.Object.FindObjectOfType<T>() != null && !WindowsManager.instance.popupIsLoading, typeof(T).Name);
+            UnityEngine.Object.FindObjectOfType<T>().GetComponentsInChildren<Button>().First(b => b.name == button).onClick.Invoke();
+        }
+
         [Fact]
         public void LogoutClearsTheSessionAndReturnsToTheNonMemberPage()
         {
+            // The nav bar's change-user button shows on a 16:9 screen; its popup's logout asks for a confirmation.
+            Screen.SetResolution(1280, 720, true);
             ServerStandIn server = Boot();
             LoginToStudentHomepage();
             int enumerates = server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init");
-            Transmitter.instance.Send(new LogoutSC());
+            Find("ChangeUserButton").GetComponent<PointerEventHandler>().OnTapAction();
+            Press<ChangeUserPopup>("LogoutButton");
+            Press<LogoutConfirmationWindow>("ConfirmButton");
             Run(() => OnNonMemberPage() && Scene == "GenericEmptyWebview", "the non-member page");
             Assert.Equal("", PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS));
             Assert.Equal(enumerates + 1, server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init"));
@@ -159,7 +170,8 @@ namespace CYDAVIK.Tests.Start
             Run(OnNonMemberPage, "the non-member page");
             OpenPopupSC opened = null;
             Transmitter.instance.AddListener<OpenPopupSC>(c => opened = c);
-            Transmitter.instance.Send(new NavigationEventRequestedSC("POPUP_NOT_A_SCENE"));
+            // A link from the OS that names it, marked as opening outside the paywall.
+            CYDAVIK.Deeplink.V1.DeepLinkReceiver.Instance.OnDeepLinkMessage("app://open?{\"actionName\":\"LoadSceneDeeplinkMessage\",\"isOutsidePaywall\":true,\"sceneToLoad\":\"POPUP_NOT_A_SCENE\"}");
             EngineLoop.RunFrames(10);
             Assert.Equal("POPUP_NOT_A_SCENE", opened.m_popup);
             Assert.Equal("GenericEmptyWebview", Scene);
@@ -196,8 +208,9 @@ namespace CYDAVIK.Tests.Start
         {
             Boot();
             LoginToStudentHomepage();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("EmptySceneForLoading"));
-            Run(() => Scene == "EmptySceneForLoading" && !SceneLoader.instance.IsLoadingProcessActive, "the next scene");
+            // The homepage's just-for-me tile leads there.
+            Transmitter.instance.Send(new NavigationEventRequestedSC("JustForMe"));
+            Run(() => Scene == "JustForMe" && !SceneLoader.instance.IsLoadingProcessActive, "the next scene");
             Transmitter.instance.Send(new NativeBackButtonPressedSC());
             Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage again");
             // The bottom entry is the floor: a further back only reports the stack empty.
@@ -229,8 +242,8 @@ namespace CYDAVIK.Tests.Start
             foreach (string button in new[] { KillSwitch.INFORMATIVE_CANCEL_TEXT, KillSwitch.INFORMATIVE_STORE_TEXT })
                 Assert.Equal(button, window.transform.Find("Content/UIPanel/" + button).GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.Contains("\"display_count\":1", PlayerPrefs.GetString(KillSwitch.PROMPT_STORE_KEY));
-            // The next enumeration (a logout) finds the prompt shown within its 24 hours: no second prompt.
-            Transmitter.instance.Send(new LogoutSC());
+            // The next enumeration (the page's logout) finds the prompt shown within its 24 hours: no second prompt.
+            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"logout\"}");
             Run(() => server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init") == 2 && OnNonMemberPage(), "the second enumeration");
             Assert.Single(prompts);
         }
