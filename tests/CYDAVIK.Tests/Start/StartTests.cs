@@ -243,8 +243,9 @@ namespace CYDAVIK.Tests.Start
                 Assert.Equal(button, window.transform.Find("Content/UIPanel/" + button).GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.Contains("\"display_count\":1", PlayerPrefs.GetString(KillSwitch.PROMPT_STORE_KEY));
             // The next enumeration (the page's logout) finds the prompt shown within its 24 hours: no second prompt.
+            int enumerates = server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init");
             UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"logout\"}");
-            Run(() => server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init") == 2 && OnNonMemberPage(), "the second enumeration");
+            Run(() => server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init") == enumerates + 1 && OnNonMemberPage(), "the next enumeration");
             Assert.Single(prompts);
         }
 
