@@ -566,7 +566,7 @@ namespace CYDAVIK.Tests.Services
         {
             App.StartAsStudent();
             // The device's back button on the homepage, the first page after login.
-            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            App.Back();
             EndSessionConfirmationWindow popup = Open<EndSessionConfirmationWindow>();
             Assert.Equal(TeacherLogoutConfirmationWindow.LOG_OUT_TEXT, popup.GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.False(Application.isQuitting);

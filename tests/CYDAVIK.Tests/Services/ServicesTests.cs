@@ -126,7 +126,7 @@ namespace CYDAVIK.Tests.Services
             OpenOopsPopup();
             bool allClosed = false;
             Transmitter.instance.AddListener<AllPopupsDestroyedSC>(c => allClosed = true);
-            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            App.Back();
             EngineLoop.RunFrames(5);
             Assert.True(allClosed);
             Assert.False(PopupManager.Instance.HasOpenPopups);
@@ -152,7 +152,7 @@ namespace CYDAVIK.Tests.Services
             App.Run(() => UnityEngine.Object.FindObjectOfType<KillSwitchWindow>() != null && !WindowsManager.instance.popupIsLoading, "the restrictive prompt");
             KillSwitchWindow prompt = UnityEngine.Object.FindObjectOfType<KillSwitchWindow>();
             Assert.Equal("Please update", prompt.GetComponentsInChildren<TMPro.TextMeshProUGUI>().First(t => t.name == "message").text);
-            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            App.Back();
             prompt.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == KillSwitch.RESTRICTIVE_BUTTON_TEXT).onClick.Invoke();
             App.Run(() => UnityEngine.Object.FindObjectOfType<AgeGatePopup>() != null, "the age gate");
             EngineLoop.RunFrames(10);

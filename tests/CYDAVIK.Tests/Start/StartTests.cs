@@ -211,12 +211,12 @@ namespace CYDAVIK.Tests.Start
             // The homepage's just-for-me tile leads there.
             Transmitter.instance.Send(new NavigationEventRequestedSC("JustForMe"));
             Run(() => Scene == "JustForMe" && !SceneLoader.instance.IsLoadingProcessActive, "the next scene");
-            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            App.Back();
             Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage again");
             // The bottom entry is the floor: a further back only reports the stack empty.
             ActionStackIsEmptySC empty = null;
             Transmitter.instance.AddListener<ActionStackIsEmptySC>(c => empty = c);
-            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            App.Back();
             EngineLoop.RunFrames(30);
             Assert.NotNull(empty);
             Assert.Equal("StudentHomepageMain", Scene);
