@@ -220,11 +220,18 @@ namespace CYDAVIK.Tests.Books
         public void PlayAgainOpensTheSameBookAnewWithoutStackingIt()
         {
             ServerStandIn server = App.StartAsStudent();
+            TicketMachineDataSC end = null;
+            Transmitter.instance.AddListener<TicketMachineDataSC>(c => end = c);
             OpenBook();
+            // At the book's end the ticket machine counts the tickets, then shows its Play Again button.
+            App.Run(() => end != null, "the end of the book");
+            CYDAVIK.Core.V1.TicketMachine.TicketMachine machine = null;
+            App.Run(() => (machine = CYDAVIK.Core.V1.TicketMachine.TicketMachine.Find()) != null && machine.isTabOpen && !machine.awardingTickets
+                && machine.playAgain.gameObject.activeInHierarchy, "the play again button");
             var asked = new List<NavigationEventRequestedSC>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(asked.Add);
 
-            Transmitter.instance.Send(new PlayAgainSC());
+            MovieTheaterTests.Tap(machine.playAgain.gameObject);
 
             NavigationEventRequestedSC again = Assert.Single(asked, c => c.m_scene == "BookPlayerMain");
             Assert.Equal("21645", again.m_parameters["cid"]);

@@ -133,7 +133,9 @@ namespace CYDAVIK.Tests.Classroom
         {
             ServerStandIn server = OpenClassroom();
             server.SetAnswer("api/user_get_classroom_info", "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 8, \"name\": \"Path\" }, \"teacher\": \"TEACHER_WHITE\" } }");
-            Transmitter.instance.Send(new UserDataUpdatedSC());
+            // The app comes back from the background: the session is revalidated and the user's data set anew.
+            EngineLoop.SetPaused(true);
+            EngineLoop.SetPaused(false);
             App.Run(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.name == "Classroom1stGradeUI(Clone)", "the first grade room");
             Assert.Equal(2, server.Requests.Count(r => r.Path == "api/user_get_classroom_info"));
         }

@@ -82,13 +82,15 @@ namespace CYDAVIK.Tests.Offline
             App.Run(() => File.Exists(Path.Combine(Root, "101", "video.mp4")), "the downloads");
             App.Run(() => OfflineContentDownloader.GetHierarchy().Contains("\"Id\":101"), "the completed downloads");
 
-            Transmitter.instance.Send(new OfflineContentDownloaderRestartSC());
+            // The debug panel's Restart Offline Downloads (a shake opens the panel).
+            SRDebugger.Services.DebugService panel = App.OpenDebugPanel();
+            panel.Choose("Restart Offline Downloads");
             App.Run(() => count("api/activity_get_default_offline_activities_info") == 2, "the second manifest");
             EngineLoop.RunFrames(30);
             Assert.Equal(1, count("offline/videos/101.mp4"));
 
             server.SetAnswer("api/activity_get_default_offline_activities_info", Manifest.Replace("1700000000", "1800000000"));
-            Transmitter.instance.Send(new OfflineContentDownloaderRestartSC());
+            panel.Choose("Restart Offline Downloads");
             App.Run(() => count("offline/videos/101.mp4") == 2 && File.Exists(Path.Combine(Root, "101", "video.mp4")), "the new download");
         }
 
