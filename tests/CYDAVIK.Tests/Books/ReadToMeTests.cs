@@ -5,6 +5,7 @@ using CYDAVIK.Core.Synapse.V1;
 using Server;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -31,7 +32,14 @@ namespace CYDAVIK.Tests.Books
             MovieTheaterTests.Tap(App.Find("PauseButton").gameObject);
             Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
             MovieTheaterTests.Tap(App.Find("PlayButton").gameObject);
-            player.SeekTo(skipToMs);
+            // The finger on the scrubber's handle, the slider dragged to that point, the finger lifted.
+            App.Run(() => App.Find<Slider>("Scrubber").interactable, "the scrubber unlocked");
+            Input.SetMouseButton(0, true);
+            App.Find<PointerEventHandler>("SliderHandle").OnPointerDown(new PointerEventData(EventSystem.current));
+            EngineLoop.RunFrames(2);
+            App.Find<Slider>("Scrubber").value = skipToMs;
+            EngineLoop.RunFrames(2);
+            Input.SetMouseButton(0, false);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity", 600);
 
             Assert.Equal("readtome", App.Scene);
