@@ -66,7 +66,7 @@ namespace CYDAVIK.Tests.PetPark
             App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP) != null, "the expired popup");
             CYDAVIKPopUp popup = PopupManager.Instance.GetActivePopupOfType(AppPopups.MEMBERSHIPVERIFICATIONPOPUP);
             Assert.Equal("Please go online so we can briefly verify your member status.", App.Child(popup.transform, "Content/UIPanel/message").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Transmitter.instance.Send(new NativeBackButtonPressedSC());
+            App.Back();
             EngineLoop.RunFrames(30);
             Assert.True(popup != null);
             App.Child(popup.transform, "Content/UIPanel/OkButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
