@@ -26,7 +26,8 @@ namespace CYDAVIK.Tests.Books
 
             Assert.True(EngineLoop.RunUntil(() => audio.IsSoundReady("kept") && audio.IsSoundReady("dropped"), 100));
 
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SceneB", new Dictionary<string, string>()));
+            // The page's log-in call navigates on to the login page.
+            CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
             EngineLoop.RunFrames(2);
 
             Assert.True(audio.IsSoundReady("kept"));

@@ -29,8 +29,9 @@ namespace CYDAVIK.Tests.Pages
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            App.Run(() => server.Requests.Any(r => r.Path == "api/animal_get_info"), "the animals' info");
-            EngineLoop.RunFrames(5);
+            // The animals' info is kept by the data cache once its answer comes (an animal page opened before has nothing to show).
+            var kept = typeof(CYDAVIK.WebServices.V1.ELAMWSDataCache).GetField("m_animalInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            App.Run(() => CYDAVIK.WebServices.V1.MWSDataCache.instance != null && ((System.Collections.IDictionary)kept.GetValue(CYDAVIK.WebServices.V1.MWSDataCache.instance)).Contains("lion"), "the animals' info");
             return server;
         }
 

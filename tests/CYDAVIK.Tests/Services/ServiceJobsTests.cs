@@ -45,7 +45,7 @@ namespace CYDAVIK.Tests.Services
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            App.Run(() => UserDataManager.instance.MasterUserData.GetUserSettingsData != null, "the settings");
+            App.Run(() => UserDataManager.instance.MasterUserData.GetUserSettingsData?.userSettings != null, "the settings");
             Assert.Equal("1001", UserDataManager.instance.GetUserID());
             Assert.True(UserDataManager.instance.HasTimeLimitEnabled());
             // The settings are asked for the members of the family's answer.

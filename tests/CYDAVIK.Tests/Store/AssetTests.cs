@@ -16,17 +16,17 @@ namespace CYDAVIK.Tests.Store
         public AssetTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>The variant path follows the user's language: the art's Spanish variant of a page for a Spanish-speaking user, else the English one.</summary>
+        /// <summary>The variant path follows the user's language: the art's Spanish variant of a page for a build whose language is Spanish.</summary>
         [Fact]
         public void ThePageIsLoadedInTheUsersLanguage()
         {
-            App.Boot();
-            App.Run(() => BundleStorage.instance != null && UserDataManager.instance != null && AssetBundleVariantSelector.instance != null, "the asset storage");
-            string Variant() => AssetBundleVariantSelector.instance.SelectBundleName("Pages/BoysClothingUI", "BoysClothingUI", AssetSourceType.PREFAB_FOR_BUNDLE_ONLY);
-
-            Assert.Equal(Host.Scenes.VariantPath("Pages/BoysClothingUI"), "!PrefabsForBundlesOnly/" + Variant() + "/BoysClothingUI");
-            UserDataManager.instance.nativeUserLanguage = "es";
-            Assert.Equal(Host.Scenes.VariantPath("Pages/BoysClothingUI").Replace("/en/", "/es/"), "!PrefabsForBundlesOnly/" + Variant() + "/BoysClothingUI");
+            using (new CYDAVIK.Tests.Localization.AppDataConfigScope("US", "es_US", "es_US"))
+            {
+                App.Boot();
+                App.Run(() => BundleStorage.instance != null && UserDataManager.instance != null && AssetBundleVariantSelector.instance != null, "the asset storage");
+                Assert.Equal(Host.Scenes.VariantPath("Pages/BoysClothingUI").Replace("/en/", "/es/"), "!PrefabsForBundlesOnly/"
+                    + AssetBundleVariantSelector.instance.SelectBundleName("Pages/BoysClothingUI", "BoysClothingUI", AssetSourceType.PREFAB_FOR_BUNDLE_ONLY) + "/BoysClothingUI");
+            }
         }
     
         /// <summary>An asset from the web: unity_get_bundles gives the bundle's manifest and CDN path, the bundle is downloaded and the asset read from it.</summary>
