@@ -245,17 +245,17 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal(new[] { "Letter names", "8 of 10", "80%", "PROFICIENT" }, new[] { "m_label", "m_score", "m_correct", "m_proficiency" }.Select(l => Text(row, l)).ToArray());
             // The bars tab: the skill's bar, three quarters long (proficiency 3 of 4).
             Transform window = Object.FindObjectOfType<ResultScreen>().transform;
-            App.Child(window, "Tabs/Bars/m_button").GetComponent<Toggle>().isOn = true;
+            App.Child(window, "Tabs/Bars/m_button").GetComponent<Toggle>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             var bar = Object.FindObjectOfType<ResultBarItem>();
             Assert.Equal("Letter names", bar.transform.Find("m_label").GetComponent<Text>().text);
             Assert.Equal(0.75f, bar.transform.Find("m_barImage").GetComponent<RectTransform>().anchorMax.x);
             // The progress tab: the skill's line with its toggle, over the month of the take.
-            App.Child(window, "Tabs/Progress/m_button").GetComponent<Toggle>().isOn = true;
+            App.Child(window, "Tabs/Progress/m_button").GetComponent<Toggle>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             Assert.Single(Object.FindObjectsOfType<LineContainer>());
             Assert.Equal("Letter names", Object.FindObjectOfType<ToggleLineContainer>().transform.Find("m_toggleText").GetComponent<Text>().text);
             Assert.Contains("1. Dec", Object.FindObjectsOfType<GraphStepPanel>().Select(p => p.transform.Find("m_dateText").GetComponent<Text>().text));
             // Back to the table: its row again.
-            App.Child(window, "Tabs/Table/m_button").GetComponent<Toggle>().isOn = true;
+            App.Child(window, "Tabs/Table/m_button").GetComponent<Toggle>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             Assert.Equal("8 of 10", Text(Object.FindObjectOfType<ResultTableItem>(), "m_score"));
         }
 

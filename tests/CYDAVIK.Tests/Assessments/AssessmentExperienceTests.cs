@@ -53,6 +53,14 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectsOfType<AnswerView>().Length == 2, "the question's answers");
         }
 
+        /// <summary>A tap on the answer, once the screen lets the child answer.</summary>
+        static void TapAnswer(string answer)
+        {
+            Toggle toggle = Object.FindObjectsOfType<AnswerView>().First(a => a.text.text == answer).toggle;
+            App.Run(() => toggle.IsInteractable(), "the answers open");
+            toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        }
+
         [Fact]
         public void TheFirstScreenShowsItsQuestionAndTheChosenAnswerIsSubmitted()
         {
@@ -66,7 +74,7 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Contains(server.Requests, r => r.Path == "api/assessment_get_next_screen");
             // "No response" stays off until the child picks it.
             Assert.False(Context.GetContext<AEContext>().Container.Resolve<IQuestionPanelViewController>().NoResponseToggle.isOn);
-            Object.FindObjectsOfType<AnswerView>().First(a => a.text.text == "Apple").toggle.isOn = true;
+            TapAnswer("Apple");
             App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
             App.Find<Button>("Submit").onClick.Invoke();
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the answer's submission");
@@ -126,7 +134,7 @@ namespace CYDAVIK.Tests.Assessments
         /// <summary>Answers the screen shown (Apple) and submits it.</summary>
         static void Answer()
         {
-            Object.FindObjectsOfType<AnswerView>().First(a => a.text.text == "Apple").toggle.isOn = true;
+            TapAnswer("Apple");
             App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
             App.Find<Button>("Submit").onClick.Invoke();
         }

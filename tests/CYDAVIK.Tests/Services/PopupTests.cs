@@ -378,7 +378,7 @@ namespace CYDAVIK.Tests.Services
             LevelSelectionPopup popup = Open<LevelSelectionPopup>();
             // A level's confirm button shows once its toggle is on.
             Assert.DoesNotContain(popup.GetComponentsInChildren<Button>(), b => b.name == "Level2Button");
-            popup.GetComponentsInChildren<Toggle>().First(t => t.name == "Level2Toggle").isOn = true;
+            popup.GetComponentsInChildren<Toggle>().First(t => t.name == "Level2Toggle").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             Press(popup, "Level2Button");
             App.Run(() => asked.Contains("/html5/abc/path_section"), "the path");
             Assert.Equal("[2]", server.Requests.Last(r => r.Path == "api/user_jump_to_path_level").Form["arguments"]);
