@@ -43,8 +43,11 @@ namespace CYDAVIK.Tests.PetPark
             Offline.OfflineHomeTests.GoOffline();
             int before = server.Requests.Count(r => r.Path == "api/member_revalidate");
             List<string> opened = OpenedPopups();
+            bool validated = false;
+            Transmitter.instance.AddListener<ValidatedSessionSC>(c => validated = true);
             ConnectivityManager.Instance.OnConnectivityEvent("true");
-            App.Run(() => server.Requests.Count(r => r.Path == "api/member_revalidate") > before, "the revalidation");
+            // The revalidation's answer handled (the offline home checks the subscription then).
+            App.Run(() => validated && server.Requests.Count(r => r.Path == "api/member_revalidate") > before, "the revalidation");
             EngineLoop.RunFrames(30);
             return opened.Contains(AppPopups.MEMBERSHIPVERIFICATIONPOPUP);
         }
