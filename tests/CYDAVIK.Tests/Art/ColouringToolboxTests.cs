@@ -137,6 +137,7 @@ namespace CYDAVIK.Tests.Art
                 server.SetAnswer("vo/undo.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(1));
             };
             ServerStandIn server = Open(voices);
+            App.Run(() => asked != null, "the toolbox's voice-overs asked for");
             Assert.Equal("ArtToolBox_en-US", asked);
             // The toolbox preloads its voice-overs once it has them; the undo button then speaks.
             App.Run(() => server.Requests.Any(r => r.Path == "vo/undo.wav"), "the voice-overs preloaded");
