@@ -156,11 +156,8 @@ namespace Server
             return zip.ToArray();
         }
 
-        public void Dispose()
-        {
-            if (m_listener.IsListening)
-                m_listener.Stop();
-            m_listener.Close();
-        }
+        // Close alone stops the listener too; a Stop before it removed the port's listener twice, and the second removal opened the
+        // port anew (an ArgumentNullException from its accept in some runs).
+        public void Dispose() => m_listener.Close();
     }
 }

@@ -59,6 +59,7 @@ namespace CYDAVIK.Tests.Assessments
         public void TheTourOpensOnlyTheFirstTime()
         {
             OpenCenter();
+            App.Run(() => Object.FindObjectOfType<TourPopup>() != null, "the tour");
             var tour = Object.FindObjectOfType<TourPopup>();
             Assert.Equal("Assessments", tour.transform.Find("m_title").GetComponent<Text>().text);
             Assert.Equal(3, tour.transform.Find("m_bulletContainer").childCount);
