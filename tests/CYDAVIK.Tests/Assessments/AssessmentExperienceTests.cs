@@ -316,9 +316,7 @@ namespace CYDAVIK.Tests.Assessments
         public void PlayingAgainFromTheTicketMachineStartsTheActivityAgain()
         {
             ServerStandIn server = Play();
-            App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown && !TicketMachine.Find().awardingTickets
-                && TicketMachine.Find().playAgain.gameObject.activeInHierarchy, "the machine's play again");
-            Store.Stores.Tap(App.Child(TicketMachine.Find().transform, "m_playAgain"));
+            Pages.TicketMachineTests.TapPlayAgain();
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_restart_assessment") == 2, "the second run");
             Assert.Equal(2, server.Requests.Count(r => r.Path == "api/user_start_activity"));
             Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "CompletionScreenASMTPlayer");

@@ -116,10 +116,7 @@ namespace CYDAVIK.Tests.Assessments
         public void BackOnTheDashboardGoesToTheStudentHomepage()
         {
             OpenDashboard(Build(0, 0));
-            // The device's back button (the escape key on the stand-in's Android).
-            Input.SetKey(KeyCode.Escape, true);
-            EngineLoop.RunFrames(1);
-            Input.SetKey(KeyCode.Escape, false);
+            App.Back();
             App.RunTo("StudentHomepageMain");
         }
 

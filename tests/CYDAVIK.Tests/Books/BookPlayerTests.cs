@@ -225,13 +225,10 @@ namespace CYDAVIK.Tests.Books
             OpenBook();
             // At the book's end the ticket machine counts the tickets, then shows its Play Again button.
             App.Run(() => end != null, "the end of the book");
-            CYDAVIK.Core.V1.TicketMachine.TicketMachine machine = null;
-            App.Run(() => (machine = CYDAVIK.Core.V1.TicketMachine.TicketMachine.Find()) != null && machine.isTabOpen && !machine.awardingTickets
-                && machine.playAgain.gameObject.activeInHierarchy, "the play again button");
             var asked = new List<NavigationEventRequestedSC>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(asked.Add);
 
-            MovieTheaterTests.Tap(machine.playAgain.gameObject);
+            Pages.TicketMachineTests.TapPlayAgain();
 
             NavigationEventRequestedSC again = Assert.Single(asked, c => c.m_scene == "BookPlayerMain");
             Assert.Equal("21645", again.m_parameters["cid"]);

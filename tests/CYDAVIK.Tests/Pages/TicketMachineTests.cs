@@ -37,6 +37,14 @@ namespace CYDAVIK.Tests.Pages
 
         static void Tap(TicketMachine machine, string button) => Store.Stores.Tap(App.Child(machine.transform, button));
 
+        /// <summary>At an activity's end: once the machine's tab is open and its tickets counted, a tap on its Play Again button.</summary>
+        internal static void TapPlayAgain()
+        {
+            App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isTabOpen && !TicketMachine.Find().awardingTickets
+                && TicketMachine.Find().playAgain.gameObject.activeInHierarchy, "the machine's play again");
+            Tap(TicketMachine.Find(), "m_playAgain");
+        }
+
         [Fact]
         public void TheMachineCountsTheTicketsUpAndItsButtonsAddTheFavoriteAndContinue()
         {
