@@ -1690,9 +1690,10 @@ namespace Host
 
         /// <summary>
         /// Starts the server stand-in, points the app's config at it (this machine's setting, written under the data root),
-        /// registers the scenes and loads the first one, as the engine does at launch.
+        /// registers the scenes and loads the first one, as the engine does at launch. A build for another market (<paramref name="market"/>,
+        /// with its default <paramref name="language"/>) differs only in its config's international part.
         /// </summary>
-        public static ServerStandIn Start()
+        public static ServerStandIn Start(string market = null, string language = null)
         {
             Server?.Dispose();
             Server = new ServerStandIn(Path.Combine(AppContext.BaseDirectory, "ServerData"));
@@ -1701,6 +1702,8 @@ namespace Host
             var config = JObject.Parse(File.ReadAllText(file));
             config["uri"] = Server.Url;
             config["mobileConfigPath"] = Server.Url + new Uri((string)config["mobileConfigPath"]).PathAndQuery;
+            if (market != null) config["international"]["market"] = market;
+            if (language != null) config["international"]["defaultLanguage"] = language;
             Directory.CreateDirectory(settings);
             File.WriteAllText(Path.Combine(settings, "AppDataConfig.json"), config.ToString());
             CopyStreamingAssets();

@@ -40,7 +40,7 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(new Vector2(64, 32), wave.GraphicAnim.GetSize());
             // The narration turns to pages 1 and 2; taps play only while it is paused (its timeline stops tap animations).
             App.Run(() => wave.gameObject.activeInHierarchy && !Object.FindObjectOfType<PageFlipAnimator>().m_isFlipping, "page 2 shown");
-            CYDAVIK.Tests.Books.MovieTheaterTests.Tap(App.Child(App.Find(UIFooterManager.INSTANCE_NAME), "m_playPauseButton"));
+            App.Tap(App.Child(App.Find(UIFooterManager.INSTANCE_NAME), "m_playPauseButton"));
 
             Tap(wave);
             EngineLoop.RunFrames(2);

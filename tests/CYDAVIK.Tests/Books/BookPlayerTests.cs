@@ -97,7 +97,7 @@ namespace CYDAVIK.Tests.Books
         }
 
         /// <summary>A tap on the footer's control at that path.</summary>
-        static void Tap(string control) => MovieTheaterTests.Tap(App.Child(App.Find(UIFooterManager.INSTANCE_NAME), control));
+        static void Tap(string control) => App.Tap(App.Child(App.Find(UIFooterManager.INSTANCE_NAME), control));
 
         [Fact]
         public void WithPauseAfterPageTheNarrationWaitsAtTheEndOfEachPageUntilPlay()
@@ -147,7 +147,7 @@ namespace CYDAVIK.Tests.Books
             Assert.True(panel.activeSelf);
             Assert.True(App.Find<Toggle>("ColorButton1").isOn);
             ReadTo(narration, 3.5f);
-            MovieTheaterTests.Tap(App.Find("ColorButton3").gameObject);
+            App.Tap(App.Find("ColorButton3").gameObject);
             Assert.False(App.Find<Toggle>("ColorButton1").isOn);
             Color lit = UnityEngine.Object.FindObjectsOfType<BookHighlight>().Single(h => h.gameObject.activeInHierarchy).m_highlightForeground.color;
             Assert.Equal(new[] { 0xF0, 0x66, 0x6E, 0x80 }, new[] { lit.r, lit.g, lit.b, lit.a }.Select(c => (int)Math.Round(c * 255)).ToArray());
@@ -181,7 +181,7 @@ namespace CYDAVIK.Tests.Books
             ReadTo(narration, 3f);
 
             // Pages 1-2 began at 1.5 s.
-            MovieTheaterTests.Tap(App.Child(App.Find(UIReadAgainButtonManager.INSTANCE_NAME), "Button"));
+            App.Tap(App.Child(App.Find(UIReadAgainButtonManager.INSTANCE_NAME), "Button"));
             EngineLoop.RunFrames(1);
             Assert.InRange(narration.GetCurrentAudioTime(), 1.5f, 1.8f);
             Assert.Equal(1, book.CurrentFlip);
@@ -199,7 +199,7 @@ namespace CYDAVIK.Tests.Books
             Assert.True(App.Find("GlossaryPanel").gameObject.activeSelf);
             Assert.False(narration.IsAudioPlaying());
 
-            MovieTheaterTests.Tap(App.Child(App.Find("GlossaryPanel"), "cat"));
+            App.Tap(App.Child(App.Find("GlossaryPanel"), "cat"));
             App.Run(() => server.Requests.Any(r => r.Path == "glossary/cat.mp3"), "the word's sound");
         }
 

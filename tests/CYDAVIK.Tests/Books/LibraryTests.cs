@@ -32,7 +32,7 @@ namespace CYDAVIK.Tests.Books
             Transform at = null;
             App.Run(() => (at = UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>()?.transform.Find("Buttons/" + button)) != null
                 && at.GetComponent<PointerEventHandler>() != null, "the site map's " + button);
-            MovieTheaterTests.Tap(at.gameObject);
+            App.Tap(at.gameObject);
         }
 
         /// <summary>Opens the library from the student homepage (through the site map) and waits for a book's cover on its shelf.</summary>
@@ -61,7 +61,7 @@ namespace CYDAVIK.Tests.Books
             Assert.True(cover.transform.parent.Find("CompleteCheck").gameObject.activeSelf);
             Assert.Contains(server.Requests, r => r.Path == "library/covers/21645.png");
 
-            MovieTheaterTests.Tap(cover.gameObject);
+            App.Tap(cover.gameObject);
             Assert.Equal("/html5/bookplayer?cid=21645&lessonid=7&pathid=3", asked.m_originalSceneName);
             App.RunTo("BookPlayerMain");
             Assert.Equal("LibraryExperience", SceneLoader.instance.navigateParameters["continueTo"]);
@@ -85,7 +85,7 @@ namespace CYDAVIK.Tests.Books
                 string.Join(",", Enumerable.Range(1, 9).Select(i => "{ \"id\": " + (100 + i) + ", \"type\": \"book\", \"url\": \"html5/bookplayer\", \"icon_original\": \"c/" + i + ".png\", \"sound\": \"s.mp3\", \"category_key\": \"animals\" }")) + "] } } } }");
             Image cover = OpenLibrary(server);
 
-            MovieTheaterTests.Tap(cover.transform.parent.parent.parent.parent.parent.Find("Plaque").gameObject);
+            App.Tap(cover.transform.parent.parent.parent.parent.parent.Find("Plaque").gameObject);
 
             App.Run(() => UnityEngine.Object.FindObjectsOfType<BookRowView>().Count(r => r.gameObject.activeInHierarchy) == 2, "the category's two rows");
             Assert.Equal("[[\"animals\"]]", server.Requests.Single(r => r.Path == "api/my_library_get_categories").Form["arguments"]);

@@ -30,9 +30,6 @@ namespace CYDAVIK.Tests.Books
             "], \"activity_info\": {" + string.Join(",", videos.Select(v => "\"" + v + "\": { \"id\": \"" + v + "\", \"name\": \"Video " + v +
             "\", \"icon_original\": \"icons/" + v + ".png\", \"icontext\": \"Title " + v + "\", \"type\": \"music video\", \"sound\": \"sounds/" + v + ".mp3\" }")) + "} }";
 
-        /// <summary>A finger's quick tap: pointer down, up and click to every handler on the object.</summary>
-        internal static void Tap(GameObject button) => Store.Stores.Tap(button);
-
         /// <summary>Opens the theater from the site map (its two category pages on the CDN) and waits for that thumbnail.</summary>
         static Transform OpenTheater(ServerStandIn server, string thumbnail, bool oneVideoAPage = false)
         {
@@ -62,12 +59,12 @@ namespace CYDAVIK.Tests.Books
             Assert.Equal("Title 12", list.Find("Video 12").GetComponentInChildren<TextMeshProUGUI>().text);
             Assert.Equal(new[] { "Video 12", "Video 11" }, Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).name).Where(n => n.StartsWith("Video ")).ToArray());
 
-            Tap(list.Find("Video 11").gameObject);
+            App.Tap(list.Find("Video 11").gameObject);
             Assert.Equal("TheaterVideo", asked.m_scene);
             Assert.Equal("[\"11\"]", asked.m_parameters["cids"]);
 
             asked = null;
-            Tap(list.Find("PlayButton").gameObject);
+            App.Tap(list.Find("PlayButton").gameObject);
             Assert.Equal("TheaterVideo", asked.m_scene);
             Assert.Equal("[\"12\",\"11\"]", asked.m_parameters["cids"]);
             Assert.Equal("Theater A-Z Songs", asked.m_parameters["videoCategory"]);
@@ -81,7 +78,7 @@ namespace CYDAVIK.Tests.Books
             ServerStandIn server = App.StartAsStudent();
             Transform list = OpenTheater(server, "Video 11", true);
 
-            Tap(App.Find("Theater More Videos").gameObject);
+            App.Tap(App.Find("Theater More Videos").gameObject);
             EngineLoop.RunFrames(5);
             Assert.NotNull(list.Find("Video 40"));
         }
@@ -92,7 +89,7 @@ namespace CYDAVIK.Tests.Books
             ServerStandIn server = App.StartAsStudent();
             Transform list = OpenTheater(server, "Video 11");
 
-            Tap(App.Find("Theater More Videos").gameObject);
+            App.Tap(App.Find("Theater More Videos").gameObject);
             EngineLoop.RunFrames(5);
             Assert.NotNull(list.Find("Video 40"));
             Assert.Null(list.Find("Video 11"));
@@ -110,13 +107,13 @@ namespace CYDAVIK.Tests.Books
         public void BackFromAVideoShowsTheTheatersThumbnailsAndPlayAll()
         {
             ServerStandIn server = App.StartAsStudent();
-            Tap(OpenTheater(server, "Video 11").Find("Video 11").gameObject);
+            App.Tap(OpenTheater(server, "Video 11").Find("Video 11").gameObject);
             App.RunTo("TheaterVideo");
             Transform back = null;
             App.Run(() => (back = UnityEngine.Object.FindObjectsOfType<VideoPlayer>().FirstOrDefault()?.transform.Find("Buttons/ButtonWithParameters/BackButton")) != null
                 && back.GetComponent<PointerEventHandler>() != null, "the video's back button");
 
-            Tap(back.gameObject);
+            App.Tap(back.gameObject);
 
             App.RunTo("MovieTheater");
             App.Run(() => new[] { "Video 11", "Video 12", "PlayButton" }.All(n => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == n && t.localScale == Vector3.one)),

@@ -29,9 +29,9 @@ namespace CYDAVIK.Tests.Books
                 && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
             Assert.EndsWith("/story.mp4", player.m_strFileName);
             Assert.Contains(server.Requests, r => r.Path == "images/story.png");
-            MovieTheaterTests.Tap(App.Find("PauseButton").gameObject);
+            App.Tap(App.Find("PauseButton").gameObject);
             Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
-            MovieTheaterTests.Tap(App.Find("PlayButton").gameObject);
+            App.Tap(App.Find("PlayButton").gameObject);
             // The finger on the scrubber's handle, the slider dragged to that point, the finger lifted.
             App.Run(() => App.Find<Slider>("Scrubber").interactable, "the scrubber unlocked");
             Input.SetMouseButton(0, true);

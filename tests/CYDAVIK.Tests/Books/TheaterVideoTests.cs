@@ -44,7 +44,7 @@ namespace CYDAVIK.Tests.Books
             return player;
         }
 
-        static void Tap(string button) => MovieTheaterTests.Tap(App.Find(button).gameObject);
+        static void Tap(string button) => App.Tap(App.Find(button).gameObject);
 
         [Fact]
         public void ATheaterVideoPlaysToItsEndAndGivesItsTickets()

@@ -138,7 +138,7 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => Names().SequenceEqual(new[] { "Color ear" }), "the art activities");
             Tap("Libros_Button");
             App.Run(() => Names().SequenceEqual(new[] { "El Gato" }), "the books again");
-            Store.Stores.Tap(Object.FindObjectOfType<BasicsSpanishActivity>().gameObject);
+            App.Tap(Object.FindObjectOfType<BasicsSpanishActivity>().gameObject);
             App.RunTo("BookPlayerMain");
             Assert.Equal("[\"10\",[]]", server.Requests.Single(r => r.Path == "api/activity_location_info").Form["arguments"]);
         }

@@ -76,7 +76,7 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => Object.FindObjectOfType<CategoryPopUp>()?.GetComponentsInChildren<ActivityButton>().Length == 2, "the featured group's activities");
             Assert.Equal("[12]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
             EngineLoop.RunFrames(60);
-            Store.Stores.Tap(Object.FindObjectOfType<CategoryPopUp>().GetComponentsInChildren<ActivityButton>()[0].gameObject);
+            App.Tap(Object.FindObjectOfType<CategoryPopUp>().GetComponentsInChildren<ActivityButton>()[0].gameObject);
             App.RunTo("GenericEmptyWebview");
             Assert.Equal("[\"201\",[]]", server.Requests.Single(r => r.Path == "api/activity_location_info").Form["arguments"]);
             Assert.EndsWith("/html5/games/letter_a", CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.currentUrl);

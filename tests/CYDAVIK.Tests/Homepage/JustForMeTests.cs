@@ -36,7 +36,7 @@ namespace CYDAVIK.Tests.Homepage
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
             // One tap on the activity (a hold would play the sound instead).
-            Store.Stores.Tap(activities.Single(a => Label(a).StartsWith("Farm")).gameObject);
+            App.Tap(activities.Single(a => Label(a).StartsWith("Farm")).gameObject);
             Assert.Equal("readtome", asked.m_scene);
             App.RunTo("readtome");
             App.Run(() => Object.FindObjectOfType<MediaPlayerCtrl>()?.m_strFileName?.EndsWith("/story.mp4") == true, "the book's story");
@@ -54,13 +54,13 @@ namespace CYDAVIK.Tests.Homepage
                 "\"icon_path\": \"/apps/music.png\", \"deep_link\": \"cydavik.musicvideos.com\", \"store_url\": \"https://store.example.test/music\" } ] } }");
             Tiles.Tap(StudentHomepageButtonType.JUST_FOR_ME);
             App.Run(() => Object.FindObjectsOfType<ConstellationAppButton>().Any(), "the app tray");
-            Store.Stores.Tap(App.Find("AppTrayButtonContainer").Find("Button").gameObject);
+            App.Tap(App.Find("AppTrayButtonContainer").Find("Button").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "apps/music.png"), "the app's icon");
             var app = Object.FindObjectOfType<ConstellationAppButton>();
             Assert.Equal("Music", app.transform.Find("Container/Button/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Store.Stores.Tap(app.gameObject);
+            App.Tap(app.gameObject);
             Assert.Equal("https://store.example.test/music", Application.lastOpenedURL);
-            Store.Stores.Tap(App.Find("MyLessons").Find("Container/Button").gameObject);
+            App.Tap(App.Find("MyLessons").Find("Container/Button").gameObject);
             App.RunTo("MyLessons");
         }
 

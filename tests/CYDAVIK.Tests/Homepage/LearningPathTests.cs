@@ -53,7 +53,7 @@ namespace CYDAVIK.Tests.Homepage
         {
             Button button = (path == null ? t : t.Find(path)).GetComponent<Button>();
             Assert.True(button.gameObject.activeInHierarchy, button.name + " is shown");
-            Store.Stores.Tap(button.gameObject);
+            App.Tap(button.gameObject);
         }
 
         /// <summary>Taps the popup's overlay, which closes it once its animator has gone down to idle.</summary>
@@ -138,7 +138,7 @@ namespace CYDAVIK.Tests.Homepage
             Press(choice, "CTAButton");
             Assert.True(choice.gameObject.activeSelf);
             App.Run(() => choice.Find("PrizesPanel/PrizeContainer1/ButtonContent/Icon").GetComponent<RawImage>().texture != null, "the prize's picture");
-            Store.Stores.Tap(choice.Find("PrizesPanel/PrizeContainer1").gameObject);
+            App.Tap(choice.Find("PrizesPanel/PrizeContainer1").gameObject);
             Press(choice, "CTAButton");
             App.Run(() => server.Requests.Any(r => r.Path == "api/complete_biome_lesson"), "the prize claim");
             Assert.Equal("[\"5\",\"fish_1\"]", server.Requests.Single(r => r.Path == "api/complete_biome_lesson").Form["arguments"]);

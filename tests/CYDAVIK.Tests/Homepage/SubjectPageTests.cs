@@ -48,7 +48,7 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("en-tk-ma-kind", Object.FindObjectOfType<SubjectPageController>().navigationId);
             App.Run(() => App.Find("m_activityParent").GetComponentInChildren<ActivityButton>() != null, "the category's activity");
             EngineLoop.RunFrames(60);
-            Store.Stores.Tap(App.Find("m_activityParent").GetComponentInChildren<ActivityButton>().gameObject);
+            App.Tap(App.Find("m_activityParent").GetComponentInChildren<ActivityButton>().gameObject);
             App.RunTo("GenericEmptyWebview");
             Assert.Equal("[\"31\",[]]", server.Requests.Single(r => r.Path == "api/activity_location_info").Form["arguments"]);
             Assert.EndsWith("/html5/abc/one", CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.currentUrl);

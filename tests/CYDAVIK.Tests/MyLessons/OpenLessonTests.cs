@@ -68,7 +68,7 @@ namespace CYDAVIK.Tests.MyLessons
         {
             Open();
             Transform tabs = App.Find("FilterButtons");
-            Store.Stores.Tap(tabs.Find("CompletedLessons").gameObject);
+            App.Tap(tabs.Find("CompletedLessons").gameObject);
             try
             {
                 App.Run(() => Shows("Red Game"), "the completed lesson");
@@ -76,7 +76,7 @@ namespace CYDAVIK.Tests.MyLessons
                 Assert.True(title.parent.Find("CompleteLessonIcon").gameObject.activeSelf);
                 Assert.False(Shows("Circle Song"));
                 Assert.False(tabs.Find("MyLessons").GetComponent<Toggle>().isOn);
-                Store.Stores.Tap(tabs.Find("MyLessons").gameObject);
+                App.Tap(tabs.Find("MyLessons").gameObject);
                 App.Run(() => Shows("Circle Song") && !Shows("Red Game"), "the open lessons again");
             }
             finally { Back(); }

@@ -29,7 +29,7 @@ namespace CYDAVIK.Tests.Pages
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            Store.Stores.Tap(App.Find("AvatarButton").gameObject);
+            App.Tap(App.Find("AvatarButton").gameObject);
             App.RunTo("AboutMe");
             App.Run(() => UnityEngine.Object.FindObjectOfType<AboutMeLandingPage>() != null, "the about me page");
             EngineLoop.RunFrames(3);
@@ -38,7 +38,7 @@ namespace CYDAVIK.Tests.Pages
 
         static string Text(string name) => UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>().FirstOrDefault(t => t.name == name)?.text;
 
-        static void Tap<T>(string path) where T : Component => Store.Stores.Tap(App.Child(UnityEngine.Object.FindObjectOfType<T>().transform, path));
+        static void Tap<T>(string path) where T : Component => App.Tap(App.Child(UnityEngine.Object.FindObjectOfType<T>().transform, path));
 
         [Fact]
         public void TheAvatarOpensAboutMeWithTheNameAndAvatarAndMyTicketsShowsTheDailyAndTotalTickets()

@@ -32,7 +32,7 @@ namespace CYDAVIK.Tests.Pages
             CYDAVIK.SubjectPage.SubjectPageCategory category = null;
             App.Run(() => (category = UnityEngine.Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().FirstOrDefault(c => c.APIKey == "en-tk-mu-kb-kind")) != null
                 && Keyboard.KeyboardObject != null, "the keyboard category");
-            Store.Stores.Tap(category.gameObject);
+            App.Tap(category.gameObject);
             FieldInfo opened = typeof(CYDAVIK.SubjectPage.SubjectPageBuilder).GetField("m_keyboard", BindingFlags.Instance | BindingFlags.NonPublic);
             App.Run(() => (GameObject)opened.GetValue(CYDAVIK.SubjectPage.SubjectPageBuilder.Instance) != null, "the keyboard");
             return (GameObject)opened.GetValue(CYDAVIK.SubjectPage.SubjectPageBuilder.Instance);
@@ -57,7 +57,7 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => Host.Scenes.Server.Requests.Any(r => r.Path == "notes/c.wav"), "the note's sound");
             EngineLoop.RunFrames(10);
             // A finger's press on the C key: the key's button selects it, its trigger plays the selected key's note.
-            Store.Stores.Tap(App.Find("Key_C").gameObject);
+            App.Tap(App.Find("Key_C").gameObject);
             App.Run(() => UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("Note_c"), "the C note playing", 300);
             Assert.False(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("Note_d"));
         }
@@ -71,7 +71,7 @@ namespace CYDAVIK.Tests.Pages
             Transform song = App.Find("SongButton");
             App.Run(() => song.GetComponent<MusicPlayButton>().MusicEntry != null, "the song");
             Assert.EndsWith("songs/twinkle.wav", song.GetComponent<MusicPlayButton>().MusicEntry.musicPath);
-            Store.Stores.Tap(song.gameObject);
+            App.Tap(song.gameObject);
             App.Run(() => Host.Scenes.Server.Requests.Any(r => r.Path == "songs/twinkle.wav"), "the tune");
             UIKeyButton c = App.Find("Key_C").GetComponent<UIKeyButton>(), d = App.Find("Key_D").GetComponent<UIKeyButton>();
             App.Run(() => c.GetComponent<Image>().sprite == c.m_pressedSprite, "the C key lit", 300);
@@ -88,10 +88,10 @@ namespace CYDAVIK.Tests.Pages
             EngineLoop.RunFrames(3);
             Transform labels = App.Find("Labels");
             GameObject name = App.Find("Key_C").Find("m_name").gameObject;
-            Store.Stores.Tap(labels.Find("On/Button").gameObject);
+            App.Tap(labels.Find("On/Button").gameObject);
             App.Run(() => labels.GetComponent<UIToogleNotes>().m_notesOnObject.activeSelf, "the labels on", 100);
             Assert.True(name.activeSelf);
-            Store.Stores.Tap(labels.Find("Off/Button").gameObject);
+            App.Tap(labels.Find("Off/Button").gameObject);
             App.Run(() => !name.activeSelf, "the keys' names hidden", 100);
         }
     }

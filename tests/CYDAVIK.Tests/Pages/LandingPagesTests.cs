@@ -19,7 +19,7 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => UnityEngine.Object.FindObjectOfType<T>() != null, typeof(T).Name);
             EngineLoop.RunFrames(3);
             T page = UnityEngine.Object.FindObjectOfType<T>();
-            Store.Stores.Tap(App.Child(page.transform, path));
+            App.Tap(App.Child(page.transform, path));
             return page;
         }
 

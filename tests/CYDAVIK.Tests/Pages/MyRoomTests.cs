@@ -53,12 +53,12 @@ namespace CYDAVIK.Tests.Pages
         static Location ScrollToTheKitchen()
         {
             Transform selector = LocationSelector.Instance.transform;
-            Store.Stores.Tap(App.Child(selector, "VerticalBars/Go UP"));
+            App.Tap(App.Child(selector, "VerticalBars/Go UP"));
             Assert.True(Playing("my_room_sfx_location_grow"));
             bool navigating = false;
             App.Run(() => (navigating |= Playing("my_room_location_navigate")) && LocationSelector.Instance.LocationCurrentGet().name == "Location - Kitchen"
                 && InputManager.Instance.CanButtonBeClicked(), "the kitchen in the middle");
-            Store.Stores.Tap(App.Child(selector, "Locations/Location_0"));
+            App.Tap(App.Child(selector, "Locations/Location_0"));
             App.Run(() => !LocationSelector.Instance.IsOpen(), "the selector closed");
             return LocationSelector.Instance.LocationCurrentGet();
         }
@@ -71,7 +71,7 @@ namespace CYDAVIK.Tests.Pages
             Transmitter.instance.Send(new NavigationEventRequestedSC("FurnitureShopLanding"));
             App.Run(() => UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>()?.transform.Find("Buttons/GlowButtonWithParameters/Bedroom").GetComponent<PointerEventHandler>() != null, "the furniture shop");
             EngineLoop.RunFrames(3);
-            Store.Stores.Tap(UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>().transform.Find("Buttons/GlowButtonWithParameters/Bedroom").gameObject);
+            App.Tap(UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>().transform.Find("Buttons/GlowButtonWithParameters/Bedroom").gameObject);
             App.RunTo("MyRoom");
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_get_info"), "the room's info");
             Assert.Equal("[\"android\"]", server.Requests.First(r => r.Path == "api/my_room_get_info").Form["arguments"]);
@@ -106,9 +106,9 @@ namespace CYDAVIK.Tests.Pages
             Location kitchen = ScrollToTheKitchen();
             // Choosing a room not yet bought saves no last location.
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_save_last_location");
-            Store.Stores.Tap(kitchen.GetComponentInChildren<ButtonBuyNow>().gameObject);
+            App.Tap(kitchen.GetComponentInChildren<ButtonBuyNow>().gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the purchase's confirmation");
-            Store.Stores.Tap(App.Child(UnityEngine.Object.FindObjectOfType<SpendTicketsModal>().transform, "m_acceptButton"));
+            App.Tap(App.Child(UnityEngine.Object.FindObjectOfType<SpendTicketsModal>().transform, "m_acceptButton"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_buy_room"), "the room's purchase");
             Assert.Equal("[\"android\",\"2\"]", server.Requests.Last(r => r.Path == "api/my_room_buy_room").Form["arguments"]);
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_save_last_location"), "the kitchen kept as the last location");
@@ -121,12 +121,12 @@ namespace CYDAVIK.Tests.Pages
         public void AKitchenDearerThanTheTicketsIsNotBought()
         {
             ServerStandIn server = EnterMyRoom(498);
-            Store.Stores.Tap(ScrollToTheKitchen().GetComponentInChildren<ButtonBuyNow>().gameObject);
+            App.Tap(ScrollToTheKitchen().GetComponentInChildren<ButtonBuyNow>().gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the tickets-short modal");
             var modal = UnityEngine.Object.FindObjectOfType<SpendTicketsModal>();
             Assert.Contains(modal.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.Contains("You need <color=red>2</color> more tickets"));
             // Its accept leads to earning tickets, not to the purchase.
-            Store.Stores.Tap(App.Child(modal.transform, "m_acceptButton"));
+            App.Tap(App.Child(modal.transform, "m_acceptButton"));
             EngineLoop.RunFrames(10);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_buy_room");
         }

@@ -35,7 +35,7 @@ namespace CYDAVIK.Tests.Pages
             return machine;
         }
 
-        static void Tap(TicketMachine machine, string button) => Store.Stores.Tap(App.Child(machine.transform, button));
+        static void Tap(TicketMachine machine, string button) => App.Tap(App.Child(machine.transform, button));
 
         /// <summary>At an activity's end: once the machine's tab is open and its tickets counted, a tap on its Play Again button.</summary>
         internal static void TapPlayAgain()

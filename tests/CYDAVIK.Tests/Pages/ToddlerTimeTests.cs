@@ -26,7 +26,7 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>()?.transform.Find("Buttons/GoToScene/ToddlerTime").GetComponent<PointerEventHandler>() != null, "the site map");
             EngineLoop.RunFrames(3);
             // The site map's GoToScene button navigates to the scene it is named after.
-            Store.Stores.Tap(UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>().transform.Find("Buttons/GoToScene/ToddlerTime").gameObject);
+            App.Tap(UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>().transform.Find("Buttons/GoToScene/ToddlerTime").gameObject);
             App.RunTo("ToddlerTime");
             App.Run(() => UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>()?.transform.Find("Buttons/AnimationTrigger/Crank").GetComponent<PointerEventHandler>() != null, "the page's buttons");
             Animator[] toys = UnityEngine.Object.FindObjectsOfType<Animator>();
@@ -35,7 +35,7 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => toys.All(a => UnityAudioPlayerController.instance.GetConfig(a.transform.parent.name) != null), "the toys' sounds");
             // The toys' animators wait (disabled) until a toy is triggered.
             Assert.All(toys, a => Assert.False(a.enabled));
-            Store.Stores.Tap(UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().transform.Find("Buttons/AnimationTrigger/Crank").gameObject);
+            App.Tap(UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().transform.Find("Buttons/AnimationTrigger/Crank").gameObject);
             App.Run(() => toys.Any(a => a.enabled), "a toy's animation");
             Assert.All(toys.Where(a => a.enabled), a => Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying(a.transform.parent.name)));
         }

@@ -26,7 +26,7 @@ namespace CYDAVIK.Tests.Store
         }
 
         /// <summary>Taps the ticket on an item's card.</summary>
-        static void TapTicket(string item) => Stores.Tap(App.Child(App.Find(item), "CornerButton"));
+        static void TapTicket(string item) => App.Tap(App.Child(App.Find(item), "CornerButton"));
 
         static Transform Modal(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent == null);
 
@@ -48,7 +48,7 @@ namespace CYDAVIK.Tests.Store
             TapTicket(item);
             Transform confirm = Modal("PurchaseItemwSwatchesModal");
             Assert.Equal("30", App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/ConfirmMath/TicketsLeftCount").GetComponent<TextMeshProUGUI>().text);
-            Stores.Tap(App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            App.Tap(App.Child(confirm, "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
 
             App.Run(() => Modal("PurchaseInfoModal") != null, "the purchase-complete modal");
             Assert.Equal("[[" + sku + "]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
@@ -57,7 +57,7 @@ namespace CYDAVIK.Tests.Store
 
             NavigationEventRequestedSC sent = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => sent = c);
-            Stores.Tap(App.Child(Modal("PurchaseInfoModal"), "ScaleAnchor/Modal UI/Left Button"));
+            App.Tap(App.Child(Modal("PurchaseInfoModal"), "ScaleAnchor/Modal UI/Left Button"));
             Assert.Equal(goTo, sent?.m_scene);
         }
 
@@ -75,7 +75,7 @@ namespace CYDAVIK.Tests.Store
             // Earn Tickets opens the learning path's page in the webview, which the stand-in serves.
             bool? loaded = null;
             UnityWebviewController.instance.m_Webview.OnLoadComplete += (view, ok, error) => { if (view.currentUrl.EndsWith("/html5/abc/path_section")) loaded = ok; };
-            Stores.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Right Button"));
+            App.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Right Button"));
             Assert.Equal("/html5/abc/path_section", sent?.m_scene);
             App.RunTo("GenericEmptyWebview");
             App.Run(() => loaded != null, "the page's load");
@@ -90,18 +90,18 @@ namespace CYDAVIK.Tests.Store
             ServerStandIn server = Stores.Open("AquariumShop", 50, items: Stores.Items("Guppy:20:x2"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Guppy"), "the fish");
             Transform selector = App.Find("Guppy-VariantSelector");
-            Stores.Tap(App.Child(selector, "DefaultSwatch/Color Wheel"));
+            App.Tap(App.Child(selector, "DefaultSwatch/Color Wheel"));
             Transform swatches = App.Child(selector, "SelectedSwatch/Swatchscroller/Content").transform;
             // Each swatch shows one outline: the chosen one "Selected", the other "Unselected".
             string Outlines() => string.Join(",", swatches.Cast<Transform>().Select(c => string.Join("+", new[] { "Selected", "Unselected" }.Where(o => c.Find(o).gameObject.activeSelf))));
             // The store pre-selects an unowned variant at random (ItemFactory); the other swatch is chosen.
             int other = Outlines() == "Selected,Unselected" ? 1 : 0;
             Assert.Equal(other == 1 ? "Selected,Unselected" : "Unselected,Selected", Outlines());
-            Stores.Tap(swatches.GetChild(other).gameObject);
+            App.Tap(swatches.GetChild(other).gameObject);
             Assert.Equal(other == 1 ? "Unselected,Selected" : "Selected,Unselected", Outlines());
 
             TapTicket("Guppy");
-            Stores.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            App.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/shopping_buy"), "shopping_buy");
             Assert.Equal("[[" + 100 * (other + 1) + "]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
         }
@@ -113,7 +113,7 @@ namespace CYDAVIK.Tests.Store
             ServerStandIn server = OpenStore(50);
             server.SetAnswer("api/shopping_buy", "{ \"success\": false, \"payload\": {} }");
             TapTicket("Goldfish");
-            Stores.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            App.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/shopping_buy"), "shopping_buy");
             EngineLoop.RunUntil(() => false, 60);
 

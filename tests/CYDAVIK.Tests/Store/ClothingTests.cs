@@ -60,7 +60,7 @@ namespace CYDAVIK.Tests.Store
             App.Run(() => App.Find("Layers").childCount == 3 && UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Red Shirt"), "the avatar and the tops");
             Assert.Contains(server.Requests, r => r.Path == "api/shopping_get_avatar_items");
             Assert.Equal(new[] { new Color32(200, 150, 100, 255), new Color32(0, 255, 0, 255), new Color32(0, 0, 255, 255) }, LayerColours());
-            Stores.Tap(App.Child(App.Find("Red Shirt"), "Item Image"));
+            App.Tap(App.Child(App.Find("Red Shirt"), "Item Image"));
             App.Run(() => LayerColours().Last().r == 255, "the red shirt on the avatar");
             return server;
         }
@@ -78,7 +78,7 @@ namespace CYDAVIK.Tests.Store
         public void RefreshPutsTheSavedAvatarBack()
         {
             TryOnTheRedShirt();
-            Stores.Tap(App.Find("Refresh").gameObject);
+            App.Tap(App.Find("Refresh").gameObject);
             App.Run(() => LayerColours().Last().Equals(new Color32(0, 0, 255, 255)), "the saved shirt on the avatar");
             Assert.False(App.Child(App.Find("TotalPrice"), "Base").activeSelf);
         }
@@ -88,15 +88,15 @@ namespace CYDAVIK.Tests.Store
         {
             ServerStandIn server = TryOnTheRedShirt();
             server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
-            Stores.Tap(App.Find("Buy Now").gameObject);
-            Stores.Tap(App.Child(App.Find("PurchaseItemwSwatchesModal(Clone)"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            App.Tap(App.Find("Buy Now").gameObject);
+            App.Tap(App.Child(App.Find("PurchaseItemwSwatchesModal(Clone)"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
 
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "PurchaseInfoModal(Clone)"), "the purchase-complete modal");
             Assert.Equal("[[700]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
             Assert.Equal("80", App.Find<TextMeshProUGUI>("My tickets text").text);
             NavigationEventRequestedSC sent = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => sent = c);
-            Stores.Tap(App.Child(App.Find("PurchaseInfoModal(Clone)"), "ScaleAnchor/Modal UI/Left Button"));
+            App.Tap(App.Child(App.Find("PurchaseInfoModal(Clone)"), "ScaleAnchor/Modal UI/Left Button"));
             Assert.Equal("MyAvatar", sent?.m_scene);
         }
     
@@ -104,7 +104,7 @@ namespace CYDAVIK.Tests.Store
         public void BuyNowWithTooFewTicketsShowsTheEarnTicketsModal()
         {
             ServerStandIn server = TryOnTheRedShirt(15);
-            Stores.Tap(App.Find("Buy Now").gameObject);
+            App.Tap(App.Find("Buy Now").gameObject);
             Transform modal = App.Find("PurchaseInfoModal(Clone)");
             Assert.Contains(">5</color>", App.Child(modal, "ScaleAnchor/Modal UI/ModalMessage").GetComponent<TextMeshProUGUI>().text);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/shopping_buy");
@@ -120,17 +120,17 @@ namespace CYDAVIK.Tests.Store
                 "\"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" } } } ] } }");
             server.SetAnswer("av/hair.png", Png(new Color32(255, 255, 0, 255)));
             server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
-            Stores.Tap(App.Child(App.Find("Category - 1"), "Category Normal"));
+            App.Tap(App.Child(App.Find("Category - 1"), "Category Normal"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Cool Hair"), "the hair");
-            Stores.Tap(App.Child(App.Find("Cool Hair"), "Item Image"));
+            App.Tap(App.Child(App.Find("Cool Hair"), "Item Image"));
             App.Run(() => LayerColours().Contains(new Color32(255, 255, 0, 255)), "the hair on the avatar");
             Assert.Equal("50", App.Child(App.Find("TotalPrice"), "Base/ItemPrice").GetComponent<TextMeshProUGUI>().text);
 
-            Stores.Tap(App.Find("Buy Now").gameObject);
+            App.Tap(App.Find("Buy Now").gameObject);
             Transform modal = App.Find("PurchaseOutfitModal(Clone)");
             Assert.Equal(new[] { "Red Shirt", "Cool Hair" }, App.Child(modal, "ScaleAnchor/Modal UI/MultiItemGroup/Content").transform.Cast<Transform>().Select(t => t.name));
             Assert.Equal("50", App.Child(modal, "ScaleAnchor/Modal UI/GroupPriceTotal/ItemTicket/ItemPrice").GetComponent<TextMeshProUGUI>().text);
-            Stores.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Right Button"));
+            App.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Right Button"));
 
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "PurchaseOutfitCompleteModal(Clone)"), "the outfit purchase-complete modal");
             Assert.Equal("[[700,800]]", server.Requests.Last(r => r.Path == "api/shopping_buy").Form["arguments"].Replace(" ", "").Replace("\"", ""));
@@ -142,12 +142,12 @@ namespace CYDAVIK.Tests.Store
         {
             ServerStandIn server = OpenClothing(100, owned: true);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Red Shirt"), "the tops");
-            Stores.Tap(App.Child(App.Find("Red Shirt"), "CornerButton"));
+            App.Tap(App.Child(App.Find("Red Shirt"), "CornerButton"));
             Transform modal = App.Find("AlreadyOwnedModal(Clone)");
             Assert.Equal("Red Shirt", App.Child(modal, "ScaleAnchor/Modal UI/Top/ItemGroup/ItemName").GetComponent<TextMeshProUGUI>().text);
             NavigationEventRequestedSC sent = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => sent = c);
-            Stores.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Buttons/Right Button"));
+            App.Tap(App.Child(modal, "ScaleAnchor/Modal UI/Buttons/Right Button"));
             Assert.Equal("MyAvatar", sent?.m_scene);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/shopping_buy");
         }

@@ -64,7 +64,7 @@ namespace CYDAVIK.Tests.Store
             Assert.True(CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("aquarium_audio_background"));
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"store_aquarium_audio\"]]");
 
-            Stores.Tap(App.Child(App.Find("Category - 1"), "Category Normal"));
+            App.Tap(App.Child(App.Find("Category - 1"), "Category Normal"));
             App.Run(() => GameObject.Find("[~Sound2D] aquarium_audio_Plants") != null, "the category's voice");
             Assert.Contains(server.Requests, r => r.Path == "store/plants.mp3");
         }

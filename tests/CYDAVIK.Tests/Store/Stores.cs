@@ -41,14 +41,5 @@ namespace CYDAVIK.Tests.Store
             App.RunTo(scene);
             return server;
         }
-
-        /// <summary>A tap on a pointer-driven control (press and release at once).</summary>
-        public static void Tap(GameObject go)
-        {
-            var data = new PointerEventData(EventSystem.current);
-            foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-            foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-            foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
-        }
     }
 }
