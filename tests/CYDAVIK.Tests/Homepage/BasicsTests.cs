@@ -41,7 +41,7 @@ namespace CYDAVIK.Tests.Homepage
 
         static string Text(string name) => App.Find(name).GetComponentInChildren<TextMeshProUGUI>().text;
 
-        static void Press(string path) => App.Find(path).Find("Activity").GetComponent<Button>().onClick.Invoke();
+        static void Press(string path) => App.Tap(App.Child(App.Find(path), "Activity"));
 
         static Server.ServerStandIn Start()
         {
@@ -87,7 +87,7 @@ namespace CYDAVIK.Tests.Homepage
 
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
-            item.GetComponent<Button>().onClick.Invoke();
+            App.Tap(item.gameObject);
             Assert.Equal("/html5/abc/letter_a", asked.m_scene);
             Assert.Equal("[0]", PlayerPrefs.GetString("SUBPAGE_PLAYER_PREFS"));
         }
@@ -156,13 +156,8 @@ namespace CYDAVIK.Tests.Homepage
                 .Count(l => l.transform.Find("iconImage").GetComponent<Image>().sprite != null) == 2, "the books' icons");
         }
 
-        /// <summary>A tap on a section button: the finger down, the click, the finger up.</summary>
-        static void Tap(string button)
-        {
-            var b = App.Find<BasicsSpanishButton>(button);
-            var e = new UnityEngine.EventSystems.PointerEventData(null);
-            b.OnPointerDown(e); b.OnPointerClick(e); b.OnPointerUp(e);
-        }
+        /// <summary>A tap on a section button.</summary>
+        static void Tap(string button) => App.Tap(App.Find<BasicsSpanishButton>(button).gameObject);
 
         /// <summary>The activities' names as shown (the page breaks them into centred lines).</summary>
         static System.Collections.Generic.List<string> Names() =>

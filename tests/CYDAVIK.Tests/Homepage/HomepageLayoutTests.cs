@@ -90,7 +90,7 @@ namespace CYDAVIK.Tests.Homepage
             Tiles.Start(null);
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
-            App.Find("WHATSNEWButton").Find("m_scrollSnapRect/nextButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Tiles.Next(StudentHomepageButtonType.WHATSNEW);
             Tiles.Tap(StudentHomepageButtonType.WHATSNEW);
             Assert.Equal("html5/abc/music", asked.m_originalSceneName);
         }

@@ -87,7 +87,7 @@ namespace CYDAVIK.Tests.Homepage
         public void TheCurrentDotsActivityOpensForThePathsLesson()
         {
             var server = Open();
-            Object.FindObjectsOfType<ActivityTemplateView>().Single(t => Label(t) == "Circle Song").GetComponent<Button>().onClick.Invoke();
+            Press(Object.FindObjectsOfType<ActivityTemplateView>().Single(t => Label(t) == "Circle Song").transform);
             Assert.Equal("/html5/abc/song?id=101", m_asked.m_originalSceneName);
             Assert.Equal("5", m_asked.m_parameters["lessonid"]);
             Assert.Contains("pathid=1", UniWebViewPlugin.GetCookie(server.Url));
@@ -101,7 +101,7 @@ namespace CYDAVIK.Tests.Homepage
         {
             var server = Open();
             Press(App.Find("StaticHeader"), "PrintButton");
-            Object.FindObjectsOfType<ActivityTemplateView>().Single(t => Label(t) == "Shapes Worksheet").GetComponent<Button>().onClick.Invoke();
+            Press(Object.FindObjectsOfType<ActivityTemplateView>().Single(t => Label(t) == "Shapes Worksheet").transform);
             App.Run(() => server.Requests.Any(r => r.Path == "print/shapes.png"), "the level's preview");
             Assert.Equal("[\"102\"]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
             Press(Object.FindObjectOfType<PrintablesPopupView>().transform, "DynamicContainer/PopupContainer/PrintReview/ButtonPanel/CTAButton");
@@ -126,9 +126,9 @@ namespace CYDAVIK.Tests.Homepage
             CloseByOverlay(popup);
         }
 
-        /// <summary>The lesson's prize dot (the avatar's next stop once the lesson is done): with no prize picked the choice's button does nothing;
-        /// the learner picks a prize, the choice turns to the gift box with its picture, the server gives the prize for the lesson, and the gift box
-        /// leads to the prize's shop.</summary>
+        /// <summary>The lesson's prize dot (the avatar's next stop once the lesson is done) offers the lesson's six prizes, one to each slot with its
+        /// picture: with no prize picked the choice's button does nothing; the learner picks a prize, the choice turns to the gift box with its
+        /// picture, the server gives that prize for the lesson, and the gift box leads to the prize's shop (the pet park's).</summary>
         [Fact]
         public void ThePrizeDotGivesThePickedPrize()
         {
@@ -137,17 +137,17 @@ namespace CYDAVIK.Tests.Homepage
             Transform choice = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeSelection");
             Press(choice, "CTAButton");
             Assert.True(choice.gameObject.activeSelf);
-            App.Run(() => choice.Find("PrizesPanel/PrizeContainer1/ButtonContent/Icon").GetComponent<RawImage>().texture != null, "the prize's picture");
-            App.Tap(choice.Find("PrizesPanel/PrizeContainer1").gameObject);
+            App.Run(() => Enumerable.Range(1, 6).All(n => choice.Find("PrizesPanel/PrizeContainer" + n + "/ButtonContent/Icon").GetComponent<RawImage>().texture != null), "the prizes' pictures");
+            App.Tap(choice.Find("PrizesPanel/PrizeContainer3").gameObject);
             Press(choice, "CTAButton");
             App.Run(() => server.Requests.Any(r => r.Path == "api/complete_biome_lesson"), "the prize claim");
-            Assert.Equal("[\"5\",\"fish_1\"]", server.Requests.Single(r => r.Path == "api/complete_biome_lesson").Form["arguments"]);
+            Assert.Equal("[\"5\",\"pet_1\"]", server.Requests.Single(r => r.Path == "api/complete_biome_lesson").Form["arguments"]);
             Assert.False(choice.gameObject.activeSelf);
             Transform goTo = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeConfirmation/GiftBoxContainer/ButtonPanel/CTAButton_GoTo");
-            App.Run(() => goTo.Find("ButtonContent/TextHighlight/Text").GetComponent<TMP_Text>().text == "Go to My Aquarium", "the way to the shop");
+            App.Run(() => goTo.Find("ButtonContent/TextHighlight/Text").GetComponent<TMP_Text>().text == "Go to My Pet Park", "the way to the shop");
             Assert.NotNull(Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeConfirmation/GiftBoxContainer/PrizeImage").GetComponent<RawImage>().texture);
             Press(goTo);
-            Assert.Equal("MyAquarium", m_asked.m_originalSceneName);
+            App.RunTo("MyPetPark");
         }
 
         /// <summary>Past the last biome's last lesson, the graduation dot congratulates the learner and leads to the graduation page.</summary>

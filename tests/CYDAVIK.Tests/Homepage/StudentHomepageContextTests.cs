@@ -42,7 +42,7 @@ namespace CYDAVIK.Tests.Homepage
         {
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
-            center.Find("Content/Buttons/" + button).GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(center, "Content/Buttons/" + button));
             return asked?.m_scene;
         }
 
@@ -69,9 +69,10 @@ namespace CYDAVIK.Tests.Homepage
             var holds = new[] { "Map/MapButton", "MyLessons/MyLessonsButton", "MyTickets/MyTicketsButton" }
                 .Select(b => center.Find("Content/Buttons/" + b).GetComponent<CYDAVIK.StudentHomepage.V1.UI.TapAndHoldSoundHandler>()).ToArray();
             App.Run(() => holds.All(h => (string)voice.GetValue(h) == "/vo/next.wav"), "the labels' voices");
-            holds[0].OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            App.Run(() => server.Requests.Any(r => r.Path == "vo/next.wav"), "the spoken label");
-            Assert.Null(Press(center, "Map/MapButton"));
+            NavigationEventRequestedSC asked = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
+            Tiles.Hold(holds[0].gameObject, () => server.Requests.Any(r => r.Path == "vo/next.wav"), "the spoken label");
+            Assert.Null(asked);
         }
 
         /// <summary>More than 25 new lessons read "25+".</summary>

@@ -2,14 +2,11 @@ using System;
 using System.Linq;
 using System.Reflection;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.Scenes;
-using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.StudentHomepage.V1;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Homepage
@@ -31,17 +28,9 @@ namespace CYDAVIK.Tests.Homepage
 
         static void LoginToStudentHomepage()
         {
-            Run(() => UnityWebviewController.instance != null && UnityWebviewController.instance.m_Webview != null
-                && (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/home_page.php") && !SceneLoader.instance.IsLoadingProcessActive, "the non-member page");
-            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"goLogin\"}");
-            Run(() => UnityEngine.Object.FindObjectOfType<LoginPage>() != null, "the login page");
-            EngineLoop.RunFrames(2);
-            Field("InputFieldEmail").GetComponent<InputField>().text = "kid@example.test";
-            Field("InputFieldPassword").GetComponent<InputField>().text = "secret";
-            Field("LoginButton").GetComponent<Button>().onClick.Invoke();
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
         }
-
-        static Transform Field(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name);
 
         /// <summary>After login the homepage asks the server for its payload, builds the tile page for the learner's
         /// school (a path level past pre-K is first grade), and a tap on the Map tile asks for the site map.</summary>
@@ -78,13 +67,13 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<StudentHomepage.V1.StudentHomepage>());
         }
 
-        /// <summary>A page left before its payload comes (an activity opened at once) builds no tile page in the next scene.</summary>
+        /// <summary>A page left before its payload comes (the nav bar's search opened at once) builds no tile page in the next scene.</summary>
         [Fact]
         public void APayloadAfterTheHomepageWasLeftBuildsNoPage()
         {
             ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
-            App.RunTo("SiteMap");
+            App.Tap(App.Find("SearchButton").gameObject);
+            App.RunTo("GenericEmptyWebview");
             EngineLoop.RunFrames(60);
             Assert.Contains(server.Requests, r => r.Path == "api/homepage_build_student");
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<StudentHomepage.V1.StudentHomepage>());
@@ -92,15 +81,13 @@ namespace CYDAVIK.Tests.Homepage
 
         static Transform Path(Transform parent, string path) => parent.Find(path);
 
-        /// <summary>My Lessons opened from the homepage asks the lessons service (api key sws) for the learner's lessons;
+        /// <summary>My Lessons opened from Just For Me asks the lessons service (api key sws) for the learner's lessons;
         /// with none assigned it shows the no-lessons view and hides the filter buttons.</summary>
         [Fact]
         public void MyLessonsWithoutLessonsShowsTheNoLessonsView()
         {
-            ServerStandIn server = Start();
-            LoginToStudentHomepage();
-            Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady && !SceneLoader.instance.IsLoadingProcessActive, "the homepage");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            ServerStandIn server = Tiles.Start(null);
+            Tiles.OpenMyLessons();
             Func<Transform> noLessons = () => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "NoLessonsAvailable");
             Run(() => noLessons() != null, "the lessons page");
             Assert.Equal("[\"1001\"]", server.Requests.Single(r => r.Path == "api/student_get_lessons").Form["arguments"]);

@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
 using SessionManager = CYDAVIK.Classroom.V1.SessionManager;
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.StudentHomepage.V1;
 using CYDAVIK.SubjectPage;
 using CYDAVIK.Classroom.SubjectPage;
@@ -60,27 +58,24 @@ namespace CYDAVIK.Tests.Homepage
         public void TheCarouselsNextPageOpensTheMusicPageAndItsKeyboard()
         {
             var server = Tiles.Start(null);
-            App.Find("THINGS_TO_DOButton").Find("m_scrollSnapRect/nextButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Tiles.Next(StudentHomepageButtonType.THINGS_TO_DO);
             Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
             App.RunTo("SubjectPageMain");
             CYDAVIK.SubjectPage.SubjectPageCategory keyboard = null;
             App.Run(() => (keyboard = Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().FirstOrDefault(c => c.APIKey == "en-tk-mu-kb-kind")) != null, "the keyboard category");
             Assert.Equal("[\"music\",\"tk\",\"2017\",\"Kindergarten\"]", server.Requests.Single(r => r.Path == "api/get_navigation_build").Form["arguments"]);
-            keyboard.OnPointerDown(null);
-            keyboard.OnPointerUp(null);
-            keyboard.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Tap(keyboard.gameObject);
             App.Run(() => Object.FindObjectOfType<NotesLoader>()?.KeyboardModel?.SoundNotes?.ContainsKey("Note_c") == true, "the keyboard's notes");
         }
 
-        /// <summary>The subject page scene opened with a subject's key and parameters (as the classroom opens it) asks the server
+        /// <summary>The subject page opened from the Things To Do carousel's page (a subject's key and parameters) asks the server
         /// for that subject's navigation, takes the grade and the classroom from the answer, heads the page with the subject and
         /// lists its category, loads the category's page of activities and asks for their play counts.</summary>
         [Fact]
         public void TheSubjectPageLoadsTheNavigationOfItsSubject()
         {
             var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting);
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new Dictionary<string, string>
-                { { "SUBJECT_PAGE_KEY", "en-tk-ma-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"math\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
+            Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
             App.RunTo("SubjectPageMain");
             var page = Object.FindObjectOfType<SubjectPageController>();
             App.Run(() => page.classroomKey != null, "the navigation answer");
@@ -100,8 +95,7 @@ namespace CYDAVIK.Tests.Homepage
         {
             Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting.Replace("\"activity_info\": {}",
                 "\"activity_info\": { \"31\": { \"id\": 31, \"name\": \"One\", \"icontext\": \"One\", \"icon\": \"one.png\" }, \"32\": { \"id\": 32, \"name\": \"Two\", \"icontext\": \"Two\", \"icon\": \"two.png\" } }"));
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new Dictionary<string, string>
-                { { "SUBJECT_PAGE_KEY", "en-tk-ma-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"math\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
+            Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
             App.RunTo("SubjectPageMain");
             App.Run(() => SubjectPageBuilder.Instance != null, "the page's art");
             var grid = Get<Component>(SubjectPageBuilder.Instance, "m_activityParent").transform;
@@ -119,18 +113,15 @@ namespace CYDAVIK.Tests.Homepage
         {
             var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation, "sp/counting", Counting.Replace("[ 31, 32 ]", "[ 31 ]").Replace("\"activity_info\": {}",
                 "\"activity_info\": { \"31\": { \"id\": 31, \"name\": \"Letters\", \"type\": \"aggregate\", \"icontext\": \"Letters\", \"icon\": \"one.png\" } }"));
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new Dictionary<string, string>
-                { { "SUBJECT_PAGE_KEY", "en-tk-ma-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"math\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
+            Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
             App.RunTo("SubjectPageMain");
             App.Run(() => SubjectPageBuilder.Instance != null, "the page's art");
             var grid = Get<Component>(SubjectPageBuilder.Instance, "m_activityParent").transform;
             App.Run(() => grid.GetComponentsInChildren<ActivityButton>().Length == 1, "the group's button");
             var lastScroll = typeof(SubjectPageBuilder).GetField("m_lastscrollTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             App.Run(() => (float)lastScroll.GetValue(SubjectPageBuilder.Instance) + 0.3f < Time.time, "the page at rest");
-            // A tap: the finger goes down (a hold would play the sound instead), the button clicks.
-            var group = grid.GetComponentInChildren<ActivityButton>();
-            group.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            Get<UnityEngine.UI.Button>(group, "m_button").onClick.Invoke();
+            // A tap (a hold would play the sound instead).
+            App.Tap(grid.GetComponentInChildren<ActivityButton>().gameObject);
             App.Run(() => Object.FindObjectsOfType<CYDAVIK.Classroom.V1.CategoryPopUp>().Any(p => p.GetComponentsInChildren<ActivityButton>().Length == 2), "the group's activities");
             Assert.Equal("[31]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
         }

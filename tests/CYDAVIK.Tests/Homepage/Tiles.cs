@@ -1,21 +1,47 @@
 using System.Linq;
 using CYDAVIK.StudentHomepage.V1;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace CYDAVIK.Tests.Homepage
 {
     /// <summary>The homepage's tiles (the host's layout art): the login to them and a tap on one.</summary>
     static class Tiles
     {
-        /// <summary>Taps the tile of that type, as the homepage view hands a click on to its behaviour (a carousel tile: through its snap scroller).</summary>
+        /// <summary>A finger's tap on the tile of that type (a carousel tile: on its snap scroller, which hands the tap on to the tile's view).</summary>
         public static void Tap(StudentHomepageButtonType type)
         {
-            var click = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
             Transform tile = StudentHomepageControl.homepageInstance.GetComponentsInChildren<StudentHomepageButtonViewController>(true)
                 .First(c => c.GetButtonType() == type && c.name == type + "Button").transform;
             var carousel = tile.GetComponentInChildren<ScrollSnapRect>();
-            if (carousel != null) carousel.OnPointerClick(click);
-            else tile.GetComponent<StudentHomepageButtonView>().OnPointerClick(click);
+            App.Tap(carousel != null ? carousel.gameObject : tile.gameObject);
+        }
+
+        /// <summary>A finger's tap on the carousel tile's next arrow.</summary>
+        public static void Next(StudentHomepageButtonType type) => App.Tap(App.Child(App.Find(type + "Button"), "m_scrollSnapRect/nextButton"));
+
+        /// <summary>My Lessons from Just For Me's header button (the stand-in's homepage shows the Just For Me tile).</summary>
+        public static void OpenMyLessons()
+        {
+            Tap(StudentHomepageButtonType.JUST_FOR_ME);
+            App.Run(() => App.Scene == "JustForMe" && Object.FindObjectsOfType<Transform>().Any(t => t.name == "MyLessons"), "Just For Me's header");
+            App.Tap(App.Child(App.Find("MyLessons"), "Container/Button"));
+        }
+
+        /// <summary>
+        /// A finger held on <paramref name="go"/> until <paramref name="held"/>, then lifted: pressed and released as App.Tap does (down to
+        /// the nearest object up the hierarchy that takes it, up to that object, the click when it is also the nearest click handler).
+        /// </summary>
+        public static void Hold(GameObject go, System.Func<bool> held, string what)
+        {
+            Vector2 at = App.ScreenPoint(go);
+            var data = new PointerEventData(EventSystem.current) { pointerId = 0, position = at, pressPosition = at, eligibleForClick = true, clickCount = 1, clickTime = Time.unscaledTime };
+            data.pointerCurrentRaycast = data.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = at };
+            data.rawPointerPress = go;
+            GameObject pressed = data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+            App.Run(held, what);
+            ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
+            if (pressed == ExecuteEvents.GetEventHandler<IPointerClickHandler>(go)) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
         }
 
         /// <summary>Logs in with <paramref name="homepage"/> as the homepage payload (null: the stand-in's own) and waits for the tile page;

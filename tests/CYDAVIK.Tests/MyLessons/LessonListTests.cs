@@ -1,4 +1,3 @@
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.MyLessons.Sample;
 using CYDAVIK.MyLessons.V1.Interfaces;
 using UnityEngine;
@@ -22,7 +21,7 @@ namespace CYDAVIK.Tests.MyLessons
                 "\"3\": { \"member_lessons_id\": \"3\", \"name\": \"L3\", \"assigned_timestamp\": \"200\", \"completed_timestamp\": \"400\" } }, " +
                 "\"member_activity_ids\": { \"1\": [ \"a\", \"b\" ], \"2\": [ \"c\" ], \"3\": [] }, " +
                 "\"activity_info\": { \"1\": { \"b\": { \"id\": \"b\" }, \"a\": { \"id\": \"a\" } }, \"2\": { \"c\": { \"id\": \"c\" } }, \"3\": {} } } }");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            Homepage.Tiles.OpenMyLessons();
             App.RunTo("MyLessons");
             var model = Object.FindObjectOfType<MyLessonsContext>().Container.Resolve<IMyLessonsModel>();
             App.Run(() => model.Payload != null && model.Container != null, "the lessons' answer");

@@ -28,16 +28,16 @@ namespace CYDAVIK.Tests.MyLessons
         }
 
         /// <summary>The page's own back button (the shell's nav bar has another of that name).</summary>
-        static void Back() => App.Find("centerGameObject").Find("Content/Buttons/BackButton").GetComponent<Button>().onClick.Invoke();
+        static void Back() => App.Tap(App.Child(App.Find("centerGameObject"), "Content/Buttons/BackButton"));
 
         static bool Shows(string activity) =>
             Object.FindObjectsOfType<ActivityViewController>().Any(a => a.GetComponentInChildren<TextMeshProUGUI>().text == activity);
 
-        /// <summary>Logs in and opens My Lessons as the homepage's button does, until the first open lesson's activity shows.</summary>
+        /// <summary>Logs in and opens My Lessons from Just For Me's header button, until the first open lesson's activity shows.</summary>
         static void Open()
         {
-            Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }", "api/student_get_lessons", Lessons);
-            Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            Tiles.Start(null, "api/student_get_lessons", Lessons);
+            Tiles.OpenMyLessons();
             App.Run(() => Shows("Circle Song"), "the lesson's activity");
         }
 
@@ -56,7 +56,7 @@ namespace CYDAVIK.Tests.MyLessons
 
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
-            activity.GetComponent<Button>().onClick.Invoke();
+            App.Tap(activity.gameObject);
             Assert.Equal("/html5/abc/activity?cid=5&member_lesson_id=77&frameless=true&continueTo=/html5/abc/myactivities", asked.m_originalSceneName);
             Assert.Equal("77", asked.m_parameters["member_lesson_id"]);
         }
@@ -91,13 +91,14 @@ namespace CYDAVIK.Tests.MyLessons
             string Each(System.Func<int, string> value) => string.Join(", ", Enumerable.Range(1, 12).Select(n => "\"" + n + "\": " + value(n)));
             string info = string.Join(", ", Enumerable.Range(1, 12).Select(n => "\"" + n + "\": { \"member_lessons_id\": \"" + n + "\", \"name\": \"Lesson " + n
                 + "\", \"assigned_timestamp\": \"" + (2000 - n) + "\" }"));
-            Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }", "api/student_get_lessons",
+            Tiles.Start(null, "api/student_get_lessons",
                 "{ \"success\": true, \"payload\": { \"member_lesson_ids\": [ " + ids + " ], \"member_lesson_info\": { " + info + " }, \"member_activity_ids\": { " + Each(n => "[]") + " }, \"activity_info\": { " + Each(n => "{}") + " } } }");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("MyLessons"));
+            Tiles.OpenMyLessons();
             App.Run(() => Titles().Contains("Lesson 1"), "the first lesson");
             Assert.InRange(Object.FindObjectsOfType<LessonGroupViewController>().Length, 2, 6);
-            var scroll = App.Find("centerGameObject").Find("Content/MyLessonsUI/LessonsList/Scroll View").GetComponent<ScrollRect>();
-            scroll.verticalNormalizedPosition = 0f;
+            // The finger drags the list up, past its end.
+            GameObject list = App.Child(App.Find("centerGameObject"), "Content/MyLessonsUI/LessonsList/Scroll View");
+            App.Drag(list, App.ScreenPoint(list), App.ScreenPoint(list) + new Vector2(0, 3000));
             App.Run(() => Titles().Contains("Lesson 12"), "the last lesson");
             Assert.InRange(Object.FindObjectsOfType<LessonGroupViewController>().Length, 2, 6);
         }

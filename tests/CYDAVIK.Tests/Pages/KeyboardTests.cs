@@ -18,16 +18,17 @@ namespace CYDAVIK.Tests.Pages
         internal static string Wav() => "RIFF" + "\u0064\u001F\0\0" + "WAVEfmt " + "\u0010\0\0\0" + "\u0001\0\u0001\0" + "\u0040\u001F\0\0" + "\u0040\u001F\0\0"
             + "\u0001\0\u0008\0" + "data" + "\u0040\u001F\0\0" + new string('@', 8000);
 
-        /// <summary>Opens the keyboard as the app does: the music subject page lists the Keyboard category it adds to music, and a
-        /// tap on it opens the keyboard. The server's answers (pairs of path and document) are set before the login.</summary>
+        /// <summary>Opens the keyboard as the app does: the Things To Do carousel's music page opens the music subject page, which lists
+        /// the Keyboard category it adds to music, and a tap on it opens the keyboard. The server's answers (pairs of path and document) are set before the login.</summary>
         static GameObject OpenFromTheMusicPage(params string[] answers)
         {
             new CYDAVIK.Tests.Homepage.SubjectPageTests(); // the subject page's art and the homepage's tiles, as its tests set them
-            CYDAVIK.Tests.Homepage.Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }", new[] { "api/get_navigation_build",
+            CYDAVIK.Tests.Homepage.Tiles.Start(null, new[] { "api/get_navigation_build",
                 "{ \"success\": true, \"payload\": { \"navigation_grade_level_info\": [ \"Kindergarten\" ], \"page_files\": {}, " +
                 "\"navigation_nodes\": [ { \"key\": \"en-tk-mu-kind\", \"label\": \"Music\", \"child_nodes\": [] } ] } }" }.Concat(answers).ToArray());
-            CYDAVIK.Core.Synapse.V1.Transmitter.instance.Send(new NavigationEventRequestedSC("SubjectPageMain", new System.Collections.Generic.Dictionary<string, string>
-                { { "SUBJECT_PAGE_KEY", "en-tk-mu-kind" }, { "SUBJECT_PAGE_JSON_PARAMS", "[\"music\",\"tk\",\"2017\",\"Kindergarten\"]" } }));
+            // (The stand-in's Things To Do carousel: its second page is music.)
+            CYDAVIK.Tests.Homepage.Tiles.Next(CYDAVIK.StudentHomepage.V1.StudentHomepageButtonType.THINGS_TO_DO);
+            CYDAVIK.Tests.Homepage.Tiles.Tap(CYDAVIK.StudentHomepage.V1.StudentHomepageButtonType.THINGS_TO_DO);
             App.RunTo("SubjectPageMain");
             CYDAVIK.SubjectPage.SubjectPageCategory category = null;
             App.Run(() => (category = UnityEngine.Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().FirstOrDefault(c => c.APIKey == "en-tk-mu-kb-kind")) != null
