@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.MyRoom;
 using CYDAVIK.DalneTia.MyRoom.UI;
 using CYDAVIK.DalneTia.UserData;
 using Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace CYDAVIK.Tests.Pages
@@ -18,33 +16,19 @@ namespace CYDAVIK.Tests.Pages
         public MyRoomTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>Logs in with <paramref name="tickets"/> tickets, opens my room (the stand-in's: the bedroom with the bed, the kitchen for
-        /// 500 tickets, each room's art a bundle) and waits for the bedroom with its avatar.</summary>
+        /// <summary>Logs in with <paramref name="tickets"/> tickets, opens my room from the homepage by the art's buttons (Map, Shopping Plaza,
+        /// Furniture, Bedroom; the stand-in's room: the bedroom with the bed, the kitchen for 500 tickets, each room's art a bundle) and
+        /// waits for the bedroom with its avatar.</summary>
         static ServerStandIn EnterMyRoom(int tickets = 0)
         {
-            ServerStandIn server = App.Boot();
-            server.SetAnswer("api/member_login", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json"))
-                .Replace("\"points\": 0", "\"points\": " + tickets));
-            App.GoToLoginPage();
-            App.Login("kid@example.test", "secret");
-            App.RunTo("StudentHomepageMain");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("MyRoom"));
-            App.RunTo("MyRoom");
+            ServerStandIn server = Store.Stores.Open("MyRoom", tickets);
             App.Run(() => LocationSelector.Instance != null && LocationSelector.Instance.LocationCurrentGet()?.roomAvatar != null, "the bedroom with the avatar");
             EngineLoop.RunFrames(30);
             return server;
         }
 
-        /// <summary>A finger's drag of a room object (the event system's press, begin, move, end and release).</summary>
-        static void Drag(RoomObjectMoveable thing, Vector2 to)
-        {
-            var ev = new PointerEventData(EventSystem.current) { pointerId = 0, position = to };
-            thing.OnPointerDown(ev);
-            thing.OnBeginDrag(ev);
-            thing.OnDrag(ev);
-            thing.OnEndDrag(ev);
-            thing.OnPointerUp(ev);
-        }
+        /// <summary>A finger's drag of a room object from where it stands to <paramref name="to"/>.</summary>
+        static void Drag(Component thing, Vector2 to) => App.Drag(thing.gameObject, App.ScreenPoint(thing.gameObject), to);
 
         static bool Playing(string sound) => CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying(sound);
 
@@ -67,12 +51,7 @@ namespace CYDAVIK.Tests.Pages
         [Fact]
         public void TheFurnitureShopsBedroomOpensMyRoomWithTheRoomsInfo()
         {
-            ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("FurnitureShopLanding"));
-            App.Run(() => UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>()?.transform.Find("Buttons/GlowButtonWithParameters/Bedroom").GetComponent<PointerEventHandler>() != null, "the furniture shop");
-            EngineLoop.RunFrames(3);
-            App.Tap(UnityEngine.Object.FindObjectOfType<FurnitureShopLandingPage>().transform.Find("Buttons/GlowButtonWithParameters/Bedroom").gameObject);
-            App.RunTo("MyRoom");
+            ServerStandIn server = Store.Stores.Open("MyRoom", 0);
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_get_info"), "the room's info");
             Assert.Equal("[\"android\"]", server.Requests.First(r => r.Path == "api/my_room_get_info").Form["arguments"]);
             App.Run(() => MyRoomManager.Instance != null && MyRoomManager.Instance.model != null, "the room's model");
@@ -99,6 +78,15 @@ namespace CYDAVIK.Tests.Pages
             Assert.StartsWith("[1, {\"x_coordinate\":", server.Requests.Last(r => r.Path == "api/my_room_save_avatar_state").Form["arguments"]);
         }
 
+        /// <summary>Errors the app logs from here on.</summary>
+        static System.Collections.Generic.List<string> Errors()
+        {
+            var errors = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
+            return errors;
+        }
+
+        /// <summary>The kitchen's purchase: the confirmation speaks (its voice among the page's sounds), Yes buys it with its purchase sound.</summary>
         [Fact]
         public void TheKitchenIsBoughtWithTicketsAndBecomesTheLastLocation()
         {
@@ -106,8 +94,10 @@ namespace CYDAVIK.Tests.Pages
             Location kitchen = ScrollToTheKitchen();
             // Choosing a room not yet bought saves no last location.
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_save_last_location");
+            var errors = Errors();
             App.Tap(kitchen.GetComponentInChildren<ButtonBuyNow>().gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the purchase's confirmation");
+            Assert.True(Playing("my_room_vo_do_you_want_to_buy_this"));
             App.Tap(App.Child(UnityEngine.Object.FindObjectOfType<SpendTicketsModal>().transform, "m_acceptButton"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_buy_room"), "the room's purchase");
             Assert.Equal("[\"android\",\"2\"]", server.Requests.Last(r => r.Path == "api/my_room_buy_room").Form["arguments"]);
@@ -115,20 +105,26 @@ namespace CYDAVIK.Tests.Pages
             Assert.Equal("[\"2\"]", server.Requests.Last(r => r.Path == "api/my_room_save_last_location").Form["arguments"]);
             Assert.True(MyRoomManager.Instance.model.LocationGet(2).acquired);
             Assert.Equal(100, (int)UserDataManager.instance.GetCurrentUser().m_points);
+            Assert.True(Playing("my_room_sfx_room_purchase"));
+            Assert.Empty(errors);
         }
 
+        /// <summary>Short of tickets, the modal tells how many more it takes and says so (the ticket voice: the room info's base and the
+        /// count); its accept leads to earning tickets, not to the purchase.</summary>
         [Fact]
         public void AKitchenDearerThanTheTicketsIsNotBought()
         {
-            ServerStandIn server = EnterMyRoom(498);
+            ServerStandIn server = EnterMyRoom();
+            var errors = Errors();
             App.Tap(ScrollToTheKitchen().GetComponentInChildren<ButtonBuyNow>().gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the tickets-short modal");
             var modal = UnityEngine.Object.FindObjectOfType<SpendTicketsModal>();
-            Assert.Contains(modal.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.Contains("You need <color=red>2</color> more tickets"));
-            // Its accept leads to earning tickets, not to the purchase.
+            Assert.Contains(modal.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), t => t.text.Contains("You need <color=red>500</color> more tickets"));
+            App.Run(() => server.Requests.Any(r => r.Path == "vo/my_room/tickets_500.mp3"), "the ticket voice");
             App.Tap(App.Child(modal.transform, "m_acceptButton"));
-            EngineLoop.RunFrames(10);
+            App.RunTo("LearningPath");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_buy_room");
+            Assert.Empty(errors);
         }
     }
 }

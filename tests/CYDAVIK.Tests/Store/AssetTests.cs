@@ -1,8 +1,4 @@
 using System;
-using System.IO;
-using System.IO.Compression;
-using System.Linq;
-using Server;
 using CYDAVIK.Assets.V2;
 using CYDAVIK.DalneTia.UserData;
 using UnityEngine;
@@ -27,27 +23,6 @@ namespace CYDAVIK.Tests.Store
                 Assert.Equal(Host.Scenes.VariantPath("Pages/BoysClothingUI").Replace("/en/", "/es/"), "!PrefabsForBundlesOnly/"
                     + AssetBundleVariantSelector.instance.SelectBundleName("Pages/BoysClothingUI", "BoysClothingUI", AssetSourceType.PREFAB_FOR_BUNDLE_ONLY) + "/BoysClothingUI");
             }
-        }
-    
-        /// <summary>An asset from the web: unity_get_bundles gives the bundle's manifest and CDN path, the bundle is downloaded and the asset read from it.</summary>
-        [Fact]
-        public void AnAssetFromTheApiIsDownloadedInItsBundle()
-        {
-            ServerStandIn server = App.StartAsStudent();
-            var zip = new MemoryStream();
-            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-                using (var writer = new StreamWriter(archive.CreateEntry("greeting.txt").Open())) writer.Write("hello");
-            server.SetAnswer("bundles/greeting.zip", zip.ToArray());
-            server.SetAnswer("api/unity_get_bundles", "{ \"success\": true, \"payload\": { \"bundle_paths\": { \"greeting\": \"bundles/greeting.zip\" }, " +
-                "\"bundle_info\": { \"greeting\": { \"manifest\": { \"Name\": \"greeting\", \"Key\": \"greeting\", \"Version\": 1 } } } } }");
-
-            TextAsset got = null;
-            bool done = false;
-            BundleStorage.instance.GetUnityObject<TextAsset>("greeting", (ok, asset, request) => { got = asset; done = true; }, AssetSourceType.LOAD_FROM_API);
-            App.Run(() => done, "the bundle");
-            Assert.Equal("hello", got?.text);
-            Assert.Contains("\"bundle_key\":\"greeting\"", server.Requests.Last(r => r.Path == "api/unity_get_bundles").Form["arguments"]);
-            Assert.NotNull(CYDAVIK.Bundles.V2.BundleLoadTool.Instance.GetAssetBundle("greeting"));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace CYDAVIK.Tests.Store
         public BuyingTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>Opens a store with the stand-in's documents (its first category lists an item of 20 tickets, then one of 80).</summary>
+        /// <summary>Opens a store (by the art's buttons) with the stand-in's documents (its first category lists an item of 20 tickets, then one of 80).</summary>
         static ServerStandIn OpenStore(int points, string scene = "AquariumShop", string item = "Goldfish")
         {
             ServerStandIn server = Stores.Open(scene, points);
@@ -32,18 +32,19 @@ namespace CYDAVIK.Tests.Store
 
         /// <summary>
         /// Each store (its scene and store_get key; the pet park's special-pet shop is the pet store) buys alike with the stand-in's
-        /// documents; its purchase-complete "go to" opens its own place.
+        /// documents; its purchase-complete "go to" opens its own place. (The way into the pet park is a pet bought in the pet
+        /// store: 20 tickets more.)
         /// </summary>
         [Theory]
         [InlineData("AquariumShop", "STORE_AQUARIUM", "Goldfish", 1100, "MyAquarium")]
         [InlineData("FurnitureShop", "STORE_FURNITURE", "Chair", 2100, "MyRoom")]
         [InlineData("PetShop", "STORE_PETS", "Puppy", 3100, "MyPetPark")]
-        [InlineData("MyPetParkShopSpecialPet", "STORE_PETS", "Puppy", 3100, "MyPetPark")]
+        [InlineData("MyPetParkShopSpecialPet", "STORE_PETS", "Puppy", 3100, "MyPetPark", 70)]
         [InlineData("ToyShop", "STORE_TOYS", "Ball", 4100, "MyRoom")]
         [InlineData("HamsterShop", "STORE_HAMSTER", "Wheel", 5100, "MyHamster")]
-        public void BuyingAnItemSendsShoppingBuyAndLowersTheTickets(string scene, string store, string item, int sku, string goTo)
+        public void BuyingAnItemSendsShoppingBuyAndLowersTheTickets(string scene, string store, string item, int sku, string goTo, int tickets = 50)
         {
-            ServerStandIn server = OpenStore(50, scene, item);
+            ServerStandIn server = OpenStore(tickets, scene, item);
             Assert.Equal("[\"android\",[\"" + store + "\"]]", server.Requests.First(r => r.Path == "api/store_get").Form["arguments"]);
             TapTicket(item);
             Transform confirm = Modal("PurchaseItemwSwatchesModal");

@@ -30,7 +30,7 @@ namespace CYDAVIK.Tests.Store
             "{ \"label\": \"Tops\", \"type\": \"SHIRT\", \"image\": { \"sdpi\": \"/t.png\", \"hdpi\": \"t.png\" }, \"audio\": \"t\", \"analytics\": \"tops\", \"api_argument\": \"tops\", \"navigation\": [\"tops\"] }," +
             "{ \"label\": \"Hair\", \"type\": \"HAIR\", \"image\": { \"sdpi\": \"/h.png\", \"hdpi\": \"h.png\" }, \"audio\": \"h\", \"analytics\": \"hair\", \"api_argument\": \"hair\", \"navigation\": [\"hair\"] } ]";
 
-        static ServerStandIn OpenClothing(int points, string scene = "BoysClothingShop", string avatar = "[]", string store = "STORE_BOYS_CLOTHING", bool owned = false, bool boy = false)
+        static ServerStandIn OpenClothing(int points, string scene = "BoysClothingShop", string avatar = "[]", string store = "STORE_BOYS_CLOTHING", bool owned = false, bool boy = true)
         {
             string storeGet = "{ \"success\": true, \"payload\": { \"" + store + "\": { \"need_more_tickets\": \"\", \"purchase_complete\": \"\", \"categories\": " + Categories +
                 ", \"avatar_default\": { \"avatar_items\": { \"skin\": " + Item("skin", 1, "/av/skin.png") + ", \"pants\": " + Item("pants", 3, "/av/pants.png") + ", \"shirt\": " + Item("shirt", 2, "/av/shirt.png") + " } } } } }";
@@ -160,11 +160,7 @@ namespace CYDAVIK.Tests.Store
         {
             ServerStandIn server = OpenClothing(100, "ShoppingPlaza", "{ \"skin\": " + Item("skin", 1, "/av/skin.png") + ", \"shirt\": " + Item("shirt", 700, "/av/red.png") + " }", store, boy: scene == "BoysClothing");
             // The plaza's button for this store.
-            App.Run(() => UnityEngine.Object.FindObjectOfType<ShoppingPlazaLandingPage>() != null, "the shopping plaza");
-            EngineLoop.RunFrames(3);
-            UnityEngine.Object.FindObjectOfType<ShoppingPlazaLandingPage>().transform.Find("Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/" + scene)
-                .GetComponent<PointerEventHandler>().OnTapAction();
-            App.RunTo(scene);
+            Stores.Through(scene, scene);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Avatar_Platform"), "the landing page");
             Image avatar = App.Find<Image>("Avatar_Platform");
             App.Run(() => avatar.sprite != null, "the avatar");
@@ -174,8 +170,7 @@ namespace CYDAVIK.Tests.Store
 
             Assert.False(avatar.transform.parent.Find("FromPSD/Buttons/GlowButtonWithParameters/toggleglow").gameObject.activeSelf);
             if (button == null) return;
-            App.Find(button).GetComponent<PointerEventHandler>().OnTapAction();
-            App.RunTo(next);
+            Stores.Through(button, next);
         }
     }
 }

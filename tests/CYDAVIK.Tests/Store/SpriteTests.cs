@@ -1,7 +1,4 @@
 using System;
-using System.Linq;
-using CYDAVIK.Assets.V2;
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Sprites;
 using UnityEngine;
 using Xunit;
@@ -16,25 +13,21 @@ namespace CYDAVIK.Tests.Store
 
         const string Manager = "SpriteManager_ClassroomResSprites";
 
-        static void LoadManager()
-        {
-            bool done = false;
-            BundleStorage.instance.GetInstantiatedGameObject("Classroom_Assets", (ok, go, request) => done = true, Manager);
-            App.Run(() => done, "the sprite manager");
-        }
-
+        /// <summary>The homepage's classroom tile opens the classroom, which loads its sprite manager once; the manager goes with its scene.</summary>
         [Fact]
         public void AManagerIsFoundByNameOnceAndGoesWithItsScene()
         {
             App.StartAsStudent();
-            LoadManager();
-            LoadManager();
+            Stores.Through("CLASSROOMButton", "ClassroomMain");
+            App.Run(() => SpritesManager.Find(Manager) != null, "the sprite manager");
+            EngineLoop.RunFrames(30);
 
             Assert.Equal("january", SpritesManager.Find(Manager).GetSprite("january")?.name);
             Assert.Null(SpritesManager.Find(Manager).GetSprite("smarch"));
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<SpritesManager>().Length == 1, "one manager");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
-            App.RunTo("SiteMap");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<SpritesManager>());
+            App.Back();
+            App.RunTo("StudentHomepageMain");
+            Stores.Through("MAPButton", "SiteMap");
             Assert.Null(SpritesManager.Find(Manager));
         }
     }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Store
 {
-    /// <summary>The aquarium store, reached from the student homepage by the app's navigation, with the stand-in's documents.</summary>
+    /// <summary>The aquarium store, reached from the student homepage by the art's buttons, with the stand-in's documents.</summary>
     public class StoreTests : IDisposable
     {
         public StoreTests() { EngineLoop.Reset(); }
@@ -41,14 +41,14 @@ namespace CYDAVIK.Tests.Store
             Assert.Equal("[\"ios\", \"plants\"]", server.Requests.Single(r => r.Path == "api/shopping_get_category_items").Form["arguments"]);
         }
     
-        /// <summary>The store's back button goes back where the store was opened from.</summary>
+        /// <summary>The store's back button goes back where the store was opened from (the pets shop's landing).</summary>
         [Fact]
-        public void TheBackButtonReturnsToTheHomepage()
+        public void TheBackButtonReturnsWhereTheStoreWasOpenedFrom()
         {
             Stores.Open("AquariumShop", 10);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Goldfish"), "the store's items");
-            UnityEngine.Object.FindObjectOfType<AquariumStoreView>().transform.Find("Content/ButtonWithParameters/BackButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            App.RunTo("StudentHomepageMain");
+            App.Tap(App.Child(UnityEngine.Object.FindObjectOfType<AquariumStoreView>().transform, "Content/ButtonWithParameters/BackButton"));
+            App.RunTo("PetsShopLanding");
         }
     
         /// <summary>
