@@ -23,6 +23,10 @@ namespace CYDAVIK.Tests.Pages
         {
             ServerStandIn server = Store.Stores.Open("MyRoom", tickets);
             App.Run(() => LocationSelector.Instance != null && LocationSelector.Instance.LocationCurrentGet()?.roomAvatar != null, "the bedroom with the avatar");
+            // The selector's and the purchase's sounds in (a tap before they have loaded logs an empty path, as the code has it).
+            App.Run(() => new[] { "my_room_sfx_location_grow", "my_room_location_navigate", "my_room_vo_do_you_want_to_buy_this", "my_room_sfx_yes",
+                "my_room_sfx_room_purchase", "my_room_vo_earn_tickets" }
+                .All(s => Audio.GetConfig(s) != null), "the page's sounds");
             EngineLoop.RunFrames(30);
             return server;
         }
@@ -30,7 +34,9 @@ namespace CYDAVIK.Tests.Pages
         /// <summary>A finger's drag of a room object from where it stands to <paramref name="to"/>.</summary>
         static void Drag(Component thing, Vector2 to) => App.Drag(thing.gameObject, App.ScreenPoint(thing.gameObject), to);
 
-        static bool Playing(string sound) => CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying(sound);
+        static CYDAVIK.UnityAudio.V1.UnityAudioPlayerController Audio => CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance;
+
+        static bool Playing(string sound) => Audio.IsSoundPlayingDownloadingOrDelaying(sound);
 
         /// <summary>The selector's down arrow opens it (its grow sound) and turns to the kitchen (its navigate sound), its middle slot
         /// selects it; returns the kitchen.</summary>
@@ -99,13 +105,12 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the purchase's confirmation");
             Assert.True(Playing("my_room_vo_do_you_want_to_buy_this"));
             App.Tap(App.Child(UnityEngine.Object.FindObjectOfType<SpendTicketsModal>().transform, "m_acceptButton"));
-            App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_buy_room"), "the room's purchase");
+            bool purchaseSound = false;
+            App.Run(() => (purchaseSound |= Playing("my_room_sfx_room_purchase")) && server.Requests.Any(r => r.Path == "api/my_room_save_last_location"), "the purchase's sound");
             Assert.Equal("[\"android\",\"2\"]", server.Requests.Last(r => r.Path == "api/my_room_buy_room").Form["arguments"]);
-            App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_save_last_location"), "the kitchen kept as the last location");
             Assert.Equal("[\"2\"]", server.Requests.Last(r => r.Path == "api/my_room_save_last_location").Form["arguments"]);
             Assert.True(MyRoomManager.Instance.model.LocationGet(2).acquired);
             Assert.Equal(100, (int)UserDataManager.instance.GetCurrentUser().m_points);
-            Assert.True(Playing("my_room_sfx_room_purchase"));
             Assert.Empty(errors);
         }
 
