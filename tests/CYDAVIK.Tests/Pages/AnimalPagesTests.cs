@@ -35,6 +35,17 @@ namespace CYDAVIK.Tests.Pages
             return server;
         }
 
+        /// <summary>From the homepage, the Zoo tile to the zoo, and the zoo's Lion to the lion's page.</summary>
+        internal static AnimalPage OpenLionsPage()
+        {
+            LandingPagesTests.TapTile("ZOOButton");
+            App.RunTo("Zoo");
+            LandingPagesTests.Tap<ZooLandingPage>("Buttons/ButtonWithParameters/Lion");
+            return WaitForAnimalPage("lion");
+        }
+
+        static void Tap(AnimalPage page, string path) => App.Tap(App.Child(page.transform, path));
+
         internal static AnimalPage WaitForAnimalPage(string id)
         {
             App.RunTo("AnimalPage");
@@ -47,18 +58,13 @@ namespace CYDAVIK.Tests.Pages
         public void TheZoosLionOpensItsPageWhoseMapButtonOpensTheZooMap()
         {
             ServerStandIn server = BootWithAnimals();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("Zoo"));
-            App.Run(() => UnityEngine.Object.FindObjectOfType<ZooLandingPage>() != null, "the zoo");
-            EngineLoop.RunFrames(3);
-            UnityEngine.Object.FindObjectOfType<ZooLandingPage>().transform.Find("Buttons/ButtonWithParameters/Lion").GetComponent<PointerEventHandler>().OnTapAction();
-            AnimalPage page = WaitForAnimalPage("lion");
+            AnimalPage page = OpenLionsPage();
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"].Contains("animal_pages_lion"));
             Assert.Equal("zoo", page.GetMapNameForAnalysis());
-            page.transform.Find("Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap").GetComponent<PointerEventHandler>().OnTapAction();
+            Tap(page, "Content/UIPanel/NavigationPanel/HUD/LeftPanel/ButtonHandler/ZooMap");
             App.RunTo("ZooMap");
             App.Run(() => UnityEngine.Object.FindObjectOfType<ZooMapPage>()?.transform.Find("Map/Lion")?.GetComponent<PointerEventHandler>() != null, "the zoo map's buttons");
-            EngineLoop.RunFrames(3);
-            UnityEngine.Object.FindObjectOfType<ZooMapPage>().transform.Find("Map/Lion").GetComponent<PointerEventHandler>().OnTapAction();
+            LandingPagesTests.Tap<ZooMapPage>("Map/Lion");
             WaitForAnimalPage("lion");
         }
 
@@ -66,15 +72,15 @@ namespace CYDAVIK.Tests.Pages
         public void TheFactsPlayerShowsTheFirstFactAndTheFactsButtonTheNext()
         {
             BootWithAnimals();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" } }));
-            AnimalPage page = WaitForAnimalPage("lion");
+            AnimalPage page = OpenLionsPage();
             App.Run(() => page.transform.Find("Content/FactsPlayerPlaceholder").GetComponentInChildren<FactsPlayer>() != null, "the facts player");
             TMPro.TextMeshProUGUI text = page.transform.Find("Content/FactsPlayerPlaceholder").GetComponentInChildren<FactsPlayer>().transform.Find("m_textField").GetComponent<TMPro.TextMeshProUGUI>();
             Assert.Equal("Lions live in prides.", text.text);
-            page.transform.Find("Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton").GetComponent<PointerEventHandler>().OnTapAction();
+            Tap(page, "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton");
             Assert.Equal("Lions can roar.", text.text);
-            // Past the last fact the player starts over.
-            page.transform.Find("Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton").GetComponent<PointerEventHandler>().OnTapAction();
+            // Past the last fact the player starts over (the second tap past the button's tap rate, half a second).
+            EngineLoop.RunFrames(20);
+            Tap(page, "Content/UIPanel/NavigationPanel/HUD/RightPanel/ButtonHandler/FactsButton");
             Assert.Equal("Lions live in prides.", text.text);
         }
 
@@ -82,25 +88,24 @@ namespace CYDAVIK.Tests.Pages
         public void TheFactsPlayersPreviousGoesRoundToTheLastFactAndItsPlayButtonPausesAndResumesIt()
         {
             BootWithAnimals();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" } }));
-            AnimalPage page = WaitForAnimalPage("lion");
+            AnimalPage page = OpenLionsPage();
             FactsPlayer player = null;
             App.Run(() => (player = page.transform.Find("Content/FactsPlayerPlaceholder").GetComponentInChildren<FactsPlayer>()) != null
                 && player.transform.Find("m_textField").GetComponent<TMPro.TextMeshProUGUI>().text == "Lions live in prides.", "the facts player on the first fact");
             // Before the first fact is the last one.
-            player.transform.Find("m_previous").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Tap(App.Child(player.transform, "m_previous"));
             Assert.Equal("Lions can roar.", player.transform.Find("m_textField").GetComponent<TMPro.TextMeshProUGUI>().text);
             bool? paused = null;
             player.OnPlay += p => paused = p;
-            UnityEngine.UI.Button play = player.transform.Find("m_play").GetComponent<UnityEngine.UI.Button>();
-            play.onClick.Invoke();
+            GameObject play = App.Child(player.transform, "m_play");
+            App.Tap(play);
             Assert.True(paused);
-            play.onClick.Invoke();
+            App.Tap(play);
             Assert.False(paused);
         }
 
         [Fact]
-        public void AnActivitysLastFactEndsItAndHandsTheTicketsToTheTicketMachine()
+        public void AnAnimalPageOpenedAsAnActivityStartsItAndItsLastFactEndsItAndHandsTheTicketsToTheTicketMachine()
         {
             ServerStandIn server = BootWithAnimals();
             TicketMachineData tickets = null;
@@ -109,6 +114,7 @@ namespace CYDAVIK.Tests.Pages
             WaitForAnimalPage("lion");
             // The first fact plays on its own; when it ends, the activity ends with the server's tickets.
             App.Run(() => tickets != null, "the ticket machine's data");
+            Assert.Contains(server.Requests, r => r.Path == "api/user_start_activity");
             Assert.Contains(server.Requests, r => r.Path == "api/user_end_activity");
             Assert.Equal(3, tickets.numberOfTickets);
             Assert.Equal(77, tickets.currentCid);
@@ -122,9 +128,8 @@ namespace CYDAVIK.Tests.Pages
                 " \"11\": { \"id\": 11, \"name\": \"Lion mask\", \"url\": \"/html5/abc/art/11\" }, \"12\": { \"id\": 12, \"name\": \"Lion colouring\", \"url\": \"/html5/abc/art/12\" } } } } } } }");
             // The mask was played twice: its button shows two plays with the two-star icon.
             server.SetAnswer("api/stats_activity_plays", "{ \"success\": true, \"payload\": { \"11\": 2, \"12\": 0 } }");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" } }));
-            AnimalPage page = WaitForAnimalPage("lion");
-            page.transform.Find("Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities").GetComponent<PointerEventHandler>().OnTapAction();
+            AnimalPage page = OpenLionsPage();
+            Tap(page, "Content/UIPanel/NavigationPanel/HUD/RightPanel/Activities/art_activities");
             // The chooser lists both activities with their play counts.
             App.Run(() => UnityEngine.Object.FindObjectsOfType<ActivityPopupButtonHandler>().Length == 2, "the art activities' buttons");
             Assert.Equal("[[11,12]]", server.Requests.Last(r => r.Path == "api/stats_activity_plays").Form["arguments"]);
@@ -132,18 +137,8 @@ namespace CYDAVIK.Tests.Pages
                 .Any(t => t.text == "Lion mask")).GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "2");
             string next = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => next = c.m_scene);
-            UnityEngine.Object.FindObjectsOfType<ActivityPopupButtonHandler>().Single(b => b.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == "Lion colouring"))
-                .GetComponent<PointerEventHandler>().OnTapAction();
+            App.Tap(UnityEngine.Object.FindObjectsOfType<ActivityPopupButtonHandler>().Single(b => b.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == "Lion colouring")).gameObject);
             Assert.Equal("/html5/abc/art/12", next);
-        }
-
-        [Fact]
-        public void AnAnimalPageOpenedAsAnActivityStartsTheActivity()
-        {
-            ServerStandIn server = BootWithAnimals();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "cid", "77" } }));
-            WaitForAnimalPage("lion");
-            App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_activity"), "the activity's start");
         }
     }
 }

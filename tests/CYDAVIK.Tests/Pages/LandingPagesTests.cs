@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.StudentHomepage.V1;
 using CYDAVIK.UnityAudio.V1;
 using UnityEngine;
 using Xunit;
@@ -14,13 +14,28 @@ namespace CYDAVIK.Tests.Pages
         public void Dispose() => EngineLoop.Reset();
 
         /// <summary>Waits for the page controller <typeparamref name="T"/> and taps the button at <paramref name="path"/> under it.</summary>
-        static T Tap<T>(string path) where T : Component
+        internal static T Tap<T>(string path) where T : Component
         {
             App.Run(() => UnityEngine.Object.FindObjectOfType<T>() != null, typeof(T).Name);
             EngineLoop.RunFrames(3);
             T page = UnityEngine.Object.FindObjectOfType<T>();
             App.Tap(App.Child(page.transform, path));
             return page;
+        }
+
+        /// <summary>Once the homepage has laid out its tiles, a tap on a tile's button (MAPButton, ZOOButton).</summary>
+        internal static void TapTile(string button)
+        {
+            App.Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady && StudentHomepageControl.homepageInstance != null, "the homepage's tiles");
+            EngineLoop.RunFrames(2);
+            App.Tap(App.Find(button).gameObject);
+        }
+
+        /// <summary>From the homepage, the Map tile to the site map.</summary>
+        internal static void OpenSiteMap()
+        {
+            TapTile("MAPButton");
+            App.RunTo("SiteMap");
         }
 
         static UnityAudioPlayerController Audio => UnityAudioPlayerController.instance;
@@ -31,9 +46,7 @@ namespace CYDAVIK.Tests.Pages
         public void TheSiteMapsButtonsOpenTheZooAndTheShoppingPlazasOpenTheFurnitureShop()
         {
             App.StartAsStudent();
-            // What the homepage's Map tile sends.
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
-            App.RunTo("SiteMap");
+            OpenSiteMap();
             // The Zoo's tap sound (its data's) from the page's sounds; the tap plays it, and its move to the zoo stops it, as every move does.
             App.Run(() => Audio.GetConfig("sitemap_zoo")?.m_pathToClip?.EndsWith("/audio/blank.wav") == true, "the site map's sounds");
             Tap<SiteMapLandingPage>("Buttons/ButtonWithParameters/Zoo");
@@ -43,7 +56,8 @@ namespace CYDAVIK.Tests.Pages
             Spine.Unity.SkeletonGraphic keeper = App.Child(UnityEngine.Object.FindObjectOfType<ZooLandingPage>().transform,
                 "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper").GetComponent<Spine.Unity.SkeletonGraphic>();
             App.Run(() => keeper.AnimationState.GetCurrent(0)?.Animation.Name == "ZooGirl_LandingPage", "the keeper's intro", 300);
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
+            // The device's back returns to the site map.
+            App.Back();
             App.RunTo("SiteMap");
             Tap<SiteMapLandingPage>("Buttons/GlowButtonWithParameters/ShoppingPlaza");
             App.RunTo("ShoppingPlaza");
@@ -58,8 +72,7 @@ namespace CYDAVIK.Tests.Pages
         public void TheSiteMapsFarmOpensTheFarmWhoseCowOpensItsAnimalPageAndItsMapTheFarmMap()
         {
             AnimalPagesTests.BootWithAnimals();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
-            App.RunTo("SiteMap");
+            OpenSiteMap();
             Tap<SiteMapLandingPage>("Buttons/ButtonWithParameters/Farm");
             App.RunTo("Farm");
             Tap<FarmLandingPage>("Buttons/ButtonWithParameters/Cow");
@@ -78,13 +91,17 @@ namespace CYDAVIK.Tests.Pages
         public void ThePlazasPetShopLeadsToTheAquariumAndItsToyStoreToTheToyShop()
         {
             App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ShoppingPlaza"));
+            OpenSiteMap();
+            Tap<SiteMapLandingPage>("Buttons/GlowButtonWithParameters/ShoppingPlaza");
             App.RunTo("ShoppingPlaza");
             Tap<ShoppingPlazaLandingPage>("Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/PetsShop");
             App.RunTo("PetsShopLanding");
             Tap<PetsShopLandingPage>("Buttons/GlowButtonWithParameters/Fish");
             App.RunTo("AquariumShop");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ShoppingPlaza"));
+            // The device's back leaves the shop, and from the pet shop's landing returns to the plaza.
+            App.Back();
+            App.RunTo("PetsShopLanding");
+            App.Back();
             App.RunTo("ShoppingPlaza");
             Tap<ShoppingPlazaLandingPage>("Content/ShoppingPlaza/FromPSD/background/Buttons/GlowButtonWithParameters/ToyStore");
             App.RunTo("ToyStoreLanding");

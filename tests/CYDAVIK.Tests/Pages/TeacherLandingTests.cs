@@ -41,8 +41,7 @@ namespace CYDAVIK.Tests.Pages
             // The roster's buttons go into the art's scroll views.
             Assert.All(UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>(), b => Assert.Equal("Content", b.transform.parent.name));
             // The student's button shows the student's name.
-            UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>().Single(b => b.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == "Student"))
-                .GetComponent<PointerEventHandler>().OnTapAction();
+            App.Tap(UnityEngine.Object.FindObjectsOfType<TeacherLandingAvatarButton>().Single(b => b.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == "Student")).gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_change"), "the user change");
             Assert.Equal("[\"1001\",\"\"]", server.Requests.Last(r => r.Path == "api/user_change").Form["arguments"]);
             App.RunTo("StudentHomepageMain");
@@ -53,13 +52,13 @@ namespace CYDAVIK.Tests.Pages
         {
             ServerStandIn server = TeacherLogin();
             server.SetAnswer("api/parent_validate_password", "{ \"success\": true, \"payload\": { \"valid\": true } }");
-            App.Find<PointerEventHandler>("OptionsButton").OnTapAction();
-            App.Find<PointerEventHandler>("TeacherButton").OnTapAction();
+            App.Tap(App.Find("OptionsButton").gameObject);
+            App.Tap(App.Find("TeacherButton").gameObject);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the password popup");
             EngineLoop.RunFrames(5);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/teacher_change");
             App.Find<InputField>("PasswordInput").text = "teacherpass";
-            App.Find<Button>("SendButton").onClick.Invoke();
+            App.Tap(App.Find("SendButton").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/teacher_change"), "the teacher change after the password");
             Assert.Equal("[\"1000\",\"\"]", server.Requests.Last(r => r.Path == "api/teacher_change").Form["arguments"]);
             // The teacher's home: the landing again, with the roster asked anew.

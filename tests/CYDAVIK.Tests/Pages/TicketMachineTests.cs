@@ -5,23 +5,25 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.Core.V1.UI;
+using CYDAVIK.DalneTia.Webview;
 using Server;
 using UnityEngine;
 using Xunit;
 
 namespace CYDAVIK.Tests.Pages
 {
-    /// <summary>The ticket machine at an activity's end (an animal page's, a book's): it slides in, counts the tickets up, and its buttons act.</summary>
+    /// <summary>The ticket machine at an activity's end (the site map's story, a book's, an animal page's): it slides in, counts the tickets up, and its buttons act.</summary>
     public class TicketMachineTests : IDisposable
     {
         public TicketMachineTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        /// <summary>Opens the lion's page as an activity (continuing to the zoo map), whose first fact plays and ends it, and waits for the machine.</summary>
-        static TicketMachine EndActivity(ServerStandIn server)
+        /// <summary>From the homepage, the Map tile and the site map's ReadToMe (its story, cid 6001), which plays to its end; waits for the machine.</summary>
+        static TicketMachine EndStory()
         {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "continueTo", "ZooMap" }, { "cid", "77" } }));
-            AnimalPagesTests.WaitForAnimalPage("lion");
+            LandingPagesTests.OpenSiteMap();
+            LandingPagesTests.Tap<SiteMapLandingPage>("Buttons/ButtonWithParameters/ReadToMe");
+            App.RunTo("readtome");
             return Shown();
         }
 
@@ -46,59 +48,92 @@ namespace CYDAVIK.Tests.Pages
         }
 
         [Fact]
-        public void TheMachineCountsTheTicketsUpAndItsButtonsAddTheFavoriteAndContinue()
+        public void TheMachineCountsTheTicketsUpAndItsFavoriteAddsTheStoryWhoseConfirmationGoesToTheFavorites()
         {
-            ServerStandIn server = AnimalPagesTests.BootWithAnimals();
+            ServerStandIn server = App.StartAsStudent();
             int total = -1;
             Transmitter.instance.AddListener<TicketSC>(c => total = c.m_points);
-            TicketMachine machine = EndActivity(server);
+            TicketMachine machine = EndStory();
             Assert.Equal(3, total);
-            // The animal page's activity has no More button; play again and continue show.
+            // The story has no More button; play again and continue show.
             App.Run(() => machine.playAgain.gameObject.activeSelf && machine.continueButton.gameObject.activeSelf, "play again and continue");
             Assert.False(machine.morePuzzles.gameObject.activeSelf);
             Tap(machine, "m_favorite");
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_add_favorite_activity"), "the favorite's request");
-            Assert.Equal("[1001, [{\"activity_id\":77}]]", server.Requests.Single(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
+            Assert.Equal("[1001, [{\"activity_id\":6001}]]", server.Requests.Single(r => r.Path == "api/user_add_favorite_activity").Form["arguments"]);
             // The server's answer brings the confirmation under the scene's UILayer.
-            App.Run(() => App.Find("UILayer").GetComponentInChildren<FavoritesPopupModal>() != null, "the favorite's confirmation");
-            Assert.Contains(App.Find("UILayer").GetComponentInChildren<FavoritesPopupModal>().GetComponentsInChildren<TMPro.TextMeshProUGUI>(),
-                t => t.text == "This activity has been added to your favorites.");
-            Tap(machine, "m_continue");
-            App.RunTo("ZooMap");
+            FavoritesPopupModal confirmation = null;
+            App.Run(() => (confirmation = App.Find("UILayer").GetComponentInChildren<FavoritesPopupModal>()) != null, "the favorite's confirmation");
+            Assert.Contains(confirmation.GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "This activity has been added to your favorites.");
+            // Its Go To Favorites opens the favourites' site page in the webview, which the server answers.
+            bool? loaded = null;
+            UnityWebviewController.instance.m_Webview.OnLoadComplete += (view, ok, error) => { if (view.currentUrl.EndsWith("/html5/abc/myfavorites")) loaded = ok; };
+            App.Tap(App.Child(confirmation.transform, "m_goToFavoritesButton/m_baseButton"));
+            App.Run(() => loaded != null, "the favourites page");
+            Assert.True(loaded);
+            Assert.Equal("/html5/abc/myfavorites", SceneLoader.instance.currentSceneName);
         }
 
         [Fact]
         public void GoShoppingOpensTheShoppingPlazaAndStayOnLearningPathTheLearningPath()
         {
-            ServerStandIn server = AnimalPagesTests.BootWithAnimals();
-            Tap(EndActivity(server), "m_shopping");
+            App.StartAsStudent();
+            Tap(EndStory(), "m_shopping");
             App.RunTo("ShoppingPlaza");
-            Tap(EndActivity(server), "m_learningPath");
+            // The nav bar's home, and the story once more.
+            App.Tap(App.Find("HomeButton").gameObject);
+            App.RunTo("StudentHomepageMain");
+            Tap(EndStory(), "m_learningPath");
             App.Run(() => SceneLoader.instance.currentSceneName == "/html5/abc/path_section" && !SceneLoader.instance.IsLoadingProcessActive, "the learning path's page");
-            Assert.EndsWith("/html5/abc/path_section", CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.currentUrl);
+            Assert.EndsWith("/html5/abc/path_section", UnityWebviewController.instance.m_Webview.currentUrl);
         }
 
-        /// <summary>A book read to its end (the stand-in's book 21645): the server names its type (meta_type), which the More button follows.</summary>
+        /// <summary>A book read to its end (the library's cover, the stand-in's book 21645): the server names its type (meta_type), which the More
+        /// button follows.</summary>
         [Fact]
         public void MoreAfterABookOpensTheLibrary()
         {
             ServerStandIn server = App.StartAsStudent();
             server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 3, \"meta_type\": \"Books\" } }");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("BookPlayerMain", new Dictionary<string, string> { { "cid", "21645" } }));
+            LandingPagesTests.OpenSiteMap();
+            LandingPagesTests.Tap<SiteMapLandingPage>("Buttons/GoToLibraryWithGlow/Library");
+            App.RunTo("LibraryExperience");
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Cover"), "the book's cover");
+            EngineLoop.RunFrames(3);
+            App.Tap(App.Find("Cover").gameObject);
+            App.RunTo("BookPlayerMain");
             TicketMachine machine = Shown();
-            Assert.Equal("BookPlayerMain", App.Scene);
+            // More sends the library (not a back, which would land there too).
+            string next = null;
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => next = c.m_scene);
             Tap(machine, "m_morePuzzles");
             App.RunTo("LibraryExperience");
+            Assert.Equal("LibraryExperience", next);
         }
 
+        /// <summary>Play again starts the story anew; at its second end Continue goes back to the page it was opened from.</summary>
         [Fact]
-        public void PlayAgainRestartsTheAnimalActivity()
+        public void PlayAgainRestartsTheStoryAndContinueGoesBackToTheSiteMap()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            EndStory();
+            int starts = server.Requests.Count(r => r.Path == "api/user_start_activity");
+            TapPlayAgain();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") > starts, "the story's restart");
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_end_activity") == 2, "the story's second end");
+            Tap(Shown(), "m_continue");
+            App.RunTo("SiteMap");
+        }
+
+        /// <summary>An activity whose link names where to continue (the lion's page as activity 77, on to the zoo map): Continue goes there.</summary>
+        [Fact]
+        public void ContinueGoesWhereTheActivityContinuesTo()
         {
             ServerStandIn server = AnimalPagesTests.BootWithAnimals();
-            TicketMachine machine = EndActivity(server);
-            int starts = server.Requests.Count(r => r.Path == "api/user_start_activity");
-            Tap(machine, "m_playAgain");
-            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") > starts, "the activity's restart");
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AnimalPage", new Dictionary<string, string> { { "id", "lion" }, { "continueTo", "ZooMap" }, { "cid", "77" } }));
+            AnimalPagesTests.WaitForAnimalPage("lion");
+            Tap(Shown(), "m_continue");
+            App.RunTo("ZooMap");
         }
     }
 }

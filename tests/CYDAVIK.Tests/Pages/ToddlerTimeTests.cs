@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.ToddlerTime;
 using CYDAVIK.UnityAudio.V1;
 using Server;
@@ -16,18 +15,30 @@ namespace CYDAVIK.Tests.Pages
         public ToddlerTimeTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
+        /// <summary>From the homepage, the Map tile to the site map, whose GoToScene button opens the scene it is named after.</summary>
+        static void OpenToddlerTime()
+        {
+            LandingPagesTests.OpenSiteMap();
+            LandingPagesTests.Tap<SiteMapLandingPage>("Buttons/GoToScene/ToddlerTime");
+            App.RunTo("ToddlerTime");
+        }
+
+        /// <summary>The screen point <paramref name="along"/> the slider's length (0 its start, 1 its end).</summary>
+        static Vector2 Along(Slider slider, float along)
+        {
+            var track = (RectTransform)slider.transform;
+            Canvas canvas = slider.GetComponentInParent<Canvas>();
+            return RectTransformUtility.WorldToScreenPoint(canvas != null ? canvas.worldCamera : null,
+                track.TransformPoint(new Vector3(track.rect.xMin + track.rect.width * along, track.rect.center.y, 0)));
+        }
+
         /// <summary>The crank sets some of the toys going: each plays its own sound (the page's, named as the toy), and its animation
         /// starts with it.</summary>
         [Fact]
         public void TheCrankStartsSomeOfTheToysWithTheirSounds()
         {
             ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
-            App.Run(() => UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>()?.transform.Find("Buttons/GoToScene/ToddlerTime").GetComponent<PointerEventHandler>() != null, "the site map");
-            EngineLoop.RunFrames(3);
-            // The site map's GoToScene button navigates to the scene it is named after.
-            App.Tap(UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>().transform.Find("Buttons/GoToScene/ToddlerTime").gameObject);
-            App.RunTo("ToddlerTime");
+            OpenToddlerTime();
             App.Run(() => UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>()?.transform.Find("Buttons/AnimationTrigger/Crank").GetComponent<PointerEventHandler>() != null, "the page's buttons");
             Animator[] toys = UnityEngine.Object.FindObjectsOfType<Animator>();
             Assert.Equal(3, toys.Length);
@@ -44,15 +55,15 @@ namespace CYDAVIK.Tests.Pages
         public void TheLadybugSliderPlaysTheSoundOfItsPlaceAndStopsThePreviousOne()
         {
             ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ToddlerTime"));
-            App.RunTo("ToddlerTime");
+            OpenToddlerTime();
             App.Run(() => UnityAudioPlayerController.instance.GetConfig("toddler_time_slide_13") != null, "the slider's sounds");
             EngineLoop.RunFrames(10);
             Slider ladybug = UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().GetComponentInChildren<Slider>();
-            // Halfway along plays the 7th of the 13 slide sounds.
-            ladybug.value = 0.5f;
+            // A drag from a quarter along to halfway ends on the 7th of the 13 slide sounds.
+            App.Drag(ladybug.gameObject, Along(ladybug, 0.25f), Along(ladybug, 0.5f));
             Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_7"));
-            ladybug.value = 0f;
+            // Dragged back to its start: the 1st.
+            App.Drag(ladybug.gameObject, Along(ladybug, 0.5f), Along(ladybug, 0f));
             Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_1"));
             Assert.False(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_7"));
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Webview;
 using Server;
 using UnityEngine;
@@ -14,14 +13,13 @@ namespace CYDAVIK.Tests.Shell
         public ShellNavigationTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        static void Tap(string button) => App.Find<PointerEventHandler>(button).OnTapAction();
+        static void Tap(string button) => App.Tap(App.Find(button).gameObject);
 
         [Fact]
         public void BackReturnsFromTheSiteMapToTheHomepage()
         {
             App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap"));
-            App.RunTo("SiteMap");
+            Pages.LandingPagesTests.OpenSiteMap();
             Tap("BackButton");
             App.RunTo("StudentHomepageMain");
         }

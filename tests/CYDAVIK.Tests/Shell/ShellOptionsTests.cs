@@ -20,7 +20,7 @@ namespace CYDAVIK.Tests.Shell
 
         static bool Exists(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
 
-        static void Tap(string button) => App.Find<PointerEventHandler>(button).OnTapAction();
+        static void Tap(string button) => App.Tap(App.Find(button).gameObject);
 
         [Fact]
         public void TheOptionsParentDashboardAsksForTheParentPassword()
@@ -43,7 +43,7 @@ namespace CYDAVIK.Tests.Shell
                 if (frame++ % 15 == 5 && Exists("PasswordInput"))
                 {
                     App.Find<InputField>("PasswordInput").text = "parentpass";
-                    App.Find<Button>("SendButton").onClick.Invoke();
+                    Tap("SendButton");
                 }
                 return server.Requests.Any(r => r.Path == "api/parent_validate_password");
             }, "the password sent");
@@ -63,7 +63,7 @@ namespace CYDAVIK.Tests.Shell
             PointerEventHandler back = null;
             App.Run(() => (back = UnityEngine.Object.FindObjectOfType<global::CYDAVIK.ParentDashboard.V1.ParentDashboardHome>()?.transform
                 .Find("Content/UIPanel/ButtonWithParameters/BackButton")?.GetComponent<PointerEventHandler>()) != null, "the dashboard's back button");
-            back.OnTapAction();
+            App.Tap(back.gameObject);
             App.RunTo("StudentHomepageMain");
             App.Run(() => shell.alpha == 1f, "the shell shown again");
         }
