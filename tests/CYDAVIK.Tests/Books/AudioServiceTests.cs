@@ -71,7 +71,7 @@ namespace CYDAVIK.Tests.Books
                 .Concat(new[] { "hundred", "million1", "million2", "million3", "thousand" });
             server.SetAnswer("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"counting_audio\": { " +
                 string.Join(", ", clips.Select(c => "\"" + c + "\": \"counting/" + c + ".mp3\"")) + " } } } }");
-            App.Child(UnityEngine.Object.FindObjectOfType<AboutMeLandingPage>().transform, "Buttons/ButtonWithParameters/MyStats").GetComponent<PointerEventHandler>().OnTapAction();
+            App.Tap(App.Child(UnityEngine.Object.FindObjectOfType<AboutMeLandingPage>().transform, "Buttons/ButtonWithParameters/MyStats"));
             App.RunTo("MyStats");
             Counting counting = UnityEngine.Object.FindObjectOfType<Counting>();
             App.Run(() => counting.GetOrderedNumber(0)[0].m_pathToClip != null, "the number clips");

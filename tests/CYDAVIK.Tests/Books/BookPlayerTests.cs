@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -21,7 +22,11 @@ namespace CYDAVIK.Tests.Books
     {
         public BookPlayerTests() { EngineLoop.Reset(); }
 
-        public void Dispose() { EngineLoop.Reset(); }
+        public void Dispose()
+        {
+            if (File.Exists(Devices)) File.Delete(Devices);
+            EngineLoop.Reset();
+        }
 
         /// <summary>A silent 16-bit mono WAV of about that length whose bytes are all ASCII (the server stand-in answers text).</summary>
         internal static string Narration(float seconds)
@@ -74,10 +79,10 @@ namespace CYDAVIK.Tests.Books
         }
 
         /// <summary>Opens the book (cid 21645: eight pages, covers included, turned at 1.5 s, 4 s and 6.5 s of an 8 s narration, with a glossary)
-        /// as a navigation to its scene does, and waits for its narration.</summary>
+        /// by a tap on its cover in the library, and waits for its narration.</summary>
         static BookplayerAudioPlayer OpenBook()
         {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("BookPlayerMain", new Dictionary<string, string> { { "cid", "21645" } }));
+            App.Tap(LibraryTests.OpenLibrary().gameObject);
             BookplayerAudioPlayer narration = null;
             App.Run(() => (narration = UnityEngine.Object.FindObjectsOfType<BookplayerAudioPlayer>().FirstOrDefault(a => a.name == "AudioPlayer")) != null
                 && narration.IsAudioPlaying(), "the narration playing");
@@ -105,17 +110,22 @@ namespace CYDAVIK.Tests.Books
             App.StartAsStudent();
             BookplayerAudioPlayer narration = OpenBook();
             PageFlipAnimator book = UnityEngine.Object.FindObjectsOfType<PageFlipAnimator>().First(a => a.name == PageFlipAnimator.INSTANCE_NAME);
-            ReadTo(narration, 2f);
             Tap("Buttons/ButtonPauseToRead/Button");
 
-            EngineLoop.RunFrames(120);
-            Assert.False(narration.IsAudioPlaying());
+            // The cover read to its break (1.5 s); the play/pause button reads pages 1-2 to theirs (4 s).
+            App.Run(() => !narration.IsAudioPlaying(), "the stop at the cover's end", 200);
+            Assert.Equal(0, book.CurrentFlip);
+            Tap("m_playPauseButton");
+            App.Run(() => !narration.IsAudioPlaying(), "the stop at page 2's end", 200);
             Assert.Equal(1, book.CurrentFlip);
             Assert.InRange(narration.GetCurrentAudioTime(), 3.9f, 4.2f);
 
-            // The play/pause button reads on, and pauses again.
+            // Pause after page off, play reads on: pages 3-4 with page 3's word (4.5 s) half lit; the button pauses again.
+            Tap("Buttons/ButtonPauseToRead/Button");
             Tap("m_playPauseButton");
-            App.Run(() => book.CurrentFlip == 2 && narration.IsAudioPlaying(), "the next page read");
+            ReadTo(narration, 5f);
+            Assert.Equal(2, book.CurrentFlip);
+            Assert.Contains(LitWords(), f => f > 0.3f && f < 0.8f);
             Tap("m_playPauseButton");
             Assert.False(narration.IsAudioPlaying());
         }
@@ -203,16 +213,23 @@ namespace CYDAVIK.Tests.Books
             App.Run(() => server.Requests.Any(r => r.Path == "glossary/cat.mp3"), "the word's sound");
         }
 
+        /// <summary>This device's memory thresholds (the build's Resources under the data root come first).</summary>
+        static readonly string Devices = Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "Resources", "!PrefabsForBuildOnly",
+            "MemoryManager", "MemoryManagerDevices.json");
+
         [Fact]
         public void AMemoryReleaseWhileABookIsReadKeepsItsNarration()
         {
+            // A threshold above any heap: the memory manager asks for a release at each of its heap checks (every 5 s).
+            Directory.CreateDirectory(Path.GetDirectoryName(Devices));
+            File.WriteAllText(Devices, "{ \"devices\": [ { \"device_type\": \"default\", \"memory_threshhold\": 4294967295 } ] }");
             App.StartAsStudent();
             BookplayerAudioPlayer narration = OpenBook();
-            ReadTo(narration, 1f);
+            ReleaseMemorySC released = null;
+            Transmitter.instance.AddListener<ReleaseMemorySC>(c => released = c);
 
-            Transmitter.instance.Send(new ReleaseMemorySC(true, true, true));
-
-            ReadTo(narration, 2f);
+            App.Run(() => released != null, "the memory manager's release", 200);
+            ReadTo(narration, narration.GetCurrentAudioTime() + 0.5f);
             Assert.True(narration.IsAudioPlaying());
         }
 

@@ -36,7 +36,7 @@ namespace CYDAVIK.Tests.Books
         }
 
         /// <summary>Opens the library from the student homepage (through the site map) and waits for a book's cover on its shelf.</summary>
-        static Image OpenLibrary(ServerStandIn server)
+        internal static Image OpenLibrary()
         {
             FromTheSiteMap("GoToLibraryWithGlow/Library");
             Image cover = null;
@@ -52,7 +52,7 @@ namespace CYDAVIK.Tests.Books
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
             var faults = new System.Collections.Generic.List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message + " " + stack); };
-            Image cover = OpenLibrary(server);
+            Image cover = OpenLibrary();
             // The shelves are built without a fault (a row's scroller is sized before its books are handed to it).
             Assert.Empty(faults);
 
@@ -71,7 +71,7 @@ namespace CYDAVIK.Tests.Books
 
             // The book's back button returns to the library, and the book is taken down without a fault.
             faults.Clear();
-            App.Find("UIBackButton").Find("Button").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(App.Find("UIBackButton"), "Button"));
             App.RunTo("LibraryExperience");
             Assert.DoesNotContain(faults, f => f.Contains("BookPlayer"));
         }
@@ -83,7 +83,7 @@ namespace CYDAVIK.Tests.Books
             server.SetAnswer("api/my_library_get_categories", "{ \"success\": true, \"payload\": { \"general_category_info\": { \"all\": { \"audio\": \"a.mp3\" } }, " +
                 "\"categories\": { \"animals\": { \"info\": { \"label\": \"All Animals\", \"category_key\": \"animals\" }, \"activities\": [" +
                 string.Join(",", Enumerable.Range(1, 9).Select(i => "{ \"id\": " + (100 + i) + ", \"type\": \"book\", \"url\": \"html5/bookplayer\", \"icon_original\": \"c/" + i + ".png\", \"sound\": \"s.mp3\", \"category_key\": \"animals\" }")) + "] } } } }");
-            Image cover = OpenLibrary(server);
+            Image cover = OpenLibrary();
 
             App.Tap(cover.transform.parent.parent.parent.parent.parent.Find("Plaque").gameObject);
 
@@ -95,12 +95,12 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void TheLibrarysBackButtonGoesToTheSiteMap()
         {
-            ServerStandIn server = App.StartAsStudent();
-            OpenLibrary(server);
+            App.StartAsStudent();
+            OpenLibrary();
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
 
-            UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "BackButton" && b.transform.parent.name == "_controllerViewTarget").onClick.Invoke();
+            App.Tap(UnityEngine.Object.FindObjectsOfType<Button>().First(b => b.name == "BackButton" && b.transform.parent.name == "_controllerViewTarget").gameObject);
 
             Assert.Equal("SiteMap", asked.m_scene);
         }

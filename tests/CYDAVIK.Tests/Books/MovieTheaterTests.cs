@@ -96,7 +96,10 @@ namespace CYDAVIK.Tests.Books
             Assert.True(App.Find<UnityEngine.UI.Toggle>("Theater More Videos").isOn);
             Assert.False(App.Find<UnityEngine.UI.Toggle>("Theater A-Z Songs").isOn);
 
-            Transmitter.instance.Send(new NavigationEventRequestedSC("StudentHomepageMain"));
+            // The device's back to the site map, and again to the homepage.
+            App.Back();
+            App.RunTo("SiteMap");
+            App.Back();
             App.RunTo("StudentHomepageMain");
             list = OpenTheater(server, "Video 40");
             Assert.Null(list.Find("Video 11"));

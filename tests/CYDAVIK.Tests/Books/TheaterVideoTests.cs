@@ -27,17 +27,22 @@ namespace CYDAVIK.Tests.Books
             "{ \"words\": [ { \"start_time\": 3, \"end_time\": 4, \"chars\": [ { \"char\": \"Bye\", \"color\": 255 } ] } ] } ] } } } } }";
 
         /// <summary>
-        /// Starts the videos as the movie theater's tap navigates (the activity's answer, this, or the stand-in's), and waits for the
-        /// first one playing.
+        /// Logs in, opens the movie theater from the site map, taps that category and then that video's thumbnail (the activity's answer,
+        /// this, or the stand-in's), and waits for the video playing.
         /// </summary>
-        static MediaPlayerCtrl Watch(ServerStandIn server, string cid, string type, string activity)
+        static MediaPlayerCtrl Watch(ServerStandIn server, string category, string video, string activity)
         {
             if (activity != null) server.SetAnswer("api/user_start_activity", activity);
-            server.SetAnswer("videos/clip.mp4", "not a real mp4");
             server.SetAnswer("videos/song.mp4", "not a real mp4");
-            App.Run(App.OnNonMemberPage, "the non-member page");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("TheaterVideo", new Dictionary<string, string> {
-                { "cids", "[\"" + cid + "\"]" }, { "types", "[\"" + type + "\"]" }, { "videoCategory", "Theater More Videos" }, { "videoLocation", "movie theater" } }));
+            LibraryTests.FromTheSiteMap("ButtonWithParameters/MovieTheater");
+            // Both category pages in (each page asks for its thumbnails' icons once it has it).
+            App.Run(() => server.Requests.Count(r => r.Path.StartsWith("theater/icons/")) >= 4, "the theater's pages");
+            Tap(category);
+            // (the page's thumbnails drawn anew: the old ones go at the frame's end)
+            EngineLoop.RunFrames(1);
+            Transform thumbnail = null;
+            App.Run(() => (thumbnail = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == video && t.localScale == Vector3.one)) != null, video);
+            App.Tap(thumbnail.gameObject);
             MediaPlayerCtrl player = null;
             App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
                 && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
@@ -50,11 +55,11 @@ namespace CYDAVIK.Tests.Books
         public void ATheaterVideoPlaysToItsEndAndGivesItsTickets()
         {
             // The stand-in's own documents: animation 801 (game result 801) and the activity's end (3 points).
-            ServerStandIn server = App.Boot();
+            ServerStandIn server = App.StartAsStudent();
             TicketMachineData tickets = null;
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c.TicketMachineData);
 
-            Watch(server, "801", "animation", null);
+            Watch(server, "Theater More Videos", "Farm Friends", null);
             Assert.Contains(server.Requests, r => r.Path == "videos/801.mp4");
             App.Run(() => tickets != null, "the tickets", 900);
 
@@ -69,8 +74,8 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void DraggingTheScrubberMovesTheVideoAndItsTime()
         {
-            ServerStandIn server = App.Boot();
-            MediaPlayerCtrl player = Watch(server, "13358", "music video", Song);
+            ServerStandIn server = App.StartAsStudent();
+            MediaPlayerCtrl player = Watch(server, "Theater A-Z Songs", "Bee Song", Song);
             App.Run(() => App.Find<Slider>("Scrubber").interactable, "the scrubber unlocked");
 
             // The finger on the handle, the slider dragged to 6 s, the finger lifted.
@@ -92,8 +97,8 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void AMusicVideosLyricsFollowTheSongAndOpenWithTheirButton()
         {
-            ServerStandIn server = App.Boot();
-            MediaPlayerCtrl player = Watch(server, "13358", "music video", Song);
+            ServerStandIn server = App.StartAsStudent();
+            MediaPlayerCtrl player = Watch(server, "Theater A-Z Songs", "Bee Song", Song);
             var lyrics = App.Find<TextMeshProUGUI>("LyricsText");
             Assert.True(App.Find("LyricsButton").gameObject.activeSelf);
             var animator = App.Find<Animator>("Lyrics");
@@ -118,8 +123,8 @@ namespace CYDAVIK.Tests.Books
         [Fact]
         public void TheGlossaryButtonPausesTheVideoAndOpensTheGlossaryPopup()
         {
-            ServerStandIn server = App.Boot();
-            MediaPlayerCtrl player = Watch(server, "702", "music video", null);
+            ServerStandIn server = App.StartAsStudent();
+            MediaPlayerCtrl player = Watch(server, "Theater A-Z Songs", "Cat Song", null);
             Assert.True(App.Find("GlossaryButton").gameObject.activeSelf);
             bool? loaded = null;
             UnityWebviewController.instance.m_Webview.OnLoadComplete += (view, ok, error) => { if (view.currentUrl.Contains("movie_glossary.php")) loaded = ok; };

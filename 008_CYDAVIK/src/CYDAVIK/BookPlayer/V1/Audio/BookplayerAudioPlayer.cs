@@ -289,7 +289,7 @@ namespace CYDAVIK.BookPlayer.V1.Audio
 			{
 				PageFlipAnimator.UpdateTime (storyTime, true);
 			}
-			if (m_highlightEnabled && HighlightPlayer != null && PageFlipAnimator != null && PageFlipAnimator.CurrentFlip != 0)
+			if (isPlaying && m_highlightEnabled && HighlightPlayer != null && PageFlipAnimator != null && PageFlipAnimator.CurrentFlip != 0)
 			{
 				HighlightPlayer.UpdateHighlights (storyTime);
 			}
