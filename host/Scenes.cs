@@ -1195,12 +1195,14 @@ namespace Host
             ClassroomTeacher("Classroom_FirstGrade", "TeacherAsian1st"), ClassroomTeacher("Classroom_FirstGrade", "TeacherHispanic1st"),
             (ClassroomAsset("Classroom_Assets", "ClassroomToggle"), "ClassroomToggle:Image,Button,ClassroomItem", new string[0]),
             // Books, library, movies, video (issue 13)
-            // The video page: the player, its scrubber, time labels, the lyrics line in its animator, the buttons in their group.
-            (VariantPath("Pages/VideoPlayerUI"), "VideoPlayerUI", new[] { "MediaPlayer:MediaPlayerCtrl", "Scrubber:Slider", "StartTimeText:TextMeshProUGUI",
+            // The video page: the player, time labels, the lyrics line in its animator, the buttons in their group; the scrubber is the
+            // slider handle's own slider (the finger that presses the handle drags the slider: the page finds the slider as its first).
+            (VariantPath("Pages/VideoPlayerUI"), "VideoPlayerUI", new[] { "MediaPlayer:MediaPlayerCtrl", "StartTimeText:TextMeshProUGUI",
                 "EndTimeText:TextMeshProUGUI", "Lyrics:Animator,Animator.runtimeAnimatorController=Lyrics,Animator.runtimeAnimatorController.m_Clips=LyricsAnimUp;LyricsAnimDown",
                 // (the lyrics toggle shows the state the page sets: a tap goes to the page only)
                 "Lyrics/LyricsText:TextMeshProUGUI", "Buttons/ButtonWithParameters/LyricsButton:Image,Toggle,Toggle.interactable=False" }
-                .Concat(new[] { "PlayButton", "PauseButton", "GlossaryButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image")).ToArray()),
+                .Concat(new[] { "PlayButton", "PauseButton", "GlossaryButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image"))
+                .Select(c => c.EndsWith("SliderHandle:Image") ? c + ",Slider" : c).ToArray()),
             // The theater: category toggles (named after the pages), the thumbnail template and play-all, the scroll handle.
             (VariantPath("Pages/MovieTheaterUI"), "MovieTheaterUI", new[] { "Theater A-Z Songs", "Theater Classic Songs", "Theater Original Songs", "Theater More Videos" }
                 .Select(c => "Header/ButtonWithParameters/" + c + ":Image,Toggle").Concat(new[] { "Mask/Content/ButtonWithParameters/PlayButton:Image",
@@ -1238,10 +1240,12 @@ namespace Host
             (BookUI("background_prefab_bookplayer"), "Background:Image", new string[0]),
             // The glossary's word cell (its own bundle).
             (BookUI("glossarycell_prefab_bookplayer").Replace("BookPlayerUI", "GlossaryUI"), "Cell:Image,Button", new[] { "Word:Text" }),
-            // The read-to-me page: the overlay, the player, its scrubber, time labels and lyrics line, the video's buttons in their group.
-            (VariantPath("ReadToMeUI"), "ReadToMeUI", new[] { "OverlayImage:Image", "MediaPlayer:MediaPlayerCtrl", "Scrubber:Slider", "StartTimeText:TextMeshProUGUI",
+            // The read-to-me page: the overlay, the player, time labels and lyrics line, the video's buttons in their group (the scrubber
+            // is the slider handle's slider, as on the video page).
+            (VariantPath("ReadToMeUI"), "ReadToMeUI", new[] { "OverlayImage:Image", "MediaPlayer:MediaPlayerCtrl", "StartTimeText:TextMeshProUGUI",
                 "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI" }
-                .Concat(new[] { "PlayButton", "PauseButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image")).ToArray()),
+                .Concat(new[] { "PlayButton", "PauseButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image"))
+                .Select(c => c.EndsWith("SliderHandle:Image") ? c + ",Slider" : c).ToArray()),
             // The library (scene content): under the context's view target the header (its buttons, category menu, shelf name and icon),
             // the shelves' vertical scroll view and the back button.
             ("Scenes/LibraryExperience/MyLibrary", "MyLibrary:MyLibraryContext", new[] { "Content/Header:Animator", "Content/Header/buttons/Categories",

@@ -130,9 +130,7 @@ namespace CYDAVIK.Tests.Books
             server.SetAnswer("sounds/11.mp3", BookPlayerTests.Narration(2));
             Transform list = OpenTheater(server, "Video 11");
 
-            list.Find("Video 11").GetComponent<PointerEventHandler>().OnPointerDown(new PointerEventData(EventSystem.current));
-
-            App.Run(() => UnityAudioPlayerController.instance.IsPlaying("Video 11"), "the preview playing", 300);
+            App.Hold(list.Find("Video 11").gameObject, () => UnityAudioPlayerController.instance.IsPlaying("Video 11"), "the preview playing");
         }
     }
 }

@@ -32,14 +32,10 @@ namespace CYDAVIK.Tests.Books
             App.Tap(App.Find("PauseButton").gameObject);
             Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
             App.Tap(App.Find("PlayButton").gameObject);
-            // The finger on the scrubber's handle, the slider dragged to that point, the finger lifted.
-            App.Run(() => App.Find<Slider>("Scrubber").interactable, "the scrubber unlocked");
-            Input.SetMouseButton(0, true);
-            App.Find<PointerEventHandler>("SliderHandle").OnPointerDown(new PointerEventData(EventSystem.current));
-            EngineLoop.RunFrames(2);
-            App.Find<Slider>("Scrubber").value = skipToMs;
-            EngineLoop.RunFrames(2);
-            Input.SetMouseButton(0, false);
+            // The finger on the scrubber's handle drags it to that point, then is lifted.
+            Slider scrubber = App.Find<Slider>("SliderHandle");
+            App.Run(() => scrubber.interactable, "the scrubber unlocked");
+            App.Drag(scrubber.gameObject, App.Along(scrubber, scrubber.normalizedValue), App.Along(scrubber, skipToMs / scrubber.maxValue));
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity", 600);
 
             Assert.Equal("readtome", App.Scene);

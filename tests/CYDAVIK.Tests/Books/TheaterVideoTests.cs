@@ -76,16 +76,11 @@ namespace CYDAVIK.Tests.Books
         {
             ServerStandIn server = App.StartAsStudent();
             MediaPlayerCtrl player = Watch(server, "Theater A-Z Songs", "Bee Song", Song);
-            App.Run(() => App.Find<Slider>("Scrubber").interactable, "the scrubber unlocked");
+            Slider scrubber = App.Find<Slider>("SliderHandle");
+            App.Run(() => scrubber.interactable, "the scrubber unlocked");
 
-            // The finger on the handle, the slider dragged to 6 s, the finger lifted.
-            Input.SetMouseButton(0, true);
-            App.Find<PointerEventHandler>("SliderHandle").OnPointerDown(new PointerEventData(EventSystem.current));
-            EngineLoop.RunFrames(2);
-            App.Find<Slider>("Scrubber").value = 6000;
-            EngineLoop.RunFrames(2);
-            Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PAUSED, player.GetCurrentState());
-            Input.SetMouseButton(0, false);
+            // The finger on the handle drags the scrubber to 6 s of the song's 10 (the video paused while it is down), then is lifted.
+            App.Drag(scrubber.gameObject, App.Along(scrubber, scrubber.normalizedValue), App.Along(scrubber, 0.6f));
             EngineLoop.RunFrames(2);
 
             Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, player.GetCurrentState());

@@ -23,15 +23,6 @@ namespace CYDAVIK.Tests.Pages
             App.RunTo("ToddlerTime");
         }
 
-        /// <summary>The screen point <paramref name="along"/> the slider's length (0 its start, 1 its end).</summary>
-        static Vector2 Along(Slider slider, float along)
-        {
-            var track = (RectTransform)slider.transform;
-            Canvas canvas = slider.GetComponentInParent<Canvas>();
-            return RectTransformUtility.WorldToScreenPoint(canvas != null ? canvas.worldCamera : null,
-                track.TransformPoint(new Vector3(track.rect.xMin + track.rect.width * along, track.rect.center.y, 0)));
-        }
-
         /// <summary>The crank sets some of the toys going: each plays its own sound (the page's, named as the toy), and its animation
         /// starts with it.</summary>
         [Fact]
@@ -60,10 +51,10 @@ namespace CYDAVIK.Tests.Pages
             EngineLoop.RunFrames(10);
             Slider ladybug = UnityEngine.Object.FindObjectOfType<ToddlerTimeLandingPage>().GetComponentInChildren<Slider>();
             // A drag from a quarter along to halfway ends on the 7th of the 13 slide sounds.
-            App.Drag(ladybug.gameObject, Along(ladybug, 0.25f), Along(ladybug, 0.5f));
+            App.Drag(ladybug.gameObject, App.Along(ladybug, 0.25f), App.Along(ladybug, 0.5f));
             Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_7"));
             // Dragged back to its start: the 1st.
-            App.Drag(ladybug.gameObject, Along(ladybug, 0.5f), Along(ladybug, 0f));
+            App.Drag(ladybug.gameObject, App.Along(ladybug, 0.5f), App.Along(ladybug, 0f));
             Assert.True(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_1"));
             Assert.False(UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("toddler_time_slide_7"));
         }
