@@ -425,9 +425,9 @@ namespace Host
             (VariantPath(Constellation.Popups.V1.AppPopups.OOPSPOPUP), Constellation.Popups.V1.AppPopups.OOPSPOPUP + ":GenericSingleButtonPopUp", new[] { "UI" }),
             // Shell and landing pages (issue 7)
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
-            (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
-                "Buttons/GlowButtonWithParameters/ShoppingPlaza:Image,Button", "Buttons/GoToScene/ToddlerTime:Image", "Buttons/GoToLibraryWithGlow/Library:Image",
-                "Buttons/ButtonWithParameters/MovieTheater:Image", "Buttons/ButtonWithParameters/ReadToMe:Image" }),
+            (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", SiteMapButtons),
+            // Outside the US the site map loads its "_CN" art, with the same buttons (the same content data names them).
+            (VariantPath("Pages/SiteMapLandingUI_CN"), "SiteMapLandingUI_CN", SiteMapButtons),
             (VariantPath("Pages/ZooUI"), "ZooUI", new[] { "Buttons/AnimationButtonWithParameters/ZooKeeper/ZooKeeper/ZooKeeper:Image,SkeletonGraphic",
                 "Buttons/ButtonWithParameters/Lion:Image" }),
             (VariantPath("Pages/FarmUI"), "FarmUI", new[] { "Buttons/AnimationButtonWithParameters/Farmer/Farmer:Image,SkeletonGraphic", "Buttons/ButtonWithParameters/Cow:Image" }),
@@ -1261,6 +1261,11 @@ namespace Host
         /// <summary>The UILayer a scene with the ticket machine holds (the favorite's confirmation goes under it).</summary>
         const string UILayer = "UILayer: RectTransform, UILayer";
 
+        /// <summary>The site map's buttons under their handler groups.</summary>
+        static string[] SiteMapButtons => new[] { "Buttons/ButtonWithParameters/Zoo:Image", "Buttons/ButtonWithParameters/Farm:Image",
+                "Buttons/GlowButtonWithParameters/ShoppingPlaza:Image,Button", "Buttons/GoToScene/ToddlerTime:Image", "Buttons/GoToLibraryWithGlow/Library:Image",
+                "Buttons/ButtonWithParameters/MovieTheater:Image", "Buttons/ButtonWithParameters/ReadToMe:Image" };
+
         /// <summary>A book player UI asset in its bundle's folder.</summary>
         static string BookUI(string asset) => VariantPath("BookPlayerUI").Replace("BookPlayerUI/BookPlayerUI", "BookPlayerUI/" + asset);
 
@@ -1691,9 +1696,9 @@ namespace Host
         /// <summary>
         /// Starts the server stand-in, points the app's config at it (this machine's setting, written under the data root),
         /// registers the scenes and loads the first one, as the engine does at launch. A build for another market (<paramref name="market"/>,
-        /// with its default <paramref name="language"/>) differs only in its config's international part.
+        /// with its default <paramref name="language"/>) differs only in its config's international part; a build may name its Adjust sign-in token.
         /// </summary>
-        public static ServerStandIn Start(string market = null, string language = null)
+        public static ServerStandIn Start(string market = null, string language = null, string signInKey = null)
         {
             Server?.Dispose();
             Server = new ServerStandIn(Path.Combine(AppContext.BaseDirectory, "ServerData"));
@@ -1704,6 +1709,7 @@ namespace Host
             config["mobileConfigPath"] = Server.Url + new Uri((string)config["mobileConfigPath"]).PathAndQuery;
             if (market != null) config["international"]["market"] = market;
             if (language != null) config["international"]["defaultLanguage"] = language;
+            if (signInKey != null) config["adjustKeys"]["signInKey"] = signInKey;
             Directory.CreateDirectory(settings);
             File.WriteAllText(Path.Combine(settings, "AppDataConfig.json"), config.ToString());
             CopyStreamingAssets();

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Core.Synapse.V1;
@@ -32,7 +31,7 @@ namespace CYDAVIK.Tests.Services
         }
 
         static void Press(Component window, string button) =>
-            window.GetComponentsInChildren<Button>().First(b => b.name == button).onClick.Invoke();
+            App.Tap(window.GetComponentsInChildren<Button>().First(b => b.name == button).gameObject);
 
         static string Answer(string api) => System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", api + ".json"));
 
@@ -49,7 +48,7 @@ namespace CYDAVIK.Tests.Services
             ServerStandIn server = App.StartAsStudent();
             PointerEventHandler button = App.Find<PointerEventHandler>("ChangeUserButton");
             Assert.True(button.gameObject.activeInHierarchy);
-            button.OnTapAction();
+            App.Tap(button.gameObject);
             return (server, Open<ChangeUserPopup>());
         }
 
@@ -59,7 +58,7 @@ namespace CYDAVIK.Tests.Services
             (ServerStandIn server, ChangeUserPopup popup) = OpenChangeUser();
             App.Run(() => popup.GetComponent<CanvasGroup>().alpha == 1, "the family");
             Button sibling = popup.GetComponentsInChildren<Button>().First(b => b.transform.Find("Username")?.GetComponent<TextMeshProUGUI>().text == "Sibling");
-            sibling.onClick.Invoke();
+            App.Tap(sibling.gameObject);
             App.Run(() => UserDataManager.instance.GetUserID() == "1002", "the new user");
             Assert.Equal("[\"1002\",\"\"]", server.Requests.Last(r => r.Path == "api/user_change").Form["arguments"]);
             Assert.False(popup);
@@ -86,7 +85,7 @@ namespace CYDAVIK.Tests.Services
         {
             ServerStandIn server = App.Boot();
             App.GoToLoginPage();
-            App.Find<Button>("ForgotPasswordButton").onClick.Invoke();
+            App.Tap(App.Find("ForgotPasswordButton").gameObject);
             ForgotPasswordMainPopup popup = Open<ForgotPasswordMainPopup>();
             popup.GetComponentInChildren<InputField>().text = email;
             return (server, popup);
@@ -121,8 +120,11 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void AWrongParentPasswordShowsTheErrorAndTheParentSceneStaysClosed()
         {
-            ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ParentHomepage"));
+            // A CN build's options panel holds the parent homepage's button (the US one the parent dashboard's).
+            ServerStandIn server = CNBuild.StartAsStudent();
+            App.Tap(App.Find("OptionsButton").gameObject);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "ParentHomepageButton"), "the options panel");
+            App.Tap(App.Find("ParentHomepageButton").gameObject);
             PasswordPopUpWindow popup = Open<PasswordPopUpWindow>();
             Assert.StartsWith("Password_PopUp_Loader", popup.name);
             Password(popup, "wrong");
@@ -156,9 +158,7 @@ namespace CYDAVIK.Tests.Services
             // Its logout button.
             var logout = App.Find<CYDAVIK.OfflineExperience.ParentGateHandler>("Logout");
             var button = logout.transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
-            var press = new UnityEngine.EventSystems.PointerEventData(null);
-            button.OnPointerDown(press);
-            button.OnPointerClick(press);
+            App.Tap(button.gameObject);
             App.Run(() => PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE) != null, "the swipe gate");
             Swipe(-200);
             Assert.NotNull(PopupManager.Instance.GetActivePopupOfType(AppPopups.PARENTGATESWIPE));
@@ -167,15 +167,11 @@ namespace CYDAVIK.Tests.Services
             Open<LogoutConfirmationWindow>();
         }
 
-        /// <summary>A CN build whose server says the play time is up: on a web page, the page's refresh brings the expiry popup.</summary>
+        /// <summary>A CN build whose server says the play time is up: after the login (its timer fetched for the user) the expiry popup opens.</summary>
         static (ServerStandIn, UserTimeLimitExpiredPopup) PlayTimeUp()
         {
-            ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("/html5/abc/path_section"));
-            App.Run(() => !CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.isLoading, "the web page");
-            server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": true, \"timelimit\": 120, \"timeused\": 130 } }");
-            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
-            RefreshUserInfo();
+            ServerStandIn server = CNBuild.StartAsStudent("api/user_get_timer_activity",
+                "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": true, \"timelimit\": 120, \"timeused\": 130 } }");
             return (server, Open<UserTimeLimitExpiredPopup>());
         }
 
@@ -240,12 +236,10 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void TheTimeLimitDialShowsThePlayTimeLeftAndTheParentExtendsItBehindThePassword()
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": false, \"timelimit\": 120, \"timeused\": 70 } }");
-            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
-            RefreshUserInfo();
+            ServerStandIn server = CNBuild.StartAsStudent("api/user_get_timer_activity",
+                "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": false, \"timelimit\": 120, \"timeused\": 70 } }");
             App.Run(() => UnityEngine.Object.FindObjectsOfType<PointerEventHandler>().Any(p => p.name == "TimeLeftButton"), "the dial");
-            App.Find<PointerEventHandler>("TimeLeftButton").OnTapAction();
+            App.Tap(App.Find("TimeLeftButton").gameObject);
             UserTimeLimitTimeLeftPopup popup = Open<UserTimeLimitTimeLeftPopup>();
             // The server's time left as the code words it.
             Assert.Equal("50 min", popup.GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == "SectionText").text);
@@ -301,7 +295,7 @@ namespace CYDAVIK.Tests.Services
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
             var asked = Asked();
-            App.Find<PointerEventHandler>("AvatarButton").OnTapAction();
+            App.Tap(App.Find("AvatarButton").gameObject);
             App.Run(() => GameObject.Find("Popup_Generic1button(Clone)") != null && !WindowsManager.instance.popupIsLoading, "the subscription popup");
             Window popup = GameObject.Find("Popup_Generic1button(Clone)").GetComponent<Window>();
             string Text(string name) => popup.GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == name).text;
@@ -360,8 +354,9 @@ namespace CYDAVIK.Tests.Services
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
             App.Run(() => UserDataManager.instance.CurrentMasterUserSettings != null, "the settings");
-            App.Find<PointerEventHandler>("OptionsButton").OnTapAction();
-            App.Find<PointerEventHandler>("LanguageButton_US").OnTapAction();
+            App.Tap(App.Find("OptionsButton").gameObject);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "LanguageButton_US"), "the options panel");
+            App.Tap(App.Find("LanguageButton_US").gameObject);
             LanguageTogglePopup popup = Open<LanguageTogglePopup>();
             Press(popup, "ParentSettingsButton");
             App.Run(() => UnityEngine.Object.FindObjectOfType<PasswordPopUpWindow>() != null, "the parent password");
@@ -378,7 +373,7 @@ namespace CYDAVIK.Tests.Services
             LevelSelectionPopup popup = Open<LevelSelectionPopup>();
             // A level's confirm button shows once its toggle is on.
             Assert.DoesNotContain(popup.GetComponentsInChildren<Button>(), b => b.name == "Level2Button");
-            popup.GetComponentsInChildren<Toggle>().First(t => t.name == "Level2Toggle").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            App.Tap(popup.GetComponentsInChildren<Toggle>().First(t => t.name == "Level2Toggle").gameObject);
             Press(popup, "Level2Button");
             App.Run(() => asked.Contains("/html5/abc/path_section"), "the path");
             Assert.Equal("[2]", server.Requests.Last(r => r.Path == "api/user_jump_to_path_level").Form["arguments"]);
@@ -532,7 +527,7 @@ namespace CYDAVIK.Tests.Services
             App.GoToLoginPage();
             App.Login("library@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            App.Find<PointerEventHandler>("NewSessionButton").OnTapAction();
+            App.Tap(App.Find("NewSessionButton").gameObject);
             StartNewSessionConfirmationWindow popup = Open<StartNewSessionConfirmationWindow>();
             var asked = Asked();
             Press(popup, "ConfirmButton");
@@ -551,7 +546,7 @@ namespace CYDAVIK.Tests.Services
             App.GoToLoginPage();
             App.Login("teacher@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            App.Find<PointerEventHandler>("ChangeUserButton").OnTapAction();
+            App.Tap(App.Find("ChangeUserButton").gameObject);
             TeacherLogoutConfirmationWindow popup = Open<TeacherLogoutConfirmationWindow>();
             EngineLoop.RunFrames(2);
             Assert.Equal(TeacherLogoutConfirmationWindow.END_SESSION_TEXT, popup.GetComponentInChildren<TextMeshProUGUI>().text);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CYDAVIK.Analytics.V1;
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Core.Rotations.V1;
@@ -165,16 +164,14 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void InTheCNMarketPlayTimeIsReportedWarnedAndExpires()
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": false, \"timelimit\": 120, \"timeused\": 70 } }");
-            server.SetAnswer("api/user_update_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": true, \"timelimit\": 120, \"timeused\": 130 } }");
             int warnedAt = -1;
             bool expired = false;
             Transmitter.instance.AddListener<UserTimeLimitWarningReachedSC>(c => warnedAt = c.timeLeft);
             Transmitter.instance.AddListener<UserTimeLimitExpiredSC>(c => expired = true);
-            // A CN build (its config's market; every boot reads it again): play time is counted for the user the page refreshes.
-            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
-            PageCalls("{\"action\":\"refreshUserInfo\"}");
+            // In a CN build play time is counted for the user logged in, from the server's timer.
+            ServerStandIn server = CNBuild.StartAsStudent(
+                "api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": false, \"timelimit\": 120, \"timeused\": 70 } }",
+                "api/user_update_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": true, \"timelimit\": 120, \"timeused\": 130 } }");
             App.Run(() => warnedAt >= 0, "the last-minute warning");
             Assert.Equal(50, warnedAt);
             // The dial shows the minute's part left: 50 s of 60.
@@ -191,8 +188,7 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void InTheCNMarketGoingOfflineShowsTheOfflinePageCopiedAtTheStart()
         {
-            App.StartAsStudent();
-            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
+            CNBuild.StartAsStudent();
             CYDAVIK.Core.ConnectivityManager.ConnectivityManager.Instance.OnConnectivityEvent("false");
             // No warning there: the webview shows the page that the start copied from the streaming assets its index lists.
             UniWebView webview = UnityWebviewController.instance.m_Webview;
@@ -203,25 +199,22 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
-        public void AnActivityStartsWithItsLessonArgumentsAndEndsWithTheServersGameResult()
+        public void AnActivityOfSeveralCidsStartsWithTheFirstBothOnTheStarterAndOnItsPage()
         {
             ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", "{ \"success\": true, \"payload\": { \"game_result_id\": 777 } }");
-            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": {} }");
-            var activities = new ActivityApiHandler();
-            StartActivityPayload started = null;
-            bool ended = false;
-            // Only the first of several cids goes; a level that is no number is sent as 0.
-            activities.StartActivity<CYDAVIKWebServicesResponse<StartActivityPayload>>(
-                new Dictionary<string, string> { { "cid", "12,34" }, { "lessonid", "5" }, { "level", "x" } }, r => started = r.m_payload);
-            App.Run(() => started != null, "the activity's start");
-            ServerStandIn.Request start = server.Requests.Last(r => r.Path == "api/user_start_activity");
-            Assert.Equal("android", start.Form["Platform"]);
-            JArray args = JArray.Parse(start.Form["arguments"]);
-            Assert.Equal(("12", "5", "0"), ((string)args[0], (string)args[4], (string)args[2]));
-            activities.EndActivity<CYDAVIKWebServicesResponse<Payload>>(started.m_game, new Dictionary<string, string>(), r => ended = true);
-            App.Run(() => ended, "the activity's end");
-            Assert.Equal("777", (string)JArray.Parse(server.Requests.Last(r => r.Path == "api/user_end_activity").Form["arguments"])[0]);
+            // The debug panel's Start Activity for two cids: the starter's start, then the colouring page's own with the cid it is handed.
+            SRDebugger.Services.DebugService panel = App.OpenDebugPanel();
+            panel.Choose("Activity CID", "6002,34");
+            panel.Choose("Start Activity");
+            App.RunTo("ColoringPagesMain");
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the page's start");
+            foreach (ServerStandIn.Request start in server.Requests.Where(r => r.Path == "api/user_start_activity"))
+            {
+                Assert.Equal("android", start.Form["Platform"]);
+                JArray args = JArray.Parse(start.Form["arguments"]);
+                // Only the first of several cids goes; no lesson, the first level.
+                Assert.Equal(("6002", "0", "1"), ((string)args[0], (string)args[4], (string)args[2]));
+            }
         }
 
         [Fact]
@@ -272,10 +265,9 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void ALoginIsTrackedUnderTheSignInTokenTheConfigNames()
         {
-            App.Boot();
+            // This build's config names a sign-in token (the shipped config leaves it empty).
+            Host.Scenes.Start(signInKey: "signin42");
             App.GoToLoginPage();
-            // This build's config names a sign-in token (the shipped config leaves it empty; every boot reads the config again).
-            typeof(AdjustKeys).GetProperty("signInKey").SetValue(AppData.AdjustKeys, "signin42");
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
             Assert.Single(com.adjust.sdk.Adjust.TrackedEvents, e => e.eventToken == "signin42");
@@ -368,13 +360,12 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void PlayTimeIsNotCountedWhileTheAppIsInTheBackground()
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": false, \"timelimit\": 1200, \"timeused\": 0 } }");
-            bool counting = false;
-            Transmitter.instance.AddListener<UserTimeLimitTimeLeftSC>(c => counting = true);
-            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
-            PageCalls("{\"action\":\"refreshUserInfo\"}");
-            App.Run(() => counting, "the play-time count");
+            int counted = 0;
+            Transmitter.instance.AddListener<UserTimeLimitTimeLeftSC>(c => counted++);
+            ServerStandIn server = CNBuild.StartAsStudent(
+                "api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": false, \"timelimit\": 1200, \"timeused\": 0 } }");
+            // Each fetch of the server's timer (the login's, the homepage's navigation) starts the count once answered.
+            App.Run(() => counted > 0 && counted == server.Requests.Count(r => r.Path == "api/user_get_timer_activity"), "the play-time count");
             EngineLoop.SetPaused(true);
             // More than the minute in the background: nothing is reported.
             EngineLoop.RunFrames(1900);

@@ -89,27 +89,35 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
-        public void OpenPopupSCOpensTheMappedWindowAndTheErrorsBackButtonGoesHome()
+        public void APageThatFailsOpensTheErrorPopupAndItsBackButtonGoesHome()
         {
-            BootToNonMemberPage();
-            Transmitter.instance.Send(new OpenPopupSC("POPUP_ERROR_OCCURED"));
+            ServerStandIn server = App.StartAsStudent();
+            // The colouring page (the debug panel's Start Activity for its cid), whose bundles the server names where there are none.
+            server.SetAnswer("api/unity_get_bundles", "{ \"success\": true, \"payload\": { \"bundle_paths\": { \"gone\": \"bundles/gone\" }, " +
+                "\"bundle_info\": { \"gone\": { \"manifest\": { \"Key\": \"gone\", \"Name\": \"gone\" } } } } }");
+            SRDebugger.Services.DebugService panel = App.OpenDebugPanel();
+            panel.Choose("Activity CID", "6002");
+            panel.Choose("Start Activity");
+            App.RunTo("ColoringPagesMain");
             App.Run(() => UnityEngine.Object.FindObjectOfType<ErrorOccuredPopup>() != null && !WindowsManager.instance.popupIsLoading, "the error popup");
             ErrorOccuredPopup popup = UnityEngine.Object.FindObjectOfType<ErrorOccuredPopup>();
             Assert.True(WindowsManager.instance.ContainsOpenWindow(typeof(ErrorOccuredPopup)));
             var asked = new List<string>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
-            popup.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "BackButton").onClick.Invoke();
+            App.Tap(popup.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "BackButton").gameObject);
             App.Run(() => !popup, "the error popup closed");
             Assert.Equal(new[] { "StudentHomepageMain" }, asked);
         }
 
+        /// <summary>A link from the OS that names the app popup, marked as opening outside the paywall: a name that is no scene opens a popup.</summary>
         static void OpenOopsPopup()
         {
             BootToNonMemberPage();
             bool opened = false;
             Transmitter.instance.AddListener<PopupInstantiatedSC>(c => opened = true);
-            Transmitter.instance.Send(new OpenPopupSC(AppPopups.OOPSPOPUP));
+            DeepLinkReceiver.Instance.OnDeepLinkMessage("app://open?{\"actionName\":\"LoadSceneDeeplinkMessage\",\"isOutsidePaywall\":true,\"sceneToLoad\":\"" + AppPopups.OOPSPOPUP + "\"}");
             App.Run(() => opened, "the popup");
+            Assert.Equal("GenericEmptyWebview", App.Scene);
         }
 
         [Fact]
@@ -153,7 +161,7 @@ namespace CYDAVIK.Tests.Services
             KillSwitchWindow prompt = UnityEngine.Object.FindObjectOfType<KillSwitchWindow>();
             Assert.Equal("Please update", prompt.GetComponentsInChildren<TMPro.TextMeshProUGUI>().First(t => t.name == "message").text);
             App.Back();
-            prompt.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == KillSwitch.RESTRICTIVE_BUTTON_TEXT).onClick.Invoke();
+            App.Tap(prompt.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == KillSwitch.RESTRICTIVE_BUTTON_TEXT).gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<AgeGatePopup>() != null, "the age gate");
             EngineLoop.RunFrames(10);
             Assert.Null(Application.lastOpenedURL);

@@ -55,7 +55,7 @@ namespace CYDAVIK.Tests.Start
         {
             Find("InputFieldEmail").GetComponent<InputField>().text = user;
             Find("InputFieldPassword").GetComponent<InputField>().text = password;
-            Find("LoginButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(Find("LoginButton").gameObject);
         }
 
         static void LoginToStudentHomepage()
@@ -144,7 +144,7 @@ namespace CYDAVIK.Tests.Start
         static void Press<T>(string button) where T : Window
         {
             Run(() => UnityEngine.Object.FindObjectOfType<T>() != null && !WindowsManager.instance.popupIsLoading, typeof(T).Name);
-            UnityEngine.Object.FindObjectOfType<T>().GetComponentsInChildren<Button>().First(b => b.name == button).onClick.Invoke();
+            App.Tap(UnityEngine.Object.FindObjectOfType<T>().GetComponentsInChildren<Button>().First(b => b.name == button).gameObject);
         }
 
         [Fact]
@@ -155,39 +155,12 @@ namespace CYDAVIK.Tests.Start
             ServerStandIn server = Boot();
             LoginToStudentHomepage();
             int enumerates = server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init");
-            Find("ChangeUserButton").GetComponent<PointerEventHandler>().OnTapAction();
+            App.Tap(Find("ChangeUserButton").gameObject);
             Press<ChangeUserPopup>("LogoutButton");
             Press<LogoutConfirmationWindow>("ConfirmButton");
             Run(() => OnNonMemberPage() && Scene == "GenericEmptyWebview", "the non-member page");
             Assert.Equal("", PlayerPrefs.GetString(AppSessionManager.TOKEN_PLAYER_PREFS));
             Assert.Equal(enumerates + 1, server.Requests.Count(r => r.Path == "ws/default/Resource/Enumerate/init"));
-        }
-
-        [Fact]
-        public void AnUnknownNameOpensAPopupInsteadOfAScene()
-        {
-            Boot();
-            Run(OnNonMemberPage, "the non-member page");
-            OpenPopupSC opened = null;
-            Transmitter.instance.AddListener<OpenPopupSC>(c => opened = c);
-            // A link from the OS that names it, marked as opening outside the paywall.
-            CYDAVIK.Deeplink.V1.DeepLinkReceiver.Instance.OnDeepLinkMessage("app://open?{\"actionName\":\"LoadSceneDeeplinkMessage\",\"isOutsidePaywall\":true,\"sceneToLoad\":\"POPUP_NOT_A_SCENE\"}");
-            EngineLoop.RunFrames(10);
-            Assert.Equal("POPUP_NOT_A_SCENE", opened.m_popup);
-            Assert.Equal("GenericEmptyWebview", Scene);
-        }
-
-        [Fact]
-        public void AParentSceneAsksForThePasswordFirst()
-        {
-            Boot();
-            LoginToStudentHomepage();
-            LoadSceneRequiresPasswordSC asked = null;
-            Transmitter.instance.AddListener<LoadSceneRequiresPasswordSC>(c => asked = c);
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ParentHomepage"));
-            EngineLoop.RunFrames(30);
-            Assert.Equal("ParentHomepage", asked.m_navigationEventRequestedSC.m_scene);
-            Assert.Equal("StudentHomepageMain", Scene);
         }
 
         [Fact]
@@ -208,8 +181,9 @@ namespace CYDAVIK.Tests.Start
         {
             Boot();
             LoginToStudentHomepage();
-            // The homepage's just-for-me tile leads there.
-            Transmitter.instance.Send(new NavigationEventRequestedSC("JustForMe"));
+            // The homepage's just-for-me tile (its link is the server's) leads there.
+            Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "JUST_FOR_MEButton"), "the homepage's tiles");
+            App.Tap(Find("JUST_FOR_MEButton").gameObject);
             Run(() => Scene == "JustForMe" && !SceneLoader.instance.IsLoadingProcessActive, "the next scene");
             App.Back();
             Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage again");
@@ -264,19 +238,42 @@ namespace CYDAVIK.Tests.Start
         }
 
         [Fact]
-        public void AnotherMarketsLoginPageLogsInThroughItsInternationalArt()
+        public void ACNBuildsThingsToDoTileLeadsToTheScenesItsPagesName()
         {
-            Boot();
-            Run(OnNonMemberPage, "the non-member page");
-            // A CN build (its config's market).
-            typeof(CYDAVIK.Core.V1.AppData.AppData).GetField("m_market", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                .SetValue(null, CYDAVIK.Core.V1.AppData.MarketInfo.CN);
-            GoToLoginPage();
-            Login("kid@example.test", "secret");
-            Run(() => Scene == "StudentHomepageMain" && !SceneLoader.instance.IsLoadingProcessActive, "the student homepage");
-            // Its homepage's things-to-do tile: a page per entry of the homepage's answer, each with its background downloaded.
-            Run(() => UnityEngine.Object.FindObjectsOfType<CYDAVIK.StudentHomepage.V1.ThingsToDoInternationalButtonBehaviour>()
-                .Any(b => b.GetComponentsInChildren<Image>().Count(i => i.name == "Picture" && i.sprite != null) == 2), "the things-to-do pages");
+            Services.CNBuild.StartAsStudent();
+            // The international tile: a page per entry of the homepage's answer, each with its background downloaded.
+            Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "THINGS_TO_DOButton"), "the homepage's tiles");
+            Transform tile = Find("THINGS_TO_DOButton");
+            Run(() => tile.GetComponentsInChildren<Image>().Count(i => i.name == "Picture" && i.sprite != null) == 2, "the things-to-do pages");
+            App.Tap(tile.Find("m_scrollSnapRect").gameObject);
+            App.RunTo("MovieTheater");
+            App.Back();
+            App.RunTo("StudentHomepageMain");
+            // The second page: the carousel's next button, then the tile.
+            Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "THINGS_TO_DOButton"), "the homepage's tiles");
+            tile = Find("THINGS_TO_DOButton");
+            Run(() => tile.GetComponentsInChildren<Image>().Count(i => i.name == "Picture" && i.sprite != null) == 2, "the things-to-do pages");
+            App.Tap(tile.Find("m_scrollSnapRect/nextButton").gameObject);
+            EngineLoop.RunFrames(60);
+            App.Tap(tile.Find("m_scrollSnapRect").gameObject);
+            App.RunTo("ToddlerTime");
+        }
+
+        [Fact]
+        public void ACNBuildsMapTileOpensTheSiteMapOfItsMarketWithItsButtons()
+        {
+            ServerStandIn server = Services.CNBuild.StartAsStudent();
+            Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "MAPButton"), "the homepage's tiles");
+            App.Tap(Find("MAPButton").gameObject);
+            App.RunTo("SiteMap");
+            // Outside the US the site map's art is its "_CN" prefab.
+            Transform zoo = null;
+            Run(() => (zoo = UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "Zoo" && t.parent.parent.parent.name == "SiteMapLandingUI_CN(Clone)")) != null, "the site map's zoo");
+            // Its content data (the buttons' scenes and sounds) is in once the page asks for its sounds.
+            Run(() => server.Requests.Any(r => r.Path == "api/unity_get_assets" && r.Form["arguments"].Contains("sitemap_page_audio")), "the site map's content");
+            EngineLoop.RunFrames(2);
+            App.Tap(zoo.gameObject);
+            App.RunTo("Zoo");
         }
     }
 }
