@@ -1700,7 +1700,7 @@ namespace Host
         /// <summary>
         /// Starts the server stand-in, points the app's config at it (this machine's setting, written under the data root),
         /// registers the scenes and loads the first one, as the engine does at launch. A build for another market (<paramref name="market"/>,
-        /// with its default <paramref name="language"/>) differs only in its config's international part; a build may name its Adjust sign-in token.
+        /// with its own <paramref name="language"/> beside English) differs only in its config's international part; a build may name its Adjust sign-in token.
         /// </summary>
         public static ServerStandIn Start(string market = null, string language = null, string signInKey = null)
         {
@@ -1712,7 +1712,7 @@ namespace Host
             config["uri"] = Server.Url;
             config["mobileConfigPath"] = Server.Url + new Uri((string)config["mobileConfigPath"]).PathAndQuery;
             if (market != null) config["international"]["market"] = market;
-            if (language != null) config["international"]["defaultLanguage"] = language;
+            if (language != null) config["international"]["localizedLanguage"] = language;
             if (signInKey != null) config["adjustKeys"]["signInKey"] = signInKey;
             Directory.CreateDirectory(settings);
             File.WriteAllText(Path.Combine(settings, "AppDataConfig.json"), config.ToString());

@@ -120,11 +120,10 @@ namespace CYDAVIK.Tests.Services
         [Fact]
         public void AWrongParentPasswordShowsTheErrorAndTheParentSceneStaysClosed()
         {
-            // A CN build's options panel holds the parent homepage's button (the US one the parent dashboard's).
-            ServerStandIn server = CNBuild.StartAsStudent();
+            ServerStandIn server = App.StartAsStudent();
             App.Tap(App.Find("OptionsButton").gameObject);
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "ParentHomepageButton"), "the options panel");
-            App.Tap(App.Find("ParentHomepageButton").gameObject);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "ParentDashboardButton"), "the options panel");
+            App.Tap(App.Find("ParentDashboardButton").gameObject);
             PasswordPopUpWindow popup = Open<PasswordPopUpWindow>();
             Assert.StartsWith("Password_PopUp_Loader", popup.name);
             Password(popup, "wrong");
