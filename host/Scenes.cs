@@ -144,14 +144,15 @@ namespace Host
             // Art and puzzles (issue 11)
             // GameController.instance finds its object by name (GameController.CONTAINER_NAME). Each activity's camera (and the
             // puzzles' main camera, which their pieces are dragged through) frames the 1024 x 768 screen one to one, orthographic.
+            // An art activity's or a puzzle's end sends TicketMachineDataSC: the scene's ticket machine manager shows the tickets.
             ("JigsawMain", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384, Transform.position=512 384 -100",
-                "GameControl: JigsawGameControl", "ActivityCamera: ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
+                "GameControl: JigsawGameControl", "ActivityCamera: ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100", TicketMachine }),
             ("CutoutMain", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384, Transform.position=512 384 -100",
-                "GameControl: CutoutGameControl", "ActivityCamera: ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
-            ("PaintByMain", new[] { "PaintBy: PaintByActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
+                "GameControl: CutoutGameControl", "ActivityCamera: ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100", TicketMachine }),
+            ("PaintByMain", new[] { "PaintBy: PaintByActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100", TicketMachine }),
             // The colouring page, dot-to-dot and free draw: no literal names them; Resources ScenesMap names these for their activity types.
-            ("ColoringPagesMain", new[] { "ColoringPages: PaintingPagesActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
-            ("DotToDotMain", new[] { "DotToDot: DotToDotActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
+            ("ColoringPagesMain", new[] { "ColoringPages: PaintingPagesActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100", TicketMachine }),
+            ("DotToDotMain", new[] { "DotToDot: DotToDotActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100", TicketMachine }),
             ("FreeDrawMain", new[] { "FreeDraw: FreeDrawActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
             // LoginPopupSystem's holiday popup opens it.
             ("HolidayCard", new[] { "HolidayCard: HolidayCardLoader" }),
@@ -1046,20 +1047,20 @@ namespace Host
             (VariantPath("AvatarBoy"), "AvatarBoy:MeshRenderer,Animator,GAFAnimator,GAFAnimator.m_GAFAsset=AvatarBoy,MeshRenderer.sharedMaterial=AvatarColorChange", new string[0]),
             // Art and puzzles (issue 11)
             // The art toolbox (Resources), for each device: its panels are the placeholders of its fields, the colour
-            // pickers' hue sliders need an EventTrigger above them, and it holds the active tool view.
-            ("ArtToolBoxPhone", "ArtToolBoxPhone:EventSystems.EventTrigger,ArtToolBox", ToolBoxButtons),
-            ("ArtToolBoxTablet", "ArtToolBoxTablet:EventSystems.EventTrigger,ArtToolBox", ToolBoxButtons),
+            // pickers' hue sliders hold an EventTrigger (no pointer handler above the tool row's tap), and it holds the active tool view.
+            ("ArtToolBoxPhone", "ArtToolBoxPhone:Inactive,ArtToolBox", ToolBoxButtons),
+            ("ArtToolBoxTablet", "ArtToolBoxTablet:Inactive,ArtToolBox", ToolBoxButtons),
             // The colouring page's UI (its activity controller loads it): the board and its controllers.
             ("ColoringPagesUI", "ColoringPagesUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet",
                 "Board/Surface:PaintingPagesDrawingController", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,PaintingPagesSceneController,PaintingPagesViewBuilder" }),
             // Free draw's UI (its activity controller loads it): the board and its controllers; the toolbox controller opens the toolbox.
             ("FreeDrawUI", "FreeDrawUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet", "Board/Surface:FreeDrawDrawingController",
                 "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,FreeDrawSceneController,FreeDrawViewBuilder,FreeDrawToolboxController" }),
-            // The dot-to-dot UI (its activity controller loads it): the level button for each device (level number in its second
+            // The dot-to-dot UI (its activity controller loads it; tagged "UI", the level selector's layer): the level button for each device (level number in its second
             // text), the board (dots, labels, layers, the drawing surface that turns into the colouring one), the pencil marker, the
             // view builder with its dot, star and label prefabs, the scene controller (with the modal and ticket machine layer it puts over the
             // board), the line animator, the holder the toolbox comes in.
-            ("DotToDotUI", "DotToDotUI:Canvas,CanvasScaler,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View", new[] { "BackButton", "Title:Text", "ModalAndTicketMachine" }
+            ("DotToDotUI", "DotToDotUI:Canvas,CanvasScaler,ActivityUILayer,CYDAVIK.Core.V1.Frameworks.MonoMVC.View,RectTransform.tag=UI", new[] { "BackButton", "Title:Text", "ModalAndTicketMachine" }
                 .Concat(new[] { "PhoneUI", "TabletUI" }.SelectMany(h => new[] { h + "/LevelButton:Image,Button", h + "/LevelButton/Label:TextMeshProUGUI", h + "/LevelButton/Level:TextMeshProUGUI" }))
                 .Concat(new[] { "Board/LocalScaleParentObject/Dots", "Board/LocalScaleParentObject/Labels", "Board/LocalScaleParentObject/LayerViewSet:LayerViewSet",
                 "Board/Circle", "Board/Scaler", "ToolboxHolder", "ToolMarker:ActiveToolView", "Board/LocalScaleParentObject/DrawingSurface:Image,DotToDotDrawingController," +
@@ -1075,8 +1076,8 @@ namespace Host
             // The puzzles' background behind the board, for each device.
             ("Tablet/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
             ("Phone/PuzzleBackground", "PuzzleBackground:Image", new string[0]),
-            // Paint-by's UI (its activity controller loads it): the board (the layers' parent), its drawing surface and controllers.
-            ("PaintByUI", "PaintByUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "Board:LayerViewParent", "Board/LayerViewSet:LayerViewSet",
+            // Paint-by's UI (its activity controller loads it), tagged "UI" (the level selector's layer): the board (the layers' parent), its drawing surface and controllers.
+            ("PaintByUI", "PaintByUI:Canvas,CanvasScaler,ActivityUILayer,RectTransform.tag=UI", new[] { "BackButton", "Board:LayerViewParent", "Board/LayerViewSet:LayerViewSet",
                 "Board/Surface:CYDAVIK.Art.V1.PaintByMVC.PaintByDrawingController", "ActiveTool:ActiveToolView", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,CYDAVIK.Art.V1.PaintByMVC.PaintBySceneController," +
                 "CYDAVIK.Art.V1.PaintByMVC.PaintByViewBuilder,PaintByViewBuilder.m_LayerViewParent=@Board" }),
             // Paint-by's side tray: its colour buttons go in the toggle group (a vertical list); a colour button with its word.
@@ -1351,7 +1352,9 @@ namespace Host
             .Concat(new[] { "m_toolSetPanel/m_colorPicker", "m_colorPickerPanel" }.SelectMany(p => Row(p, "ColorPicker", "m_colorToneFrames", 7).Concat(Row(p, "ColorPicker", "m_colorTones", 7, "OnButtonToneClick"))))
             // The tool set's palette and black-and-white buttons open its colour picker with their tones.
             .Concat(new[] { ("m_buttonPallete", "OnPalleteColorClick"), ("m_buttonBW", "OnPalleteBlackWhiteClick") }.Select(b => "m_toolSetPanel/" + b.Item1
-                + ":Image,Button,Button.onClick=+@m_toolSetPanel.ToolSet." + b.Item2 + "(@m_toolSetPanel." + b.Item1 + ")")).ToArray();
+                + ":Image,Button,Button.onClick=+@m_toolSetPanel.ToolSet." + b.Item2 + "(@m_toolSetPanel." + b.Item1 + ")"))
+            // The pickers' hue sliders' EventTrigger, there before the toolbox wakes.
+            .Concat(new[] { "m_toolSetPanel/m_colorPicker/m_huePickSlider:EventSystems.EventTrigger", "m_colorPickerPanel/m_huePickSlider:EventSystems.EventTrigger", ":Active" }).ToArray();
 
         /// <summary>A panel's row of images and the panel's array of them; buttons whose tap calls the panel's <paramref name="click"/> with the button itself, where given.</summary>
         static IEnumerable<string> Row(string panel, string component, string field, int count, string click = null) => Enumerable.Range(0, count).Select(i => panel + "/" + field + i + ":Image"
