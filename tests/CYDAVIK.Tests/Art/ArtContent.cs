@@ -8,12 +8,12 @@ using System.Text;
 using CYDAVIK.Classroom.SubjectPage;
 using CYDAVIK.Classroom.V1;
 using CYDAVIK.Core.V1.Doodle;
+using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.Pages.V1;
 using CYDAVIK.StudentHomepage.V1;
 using Server;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 namespace CYDAVIK.Tests.Art
 {
@@ -64,10 +64,17 @@ namespace CYDAVIK.Tests.Art
                 && (info.GetValue(b) as ActivityButtonInfo<ActivityGroupInfo>)?.m_info?.m_id.ToString() == cid)) != null, "the subject page's button for " + cid);
             EngineLoop.RunFrames(60);
             answers?.Invoke(server);
-            button.OnPointerDown(new PointerEventData(null));
-            button.GetComponent<Button>().onClick.Invoke();
+            App.Tap(button.gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/activity_location_info" && r.Form["arguments"].StartsWith("[\"" + cid + "\"")), "the activity's location");
             return server;
+        }
+
+        /// <summary>The ticket machine that the activity's end brings (the scene's manager shows it), the <paramref name="tickets"/> earned counted up on its icon.</summary>
+        public static TicketMachine TicketMachineShown(string tickets)
+        {
+            App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown && !TicketMachine.Find().awardingTickets
+                && TicketMachine.Find().iconText.text == tickets, "the ticket machine with " + tickets + " tickets earned");
+            return TicketMachine.Find();
         }
 
         /// <summary>A finger from one texture pixel to another: the tool's hot spot follows it, and lifting it ends the stroke.</summary>

@@ -43,25 +43,35 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(0, model.toolbox.GetSelectedToolContainer().selectedToolId);
             Assert.Equal(ColorPicker.DEFAULT_COLOR, doc.primaryColor);
 
-            // A tap on the tool panel's third tool, then on a darker tone of the tool set's colour picker (the buttons the prefab's arrays hold).
-            var tools = toolbox.GetComponentInChildren<ToolPanel>(true);
-            Buttons(tools, "m_toolsList")[2].GetComponent<Button>().onClick.Invoke();
+            // The tool panel's third tool (the panel opened from the tool row's icon), then a darker tone of the tool set's colour picker
+            // (the buttons the prefab's arrays hold).
+            PickTool(toolbox, 2);
             // The tool set's palette button opens its colour picker.
             var toolSet = toolbox.GetComponentInChildren<ToolSet>(true);
             var picker = toolSet.GetComponentInChildren<ColorPicker>(true);
             Assert.False(picker.gameObject.activeInHierarchy);
-            App.Child(toolSet.transform, "m_buttonPallete").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(toolSet.transform, "m_buttonPallete"));
             EngineLoop.RunFrames(2);
             Assert.True(picker.gameObject.activeInHierarchy);
             GameObject tone = Buttons(picker, "m_colorTones")[1];
             Color colour = tone.GetComponent<Image>().color;
             Assert.NotEqual(ColorPicker.DEFAULT_COLOR, colour);
-            tone.GetComponent<Button>().onClick.Invoke();
+            App.Tap(tone);
             EngineLoop.RunFrames(2);
             Assert.Equal(2, model.toolbox.GetSelectedToolContainer().selectedToolId);
             Assert.Equal(2, toolbox.currentSelectTool);
             Assert.Equal(colour, doc.primaryColor);
             Assert.Equal(colour, toolbox.selectedColor);
+        }
+
+        /// <summary>A tap on the tool row's icon opens the tool panel (the draw tools); a tap there on its tool <paramref name="index"/>.</summary>
+        internal static void PickTool(ArtToolBox toolbox, int index)
+        {
+            App.Tap(toolbox.GetComponentInChildren<ToolSet>(true).toolNavigationList.gameObject);
+            GameObject tool = Buttons(toolbox.GetComponentInChildren<ToolPanel>(true), "m_toolsList")[index];
+            App.Run(() => tool.activeInHierarchy, "the tool panel");
+            App.Tap(tool);
+            EngineLoop.RunFrames(2);
         }
 
         /// <summary>A panel's buttons, as its prefab's array holds them.</summary>

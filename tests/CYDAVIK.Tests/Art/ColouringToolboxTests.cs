@@ -62,13 +62,14 @@ namespace CYDAVIK.Tests.Art
             Assert.False(toolbox.doneButtonEnable);
 
             // Free colouring (the mode after the page's fill mode), the tool panel's thick marker, a red tone of the colour picker.
-            toolSet.colorModeNavigationList.nextButton.onClick.Invoke();
-            var tools = toolbox.GetComponentInChildren<ToolPanel>(true);
-            ArtToolBoxTests.Buttons(tools, "m_toolsList")[3].GetComponent<Button>().onClick.Invoke();
+            App.Tap(toolSet.colorModeNavigationList.nextButton.gameObject);
+            ArtToolBoxTests.PickTool(toolbox, 3);
+            App.Tap(App.Child(toolSet.transform, "m_buttonPallete"));
             var picker = toolSet.GetComponentInChildren<ColorPicker>(true);
+            App.Run(() => picker.gameObject.activeInHierarchy, "the colour picker");
             GameObject tone = ArtToolBoxTests.Buttons(picker, "m_colorTones")[1];
             Color colour = tone.GetComponent<Image>().color;
-            tone.GetComponent<Button>().onClick.Invoke();
+            App.Tap(tone);
             EngineLoop.RunFrames(2);
             Stroke(new Vector2(5, 15), new Vector2(8, 15));
             Assert.Equal((Color32)colour, (Color32)page.texture.GetPixel(6, 15));
@@ -76,23 +77,24 @@ namespace CYDAVIK.Tests.Art
             Assert.True(toolbox.doneButtonEnable);
 
             // Undo takes the stroke away; a new one, then clear, empties the page again.
-            toolSet.undoButton.onClick.Invoke();
+            App.Tap(toolSet.undoButton.gameObject);
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(6, 15).a);
             Stroke(new Vector2(30, 15), new Vector2(33, 15));
             Assert.Equal((Color32)colour, (Color32)doc.GetActiveLayer().texture.GetPixel(31, 15));
-            toolSet.clearButton.onClick.Invoke();
+            App.Tap(toolSet.clearButton.gameObject);
             EngineLoop.RunFrames(2);
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(31, 15).a);
 
-            // Done ends the activity: the end dialog opens and the result goes to the server.
-            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 103, \"meta_type\": \"Art\" } }");
-            TicketMachineDataSC tickets = null;
-            Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c);
-            toolSet.doneButton.onClick.Invoke();
-            App.Run(() => tickets != null, "the ticket machine");
+            // Done ends the activity: the end dialog opens, the result goes to the server, and the stand-in's tickets show on the
+            // scene's ticket machine; its Play Again starts the page again, blank.
+            App.Tap(toolSet.doneButton.gameObject);
+            ArtContent.TicketMachineShown("3");
             Assert.StartsWith("[\"7\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
-            Assert.Equal(6002, tickets.TicketMachineData.currentCid);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
+            CYDAVIK.Tests.Pages.TicketMachineTests.TapPlayAgain();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the page's second start");
+            App.Run(() => ArtToolBox.Find() != null && ArtToolBox.Find() != toolbox && Facade.instance.currentModel.activeDocument != doc, "the page again");
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
         }
 
         [Fact]
@@ -101,7 +103,7 @@ namespace CYDAVIK.Tests.Art
             Open();
             NavigationSwipableScrollList modes = ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).colorModeNavigationList;
             ToolBox tools = ((DrawingModel)Facade.instance.currentModel).toolbox;
-            Action<Button> press = b => { b.onClick.Invoke(); EngineLoop.RunFrames(2); };
+            Action<Button> press = b => { App.Tap(b.gameObject); EngineLoop.RunFrames(2); };
             Func<DrawingMode> mode = () => PaintingPagesDrawingController.instance.drawingMode;
             // A page with a colour guide starts filling its regions, with the filling tools.
             Assert.Equal(DrawingMode.MASKED_FILLING, mode());
@@ -143,7 +145,7 @@ namespace CYDAVIK.Tests.Art
             App.Run(() => server.Requests.Any(r => r.Path == "vo/undo.wav"), "the voice-overs preloaded");
             string undo = ActivityControllerBase.contentUrl + "/vo/undo.wav";
             Assert.False(UnityAudioPlayerController.instance.IsPlaying(undo));
-            ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).undoButton.onClick.Invoke();
+            App.Tap(ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).undoButton.gameObject);
             App.Run(() => UnityAudioPlayerController.instance.IsPlaying(undo), "the undo voice-over");
         }
 
@@ -158,19 +160,19 @@ namespace CYDAVIK.Tests.Art
             Button next = toolbox.GetComponentInChildren<ToolSet>(true).toolNavigationList.nextButton;
             for (int i = 0; i < 4 && tools.selectedToolContainerId != (int)ArtToolBox.ToolContainerState.SHAPE_TOOL; i++)
             {
-                next.onClick.Invoke();
+                App.Tap(next.gameObject);
                 EngineLoop.RunFrames(2);
             }
             Assert.Equal((int)ArtToolBox.ToolContainerState.SHAPE_TOOL, tools.selectedToolContainerId);
             var shapes = toolbox.GetComponentInChildren<ShapePanel>(true);
-            ArtToolBoxTests.Buttons(shapes, "m_shapesList")[0].GetComponent<Button>().onClick.Invoke();
+            App.Tap(ArtToolBoxTests.Buttons(shapes, "m_shapesList")[0]);
             EngineLoop.RunFrames(3);
 
             // The frame stands in the middle of the page, free drawing blocked meanwhile; set, the square goes on the page there.
             ShapeFrame frame = ShapeFrame.Find();
             Assert.True(PaintingPagesDrawingController.instance.isBlocked);
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(20, 15).a);
-            frame.transform.Find("m_buttonSet").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(frame.transform, "m_buttonSet"));
             EngineLoop.RunFrames(3);
             Assert.Equal(doc.primaryColor, doc.GetActiveLayer().texture.GetPixel(20, 15));
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(1, 1).a);
@@ -188,12 +190,12 @@ namespace CYDAVIK.Tests.Art
             Button next = toolbox.GetComponentInChildren<ToolSet>(true).toolNavigationList.nextButton;
             for (int i = 0; i < 4 && tools.selectedToolContainerId != (int)ArtToolBox.ToolContainerState.LINE_TOOL; i++)
             {
-                next.onClick.Invoke();
+                App.Tap(next.gameObject);
                 EngineLoop.RunFrames(2);
             }
             Assert.Equal((int)ArtToolBox.ToolContainerState.LINE_TOOL, tools.selectedToolContainerId);
             var lines = toolbox.GetComponentInChildren<LinePanel>(true);
-            ArtToolBoxTests.Buttons(lines, "m_linesList")[0].GetComponent<Button>().onClick.Invoke();
+            App.Tap(ArtToolBoxTests.Buttons(lines, "m_linesList")[0]);
             EngineLoop.RunFrames(2);
 
             Stroke(new Vector2(5, 15), new Vector2(30, 15));

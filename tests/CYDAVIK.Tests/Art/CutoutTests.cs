@@ -39,12 +39,7 @@ namespace CYDAVIK.Tests.Art
         /// <summary>A finger takes the shape from the tray and lets it go at <paramref name="to"/>.</summary>
         static void Drag(CutoutPiece piece, Vector2 to)
         {
-            var drag = piece.previewDragItem;
-            var data = new PointerEventData(null) { position = drag.transform.position };
-            drag.OnBeginDrag(data);
-            data.position = to;
-            drag.OnDrag(data);
-            drag.OnEndDrag(data);
+            JigsawTests.Drag(piece.previewDragItem, to);
             EngineLoop.RunFrames(2);
         }
 
@@ -71,23 +66,26 @@ namespace CYDAVIK.Tests.Art
             Assert.True(moon.gameObject.activeSelf);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity");
             Assert.StartsWith("[\"88\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
+            // The stand-in's tickets show on the scene's ticket machine.
+            ArtContent.TicketMachineShown("3");
         }
 
         [Fact]
         public void TheIntroPlaysAtTheStartAndTheListenButtonPlaysItAgain()
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start.Replace("\"cutout_pieces\"", "\"activity_start_audio_path\": \"/audio/intro.wav\", \"cutout_pieces\""));
-            server.SetAnswer("audio/intro.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(1));
-            ArtContent.ServeBundles(server, "cutout5555", new Dictionary<string, byte[]> { { "board.png", ArtContent.Png(40, 30, Color.white) },
-                { "sun.png", ArtContent.Png(10, 10, Color.yellow) }, { "moon.png", ArtContent.Png(10, 10, Color.gray) } });
-            Transmitter.instance.Send(new NavigationEventRequestedSC("CutoutMain", new Dictionary<string, string> { { "cid", "5555" } }));
+            ArtContent.FromHomepage("5555", server =>
+            {
+                server.SetAnswer("api/user_start_activity", Start.Replace("\"cutout_pieces\"", "\"activity_start_audio_path\": \"/audio/intro.wav\", \"cutout_pieces\""));
+                server.SetAnswer("audio/intro.wav", CYDAVIK.Tests.Books.BookPlayerTests.Narration(1));
+                ArtContent.ServeBundles(server, "cutout5555", new Dictionary<string, byte[]> { { "board.png", ArtContent.Png(40, 30, Color.white) },
+                    { "sun.png", ArtContent.Png(10, 10, Color.yellow) }, { "moon.png", ArtContent.Png(10, 10, Color.gray) } });
+            });
             App.Run(() => UnityAudioPlayerController.instance.IsPlaying("/audio/intro.wav"), "the intro");
             Transform listen = UnityEngine.Object.FindObjectOfType<PuzzleUiRoot>().listenButton;
             Assert.True(listen.gameObject.activeSelf);
 
             App.Run(() => !UnityAudioPlayerController.instance.IsPlaying("/audio/intro.wav"), "the intro's end");
-            listen.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Tap(listen.gameObject);
             App.Run(() => UnityAudioPlayerController.instance.IsPlaying("/audio/intro.wav"), "the intro again");
         }
     }

@@ -47,8 +47,17 @@ namespace CYDAVIK.Tests.Art
         /// <summary>A finger on a dot; then the time its line takes to draw.</summary>
         static void Tap(int index)
         {
-            Dot(index).OnPointerDown(new PointerEventData(null) { position = Dot(index).transform.position });
+            App.Tap(Dot(index).gameObject);
             EngineLoop.RunFrames(30);
+        }
+
+        /// <summary>The level button slides the level selector in (a finger waits for it).</summary>
+        static LevelSelectorView OpenLevelSelector()
+        {
+            App.Tap(DotToDotActivityController.Find().levelSelectButton.gameObject);
+            LevelSelectorView view = UnityEngine.Object.FindObjectOfType<LevelSelectorView>();
+            App.Run(() => view.isShown && ((RectTransform)view.transform).anchoredPosition == Vector2.zero, "the level selector in");
+            return view;
         }
 
         [Fact]
@@ -58,6 +67,8 @@ namespace CYDAVIK.Tests.Art
             var doc = (DotToDotDocument)Facade.instance.currentModel.activeDocument;
             Layer picture = doc.GetActiveLayer();
             Func<int, float> at = x => picture.texture.GetPixel(x, 15).a;
+            // The level button opens the level selector (it stays open over the picture).
+            LevelSelectorView selector = OpenLevelSelector();
             // Dot after dot, each line from the one before is drawn on the picture.
             Tap(0);
             Assert.Equal(0f, at(10));
@@ -83,14 +94,13 @@ namespace CYDAVIK.Tests.Art
             ArtContent.Stroke(UnityEngine.Object.FindObjectOfType<DotToPaintingDrawingController>(), new Vector2(5, 5), new Vector2(8, 5));
             Assert.Equal(1f, page.GetActiveLayer().texture.GetPixel(6, 5).a);
 
-            // Done ends the activity: the end dialog opens and the result goes to the server.
-            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 103, \"meta_type\": \"Art\" } }");
-            TicketMachineDataSC tickets = null;
-            Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c);
-            ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).doneButton.onClick.Invoke();
-            App.Run(() => tickets != null, "the ticket machine");
+            // Done ends the activity: the end dialog opens, the result goes to the server, and the stand-in's tickets show on the
+            // scene's ticket machine, which sends the level selector, open till then, away.
+            Assert.True(selector.isShown);
+            App.Tap(ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).doneButton.gameObject);
+            ArtContent.TicketMachineShown("3");
+            App.Run(() => !selector.isShown, "the level selector away");
             Assert.StartsWith("[\"8\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
-            Assert.Equal(7001, tickets.TicketMachineData.currentCid);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
         }
 
@@ -102,7 +112,8 @@ namespace CYDAVIK.Tests.Art
             Assert.NotNull(picture.texture);
             var faults = new List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
-            Transmitter.instance.Send(new NavigationEventRequestedSC("StudentHomepageMain"));
+            // The shell's Home button.
+            App.Tap(App.Find("HomeButton").gameObject);
             App.RunTo("StudentHomepageMain");
             Assert.Empty(faults);
             Assert.Null(picture.texture);
@@ -114,22 +125,23 @@ namespace CYDAVIK.Tests.Art
             Open();
             var view = (RectTransform)UnityEngine.Object.FindObjectOfType<LevelSelectorView>().transform;
             Assert.NotEqual(Vector2.zero, view.anchoredPosition);
-            DotToDotActivityController.Find().levelSelectButton.onClick.Invoke();
-            App.Run(() => view.anchoredPosition == Vector2.zero, "the level selector in");
-            Assert.True(view.GetComponent<LevelSelectorView>().isShown);
+            OpenLevelSelector();
+            Assert.Equal(Vector2.zero, view.anchoredPosition);
         }
 
         [Fact]
         public void TheLevelSelectorsHandButtonTurnsTheToolboxForTheLeftHand()
         {
+            // The level selector opened from the level button stays open over the picture, once its dots make it a colouring page.
             Open();
+            OpenLevelSelector();
             for (int dot = 0; dot < 5; dot++)
                 Tap(dot);
             App.Run(() => ArtToolBox.Find() != null, "the colouring toolbox");
             EngineLoop.RunFrames(30);
             RectTransform icon = ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).toolContainerIcon;
             Assert.Equal(0f, icon.localEulerAngles.y);
-            UnityEngine.Object.FindObjectOfType<HandednessButton>().OnPointerClick(new PointerEventData(null));
+            App.Tap(UnityEngine.Object.FindObjectOfType<HandednessButton>().gameObject);
             EngineLoop.RunFrames(2);
             Assert.Equal(180f, icon.localEulerAngles.y);
         }
@@ -158,7 +170,8 @@ namespace CYDAVIK.Tests.Art
             server.SetAnswer("api/user_cancel_activity", "{ \"success\": true, \"payload\": {} }");
             var doc = (DotToDotDocument)Facade.instance.currentModel.activeDocument;
             Tap(0);
-            UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).OnPointerClick(new PointerEventData(null));
+            OpenLevelSelector();
+            App.Tap(UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the second start");
             Assert.StartsWith("[\"8\"", server.Requests.Single(r => r.Path == "api/user_cancel_activity").Form["arguments"]);
             Assert.StartsWith("[\"7001\",\"\",\"2\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);

@@ -36,12 +36,10 @@ namespace CYDAVIK.Tests.Art
         {
             for (int i = 0; i < steps; i++)
             {
-                m_toolSet.colorModeNavigationList.nextButton.onClick.Invoke();
+                App.Tap(m_toolSet.colorModeNavigationList.nextButton.gameObject);
                 EngineLoop.RunFrames(2);
             }
-            var tools = ArtToolBox.Find().GetComponentInChildren<ToolPanel>(true);
-            ArtToolBoxTests.Buttons(tools, "m_toolsList")[3].GetComponent<Button>().onClick.Invoke();
-            EngineLoop.RunFrames(2);
+            ArtToolBoxTests.PickTool(ArtToolBox.Find(), 3);
         }
 
         static void Stroke(int x0, int y0, int x1, int y1) => ArtContent.Stroke(PaintingPagesDrawingController.instance, new Vector2(x0, y0), new Vector2(x1, y1));
@@ -56,10 +54,10 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(1f, Pixel(20, 5).a);
             Assert.Equal(1f, Pixel(20, 25).a);
 
-            m_toolSet.undoButton.onClick.Invoke();
+            App.Tap(m_toolSet.undoButton.gameObject);
             Assert.Equal(0f, Pixel(20, 25).a);
             Assert.Equal(1f, Pixel(20, 5).a);
-            m_toolSet.undoButton.onClick.Invoke();
+            App.Tap(m_toolSet.undoButton.gameObject);
             Assert.Equal(0f, Pixel(20, 5).a);
         }
 

@@ -34,7 +34,7 @@ namespace CYDAVIK.Tests.Art
             // A line over free draw's saved picture (white, 40 x 40), then done.
             ServerStandIn server = FreeDrawTests.Open();
             FreeDrawTests.Stroke(new Vector2(2, 5), new Vector2(6, 5));
-            ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).doneButton.onClick.Invoke();
+            App.Tap(ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).doneButton.gameObject);
             App.Run(() => ArtActivitySaver.Find() != null && ArtActivitySaver.Find().IsArtReady(), "the merged picture");
             Texture2D picture = ArtActivitySaver.Find().GetArt();
             Assert.Equal(ColorPicker.DEFAULT_COLOR, picture.GetPixel(4, 5));
@@ -43,19 +43,19 @@ namespace CYDAVIK.Tests.Art
             // Print hands the picture to the device's printer plug-in; this device has none, so the app says the feature is unavailable.
             OpenPopupSC popup = null;
             Transmitter.instance.AddListener<OpenPopupSC>(c => popup = c);
-            App.Find<TextButton>("m_printButton").onClick.Invoke();
+            App.Tap(App.Find("m_printButton").gameObject);
             Assert.Equal("POPUP_FEATURE_UNAVAILABLE_DEVICE", popup.m_popup);
 
             // Save sends the picture to the server, and the dialog's answer says it is saved; its button closes the answer.
-            App.Find<TextButton>("m_saveButton").onClick.Invoke();
+            App.Tap(App.Find("m_saveButton").gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<ConfirmSavingDilaog>() != null, "the save's answer");
             Transform saved = UnityEngine.Object.FindObjectOfType<ConfirmSavingDilaog>().transform;
             Assert.Equal("Your picture has been saved.", App.Child(saved, "m_messagePro").GetComponent<TMPro.TMP_Text>().text);
-            App.Child(saved, "m_cancelButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Tap(App.Child(saved, "m_cancelButton"));
             EngineLoop.RunFrames(30);
             Assert.Null(UnityEngine.Object.FindObjectOfType<ConfirmSavingDilaog>());
 
-            App.Find<TextButton>("m_makePuzzleButton").onClick.Invoke();
+            App.Tap(App.Find("m_makePuzzleButton").gameObject);
             App.RunTo("JigsawMain");
 
             Assert.Equal(2, server.Requests.Count(r => r.Path == "api/save_user_art"));
@@ -66,6 +66,12 @@ namespace CYDAVIK.Tests.Art
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_user_art_activity") == 2, "the user-art puzzle start");
             Assert.StartsWith("[\"jigsaw\",\"/saved/1.png\",", server.Requests.Last(r => r.Path == "api/user_start_user_art_activity").Form["arguments"]);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_start_activity");
+            // The board is the saved picture (40 x 40, fetched again from the user-art root, no content bundle) cut into 2 x 2 pieces.
+            App.Run(() => CYDAVIK.Puzzles.V1.Jigsaw.JigsawGameControl.instance?.board != null && CYDAVIK.Puzzles.V1.Jigsaw.JigsawGameControl.instance.board.pieces.Count == 4, "the board's pieces");
+            Texture2D board = CYDAVIK.Puzzles.V1.Jigsaw.JigsawGameControl.instance.board.boardTexture;
+            Assert.Equal(new Vector2(40, 40), new Vector2(board.width, board.height));
+            Assert.Equal(2, server.Requests.Count(r => r.Path == "saved/1.png"));
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("jigsaw"));
         }
     }
 }

@@ -58,12 +58,12 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(Color.white, picture.texture.GetPixel(4, 5));
 
             ToolSet toolSet = ArtToolBox.Find().GetComponentInChildren<ToolSet>(true);
-            toolSet.undoButton.onClick.Invoke();
+            App.Tap(toolSet.undoButton.gameObject);
             Assert.Equal(0f, doc.GetActiveLayer().texture.GetPixel(4, 5).a);
             Assert.Equal(Color.white, picture.texture.GetPixel(4, 5));
 
             Stroke(new Vector2(2, 5), new Vector2(6, 5));
-            toolSet.doneButton.onClick.Invoke();
+            App.Tap(toolSet.doneButton.gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>() != null, "the end dialog");
         }
     }

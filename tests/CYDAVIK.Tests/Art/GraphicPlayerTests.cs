@@ -14,15 +14,15 @@ namespace CYDAVIK.Tests.Art
     /// <summary>The graphic player as the book player runs it: a page's animation loaded from the book's bundle.</summary>
     public class GraphicPlayerTests
     {
-        /// <summary>A finger's tap on the book's pages at the animation: the page input finds what lies under the finger.</summary>
+        /// <summary>
+        /// A finger on the book's pages (their input grabber) at the animation, lifted where it was pressed: the page input finds what lies
+        /// under the finger. (App.Tap presses an object's centre; App.Drag without a move presses the given point.)
+        /// </summary>
         static void Tap(BookAnimation animation)
         {
             var rect = (RectTransform)animation.transform;
-            var data = new PointerEventData(EventSystem.current) { position = RectTransformUtility.WorldToScreenPoint(null, rect.TransformPoint(rect.rect.center)) };
-            GameObject page = Object.FindObjectOfType<PageInput>().m_InputGrabber;
-            foreach (var h in page.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-            foreach (var h in page.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-            foreach (var h in page.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+            Vector2 at = RectTransformUtility.WorldToScreenPoint(null, rect.TransformPoint(rect.rect.center));
+            App.Drag(Object.FindObjectOfType<PageInput>().m_InputGrabber, at, at, 1);
         }
 
         /// <summary>Book 21645's page 2 holds a tap animation, anim/wave.json in its bundle: 4 frames at 30 a second (one frame per engine frame).</summary>
@@ -31,7 +31,11 @@ namespace CYDAVIK.Tests.Art
         {
             EngineLoop.Reset();
             App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("BookPlayerMain", new Dictionary<string, string> { { "cid", "21645" } }));
+            // The library's cover of the book (from the homepage's map tile and the site map's library).
+            CYDAVIK.Tests.Books.LibraryTests.FromTheSiteMap("GoToLibraryWithGlow/Library");
+            UnityEngine.UI.Image cover = null;
+            App.Run(() => (cover = Object.FindObjectsOfType<UnityEngine.UI.Image>().FirstOrDefault(i => i.name == "Cover" && i.sprite != null && i.gameObject.activeInHierarchy)) != null, "the book's cover");
+            App.Tap(cover.gameObject);
             BookplayerAudioPlayer narration = null;
             App.Run(() => (narration = Object.FindObjectsOfType<BookplayerAudioPlayer>().FirstOrDefault(a => a.name == "AudioPlayer")) != null
                 && narration.IsAudioPlaying(), "the narration playing");

@@ -43,7 +43,7 @@ namespace CYDAVIK.Tests.Art
             App.Run(() => shell == false, "the shell hidden");
 
             // Closing the card goes back to the homepage.
-            UnityEngine.Object.FindObjectOfType<CYDAVIK.HolidayCard.V1.HolidayCardUI>().transform.Find("m_closeButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Tap(App.Child(UnityEngine.Object.FindObjectOfType<CYDAVIK.HolidayCard.V1.HolidayCardUI>().transform, "m_closeButton"));
             App.RunTo("StudentHomepageMain");
         }
     }

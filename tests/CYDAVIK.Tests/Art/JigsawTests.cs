@@ -36,22 +36,32 @@ namespace CYDAVIK.Tests.Art
         }
 
         /// <summary>A finger takes the piece from the tray and lets it go at <paramref name="to"/>.</summary>
-        static void Drop(JigsawPiece piece, Vector2 to) => Move(piece.previewDragItem, piece.previewDragItem.transform.position, to);
-
-        static void Move(CYDAVIK.Puzzles.V1.DragItem drag, Vector2 from, Vector2 to)
+        static void Drop(JigsawPiece piece, Vector2 to)
         {
-            var data = new PointerEventData(null) { position = from };
-            drag.OnBeginDrag(data);
-            data.position = to;
-            drag.OnDrag(data);
-            drag.OnEndDrag(data);
+            Drag(piece.previewDragItem, to);
             EngineLoop.RunFrames(10);
         }
 
-        /// <summary>From the homepage (the app's navigation with the cid of the test's own start) to the board cut into <paramref name="count"/> pieces.</summary>
-        static List<JigsawPiece> OpenBoard(ServerStandIn server, int count)
+        /// <summary>
+        /// A finger drags the item in 100 small moves so that it comes to rest at <paramref name="to"/>: the item follows the finger from
+        /// the drag's begin (its first move) and stays that far behind it, so the finger lifts one move further on.
+        /// </summary>
+        internal static void Drag(CYDAVIK.Puzzles.V1.DragItem drag, Vector2 to)
         {
-            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "cid", "4321" } }));
+            Vector2 from = drag.transform.position;
+            App.Drag(drag.gameObject, from, from + (to - from) * 100 / 99, 100);
+        }
+
+        /// <summary>From the homepage's subject page (its Jigsaw button) with the test's own <paramref name="start"/> and a square picture of
+        /// <paramref name="size"/> pixels in the content bundle, to the board cut into <paramref name="count"/> pieces.</summary>
+        static List<JigsawPiece> OpenBoard(string start, int size, int count, Action<ServerStandIn> answers = null)
+        {
+            ArtContent.FromHomepage("4322", server =>
+            {
+                server.SetAnswer("api/user_start_activity", start);
+                ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(size, size, Color.green) } });
+                answers?.Invoke(server);
+            });
             return Board(count);
         }
 
@@ -66,17 +76,14 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void TheHintShowsThePictureForItsTimeThenHidesItAgain()
         {
-            ServerStandIn server = App.StartAsStudent();
             // The board's picture hidden (opacity 1), a hint of one second.
-            server.SetAnswer("api/user_start_activity", Start.Replace("\"columns\": 2 }", "\"columns\": 2, \"background_opacity\": 1, \"completion_thumbnail\": true, \"preview_duration\": 1 }"));
-            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
-            OpenBoard(server, 4);
+            OpenBoard(Start.Replace("\"columns\": 2 }", "\"columns\": 2, \"background_opacity\": 1, \"completion_thumbnail\": true, \"preview_duration\": 1 }"), 40, 4);
             JigsawBoard board = JigsawGameControl.instance.board;
             Button hint = UnityEngine.Object.FindObjectOfType<ToolBox>().hintButton;
             Assert.True(hint.gameObject.activeSelf);
             Assert.Equal(0f, board.boardImage.color.a);
 
-            hint.onClick.Invoke();
+            App.Tap(hint.gameObject);
             EngineLoop.RunFrames(20);
             Assert.Equal(JigsawGameControl.BOARD_HINT_ALPHA, board.boardImage.color.a, 3);
             Assert.False(hint.interactable);
@@ -88,19 +95,16 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void AnotherLevelCancelsTheActivityAndStartsItAgainAtThatLevel()
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start.Replace("\"number_of_levels\": 1", "\"number_of_levels\": 2")
-                .Replace("\"level_info\": { ", "\"level_info\": { \"2\": { \"rows\": 3, \"columns\": 3 }, "));
-            server.SetAnswer("api/user_cancel_activity", "{ \"success\": true, \"payload\": {} }");
-            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(60, 60, Color.green) } });
-            OpenBoard(server, 4);
+            ServerStandIn server = null;
+            OpenBoard(Start.Replace("\"number_of_levels\": 1", "\"number_of_levels\": 2").Replace("\"level_info\": { ", "\"level_info\": { \"2\": { \"rows\": 3, \"columns\": 3 }, "), 60, 4,
+                s => (server = s).SetAnswer("api/user_cancel_activity", "{ \"success\": true, \"payload\": {} }"));
 
             // The level selector has a button for each of the payload's levels.
             Assert.Equal(new[] { 1, 2 }, UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Select(b => b.level).OrderBy(l => l));
-            UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).OnPointerClick(new PointerEventData(null));
+            App.Tap(UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the level 2 start");
             Assert.StartsWith("[\"99\"", server.Requests.Single(r => r.Path == "api/user_cancel_activity").Form["arguments"]);
-            Assert.StartsWith("[\"4321\",\"\",\"2\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
+            Assert.StartsWith("[\"4322\",\"\",\"2\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
         }
 
         [Fact]
@@ -129,21 +133,25 @@ namespace CYDAVIK.Tests.Art
 
             // The loose piece dragged back onto the tray waits there again; from there onto its slot, it completes the board and the
             // activity's end goes to the server.
-            Move(pieces[0].GetComponent<CYDAVIK.Puzzles.V1.DragItem>(), pieces[0].transform.position, new Vector2(450, 0));
+            App.Drag(pieces[0].gameObject, pieces[0].transform.position, new Vector2(450, 0));
+            EngineLoop.RunFrames(10);
             Assert.True(pieces[0].previewDragItem.gameObject.activeSelf);
             Drop(pieces[0], pieces[0].worldPosition);
             Assert.True(pieces[0].isPlaced);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_end_activity"), "the end of the activity");
             Assert.StartsWith("[\"99\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
+
+            // The stand-in's tickets show on the scene's ticket machine; its Play Again starts the puzzle again, its pieces back in the tray.
+            ArtContent.TicketMachineShown("3");
+            CYDAVIK.Tests.Pages.TicketMachineTests.TapPlayAgain();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the puzzle's second start");
+            Assert.All(Board(4), p => Assert.False(p.isPlaced));
         }
 
         [Fact]
         public void TwoNeighboursLetGoSideBySideOffTheBoardJoinIntoAChunk()
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start);
-            ArtContent.ServeBundles(server, "jigsaw4321", new Dictionary<string, byte[]> { { "picture.png", ArtContent.Png(40, 40, Color.green) } });
-            List<JigsawPiece> pieces = OpenBoard(server, 4);
+            List<JigsawPiece> pieces = OpenBoard(Start, 40, 4);
             JigsawPiece a = pieces[0], b = a.neighbors.First();
             Drop(a, a.worldPosition + new Vector2(300, 300));
             Assert.False(a.isInChunk);
@@ -153,21 +161,6 @@ namespace CYDAVIK.Tests.Art
             Assert.True(b.isInChunk);
             Assert.False(a.isPlaced || b.isPlaced);
             Assert.Same(a.transform.parent, b.transform.parent);
-        }
-
-        [Fact]
-        public void ASavedPictureIsDownloadedFromTheUserArtRootAndCutIntoPieces()
-        {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_user_art_activity", Start.Replace("picture.png", "/9.png"));
-            server.SetAnswer("9.png", ArtContent.Png(40, 40, Color.green));
-            // As the art end dialog's "make a puzzle" sends it.
-            Transmitter.instance.Send(new NavigationEventRequestedSC("JigsawMain", new Dictionary<string, string> { { "imgurl", "/userart/9.png" } }));
-            App.Run(() => JigsawGameControl.instance != null && JigsawGameControl.instance.board != null && JigsawGameControl.instance.board.pieces.Count == 4, "the board's pieces");
-
-            Assert.Contains(server.Requests, r => r.Path == "9.png");
-            Assert.DoesNotContain(server.Requests, r => r.Path == "api/unity_get_bundles" || r.Path == "api/user_start_activity");
-            Assert.Equal(new Vector2(40, 40), new Vector2(JigsawGameControl.instance.board.boardTexture.width, JigsawGameControl.instance.board.boardTexture.height));
         }
     }
 }

@@ -54,6 +54,17 @@ namespace CYDAVIK.Tests.Art
             return server;
         }
 
+        /// <summary>The side tray's tab slides the level selector in (a finger waits for it to be out of the way, then in).</summary>
+        static LevelSelectorView OpenLevelSelector()
+        {
+            LevelSelectorView view = UnityEngine.Object.FindObjectOfType<LevelSelectorView>();
+            var at = (RectTransform)view.transform;
+            App.Run(() => at.anchoredPosition == new Vector2(at.rect.width, 0), "the level selector out of the way");
+            App.Tap(App.Find("m_tab").gameObject);
+            App.Run(() => view.isShown && at.anchoredPosition == Vector2.zero, "the level selector in");
+            return view;
+        }
+
         [Fact]
         public void TappingARegionFillsItOnlyWithItsOwnColour()
         {
@@ -74,23 +85,21 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(0f, scratch.texture.GetPixel(30, 15).a);
 
             // The side tray's blue button, then the right region.
-            UnityEngine.Object.FindObjectsOfType<ColorButton>().Single(b => b.color == Color.blue).GetComponent<Button>().onClick.Invoke();
+            App.Tap(UnityEngine.Object.FindObjectsOfType<ColorButton>().Single(b => b.color == Color.blue).gameObject);
             Tap(drawing, new Vector2(30, 15));
             Assert.True(doc.layers.GetById(1).isPaintedCorrectly);
             Assert.Equal(Color.blue, scratch.texture.GetPixel(30, 15));
             Assert.Equal(Color.red, scratch.texture.GetPixel(5, 15));
 
             // Done (the tray's button, live since the first fill) ends the activity: the end dialog opens, the result goes to the
-            // server, the tickets show.
+            // server, the tickets show on the scene's ticket machine, and the level selector, open till then, goes away from it.
             server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105, \"meta_type\": \"Art\" } }");
-            TicketMachineDataSC tickets = null;
-            Transmitter.instance.AddListener<TicketMachineDataSC>(c => tickets = c);
-            App.Find<Button>("m_done").onClick.Invoke();
-            App.Run(() => tickets != null, "the ticket machine");
+            LevelSelectorView selector = OpenLevelSelector();
+            App.Tap(App.Find("m_done").gameObject);
+            ArtContent.TicketMachineShown("5");
             Assert.StartsWith("[\"77\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
-            Assert.Equal(5, tickets.TicketMachineData.numberOfTickets);
-            Assert.Equal(4321, tickets.TicketMachineData.currentCid);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
+            App.Run(() => !selector.isShown, "the level selector away");
         }
 
         [Fact]
@@ -98,7 +107,8 @@ namespace CYDAVIK.Tests.Art
         {
             ServerStandIn server = Open();
             server.SetAnswer("api/user_cancel_activity", "{ \"success\": true, \"payload\": {} }");
-            UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).OnPointerClick(new PointerEventData(null));
+            OpenLevelSelector();
+            App.Tap(UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 2).gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 2, "the second start");
 
             Assert.StartsWith("[\"77\"", server.Requests.Single(r => r.Path == "api/user_cancel_activity").Form["arguments"]);
@@ -112,7 +122,8 @@ namespace CYDAVIK.Tests.Art
             Assert.False(doc.layers.GetById(1).isPaintedCorrectly);
 
             // The selector's third level, the last the stand-in's start names, gives its board too.
-            UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 3).OnPointerClick(new PointerEventData(null));
+            OpenLevelSelector();
+            App.Tap(UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.level == 3).gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") == 3, "the third start");
             Assert.StartsWith("[\"4321\",\"\",\"3\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
             App.Run(() => (Facade.instance.currentModel.activeDocument as PaintByDocument)?.level.id == 3, "the level 3 picture");

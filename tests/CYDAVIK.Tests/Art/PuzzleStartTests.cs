@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Puzzles.V1.Cutout;
 using CYDAVIK.Puzzles.V1.Jigsaw;
 using Server;
@@ -10,7 +9,7 @@ using Xunit;
 
 namespace CYDAVIK.Tests.Art
 {
-    /// <summary>Puzzles and paint-by reached from the student homepage by the app's navigation.</summary>
+    /// <summary>Puzzles and paint-by reached from the student homepage by the subject page's buttons (the test's own start documents).</summary>
     public class PuzzleStartTests : IDisposable
     {
         public PuzzleStartTests()
@@ -31,11 +30,9 @@ namespace CYDAVIK.Tests.Art
         static List<string> BundleKeys(ServerStandIn server) => server.Requests.Where(r => r.Path == "api/unity_get_bundles")
             .Select(r => r.Form["arguments"]).Select(a => a.Substring(a.IndexOf("bundle_key\":\"") + 13).Split('"')[0]).Distinct().ToList();
 
-        static ServerStandIn Open(string scene, string activity, string type)
+        static ServerStandIn Open(string cid, string scene, string activity, string type)
         {
-            ServerStandIn server = App.StartAsStudent();
-            server.SetAnswer("api/user_start_activity", Start(activity, type));
-            Transmitter.instance.Send(new NavigationEventRequestedSC(scene, new Dictionary<string, string> { { "cid", "4321" } }));
+            ServerStandIn server = ArtContent.FromHomepage(cid, s => s.SetAnswer("api/user_start_activity", Start(activity, type)));
             App.Run(() => server.Requests.Any(r => r.Path == "api/unity_get_bundles"), "the activity's bundle request");
             Assert.Equal(scene, App.Scene);
             return server;
@@ -46,9 +43,9 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void TheJigsawSceneStartsItsActivityAndAsksForThePayloadsBundle()
         {
-            ServerStandIn server = Open("JigsawMain", "jigsaw4321", "jigsaw");
+            ServerStandIn server = Open("4322", "JigsawMain", "jigsaw4321", "jigsaw");
             Assert.Same(JigsawGameControl.instance, UnityEngine.Object.FindObjectOfType<JigsawGameControl>());
-            Assert.Contains("4321", StartArguments(server));
+            Assert.StartsWith("[\"4322\"", StartArguments(server));
             Assert.Contains("native member::native activities::native jigsaw puzzle", StartArguments(server));
             // The payload's first bundle is fetched in the puzzle's content variant.
             Assert.Contains("\"bundle_key\":\"jigsaw4321\", \"variant\":\"sdpi\"", server.Requests.First(r => r.Path == "api/unity_get_bundles").Form["arguments"]);
@@ -57,7 +54,7 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void TheCutoutSceneStartsItsActivityAndAsksForThePayloadsBundle()
         {
-            ServerStandIn server = Open("CutoutMain", "cutout4321", "cutout");
+            ServerStandIn server = Open("5555", "CutoutMain", "cutout4321", "cutout");
             Assert.Same(CutoutGameControl.instance, UnityEngine.Object.FindObjectOfType<CutoutGameControl>());
             Assert.Contains("native member::native activities::native cutout puzzle", StartArguments(server));
             Assert.Equal(new[] { "cutout4321" }, BundleKeys(server));
@@ -66,7 +63,7 @@ namespace CYDAVIK.Tests.Art
         [Fact]
         public void PaintByStartsAndAsksForItsCommonBundlesItsUIAndItsContent()
         {
-            ServerStandIn server = Open("PaintByMain", "paintby4321", "paint_by");
+            ServerStandIn server = Open("4321", "PaintByMain", "paintby4321", "paint_by");
             App.Run(() => BundleKeys(server).Count == 6, "the six bundle requests");
             Assert.Contains("native member::native activities::native paint by", StartArguments(server));
             // Background, end dialog, tool masks and level selector, its UI (no variant), and the content in its variant.
