@@ -1,10 +1,12 @@
 // Examples of the library parts that no screen of the app starts: the coroutine service (001), the screen service (009),
-// the data-driven page system (008 DDPS) and the MonoMVC table-forms sample. Each runs on the engine stand-in's player loop
-// and prints what the part did. `dotnet run --project examples [coroutines|screen|ddps|tables] [-v]` (no name: all four).
+// the data-driven page system (008 DDPS), the MonoMVC table-forms sample and the file and zip updaters (008 Core.Utils.V2). Each
+// runs on the engine stand-in and prints what the part did. `dotnet run --project examples [coroutines|screen|ddps|tables|updaters] [-v]`
+// (no name: all five).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.Core.V1.TableFromsExamples;
@@ -12,6 +14,7 @@ using CYDAVIK.CoroutineServices.V1.Core;
 using CYDAVIK.CoroutineServices.V1.Interfaces;
 using CYDAVIK.DalneTia.Webview;
 using CYDAVIK.DDPS;
+using CYDAVIK.Core.Utils.V2;
 using CYDAVIK.UIServices.V1.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -34,7 +37,7 @@ namespace Examples
             Out = Console.Out;
             if (args.Contains("-v")) args = args.Where(a => a != "-v").ToArray();
             else Console.SetOut(TextWriter.Null);
-            var examples = new Dictionary<string, Action> { { "coroutines", Coroutines }, { "screen", ScreenChanges }, { "ddps", Ddps }, { "tables", Tables } };
+            var examples = new Dictionary<string, Action> { { "coroutines", Coroutines }, { "screen", ScreenChanges }, { "ddps", Ddps }, { "tables", Tables }, { "updaters", Updaters } };
             foreach (string name in args.Length > 0 ? args : examples.Keys.ToArray())
             {
                 Say("== " + name);
@@ -135,6 +138,32 @@ namespace Examples
             Facade.instance.Run(new ShowNextTableIC(false));
             EngineLoop.RunUntil(() => CYDAVIK.Core.V1.Frameworks.MonoMVC.View.instance.IsCommandQueueEmptyAndLastCommandFinishPlay(), 200);
             Say("next: " + builder.tableView.name + " with " + builder.currectAnswers.Count + " answers");
+        }
+
+        /// <summary>
+        /// Each updater downloads from the server stand-in into a folder: the file updater a list of its files (each saved under the
+        /// name the server gives), the zip updater a folder of its data, which the stand-in serves as a zip, unpacked.
+        /// </summary>
+        static void Updaters()
+        {
+            using var server = new Server.ServerStandIn(Path.Combine(AppContext.BaseDirectory, "ServerData"));
+            string folder = Path.Combine(Path.GetTempPath(), "updaters-" + Guid.NewGuid().ToString("N"));
+            Update(new FilesUpdater(), new List<string> { server.Url + "/pets/rex.json", server.Url + "/pets/rex.png", server.Url + "/classroom/greeting.mp3" }, Path.Combine(folder, "files"));
+            // The zip updater's constructor is private and nothing makes one: made as its test makes it.
+            Update((ZipUpdater)Activator.CreateInstance(typeof(ZipUpdater), true), new List<string> { server.Url + "/songs" }, Path.Combine(folder, "zip"));
+            Directory.Delete(folder, true);
+        }
+
+        static void Update(IUpdater updater, List<string> urls, string folder)
+        {
+            Say(updater.GetType().Name + ": " + string.Join(", ", urls.Select(u => new Uri(u).AbsolutePath)) + " into " + Path.GetFileName(folder) + "/");
+            var done = new ManualResetEventSlim();
+            updater.onDownloadProgress = (downloaded, total) => Say("  " + downloaded + " of " + total + " downloaded");
+            updater.onDownloadComplete = done.Set;
+            updater.Download(urls, folder);
+            Say(done.Wait(10000) ? "  complete; saved:" : "  not complete after 10 s; saved:");
+            foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+                Say("    " + Path.GetRelativePath(folder, file) + " (" + new System.IO.FileInfo(file).Length + " bytes)");
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the app's server: a plain HTTP server on 127.0.0.1 (a free port) that answers each request path from a
 // JSON file named after the path (under stubs/Server/data, or an answer a test set), and records the requests it got.
-// A file under data/ is served as it is (pictures, sounds, content files), a folder as a zip (a bundle, fetched with no arguments), and data/<path>/<value>.json
+// A file under data/ is served as it is (pictures, sounds, content files; named in its Content-Disposition), a folder as a zip (a bundle, fetched with no arguments), and data/<path>/<value>.json
 // answers a request whose arguments hold that value (a document per activity, say; a value that is a path, /saved/1.png, by
 // data/<path>/saved/1.png.json), or whose session token is that value, before data/<path>.json.
 // "{server}" in an answer stands for the stand-in's own address. It computes no results of its own; its one rule beside
@@ -105,7 +105,10 @@ namespace Server
             if (body == null && request.Path == "api/parent_validate_password")
                 body = "{ \"success\": true, \"payload\": { \"valid\": " + (m_loginPassword != null && arguments.FirstOrDefault() == m_loginPassword ? "true" : "false") + " } }";
             else if (body == null && request.Path.Length > 0 && File.Exists(path))
+            {
                 fileBytes = File.ReadAllBytes(path);
+                context.Response.AddHeader("Content-Disposition", "attachment; filename=\"" + Path.GetFileName(path) + "\"");
+            }
             else if (body == null)
             {
                 string file = Directory.Exists(path) ? arguments.Append(request.Form.GetValueOrDefault("token", "")).Select(a => a.TrimStart('/'))
