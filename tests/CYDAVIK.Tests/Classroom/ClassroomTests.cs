@@ -5,17 +5,16 @@ using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Classroom.SubjectPage;
 using CYDAVIK.DalneTia.Popups;
 using CYDAVIK.DalneTia.Webview;
+using CYDAVIK.StudentHomepage.V1;
 using Server;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 using Room = CYDAVIK.Classroom.V1.Classroom;
 
 namespace CYDAVIK.Tests.Classroom
 {
-    /// <summary>The classroom: its type from the student's level, its bundles, its teacher.</summary>
+    /// <summary>The classroom, opened by the homepage's CLASSROOM tile: its type from the student's level, its bundles, its teacher.</summary>
     public class ClassroomTests : IDisposable
     {
         public ClassroomTests()
@@ -26,20 +25,18 @@ namespace CYDAVIK.Tests.Classroom
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        static void Tap(string hotspot)
-        {
-            var item = App.Find<ClassroomItem>(hotspot);
-            var e = new PointerEventData(null);
-            item.OnPointerDown(e);
-            item.OnPointerUp(e);
-        }
+        static void Tap(string hotspot) => App.Tap(App.Find(hotspot).gameObject);
 
+        /// <summary>Logs in and taps the homepage's CLASSROOM tile; the server's classroom info puts the student at <paramref name="level"/>.</summary>
         static ServerStandIn OpenClassroom(int level = 3)
         {
             ServerStandIn server = App.StartAsStudent();
             server.SetAnswer("api/user_get_classroom_info", "{ \"success\": true, \"payload\": { \"path_info\": { \"level\": " + level +
                 ", \"name\": \"Path\" }, \"teacher\": \"TEACHER_WHITE\", \"greeting\": \"WELCOME_START_NEXT_LESSON\" } }");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ClassroomMain"));
+            StudentHomepageButtonViewController tile = null;
+            App.Run(() => StudentHomepageControl.homepageInstance != null && (tile = StudentHomepageControl.homepageInstance.GetComponentsInChildren<StudentHomepageButtonViewController>()
+                .FirstOrDefault(c => c.GetButtonType() == StudentHomepageButtonType.CLASSROOM && c.name == "CLASSROOMButton")) != null, "the classroom tile");
+            App.Tap(tile.gameObject);
             App.RunTo("ClassroomMain");
             App.Run(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.m_teacherPlaceholder.childCount == 1, "the classroom and its teacher");
             return server;
@@ -77,7 +74,7 @@ namespace CYDAVIK.Tests.Classroom
         {
             OpenClassroom();
             App.Run(() => ClassroomControl.ClassroomInstance.m_togglePlaceholder.childCount == 1, "the grade toggle");
-            ClassroomControl.ClassroomInstance.m_togglePlaceholder.GetChild(0).GetComponent<Button>().onClick.Invoke();
+            App.Tap(ClassroomControl.ClassroomInstance.m_togglePlaceholder.GetChild(0).gameObject);
             App.Run(() => ClassroomControl.ClassroomInstance != null && ClassroomControl.ClassroomInstance.name == "Classroom1stGradeUI(Clone)", "the first grade room");
             Assert.Equal(Room.Type.FIRST_AND_SECOND_GRADE, SavedType());
         }
@@ -120,11 +117,11 @@ namespace CYDAVIK.Tests.Classroom
         public void TheMathCrossLinkAsksForTheAgeGateFirst()
         {
             OpenClassroom();
-            Button link = App.Find("MathMastery").Find("Button").GetComponent<Button>();
-            Assert.True(link.gameObject.activeSelf);
+            GameObject link = App.Find("MathMastery").Find("Button").gameObject;
+            Assert.True(link.activeSelf);
             ShowMessageSC shown = null;
             Transmitter.instance.AddListener<ShowMessageSC>(c => shown = c);
-            link.onClick.Invoke();
+            App.Tap(link);
             Assert.Equal(typeof(AgeGatePopup), shown.controllerType);
         }
 

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CYDAVIK.Core.ConnectivityManager;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.Core.V1.AppData;
 using CYDAVIK.OfflineExperience.Synapse.V1;
 using CYDAVIK.OfflineExperience.V2;
 using Server;
@@ -36,10 +34,11 @@ namespace CYDAVIK.Tests.Offline
 
         public void Dispose() { EngineLoop.Reset(); }
 
-        /// <summary>Boots (the first scene holds the downloader) and logs in.</summary>
-        internal static ServerStandIn LogInWithDownloader()
+        /// <summary>Boots (the first scene holds the downloader) and logs in; <paramref name="homepage"/> answers the homepage's build instead of the stand-in's.</summary>
+        internal static ServerStandIn LogInWithDownloader(string homepage = null)
         {
             ServerStandIn server = App.Boot();
+            if (homepage != null) server.SetAnswer("api/homepage_build_student", homepage);
             foreach (string file in new[] { "apps/songs.png", "activities/101/icon_original", "sounds/101.mp3", "videos/101.mp4" })
                 server.SetAnswer("offline/" + file, "bytes of " + file);
             server.SetAnswer("api/activity_get_default_offline_activities_info", Manifest);
@@ -97,14 +96,17 @@ namespace CYDAVIK.Tests.Offline
         [Fact]
         public void OutsideTheHomeMarketTheDownloaderRemovesItselfAfterTheLogin()
         {
-            ServerStandIn server = App.Boot();
+            ServerStandIn server = App.BootCN();
             server.SetAnswer("api/activity_get_default_offline_activities_info", Manifest);
             App.GoToLoginPage();
-            // A CN build (its config's market; every boot reads it again).
-            typeof(AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, MarketInfo.CN);
             App.Login("kid@example.test", "secret");
             App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineContentDownloader>() == null, "the downloader gone");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/activity_get_default_offline_activities_info");
+            // The config's market and language outlive the engine's reset in AppData's statics (a new process starts without them),
+            // and the next start's user data reads them before its config is loaded: a US start loads its config for the tests after this.
+            EngineLoop.Reset();
+            App.Boot();
+            EngineLoop.RunFrames(2);
         }
     }
 }

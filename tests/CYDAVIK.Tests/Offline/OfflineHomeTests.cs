@@ -37,7 +37,7 @@ namespace CYDAVIK.Tests.Offline
         {
             ConnectivityManager.Instance.OnConnectivityEvent("false");
             App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>() != null && !WindowsManager.instance.popupIsLoading, "the offline warning");
-            UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>().GetComponentsInChildren<Button>().First(b => b.name == "OfflineButton").onClick.Invoke();
+            App.Tap(UnityEngine.Object.FindObjectOfType<OfflineWarningPopup>().GetComponentsInChildren<Button>().First(b => b.name == "OfflineButton").gameObject);
             App.RunTo("OfflineExperience_2");
         }
 
@@ -65,13 +65,7 @@ namespace CYDAVIK.Tests.Offline
         }
 
         /// <summary>The offline home's logout button (the parent gate's).</summary>
-        static void TapLogout()
-        {
-            var button = UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform.Find("_parentGateButton").GetComponent<OfflineExperienceAnimatedButton>();
-            var e = new PointerEventData(null);
-            button.OnPointerDown(e);
-            button.OnPointerClick(e);
-        }
+        static void TapLogout() => App.Tap(App.Child(UnityEngine.Object.FindObjectOfType<ParentGateHandler>().transform, "_parentGateButton"));
 
         [Fact]
         public void LogoutAsksForTheParentGateFirstThenForAConfirmation()
@@ -97,10 +91,10 @@ namespace CYDAVIK.Tests.Offline
             Assert.NotNull(App.Find<Button>("Reading"));
             var opened = new List<string>();
             Transmitter.instance.AddListener<OpenPopupSC>(c => opened.Add(c.m_popup));
-            songs.onClick.Invoke();
+            App.Tap(songs.gameObject);
             Assert.Empty(opened);
             ConnectivityManager.Instance.OnConnectivityEvent("true");
-            songs.onClick.Invoke();
+            App.Tap(songs.gameObject);
             SwipeTheGate();
             App.Run(() => Application.lastOpenedURL == "https://apps.example/songs", "the app's store page");
         }
@@ -117,7 +111,7 @@ namespace CYDAVIK.Tests.Offline
             App.StartAsStudent();
             GoOffline();
             Button toggle = App.Find<Button>("ModeToggle");
-            toggle.onClick.Invoke();
+            App.Tap(toggle.gameObject);
             var view = UnityEngine.Object.FindObjectOfType<RearrangeView>();
             App.Run(() => view.AppPositions != null && view.AppPositions.Count > 1, "the reorder view's tiles in place");
             Assert.Equal(new[] { "songs", "reading" }, SavedAppOrder());
@@ -136,7 +130,7 @@ namespace CYDAVIK.Tests.Offline
             App.Run(() => SavedAppOrder()[0] == "reading", "the new order");
             Assert.Equal(new[] { "reading", "songs" }, SavedAppOrder());
             EngineLoop.RunFrames(2);
-            toggle.onClick.Invoke();
+            App.Tap(toggle.gameObject);
             Assert.False(view.gameObject.activeSelf);
             Assert.Contains("\"app_sequence\":[\"reading\",\"songs\"],\"event_type\":\"set_apps_order\"", PlayerPrefs.GetString("OfflineEventsJson"));
         }

@@ -2,18 +2,15 @@ using System;
 using System.IO;
 using System.Linq;
 using CYDAVIK.Core.ConnectivityManager;
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.OfflineExperience.V2;
 using CYDAVIK.StudentHomepage.V1;
-using CYDAVIK.Tests.Homepage;
 using Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace CYDAVIK.Tests.Offline
 {
-    /// <summary>The offline screen: the downloaded content as tiles, a video played from its file, its use logged.</summary>
+    /// <summary>The offline screen, opened by the homepage's Just For Me tile (its offline link): the downloaded content as tiles, a video played from its file, its use logged.</summary>
     public class OfflineScreenTests : IDisposable
     {
         public OfflineScreenTests()
@@ -30,13 +27,18 @@ namespace CYDAVIK.Tests.Offline
 
         static string Logged() => string.Concat(Directory.GetFiles(Events).Select(File.ReadAllText));
 
+        /// <summary>Logs in with the default offline content and the homepage's Just For Me tile linked to it (the server's link), and taps the tile.</summary>
         static ServerStandIn OpenOfflineScreen()
         {
-            ServerStandIn server = OfflineDownloadTests.LogInWithDownloader();
+            ServerStandIn server = OfflineDownloadTests.LogInWithDownloader("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"teacher\": \"TEACHER_RANDOM\", " +
+                "\"just_for_me_info\": { \"show_button\": true, \"button_text\": \"Just for {0}\", \"button_link\": \"JustForMeOffline\" } } }");
             // (GetHierarchy drops what is still downloading, so the files are awaited first.)
             App.Run(() => new[] { "101/icon.png", "101/sound.mp3", "101/video.mp4", "categories/Songs/icon.png" }
                 .All(f => File.Exists(Path.Combine(OfflineDownloadTests.Root, f))), "the downloads");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("OfflineContentInit"));
+            StudentHomepageButtonViewController tile = null;
+            App.Run(() => StudentHomepageControl.homepageInstance != null && (tile = StudentHomepageControl.homepageInstance.GetComponentsInChildren<StudentHomepageButtonViewController>()
+                .FirstOrDefault(c => c.GetButtonType() == StudentHomepageButtonType.JUST_FOR_ME && c.name == "JUST_FOR_MEButton")) != null, "the Just For Me tile");
+            App.Tap(tile.gameObject);
             App.RunTo("OfflineContentInit");
             return server;
         }
@@ -47,10 +49,7 @@ namespace CYDAVIK.Tests.Offline
             ServerStandIn server = OpenOfflineScreen();
             Transform activity = App.Find("ABC Song");
             Assert.Equal("Songs ", activity.GetComponentsInParent<OfflineAppActivityContainer>().Single().name);
-            var button = activity.GetComponent<OfflineExperienceAnimatedButton>();
-            var e = new PointerEventData(null);
-            button.OnPointerDown(e);
-            button.OnPointerClick(e);
+            App.Tap(activity.gameObject);
             MediaPlayerCtrl player = VideoController.Instance.videoCtrl;
             Assert.Equal("file://" + Path.Combine(OfflineDownloadTests.Root, "101", "video.mp4"), player.m_strFileName);
             App.Run(() => player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the playing video");
@@ -70,16 +69,6 @@ namespace CYDAVIK.Tests.Offline
             ConnectivityManager.Instance.OnConnectivityEvent("true");
             App.Run(() => server.Requests.Count(r => r.Path == "api/member_revalidate") > revalidations, "the revalidated session");
             App.RunTo("StudentHomepageMain");
-        }
-
-        /// <summary>The homepage's Just For Me tile, its link set to the offline content by the server, opens the offline screen.</summary>
-        [Fact]
-        public void TheJustForMeTilesOfflineLinkOpensTheScreen()
-        {
-            Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 }, \"teacher\": \"TEACHER_RANDOM\", " +
-                "\"just_for_me_info\": { \"show_button\": true, \"button_text\": \"Just for {0}\", \"button_link\": \"JustForMeOffline\" } } }");
-            Tiles.Tap(StudentHomepageButtonType.JUST_FOR_ME);
-            App.RunTo("OfflineContentInit");
         }
     }
 }

@@ -72,7 +72,7 @@ namespace CYDAVIK.Tests.PetPark
             App.Back();
             EngineLoop.RunFrames(30);
             Assert.True(popup != null);
-            App.Child(popup.transform, "Content/UIPanel/OkButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Tap(App.Child(popup.transform, "Content/UIPanel/OkButton"));
             App.Run(() => popup == null, "the popup closed");
             App.Run(() => opened.Count(p => p == AppPopups.MEMBERSHIPVERIFICATIONPOPUP) == 2, "the popup again, still offline");
         }

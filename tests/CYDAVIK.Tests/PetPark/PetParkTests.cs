@@ -1,44 +1,60 @@
 using System;
 using System.IO;
 using System.Linq;
-using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.PetPark.V1;
 using CYDAVIK.DalneTia.Webview;
 using Server;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.PetPark
 {
-    /// <summary>The pet park, reached from the student homepage by the app's navigation ("MyPetPark").</summary>
+    /// <summary>The pet park, reached from the student homepage through the pet store's purchase-complete "go to".</summary>
     public class PetParkTests : IDisposable
     {
         public PetParkTests() { EngineLoop.Reset(); }
 
         public void Dispose() { EngineLoop.Reset(); }
 
+        static string Document(string name) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", name + ".json"));
+
+        /// <summary>The live button of that name under a parent of that name (the art's place of a page's button).</summary>
+        static GameObject Button(string parent, string name) =>
+            UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name && t.parent != null && t.parent.name == parent).gameObject;
+
+        static Transform Modal(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent == null);
+
+        /// <summary>
+        /// Logs in with 50 tickets and goes as the user does: the homepage's map, the site map's shopping plaza, its pets shop and pet
+        /// store; buys the store's first pet (the stand-in's Puppy, 20 tickets) and takes the purchase-complete "go to" into the park.
+        /// </summary>
         static ServerStandIn OpenPark(Func<string, string> info = null)
         {
             ServerStandIn server = App.Boot();
+            server.SetAnswer("api/member_login", Document("member_login").Replace("\"points\": 0", "\"points\": 50"));
+            if (info != null)
+                server.SetAnswer("api/pet_park_get_info", info(Document("pet_park_get_info")));
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            if (info != null)
-                server.SetAnswer("api/pet_park_get_info", info(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "pet_park_get_info.json"))));
-            Transmitter.instance.Send(new NavigationEventRequestedSC("MyPetPark"));
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "MAPButton"), "the map tile");
+            App.Tap(App.Find("MAPButton").gameObject);
+            App.RunTo("SiteMap");
+            foreach (var (button, scene) in new[] { ("ShoppingPlaza", "ShoppingPlaza"), ("PetsShop", "PetsShopLanding"), ("Pets", "PetShop") })
+            {
+                App.Run(() => UnityEngine.Object.FindObjectsOfType<PointerEventHandler>().Any(t => t.name == button && t.transform.parent.name == "GlowButtonWithParameters"), "the " + button + " button");
+                App.Tap(Button("GlowButtonWithParameters", button));
+                App.RunTo(scene);
+            }
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Puppy"), "the pet store's items");
+            App.Tap(App.Child(App.Find("Puppy"), "CornerButton"));
+            App.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
+            App.Run(() => Modal("PurchaseInfoModal") != null, "the purchase-complete modal");
+            App.Tap(App.Child(Modal("PurchaseInfoModal"), "ScaleAnchor/Modal UI/Left Button"));
             App.RunTo("MyPetPark");
             return server;
-        }
-
-        static void Tap(GameObject go)
-        {
-            var handler = go.GetComponent<PointerEventHandler>();
-            var e = new PointerEventData(null);
-            handler.OnPointerDown(e);
-            handler.OnPointerUp(e);
         }
 
         /// <summary>Moves the pointer (screen pixels) frame by frame until <paramref name="done"/>.</summary>
@@ -75,7 +91,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            UnityEngine.Object.FindObjectOfType<PetParkView>().transform.Find("Content/ButtonWithParameters/BackButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(Park("Content/ButtonWithParameters/BackButton").gameObject);
             App.Run(() => App.Scene == "SiteMap", "the site map");
         }
 
@@ -84,7 +100,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             ServerStandIn server = OpenPark(doc => doc.Replace("\"drink\": \"sad\", \"wash\": \"sad\", \"play\": \"content\"", "\"drink\": \"happy\", \"wash\": \"happy\", \"play\": \"sad\""));
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("Bubble").gameObject);
+            App.Tap(App.Find("Bubble").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/pet_park_complete_interaction"), "the completed interaction");
             Assert.Equal("[7,\"play\"]", server.Requests.Last(r => r.Path == "api/pet_park_complete_interaction").Form["arguments"].Replace(" ", ""));
             App.Run(() => Math.Abs(App.Find<Image>("Heart_Fill").fillAmount - 0.6f) < 0.001f, "the heart meter");
@@ -95,7 +111,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("LearnButton").gameObject);
+            App.Tap(App.Find("LearnButton").gameObject);
             App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/lesson.php?lessonid=345&pathid=12"), "the next lesson");
             string cookies = UniWebViewPlugin.GetCookie(server.Url);
             foreach (string cookie in new[] { "petItemId=7", "pathid=12", "pageArea=pet+park", "lastactivityarea=petpark", "lessonid=345" })
@@ -107,7 +123,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("Pets").GetChild(1).Find("Data").gameObject);
+            App.Tap(App.Find("Pets").GetChild(1).Find("Data").gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/pet_park_get_info") == 2, "the reload");
             Assert.Equal("[8]", server.Requests.Single(r => r.Path == "api/pet_park_set_active_pet").Form["arguments"]);
         }
@@ -118,13 +134,19 @@ namespace CYDAVIK.Tests.PetPark
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
             var field = App.Find<TMP_InputField>("NameInputField");
-            field.text = "  ";
-            field.onEndEdit.Invoke(field.text);
+            TypeName(field, "  ");
             Assert.Equal("Rex", field.text);
-            field.text = "Max";
-            field.onEndEdit.Invoke(field.text);
+            TypeName(field, "Max");
             App.Run(() => server.Requests.Any(r => r.Path == "api/pet_save_name"), "the saved name");
             Assert.Equal("[7,\"Max\"]", server.Requests.Single(r => r.Path == "api/pet_save_name").Form["arguments"].Replace(" ", ""));
+        }
+
+        /// <summary>A tap on the name field, the text typed, then the keyboard's done (a submit, as the event system sends it).</summary>
+        static void TypeName(TMP_InputField field, string text)
+        {
+            App.Tap(field.gameObject);
+            field.text = text;
+            UnityEngine.EventSystems.ExecuteEvents.Execute(field.gameObject, new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
         }
 
         const string NoPet = "{ \"success\": true, \"payload\": { \"active_pet\": null, \"interaction_info\": [], \"did_learn_interaction\": false, " +
@@ -138,9 +160,9 @@ namespace CYDAVIK.Tests.PetPark
             App.Run(() => App.Find("Pet1").GetComponent<PointerEventHandler>() != null, "the pet cards");
             // The park's welcome (one of its preloaded sounds) greets the new owner.
             App.Run(() => UnityAudio.V1.UnityAudioPlayerController.instance.IsSoundPlayingDownloadingOrDelaying("pet_park_welcome_to_pet_park"), "the welcome");
-            Tap(App.Find("Pet1").gameObject);
+            App.Tap(App.Find("Pet1").gameObject);
             App.Find("FirstPetModal").Find("Modal/panel/Content/NameInputField").GetComponent<TMP_InputField>().text = "Whiskers";
-            Tap(App.Find("Accept").gameObject);
+            App.Tap(App.Find("Accept").gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/pet_park_get_info") == 2, "the park with the new pet");
             Assert.Equal("[502,\"Whiskers\"]", server.Requests.Single(r => r.Path == "api/pet_park_add_pet").Form["arguments"].Replace(" ", ""));
         }
@@ -152,7 +174,7 @@ namespace CYDAVIK.Tests.PetPark
             ServerStandIn server = OpenPark(doc => NoPet);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "FirstPetModal"), "the first-pet modal");
             App.Run(() => App.Find("Pet0").GetComponent<PointerEventHandler>() != null, "the pet cards");
-            Tap(App.Find("Accept").gameObject);
+            App.Tap(App.Find("Accept").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/pet_park_add_pet"), "the adopted pet");
             Assert.StartsWith("[501,", server.Requests.Single(r => r.Path == "api/pet_park_add_pet").Form["arguments"].Replace(" ", ""));
         }
@@ -162,7 +184,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             OpenPark(doc => NoPet);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "FirstPetModal"), "the first-pet modal");
-            Tap(App.Find("Cancel").gameObject);
+            App.Tap(App.Find("Cancel").gameObject);
             App.RunTo("StudentHomepageMain");
         }
 
@@ -171,14 +193,14 @@ namespace CYDAVIK.Tests.PetPark
         {
             OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("PetName").Find("Badges").gameObject);
+            App.Tap(App.Find("PetName").Find("Badges").gameObject);
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "BadgeModal"), "the badge modal");
             Transform panel = App.Find("BadgeModal").Find("Modal/panel");
             Assert.Equal("3 activities completed!", panel.Find("ActivitiesCompleted").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("7 more activities to the next badge.", panel.Find("ActivitiesNeeded").GetComponent<TextMeshProUGUI>().text);
             Assert.True(panel.Find("Badges/BadgeList/Bronze").GetComponent<Image>().color.a >= 1f);
             Assert.True(panel.Find("Badges/BadgeList/Silver").GetComponent<Image>().color.a < 1f);
-            Tap(panel.Find("Accept").gameObject);
+            App.Tap(panel.Find("Accept").gameObject);
             App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/lesson.php?lessonid=345&pathid=12"), "the next lesson");
         }
 
@@ -189,7 +211,7 @@ namespace CYDAVIK.Tests.PetPark
                 .Replace("\"badge_info\": { \"level\": \"bronze\", \"activity_count\": 3 }", "\"badge_info\": { \"level\": \"silver\", \"activity_count\": 10 }"));
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "PopupBadge"), "the level-up modal");
             Assert.True(App.Find("PopupBadge").Find("Content/UIPanel/PopupContent/Badges/Silver").gameObject.activeSelf);
-            Tap(App.Find("PopupBadge").Find("Content/UIPanel/Footer/GotoButton").gameObject);
+            App.Tap(App.Find("PopupBadge").Find("Content/UIPanel/Footer/GotoButton").gameObject);
             App.Run(() => (UnityWebviewController.instance.m_Webview.currentUrl ?? "").Contains("/html5/abc/lesson.php?lessonid=345&pathid=12"), "the next lesson");
         }
 
@@ -199,7 +221,7 @@ namespace CYDAVIK.Tests.PetPark
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
             CanvasGroup bubble = Bubble;
-            App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>().OnPointerClick(new PointerEventData(null));
+            App.Tap(App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>().gameObject);
             App.Run(() => !bubble.gameObject.activeSelf, "the bubble hidden while petting");
             App.Run(() => bubble.gameObject.activeSelf && bubble.alpha == 1f, "the bubble back after petting");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/pet_park_complete_interaction");
@@ -210,7 +232,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("FeedButton").gameObject);
+            App.Tap(App.Find("FeedButton").gameObject);
             // The bag comes in beside the bowl (no pouring there), then is held above it.
             Drag(frame => frame < 20 ? new Vector3(100f, 100f) : new Vector3(512f, 600f), () => Completed(server) != null, "the pet fed");
             Assert.Equal("[7,\"eat\"]", Completed(server));
@@ -219,7 +241,7 @@ namespace CYDAVIK.Tests.PetPark
             Assert.False(Park("Content/ParkActions/Feed/FoodBowl").gameObject.activeSelf);
             // A second feed in the same visit pours again (the bag's cursor, hidden after the first, is shown before it is used).
             App.Run(() => UnityEngine.Object.FindObjectOfType<PetParkUICanvasView>().Raycaster.enabled, "the park taking taps again");
-            Tap(App.Find("FeedButton").gameObject);
+            App.Tap(App.Find("FeedButton").gameObject);
             Drag(frame => frame < 20 ? new Vector3(100f, 100f) : new Vector3(512f, 600f), () => server.Requests.Count(r => r.Path == "api/pet_park_complete_interaction") == 2, "the pet fed again");
         }
 
@@ -228,7 +250,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("FeedButton").gameObject);
+            App.Tap(App.Find("FeedButton").gameObject);
             var bag = Park("Content/ParkActions/Feed/Cursor/ParticleSystem").GetComponent<ParticleSystem>();
             // Below the bowl the bag stays upright and pours nothing.
             Drag(frame => new Vector3(512f, 200f), () => bag.isPlaying, "the bag in hand");
@@ -243,7 +265,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("WaterButton").gameObject);
+            App.Tap(App.Find("WaterButton").gameObject);
             Drag(frame => frame < 20 ? new Vector3(100f, 600f) : new Vector3(512f, 284f), () => Completed(server) != null, "the pet watered");
             Assert.Equal("[7,\"drink\"]", Completed(server));
         }
@@ -253,7 +275,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("WashButton").gameObject);
+            App.Tap(App.Find("WashButton").gameObject);
             GameObject rinse = Park("Content/ParkActions/Wash/RinseCursor").gameObject;
             // Scrubbing over the pet makes bubbles; the rinse's water below the cursor washes them off.
             Drag(frame => rinse.activeSelf ? new Vector3(562f, 534f) : new Vector3(562f + frame % 2, 434f), () => Completed(server) != null, "the pet washed");
@@ -265,7 +287,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("WashButton").gameObject);
+            App.Tap(App.Find("WashButton").gameObject);
             var soap = Park("Content/ParkActions/Wash/SoapCursor/BubbleParticles").GetComponent<ParticleSystem>();
             // Moved beside the pet: no bubbles; coming onto it makes some, held still there no more.
             Move(frame => new Vector3(300f + frame % 2, 434f), 30);
@@ -282,7 +304,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            App.Find<Button>("HeartButton").onClick.Invoke();
+            App.Tap(App.Find("HeartButton").gameObject);
             Assert.False(App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>().CheckAnimation("celebrate"));
         }
 
@@ -292,7 +314,7 @@ namespace CYDAVIK.Tests.PetPark
             ServerStandIn server = OpenPark(doc => doc.Replace("\"heart_meter_value\": 40", "\"heart_meter_value\": 100"));
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
             var pet = App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>();
-            App.Find<Button>("HeartButton").onClick.Invoke();
+            App.Tap(App.Find("HeartButton").gameObject);
             Assert.True(pet.CheckAnimation("celebrate"));
             App.Run(() => !pet.CheckAnimation("celebrate") && Bubble.alpha == 1f, "the celebration's end");
             // Its sound is the park's common celebrate sound.
@@ -305,7 +327,7 @@ namespace CYDAVIK.Tests.PetPark
         {
             ServerStandIn server = OpenPark();
             App.Run(() => Bubble.alpha == 1f, "the thought bubble");
-            Tap(App.Find("BuyMorePets").gameObject);
+            App.Tap(App.Find("BuyMorePets").gameObject);
             App.RunTo("MyPetParkShopSpecialPet");
             App.Run(() => server.Requests.Any(r => r.Path == "api/store_get"), "the pet store's items");
             Assert.Equal("[\"android\",[\"STORE_PETS\"]]", server.Requests.First(r => r.Path == "api/store_get").Form["arguments"]);
