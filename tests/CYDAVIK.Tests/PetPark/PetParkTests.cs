@@ -20,10 +20,6 @@ namespace CYDAVIK.Tests.PetPark
 
         static string Document(string name) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", name + ".json"));
 
-        /// <summary>The live button of that name under a parent of that name (the art's place of a page's button).</summary>
-        static GameObject Button(string parent, string name) =>
-            UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == name && t.parent != null && t.parent.name == parent).gameObject;
-
         static Transform Modal(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent == null);
 
         /// <summary>
@@ -44,8 +40,10 @@ namespace CYDAVIK.Tests.PetPark
             App.RunTo("SiteMap");
             foreach (var (button, scene) in new[] { ("ShoppingPlaza", "ShoppingPlaza"), ("PetsShop", "PetsShopLanding"), ("Pets", "PetShop") })
             {
-                App.Run(() => UnityEngine.Object.FindObjectsOfType<PointerEventHandler>().Any(t => t.name == button && t.transform.parent.name == "GlowButtonWithParameters"), "the " + button + " button");
-                App.Tap(Button("GlowButtonWithParameters", button));
+                // (the page's button, once its handler takes taps)
+                PointerEventHandler glow = null;
+                App.Run(() => (glow = UnityEngine.Object.FindObjectsOfType<PointerEventHandler>().FirstOrDefault(t => t.name == button && t.transform.parent.name == "GlowButtonWithParameters")) != null, "the " + button + " button");
+                App.Tap(glow.gameObject);
                 App.RunTo(scene);
             }
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Puppy"), "the pet store's items");
