@@ -102,11 +102,6 @@ namespace CYDAVIK.Tests.Offline
             App.Login("kid@example.test", "secret");
             App.Run(() => UnityEngine.Object.FindObjectOfType<OfflineContentDownloader>() == null, "the downloader gone");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/activity_get_default_offline_activities_info");
-            // The config's market and language outlive the engine's reset in AppData's statics (a new process starts without them),
-            // and the next start's user data reads them before its config is loaded: a US start loads its config for the tests after this.
-            EngineLoop.Reset();
-            App.Boot();
-            EngineLoop.RunFrames(2);
         }
     }
 }

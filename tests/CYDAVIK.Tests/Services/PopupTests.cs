@@ -434,13 +434,10 @@ namespace CYDAVIK.Tests.Services
         static AgeGatePopup SwipeAcross(float pixels)
         {
             AgeGatePopup gate = Open<AgeGatePopup>();
-            PointerEventHandler hitBox = App.Child(gate.transform, "Content/UIPanel/SwipeBackgroundHitBox").GetComponent<PointerEventHandler>();
-            // The handle starts in the panel's middle (moved right past the shell's nav bar where the shell shows).
-            Input.mousePosition = new Vector3(Screen.width / 2f + App.Child(gate.transform, "Content/UIPanel").transform.localPosition.x, Screen.height / 2f, 0);
-            hitBox.OnPointerDownAction();
-            Input.mousePosition += new Vector3(pixels, 0, 0);
-            EngineLoop.RunFrames(2);
-            hitBox.OnPointerUpAction();
+            GameObject hitBox = App.Child(gate.transform, "Content/UIPanel/SwipeBackgroundHitBox");
+            // The finger starts in the panel's middle (moved right past the shell's nav bar where the shell shows).
+            var from = new Vector2(Screen.width / 2f + App.Child(gate.transform, "Content/UIPanel").transform.localPosition.x, Screen.height / 2f);
+            App.Drag(hitBox, from, from + new Vector2(pixels, 0));
             EngineLoop.RunFrames(2);
             return gate;
         }
