@@ -32,8 +32,7 @@ namespace CYDAVIK.Tests.Ioc
     {
         public ContainerTests() { EngineLoop.Reset(); }
 
-        static void Click(IButtonEvents button) =>
-            ((IPointerClickHandler) button).OnPointerClick(new PointerEventData(null));
+        static void Click(IButtonEvents button) => App.Tap(((Component)button).gameObject);
 
         [Fact]
         public void StoreCategoryIsBuiltByItsPrivateFactoryAndSharesTheInputManager()

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using Core.Localization.LinguaFranca.Runtime;
 using CYDAVIK.Core.Synapse.V1;
@@ -33,8 +34,9 @@ namespace CYDAVIK.Tests.Localization
         public void TheTicketMachinesLabelsShowInTheToggledLanguage()
         {
             Pages.AnimalPagesTests.BootWithAnimals();
-            App.Find<PointerEventHandler>("OptionsButton").OnTapAction();
-            App.Find<PointerEventHandler>("LanguageButton_US").OnTapAction();
+            App.Tap(App.Find("OptionsButton").gameObject);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "LanguageButton_US"), "the options panel");
+            App.Tap(App.Find("LanguageButton_US").gameObject);
             App.Run(() => TranslationManager.instance.currentLanguage == Language.es_US, "Spanish");
 
             // The lion's page opened as an activity: its first fact plays out and the activity's end shows the ticket machine.

@@ -53,8 +53,8 @@ namespace CYDAVIK.Tests.MonoMVC
             Assert.Equal(4, builder.currectAnswers.Count);
             Assert.Equal(new Vector3(0, -200, 0), builder.currectAnswers[2].transform.localPosition);
 
-            builder.currectAnswers[2].transform.Find("image").GetComponent<Button>().onClick.Invoke();
-            builder.currectAnswers[1].transform.Find("image").GetComponent<Button>().onClick.Invoke();
+            App.Tap(builder.currectAnswers[2].transform.Find("image").gameObject);
+            App.Tap(builder.currectAnswers[1].transform.Find("image").gameObject);
             Assert.True(builder.currectAnswers[1].isSelected);
             Assert.False(builder.currectAnswers[2].isSelected);
             Assert.Equal(Color.red, builder.currectAnswers[1].image.color);
