@@ -111,15 +111,15 @@ namespace Host
             // Each parent scene holds the password re-prompt: its loader (the Password_<device> prefab) and the idle timer.
             Parent("ParentDashHome", "ParentDashboardHomeLoader, ParentWebviewPopupLoader, WeChatPageLoader"),
             Parent("ParentLearningPathLanding", "ParentLearningPathLandingLoader"),
-            Parent("ParentSelectChildPage", "ParentSelectChildPageLoader, ParentWebviewPopupLoader"),
+            Parent("ParentSelectChildPage", "ParentSelectChildPageLoader", WebviewPopup),
             Parent("ParentTimeLimitPage", "ParentTimeLimitPageLoader"),
             Parent("ParentTeacherSelecting", "ParentTeacherSelectingLoader"),
             // The grouped parent pages: the loader reads its page list (GroupedPages/<Loader>) from the scene.
-            Parent("ParentCustomerSupport", "ParentCustomerSupportLoader, ParentWebviewPopupLoader"),
-            Parent("ParentMyAccount", "ParentMyAccountLoader, ParentWebviewPopupLoader"),
-            Parent("ParentSettings", "ParentSettingsLoader, ParentWebviewPopupLoader"),
-            Parent("ParentDashMyAccountBilling", "ParentMyAccountBillingLoader, ParentWebviewPopupLoader"),
-            Parent("ParentFAQs", "ParentFAQsLoader, ParentWebviewPopupLoader"),
+            Parent("ParentCustomerSupport", "ParentCustomerSupportLoader", WebviewPopup),
+            Parent("ParentMyAccount", "ParentMyAccountLoader", WebviewPopup),
+            Parent("ParentSettings", "ParentSettingsLoader", WebviewPopup),
+            Parent("ParentDashMyAccountBilling", "ParentMyAccountBillingLoader", WebviewPopup),
+            Parent("ParentFAQs", "ParentFAQsLoader", WebviewPopup),
             // The levels' details (the learning path landing's and the curriculum landing's level buttons name them) and the curriculum
             // landing (the dashboard's tile names it in the page's data).
             Parent("ParentLearningPathLevels", "ParentLearningPathLevelsLoader"),
@@ -192,9 +192,15 @@ namespace Host
 
         static readonly FieldInfo PageList = typeof(GroupedPagesLoader).GetField("m_jsonPrefabData", BindingFlags.Instance | BindingFlags.NonPublic);
 
-        /// <summary>A parent scene: its root with these components, and the password re-prompt every parent scene holds.</summary>
-        static (string, string[]) Parent(string scene, string components) =>
-            (scene, new[] { scene + ": " + components, "ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer" });
+        /// <summary>A parent scene: its root with these components, the other roots given, and the password re-prompt every parent scene holds.</summary>
+        static (string, string[]) Parent(string scene, string components, params string[] roots) =>
+            (scene, new[] { scene + ": " + components }.Concat(roots).Append("ParentDashboardPasswordContainer: ParentDashboardPasswordLoader, ParentDashboardPasswordTimer").ToArray());
+
+        /// <summary>
+        /// The web-popup service on an object of its own: closing a popup destroys every child of its object, so it never shares the
+        /// object that holds a page loader's pages.
+        /// </summary>
+        const string WebviewPopup = "ParentWebviewPopup: ParentWebviewPopupLoader";
 
         static Type Find(string name) =>
             App.GetTypes().Where(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)).OrderBy(t => t.IsAbstract).FirstOrDefault();

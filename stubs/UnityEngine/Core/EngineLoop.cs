@@ -46,6 +46,9 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
+            // A destroy asked for between frames (a tap: the input module's, in the engine, during the last frame's update) has
+            // taken effect before what that tap made starts, as the engine destroys after its updates and starts in the next frame.
+            RunDestroys();
             Time.Advance();
             // What the last frame made starts before this frame's callbacks (answers, finished loads), as the engine's start step comes before its updates.
             foreach (Behaviour b in Snapshot())

@@ -24,15 +24,10 @@ namespace CYDAVIK.Tests.Assessments
 
         static Transform Center;
 
-        /// <summary>Logs in and opens the center, with this test's answers ("endpoint", json, …).</summary>
+        /// <summary>Opens the center from the dashboard's Assessments tile, with this test's answers ("endpoint", json, …).</summary>
         static ServerStandIn OpenCenter(params string[] answers)
         {
-            ServerStandIn server = App.Boot();
-            for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
-            App.GoToLoginPage();
-            App.Login("kid@example.test", "secret");
-            App.RunTo("StudentHomepageMain");
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain"));
+            ServerStandIn server = ParentDashboardTests.OpenAssessments(answers);
             App.Run(() => Object.FindObjectOfType<PAContext>() != null, "the assessment center view");
             Center = ((GameObject)typeof(PAContext).GetField("_assessmentCenterGameObject", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(Object.FindObjectOfType<PAContext>())).transform;
@@ -65,22 +60,12 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal(3, tour.transform.Find("m_bulletContainer").childCount);
             Assert.Equal(0, PlayerPrefs.GetInt("isAssessmentFirstTime", 1));
             // Next twice, Prev, Next: the last slide, where "Got it" closes the tour.
-            foreach (string b in new[] { "m_nextButton", "m_nextButton", "m_prevButton", "m_nextButton" }) tour.transform.Find(b).GetComponent<Button>().onClick.Invoke();
+            foreach (string b in new[] { "m_nextButton", "m_nextButton", "m_prevButton", "m_nextButton" }) App.Tap(tour.transform.Find(b).gameObject);
             Assert.Equal("Lessons", tour.transform.Find("m_title").GetComponent<Text>().text);
             Assert.False(tour.transform.Find("m_nextButton").gameObject.activeSelf);
-            tour.transform.Find("m_gotItButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(tour.transform.Find("m_gotItButton").gameObject);
             EngineLoop.RunFrames(30);
             Assert.True(tour == null || !tour.gameObject.activeInHierarchy);
-        }
-
-        [Fact]
-        public void TheParentHomeCrumbLeavesForTheParentHomepage()
-        {
-            OpenCenter();
-            App.Child(Center, "Header/BottomBar/Left").GetComponentsInChildren<TextMeshProUGUI>().First(t => t.text == "Parent Home").GetComponentInParent<Button>().onClick.Invoke();
-            // The parent homepage asks for the parent password first.
-            App.Run(() => Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the parent password for the parent homepage");
-            Assert.Equal("AssessmentsMain", App.Scene);
         }
 
         [Fact]
@@ -93,11 +78,11 @@ namespace CYDAVIK.Tests.Assessments
                 "\"assessment_info\": { \"7\": { \"assessment_id\": 7, \"assessment_name\": \"Reading\" } }, \"user_info\": { \"1001\": { \"id\": 1001, \"username\": \"Student\" } } } }");
             // The bell lists the notifications the center has received (their answer may come later than their request).
             App.Run(() => CYDAVIK.PA.V3.Notifications.NotificationService.Instance.GetNotificationCountByType(CYDAVIK.PA.V3.Notifications.NotificationType.ParentAssessmentNotification) == 2, "the notifications");
-            App.Child(Center, "Header/BottomBar/Right/ParentNotificationsHeaderBadge").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(Center, "Header/BottomBar/Right/ParentNotificationsHeaderBadge"));
             var items = Object.FindObjectsOfType<ParentAssessmentNotificationItemView>().Where(i => i.gameObject.activeInHierarchy).ToList();
             Assert.Equal(new[] { "Student has not finished the Reading assessment.", "Take a tour of the Assessment Center." },
                 items.OrderBy(i => i.notificatonId).Select(i => i.labelTMP.text).ToArray());
-            items.First(i => i.notificatonId == 5).transform.Find("DismissButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(items.First(i => i.notificatonId == 5).transform.Find("DismissButton").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_dismiss_assessment_notifications"), "the dismissal");
             Assert.Equal("[[5]]", server.Requests.Single(r => r.Path == "api/user_dismiss_assessment_notifications").Form["arguments"]);
         }
@@ -122,10 +107,10 @@ namespace CYDAVIK.Tests.Assessments
             var rows = Object.FindObjectsOfType<AssessmentListElementUnStarted>();
             Assert.Equal(new[] { "1. Letters", "Kindergarten Full" }, rows.Select(r => Text(r, "_assessmentTitleLabel")).OrderBy(t => t).ToArray());
             var letters = rows.First(r => Text(r, "_assessmentTitleLabel") == "1. Letters");
-            letters.transform.Find("_takeAssessmentButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(letters.transform.Find("_takeAssessmentButton").gameObject);
             var confirm = Object.FindObjectOfType<ConfirmPopup>();
             Assert.Equal("Are you sure you want to do this assessment with Student?", confirm.transform.Find("m_message").GetComponent<Text>().text);
-            confirm.transform.Find("m_acceptButton").GetComponent<CYDAVIK.Core.V1.UI.TextButton>().onClick.Invoke();
+            App.Tap(confirm.transform.Find("m_acceptButton").GetComponent<CYDAVIK.Core.V1.UI.TextButton>().baseButton.gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_start_assessment"), "the assessment's start");
             Assert.StartsWith("[\"1001\",8", server.Requests.First(r => r.Path == "api/user_start_assessment").Form["arguments"]);
         }
@@ -151,7 +136,7 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = OpenCenter();
             var sibling = Object.FindObjectsOfType<ProfileComboBoxItem>().Single(i => i.itemData != null && i.itemData.userId == "1002" && i.transform.parent.name == "m_ItemContainer");
             Assert.Equal("Sibling", sibling.transform.Find("m_itemLabel").GetComponent<TextMeshProUGUI>().text);
-            sibling.transform.Find("m_itemBtn").GetComponent<Button>().onClick.Invoke();
+            App.Tap(sibling.transform.Find("m_itemBtn").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_home_info" && r.Form["arguments"].StartsWith("[\"1002\",")), "the sibling's assessments");
         }
 
@@ -162,9 +147,9 @@ namespace CYDAVIK.Tests.Assessments
                 "\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"START\", \"assessment_instance_id\": 55, \"progress\": 40");
             ServerStandIn server = OpenCenter("user_get_assessment_center_home_info", started, "user_cancel_assessment_instance", "{ \"success\": true, \"payload\": {} }");
             App.Run(() => Object.FindObjectOfType<AssessmentListElementInProgress>() != null, "the row in progress");
-            Object.FindObjectOfType<AssessmentListElementInProgress>().transform.Find("_resetButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<AssessmentListElementInProgress>().transform.Find("_resetButton").gameObject);
             server.SetAnswer("api/user_get_assessment_center_home_info", Home);
-            Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<CYDAVIK.Core.V1.UI.TextButton>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<CYDAVIK.Core.V1.UI.TextButton>().baseButton.gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_cancel_assessment_instance"), "the reset");
             Assert.Equal("[55]", server.Requests.First(r => r.Path == "api/user_cancel_assessment_instance").Form["arguments"]);
             App.Run(() => Object.FindObjectOfType<AssessmentListElementInProgress>() == null && Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the row not started");
@@ -184,7 +169,7 @@ namespace CYDAVIK.Tests.Assessments
         {
             OpenCenter("user_get_subscription_info", "{ \"success\": true, \"payload\": { \"is_subscribed\": true } }");
             App.Run(() => App.Child(Center, "Header/TopBar/HomeButton").activeSelf, "the home button");
-            App.Child(Center, "Header/TopBar/HomeButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(Center, "Header/TopBar/HomeButton"));
             App.RunTo("StudentHomepageMain");
         }
 
@@ -202,12 +187,12 @@ namespace CYDAVIK.Tests.Assessments
             // Closing the first brings the next (the center may ask for its warnings more than once: each answer queues its own).
             App.Run(() =>
             {
-                foreach (var warning in Warnings("Heads up")) warning.transform.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
+                foreach (var warning in Warnings("Heads up")) App.Tap(warning.transform.Find("_closeButton").gameObject);
                 return Warnings("Closed").Length > 0;
             }, "the second warning");
             var locking = Warnings("Closed");
             Assert.False(locking[0].transform.Find("_closeButton").gameObject.activeSelf);
-            foreach (var warning in locking) warning.transform.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
+            foreach (var warning in locking) App.Tap(warning.transform.Find("_closeButton").gameObject);
             EngineLoop.RunFrames(30);
             Assert.Equal(locking.Length, Warnings("Closed").Length);
         }
@@ -224,7 +209,7 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectOfType<AssessmentListElementCompleted>() != null, "the taken assessment's row");
             var row = Object.FindObjectOfType<AssessmentListElementCompleted>();
             Assert.Equal("80%", Text(row, "_scoreText"));
-            row.transform.Find("_lessonsButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(row.transform.Find("_lessonsButton").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_activity_info"), "my activity's data");
             App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name == "MyActivityMain"), "my activity");
         }
@@ -239,24 +224,24 @@ namespace CYDAVIK.Tests.Assessments
                 "\"total_correct_responses\": 8, \"percentage\": 80, \"proficiency_level\": 3 } } } } }").Replace("\"recommended_lessons\": { \"assessment_skills\": {} }",
                 "\"recommended_lessons\": { \"assessment_skills\": { \"8\": [\"300\"] }, \"skill_info\": { \"300\": { \"skill_id\": 300, \"skill_name\": \"Letter names\" } } }"));
             App.Run(() => Object.FindObjectOfType<AssessmentListElementCompleted>() != null, "the taken assessment's row");
-            Object.FindObjectOfType<AssessmentListElementCompleted>().transform.Find("_fullReportButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<AssessmentListElementCompleted>().transform.Find("_fullReportButton").gameObject);
             App.Run(() => Object.FindObjectOfType<ResultTableItem>() != null, "the report's table");
             Assert.Equal("Letters\t\t2026-12-01", Text(Object.FindObjectOfType<RotateList>(), "m_label"));
             var row = Object.FindObjectOfType<ResultTableItem>();
             Assert.Equal(new[] { "Letter names", "8 of 10", "80%", "PROFICIENT" }, new[] { "m_label", "m_score", "m_correct", "m_proficiency" }.Select(l => Text(row, l)).ToArray());
             // The bars tab: the skill's bar, three quarters long (proficiency 3 of 4).
             Transform window = Object.FindObjectOfType<ResultScreen>().transform;
-            App.Child(window, "Tabs/Bars/m_button").GetComponent<Toggle>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            App.Tap(App.Child(window, "Tabs/Bars/m_button"));
             var bar = Object.FindObjectOfType<ResultBarItem>();
             Assert.Equal("Letter names", bar.transform.Find("m_label").GetComponent<Text>().text);
             Assert.Equal(0.75f, bar.transform.Find("m_barImage").GetComponent<RectTransform>().anchorMax.x);
             // The progress tab: the skill's line with its toggle, over the month of the take.
-            App.Child(window, "Tabs/Progress/m_button").GetComponent<Toggle>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            App.Tap(App.Child(window, "Tabs/Progress/m_button"));
             Assert.Single(Object.FindObjectsOfType<LineContainer>());
             Assert.Equal("Letter names", Object.FindObjectOfType<ToggleLineContainer>().transform.Find("m_toggleText").GetComponent<Text>().text);
             Assert.Contains("1. Dec", Object.FindObjectsOfType<GraphStepPanel>().Select(p => p.transform.Find("m_dateText").GetComponent<Text>().text));
             // Back to the table: its row again.
-            App.Child(window, "Tabs/Table/m_button").GetComponent<Toggle>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            App.Tap(App.Child(window, "Tabs/Table/m_button"));
             Assert.Equal("8 of 10", Text(Object.FindObjectOfType<ResultTableItem>(), "m_score"));
         }
 

@@ -18,16 +18,19 @@ namespace CYDAVIK.Tests.Assessments
 
         static bool Exists(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
 
+        /// <summary>
+        /// The assessment scene with this test's answers: without a parameter from the dashboard's Assessments tile, with one (an AssessmentId,
+        /// a SkillIndex, a cid: data no button carries) asked for from the student homepage.
+        /// </summary>
         internal static ServerStandIn Enter(string key, string value, params string[] answers)
         {
+            if (key == null) return ParentDashboardTests.OpenAssessments(answers);
             ServerStandIn server = App.Boot();
             for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
             App.GoToLoginPage();
             App.Login("kid@example.test", "secret");
             App.RunTo("StudentHomepageMain");
-            var parameters = new Dictionary<string, string>();
-            if (key != null) parameters[key] = value;
-            Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain", parameters, false));
+            Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain", new Dictionary<string, string> { { key, value } }, false));
             return server;
         }
 
@@ -90,6 +93,7 @@ namespace CYDAVIK.Tests.Assessments
         {
             App.StartAsStudent();
             Screen.SetResolution(640, 360, true);
+            // On a phone no button leads to the assessments (the dashboard's tile shows a notice, the options hide theirs): a link does.
             Transmitter.instance.Send(new NavigationEventRequestedSC("AssessmentsMain"));
             // The parent dashboard asks for the parent password first.
             App.Run(() => Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the parent password for the dashboard");
@@ -112,7 +116,7 @@ namespace CYDAVIK.Tests.Assessments
             EngineLoop.RunFrames(10);
             var row = Object.FindObjectOfType<MyActivityActivityListElement>();
             Assert.Equal("Letter Song", row.Label);
-            row.transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            App.Tap(row.transform.Find("_button").gameObject);
             EngineLoop.RunFrames(10);
             Assert.Empty(asked);
             Assert.Equal("Subscribe", Object.FindObjectOfType<CYDAVIK.PA.V3.AssessmentCenterWarningModal>().transform.Find("m_title").GetComponent<Text>().text);
@@ -128,7 +132,7 @@ namespace CYDAVIK.Tests.Assessments
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => { asked = c; cookiesThen = UniWebViewPlugin.GetCookie("kidlearn.example"); });
             EngineLoop.RunFrames(10);
-            Object.FindObjectOfType<MyActivityActivityListElement>().transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<MyActivityActivityListElement>().transform.Find("_button").gameObject);
             App.Run(() => asked != null, "the lesson's activity");
             Assert.Equal("LetterSong", asked.m_scene);
             Assert.Equal("/html5/assessment", asked.m_parameters["continueTo"]);

@@ -9,6 +9,7 @@ using CYDAVIK.Core.V1.TicketMachine;
 using CYDAVIK.Core.V1.UI;
 using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.KrakenIoc.Core.V1.Interfaces;
+using CYDAVIK.PA.V1.UI;
 using CYDAVIK.PA.V3;
 using CYDAVIK.PA.V4.Center;
 using Server;
@@ -53,12 +54,19 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectsOfType<AnswerView>().Length == 2, "the question's answers");
         }
 
+        /// <summary>A tap on the experience's button of that name, once it takes taps.</summary>
+        static void Press(string name)
+        {
+            App.Run(() => App.Find<Button>(name).IsInteractable(), "the button " + name);
+            App.Tap(App.Find(name).gameObject);
+        }
+
         /// <summary>A tap on the answer, once the screen lets the child answer.</summary>
         static void TapAnswer(string answer)
         {
             Toggle toggle = Object.FindObjectsOfType<AnswerView>().First(a => a.text.text == answer).toggle;
             App.Run(() => toggle.IsInteractable(), "the answers open");
-            toggle.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            App.Tap(toggle.gameObject);
         }
 
         [Fact]
@@ -75,8 +83,7 @@ namespace CYDAVIK.Tests.Assessments
             // "No response" stays off until the child picks it.
             Assert.False(Context.GetContext<AEContext>().Container.Resolve<IQuestionPanelViewController>().NoResponseToggle.isOn);
             TapAnswer("Apple");
-            App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
-            App.Find<Button>("Submit").onClick.Invoke();
+            Press("Submit");
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the answer's submission");
             Assert.Equal("[55,[{\"question_id\":901,\"answers\":[{\"answer_id\":1,\"answer_response\":\"1\",\"type\":\"0\"}]}]]",
                 server.Requests.First(r => r.Path == "api/user_submit_screen").Form["arguments"]);
@@ -107,10 +114,8 @@ namespace CYDAVIK.Tests.Assessments
             TMP_WordInfo banana = label.textInfo.wordInfo[1];
             Vector3 middle = (label.textInfo.characterInfo[banana.firstCharacterIndex].bottomLeft + label.textInfo.characterInfo[banana.lastCharacterIndex].topRight) / 2;
             Input.mousePosition = label.transform.Find("_camera").GetComponent<Camera>().WorldToScreenPoint(label.transform.TransformPoint(middle));
-            label.GetComponent<WordSelector>().OnPointerDown(null);
-            label.GetComponent<WordSelector>().OnPointerUp(null);
-            App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
-            App.Find<Button>("Submit").onClick.Invoke();
+            App.Tap(label.gameObject);
+            Press("Submit");
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the answer's submission");
             Assert.Equal("[55,[{\"question_id\":901,\"answers\":[{\"answer_id\":2,\"answer_response\":\"0\",\"type\":\"0\"}]}]]",
                 server.Requests.First(r => r.Path == "api/user_submit_screen").Form["arguments"]);
@@ -123,9 +128,8 @@ namespace CYDAVIK.Tests.Assessments
             server.SetAnswer("api/user_start_assessment", Screen.Replace("single-image-multi-answer-horizontal", "text-question-select-a-word").Replace("Which one is red?", "The _ is red."));
             App.Run(() => Object.FindObjectsOfType<TextQuestionSelectAWordAnswerView>().Length == 2, "the words");
             EngineLoop.RunFrames(5);
-            Object.FindObjectsOfType<TextQuestionSelectAWordAnswerView>().First(a => a.text.text == "Apple")._dropItem.OnPointerClick(null);
-            App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
-            App.Find<Button>("Submit").onClick.Invoke();
+            App.Tap(Object.FindObjectsOfType<TextQuestionSelectAWordAnswerView>().First(a => a.text.text == "Apple")._dropItem.gameObject);
+            Press("Submit");
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the answer's submission");
             Assert.Equal("[55,[{\"question_id\":901,\"answers\":[{\"answer_id\":1,\"answer_response\":\"1\",\"type\":\"0\"}]}]]",
                 server.Requests.First(r => r.Path == "api/user_submit_screen").Form["arguments"]);
@@ -135,21 +139,15 @@ namespace CYDAVIK.Tests.Assessments
         static void Answer()
         {
             TapAnswer("Apple");
-            App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
-            App.Find<Button>("Submit").onClick.Invoke();
+            Press("Submit");
         }
 
         [Fact]
         public void TheStandInsAssessmentTakenFromTheCenterEndsOnItsCompletionScreenAndGoesBackToTheCenter()
         {
             // The stand-in's own documents: its one screen ("Let's begin!", no answer to pick) is submitted, and the run is completed to the center's completion screen.
-            ServerStandIn server = AssessmentEntryTests.Enter(null, null);
-            App.Run(() => Object.FindObjectOfType<AssessmentListElementUnStarted>() != null, "the center's assessment");
-            Object.FindObjectOfType<AssessmentListElementUnStarted>().transform.Find("_takeAssessmentButton").GetComponent<Button>().onClick.Invoke();
-            Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
-            App.Run(() => Object.FindObjectsOfType<QuestionCardView>().Any(c => c.transform.Find("_textLabel").GetComponent<TMP_Text>().text == "Let's begin!"), "the first screen");
-            App.Run(() => App.Find<Button>("Submit").interactable, "the submit button");
-            App.Find<Button>("Submit").onClick.Invoke();
+            ServerStandIn server = TakeFromTheCenter();
+            Begin();
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_completion_screen_info"), "the completion screen's data");
             Assert.StartsWith("[\"1001\",7,1,", server.Requests.First(r => r.Path == "api/user_get_completion_screen_info").Form["arguments"]);
             App.Run(() => Object.FindObjectOfType<CompletionScreenTheme0>() != null, "the completion screen");
@@ -161,28 +159,43 @@ namespace CYDAVIK.Tests.Assessments
             // The center button leaves the completion screen (it unloads the pictures it showed) for the center.
             var faults = new System.Collections.Generic.List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
-            App.Child(screen, "Viewport/_buttonCenter").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(screen, "Viewport/_buttonCenter"));
             App.Run(() => Object.FindObjectOfType<CompletionScreenTheme0>() == null && Object.FindObjectOfType<PAContext>() != null, "the center");
             Assert.Empty(faults);
         }
 
         static TicketMachineData Tickets;
 
-        /// <summary>Plays assessment 7 from the activity 4401 to its end (5 tickets).</summary>
+        /// <summary>Plays assessment 7 from the activity 4401 to its end on the stand-in's own documents (its one screen, "Let's begin!").</summary>
         static ServerStandIn Play()
         {
             // The stand-in's activity 4401 is the assessment 7.
-            ServerStandIn server = AssessmentEntryTests.Enter("cid", "4401",
-                "user_submit_screen", "{ \"success\": true, \"payload\": { \"completed\": true, \"context_destination\": { \"destination\": \"completion_screen\", " +
-                "\"options\": { \"completion_theme\": \"completionScreenThemeAssessmentPlayerDefault\" } } } }",
-                "user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105 } }");
-            server.SetAnswer("api/user_restart_assessment", Screen);
+            ServerStandIn server = AssessmentEntryTests.Enter("cid", "4401");
             Tickets = null;
             Transmitter.instance.AddListener<TicketMachineDataSC>(c => Tickets = c.TicketMachineData);
-            Show(server);
-            Answer();
+            Begin();
             App.Run(() => Tickets != null, "the ticket machine");
             return server;
+        }
+
+        /// <summary>The center's assessment (the stand-in's), taken by its row's button and the confirmation's accept once the first visit's tour is closed.</summary>
+        static ServerStandIn TakeFromTheCenter()
+        {
+            ServerStandIn server = AssessmentEntryTests.Enter(null, null);
+            App.Run(() => Object.FindObjectOfType<TourPopup>() != null, "the tour");
+            App.Tap(Object.FindObjectOfType<TourPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
+            App.Run(() => Object.FindObjectOfType<AssessmentListElementUnStarted>() != null, "the center's assessment");
+            EngineLoop.RunFrames(10);
+            App.Tap(Object.FindObjectOfType<AssessmentListElementUnStarted>().transform.Find("_takeAssessmentButton").gameObject);
+            App.Tap(Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
+            return server;
+        }
+
+        /// <summary>Submits the stand-in's first screen, "Let's begin!" (no answer to pick), once it shows.</summary>
+        static void Begin()
+        {
+            App.Run(() => Object.FindObjectsOfType<QuestionCardView>().Any(c => c.transform.Find("_textLabel").GetComponent<TMP_Text>().text == "Let's begin!"), "the first screen");
+            Press("Submit");
         }
 
         [Fact]
@@ -190,8 +203,10 @@ namespace CYDAVIK.Tests.Assessments
         {
             ServerStandIn server = Play();
             Assert.StartsWith("[\"1001\",7,null,\"ASSESSMENT_PLAYER\",", server.Requests.First(r => r.Path == "api/user_restart_assessment").Form["arguments"]);
+            // The run the activity restarted (its instance 4401) ends on the player's completion, not the center's.
+            Assert.StartsWith("[4401,", server.Requests.First(r => r.Path == "api/user_submit_screen").Form["arguments"]);
             Assert.StartsWith("[\"88\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
-            Assert.Equal(5, Tickets.numberOfTickets);
+            Assert.Equal(3, Tickets.numberOfTickets);
             Assert.Equal(4401, Tickets.currentCid);
             // The player's own completion screen: 80 % (proficiency 3) earns the middle star.
             Transform words = App.Find("CompletionScreenASMTPlayer").Find("Offset/SortingLayer30/MainPanel/Middle/Container/Text");
@@ -208,8 +223,8 @@ namespace CYDAVIK.Tests.Assessments
                 "\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"START\", \"assessment_instance_id\": 55, \"progress\": 40"));
             server.SetAnswer("api/user_resume_assessment", Screen);
             App.Run(() => Object.FindObjectOfType<AssessmentListElementInProgress>() != null, "the row in progress");
-            Object.FindObjectOfType<AssessmentListElementInProgress>().transform.Find("_takeAssessmentButton").GetComponent<Button>().onClick.Invoke();
-            Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<AssessmentListElementInProgress>().transform.Find("_takeAssessmentButton").gameObject);
+            App.Tap(Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
             Show(server);
             Assert.Equal("[55,\"PARENT_ASSESSMENT_CENTER\"]", server.Requests.First(r => r.Path == "api/user_resume_assessment").Form["arguments"]);
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_start_assessment");
@@ -219,11 +234,10 @@ namespace CYDAVIK.Tests.Assessments
         public void SkippingTheOnlySkillEndsTheRunBackAtTheCenter()
         {
             ServerStandIn server = Start();
-            App.Run(() => App.Find<Button>("SkipButton").interactable, "the skip button");
-            App.Find<Button>("SkipButton").onClick.Invoke();
+            Press("SkipButton");
             App.Run(() => Object.FindObjectOfType<SkipSkillPopup>() != null, "the skip popup");
             Assert.Equal("Are you sure you want to skip skill?", Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_title").GetComponent<Text>().text);
-            Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_skip_assessment_skill"), "the skip");
             Assert.Equal("[55]", server.Requests.First(r => r.Path == "api/user_skip_assessment_skill").Form["arguments"]);
             App.Run(() => Object.FindObjectOfType<PAContext>() != null && Object.FindObjectOfType<AssessmentExperienceView>() == null, "the center after the skip");
@@ -252,7 +266,7 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectOfType<ConfirmPopup>() != null, "the failure popup");
             var popup = Object.FindObjectOfType<ConfirmPopup>().transform;
             Assert.StartsWith("Content in this assessment failed to load.", popup.Find("m_message").GetComponent<Text>().text);
-            popup.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Tap(popup.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
             App.Run(() => Object.FindObjectOfType<PAContext>() != null && Object.FindObjectOfType<AssessmentExperienceView>() == null, "the center");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_submit_screen");
         }
@@ -276,23 +290,50 @@ namespace CYDAVIK.Tests.Assessments
         {
             ServerStandIn server = Start();
             int loads = server.Requests.Count(r => r.Path == "api/user_get_assessment_center_home_info");
-            Object.FindObjectOfType<AssessmentExperienceView>().transform.Find("BackButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<AssessmentExperienceView>().transform.Find("BackButton").gameObject);
             App.Run(() => Object.FindObjectOfType<CancelSkillPopup>() != null, "the leave popup");
             Assert.Equal("AssessmentsMain", App.Scene);
             Assert.Equal("Are you sure you want to leave the assessment?", Object.FindObjectOfType<CancelSkillPopup>().transform.Find("m_title").GetComponent<Text>().text);
-            Object.FindObjectOfType<CancelSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<CancelSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
             App.Run(() => Object.FindObjectOfType<PAContext>() != null && Object.FindObjectOfType<AssessmentExperienceView>() == null, "the center");
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_get_assessment_center_home_info") > loads, "the center's data again");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_submit_screen");
             // A second run in the same scene takes its own question panel.
             App.Run(() => Object.FindObjectsOfType<AssessmentListElementUnStarted>().Length == 2, "the center's rows");
-            Object.FindObjectsOfType<AssessmentListElementUnStarted>().First(r => r.transform.Find("_assessmentTitleLabel").GetComponent<TMP_Text>().text == "Kindergarten Full")
-                .transform.Find("_takeAssessmentButton").GetComponent<Button>().onClick.Invoke();
-            Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Tap(Object.FindObjectsOfType<AssessmentListElementUnStarted>().First(r => r.transform.Find("_assessmentTitleLabel").GetComponent<TMP_Text>().text == "Kindergarten Full")
+                .transform.Find("_takeAssessmentButton").gameObject);
+            App.Tap(Object.FindObjectOfType<ConfirmPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_assessment") == 2, "the second start");
             Show(server);
             Answer();
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the second run's answer");
+        }
+
+        [Fact]
+        public void InARunTakenFromTheCenterBackAsksAgainAfterTheChildStayed()
+        {
+            ServerStandIn server = TakeFromTheCenter();
+            App.Run(() => Object.FindObjectsOfType<QuestionCardView>().Any(c => c.transform.Find("_textLabel").GetComponent<TMP_Text>().text == "Let's begin!"), "the first screen");
+            // The child reads it for two seconds; then the device's back asks to leave, "no" keeps the run, and the next back asks again.
+            EngineLoop.RunFrames(60);
+            for (int i = 0; i < 2; i++)
+            {
+                App.Back();
+                App.Run(() => Object.FindObjectOfType<CancelSkillPopup>() != null, "the leave dialog");
+                EngineLoop.RunFrames(10);
+                App.Tap(App.Child(Object.FindObjectOfType<CancelSkillPopup>().transform, "m_cancelButton"));
+                App.Run(() => Object.FindObjectOfType<CancelSkillPopup>() == null, "the dialog closed");
+                EngineLoop.RunFrames(30);
+                Assert.Equal("AssessmentsMain", App.Scene);
+                Assert.NotNull(Object.FindObjectOfType<AssessmentExperienceView>());
+            }
+            App.Back();
+            App.Run(() => Object.FindObjectOfType<CancelSkillPopup>() != null, "the leave dialog");
+            EngineLoop.RunFrames(10);
+            App.Tap(Object.FindObjectOfType<CancelSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
+            App.Run(() => Object.FindObjectOfType<PAContext>() != null && Object.FindObjectOfType<AssessmentExperienceView>() == null, "the center");
+            Assert.Equal("AssessmentsMain", App.Scene);
+            Assert.DoesNotContain(server.Requests, r => r.Path == "api/user_submit_screen");
         }
 
         [Fact]
@@ -307,7 +348,7 @@ namespace CYDAVIK.Tests.Assessments
             Transform screen = App.Find("CompletionScreenPA").Find("Viewport");
             App.Run(() => screen.Find("_nextAssessmentName").GetComponent<TMP_Text>().text == "Letters", "the next assessment");
             Assert.Equal("Estimated Time: 5 Minutes \n(Independent)", screen.Find("_nextAsessmentInfo").GetComponent<TMP_Text>().text);
-            screen.Find("_buttonNext").GetComponent<Button>().onClick.Invoke();
+            App.Tap(screen.Find("_buttonNext").gameObject);
             App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_assessment") == 2, "the next assessment's start");
             Assert.StartsWith("[\"1001\",8,", server.Requests.Last(r => r.Path == "api/user_start_assessment").Form["arguments"]);
         }
@@ -331,10 +372,9 @@ namespace CYDAVIK.Tests.Assessments
                 .Replace("Which one is red?", "Which one is round?"));
             server.SetAnswer("api/user_start_assessment", Screen.Replace("[300]", "[300, 301]").Replace("{ \"300\": [2] }", "{ \"300\": [2], \"301\": [2] }"));
             Show(server);
-            App.Run(() => App.Find<Button>("SkipButton").interactable, "the skip button");
-            App.Find<Button>("SkipButton").onClick.Invoke();
+            Press("SkipButton");
             App.Run(() => Object.FindObjectOfType<SkipSkillPopup>() != null, "the skip popup");
-            Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
             App.Run(() => App.Find<TMP_Text>("SkillNameLabel").text == "Shapes", "the next skill");
             App.Run(() => Object.FindObjectsOfType<QuestionCardView>().Any(c => c.transform.Find("_textLabel").GetComponent<TMP_Text>().text == "Which one is round?"), "its screen");
             Assert.Equal("[55]", server.Requests.First(r => r.Path == "api/user_skip_assessment_skill").Form["arguments"]);
@@ -351,10 +391,9 @@ namespace CYDAVIK.Tests.Assessments
             Show(server);
             Answer();
             App.Run(() => App.Find<TMP_Text>("SkillNameLabel").text == "Shapes", "the next skill");
-            App.Run(() => App.Find<Button>("SkipButton").interactable, "the skip button");
-            App.Find<Button>("SkipButton").onClick.Invoke();
+            Press("SkipButton");
             App.Run(() => Object.FindObjectOfType<SkipSkillPopup>() != null, "the skip popup");
-            Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().onClick.Invoke();
+            App.Tap(Object.FindObjectOfType<SkipSkillPopup>().transform.Find("m_acceptButton").GetComponent<TextButton>().baseButton.gameObject);
             App.Run(() => Object.FindObjectOfType<CompletionScreenTheme0>() != null, "the completion screen");
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_completion_screen_info"), "the completion screen's data");
             Assert.Equal("[55]", server.Requests.Single(r => r.Path == "api/user_skip_assessment_skill").Form["arguments"]);
@@ -368,7 +407,7 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectOfType<AssessmentCenterWarningModal>() != null, "the warning");
             Transform warning = Object.FindObjectOfType<AssessmentCenterWarningModal>().transform;
             Assert.Equal("Oops!", warning.Find("m_title").GetComponent<Text>().text);
-            warning.Find("_closeButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(warning.Find("_closeButton").gameObject);
             // Back where the child came from.
             App.RunTo("StudentHomepageMain");
         }

@@ -56,7 +56,7 @@ namespace CYDAVIK.Tests.Assessments
         /// <summary>Billing opened on the card's details, the edit form open and filled (the expiry as the dropdowns show the choice).</summary>
         static ServerStandIn EditCard(string name, params string[] answers)
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentDashMyAccountBilling", new[] { "parent_get_billing_info", Card }.Concat(answers).ToArray());
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentDashMyAccountBilling", new[] { "parent_get_billing_info", Card }.Concat(answers).ToArray());
             App.Run(() => Object.FindObjectOfType<ParentMyAccountBillingCreditCardPage>() != null && Page<ParentMyAccountBillingCreditCardPage>(
                 "MyAccountBilling_CreditCard_Details/ButtonWithParameters/Details_Edit_button").GetComponent<PointerEventHandler>() != null, "the credit card page");
             App.Run(() => Page<ParentMyAccountBillingCreditCardPage>("MyAccountBilling_CreditCard_Details/ScrollRect/Viewport/Content/CardNumberButton/UserInput/Text")
@@ -111,7 +111,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheBillingHistoryListsTheChargesAndCloses()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentDashMyAccountBilling", "parent_get_billing_info", Card);
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentDashMyAccountBilling", "parent_get_billing_info", Card);
             App.Run(() => Object.FindObjectOfType<ParentMyAccountBillingCreditCardPage>() != null && Page<ParentMyAccountBillingCreditCardPage>(
                 "MyAccountBilling_CreditCard_Details/ButtonWithParameters/CreditCard_TransactionHistoryButton").GetComponent<PointerEventHandler>() != null, "the credit card page");
             EngineLoop.RunFrames(20);
@@ -123,7 +123,7 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => Object.FindObjectOfType<TransactionItem>() != null, "the history's rows");
             var history = Object.FindObjectOfType<ParentMyAccountBillingTransactionHistoryPopup>();
             Assert.Equal(new[] { "$9.99" }, Object.FindObjectsOfType<TransactionItem>().Select(t => t.transform.Find("m_amountText").GetComponent<TextMeshProUGUI>().text).ToArray());
-            history.transform.Find("Content/UIPanel/Header/GroupedPageButton/BackButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(history.transform, "Content/UIPanel/Header/GroupedPageButton/BackButton"));
             EngineLoop.RunFrames(2);
             Assert.True(history == null);
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
-using System.Reflection;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.ParentDashboard.V1;
 using Core.Localization.LinguaFranca.Runtime;
@@ -10,7 +9,6 @@ using CYDAVIK.DalneTia.Webview;
 using Server;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -29,60 +27,115 @@ namespace CYDAVIK.Tests.Assessments
         /// <summary>Whether a live button of that name takes taps (its page has wired it).</summary>
         internal static bool Ready(string name) => Live<PointerEventHandler>(name) != null;
 
-        /// <summary>
-        /// After login, a parent scene asked for by name, through the password popup (the account's password),
-        /// with the test's answers ("endpoint", json, …).
-        /// </summary>
-        internal static ServerStandIn EnterParentScene(string scene, params string[] answers) => EnterParentScene(scene, null, answers);
-
-        /// <summary>The same, with <paramref name="atHome"/> done on the student homepage first (e.g. the device turned into a phone).</summary>
-        internal static ServerStandIn EnterParentScene(string scene, System.Action atHome, string[] answers)
+        /// <summary>The password popup: the password typed and sent by the popup's button once the popup has shown.</summary>
+        internal static void EnterPassword(string password)
         {
-            ServerStandIn server = App.Boot();
-            for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
-            App.GoToLoginPage();
-            App.Login("kid@example.test", "secret");
-            App.RunTo("StudentHomepageMain");
-            atHome?.Invoke();
-            Transmitter.instance.Send(new NavigationEventRequestedSC(scene));
             App.Run(() => Live<InputField>("PasswordInput") != null && Live<Button>("SendButton") != null, "the password popup");
-            // The popup takes its buttons' listeners a few frames after it shows: the password goes again until it is sent.
-            int frame = 0;
-            App.Run(() =>
-            {
-                if (frame++ % 15 == 5)
-                {
-                    foreach (InputField field in Object.FindObjectsOfType<InputField>().Where(f => f.name == "PasswordInput")) field.text = "secret";
-                    foreach (Button send in Object.FindObjectsOfType<Button>().Where(b => b.name == "SendButton")) send.onClick.Invoke();
-                }
-                return server.Requests.Any(r => r.Path == "api/parent_validate_password");
-            }, "the password sent");
-            App.RunTo(scene);
-            return server;
+            // The popup wires its buttons once its body has loaded, a frame after it shows.
+            EngineLoop.RunFrames(5);
+            Live<InputField>("PasswordInput").text = password;
+            App.Tap(Live<Button>("SendButton").gameObject);
         }
 
-        static ServerStandIn OpenDashboard(string buildParent, System.Action atHome = null)
+        /// <summary>After login, the options menu's Parent Dashboard button and the account's password, with the test's answers ("endpoint", json, …).</summary>
+        internal static ServerStandIn OpenDashboard(params string[] answers) => OpenDashboard(App.Boot, null, answers);
+
+        /// <summary>The same from the build <paramref name="boot"/> starts, with <paramref name="atHome"/> done on the student homepage first (e.g. the device turned into a phone).</summary>
+        internal static ServerStandIn OpenDashboard(System.Func<ServerStandIn> boot, System.Action atHome, string[] answers)
         {
-            ServerStandIn server = EnterParentScene("ParentDashHome", atHome, new[] { "homepage_build_parent", buildParent });
+            ServerStandIn server = LogIn(boot, answers);
+            atHome?.Invoke();
+            App.Run(() => Ready("OptionsButton"), "the options button");
+            EngineLoop.RunFrames(10);
+            App.Tap(App.Find("OptionsButton").gameObject);
+            App.Run(() => Ready("ParentDashboardButton") && Live<PointerEventHandler>("ParentDashboardButton").gameObject.activeInHierarchy, "the options' parent dashboard button");
+            App.Tap(Live<PointerEventHandler>("ParentDashboardButton").gameObject);
+            EnterPassword("secret");
+            App.RunTo("ParentDashHome");
             App.Run(() => Object.FindObjectOfType<ParentDashboardHome>() != null && server.Requests.Count(r => r.Path == "api/homepage_build_parent") >= 3
                 && Object.FindObjectOfType<ParentDashboardHome>().transform.Find(Tiles + "Assessments").GetComponent<PointerEventHandler>() != null, "the dashboard's build");
             EngineLoop.RunFrames(10);
             return server;
         }
 
+        /// <summary>The build <paramref name="boot"/> starts, with the test's answers, logged in on the student homepage.</summary>
+        static ServerStandIn LogIn(System.Func<ServerStandIn> boot, string[] answers)
+        {
+            ServerStandIn server = boot();
+            for (int i = 0; i < answers.Length; i += 2) server.SetAnswer("api/" + answers[i], answers[i + 1]);
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            return server;
+        }
+
+        /// <summary>
+        /// A parent page the way the parent reaches it from the dashboard: My Account (its tile), Customer Support (My Account's), the FAQs
+        /// (Customer Support's), Billing (My Account's Membership, then its Billing), the children (the Settings tile of a family with children),
+        /// the settings (the first child's card, Student), the teacher and the learning path (the settings' buttons), the time limit (its name).
+        /// </summary>
+        internal static ServerStandIn OpenParentPage(string scene, params string[] answers) => OpenParentPage(App.Boot, scene, answers);
+
+        /// <summary>The same in the build <paramref name="boot"/> starts.</summary>
+        internal static ServerStandIn OpenParentPage(System.Func<ServerStandIn> boot, string scene, string[] answers)
+        {
+            ServerStandIn server;
+            switch (scene)
+            {
+                case "ParentMyAccount": server = OpenDashboard(boot, null, answers); Tap("MyAccount"); break;
+                case "ParentCustomerSupport": server = OpenParentPage(boot, "ParentMyAccount", answers); TapWhenReady("CustomerSupport"); break;
+                case "ParentFAQs": server = OpenParentPage(boot, "ParentCustomerSupport", answers); TapWhenReady("FAQ"); break;
+                case "ParentDashMyAccountBilling":
+                    server = OpenParentPage(boot, "ParentMyAccount", answers);
+                    TapWhenReady("Membership");
+                    App.Run(() => Object.FindObjectOfType<ParentMembershipPage>() != null, "the membership page");
+                    Transform billing = Object.FindObjectOfType<ParentMembershipPage>().transform.Find("Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/Billing");
+                    App.Run(() => billing.GetComponent<PointerEventHandler>() != null, "the membership's billing button");
+                    Tap(billing);
+                    break;
+                case "ParentSelectChildPage": server = OpenDashboard(boot, null, answers); Tap("Settings"); break;
+                case "ParentSettings":
+                    server = OpenParentPage(boot, "ParentSelectChildPage", answers);
+                    App.Run(() => Object.FindObjectsOfType<ChildCard>().Any(c => c.AccountId == "1001"), "the child's card");
+                    EngineLoop.RunFrames(10);
+                    App.Tap(Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == "1001").GetButton().gameObject);
+                    break;
+                case "ParentTeacherSelecting": server = OpenParentPage(boot, "ParentSettings", answers); TapWhenReady("TeacherButton"); break;
+                case "ParentLearningPathLanding": server = OpenParentPage(boot, "ParentSettings", answers); TapWhenReady("LearningPathLevelButton"); break;
+                // The time limit page: only the options' Time Limit button names it, and the options show it to no account.
+                case "ParentTimeLimitPage": server = LogIn(boot, answers); Transmitter.instance.Send(new NavigationEventRequestedSC(scene)); EnterPassword("secret"); break;
+                default: throw new System.ArgumentException("no way in to " + scene);
+            }
+            App.RunTo(scene);
+            return server;
+        }
+
+        /// <summary>The dashboard's Assessments tile of an account with the assessments' subscription, with the test's answers: the assessment scene.</summary>
+        internal static ServerStandIn OpenAssessments(params string[] answers)
+        {
+            ServerStandIn server = OpenDashboard(new[] { "parent_get_subscription_info", AssessmentSubscription }.Concat(answers).ToArray());
+            Tap("Assessments");
+            App.RunTo("AssessmentsMain");
+            return server;
+        }
+
+        /// <summary>A page's button of that name, tapped once the page has wired it.</summary>
+        internal static void TapWhenReady(string name)
+        {
+            App.Run(() => Ready(name), "the button " + name);
+            // A button takes the next tap after its tap rate (half a second).
+            EngineLoop.RunFrames(20);
+            Tap(Live<PointerEventHandler>(name).transform);
+        }
+
         internal static string Build(int account, int assessments) =>
             "{ \"success\": true, \"payload\": { \"show_dashboard_intro\": false, \"notifications\": { \"my_account\": { \"total_notifications\": " + account +
             " }, \"assessments\": { \"total_notifications\": " + assessments + " } } } }";
 
-        static void Tap(string tile) => Tap(Object.FindObjectOfType<ParentDashboardHome>().transform.Find(Tiles + tile));
+        /// <summary>A tile of the dashboard.</summary>
+        internal static void Tap(string tile) => Tap(Object.FindObjectOfType<ParentDashboardHome>().transform.Find(Tiles + tile));
 
-        internal static void Tap(Transform button)
-        {
-            var handler = button.GetComponent<PointerEventHandler>();
-            var e = new PointerEventData(EventSystem.current);
-            handler.OnPointerDown(e);
-            handler.OnPointerUp(e);
-        }
+        internal static void Tap(Transform button) => App.Tap(button.gameObject);
 
         /// <summary>Waits until the webview has loaded the page at that path and the stand-in answered it.</summary>
         internal static void PageLoads(string path)
@@ -96,7 +149,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheDashboardShowsTheBadgeCountsOfItsBuild()
         {
-            OpenDashboard(Build(150, 5));
+            OpenDashboard("homepage_build_parent", Build(150, 5));
             Transform home = Object.FindObjectOfType<ParentDashboardHome>().transform;
             App.Run(() => home.Find(Tiles + "Assessments/NotificationIcon/Image/number").GetComponent<TextMeshProUGUI>().text == "5", "the badges");
             Assert.True(home.Find(Tiles + "MyAccount/NotificationIcon").gameObject.activeSelf);
@@ -106,7 +159,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void WithoutNotificationsTheBadgesStayHidden()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             Transform home = Object.FindObjectOfType<ParentDashboardHome>().transform;
             App.Run(() => !home.Find(Tiles + "MyAccount/NotificationIcon").gameObject.activeSelf, "the account badge hidden");
             Assert.False(home.Find(Tiles + "Assessments/NotificationIcon").gameObject.activeSelf);
@@ -115,7 +168,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void BackOnTheDashboardGoesToTheStudentHomepage()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             App.Back();
             App.RunTo("StudentHomepageMain");
         }
@@ -123,7 +176,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheAssessmentsTileWithoutAccessOpensThePurchasePage()
         {
-            ServerStandIn server = OpenDashboard(Build(0, 0));
+            ServerStandIn server = OpenDashboard("homepage_build_parent", Build(0, 0));
             var urls = new List<string>();
             Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
             Tap("Assessments");
@@ -137,17 +190,14 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheAssessmentsTileWithAnAssessmentSubscriptionOpensTheAssessments()
         {
-            ServerStandIn server = OpenDashboard(Build(0, 0));
-            server.SetAnswer("api/parent_get_subscription_info",
-                "{ \"success\": true, \"payload\": { \"subscription_info\": { \"subscription_trial\": false }, \"assessment_info\": { \"subscription_status\": \"active\" } } }");
-            Tap("Assessments");
-            App.RunTo("AssessmentsMain");
+            OpenAssessments("homepage_build_parent", Build(0, 0));
+            App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name == "ParentAssessmentCenter"), "the assessment center");
         }
 
         [Fact]
         public void TheMyAccountTileOpensMyAccount()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             Tap("MyAccount");
             App.RunTo("ParentMyAccount");
             App.Run(() => Object.FindObjectOfType<ParentMyAccountPage>() != null, "my account");
@@ -156,7 +206,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheCurriculumTileOpensTheOverviewAndALevelOpensItsDetailsAtThatLevel()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             Tap("Curriculum");
             App.RunTo("ParentCurriculumLanding");
             App.Run(() => Object.FindObjectOfType<ParentCurriculumLandingPage>() != null && App.Find("Level2").GetComponent<PointerEventHandler>() != null, "the curriculum overview");
@@ -179,7 +229,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void OnAPhoneTheAssessmentsTileShowsThatAssessmentsAreForTablets()
         {
-            ServerStandIn server = OpenDashboard(Build(0, 0), () => Screen.SetResolution(640, 360, true));
+            ServerStandIn server = OpenDashboard(App.Boot, () => Screen.SetResolution(640, 360, true), new[] { "homepage_build_parent", Build(0, 0) });
             server.SetAnswer("api/parent_get_subscription_info", AssessmentSubscription);
             var asked = new List<string>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
@@ -206,7 +256,7 @@ namespace CYDAVIK.Tests.Assessments
             App.RunTo("AssessmentsMain");
             App.Run(() => Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementGradeLevel>() != null, "the center's grade");
             EngineLoop.RunFrames(10);
-            Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementGradeLevel>().transform.Find("_myActivityButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementGradeLevel>().transform, "_myActivityButton"));
             App.Run(() => Object.FindObjectOfType<CYDAVIK.Assessments.V1.MyActivity.MyActivityAssessmentListElementShell>() != null, "my activity's assessments");
             return Object.FindObjectOfType<CYDAVIK.Assessments.V1.MyActivity.MyActivityGroupElement>();
         }
@@ -214,7 +264,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void AGradesMyActivityButtonOpensMyActivityWithThatGradesAssessments()
         {
-            ServerStandIn server = OpenDashboard(Build(0, 0));
+            ServerStandIn server = OpenDashboard("homepage_build_parent", Build(0, 0));
             var grade = OpenMyActivity(server, Activity);
             Assert.Equal("Kindergarten", grade.GroupNameLabel);
             Assert.Equal(new[] { "Letters" }, grade.ListContent.Cast<Transform>().Select(t => t.name).ToArray());
@@ -228,13 +278,13 @@ namespace CYDAVIK.Tests.Assessments
             string two = Activity.Replace("[8]", "[8, 9]").Replace("\"assessment_instance_id\": 55 }", "\"assessment_instance_id\": 55, \"timestamp_last_update\": \"2026-01-05 10:00:00\" }, " +
                 "\"9\": { \"assessment_id\": 9, \"assessment_scope\": \"skill\", \"assessment_name\": \"Numbers\", \"assessment_instance_status\": \"COMPLETED\", " +
                 "\"assessment_instance_id\": 56, \"timestamp_last_update\": \"2026-02-05 10:00:00\" }");
-            var grade = OpenMyActivity(OpenDashboard(Build(0, 0)), two);
+            var grade = OpenMyActivity(OpenDashboard("homepage_build_parent", Build(0, 0)), two);
             Assert.Equal(new[] { "Letters", "Numbers" }, grade.ListContent.Cast<Transform>().Select(t => t.name).ToArray());
             // The pointer over the first letter of the line's link "Most Recent" (link 0).
             var line = grade.transform.Find("_sortingAndFiltering/_linkProcessor").GetComponent<TextMeshProUGUI>();
             TMP_CharacterInfo first = line.textInfo.characterInfo[line.textInfo.linkInfo.First(l => l.GetLinkID() == "0").linkTextfirstCharacterIndex];
             Input.mousePosition = line.transform.Find("m_Camera").GetComponent<Camera>().WorldToScreenPoint(line.transform.TransformPoint((first.bottomLeft + first.topRight) / 2));
-            line.GetComponent<CYDAVIK.PA.V1.TMProLinkProcessor>().OnPointerClick(null);
+            App.Tap(line.gameObject);
             App.Run(() => grade.ListContent.Cast<Transform>().Select(t => t.name).SequenceEqual(new[] { "Numbers", "Letters" }), "the newest first");
         }
 
@@ -247,20 +297,20 @@ namespace CYDAVIK.Tests.Assessments
                 .Replace("\"11\": [8] }", "\"11\": [8], \"12\": [9] }").Replace("\"assessment_ids\": [8]", "\"assessment_ids\": [8, 9]")
                 .Replace("\"assessment_instance_id\": 55 }", "\"assessment_instance_id\": 55 }, \"9\": { \"assessment_id\": 9, \"assessment_scope\": \"skill\", " +
                 "\"assessment_name\": \"Numbers\", \"assessment_instance_status\": \"COMPLETED\", \"assessment_instance_id\": 56 }");
-            var grade = OpenMyActivity(OpenDashboard(Build(0, 0)), two);
+            var grade = OpenMyActivity(OpenDashboard("homepage_build_parent", Build(0, 0)), two);
             App.Run(() => grade.ListContent.Cast<Transform>().Count() == 2, "both assessments");
             // The pointer over the first letter of the line's link "Math" (link 4: the filters follow the three sortings).
             var line = grade.transform.Find("_sortingAndFiltering/_linkProcessor").GetComponent<TextMeshProUGUI>();
             TMP_CharacterInfo first = line.textInfo.characterInfo[line.textInfo.linkInfo.First(l => l.GetLinkID() == "4").linkTextfirstCharacterIndex];
             Input.mousePosition = line.transform.Find("m_Camera").GetComponent<Camera>().WorldToScreenPoint(line.transform.TransformPoint((first.bottomLeft + first.topRight) / 2));
-            line.GetComponent<CYDAVIK.PA.V1.TMProLinkProcessor>().OnPointerClick(null);
+            App.Tap(line.gameObject);
             App.Run(() => grade.ListContent.Cast<Transform>().Select(t => t.name).SequenceEqual(new[] { "Numbers" }), "only the math assessment");
         }
 
         [Fact]
         public void BackFirstClosesAWebPagesPopupAndThenLeavesTheDashboard()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             var urls = new List<string>();
             Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
             Tap("ProgressTracker");
@@ -283,7 +333,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheWeChatTileShowsTheWeChatPage()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             var weChat = Object.FindObjectOfType<WeChatPage>().GetComponent<Canvas>();
             Assert.False(weChat.enabled);
             Tap("WeChat");
@@ -293,7 +343,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheFooterSocialLinkOpensItsPageInTheBrowser()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             Tap(Object.FindObjectOfType<ParentDashboardHome>().transform.Find("Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook"));
             Assert.Equal("https://www.facebook.example/learningapp?openbrowser", Application.lastOpenedURL);
         }
@@ -301,7 +351,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheLanguageToggleSwitchesTheDashboardToSpanishAndBack()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             Transform toggle = Object.FindObjectOfType<ParentDashboardHome>().transform.Find("Content/UIPanel/ButtonWithParameters/LanguageToggle");
             Assert.True(toggle.Find("Container/Button/ImageBG_ES").gameObject.activeSelf);
             Tap(toggle);
@@ -319,16 +369,26 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void AfterTenIdleMinutesThePasswordIsAskedAgain()
         {
-            ServerStandIn server = OpenDashboard(Build(0, 0));
+            ServerStandIn server = OpenDashboard("homepage_build_parent", Build(0, 0));
             var password = Object.FindObjectOfType<ParentDashboardPassword>();
             Assert.False(password.IsPopupActive);
-            // The clock ten minutes on without a touch (the timer keeps only the clock's reading at the last touch; the stand-in's clock is the machine's).
-            var timer = Object.FindObjectOfType<ParentDashboardPasswordTimer>();
-            typeof(ParentDashboardPasswordTimer).GetField("m_lastFocusTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(timer, System.DateTime.Now.AddSeconds(-601));
-            App.Run(() => password.IsPopupActive, "the password prompt");
+            // The device's clock an hour on without a touch: the timer reads the wall clock, moved by the device's time zone an hour east.
+            string zone = System.Environment.GetEnvironmentVariable("TZ");
+            int east = (int)System.TimeZoneInfo.Local.GetUtcOffset(System.DateTime.UtcNow).TotalHours + 1;
+            try
+            {
+                System.Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (east > 0 ? "-" : "+") + System.Math.Abs(east));
+                System.TimeZoneInfo.ClearCachedData();
+                App.Run(() => password.IsPopupActive, "the password prompt");
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("TZ", zone);
+                System.TimeZoneInfo.ClearCachedData();
+            }
             password.transform.Find("PasswordInputField").GetComponent<InputField>().text = "secret";
             int asked = server.Requests.Count(r => r.Path == "api/parent_validate_password");
-            password.transform.Find("ContinueButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(password.transform, "ContinueButton"));
             App.Run(() => !password.IsPopupActive, "the prompt's end");
             Assert.Equal(asked + 1, server.Requests.Count(r => r.Path == "api/parent_validate_password"));
             Assert.Equal("ParentDashHome", App.Scene);
@@ -337,7 +397,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheSettingsTileAsksAFamilyWithChildrenToChooseOne()
         {
-            OpenDashboard(Build(0, 0));
+            OpenDashboard("homepage_build_parent", Build(0, 0));
             var asked = new List<string>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
             Tap("Settings");
@@ -347,11 +407,8 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheSettingsTileOfAFamilyWithoutChildrenOpensTheSettings()
         {
-            ServerStandIn server = EnterParentScene("ParentDashHome", "homepage_build_parent", Build(0, 0),
-                "parent_get_children_info", "{ \"success\": true, \"payload\": { \"children\": [] } }");
-            App.Run(() => Object.FindObjectOfType<ParentDashboardHome>() != null
-                && Object.FindObjectOfType<ParentDashboardHome>().transform.Find(Tiles + "Settings").GetComponent<PointerEventHandler>() != null, "the dashboard");
-            EngineLoop.RunFrames(20);
+            OpenDashboard("homepage_build_parent", Build(0, 0), "parent_get_children_info", "{ \"success\": true, \"payload\": { \"children\": [] } }");
+            EngineLoop.RunFrames(10);
             var asked = new List<string>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
             Tap("Settings");

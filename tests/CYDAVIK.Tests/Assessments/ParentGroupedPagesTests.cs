@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.DalneTia.Models.Parent;
@@ -21,33 +20,36 @@ namespace CYDAVIK.Tests.Assessments
         public void Dispose() => EngineLoop.Reset();
 
         [Fact]
-        public void CustomerSupportOpensContactUsAndTheFaqs()
+        public void CustomerSupportOpensContactUsWhichBackClosesAndTheFaqs()
         {
-            ParentDashboardTests.EnterParentScene("ParentCustomerSupport");
-            App.Run(() => Object.FindObjectOfType<ParentCustomerSupportPage>() != null && App.Find("FAQ").GetComponent<PointerEventHandler>() != null, "the customer support page");
+            ParentDashboardTests.OpenParentPage("ParentCustomerSupport");
+            App.Run(() => Object.FindObjectOfType<ParentCustomerSupportPage>() != null && ParentDashboardTests.Ready("FAQ"), "the customer support page");
             var urls = new List<string>();
             var scenes = new List<string>();
             Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => scenes.Add(c.m_scene));
-            EngineLoop.RunFrames(20);
-            ParentDashboardTests.Tap(App.Find("ContactUsButton"));
+            ParentDashboardTests.TapWhenReady("ContactUsButton");
             App.Run(() => urls.Count > 0, "the contact us page");
             Assert.StartsWith("/html5/customer_support?no_frame=1", urls[0]);
             ParentDashboardTests.PageLoads("/html5/customer_support?");
-            ParentDashboardTests.Tap(App.Find("FAQ"));
+            // The page has no close button of its own: the device's back closes it, and the customer support page stays.
+            App.Back();
+            App.Run(() => ParentWebviewPopupLoader.instance.transform.childCount == 0, "the contact us page closed");
+            EngineLoop.RunFrames(30);
+            Assert.Equal("ParentCustomerSupport", App.Scene);
+            Assert.True(ParentDashboardTests.Ready("ContactUsButton"));
+            ParentDashboardTests.TapWhenReady("FAQ");
             Assert.Equal(new[] { "ParentFAQs" }, scenes);
         }
 
         [Fact]
         public void InTheChineseMarketContactUsOpensThatMarketsPage()
         {
-            ParentDashboardTests.EnterParentScene("ParentCustomerSupport");
-            App.Run(() => Object.FindObjectOfType<ParentCustomerSupportPage>() != null && ParentDashboardTests.Ready("ContactUsButton"), "the customer support page");
-            typeof(CYDAVIK.Core.V1.AppData.AppData).GetField("m_market", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, CYDAVIK.Core.V1.AppData.MarketInfo.CN);
+            ParentDashboardTests.OpenParentPage(App.BootCN, "ParentCustomerSupport", new string[0]);
+            App.Run(() => Object.FindObjectOfType<ParentCustomerSupportPage>() != null, "the customer support page");
             var urls = new List<string>();
             Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
-            EngineLoop.RunFrames(20);
-            ParentDashboardTests.Tap(App.Find("ContactUsButton"));
+            ParentDashboardTests.TapWhenReady("ContactUsButton");
             App.Run(() => urls.Count > 0, "the contact us page");
             Assert.StartsWith("/html5/customer_support_zhs?no_frame=0&parent_lang=", urls[0]);
         }
@@ -55,15 +57,13 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void AHowToVideoPlaysFromTheCdnOnThePlayerPage()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentCustomerSupport");
-            App.Run(() => ParentDashboardTests.Ready("HowToVideos") && ParentDashboardTests.Ready("AddingAChild"), "the customer support page");
-            EngineLoop.RunFrames(20);
-            ParentDashboardTests.Tap(App.Find("HowToVideos"));
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentCustomerSupport");
+            App.Run(() => ParentDashboardTests.Ready("AddingAChild"), "the customer support page");
+            ParentDashboardTests.TapWhenReady("HowToVideos");
             Assert.Equal(1f, Object.FindObjectOfType<ParentHowToVideosPage>().GetComponent<CanvasGroup>().alpha);
             // The video's picture from the CDN (the stand-in's 2 x 2 picture).
             App.Run(() => App.Find("AddingAChild").GetComponentsInChildren<Image>().Any(i => i.sprite != null && i.sprite.texture != null && i.sprite.texture.width == 2), "the video's picture");
-            EngineLoop.RunFrames(20);
-            ParentDashboardTests.Tap(App.Find("AddingAChild"));
+            ParentDashboardTests.TapWhenReady("AddingAChild");
             var player = Object.FindObjectOfType<ParentHowToVideoPlayerPage>();
             Assert.Equal(1f, player.GetComponent<CanvasGroup>().alpha);
             string video = player.GetComponentInChildren<MediaPlayerCtrl>().m_strFileName;
@@ -81,7 +81,7 @@ namespace CYDAVIK.Tests.Assessments
 
         internal static List<string> OpenMyAccount(string subscription)
         {
-            ParentDashboardTests.EnterParentScene("ParentMyAccount", "parent_get_subscription_info", subscription, "homepage_build_parent", ParentDashboardTests.Build(3, 0));
+            ParentDashboardTests.OpenParentPage("ParentMyAccount", "parent_get_subscription_info", subscription, "homepage_build_parent", ParentDashboardTests.Build(3, 0));
             App.Run(() => Object.FindObjectOfType<ParentMyAccountPage>() != null && MyAccount("Billing").GetComponent<PointerEventHandler>() != null, "my account");
             var scenes = new List<string>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => scenes.Add(c.m_scene));
@@ -112,7 +112,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TurningOffTheBackgroundMusicSavesItForTheChild()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings");
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSettings");
             App.Run(() => Object.FindObjectOfType<ParentSettingsAudioPage>() != null
                 && App.Find("BackgroundMusicButton").GetComponent<PointerEventHandler>() != null, "the audio settings");
             var music = App.Find("BackgroundMusicButton").GetComponent<ToggleButtonAnimatorController>();
@@ -128,7 +128,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ForbiddingTicketSpendingSavesItForTheChild()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings");
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSettings");
             App.Run(() => Object.FindObjectOfType<ParentSettingsPermissionsPage>() != null
                 && App.Find("SpendingTicketsButton").GetComponent<PointerEventHandler>() != null, "the permissions");
             var spending = App.Find("SpendingTicketsButton").GetComponent<ToggleButtonAnimatorController>();
@@ -143,9 +143,10 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ForAllChildrenTheMusicIsAskedFirstThenSavedForEachChild()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSelectChildPage");
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSelectChildPage");
             App.Run(() => Object.FindObjectsOfType<ChildCard>().Any(c => c.AccountId == ChildCard.AllUsersAccountId), "the all users card");
-            Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == ChildCard.AllUsersAccountId).GetButton().onClick.Invoke();
+            EngineLoop.RunFrames(10);
+            App.Tap(Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == ChildCard.AllUsersAccountId).GetButton().gameObject);
             App.RunTo("ParentSettings");
             App.Run(() => Object.FindObjectOfType<ParentSettingsAudioPage>() != null
                 && App.Find("BackgroundMusicButton").GetComponent<PointerEventHandler>() != null, "the audio settings");
@@ -153,7 +154,7 @@ namespace CYDAVIK.Tests.Assessments
             ParentDashboardTests.Tap(App.Find("BackgroundMusicButton"));
             App.Run(() => Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>() != null, "the confirmation");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/parent_set_user_settings");
-            Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>().transform.Find("Content/UIPanel/Footer_button/ConfirmButton").GetComponent<Button>().onClick.Invoke();
+            App.Tap(App.Child(Object.FindObjectOfType<ParentSettingAllUserConfirmationPopup>().transform, "Content/UIPanel/Footer_button/ConfirmButton"));
             App.Run(() => server.Requests.Count(r => r.Path == "api/parent_set_user_settings") == 2, "a save for each child");
             Assert.Equal(new[] { "[[{\"member_id\":1001,", "[[{\"member_id\":1002," }, server.Requests.Where(r => r.Path == "api/parent_set_user_settings")
                 .Select(r => r.Form["arguments"].Substring(0, 20)).OrderBy(a => a).ToArray());
@@ -162,7 +163,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void PayingByPayPalOpensThePayPalSiteWithTheServersHash()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentDashMyAccountBilling",
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentDashMyAccountBilling",
                 "parent_update_billing_method", "{ \"success\": true, \"payload\": { \"update\": \"1\", \"type\": \"paypal\", \"hash\": \"h42\" } }");
             App.Run(() => Object.FindObjectOfType<ParentMyAccountBillingPaypalPage>() != null
                 && App.Find("PayPalButton").GetComponent<PointerEventHandler>() != null, "the PayPal page");
@@ -179,14 +180,14 @@ namespace CYDAVIK.Tests.Assessments
         public void TheFaqsListTheQuestionsAndAQuestionOpensItsAnswer()
         {
             // The stand-in's two questions.
-            ParentDashboardTests.EnterParentScene("ParentFAQs");
+            ParentDashboardTests.OpenParentPage("ParentFAQs");
             App.Run(() => Object.FindObjectsOfType<FaqContainer>().Length == 2, "the questions");
             string Question(FaqContainer faq) => faq.transform.Find("GroupedPageButton/QuestionButton/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text;
             Assert.Equal(new[] { "How do I add a child?", "How do I change my child's teacher?" }, Object.FindObjectsOfType<FaqContainer>().Select(Question).OrderBy(q => q).ToArray());
             Transform question = Object.FindObjectsOfType<FaqContainer>().Single(f => Question(f) == "How do I add a child?").transform;
             var pages = new List<string>();
             Transmitter.instance.AddListener<LoadPageSC>(c => pages.Add(c.m_page));
-            question.Find("GroupedPageButton/QuestionButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Tap(App.Child(question, "GroupedPageButton/QuestionButton"));
             Assert.Equal(new[] { "ParentFAQsContainer" }, pages);
             Transform answer = Object.FindObjectOfType<ParentFAQsContentPage>().transform;
             Assert.Equal("How do I add a child?", answer.Find("Content/UIPanel/SubHeader/TextPanel/Text").GetComponent<TMPro.TextMeshProUGUI>().text);

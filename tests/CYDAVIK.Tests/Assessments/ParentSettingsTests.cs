@@ -17,7 +17,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ChoosingATeacherSavesItForTheChild()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentTeacherSelecting");
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentTeacherSelecting");
             App.Run(() => Object.FindObjectOfType<ParentTeacherSelectingLandingPage>() != null
                 && App.Find("TeacherSelect_Teacher2").GetComponent<PointerEventHandler>() != null, "the teacher page");
             EngineLoop.RunFrames(20);
@@ -29,7 +29,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void TheLearningPathPageMarksTheChildsLevelAndALevelOpensItsDetails()
         {
-            ParentDashboardTests.EnterParentScene("ParentLearningPathLanding");
+            ParentDashboardTests.OpenParentPage("ParentLearningPathLanding");
             App.Run(() => Object.FindObjectOfType<ParentLearningPathLandingPage>() != null
                 && App.Find("Level3").GetComponent<PointerEventHandler>() != null, "the learning path page");
             // The child's settings say level 1.
@@ -47,7 +47,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ALevelOpensTheLevelsDetailsAtThatLevelAndTheChevronsStopAtTheLast()
         {
-            ParentDashboardTests.EnterParentScene("ParentLearningPathLanding");
+            ParentDashboardTests.OpenParentPage("ParentLearningPathLanding");
             App.Run(() => Object.FindObjectOfType<ParentLearningPathLandingPage>() != null && App.Find("Level4").GetComponent<PointerEventHandler>() != null, "the learning path page");
             EngineLoop.RunFrames(20);
             ParentDashboardTests.Tap(App.Find("Level4"));
@@ -70,7 +70,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void ChoosingAChildOpensTheSettingsForThatChild()
         {
-            ParentDashboardTests.EnterParentScene("ParentSelectChildPage", "user_get_family_info", "{ \"success\": true, \"payload\": { \"member_info\": [ " +
+            ParentDashboardTests.OpenParentPage("ParentSelectChildPage", "user_get_family_info", "{ \"success\": true, \"payload\": { \"member_info\": [ " +
                 "{ \"id\": \"1000\", \"firstname\": \"Parent\", \"type_of_user\": \"parent\" }, { \"id\": \"1001\", \"firstname\": \"Student\", \"type_of_user\": \"child\" }, " +
                 "{ \"id\": \"1002\", \"firstname\": \"Sibling\", \"type_of_user\": \"child\" } ] } }");
             App.Run(() => Object.FindObjectsOfType<ChildCard>().Length == 5, "the family's cards");
@@ -78,7 +78,8 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal(new[] { "All Users", "Student", "Sibling", "Add Child", "Parent" }, Cards());
             var asked = new List<string>();
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
-            Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == "1002").GetButton().onClick.Invoke();
+            EngineLoop.RunFrames(10);
+            App.Tap(Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == "1002").GetButton().gameObject);
             App.Run(() => asked.Count > 0, "the settings");
             Assert.Equal(new[] { "ParentSettings" }, asked);
             Assert.True(CYDAVIK.DalneTia.UserData.UserDataManager.instance.TargetChildSet);
@@ -87,7 +88,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void AFamilyOfFourCannotAddAChild()
         {
-            ParentDashboardTests.EnterParentScene("ParentSelectChildPage", "user_get_family_info", "{ \"success\": true, \"payload\": { \"member_info\": [ " +
+            ParentDashboardTests.OpenParentPage("ParentSelectChildPage", "user_get_family_info", "{ \"success\": true, \"payload\": { \"member_info\": [ " +
                 "{ \"id\": \"1000\", \"firstname\": \"Parent\", \"type_of_user\": \"parent\" }, { \"id\": \"1001\", \"firstname\": \"Ann\", \"type_of_user\": \"child\" }, " +
                 "{ \"id\": \"1002\", \"firstname\": \"Ben\", \"type_of_user\": \"child\" }, { \"id\": \"1003\", \"firstname\": \"Cy\", \"type_of_user\": \"child\" } ] } }");
             App.Run(() => Object.FindObjectsOfType<ChildCard>().Length == 5, "the family's cards");
@@ -102,7 +103,7 @@ namespace CYDAVIK.Tests.Assessments
         /// <summary>The settings with the child's general page ready (its toggles set from the child's settings).</summary>
         static ServerStandIn OpenGeneral(params string[] answers)
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSettings", answers);
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSettings", answers);
             App.Run(() => Object.FindObjectOfType<ParentSettingsGeneralPage>() != null && App.Find("GirlsClothingButton").GetComponent<PointerEventHandler>() != null
                 && App.Find("BoysClothingButton").GetComponent<ToggleButtonAnimatorController>().ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On, "the general settings");
             EngineLoop.RunFrames(20);
@@ -172,9 +173,10 @@ namespace CYDAVIK.Tests.Assessments
         /// <summary>The sibling chosen among the children, its profile opened from the general settings, and its delete button pressed.</summary>
         static (ServerStandIn, ParentSettingAllUserConfirmationPopup) AskToDeleteTheSibling()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentSelectChildPage", "user_get_family_info", FamilyOfThree);
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSelectChildPage", "user_get_family_info", FamilyOfThree);
             App.Run(() => Object.FindObjectsOfType<ChildCard>().Length == 5, "the family's cards");
-            Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == "1002").GetButton().onClick.Invoke();
+            EngineLoop.RunFrames(10);
+            App.Tap(Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == "1002").GetButton().gameObject);
             App.RunTo("ParentSettings");
             App.Run(() => Object.FindObjectOfType<ParentSettingsGeneralPage>() != null && App.Find("UserProfileButton").GetComponent<PointerEventHandler>() != null, "the general settings");
             EngineLoop.RunFrames(20);
@@ -190,7 +192,7 @@ namespace CYDAVIK.Tests.Assessments
 
         /// <summary>A button of the confirmation popup's footer.</summary>
         static void Press(ParentSettingAllUserConfirmationPopup popup, string button) =>
-            App.Child(popup.transform, "Content/UIPanel/Footer_button/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            App.Tap(App.Child(popup.transform, "Content/UIPanel/Footer_button/" + button));
 
         [Fact]
         public void DeletingAChildAsksFirstThenDeletesItAndReturnsToTheChildren()
@@ -242,7 +244,7 @@ namespace CYDAVIK.Tests.Assessments
         [Fact]
         public void AChildWithoutATimeLimitGetsEightHoursSaved()
         {
-            ServerStandIn server = ParentDashboardTests.EnterParentScene("ParentTimeLimitPage", "parent_get_user_settings", "{ \"success\": true, \"payload\": { \"user_settings\": [ " +
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentTimeLimitPage", "parent_get_user_settings", "{ \"success\": true, \"payload\": { \"user_settings\": [ " +
                 "{ \"member_id\": \"1001\", \"is_parent\": false, \"first_name\": \"Student\", \"site_time_limit_active\": false, \"site_time_limit_minutes\": 0 } ] } }");
             App.Run(() => server.Requests.Any(r => r.Path == "api/parent_set_user_settings"), "the saved time limit");
             Assert.Equal("[[{\"member_id\":1001,\"site_time_limit_minutes\":480}]]", server.Requests.First(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);

@@ -17,7 +17,7 @@ namespace CYDAVIK.Tests.Parent
         public ClassroomLinkedHomepageTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        static void Tap(Transform root, string path) => root.Find(path).GetComponent<PointerEventHandler>().OnTapAction();
+        static void Tap(Transform root, string path) => App.Tap(App.Child(root, path));
 
         /// <summary>Logs in as a classroom-linked parent (go-to LOCATION_LIMITED_PARENT) and waits for the page and its popups.</summary>
         static Transform OpenPage()

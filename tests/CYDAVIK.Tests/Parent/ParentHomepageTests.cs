@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
-using CYDAVIK.DalneTia.ParentHomePage;
 using CYDAVIK.DalneTia.Webview;
 using Server;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace CYDAVIK.Tests.Parent
@@ -20,22 +18,18 @@ namespace CYDAVIK.Tests.Parent
         public void TheWhatsNewCarouselLeadsToTheNewsLink()
         {
             // The stand-in's news: Assessments, then New songs.
-            ServerStandIn server = App.StartAsStudent();
-            Transmitter.instance.Send(new NavigationEventRequestedSC("ParentHomepage"));
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<InputField>().Any(f => f.name == "PasswordInput"), "the password popup");
-            EngineLoop.RunFrames(5);
-            App.Find<InputField>("PasswordInput").text = "secret";
-            App.Find<Button>("SendButton").onClick.Invoke();
+            ServerStandIn server = ParentGateTests.EnterParentPassword("secret");
+            int before = server.Requests.Count;
             App.RunTo("ParentHomepage");
             // The carousel asks for each news item's picture at the CDN root.
-            App.Run(() => server.Requests.Any(r => r.Path == "art/math.png") && server.Requests.Any(r => r.Path == "art/music.png"), "the news pictures' requests");
+            App.Run(() => server.Requests.Skip(before).Any(r => r.Path == "art/math.png") && server.Requests.Skip(before).Any(r => r.Path == "art/music.png"), "the news pictures' requests");
             App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Carousel" && t.childCount == 2), "a dot for each news item");
             string link = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => link = c.m_scene);
             // The right arrow turns to the second item, whose page the tap opens.
-            App.Find<Button>("ArrowButtonR").onClick.Invoke();
+            App.Tap(App.Find("ArrowButtonR").gameObject);
             EngineLoop.RunFrames(30);
-            App.Find<Button>("WhatsNew").onClick.Invoke();
+            App.Tap(App.Find("WhatsNew").gameObject);
             Assert.Equal("/html5/parents/news/2", link);
             App.Run(() => App.Scene == "GenericEmptyWebview" && UnityWebviewController.instance.m_Webview.currentUrl.EndsWith("/html5/parents/news/2"), "the news page");
         }
