@@ -66,12 +66,8 @@ namespace CYDAVIK.Tests.Parent
             AgeGatePopup gate = null;
             App.Run(() => (gate = UnityEngine.Object.FindObjectOfType<AgeGatePopup>()) != null && !WindowsManager.instance.popupIsLoading, "the age gate");
             // A swipe of the handle across the whole gate (its camera shows the screen a pixel to a unit).
-            PointerEventHandler hitBox = gate.transform.Find("Content/UIPanel/SwipeBackgroundHitBox").GetComponent<PointerEventHandler>();
-            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            hitBox.OnPointerDownAction();
-            Input.mousePosition += new Vector3(200, 0, 0);
-            EngineLoop.RunFrames(2);
-            hitBox.OnPointerUpAction();
+            var from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            App.Drag(App.Child(gate.transform, "Content/UIPanel/SwipeBackgroundHitBox"), from, from + new Vector2(200, 0));
             App.RunTo("SubscriptionPageUS");
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AppInit.SubscriptionPageController>());
         }
