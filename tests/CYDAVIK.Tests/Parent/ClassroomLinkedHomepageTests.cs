@@ -17,7 +17,7 @@ namespace CYDAVIK.Tests.Parent
         public ClassroomLinkedHomepageTests() { EngineLoop.Reset(); }
         public void Dispose() => EngineLoop.Reset();
 
-        static void Tap(Transform root, string path) => root.Find(path).GetComponent<PointerEventHandler>().OnTapAction();
+        static void Tap(Transform root, string path) => App.Tap(App.Child(root, path));
 
         /// <summary>Logs in as a classroom-linked parent (go-to LOCATION_LIMITED_PARENT) and waits for the page and its popups.</summary>
         static Transform OpenPage()
@@ -66,12 +66,8 @@ namespace CYDAVIK.Tests.Parent
             AgeGatePopup gate = null;
             App.Run(() => (gate = UnityEngine.Object.FindObjectOfType<AgeGatePopup>()) != null && !WindowsManager.instance.popupIsLoading, "the age gate");
             // A swipe of the handle across the whole gate (its camera shows the screen a pixel to a unit).
-            PointerEventHandler hitBox = gate.transform.Find("Content/UIPanel/SwipeBackgroundHitBox").GetComponent<PointerEventHandler>();
-            Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            hitBox.OnPointerDownAction();
-            Input.mousePosition += new Vector3(200, 0, 0);
-            EngineLoop.RunFrames(2);
-            hitBox.OnPointerUpAction();
+            var from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            App.Drag(App.Child(gate.transform, "Content/UIPanel/SwipeBackgroundHitBox"), from, from + new Vector2(200, 0));
             App.RunTo("SubscriptionPageUS");
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.AppInit.SubscriptionPageController>());
         }
