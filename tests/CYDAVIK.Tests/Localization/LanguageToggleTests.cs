@@ -13,19 +13,9 @@ namespace CYDAVIK.Tests.Localization
 {
     public class LanguageToggleTests : IDisposable
     {
-        readonly AppDataConfigScope m_config;
+        public LanguageToggleTests() { EngineLoop.Reset(); }
 
-        public LanguageToggleTests()
-        {
-            EngineLoop.Reset();
-            m_config = new AppDataConfigScope("US", "en_US", "es_US");
-        }
-
-        public void Dispose()
-        {
-            EngineLoop.Reset();
-            m_config.Dispose();
-        }
+        public void Dispose() { EngineLoop.Reset(); }
 
         /// <summary>
         /// After the options' language button switches to Spanish, the ticket machine that an animal activity's end shows says Play Again in Spanish.
@@ -50,17 +40,20 @@ namespace CYDAVIK.Tests.Localization
         [Fact]
         public void ObserversHearTheNewLanguageAndAnUnchangedSelectionSendsNothing()
         {
-            Language heard = Language.ru_RU;
-            int calls = 0;
-            TranslationManager.instance.m_observerDelegates += language => { heard = language; calls++; };
+            using (new AppDataConfigScope("US", "en_US", "es_US"))
+            {
+                Language heard = Language.ru_RU;
+                int calls = 0;
+                TranslationManager.instance.m_observerDelegates += language => { heard = language; calls++; };
 
-            TranslationManager.instance.SelectLanguage(Language.en_US);
-            Assert.Equal(0, calls);
+                TranslationManager.instance.SelectLanguage(Language.en_US);
+                Assert.Equal(0, calls);
 
-            TranslationManager.instance.SelectLanguage(Language.es_US);
-            Assert.Equal(1, calls);
-            Assert.Equal(Language.es_US, heard);
-            Assert.True(TranslationManager.instance.isLocalized);
+                TranslationManager.instance.SelectLanguage(Language.es_US);
+                Assert.Equal(1, calls);
+                Assert.Equal(Language.es_US, heard);
+                Assert.True(TranslationManager.instance.isLocalized);
+            }
         }
     }
 }
