@@ -71,7 +71,7 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => holds.All(h => (string)voice.GetValue(h) == "/vo/next.wav"), "the labels' voices");
             NavigationEventRequestedSC asked = null;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked = c);
-            Tiles.Hold(holds[0].gameObject, () => server.Requests.Any(r => r.Path == "vo/next.wav"), "the spoken label");
+            App.Hold(holds[0].gameObject, () => server.Requests.Any(r => r.Path == "vo/next.wav"), "the spoken label");
             Assert.Null(asked);
         }
 

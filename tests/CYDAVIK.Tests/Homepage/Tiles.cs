@@ -1,7 +1,6 @@
 using System.Linq;
 using CYDAVIK.StudentHomepage.V1;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace CYDAVIK.Tests.Homepage
 {
@@ -26,22 +25,6 @@ namespace CYDAVIK.Tests.Homepage
             Tap(StudentHomepageButtonType.JUST_FOR_ME);
             App.Run(() => App.Scene == "JustForMe" && Object.FindObjectsOfType<Transform>().Any(t => t.name == "MyLessons"), "Just For Me's header");
             App.Tap(App.Child(App.Find("MyLessons"), "Container/Button"));
-        }
-
-        /// <summary>
-        /// A finger held on <paramref name="go"/> until <paramref name="held"/>, then lifted: pressed and released as App.Tap does (down to
-        /// the nearest object up the hierarchy that takes it, up to that object, the click when it is also the nearest click handler).
-        /// </summary>
-        public static void Hold(GameObject go, System.Func<bool> held, string what)
-        {
-            Vector2 at = App.ScreenPoint(go);
-            var data = new PointerEventData(EventSystem.current) { pointerId = 0, position = at, pressPosition = at, eligibleForClick = true, clickCount = 1, clickTime = Time.unscaledTime };
-            data.pointerCurrentRaycast = data.pointerPressRaycast = new RaycastResult { gameObject = go, screenPosition = at };
-            data.rawPointerPress = go;
-            GameObject pressed = data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            App.Run(held, what);
-            ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
-            if (pressed == ExecuteEvents.GetEventHandler<IPointerClickHandler>(go)) ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
         }
 
         /// <summary>Logs in with <paramref name="homepage"/> as the homepage payload (null: the stand-in's own) and waits for the tile page;
