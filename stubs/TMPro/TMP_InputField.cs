@@ -176,7 +176,7 @@ namespace TMPro
         }
     }
 
-    /// <summary>A drop-down list: the options are kept, the value picks one and the caption shows it. No list is built on Show.</summary>
+    /// <summary>A drop-down list: the options are kept, the value picks one and the caption shows it; Show builds the list of items to tap.</summary>
     [RequireComponent(typeof(RectTransform))]
     public partial class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
     {
@@ -236,8 +236,33 @@ namespace TMPro
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 
         protected override void Start() { base.Start(); RefreshShownValue(); }
-        public void Show() { if (IsActive() && IsInteractable()) m_Shown = true; }
-        public void Hide() { m_Shown = false; }
+        private GameObject m_List;
+
+        /// <summary>Opens the list: a "Dropdown List" child holding an "Item i: text" toggle per option; a tap on one picks it and closes the list.</summary>
+        public void Show()
+        {
+            if (!IsActive() || !IsInteractable() || m_Shown) return;
+            m_Shown = true;
+            m_List = new GameObject("Dropdown List", typeof(RectTransform));
+            m_List.transform.SetParent(transform, false);
+            for (int i = 0; i < m_Options.Count; i++)
+            {
+                var item = new GameObject("Item " + i + ": " + m_Options[i].text, typeof(RectTransform));
+                item.transform.SetParent(m_List.transform, false);
+                var toggle = item.AddComponent<Toggle>();
+                toggle.isOn = i == m_Value;
+                int index = i;
+                toggle.onValueChanged.AddListener(on => { SetValue(index); Hide(); });
+            }
+        }
+
+        public void Hide()
+        {
+            m_Shown = false;
+            if (m_List != null) Destroy(m_List);
+            m_List = null;
+        }
+
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
         public virtual void OnSubmit(BaseEventData eventData) { Show(); }
         public virtual void OnCancel(BaseEventData eventData) { Hide(); }

@@ -69,7 +69,8 @@ namespace CYDAVIK.Tests.Assessments
             foreach (var (dropdown, text) in new[] { ("Month_Dropdown", "12"), ("Year_Dropdown", "2031") })
             {
                 var choice = Page<ParentMyAccountBillingCreditCardPage>(Edit + "ExpirationDateButton/UserInput/" + dropdown).GetComponent<TMP_Dropdown>();
-                choice.value = choice.options.FindIndex(o => o.text == text);
+                App.Tap(choice.gameObject);
+                App.Tap(App.Child(choice.transform, "Dropdown List/Item " + choice.options.FindIndex(o => o.text == text) + ": " + text));
             }
             EngineLoop.RunFrames(20);
             ParentDashboardTests.Tap(Page<ParentMyAccountBillingCreditCardPage>("MyAccountBilling_CreditCard_Edit/ButtonWithParameters/Edit_Done_button"));
