@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using CYDAVIK.Core.V1.AppData;
+using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.Core.V1.Utils;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.DalneTia.Popups;
@@ -166,11 +167,18 @@ namespace CYDAVIK.Tests.Services
             Open<LogoutConfirmationWindow>();
         }
 
-        /// <summary>A CN build whose server says the play time is up: after the login (its timer fetched for the user) the expiry popup opens.</summary>
+        /// <summary>A CN build whose server says the play time is up: after the login (its timer fetched for the user) the expiry popup opens.
+        /// (Where it is still loading as the login moves on to the homepage, the scene loader drops that move: the popup stays over the
+        /// login's next scene.)</summary>
         static (ServerStandIn, UserTimeLimitExpiredPopup) PlayTimeUp()
         {
-            ServerStandIn server = CNBuild.StartAsStudent("api/user_get_timer_activity",
-                "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": true, \"timelimit\": 120, \"timeused\": 130 } }");
+            ServerStandIn server = App.BootCN();
+            server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": true, \"timeup\": true, \"timelimit\": 120, \"timeused\": 130 } }");
+            App.GoToLoginPage();
+            App.Login(CNBuild.Account, "secret");
+            App.Run(() => App.Scene != "LoginPage" && !SceneLoader.instance.IsLoadingProcessActive && UnityEngine.Object.FindObjectOfType<UserTimeLimitExpiredPopup>() != null
+                && !WindowsManager.instance.popupIsLoading, "the expiry popup after the login");
+            EngineLoop.RunFrames(30);
             return (server, Open<UserTimeLimitExpiredPopup>());
         }
 
