@@ -1209,8 +1209,7 @@ namespace Host
                 "EndTimeText:TextMeshProUGUI", "Lyrics:Animator,Animator.runtimeAnimatorController=Lyrics,Animator.runtimeAnimatorController.m_Clips=LyricsAnimUp;LyricsAnimDown",
                 // (the lyrics toggle shows the state the page sets: a tap goes to the page only)
                 "Lyrics/LyricsText:TextMeshProUGUI", "Buttons/ButtonWithParameters/LyricsButton:Image,Toggle,Toggle.interactable=False" }
-                .Concat(new[] { "PlayButton", "PauseButton", "GlossaryButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image"))
-                .Select(c => c.EndsWith("SliderHandle:Image") ? c + ",Slider" : c).ToArray()),
+                .Concat(new[] { "PlayButton:Image", "PauseButton:Image", "GlossaryButton:Image", "SliderHandle:Image,Slider", "BackButton:Image" }.Select(b => "Buttons/ButtonWithParameters/" + b)).ToArray()),
             // The theater: category toggles (named after the pages), the thumbnail template and play-all, the scroll handle.
             (VariantPath("Pages/MovieTheaterUI"), "MovieTheaterUI", new[] { "Theater A-Z Songs", "Theater Classic Songs", "Theater Original Songs", "Theater More Videos" }
                 .Select(c => "Header/ButtonWithParameters/" + c + ":Image,Toggle").Concat(new[] { "Mask/Content/ButtonWithParameters/PlayButton:Image",
@@ -1252,8 +1251,7 @@ namespace Host
             // is the slider handle's slider, as on the video page).
             (VariantPath("ReadToMeUI"), "ReadToMeUI", new[] { "OverlayImage:Image", "MediaPlayer:MediaPlayerCtrl", "StartTimeText:TextMeshProUGUI",
                 "EndTimeText:TextMeshProUGUI", "Lyrics:Animator", "Lyrics/LyricsText:TextMeshProUGUI" }
-                .Concat(new[] { "PlayButton", "PauseButton", "SliderHandle", "BackButton" }.Select(b => "Buttons/ButtonWithParameters/" + b + ":Image"))
-                .Select(c => c.EndsWith("SliderHandle:Image") ? c + ",Slider" : c).ToArray()),
+                .Concat(new[] { "PlayButton:Image", "PauseButton:Image", "SliderHandle:Image,Slider", "BackButton:Image" }.Select(b => "Buttons/ButtonWithParameters/" + b)).ToArray()),
             // The library (scene content): under the context's view target the header (its buttons, category menu, shelf name and icon),
             // the shelves' vertical scroll view and the back button.
             ("Scenes/LibraryExperience/MyLibrary", "MyLibrary:MyLibraryContext", new[] { "Content/Header:Animator", "Content/Header/buttons/Categories",

@@ -27,12 +27,8 @@ namespace CYDAVIK.Tests.Books
         /// the theater, a story).</summary>
         internal static void FromTheSiteMap(string button)
         {
-            App.Run(() => StudentHomepageControl.homepageInstance != null && StudentHomepageControl.instance.IsReady && !SceneLoader.instance.IsLoadingProcessActive, "the homepage");
-            Homepage.Tiles.Tap(StudentHomepageButtonType.MAP);
-            Transform at = null;
-            App.Run(() => (at = UnityEngine.Object.FindObjectOfType<SiteMapLandingPage>()?.transform.Find("Buttons/" + button)) != null
-                && at.GetComponent<PointerEventHandler>() != null, "the site map's " + button);
-            App.Tap(at.gameObject);
+            Store.Stores.ToTheSiteMap();
+            Store.Stores.Through("Buttons/" + button);
         }
 
         /// <summary>Opens the library from the student homepage (through the site map) and waits for a book's cover on its shelf.</summary>

@@ -32,11 +32,7 @@ namespace CYDAVIK.Tests.Pages
         }
 
         /// <summary>From the homepage, the Map tile to the site map.</summary>
-        internal static void OpenSiteMap()
-        {
-            TapTile("MAPButton");
-            App.RunTo("SiteMap");
-        }
+        internal static void OpenSiteMap() => Store.Stores.ToTheSiteMap();
 
         static UnityAudioPlayerController Audio => UnityAudioPlayerController.instance;
 

@@ -20,40 +20,13 @@ namespace CYDAVIK.Tests.PetPark
 
         static string Document(string name) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", name + ".json"));
 
-        static Transform Modal(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name + "(Clone)" && t.parent == null);
 
         /// <summary>
         /// Logs in with 50 tickets and goes as the user does: the homepage's map, the site map's shopping plaza, its pets shop and pet
         /// store; buys the store's first pet (the stand-in's Puppy, 20 tickets) and takes the purchase-complete "go to" into the park.
         /// </summary>
-        static ServerStandIn OpenPark(Func<string, string> info = null)
-        {
-            ServerStandIn server = App.Boot();
-            server.SetAnswer("api/member_login", Document("member_login").Replace("\"points\": 0", "\"points\": 50"));
-            if (info != null)
-                server.SetAnswer("api/pet_park_get_info", info(Document("pet_park_get_info")));
-            App.GoToLoginPage();
-            App.Login("kid@example.test", "secret");
-            App.RunTo("StudentHomepageMain");
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "MAPButton"), "the map tile");
-            App.Tap(App.Find("MAPButton").gameObject);
-            App.RunTo("SiteMap");
-            foreach (var (button, scene) in new[] { ("ShoppingPlaza", "ShoppingPlaza"), ("PetsShop", "PetsShopLanding"), ("Pets", "PetShop") })
-            {
-                // (the page's button, once its handler takes taps)
-                PointerEventHandler glow = null;
-                App.Run(() => (glow = UnityEngine.Object.FindObjectsOfType<PointerEventHandler>().FirstOrDefault(t => t.name == button && t.transform.parent.name == "GlowButtonWithParameters")) != null, "the " + button + " button");
-                App.Tap(glow.gameObject);
-                App.RunTo(scene);
-            }
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Puppy"), "the pet store's items");
-            App.Tap(App.Child(App.Find("Puppy"), "CornerButton"));
-            App.Tap(App.Child(Modal("PurchaseItemwSwatchesModal"), "ScaleAnchor/Modal UI/GroupPriceTotal/Right Button"));
-            App.Run(() => Modal("PurchaseInfoModal") != null, "the purchase-complete modal");
-            App.Tap(App.Child(Modal("PurchaseInfoModal"), "ScaleAnchor/Modal UI/Left Button"));
-            App.RunTo("MyPetPark");
-            return server;
-        }
+        static ServerStandIn OpenPark(Func<string, string> info = null) => Store.Stores.Open("MyPetPark", 50,
+            answers: info == null ? null : server => server.SetAnswer("api/pet_park_get_info", info(Document("pet_park_get_info"))));
 
         /// <summary>Moves the pointer (screen pixels) frame by frame until <paramref name="done"/>.</summary>
         static void Drag(Func<int, Vector3> pointer, Func<bool> done, string what)

@@ -30,14 +30,17 @@ namespace CYDAVIK.Tests.Store
         /// opening the scene named after it). The pet park, which holds the special-pet shop's BuyMorePets, is reached by buying
         /// the pet store's first pet (20 tickets) and its purchase-complete "go to".
         /// </summary>
+        static readonly string[] ToThePetPark = { "PetsShop>PetsShopLanding", "Pets>PetShop", "Puppy/CornerButton",
+            "PurchaseItemwSwatchesModal(Clone)/ScaleAnchor/Modal UI/GroupPriceTotal/Right Button", "PurchaseInfoModal(Clone)/ScaleAnchor/Modal UI/Left Button>MyPetPark" };
+
         static readonly Dictionary<string, string[]> Ways = new Dictionary<string, string[]>
         {
             { "ShoppingPlaza", new string[0] },
             { "AquariumShop", new[] { "PetsShop>PetsShopLanding", "Fish>AquariumShop" } },
             { "PetShop", new[] { "PetsShop>PetsShopLanding", "Pets>PetShop" } },
             { "HamsterShop", new[] { "PetsShop>PetsShopLanding", "Hamsters>HamsterShop" } },
-            { "MyPetParkShopSpecialPet", new[] { "PetsShop>PetsShopLanding", "Pets>PetShop", "Puppy/CornerButton", "PurchaseItemwSwatchesModal(Clone)/ScaleAnchor/Modal UI/GroupPriceTotal/Right Button",
-                "PurchaseInfoModal(Clone)/ScaleAnchor/Modal UI/Left Button>MyPetPark", "PetSelector/PetButton", "BuyMorePets>MyPetParkShopSpecialPet" } },
+            { "MyPetPark", ToThePetPark },
+            { "MyPetParkShopSpecialPet", ToThePetPark.Concat(new[] { "PetSelector/PetButton", "BuyMorePets>MyPetParkShopSpecialPet" }).ToArray() },
             { "FurnitureShop", new[] { "Furniture>FurnitureShopLanding", "Furniture>FurnitureShop" } },
             { "MyRoom", new[] { "Furniture>FurnitureShopLanding", "Bedroom>MyRoom" } },
             { "ToyShop", new[] { "ToyStore>ToyStoreLanding", "Toys>ToyShop" } },
@@ -65,21 +68,27 @@ namespace CYDAVIK.Tests.Store
                 App.RunTo(scene);
                 return server;
             }
-            ToThePlaza();
+            Go(scene);
+            return server;
+        }
+
+        /// <summary>From the homepage to <paramref name="scene"/> (a store, the pet park, my room) by the art's buttons.</summary>
+        public static void Go(string scene)
+        {
+            ToTheSiteMap();
+            Through("ShoppingPlaza", "ShoppingPlaza");
             foreach (string step in Ways[scene])
             {
                 string[] button = step.Split('>');
                 Through(button[0], button.Length > 1 ? button[1] : null);
             }
-            return server;
         }
 
-        /// <summary>From the homepage's Map tile to the site map, and its Shopping Plaza.</summary>
-        public static void ToThePlaza()
+        /// <summary>From the homepage's Map tile to the site map.</summary>
+        public static void ToTheSiteMap()
         {
             App.Run(() => StudentHomepageControl.instance != null && StudentHomepageControl.instance.IsReady && StudentHomepageControl.homepageInstance != null, "the homepage's tiles");
             Through("MAPButton", "SiteMap");
-            Through("ShoppingPlaza", "ShoppingPlaza");
         }
 
         /// <summary>
