@@ -165,7 +165,7 @@ namespace Host
             // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
             ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager",
                 "AppLinks: RectTransform, DeeplinkManager, DeeplinkManager.m_ButtonPrefab=OfflineExperience/DeeplinkButton", "Logout: ParentGateHandler",
-                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "@Scenes/OfflineExperience_2/Home" }),
+                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "EventSystem: EventSystem", "@Scenes/OfflineExperience_2/Home" }),
             // The offline screen (the Just For Me button's offline link), its video player and the activity log it writes.
             ("OfflineContentInit", new[] { "OfflineContent: DisplayOfflineData", "@Scenes/OfflineContentInit/VideoPlayer",
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter" }),
@@ -1125,16 +1125,18 @@ namespace Host
             // finds it), the background (its image, tinted for each section), and the reorder view, hidden until the page's mode toggle shows it:
             // its app grid, inactive until shown, holding the tiles' grid layout in a vertical layout, the ghost that keeps a held tile's place.
             // The content manager switches the views; the mode toggle's two events call it.
-            ("Scenes/OfflineExperience_2/Home", "Home", new[] {
+            ("Scenes/OfflineExperience_2/Home", "Home:Canvas,GraphicRaycaster", new[] {
                 "LoadingThumbnail:LoadingThumbnailController," + string.Join(",", new[] { "myDownloadsColors", "myFavoritesColors", "myLessonsColors",
                     "relatedActivitiesColors", "reorderModeColors" }.SelectMany(c => new[] { "m_rTint", "m_gTint", "m_bTint" }.Select(t => "LoadingThumbnailController." + c + "." + t + "=1 1 1"))),
                 "Background:Image,BackgroundController", "RearrangeView:RearrangeView,RearrangeView.m_backgroundController=@Background,Inactive",
                 "RearrangeView/m_appGrid/Scroll:VerticalLayoutGroup,ContentSizeFitter", "RearrangeView/m_appGrid/Scroll/Content:GridLayoutGroup", "RearrangeView/Ghost",
                 "RearrangeView/m_appGrid:RearrangeableGrid,RearrangeableGrid.contentParent=@RearrangeView.m_appGrid.Scroll.Content,RearrangeableGrid.ghostNode=@RearrangeView.Ghost,Inactive",
-                ":OfflineContentManager,OfflineContentManager.m_reorderView=@RearrangeView", "ModeToggle:Image,Button,ModeToggle,Button.onClick=+@ModeToggle.ModeToggle.ToggleMode,"
+                "m_BackButton:Image,Button,RectTransform.localPosition=-400 300 0", ":OfflineContentManager,OfflineContentManager.m_reorderView=@RearrangeView",
+                "ModeToggle:Image,Button,ModeToggle,RectTransform.localPosition=400 300 0,Button.onClick=+@ModeToggle.ModeToggle.ToggleMode,"
                 + "ModeToggle.toggleA=+@OfflineContentManager.ToggleReorderView,ModeToggle.toggleB=+@OfflineContentManager.ToggleReorderView" }),
             // An app's tile in the offline home's reorder grid: the node the grid moves, its grab handle.
-            ("Prefabs/RearrangeAppItem", "RearrangeAppItem:Image,GridNode,RearrangeAppObject", new[] { "Grab:Image,RearrangeGrabButton" }),
+            ("Prefabs/RearrangeAppItem", "RearrangeAppItem:Image,GridNode", new[] { "Grab:Image,RearrangeGrabButton",
+                "m_iconImage:Image,Image.m_RaycastTarget=False", "m_text:TextMeshProUGUI,TextMeshProUGUI.m_RaycastTarget=False", ":RearrangeAppObject" }),
             // The offline screen's video player (scene content): the lyrics button in its own container (the player hides the container
             // when a video has no lyrics), the easing of its controls' fades.
             ("Scenes/OfflineContentInit/VideoPlayer", "VideoPlayer", new[] { "VideoController/Controls/LyricsContainer/LyricsButton:Image",

@@ -11,7 +11,6 @@ using CYDAVIK.OfflineExperience.PageViewToggle;
 using Newtonsoft.Json;
 using Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -116,17 +115,9 @@ namespace CYDAVIK.Tests.Offline
             App.Run(() => view.AppPositions != null && view.AppPositions.Count > 1, "the reorder view's tiles in place");
             Assert.Equal(new[] { "songs", "reading" }, SavedAppOrder());
             Transform songs = view.ContentParent.transform.GetChild(0), reading = view.ContentParent.transform.GetChild(1);
-            var grid = view.GetComponentInChildren<RearrangeableGrid>();
-            var grab = reading.Find("Grab").GetComponent<RearrangeGrabButton>();
-            var e = new PointerEventData(null);
-            // Hold the reading tile, drag it over the songs tile (which makes room as it glides away) and let go.
-            ((IPointerDownHandler)grab).OnPointerDown(e);
-            App.Run(grid.IsNodeGrabbed, "the tile held");
-            ((IPointerEnterHandler)songs.GetComponent<GridNode>()).OnPointerEnter(e);
-            App.Run(() => grid.IsGliding, "the songs tile making room");
-            ((IPointerExitHandler)songs.GetComponent<GridNode>()).OnPointerExit(e);
-            App.Run(() => !grid.IsGliding, "the tiles in place");
-            ((IPointerUpHandler)grab).OnPointerUp(e);
+            GameObject grab = reading.Find("Grab").gameObject;
+            // Hold the reading tile by its grab, drag it over the songs tile (which makes room as it glides away) and let go.
+            App.Drag(grab, App.ScreenPoint(grab), App.ScreenPoint(songs.gameObject), 30);
             App.Run(() => SavedAppOrder()[0] == "reading", "the new order");
             Assert.Equal(new[] { "reading", "songs" }, SavedAppOrder());
             EngineLoop.RunFrames(2);
