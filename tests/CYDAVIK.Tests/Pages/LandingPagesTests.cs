@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using CYDAVIK.StudentHomepage.V1;
 using CYDAVIK.UnityAudio.V1;
+using Server;
 using UnityEngine;
 using Xunit;
 
@@ -103,6 +106,39 @@ namespace CYDAVIK.Tests.Pages
             App.RunTo("ToyStoreLanding");
             Tap<ToyStoreLandingPage>("Buttons/GlowButtonWithParameters/Toys");
             App.RunTo("ToyShop");
+        }
+
+        /// <summary>A CN build's plaza, landings and about me read their international content: the plaza leads into each store
+        /// it lists, about me into my tickets.</summary>
+        [Fact]
+        public void ACNBuildsPlazaLeadsIntoEachStoreItListsAndAboutMeIntoMyTickets()
+        {
+            // The CN account as a boy who may shop for both (his plaza lists the boys' clothing, whose landing toggles to the girls').
+            string login = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login", Services.CNBuild.Account + ".json"));
+            ServerStandIn server = Services.CNBuild.StartAsStudent("api/member_login",
+                login.Replace("\"gender\": \"\"", "\"gender\": \"M\", \"boy_features\": true, \"girl_features\": true"));
+            var faults = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (message.StartsWith("Error to load Additional")) faults.Add(message); };
+            Store.Stores.ToTheSiteMap();
+            Store.Stores.Through("ShoppingPlaza", "ShoppingPlaza");
+            foreach (string way in new[] { "Furniture>FurnitureShopLanding Furniture>FurnitureShop", "PetsShop>PetsShopLanding Pets>PetShop",
+                "ToyStore>ToyStoreLanding Toys>ToyShop", "BoysClothing>BoysClothing toggleglow>GirlsClothing toggleglow>BoysClothing Shop>BoysClothingShop" })
+            {
+                string[][] steps = way.Split(' ').Select(s => s.Split('>')).ToArray();
+                foreach (string[] step in steps) Store.Stores.Through(step[0], step[1]);
+                if (App.Scene == "BoysClothingShop") break;
+                // The device's back to the landing, then to the plaza.
+                App.Back();
+                App.RunTo(steps[0][1]);
+                App.Back();
+                App.RunTo("ShoppingPlaza");
+            }
+            // Each store (and each clothing landing) asked for its own items.
+            Assert.Equal(new[] { "STORE_FURNITURE", "STORE_PETS", "STORE_TOYS", "STORE_BOYS_CLOTHING", "STORE_GIRLS_CLOTHING" },
+                server.Requests.Where(r => r.Path == "api/store_get").Select(r => (string)Newtonsoft.Json.Linq.JArray.Parse(r.Form["arguments"])[1][0]).Distinct());
+            Store.Stores.Through("AvatarButton", "AboutMe");
+            Store.Stores.Through("ButtonWithParameters/MyTickets", "MyTickets");
+            Assert.Empty(faults);
         }
     }
 }
