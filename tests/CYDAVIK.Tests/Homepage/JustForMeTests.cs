@@ -64,6 +64,18 @@ namespace CYDAVIK.Tests.Homepage
             App.RunTo("MyLessons");
         }
 
+        /// <summary>The header's My Favorites opens the favourites' site page in the webview (the scene mapping's page for its key).</summary>
+        [Fact]
+        public void MyFavoritesOpensTheFavouritesPage()
+        {
+            var server = Tiles.Start(Shown);
+            Tiles.Tap(StudentHomepageButtonType.JUST_FOR_ME);
+            App.Run(() => App.Scene == "JustForMe" && Object.FindObjectsOfType<Transform>().Any(t => t.name == "MyFavorites"), "Just For Me's header");
+            App.Tap(App.Child(App.Find("MyFavorites"), "Container/Button"));
+            App.Run(() => server.Requests.Any(r => r.Path == "html5/abc/myfavorites"), "the favourites page");
+            Assert.Equal("/html5/abc/myfavorites", CYDAVIK.Core.V1.Scenes.SceneLoader.instance.currentSceneName);
+        }
+
         /// <summary>Switched off by the server (show_button false), the tile hides itself.</summary>
         [Fact]
         public void TheServerCanHideTheTile()
