@@ -1406,8 +1406,8 @@ namespace Host
                 "Location_" + n + "_border/Location_Name:CanvasGroup", "Location_" + n + "_border/Location_Name/Text:TextMeshProUGUI" })
                 .Select(c => "Location_Selector/Locations/" + c)))
             .Select(c => "Content/UIPanel/" + c)
-            // The drawer's opening and closing clips (legacy animation).
-            .Append("Content/UIPanel:Animation,Animation.m_Animations=Drawer_Close_To_Open_Legacy;Drawer_Open_To_Close_Legacy").ToArray();
+            // The drawer's opening and closing clips (legacy animation, 0.5 s), each telling the drawer's animation script at its end.
+            .Append("Content/UIPanel:Animation,Animation.m_Animations=Drawer_Close_To_Open_Legacy+AnimationEnded@0.5;Drawer_Open_To_Close_Legacy+AnimationEnded@0.5").ToArray();
 
         /// <summary>The boys' clothing landing: the toggle to the other store, the store entry with its label, the platform the avatar stands on.</summary>
         static string[] BoysClothingUI => new[] { "Content/ClothingStore/FromPSD/Buttons/ToggleButton:Image,Button",

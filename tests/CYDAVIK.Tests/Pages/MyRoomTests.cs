@@ -84,6 +84,26 @@ namespace CYDAVIK.Tests.Pages
             Assert.StartsWith("[1, {\"x_coordinate\":", server.Requests.Last(r => r.Path == "api/my_room_save_avatar_state").Form["arguments"]);
         }
 
+        /// <summary>The drawer's handle opens the drawer and closes it, each with its sound; the clip's end event gives the room back its
+        /// taps, so the handle opens it again and the selector's Go UP then opens the selector.</summary>
+        [Fact]
+        public void TheDrawersHandleOpensAndClosesTheDrawer()
+        {
+            EnterMyRoom();
+            var errors = Errors();
+            GameObject handle = App.Child(Drawer.Instance.transform, "Handle");
+            foreach (bool open in new[] { true, false, true })
+            {
+                App.Tap(handle);
+                Assert.Equal(open, Drawer.Instance.GetIsOpen());
+                Assert.True(Playing(open ? "my_room_sfx_drawer_open" : "my_room_sfx_drawer_close"));
+                App.Run(() => InputManager.Instance.CanButtonBeClicked(), "the drawer's clip at its end");
+            }
+            App.Tap(App.Child(LocationSelector.Instance.transform, "VerticalBars/Go UP"));
+            Assert.True(Playing("my_room_sfx_location_grow"));
+            Assert.Empty(errors);
+        }
+
         /// <summary>Errors the app logs from here on.</summary>
         static System.Collections.Generic.List<string> Errors()
         {
