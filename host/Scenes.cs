@@ -1142,7 +1142,8 @@ namespace Host
             // The pet park (scene content): its context, and the art under the context's centre object, holding the children the
             // views find by path. The particle effects are one-second bursts; the bag and the hose pour into the bowls (the bag's
             // particles into the trigger over the food bowl, the hose's stream hits the water bowl's collider); the soap makes
-            // bubbles; the rinse's water and its two points make a triangle under the cursor; the water and wash cursors wait hidden.
+            // bubbles; the rinse's water and its two points make a triangle under the cursor; the water and wash cursors wait hidden. The pet's
+            // canvas is in the world (the main camera sees the pet there).
             ("Scenes/MyPetPark/PetPark", "PetPark:PetParkContext", new[]
             {
                 "Content/ButtonWithParameters/BackButton:Image,Button", "Content/PetParkUI:Canvas,GraphicRaycaster",
@@ -1170,7 +1171,7 @@ namespace Host
                 "Content/ParkActions/Wash/RinseCursor/Splash-Collider", "Content/ParkActions/Wash/RinseCursor/RinsePointA:RectTransform.localPosition=-150 -150 0",
                 "Content/ParkActions/Wash/RinseCursor/RinsePointB:RectTransform.localPosition=150 -150 0",
                 "Content/ParkActions/Wash/RinseCursor/RinseHoseAttachPointA", "Content/ParkActions/Wash/RinseHoseAttachPointB",
-                "Content/PetPark:Canvas", "Content/PetPark/PetSpace/PetSpawn",
+                "Content/PetPark:Canvas,Canvas.renderMode=WorldSpace", "Content/PetPark/PetSpace/PetSpawn",
                 "Content/ParkActions/Water/Cursor:Inactive", "Content/ParkActions/Wash/SoapCursor:Inactive", "Content/ParkActions/Wash/RinseCursor:Inactive",
                 "Content/ParkActions/Feed/Cursor/ParticleSystem:ParticleSystem.trigger.SetCollider=0 @_centerGameObject.Content.ParkActions.Feed.FoodBowl.FoodBowlFront",
                 // The name bar's badge for each level (named as the levels), hidden until it is the pet's.

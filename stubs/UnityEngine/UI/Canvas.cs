@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Canvas, CanvasGroup, CanvasRenderer and RectTransformUtility. Nothing is drawn:
-// the values are kept, and screen space is taken to be world space (an overlay canvas at scale 1) unless a camera is given.
+// the values are kept, and screen space is taken to be world space (an overlay canvas at scale 1) unless a camera is given. A root
+// screen-space canvas's rect is driven to the screen, as the engine does.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -36,6 +37,37 @@ namespace UnityEngine
         }
 
         public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
+
+        void OnEnable() { DriveRect(); }
+        void LateUpdate() { DriveRect(); }
+
+        /// <summary>
+        /// A root screen-space canvas's rect is the screen's size over the scale factor, centred on the screen (overlay, or a camera
+        /// canvas without camera) or facing its camera at the plane distance, scaled so that it fills the camera's view.
+        /// </summary>
+        void DriveRect()
+        {
+            var rt = transform as RectTransform;
+            if (rt == null || renderMode == RenderMode.WorldSpace || !isRootCanvas) return;
+            float s = scaleFactor > 0f ? scaleFactor : 1f;
+            Camera cam = renderMode == RenderMode.ScreenSpaceCamera ? worldCamera : null;
+            Vector3 position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+            Quaternion rotation = Quaternion.identity;
+            float unit = s;
+            if (cam != null)
+            {
+                Transform c = cam.transform;
+                float viewHeight = cam.orthographic ? 2f * cam.orthographicSize : 2f * (float)Math.Tan(cam.fieldOfView * Mathf.Deg2Rad / 2f) * planeDistance;
+                unit = viewHeight / Screen.height * s;
+                position = c.position + c.forward * planeDistance;
+                rotation = c.rotation;
+            }
+            if (rt.anchorMin != Vector2.zero || rt.anchorMax != Vector2.zero) rt.anchorMin = rt.anchorMax = Vector2.zero;
+            if (rt.pivot != new Vector2(0.5f, 0.5f)) rt.pivot = new Vector2(0.5f, 0.5f);
+            rt.sizeDelta = new Vector2(Screen.width / s, Screen.height / s);
+            if (rt.position != position || rt.rotation != rotation) rt.SetPositionAndRotation(position, rotation);
+            if (rt.localScale != new Vector3(unit, unit, unit)) rt.localScale = new Vector3(unit, unit, unit);
+        }
 
         /// <summary>Runs the pending layout and graphic rebuilds now.</summary>
         public static void ForceUpdateCanvases() { CanvasUpdateRegistry.PerformUpdate(); }

@@ -77,20 +77,20 @@ namespace CYDAVIK.Tests.Art
             return TicketMachine.Find();
         }
 
-        /// <summary>A finger from one texture pixel to another: the tool's hot spot follows it, and lifting it ends the stroke.</summary>
-        public static void Stroke(DrawingController drawing, Vector2 from, Vector2 to)
+        /// <summary>Where the drawing's texture pixel stands on the screen (seen by its root canvas's camera).</summary>
+        public static Vector2 At(DrawingController drawing, Vector2 pixel)
         {
             RectTransform rect = drawing.GetComponent<RectTransform>();
             Rect r = rect.rect;
-            Func<Vector2, Vector2> at = p => rect.TransformPoint(new Vector3(r.x + p.x * r.width / drawing.width, r.y + p.y * r.height / drawing.height));
-            var data = new PointerEventData(null) { position = at(from) };
-            ActiveToolView.instance.OnPointerDown(data);
-            drawing.OnPointerDown(data);
-            data.position = at(to);
-            ActiveToolView.instance.OnDrag(data);
-            drawing.OnDrag(data);
-            ActiveToolView.instance.OnPointerUp(data);
-            drawing.OnPointerUp(data);
+            Canvas root = drawing.GetComponentInParent<Canvas>().rootCanvas;
+            return RectTransformUtility.WorldToScreenPoint(root.renderMode == RenderMode.ScreenSpaceOverlay ? null : root.worldCamera,
+                rect.TransformPoint(new Vector3(r.x + pixel.x * r.width / drawing.width, r.y + pixel.y * r.height / drawing.height)));
+        }
+
+        /// <summary>A finger dragged on the drawing from one texture pixel to another, then lifted.</summary>
+        public static void Stroke(DrawingController drawing, Vector2 from, Vector2 to)
+        {
+            App.Drag(drawing.gameObject, At(drawing, from), At(drawing, to));
             EngineLoop.RunFrames(3);
         }
     }

@@ -95,11 +95,10 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(1f, page.GetActiveLayer().texture.GetPixel(6, 5).a);
 
             // Done ends the activity: the end dialog opens, the result goes to the server, and the stand-in's tickets show on the
-            // scene's ticket machine, which sends the level selector, open till then, away.
-            Assert.True(selector.isShown);
+            // scene's ticket machine (the level selector, open till the stroke, went away at the finger outside it).
+            Assert.False(selector.isShown);
             App.Tap(ArtToolBox.Find().GetComponentInChildren<ToolSet>(true).doneButton.gameObject);
             ArtContent.TicketMachineShown("3");
-            App.Run(() => !selector.isShown, "the level selector away");
             Assert.StartsWith("[\"8\"", server.Requests.First(r => r.Path == "api/user_end_activity").Form["arguments"]);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
         }

@@ -133,7 +133,7 @@ namespace CYDAVIK.Tests.Art
 
             // The loose piece dragged back onto the tray waits there again; from there onto its slot, it completes the board and the
             // activity's end goes to the server.
-            App.Drag(pieces[0].gameObject, pieces[0].transform.position, new Vector2(450, 0));
+            App.Drag(pieces[0].gameObject, pieces[0].transform.position, App.ScreenPoint(App.Find("ToolSubBar").gameObject));
             EngineLoop.RunFrames(10);
             Assert.True(pieces[0].previewDragItem.gameObject.activeSelf);
             Drop(pieces[0], pieces[0].worldPosition);

@@ -32,17 +32,10 @@ namespace CYDAVIK.Tests.Art
             EngineLoop.Reset();
         }
 
-        /// <summary>A finger over the texture pixel: the tool's hot spot follows it, and lifting it ends the drawing there.</summary>
+        /// <summary>A finger's tap on the board at the texture pixel.</summary>
         static void Tap(PaintByDrawingController drawing, Vector2 pixel)
         {
-            RectTransform rect = drawing.GetComponent<Image>().rectTransform;
-            Rect r = rect.rect;
-            Vector3 at = rect.TransformPoint(new Vector3(r.x + pixel.x * r.width / drawing.width, r.y + pixel.y * r.height / drawing.height));
-            var data = new PointerEventData(null) { position = at };
-            ActiveToolView.instance.OnPointerDown(data);
-            drawing.OnPointerDown(data);
-            ActiveToolView.instance.OnPointerUp(data);
-            drawing.OnPointerUp(data);
+            App.Tap(drawing.gameObject, ArtContent.At(drawing, pixel));
             EngineLoop.RunFrames(3);
         }
 

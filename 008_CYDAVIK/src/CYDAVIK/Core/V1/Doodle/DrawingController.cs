@@ -9,7 +9,8 @@ namespace CYDAVIK.Core.V1.Doodle
 	/// The drawing surface: an Image the size of the document showing a scratch texture. Pointer
 	/// input is turned into texture pixels and fed to the active tool with the primary colour;
 	/// when a stroke ends, the tool's result becomes the active layer's texture through
-	/// UpdateLayerTextureIC (kept in history, so it can be undone).
+	/// UpdateLayerTextureIC (kept in history, so it can be undone). Pointer events go to the
+	/// on-screen tool first, so the drawing sees its hot spot where the finger is.
 	/// </summary>
 	public class DrawingController : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler,
 		IMonoListener<StartActivityOC>, IMonoListener<SelectToolOC>, IMonoListener<SelectColorOC>, IMonoListener<UpdateLayerTextureOC>,
@@ -153,6 +154,10 @@ namespace CYDAVIK.Core.V1.Doodle
 
 		public virtual void OnPointerDown(PointerEventData data)
 		{
+			if (ActiveToolView.instance != null)
+			{
+				ActiveToolView.instance.OnPointerDown(data);
+			}
 			if (isBlocked)
 			{
 				return;
@@ -162,6 +167,10 @@ namespace CYDAVIK.Core.V1.Doodle
 
 		public virtual void OnDrag(PointerEventData data)
 		{
+			if (ActiveToolView.instance != null)
+			{
+				ActiveToolView.instance.OnDrag(data);
+			}
 			if (isBlocked)
 			{
 				return;
@@ -171,6 +180,10 @@ namespace CYDAVIK.Core.V1.Doodle
 
 		public virtual void OnPointerUp(PointerEventData data)
 		{
+			if (ActiveToolView.instance != null)
+			{
+				ActiveToolView.instance.OnPointerUp(data);
+			}
 			if (isBlocked)
 			{
 				return;
