@@ -13,7 +13,6 @@ using CYDAVIK.Pages.V1;
 using CYDAVIK.StudentHomepage.V1;
 using Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace CYDAVIK.Tests.Art
 {

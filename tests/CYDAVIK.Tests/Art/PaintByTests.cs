@@ -10,7 +10,6 @@ using CYDAVIK.Core.V1.Frameworks.MonoMVC;
 using CYDAVIK.DalneTia.Activities.V1;
 using Server;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
