@@ -56,7 +56,8 @@ namespace Host
             ("InitAfterLogin", new[] { "InitAfterLogin: InitAfterLoginController", "LoadingScreen: LoadingScreenInit" }),
             ("EmptySceneForLoading", new string[0]),
             // The scene under every webview page (UnityWebviewController loads it before a page).
-            ("GenericEmptyWebview", new string[0]),
+            // The ticket machine a webview video activity's end shows (TicketMachinePersistentDataSC), on the canvas and scaler it uses.
+            ("GenericEmptyWebview", new[] { "TicketMachineManagerPersistent: RectTransform, Canvas, CanvasScaler, TicketMachineManagerPersistent" }),
             ("StudentHomepageMain", new[] { "StudentHomepage: StudentHomeLandingPageLoader" }),
             // Services (issue 6)
             // Shell and landing pages (issue 7)
@@ -1135,6 +1136,11 @@ namespace Host
                 + "ModeToggle.toggleA=+@OfflineContentManager.ToggleReorderView,ModeToggle.toggleB=+@OfflineContentManager.ToggleReorderView" }),
             // An app's tile in the offline home's reorder grid: the node the grid moves, its grab handle.
             ("Prefabs/RearrangeAppItem", "RearrangeAppItem:Image,GridNode,RearrangeAppObject", new[] { "Grab:Image,RearrangeGrabButton" }),
+            // The webview's video activity player: the video, its scrubber, time labels and buttons (the controller's fields), on a canvas
+            // whose camera the player puts behind the others.
+            ("VideoPlayer", "VideoPlayer:Canvas", new[] { "Camera:Camera", "m_videoCtrl:RawImage,MediaPlayerCtrl", "m_scrubber:Image,Slider",
+                "m_currentTime:TextMeshProUGUI", "m_totalTime:TextMeshProUGUI", "m_playButton:Image,Button", "m_pauseButton:Image,Button",
+                "m_backButton:Image,Button", ":VideoPlayerController,Canvas.worldCamera=@Camera" }),
             // The offline screen's video player (scene content): the lyrics button in its own container (the player hides the container
             // when a video has no lyrics), the easing of its controls' fades.
             ("Scenes/OfflineContentInit/VideoPlayer", "VideoPlayer", new[] { "VideoController/Controls/LyricsContainer/LyricsButton:Image",

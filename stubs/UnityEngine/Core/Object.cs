@@ -30,7 +30,8 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Object o ? this == o : (other == null && !IsAlive(this));
         public override string ToString() => IsAlive(this) ? name + " (" + GetType().FullName + ")" : "null";
 
-        internal static bool IsAlive(Object o) => !ReferenceEquals(o, null) && !o.m_Destroyed;
+        /// <summary>Not destroyed, and for a component, on a GameObject (one made with new, not AddComponent/Instantiate, is null in Unity).</summary>
+        internal static bool IsAlive(Object o) => !ReferenceEquals(o, null) && !o.m_Destroyed && !(o is Component c && ReferenceEquals(c.m_GameObject, null));
 
         public static bool operator ==(Object x, Object y)
         {

@@ -88,6 +88,34 @@ namespace CYDAVIK.Tests.Pages
             Assert.EndsWith("/html5/abc/path_section", UnityWebviewController.instance.m_Webview.currentUrl);
         }
 
+        /// <summary>The learning path's page (Stay On Learning Path after the story) asks for its video activity (the stand-in's 801, its page's call
+        /// is the input): the video plays over the hidden page, its end shows the machine, whose Play Again starts the video again.</summary>
+        [Fact]
+        public void APathPagesVideoActivityPlaysToItsEndAndPlayAgainStartsItAgain()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            var faults = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
+            Tap(EndStory(), "m_learningPath");
+            App.Run(() => SceneLoader.instance.currentSceneName == "/html5/abc/path_section" && !SceneLoader.instance.IsLoadingProcessActive, "the learning path's page");
+            UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"showVideoActivity\",\"videoPath\":\"" + server.Url
+                + "/videos/801.mp4\",\"movieId\":801,\"showControl\":true}");
+            MediaPlayerCtrl player = null;
+            App.Run(() => (player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>()) != null
+                && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video playing");
+            Assert.StartsWith("[\"801\"", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
+            Assert.True(UnityWebviewController.instance.m_Webview.IsHidden());
+            Assert.Equal("00:10", App.Find<TMPro.TextMeshProUGUI>("m_totalTime").text);
+
+            Shown();
+            Assert.StartsWith("[\"801\"", server.Requests.Last(r => r.Path == "api/user_end_activity").Form["arguments"]);
+            int starts = server.Requests.Count(r => r.Path == "api/user_start_activity");
+            TapPlayAgain();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_start_activity") > starts
+                && player.GetCurrentState() == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, "the video again");
+            Assert.Empty(faults);
+        }
+
         /// <summary>A book read to its end (the library's cover, the stand-in's book 21645): the server names its type (meta_type), which the More
         /// button follows.</summary>
         [Fact]
