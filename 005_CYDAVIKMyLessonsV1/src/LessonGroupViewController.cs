@@ -30,6 +30,8 @@ namespace CYDAVIK.MyLessons.V1
 			.Catch(e => Debug.LogErrorFormat("Could not find gameobject: {0}", e))
 			.Then((GameObject prefab) =>
 			{
+				// A row that a filter's change destroyed before its prefab came takes nothing.
+				if (View.ScrollRect == null) return;
 				activityScroller = myLessonsModel.Container.Resolve<IPooledScrollRect>(View.ScrollRect.gameObject);
 				mutator = myLessonsModel.Container.Resolve<IActivityItemMutator>();
 				activityScroller.ItemMutator = mutator;

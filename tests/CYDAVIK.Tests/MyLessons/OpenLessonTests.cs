@@ -14,13 +14,15 @@ namespace CYDAVIK.Tests.MyLessons
     /// <summary>My Lessons with a lesson assigned: its row, its activity, and opening the activity.</summary>
     public class OpenLessonTests
     {
-        // Two lessons: "Shapes" (new, open) and "Colors" (completed), one activity each.
-        const string Lessons = "{ \"success\": true, \"payload\": { \"member_lesson_ids\": [ \"77\", \"78\" ], " +
+        // Three lessons: "Shapes" (new, open), "Colors" (completed) and "Counting" (open), one activity each.
+        const string Lessons = "{ \"success\": true, \"payload\": { \"member_lesson_ids\": [ \"77\", \"78\", \"79\" ], " +
             "\"member_lesson_info\": { \"77\": { \"member_lessons_id\": \"77\", \"name\": \"Shapes\", \"assigned_timestamp\": \"1600000000\", \"new_lesson\": true }, " +
-            "\"78\": { \"member_lessons_id\": \"78\", \"name\": \"Colors\", \"assigned_timestamp\": \"1500000000\", \"completed_timestamp\": \"1500100000\" } }, " +
-            "\"member_activity_ids\": { \"77\": [ \"5\" ], \"78\": [ \"6\" ] }, " +
+            "\"78\": { \"member_lessons_id\": \"78\", \"name\": \"Colors\", \"assigned_timestamp\": \"1500000000\", \"completed_timestamp\": \"1500100000\" }, " +
+            "\"79\": { \"member_lessons_id\": \"79\", \"name\": \"Counting\", \"assigned_timestamp\": \"1550000000\" } }, " +
+            "\"member_activity_ids\": { \"77\": [ \"5\" ], \"78\": [ \"6\" ], \"79\": [ \"7\" ] }, " +
             "\"activity_info\": { \"77\": { \"5\": { \"id\": \"5\", \"description\": \"Circle Song\", \"url\": \"/html5/abc/activity?cid=5\", \"icon\": \"art/circle.png\", \"completion_count\": 2 } }, " +
-            "\"78\": { \"6\": { \"id\": \"6\", \"description\": \"Red Game\", \"url\": \"/html5/abc/activity?cid=6\", \"completed\": true } } } } }";
+            "\"78\": { \"6\": { \"id\": \"6\", \"description\": \"Red Game\", \"url\": \"/html5/abc/activity?cid=6\", \"completed\": true } }, " +
+            "\"79\": { \"7\": { \"id\": \"7\", \"description\": \"One Two\", \"url\": \"/html5/abc/activity?cid=7\" } } } } }";
 
         public OpenLessonTests()
         {
@@ -62,11 +64,14 @@ namespace CYDAVIK.Tests.MyLessons
         }
 
         /// <summary>The Completed tab lists the finished lessons instead, marked done; the page remembers the tab until the
-        /// learner goes back. The tabs are one group: one tap on My Lessons turns the list back.</summary>
+        /// learner goes back. The tabs are one group: one tap on My Lessons turns the list back, to its two open lessons (a row more
+        /// than the Completed tab's), with no fault logged.</summary>
         [Fact]
         public void TheCompletedTabListsTheFinishedLessons()
         {
             Open();
+            var faults = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception || type == LogType.Error) faults.Add(message); };
             Transform tabs = App.Find("FilterButtons");
             App.Tap(tabs.Find("CompletedLessons").gameObject);
             try
@@ -78,6 +83,8 @@ namespace CYDAVIK.Tests.MyLessons
                 Assert.False(tabs.Find("MyLessons").GetComponent<Toggle>().isOn);
                 App.Tap(tabs.Find("MyLessons").gameObject);
                 App.Run(() => Shows("Circle Song") && !Shows("Red Game"), "the open lessons again");
+                EngineLoop.RunFrames(30);
+                Assert.Empty(faults);
             }
             finally { Back(); }
         }
