@@ -685,10 +685,11 @@ namespace Host
             ("MyActivityActivityListElement", "MyActivityActivityListElement:MyActivityActivityListElement", new[] { "Label:TextMeshProUGUI", ":MyActivityActivityListElement._label=@Label" }),
             // The full report's table row: a colour for each result state.
             ("TABLET/TableGraphItem", "TableGraphItem:ResultTableItem,ResultTableItem.m_colors=#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF;#FFFFFF", new string[0]),
-            // My account (tablet), with its page: membership, billing with its badge, the cancellation policy and customer support in their button group.
+            // My account (tablet), with its page: membership, billing with its badge, the cancellation policy, customer support, the terms and the
+            // privacy policy in their button group; the back button and the language toggle.
             (VariantPath("MyAccount_Tablet"), "MyAccount_Tablet:CanvasGroup,ParentMyAccountPage", new[] { "Membership", "Billing", "Billing/NotificationIcon/Image/number:TextMeshProUGUI",
-                "CancellationPolicy", "CustomerSupport" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + b)
-                .Concat(new[] { "Content/UIPanel/ButtonWithParameters/BackButton" }).ToArray()),
+                "CancellationPolicy", "CustomerSupport", "TermsAndConditions", "PrivacyPolicy" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/GroupedPageButton/" + b)
+                .Concat(new[] { "Content/UIPanel/ButtonWithParameters/BackButton", "Content/UIPanel/ButtonWithParameters/LanguageToggle" }).ToArray()),
             // Choosing a child (tablet): the cards' grid and the back button; a card: its button, name, avatar and icons.
             (VariantPath("SettingsSelectChild_Tablet"), "SettingsSelectChild_Tablet", new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/Content",
                 "Content/UIPanel/ButtonWithParameters/BackButton" }),
@@ -1348,13 +1349,19 @@ namespace Host
         const string PathPopupAnimator = "Animator.runtimeAnimatorController=PathPopup,"
             + "Animator.runtimeAnimatorController.m_Transitions=Any>PopupUp?PopupUp;PopupUp>PopupHold;Any>PopupDown?PopupDown;PopupDown>PopupIdle";
 
-        /// <summary>The parent dashboard home: the tiles in their button groups (WeChat's is the CN market's), the badges, the language toggle's icons.</summary>
+        /// <summary>
+        /// The parent dashboard home: the tiles in their button groups (WeChat's is the CN market's), the badges, the language toggle's icons;
+        /// the footer's social links (Weibo's and the videos' the CN market's) and, in a group of their own, the terms and the privacy policy.
+        /// </summary>
         static string[] ParentsHomeUI => new[] { "BackButton", "LanguageToggle/Container/Button/ImageBG_EN:Image",
                 "LanguageToggle/Container/Button/ImageBG_ES:Image", "LanguageToggle/Container/Button/ImageBG_CN:Image", "LanguageToggle/Container/Button/ImageBG_TW:Image",
                 "LanguageToggle/Container/Button/ImageBG_JP:Image" }.Select(b => "Content/UIPanel/ButtonWithParameters/" + b)
-            .Concat(new[] { "ProgressTracker", "Assessments", "Curriculum", "Settings", "Feedback", "WeChat", "MyAccount/NotificationIcon/Image/number:TextMeshProUGUI",
+            .Concat(new[] { "ProgressTracker", "TutorIQ", "Assessments", "Curriculum", "Settings", "Feedback", "WeChat", "MyAccount/NotificationIcon/Image/number:TextMeshProUGUI",
                 "Assessments/NotificationIcon/Image/number:TextMeshProUGUI" }.Select(b => "Content/UIPanel/CenterPanel/GridPanelScrollView/Viewport/ButtonWithParameters/" + b))
-            .Concat(new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView:ScrollRect", "Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook" }).ToArray();
+            .Concat(new[] { "ButtonWithParameters/Facebook", "ButtonWithParameters/Pinterest", "ButtonWithParameters/Twitter", "ButtonWithParameters/Youtube",
+                "ButtonWithParameters/Instagram", "ButtonWithParameters/Weibo", "ButtonWithParameters/Videos", "GroupedPageButton/TermsAndConditions",
+                "GroupedPageButton/PrivacyPolicy" }.Select(b => "Content/UIPanel/Footer/Footer_VerticalLayoutPanel/" + b))
+            .Concat(new[] { "Content/UIPanel/CenterPanel/GridPanelScrollView:ScrollRect" }).ToArray();
 
         /// <summary>
         /// The art toolbox's buttons, in the order of their tools' ids: the tool panel's tools, the shape and line panels' shapes and

@@ -341,11 +341,33 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
-        public void TheFooterSocialLinkOpensItsPageInTheBrowser()
+        public void TheFootersSocialLinksOpenTheirSitesInTheBrowserAndTheTutorAndLegalButtonsTheirWebPages()
         {
             OpenDashboard("homepage_build_parent", Build(0, 0));
-            Tap(Object.FindObjectOfType<ParentDashboardHome>().transform.Find("Content/UIPanel/Footer/Footer_VerticalLayoutPanel/ButtonWithParameters/Facebook"));
-            Assert.Equal("https://www.facebook.example/learningapp?openbrowser", Application.lastOpenedURL);
+            Transform home = Object.FindObjectOfType<ParentDashboardHome>().transform;
+            const string Footer = "Content/UIPanel/Footer/Footer_VerticalLayoutPanel/";
+            foreach ((string link, string site) in new[] { ("Facebook", "https://www.facebook.example/learningapp?openbrowser"),
+                ("Pinterest", "https://www.pinterest.example/learningapp/?openbrowser"), ("Twitter", "https://twitter.example/learningapp?openbrowser"),
+                ("Youtube", "https://www.youtube.example/user/learningapp?openbrowser="), ("Instagram", "https://www.instagram.example/learningapp/?openbrowser=undefined"),
+                ("Weibo", "http://www.weibo.example/learningapp"), ("Videos", "http://videos.example/i/learningapp") })
+            {
+                Tap(home.Find(Footer + "ButtonWithParameters/" + link));
+                Assert.Equal(site, Application.lastOpenedURL);
+            }
+            var urls = new List<string>();
+            Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
+            foreach ((string button, string page) in new[] { (Tiles + "TutorIQ", "/download-tutor-app?"), (Footer + "GroupedPageButton/TermsAndConditions", "/html5/tandc?"),
+                (Footer + "GroupedPageButton/PrivacyPolicy", "/html5/privacy?") })
+            {
+                Tap(home.Find(button));
+                PageLoads(page);
+                Assert.StartsWith(page, urls.Last());
+                // The device's back closes the page; the dashboard stays.
+                App.Back();
+                App.Run(() => ParentWebviewPopupLoader.instance.transform.childCount == 0, "the page " + page + " closed");
+            }
+            EngineLoop.RunFrames(30);
+            Assert.Equal("ParentDashHome", App.Scene);
         }
 
         [Fact]

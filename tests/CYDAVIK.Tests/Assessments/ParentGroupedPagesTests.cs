@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Core.Localization.LinguaFranca.Runtime;
 using CYDAVIK.Core.Synapse.V1;
 using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.DalneTia.Models.Parent;
@@ -107,6 +108,28 @@ namespace CYDAVIK.Tests.Assessments
             ParentDashboardTests.Tap(MyAccount("Billing"));
             App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name.StartsWith("MyAccount_Billing_Itunes_Tablet")), "the iTunes billing popup");
             Assert.Empty(scenes);
+        }
+
+        [Fact]
+        public void MyAccountsTermsAndPrivacyPolicyOpenTheirPagesAndItsToggleSwitchesTheLanguage()
+        {
+            List<string> scenes = OpenMyAccount(CardPayer);
+            var urls = new List<string>();
+            Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
+            foreach ((string button, string page) in new[] { ("TermsAndConditions", "/html5/tandc?"), ("PrivacyPolicy", "/html5/privacy?") })
+            {
+                ParentDashboardTests.Tap(MyAccount(button));
+                ParentDashboardTests.PageLoads(page);
+                Assert.StartsWith(page, urls.Last());
+                // The device's back closes the page; my account stays.
+                App.Back();
+                App.Run(() => ParentWebviewPopupLoader.instance.transform.childCount == 0, "the page " + page + " closed");
+            }
+            ParentDashboardTests.Tap(Object.FindObjectOfType<ParentMyAccountPage>().transform.Find("Content/UIPanel/ButtonWithParameters/LanguageToggle"));
+            Assert.Equal(CYDAVIK.Core.V1.Utils.Language.es_US, TranslationManager.instance.currentLanguage_parent_dashboard);
+            EngineLoop.RunFrames(30);
+            Assert.Empty(scenes);
+            Assert.Equal("ParentMyAccount", App.Scene);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.Core.V1.Scenes;
 using CYDAVIK.ParentDashboard.V1;
 using Server;
 using UnityEngine;
@@ -83,6 +84,19 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => asked.Count > 0, "the settings");
             Assert.Equal(new[] { "ParentSettings" }, asked);
             Assert.True(CYDAVIK.DalneTia.UserData.UserDataManager.instance.TargetChildSet);
+        }
+
+        [Fact]
+        public void TheAddChildCardOpensTheAddChildPage()
+        {
+            ParentDashboardTests.OpenParentPage("ParentSelectChildPage");
+            App.Run(() => Object.FindObjectsOfType<ChildCard>().Any(c => c.AccountId == ChildCard.AddChildAccountId), "the add child card");
+            var urls = new List<string>();
+            Transmitter.instance.AddListener<LoadWebviewPopupSC>(c => urls.Add(c.popupUrl));
+            EngineLoop.RunFrames(10);
+            App.Tap(Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == ChildCard.AddChildAccountId).GetButton().gameObject);
+            ParentDashboardTests.PageLoads("/html5/abc/popup?");
+            Assert.StartsWith("/html5/abc/popup?no_frame=1&popup=1&args=settings_create_child.php", urls.Single());
         }
 
         [Fact]
