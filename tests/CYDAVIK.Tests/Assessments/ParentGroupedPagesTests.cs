@@ -53,6 +53,7 @@ namespace CYDAVIK.Tests.Assessments
             ParentDashboardTests.TapWhenReady("ContactUsButton");
             App.Run(() => urls.Count > 0, "the contact us page");
             Assert.StartsWith("/html5/customer_support_zhs?no_frame=0&parent_lang=", urls[0]);
+            ParentDashboardTests.PageLoads("/html5/customer_support_zhs?");
         }
 
         [Fact]
