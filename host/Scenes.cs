@@ -307,8 +307,9 @@ namespace Host
             }.Concat(new[] { "Teacher", "ParentDashboard", "ParentHomepage", "Assessments", "Language", "Language_US", "ChangeUser_Phone",
                 "Settings", "ImageSettings_INTL", "Privacy", "NewSession_Option", "TimeLimit", "Printables" }
                 .Select(b => "options/NavbarOptionsVertical/ShellButtonHandler/" + b.Replace("_", "Button_") + (b.Contains('_') ? "" : "Button") + ":Image,Button"))
-                // The US language button's icons, named after the languages.
-                .Concat(new[] { "en_US", "es_US" }.Select(l => "options/NavbarOptionsVertical/ShellButtonHandler/LanguageButton_US/" + l)).ToArray()),
+                // The US language button's icons, named after the languages; the other markets' language button's icon.
+                .Concat(new[] { "en_US", "es_US", "zh_CN" }.Select(l => "options/NavbarOptionsVertical/ShellButtonHandler/LanguageButton_US/" + l))
+                .Append("options/NavbarOptionsVertical/ShellButtonHandler/LanguageButton/Icon:Image").ToArray()),
             (VariantPath("TimeLimitWarningUI"), "TimeLimitWarningUI:Canvas", new[] { "Buttons/ShellButtonHandler/TimeLeftButton:Image,Button" }),
             // The password popup (Resources): the input, its texts and the window's buttons, named as OnWindowButtonPressed reads them.
             ("Popup_Password", "Popup_Password", new[]
