@@ -176,15 +176,16 @@ namespace CYDAVIK.Tests.Art
             Assert.StartsWith("[\"7001\",\"\",\"2\",", server.Requests.Last(r => r.Path == "api/user_start_activity").Form["arguments"]);
             EngineLoop.RunFrames(30);
 
-            // Level 2 starts from the first dot again, shows its number on the level button, and a tap no longer draws the line.
+            // Level 2 starts from the first dot again, shows its number on the level button, and the finger draws the line by hand
+            // from the first dot to the second.
             Assert.Equal(1, doc.currentLevelDifficulty);
             Assert.Equal(0, doc.currentDotIndex);
             Assert.Equal("2", DotToDotActivityController.Find().levelSelectButton.GetComponentsInChildren<TMPro.TextMeshProUGUI>()[1].text);
             Layer picture = doc.GetActiveLayer();
-            Tap(0);
-            Tap(1);
-            Assert.Equal(0f, picture.texture.GetPixel(10, 15).a);
-            Assert.Equal(0, doc.currentDotIndex);
+            App.Drag(Dot(0).gameObject, App.ScreenPoint(Dot(0).gameObject), App.ScreenPoint(Dot(1).gameObject));
+            EngineLoop.RunFrames(30);
+            Assert.Equal(1f, picture.texture.GetPixel(10, 15).a);
+            Assert.Equal(1, doc.currentDotIndex);
         }
     }
 }

@@ -110,11 +110,10 @@ namespace CYDAVIK.Tests.Assessments
             server.SetAnswer("api/user_start_assessment", Screen.Replace("single-image-multi-answer-horizontal", "text-question-multi-answer"));
             App.Run(() => Object.FindObjectOfType<TextQuestionMultiAnswerQuestionCardView>() != null, "the text question");
             var label = Object.FindObjectOfType<TextQuestionMultiAnswerQuestionCardView>().transform.Find("_textLabel").GetComponent<TextMeshProUGUI>();
-            // The pointer over the middle of the line's second word, Banana.
+            // The finger on the middle of the line's second word, Banana.
             TMP_WordInfo banana = label.textInfo.wordInfo[1];
             Vector3 middle = (label.textInfo.characterInfo[banana.firstCharacterIndex].bottomLeft + label.textInfo.characterInfo[banana.lastCharacterIndex].topRight) / 2;
-            Input.mousePosition = label.transform.Find("_camera").GetComponent<Camera>().WorldToScreenPoint(label.transform.TransformPoint(middle));
-            App.Tap(label.gameObject);
+            App.Tap(label.gameObject, label.transform.Find("_camera").GetComponent<Camera>().WorldToScreenPoint(label.transform.TransformPoint(middle)));
             Press("Submit");
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_submit_screen"), "the answer's submission");
             Assert.Equal("[55,[{\"question_id\":901,\"answers\":[{\"answer_id\":2,\"answer_response\":\"0\",\"type\":\"0\"}]}]]",

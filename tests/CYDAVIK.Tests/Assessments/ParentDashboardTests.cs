@@ -280,11 +280,10 @@ namespace CYDAVIK.Tests.Assessments
                 "\"assessment_instance_id\": 56, \"timestamp_last_update\": \"2026-02-05 10:00:00\" }");
             var grade = OpenMyActivity(OpenDashboard("homepage_build_parent", Build(0, 0)), two);
             Assert.Equal(new[] { "Letters", "Numbers" }, grade.ListContent.Cast<Transform>().Select(t => t.name).ToArray());
-            // The pointer over the first letter of the line's link "Most Recent" (link 0).
+            // The finger on the first letter of the line's link "Most Recent" (link 0).
             var line = grade.transform.Find("_sortingAndFiltering/_linkProcessor").GetComponent<TextMeshProUGUI>();
             TMP_CharacterInfo first = line.textInfo.characterInfo[line.textInfo.linkInfo.First(l => l.GetLinkID() == "0").linkTextfirstCharacterIndex];
-            Input.mousePosition = line.transform.Find("m_Camera").GetComponent<Camera>().WorldToScreenPoint(line.transform.TransformPoint((first.bottomLeft + first.topRight) / 2));
-            App.Tap(line.gameObject);
+            App.Tap(line.gameObject, line.transform.Find("m_Camera").GetComponent<Camera>().WorldToScreenPoint(line.transform.TransformPoint((first.bottomLeft + first.topRight) / 2)));
             App.Run(() => grade.ListContent.Cast<Transform>().Select(t => t.name).SequenceEqual(new[] { "Numbers", "Letters" }), "the newest first");
         }
 
@@ -299,11 +298,10 @@ namespace CYDAVIK.Tests.Assessments
                 "\"assessment_name\": \"Numbers\", \"assessment_instance_status\": \"COMPLETED\", \"assessment_instance_id\": 56 }");
             var grade = OpenMyActivity(OpenDashboard("homepage_build_parent", Build(0, 0)), two);
             App.Run(() => grade.ListContent.Cast<Transform>().Count() == 2, "both assessments");
-            // The pointer over the first letter of the line's link "Math" (link 4: the filters follow the three sortings).
+            // The finger on the first letter of the line's link "Math" (link 4: the filters follow the three sortings).
             var line = grade.transform.Find("_sortingAndFiltering/_linkProcessor").GetComponent<TextMeshProUGUI>();
             TMP_CharacterInfo first = line.textInfo.characterInfo[line.textInfo.linkInfo.First(l => l.GetLinkID() == "4").linkTextfirstCharacterIndex];
-            Input.mousePosition = line.transform.Find("m_Camera").GetComponent<Camera>().WorldToScreenPoint(line.transform.TransformPoint((first.bottomLeft + first.topRight) / 2));
-            App.Tap(line.gameObject);
+            App.Tap(line.gameObject, line.transform.Find("m_Camera").GetComponent<Camera>().WorldToScreenPoint(line.transform.TransformPoint((first.bottomLeft + first.topRight) / 2)));
             App.Run(() => grade.ListContent.Cast<Transform>().Select(t => t.name).SequenceEqual(new[] { "Numbers" }), "only the math assessment");
         }
 
