@@ -884,7 +884,11 @@ namespace Host
                 "Banner/Banner/Middle:Inactive", "Banner/Banner/Right:Inactive" }.Select(c => "Offset/SortingLayer30/MainPanel/Middle/Container/" + c).ToArray()),
             // The settings' audio and permissions pages (tablet): their toggles in their button groups.
             (VariantPath("SettingsAudio_Tablet"), "SettingsAudio_Tablet:CanvasGroup", new[] { "BackgroundMusic/ButtonWithParameters/BackgroundMusicButton:ToggleButtonAnimatorController",
-                "TicketMachineSoundEffects/ButtonWithParameters/TicketMachineSoundEffectsButton:ToggleButtonAnimatorController" }.Select(c => "Viewport/Content/" + c).ToArray()),
+                "TicketMachineSoundEffects/ButtonWithParameters/TicketMachineSoundEffectsButton:ToggleButtonAnimatorController",
+                // Each toggle's line of text, which the page shows and words for the account.
+                "BackgroundMusic/LearnMore_CN:Inactive", "BackgroundMusic/LearnMore_CN/ShortText_withoutLearnMore/Text:TextMeshProUGUI,TextToTranslate_ParentDashboard",
+                "TicketMachineSoundEffects/LearnMore_CN:Inactive", "TicketMachineSoundEffects/LearnMore_CN/ShortText_withoutLearnMore/Text:TextMeshProUGUI,TextToTranslate_ParentDashboard" }
+                .Select(c => "Viewport/Content/" + c).ToArray()),
             (VariantPath("SettingsPermissions_Tablet"), "SettingsPermissions_Tablet:CanvasGroup", new[] { "LanguageToggle/GroupedPageButton/LanguageToggleButton:ToggleButtonAnimatorController",
                 "SpendingTickets/GroupedPageButton/SpendingTicketsButton:ToggleButtonAnimatorController", "TimeLimit/GroupedPageButton/TimeLimitButton" }
                 .Select(c => "Viewport/Content/" + c).ToArray()),
