@@ -109,8 +109,7 @@ namespace CYDAVIK.Tests.Art
             Open();
             LayerView picture = LayerViewSet.instance.GetAllLayers()[0];
             Assert.NotNull(picture.texture);
-            var faults = new List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
+            var faults = App.Logged((message, type) => type == LogType.Exception);
             // The shell's Home button.
             App.Tap(App.Find("HomeButton").gameObject);
             App.RunTo("StudentHomepageMain");

@@ -156,8 +156,7 @@ namespace CYDAVIK.Tests.Assessments
             Assert.Equal("Kindergarten Full Completed", App.Child(screen, "Viewport/_thisAssessmentName").GetComponent<TMP_Text>().text);
             Assert.True(App.Child(screen, "Viewport/_panelAllCompleteFull").activeSelf);
             // The center button leaves the completion screen (it unloads the pictures it showed) for the center.
-            var faults = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
+            var faults = App.Logged((message, type) => type == LogType.Exception);
             App.Tap(App.Child(screen, "Viewport/_buttonCenter"));
             App.Run(() => Object.FindObjectOfType<CompletionScreenTheme0>() == null && Object.FindObjectOfType<PAContext>() != null, "the center");
             Assert.Empty(faults);

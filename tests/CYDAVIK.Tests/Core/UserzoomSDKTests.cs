@@ -14,8 +14,7 @@ namespace CYDAVIK.Tests.Core
         public void AResearchInvitationLinkIsHandedToTheSdkThatOutlivesTheScenes()
         {
             App.StartAsStudent();
-            var faults = new List<string>();
-            Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) faults.Add(text); };
+            var faults = App.Logged();
             int navigations = 0;
             Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => navigations++);
             // The first scene's SDK object, still there on the homepage.

@@ -70,8 +70,7 @@ namespace CYDAVIK.Tests.MyLessons
         public void TheCompletedTabListsTheFinishedLessons()
         {
             Open();
-            var faults = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception || type == LogType.Error) faults.Add(message); };
+            var faults = App.Logged();
             Transform tabs = App.Find("FilterButtons");
             App.Tap(tabs.Find("CompletedLessons").gameObject);
             try

@@ -117,8 +117,7 @@ namespace CYDAVIK.Tests.Pages
             string login = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login", Services.CNBuild.Account + ".json"));
             ServerStandIn server = Services.CNBuild.StartAsStudent("api/member_login",
                 login.Replace("\"gender\": \"\"", "\"gender\": \"M\", \"boy_features\": true, \"girl_features\": true"));
-            var faults = new List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (message.StartsWith("Error to load Additional")) faults.Add(message); };
+            var faults = App.Logged((message, type) => message.StartsWith("Error to load Additional"));
             Store.Stores.ToTheSiteMap();
             Store.Stores.Through("ShoppingPlaza", "ShoppingPlaza");
             foreach (string way in new[] { "Furniture>FurnitureShopLanding Furniture>FurnitureShop", "PetsShop>PetsShopLanding Pets>PetShop",

@@ -90,7 +90,7 @@ namespace CYDAVIK.Tests.Pages
         public void TheDrawersHandleOpensAndClosesTheDrawer()
         {
             EnterMyRoom();
-            var errors = Errors();
+            var errors = App.Logged();
             GameObject handle = App.Child(Drawer.Instance.transform, "Handle");
             foreach (bool open in new[] { true, false, true })
             {
@@ -104,14 +104,6 @@ namespace CYDAVIK.Tests.Pages
             Assert.Empty(errors);
         }
 
-        /// <summary>Errors the app logs from here on.</summary>
-        static System.Collections.Generic.List<string> Errors()
-        {
-            var errors = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
-            return errors;
-        }
-
         /// <summary>The kitchen's purchase: the confirmation speaks (its voice among the page's sounds), Yes buys it with its purchase sound.</summary>
         [Fact]
         public void TheKitchenIsBoughtWithTicketsAndBecomesTheLastLocation()
@@ -120,7 +112,7 @@ namespace CYDAVIK.Tests.Pages
             Location kitchen = ScrollToTheKitchen();
             // Choosing a room not yet bought saves no last location.
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/my_room_save_last_location");
-            var errors = Errors();
+            var errors = App.Logged();
             App.Tap(kitchen.GetComponentInChildren<ButtonBuyNow>().gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the purchase's confirmation");
             Assert.True(Playing("my_room_vo_do_you_want_to_buy_this"));
@@ -140,7 +132,7 @@ namespace CYDAVIK.Tests.Pages
         public void AKitchenDearerThanTheTicketsIsNotBought()
         {
             ServerStandIn server = EnterMyRoom();
-            var errors = Errors();
+            var errors = App.Logged();
             App.Tap(ScrollToTheKitchen().GetComponentInChildren<ButtonBuyNow>().gameObject);
             App.Run(() => UnityEngine.Object.FindObjectOfType<SpendTicketsModal>() != null, "the tickets-short modal");
             var modal = UnityEngine.Object.FindObjectOfType<SpendTicketsModal>();

@@ -94,8 +94,7 @@ namespace CYDAVIK.Tests.Pages
         public void APathPagesVideoActivityPlaysToItsEndAndPlayAgainStartsItAgain()
         {
             ServerStandIn server = App.StartAsStudent();
-            var faults = new List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) faults.Add(message); };
+            var faults = App.Logged((message, type) => type == LogType.Exception);
             Tap(EndStory(), "m_learningPath");
             App.Run(() => SceneLoader.instance.currentSceneName == "/html5/abc/path_section" && !SceneLoader.instance.IsLoadingProcessActive, "the learning path's page");
             UnityWebviewController.instance.m_Webview.ReceiveMessage("unity://call/{\"action\":\"showVideoActivity\",\"videoPath\":\"" + server.Url

@@ -96,8 +96,7 @@ namespace CYDAVIK.Tests.Services
         public void TheLoginPagesForgotPasswordSendsTheResetAndConfirms()
         {
             (ServerStandIn server, ForgotPasswordMainPopup popup) = ForgotPassword(" parent@example.test ");
-            var faults = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception || message.Contains("analyticsId")) faults.Add(message); };
+            var faults = App.Logged((message, type) => type == LogType.Exception || message.Contains("analyticsId"));
             Press(popup, "SendButton");
             Open<ForgotPasswordConfirmationPopup>();
             // The popups' analytics (their additional content) name the send button and the confirmation's appear event.
