@@ -1063,9 +1063,11 @@ namespace Host
             // pickers' hue sliders hold an EventTrigger (no pointer handler above the tool row's tap), and it holds the active tool view.
             ("ArtToolBoxPhone", "ArtToolBoxPhone:Inactive,ArtToolBox", ToolBoxButtons),
             ("ArtToolBoxTablet", "ArtToolBoxTablet:Inactive,ArtToolBox", ToolBoxButtons),
-            // The colouring page's UI (its activity controller loads it): the board and its controllers.
-            ("ColoringPagesUI", "ColoringPagesUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet",
-                "Board/Surface:PaintingPagesDrawingController", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,PaintingPagesSceneController,PaintingPagesViewBuilder" }),
+            // The colouring page's UI (its activity controller loads it): the board and its controllers; the view builder scales the board
+            // into the drawing area (the screen less the toolbox and the back button) that it sizes.
+            ("ColoringPagesUI", "ColoringPagesUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "DrawingArea", "Board/LayerViewSet:LayerViewSet",
+                "Board/Surface:PaintingPagesDrawingController", "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,PaintingPagesSceneController,PaintingPagesViewBuilder,"
+                + "PaintingPagesViewBuilder.m_parentToScale=@Board,PaintingPagesViewBuilder.m_availableDrawingArea=@DrawingArea" }),
             // Free draw's UI (its activity controller loads it): the board and its controllers; the toolbox controller opens the toolbox.
             ("FreeDrawUI", "FreeDrawUI:Canvas,CanvasScaler,ActivityUILayer", new[] { "BackButton", "Board/LayerViewSet:LayerViewSet", "Board/Surface:FreeDrawDrawingController",
                 "Controller:CYDAVIK.Core.V1.Frameworks.MonoMVC.View,FreeDrawSceneController,FreeDrawViewBuilder,FreeDrawToolboxController" }),

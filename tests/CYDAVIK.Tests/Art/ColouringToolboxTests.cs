@@ -58,6 +58,12 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(new Rect(5, 5, 10, 10), guide.rect);
             Assert.Equal(Color.white, guide.texture.GetPixel(5, 5));
             Assert.Equal(doc.layers.GetMaxId(), page.id);
+            // The board fills the drawing area beside the toolbox (its width, at its middle): the strokes below are drawn on it at that scale.
+            var board = (RectTransform)PaintingPagesDrawingController.instance.transform.parent;
+            Vector3[] b = new Vector3[4], a = new Vector3[4];
+            board.GetWorldCorners(b);
+            ((RectTransform)board.parent.Find("DrawingArea")).GetWorldCorners(a);
+            Assert.Equal((a[0].x, a[2].x, a[0].y + a[2].y), (b[0].x, b[2].x, b[0].y + b[2].y));
             var toolSet = toolbox.GetComponentInChildren<ToolSet>(true);
             Assert.False(toolbox.doneButtonEnable);
 
