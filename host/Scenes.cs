@@ -967,8 +967,9 @@ namespace Host
                 "Content/Buttons/MyLessons/MyLessonsButton:Image,Button", "Content/Buttons/MyLessons/MyLessonsButton/NewLessonsIcon/NewLessonsLabel:TextMeshProUGUI",
                 "Content/Buttons/Map/MapButton:Image,Button", "Content/Buttons/MyTickets/MyTicketsButton:Image,Button" }
                 .Concat(Enumerable.Range(1, 3).Select(n => "Content/Buttons/MyTickets/MyTicketsButton/MyTickets" + n + ":Image")).Select(c => "_centerGameObject/" + c).ToArray()),
-            // A subject page's (and an activity group's) activity button (Resources).
-            ("SubjectPageActivityButton", "SubjectPageActivityButton:Image,Button,ActivityButton,ActivityButton.m_button=null", new string[0]),
+            // A subject page's (and an activity group's) activity button (Resources), with a star sprite for each of its play levels.
+            ("SubjectPageActivityButton", "SubjectPageActivityButton:Image,Button,ActivityButton,ActivityButton.m_button=null,ActivityButton.m_starSprites=Stars0;Stars1;Stars2;Stars3",
+                new string[0]),
             // Just For Me: the page (scroll list, app tray, header buttons) and its templates for a related video, an activity, an app.
             (VariantPath("Pages/JustForMe"), "JustForMe", new[]
             {

@@ -9,6 +9,7 @@ using CYDAVIK.StudentHomepage.V1;
 using Server;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Room = CYDAVIK.Classroom.V1.Classroom;
 
@@ -99,18 +100,21 @@ namespace CYDAVIK.Tests.Classroom
             Assert.Equal("[\"T-K Classroom\",\"math\",\"Math\",\"Kindergarten\"]", sent.m_parameters["SUBJECT_PAGE_JSON_PARAMS"]);
         }
 
+        /// <summary>(With the stand-in's own play counts: Letter A 2, Letter B 0.) Each button shows the star sprite of its plays' level.</summary>
         [Fact]
         public void AnActivityGroupOpensItsActivitiesWithTheirPlays()
         {
             ServerStandIn server = OpenClassroom();
-            server.SetAnswer("api/stats_activity_plays", "{ \"success\": true, \"payload\": { \"201\": 3, \"202\": 0 } }");
+            var errors = App.Logged();
             Tap("Letters");
             App.Run(() => server.Requests.Any(r => r.Path == "api/stats_activity_plays"), "the play counts");
             Assert.Equal("[12]", server.Requests.Single(r => r.Path == "api/activitygroup_getactivityinfo").Form["arguments"]);
             Assert.Equal("[[201,202]]", server.Requests.Single(r => r.Path == "api/stats_activity_plays").Form["arguments"]);
             ActivityButton[] buttons = App.Find("CategoryPopUp").GetComponentsInChildren<ActivityButton>();
             Assert.Equal(2, buttons.Length);
-            App.Run(() => buttons[0].GetComponentInChildren<TextMeshProUGUI>().text == "3", "the first activity's plays");
+            App.Run(() => buttons[0].GetComponentInChildren<TextMeshProUGUI>().text == "2", "the first activity's plays");
+            Assert.Equal(new[] { "Stars2", "Stars0" }, buttons.Select(b => App.Child(b.transform, "m_starImage").GetComponent<Image>().sprite?.name));
+            Assert.Empty(errors);
         }
 
         [Fact]
