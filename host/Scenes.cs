@@ -590,11 +590,12 @@ namespace Host
             ("!PrefabsForBuildOnly/ItemDisplayWSwatches", "ItemDisplayWSwatches", new[] { "ItemInfo/ItemImage:Image", "ItemInfo/ItemName:TextMeshProUGUI",
                 "ItemInfo/ItemName/ItemTicket/ItemPrice:TextMeshProUGUI", "SwatchBox/Viewport", "SwatchBox/content",
                 "SwatchBox:ScrollRect,ScrollRect.viewport=@SwatchBox.Viewport,ScrollRect.content=@SwatchBox.content" }),
-            // The one-item info modal (insufficient tickets, purchase complete), the outfit (several items) modals, and their item rows.
+            // The one-item info modal (insufficient tickets, purchase complete), the outfit (several items) modals (confirm, complete, insufficient tickets), and their item rows.
             ("!PrefabsForBuildOnly/PurchaseInfoModal", "PurchaseInfoModal", PurchaseModal()),
             ("!PrefabsForBuildOnly/PurchaseOutfitModal", "PurchaseOutfitModal", PurchaseModal("ConfirmMath/MyTicketsCount", "ConfirmMath/ItemForPurchase",
                 "ConfirmMath/ItemForPurchaseCount", "ConfirmMath/TicketsLeftCount", "GroupPriceTotal/ItemTicket/ItemPrice")),
             ("!PrefabsForBuildOnly/PurchaseOutfitCompleteModal", "PurchaseOutfitCompleteModal", PurchaseModal("GroupPriceTotal/TotalPrice", "GroupPriceTotal/ItemTicket/ItemPrice")),
+            ("!PrefabsForBuildOnly/PurchaseOutfitInfoModal", "PurchaseOutfitInfoModal", PurchaseModal("GroupPriceTotal/TotalPrice", "GroupPriceTotal/ItemTicket/ItemPrice")),
             ("!PrefabsForBuildOnly/ItemLine", "ItemLine:Image", ItemLine),
             ("!PrefabsForBuildOnly/ItemLineComplete", "ItemLineComplete:Image", ItemLine),
             ("!PrefabsForBuildOnly/ItemForSale", "ItemForSale", new[] { "ItemImage:Image", "ItemName:TextMeshProUGUI", "ItemName/PurchaseComplete:Image",

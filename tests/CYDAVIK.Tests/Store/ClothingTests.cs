@@ -65,6 +65,20 @@ namespace CYDAVIK.Tests.Store
             return server;
         }
 
+        /// <summary>Taps the hair category and its Cool Hair (30), which joins the red shirt in the cart (50).</summary>
+        static void TryOnTheHair(ServerStandIn server)
+        {
+            server.SetAnswer("api/shopping_get_category_items", "{ \"success\": true, \"payload\": { \"store_items\": [ { \"item_id\": 8, \"name\": \"Cool Hair\", \"tickets\": \"30\", \"is_new\": false, " +
+                "\"item_properties\": [], \"skus\": { \"800\": { \"is_owned\": false, \"swatch_image_path\": \"/s.png\", \"store_image_path\": \"/i.png\", \"image\": { \"path\": \"/av/hair.png\", " +
+                "\"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" } } } ] } }");
+            server.SetAnswer("av/hair.png", Png(new Color32(255, 255, 0, 255)));
+            App.Tap(App.Child(App.Find("Category - 1"), "Category Normal"));
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Cool Hair"), "the hair");
+            App.Tap(App.Child(App.Find("Cool Hair"), "Item Image"));
+            App.Run(() => LayerColours().Contains(new Color32(255, 255, 0, 255)), "the hair on the avatar");
+            Assert.Equal("50", App.Child(App.Find("TotalPrice"), "Base/ItemPrice").GetComponent<TextMeshProUGUI>().text);
+        }
+
         [Fact]
         public void TryingAShirtOnRedrawsTheAvatarAndPricesTheTopsTicket()
         {
@@ -100,6 +114,7 @@ namespace CYDAVIK.Tests.Store
             Assert.Equal("MyAvatar", sent?.m_scene);
         }
     
+        /// <summary>Too few tickets: the earn-tickets modal for the shirt; closed, and the hair tried on too, the outfit's lists both with their total; closed, the store's back leaves the store. Nothing is bought.</summary>
         [Fact]
         public void BuyNowWithTooFewTicketsShowsTheEarnTicketsModal()
         {
@@ -107,6 +122,17 @@ namespace CYDAVIK.Tests.Store
             App.Tap(App.Find("Buy Now").gameObject);
             Transform modal = App.Find("PurchaseInfoModal(Clone)");
             Assert.Contains(">5</color>", App.Child(modal, "ScaleAnchor/Modal UI/ModalMessage").GetComponent<TextMeshProUGUI>().text);
+            App.Tap(App.Child(modal, "ScaleAnchor/Modal UI/CloseTab"));
+
+            TryOnTheHair(server);
+            App.Tap(App.Find("Buy Now").gameObject);
+            modal = App.Find("PurchaseOutfitInfoModal(Clone)");
+            Assert.Equal(new[] { "Red Shirt", "Cool Hair" }, App.Child(modal, "ScaleAnchor/Modal UI/MultiItemGroup/Content").transform.Cast<Transform>().Select(t => t.name));
+            Assert.Equal("50", App.Child(modal, "ScaleAnchor/Modal UI/GroupPriceTotal/ItemTicket/ItemPrice").GetComponent<TextMeshProUGUI>().text);
+            App.Tap(App.Child(modal, "ScaleAnchor/Modal UI/CloseTab"));
+            App.Run(() => modal == null, "the outfit's modal closed");
+            App.Tap(App.Child(App.Find("_shoppingCenterGameObject"), "Content/ButtonWithParameters/BackButton"));
+            App.RunTo("BoysClothing");
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/shopping_buy");
         }
 
@@ -115,16 +141,8 @@ namespace CYDAVIK.Tests.Store
         public void AnOutfitFromTwoCategoriesIsBoughtTogether()
         {
             ServerStandIn server = TryOnTheRedShirt();
-            server.SetAnswer("api/shopping_get_category_items", "{ \"success\": true, \"payload\": { \"store_items\": [ { \"item_id\": 8, \"name\": \"Cool Hair\", \"tickets\": \"30\", \"is_new\": false, " +
-                "\"item_properties\": [], \"skus\": { \"800\": { \"is_owned\": false, \"swatch_image_path\": \"/s.png\", \"store_image_path\": \"/i.png\", \"image\": { \"path\": \"/av/hair.png\", " +
-                "\"x_offset\": 0, \"y_offset\": 0 }, \"audio_path\": \"a.mp3\" } } } ] } }");
-            server.SetAnswer("av/hair.png", Png(new Color32(255, 255, 0, 255)));
             server.SetAnswer("api/shopping_buy", "{ \"success\": true, \"payload\": {} }");
-            App.Tap(App.Child(App.Find("Category - 1"), "Category Normal"));
-            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Cool Hair"), "the hair");
-            App.Tap(App.Child(App.Find("Cool Hair"), "Item Image"));
-            App.Run(() => LayerColours().Contains(new Color32(255, 255, 0, 255)), "the hair on the avatar");
-            Assert.Equal("50", App.Child(App.Find("TotalPrice"), "Base/ItemPrice").GetComponent<TextMeshProUGUI>().text);
+            TryOnTheHair(server);
 
             App.Tap(App.Find("Buy Now").gameObject);
             Transform modal = App.Find("PurchaseOutfitModal(Clone)");
