@@ -164,9 +164,11 @@ namespace Host
             ("MyPetParkShopSpecialPet", new[] { "@Scenes/Stores/PetStore" }),
             // The offline home: the offline warning's "offline" button goes there in the US market (ELAAppSessionManager).
             // Its app links (a button for each app the offline content manager lists), its logout button and the offline analytics they record to.
+            // Its camera frames the 1024 x 768 screen one to one (a held tile is moved to the finger's point through it).
             ("OfflineExperience_2", new[] { "OfflineHome: OfflineExperienceWebServices, OfflineEventsManager",
                 "AppLinks: RectTransform, DeeplinkManager, DeeplinkManager.m_ButtonPrefab=OfflineExperience/DeeplinkButton", "Logout: ParentGateHandler",
-                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "EventSystem: EventSystem", "@Scenes/OfflineExperience_2/Home" }),
+                "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter", "EventSystem: EventSystem",
+                "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384, Transform.position=512 384 -100", "@Scenes/OfflineExperience_2/Home" }),
             // The offline screen (the Just For Me button's offline link), its video player and the activity log it writes.
             ("OfflineContentInit", new[] { "OfflineContent: DisplayOfflineData", "@Scenes/OfflineContentInit/VideoPlayer",
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter" }),

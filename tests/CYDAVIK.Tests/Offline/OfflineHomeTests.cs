@@ -116,8 +116,11 @@ namespace CYDAVIK.Tests.Offline
             Assert.Equal(new[] { "songs", "reading" }, SavedAppOrder());
             Transform songs = view.ContentParent.transform.GetChild(0), reading = view.ContentParent.transform.GetChild(1);
             GameObject grab = reading.Find("Grab").gameObject;
-            // Hold the reading tile by its grab, drag it over the songs tile (which makes room as it glides away) and let go.
-            App.Drag(grab, App.ScreenPoint(grab), App.ScreenPoint(songs.gameObject), 30);
+            // Hold the reading tile by its grab, drag it over the songs tile (which makes room as it glides away) and let go; once
+            // held (from the second move on), the tile is under the finger.
+            var held = new List<(Vector2 finger, Vector2 tile)>();
+            App.Drag(grab, App.ScreenPoint(grab), App.ScreenPoint(songs.gameObject), 30, at => held.Add((at, App.ScreenPoint(reading.gameObject))));
+            Assert.All(held.Skip(1), h => Assert.True(Vector2.Distance(h.finger, h.tile) < 0.01f, $"tile at {h.tile}, finger at {h.finger}"));
             App.Run(() => SavedAppOrder()[0] == "reading", "the new order");
             Assert.Equal(new[] { "reading", "songs" }, SavedAppOrder());
             EngineLoop.RunFrames(2);
