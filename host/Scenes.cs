@@ -83,7 +83,8 @@ namespace Host
             // A classroom-linked parent's go-to (LOCATION_LIMITED_PARENT).
             ("ClassroomLinkedHomepage", new[] { "ClassroomLinkedHomepage: ClassroomLinkedHomepageLoader" }),
             ("ToddlerTime", new[] { "ToddlerTime: ToddlerTimeLandingPageLoader" }),
-            ("MyRoom", new[] { "MyRoom: MyRoomLandingPageLoader" }),
+            // My room's items are dragged through its main camera, which frames the 1024 x 768 screen one to one, orthographic.
+            ("MyRoom", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384, Transform.position=512 384 -100", "MyRoom: MyRoomLandingPageLoader" }),
             // The nav bar's avatar opens AboutMe; its buttons (data) open MyTickets and MyStats.
             ("AboutMe", new[] { "AboutMe: AboutMeLandingPageLoader" }),
             ("MyTickets", new[] { "MyTickets: MyTicketsPageLoader" }),
@@ -1407,6 +1408,9 @@ namespace Host
         static string[] PasswordUI => new[] { "ContentCamera:Camera", "BackButton:Image,Button",
             "ContinueButton:Image,Button", "ForgotPasswordButton:Image,Button", "PasswordInputField:InputField", "ErrorMessage:TextMeshProUGUI", "Outline:Image" };
 
+        /// <summary>A room's layers: the room's size in the code's units (Constants.LOCATION_WIDTH x LOCATION_HEIGHT), a pixel to a unit.</summary>
+        const string RoomSize = "RectTransform.sizeDelta=900 650";
+
         /// <summary>My room's page (4:3 and 16:9 alike), the drawer's clips.</summary>
         static string[] MyRoomUI => new[] { "Drawer/Handle:Image,Button", "Drawer/Location:Image,Button", "Drawer/Name:TextMeshProUGUI",
                 "Drawer/Inventory:Image", "Drawer/Inventory/Scrollbar:Image,Scrollbar", "Drawer/Inventory/Scrollbar/Handle:Image",
@@ -1421,8 +1425,8 @@ namespace Host
                 + "ScrollDown+LocationSelectorScrollDownBehaviour;ScrollUp+LocationSelectorScrollUpBehaviour;Close+LocationSelectorCloseBehaviour", "Location_Selector/VerticalBars/Go UP:Image,Button",
                 "Location_Selector/VerticalBars/Go Down:Image,Button", "Location_Selector/Swipe_Stop:Image,Button" })
             .Concat(new[] { "-2", "-1", "0", "1", "2" }.SelectMany(n => new[] { "Location_" + n + ":Image,Button" }.Concat(new[] { "Background",
-                "Floors", "Location", "Wallpaper" }.Select(l => "Location_" + n + "/Location/Layers/" + l + ":Image")).Concat(new[] {
-                "Location_" + n + "/Location/Layers/Foreground:CanvasGroup", "Location_" + n + "/Location/Layers/Windows and Doors:CanvasGroup",
+                "Floors", "Location", "Wallpaper" }.Select(l => "Location_" + n + "/Location/Layers/" + l + ":Image," + RoomSize)).Concat(new[] {
+                "Location_" + n + "/Location/Layers/Foreground:CanvasGroup," + RoomSize, "Location_" + n + "/Location/Layers/Windows and Doors:CanvasGroup," + RoomSize,
                 "Location_" + n + "/Location/Layers/BuyNow:Image,Button,CanvasGroup", "Location_" + n + "/Location/Layers/BuyNow/Ticket/Price:TextMeshProUGUI",
                 "Location_" + n + "_border/Location_Name:CanvasGroup", "Location_" + n + "_border/Location_Name/Text:TextMeshProUGUI" })
                 .Select(c => "Location_Selector/Locations/" + c)))

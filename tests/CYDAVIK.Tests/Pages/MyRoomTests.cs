@@ -71,14 +71,26 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => Playing("my_rooom_vo_welcome"), "the welcome");
         }
 
+        static RoomItem Bed => UnityEngine.Object.FindObjectsOfType<RoomItem>().Single(i => i.itemId == 9001);
+
+        /// <summary>The item's place that <paramref name="finger"/> makes the room save.</summary>
+        static string Saved(ServerStandIn server, Action finger)
+        {
+            int before = server.Requests.Count(r => r.Path == "api/my_room_save_item_state");
+            finger();
+            App.Run(() => server.Requests.Count(r => r.Path == "api/my_room_save_item_state") > before, "the item's place saved");
+            return server.Requests.Last(r => r.Path == "api/my_room_save_item_state").Form["arguments"];
+        }
+
+        /// <summary>The bed follows the finger and stays where it is dropped (the room's layers a pixel to a unit from (62, 709), the
+        /// screen's top left), its place saved in the room's units.</summary>
         [Fact]
         public void MovingTheBedAndTheAvatarSavesTheirPlaces()
         {
             ServerStandIn server = EnterMyRoom();
-            RoomItem bed = UnityEngine.Object.FindObjectsOfType<RoomItem>().Single(i => i.itemId == 9001);
-            Drag(bed, new Vector2(300, 200));
-            App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_save_item_state"), "the bed's place saved");
-            Assert.StartsWith("[{\"member_item_id\":9001,\"room_id\":1,", server.Requests.Last(r => r.Path == "api/my_room_save_item_state").Form["arguments"]);
+            Assert.Equal("[{\"member_item_id\":9001,\"room_id\":1,\"x_coordinate\":238,\"y_coordinate\":509,\"z_coordinate\":1}]",
+                Saved(server, () => Drag(Bed, new Vector2(300, 200))));
+            Assert.Equal(new Vector2(300, 200), App.ScreenPoint(Bed.gameObject));
             Drag(LocationSelector.Instance.LocationCurrentGet().roomAvatar, new Vector2(400, 200));
             App.Run(() => server.Requests.Any(r => r.Path == "api/my_room_save_avatar_state"), "the avatar's place saved");
             Assert.StartsWith("[1, {\"x_coordinate\":", server.Requests.Last(r => r.Path == "api/my_room_save_avatar_state").Form["arguments"]);
@@ -101,6 +113,29 @@ namespace CYDAVIK.Tests.Pages
             }
             App.Tap(App.Child(LocationSelector.Instance.transform, "VerticalBars/Go UP"));
             Assert.True(Playing("my_room_sfx_location_grow"));
+            Assert.Empty(errors);
+        }
+
+        /// <summary>The bed dropped on the open drawer goes into it; the Furniture tab says its name and lists the bed, whose cell dragged
+        /// sideways hands the finger to the bed, placed again where it is dropped.</summary>
+        [Fact]
+        public void TheOpenDrawerTakesTheBedAndGivesItBackToTheRoom()
+        {
+            ServerStandIn server = EnterMyRoom();
+            App.Run(() => Audio.GetConfig("my_room_vo_furniture") != null, "the tabs' sounds");
+            var errors = App.Logged();
+            App.Tap(App.Child(Drawer.Instance.transform, "Handle"));
+            App.Run(() => InputManager.Instance.CanButtonBeClicked(), "the drawer open");
+            Assert.Equal("[{\"member_item_id\":9001,\"room_id\":0,\"x_coordinate\":0,\"y_coordinate\":0,\"z_coordinate\":0}]",
+                Saved(server, () => Drag(Bed, new Vector2(700, 300))));
+            Assert.True(Playing("my_room_sfx_item_removal"));
+            App.Tap(App.Child(Drawer.Instance.transform, "RightPanel/Furniture"));
+            Assert.True(Playing("my_room_vo_furniture"));
+            GameObject cell = UnityEngine.Object.FindObjectsOfType<DrawerItem>().Single(i => i.memberItemId == 9001).gameObject;
+            Assert.Equal("[{\"member_item_id\":9001,\"room_id\":1,\"x_coordinate\":136,\"y_coordinate\":405,\"z_coordinate\":0}]",
+                Saved(server, () => App.Drag(cell, App.ScreenPoint(cell), new Vector2(200, 300))));
+            Assert.True(Playing("my_room_sfx_item_placement"));
+            Assert.True(Bed.gameObject.activeInHierarchy);
             Assert.Empty(errors);
         }
 
