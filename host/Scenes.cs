@@ -531,14 +531,14 @@ namespace Host
             (VariantPath("Pages/MyRoomUI_4x3"), "MyRoomUI:Canvas", MyRoomUI),
             (VariantPath("Pages/MyRoomUI_16x9"), "MyRoomUI:Canvas", MyRoomUI),
             // The drawer's cells (Resources): a subcategory's title, an item on its shelf, an empty shelf.
-            ("!PrefabsForBuildOnly/MyRoom/MyRoomSubcategory", "MyRoomSubcategory:CanvasGroup,ItemSubcategory", new[] { "Title:Image,Button", "Title/Text:TextMeshProUGUI",
+            ("!PrefabsForBuildOnly/MyRoom/MyRoomSubcategory", "MyRoomSubcategory:CanvasGroup,ItemSubcategory,ItemSubcategory.cellIdentifier=Subcategory", new[] { "Title:Image,Button", "Title/Text:TextMeshProUGUI",
                 "Title/holder/Chevron", "MyRoomEmptyDrawer/ShelfImage:Image" }),
-            ("!PrefabsForBuildOnly/MyRoom/MyRoomDrawerItem", "MyRoomDrawerItem:CanvasGroup,DrawerItem", new[] { "IconShadow", "Shadow/ItemImage:Image", "ShelfImage/Text:TextMeshProUGUI" }),
+            ("!PrefabsForBuildOnly/MyRoom/MyRoomDrawerItem", "MyRoomDrawerItem:CanvasGroup,DrawerItem,DrawerItem.cellIdentifier=Item", new[] { "IconShadow", "Shadow/ItemImage:Image", "ShelfImage/Text:TextMeshProUGUI" }),
             // Buying a room (Resources): the modal's ticket sums; its buttons and overlay are its own references.
             ("!PrefabsForBuildOnly/Modal/SpendTicketsModal", "SpendTicketsModal:SpendTicketsModal", new[] { "MyTicketsGroup/MyTicketsDisplay:TextMeshProUGUI",
                 "ItemGroup/ItemImage/TicketFrame/TicketPrice:TextMeshProUGUI", "ConfirmMath/MyTicketsCount:TextMeshProUGUI", "ConfirmMath/ItemForPurchase:TextMeshProUGUI",
                 "ConfirmMath/ItemForPurchaseCount:TextMeshProUGUI", "ConfirmMath/TicketsLeftCount:TextMeshProUGUI" }.Select(c => "confirmPanel/panel/Content/" + c).ToArray()),
-            ("!PrefabsForBuildOnly/MyRoom/MyRoomEmptyDrawer", "MyRoomEmptyDrawer:CanvasGroup,DrawerItemEmpty", new[] { "ShelfImage:Image", "Text:TextMeshProUGUI" }),
+            ("!PrefabsForBuildOnly/MyRoom/MyRoomEmptyDrawer", "MyRoomEmptyDrawer:CanvasGroup,DrawerItemEmpty,DrawerItemEmpty.cellIdentifier=Empty", new[] { "ShelfImage:Image", "Text:TextMeshProUGUI" }),
             // About me: the user's name and avatar (found by name) and the links to the ticket and stats pages.
             (VariantPath("Pages/AboutMeUI_Tablet"), "AboutMeUI", new[] { "Content/Username:TextMeshProUGUI", "Content/Avatar:Image",
                 "Buttons/ButtonWithParameters/MyTickets:Image", "Buttons/ButtonWithParameters/MyStats:Image" }),

@@ -131,6 +131,17 @@ namespace CYDAVIK.Tests.Pages
             Assert.True(Playing("my_room_sfx_item_removal"));
             App.Tap(App.Child(Drawer.Instance.transform, "RightPanel/Furniture"));
             Assert.True(Playing("my_room_vo_furniture"));
+            Assert.Equal(new[] { "Beds", "Item - Bed" }, Cells());
+            TapSubcategory("Beds");
+            Assert.Equal(new[] { "Beds" }, Cells());
+            App.Tap(App.Child(Drawer.Instance.transform, "RightPanel/Toys"));
+            TapSubcategory("Dolls");
+            Assert.True(Playing("my_room_vo_dolls"));
+            Assert.Equal("You do not have any items in this category.", string.Join(" ", UnityEngine.Object.FindObjectOfType<DrawerItemEmpty>()
+                .GetComponentInChildren<TMPro.TextMeshProUGUI>().text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)));
+            App.Tap(App.Child(Drawer.Instance.transform, "RightPanel/Furniture"));
+            TapSubcategory("Beds");
+            Assert.Equal(new[] { "Beds", "Item - Bed" }, Cells());
             GameObject cell = UnityEngine.Object.FindObjectsOfType<DrawerItem>().Single(i => i.memberItemId == 9001).gameObject;
             Assert.Equal("[{\"member_item_id\":9001,\"room_id\":1,\"x_coordinate\":136,\"y_coordinate\":405,\"z_coordinate\":0}]",
                 Saved(server, () => App.Drag(cell, App.ScreenPoint(cell), new Vector2(200, 300))));
@@ -138,6 +149,13 @@ namespace CYDAVIK.Tests.Pages
             Assert.True(Bed.gameObject.activeInHierarchy);
             Assert.Empty(errors);
         }
+
+        /// <summary>The open drawer's list: the names of the cells it shows (a closed subcategory's items take no room), top down.</summary>
+        static string[] Cells() => App.Child(Drawer.Instance.transform, "Inventory/Container").transform.Cast<Transform>()
+            .Where(c => c.gameObject.activeSelf && ((RectTransform)c).rect.height > 0).Select(c => c.name).ToArray();
+
+        /// <summary>A tap on a subcategory's shelf in the drawer's list opens or closes it (the list counts a finger down for a moment).</summary>
+        static void TapSubcategory(string name) => App.Tap(App.Child(Drawer.Instance.transform, "Inventory/Container/" + name + "/MyRoomEmptyDrawer/ShelfImage"), 1);
 
         /// <summary>The kitchen's purchase: the confirmation speaks (its voice among the page's sounds), Yes buys it with its purchase sound.</summary>
         [Fact]
