@@ -248,12 +248,13 @@ namespace CYDAVIK.Core.Utils.V2
             // Log method, then the caller. Adding or removing a wrapper in that chain makes the
             // check read the wrong class.
             stackFrame = stackTrace.GetFrame(4);
-            // The name compared is the full type name from Type.ToString(), so nameof(YourClass)
-            // only matches for types outside a namespace.
+            // Both the full type name from Type.ToString() and the short type name are compared,
+            // so nameof(YourClass) matches for types inside a namespace too.
             declaringType = stackFrame.GetMethod().DeclaringType.ToString();
+            string declaringName = stackFrame.GetMethod().DeclaringType.Name;
 
-            if (classesOn.Contains(declaringType)) return true;
-            else if (classesOff.Contains(declaringType)) return false;
+            if (classesOn.Contains(declaringType) || classesOn.Contains(declaringName)) return true;
+            else if (classesOff.Contains(declaringType) || classesOff.Contains(declaringName)) return false;
             else return unknownClassesOn;
         }
 
