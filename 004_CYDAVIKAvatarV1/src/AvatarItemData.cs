@@ -30,7 +30,7 @@ namespace CYDAVIK.Avatar.V1
 			}
 			
 			texture = tempData.texture;
-			avatarItem = new AvatarItem(tempData.avatarItem);
+			avatarItem = tempData.avatarItem != null ? new AvatarItem(tempData.avatarItem) : null;
 		}
 		
 		public void CleanUp() {
@@ -47,12 +47,12 @@ namespace CYDAVIK.Avatar.V1
 		/// count as success.
 		/// </summary>
 		public void DownloadItem(IAvatarWebService _webService, System.Action successCallback, System.Action failCallback = null) {
+			downloadSuccessCallback = successCallback;
+			downloadFailCalback = failCallback;
 			if (avatarItem == null) {
 				DownloadItemSkip();
 				return;
 			}
-			downloadSuccessCallback = successCallback;
-			downloadFailCalback = failCallback;
 			
 			if (texture == null) {
 				string searchUrl = avatarItem.itemImagePath;
