@@ -141,6 +141,12 @@ namespace CYDAVIK.MyLessons.V1
 		/// </summary>
 		private void SelectMyLessons()
 		{
+			if(this.pooledScroller == null)
+			{
+				savedFilterState = LessonsFilterState.MY_LESSONS;
+				return;
+			}
+
 			if(currentFilter == LessonsFilterState.MY_LESSONS)
 			{
 				return;
@@ -160,6 +166,12 @@ namespace CYDAVIK.MyLessons.V1
 		/// </summary>
 		private void SelectCompletedLessons()
 		{
+			if(this.pooledScroller == null)
+			{
+				savedFilterState = LessonsFilterState.COMPLETED_LESSONS;
+				return;
+			}
+
 			if(currentFilter == LessonsFilterState.COMPLETED_LESSONS)
 			{
 				return;
