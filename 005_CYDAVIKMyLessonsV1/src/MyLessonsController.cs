@@ -39,7 +39,7 @@ namespace CYDAVIK.MyLessons.V1
 			this.View.ButtonBack.onClick.AddListener (OnBackButtonClicked);
 
 			// Turned off by the list controller after its prefab loads, or by ShowNoLessonsView;
-			// the fail and timeout handlers only log and leave it shown.
+			// the fail and timeout handlers log and turn it off.
 			this.loadingIndicator.ShowLoadingSpinner(true, "MyLessons");
 
             apiServices.GetMyLessons (OnGetLessonsSuccess, OnGetLessonsFail, OnGetLessonsTimeout);
@@ -84,17 +84,19 @@ namespace CYDAVIK.MyLessons.V1
         /// </summary>
         private bool HasLessonsAvailable()
 		{
-			return model.Payload.MemberLessonIds.Count > 0;
+			return model.Payload.MemberLessonIds != null && model.Payload.MemberLessonIds.Count > 0;
 		}
 
 		private void OnGetLessonsFail(string failError)
 		{
 			Debug.LogError("Fail to get lessons data, error = " + failError);
+			this.loadingIndicator.ShowLoadingSpinner(false, "MyLessons");
 		}
 		
 		private void OnGetLessonsTimeout()
 		{
 			Debug.Log("Timeout to get lessons data");
+			this.loadingIndicator.ShowLoadingSpinner(false, "MyLessons");
 		}
 
 		private void OnBackButtonClicked()

@@ -19,8 +19,9 @@ namespace CYDAVIK.MyLessons.V1
 
 		public void GetMyLessons( Action<IMyLessonsPayload> successCallback, Action<string> failCallback, System.Action timeoutCallback ){
 
-			// Only the success callback is stored; the failure and timeout callbacks are not kept.
 			this.successCallback = successCallback;
+			this.failCallback = failCallback;
+			this.timeoutCallback = timeoutCallback;
 
 			// Resources have to be listed before the lessons request can be made, so the request
 			// runs as this call's continuation.
@@ -57,12 +58,16 @@ namespace CYDAVIK.MyLessons.V1
 		private void RequestFail() {
 			
 			Debug.LogError("Failing to retrieve lessons data");
-			
+			if( failCallback != null ) {
+				failCallback( "Failing to retrieve lessons data" );
+			}
 		}
 		private void RequestTimeout() {
 			
 			Debug.LogError("Failing to retrieve lessons data");
-			
+			if( timeoutCallback != null ) {
+				timeoutCallback();
+			}
 		}
 
 		 
