@@ -147,6 +147,19 @@ namespace CYDAVIK.UIComponents.PooledScrollRect.V1.Core {
                 }
             }
         }
+        /// <summary>register event handlers again after the component was disabled</summary>
+        protected void OnEnable() {
+            if (_uiBehaviourEventAdapter != null) {
+                _uiBehaviourEventAdapter.RectTransformDimensionsChange -= OnViewportDimensionsChanged;
+                _uiBehaviourEventAdapter.RectTransformDimensionsChange += OnViewportDimensionsChanged;
+            }
+            if (_started && _scrollRect != null) {
+                _scrollRect.onValueChanged.RemoveListener(OnScrollValueChanged);
+                _scrollRect.onValueChanged.AddListener(OnScrollValueChanged);
+                _lastScrollPosition = _scrollRect.normalizedPosition;
+            }
+        }
+
         /// <summary>unregister event handlers</summary>
         protected void OnDisable() {
             if (_uiBehaviourEventAdapter != null) {
@@ -162,6 +175,9 @@ namespace CYDAVIK.UIComponents.PooledScrollRect.V1.Core {
         /// <param name="args">Event args</param>
         private void OnViewportDimensionsChanged(object sender, System.EventArgs args) {
             var newRect = _scrollRect.viewport.rect;
+            if (_modelProvider == null || _itemMutator == null) {
+                return;
+            }
             // The content size is not recomputed here, only how many pooled items are needed to
             // cover the new viewport.
             UpdateNumItems();
