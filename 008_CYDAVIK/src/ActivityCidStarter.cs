@@ -78,8 +78,8 @@ public class ActivityCidStarter
         }
         else
         {
-            // A null response throws here, because the log line reads fields through apiResponse.
-            Debug.LogError("Wrong response or unknown activity type=" + apiResponse.m_payload.m_engineInfo.m_activityInfo.m_type);
+            // The log line reads no fields through apiResponse, which may be null or carry no payload.
+            Debug.LogError("Wrong response or failed request for activity start");
         }
     }
 
