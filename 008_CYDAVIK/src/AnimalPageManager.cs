@@ -116,7 +116,7 @@ public class AnimalPageManager : MonoBehaviour
         else
         {
             m_currentAnimalIndex--;
-            if (m_currentAnimalIndex < 0)
+            if (m_currentAnimalIndex < 0 || m_currentAnimalIndex > m_currentAnimal.m_animals.Length-1)
             {
                 m_currentAnimalIndex = m_currentAnimal.m_animals.Length-1;
             }
