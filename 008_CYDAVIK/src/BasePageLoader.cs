@@ -56,8 +56,8 @@ public class BasePageLoader : MonoBehaviour
     {
         BasePage baseController = obj.GetComponent<BasePage>();
 
-        // This path loads the JSON before m_gameObjectInstance is set, so OnAssetsTextLoaded will
-        // only log an error unless it was set earlier.
+        // m_gameObjectInstance is set before the JSON loads so OnAssetsTextLoaded can deliver it.
+        m_gameObjectInstance = obj;
         if (!string.IsNullOrEmpty(m_additionalContentJson))
         {
             ExtractAdditionalAssets();
@@ -87,7 +87,7 @@ public class BasePageLoader : MonoBehaviour
         {
             ExtractAdditionalAssets();
         }
-        else
+        else if (LoadingIndicatorHandler.instance != null)
         {
             LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
         }
