@@ -155,6 +155,9 @@ public class BasicsSpanishActivitiesManager : MonoBehaviour
 		else
 		{
 			Debug.Log("Get Info FAILED!");
+
+			// stop loader
+			LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
 		}
 	}
 
@@ -342,6 +345,11 @@ public class BasicsSpanishActivitiesManager : MonoBehaviour
                         BasicsSpanishActivity.Create(kvp.Value, (obj) => {
                             // The callback may arrive after the cell was destroyed by a page
                             // switch; the parent reference is then no longer valid.
+                            if (childTransf == null)
+                            {
+                                Destroy(obj.gameObject);
+                                return;
+                            }
                             obj.transform.SetParent(childTransf.transform, false);
                             obj.GetComponent<RectTransform>().pivot = Vector2.zero;
                             obj.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
