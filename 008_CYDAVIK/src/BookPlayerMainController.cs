@@ -22,7 +22,7 @@ public class BookPlayerMainController : MonoBehaviour
 	void Awake ()
 	{
 		// Parameters are passed only when the scene loader has them; OnActivityStart reads the CID
-		// from SceneLoader either way.
+		// from SceneLoader when one is present.
 		if (SceneLoader.instance != null && SceneLoader.instance.navigateParametersObject != null)
 		{
 			OnActivityStart (SceneLoader.instance.navigateParametersObject);
@@ -39,7 +39,7 @@ public class BookPlayerMainController : MonoBehaviour
 	/// <param name="p_navigateParameters">Navigation parameters.</param>
 	void OnActivityStart (SerializableObject p_navigateParameters)
 	{
-		if (SceneLoader.instance.navigateParameters.ContainsKey ("cid"))
+		if (SceneLoader.instance != null && SceneLoader.instance.navigateParameters.ContainsKey ("cid"))
 		{
 			m_CID = SceneLoader.instance.navigateParameters ["cid"];
 		}

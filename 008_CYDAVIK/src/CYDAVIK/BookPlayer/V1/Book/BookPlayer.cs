@@ -239,8 +239,8 @@ namespace CYDAVIK.BookPlayer.V1.Book
 			CYDAVIK.BookPlayer.V1.Utils.LoadingSpinner.Show ();
 
 			// This is the shared navigation dictionary itself, not a copy, so the keys written
-			// below stay visible to later readers such as EndActvityCompleted.
-			Dictionary<string, string> parameters = SceneLoader.instance.navigateParameters;
+			// below stay visible to later readers such as EndActvityCompleted. With no scene loader a new one is used.
+			Dictionary<string, string> parameters = SceneLoader.instance != null ? SceneLoader.instance.navigateParameters : new Dictionary<string, string> ();
 			parameters ["cid"] = m_CID;
 			parameters ["pageDetail"] = "native member::native activities:native book player";	
 
