@@ -94,10 +94,10 @@ namespace CYDAVIK.AE.V1
                     // whole texture.
                     image.sprite = Sprite.Create(displayModel.image,
                         new Rect(0.0f, 0.0f, displayModel.image.width, displayModel.image.height), Vector2.zero);
-                    // A Button on the image gets OnButtonClicked here and again from the loop
-                    // below, so one click runs it twice. Calling OnSetup again adds more
+                    // A Button on an image outside this answer gets OnButtonClicked here; buttons
+                    // under this answer get it from the loop below. Calling OnSetup again adds more
                     // listeners.
-                    if(image.GetComponent <Button>())
+                    if(image.GetComponent <Button>() && !image.transform.IsChildOf(transform))
                     image.GetComponent<Button>().onClick.AddListener(OnButtonClicked);
                 }
             }
