@@ -109,6 +109,7 @@ namespace CYDAVIK.AE.V1
 			_audioQueue.Clear();
 			_playedCount = 0;
 			_lastActionTime = 0;
+			CurrentPos = 0;
 			_audioIsLoading = true;
 			_timeWaitingForAudio = 0;
 			// After logic set up, update UI
@@ -181,6 +182,7 @@ namespace CYDAVIK.AE.V1
 				UnityAudioPlayerController.instance.StopSound(_audioName);
 			}
 			_lastActionTime = 0;
+			CurrentPos = 0;
 			_isPlaying = false;
 			View.Pause();
 		}
@@ -289,6 +291,7 @@ namespace CYDAVIK.AE.V1
 			_playedCount++;
 			_isPlaying = false;
 			_lastActionTime = 0;
+			CurrentPos = 0;
 
 			View.SetProgress(1);
 			View.Pause();
