@@ -18,7 +18,7 @@ namespace CYDAVIK.AE.V1
         {
             // Needs at least 8 sprites. Value v reads index v+8, so the sheet needs more than v+8
             // entries, for example 11 or more when v is 2.
-            if (spriteSheet.Length < 8)
+            if (spriteSheet == null || spriteSheet.Length < 8)
             {
                 CYDAVIKLog.LogWarning("Invalid Sprite Sheet");
                 return;
