@@ -120,8 +120,7 @@ namespace CYDAVIK.AE.V1
         }
 
         /// <summary>
-        /// correctWord is accepted but never stored, so the correctWord property stays null after
-        /// this constructor.
+        /// correctWord is stored in the correctWord property.
         /// </summary>
         public QuestionDisplayModelOneWordAnswer(int id,        //id
                                                     int protoId,   //id of proto card
@@ -131,6 +130,7 @@ namespace CYDAVIK.AE.V1
                                                     string correctWord)
             : base(id, protoId, sound, text, image)
         {
+            this.correctWord = correctWord;
         }
 
         public string  correctWord { get; set; }
