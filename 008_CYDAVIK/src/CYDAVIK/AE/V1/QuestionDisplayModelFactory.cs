@@ -417,9 +417,8 @@ namespace CYDAVIK.AE.V1
 	            }
 	        }
 
-			// Reads Answers.Count without a null check, unlike the branches above, so a payload
-			// with a null answer list throws here.
-			if (_assessmentPayloadData.Answers.Count > 0)
+			// Reads Answers.Count only when the answer list is present, like the branches above.
+			if (_assessmentPayloadData.Answers != null && _assessmentPayloadData.Answers.Count > 0)
 			{
 				cardPrefab.answerType = (int) _assessmentPayloadData.Answers[0].Type;
 			}
@@ -503,6 +502,7 @@ namespace CYDAVIK.AE.V1
                         _commandDispatcher.Dispatch(new AssessmentPreloadingImageCommand(screenData.m_id, item.m_image, item.m_questionID, true));
                     }
                 }
+                if (payLoad.m_answersInfo != null)
                 foreach (AnswerInfoData item in payLoad.m_answersInfo.Values) {
                     if (!String.IsNullOrEmpty(item.m_image)) {
                         DownloadImage(screenData.m_id, item.m_image);
