@@ -93,6 +93,7 @@ namespace CYDAVIK.AE.V1
             // An auto-next screen leaves GoToNextScreen subscribed until the audio completes.
             // Unsubscribing here stops a late completion from submitting the next screen.
             AudioPlayer.OnAudioCompleted -= GoToNextScreen;
+            IsAutoNextScreen = false;
         }
 
         public override void OnViewSetup(IView view)
