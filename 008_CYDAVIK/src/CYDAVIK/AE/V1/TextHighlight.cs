@@ -343,6 +343,8 @@ namespace CYDAVIK.AE.V1
             // Draws only on first show; later shows reuse the existing images.
             if (m_highlightImages == null || m_highlightImages.Count == 0)
             {
+                if (m_highlightImages == null) { m_highlightImages = new List<Image>(); }
+                if (m_highlightTransform == null) { m_highlightTransform = m_textMesh.rectTransform; }
                 switch (m_highlightMode)
                 {
                     case HighlightMode.Word:
@@ -432,6 +434,12 @@ namespace CYDAVIK.AE.V1
             if (m_stillTime > 0f && m_duration >= m_stillTime)
             {
                 m_isAnimationNeed = false;
+            }
+
+            // Fades out again while looping or until the still time has run out.
+            if (m_isLoopNeed || (m_stillTime > 0f && m_isShowed))
+            {
+                AnimateOut();
             }
         }
 
