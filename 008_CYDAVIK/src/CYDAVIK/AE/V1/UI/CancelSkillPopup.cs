@@ -60,13 +60,13 @@ namespace CYDAVIK.AE.V1.UI
         }
 
         /// <summary>
-        /// Looks up by the full resource path as the object name. An instantiated object is named
-        /// with a "(Clone)" suffix, so the lookup depends on whatever the object's name is at that
-        /// time.
+        /// Looks up the first active object carrying a CancelSkillPopup component, whatever its
+        /// name or place in the hierarchy.
         /// </summary>
         public static CancelSkillPopup Find()
         {
-            var Go = GameObject.Find(PREFAB_NAME);
+            var Found = FindObjectOfType<CancelSkillPopup>();
+            var Go = Found != null ? Found.gameObject : null;
             CancelSkillPopup Object = null;
 
             if (Go != null)
