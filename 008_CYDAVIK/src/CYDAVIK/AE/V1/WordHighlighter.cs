@@ -6,6 +6,7 @@ using MovementEffects;
 
 using System.Collections;
 using System;
+using System.Linq;
 
 namespace CYDAVIK.AE.V1
 {
@@ -45,7 +46,8 @@ namespace CYDAVIK.AE.V1
         private Color _selectedColor;
 
         public event Action<int, bool> WordSelected;
-        public IEnumerable<int> SelectedIndecies => _wordHighlights.Keys;
+        public IEnumerable<int> SelectedIndecies =>
+            _wordHighlights.Where(pair => pair.Value.State == HighlightState.Clicked).Select(pair => pair.Key);
 
         private readonly Dictionary<int, HighlightElement> _wordHighlights =
             new Dictionary<int, HighlightElement>();
