@@ -27,6 +27,7 @@ namespace CYDAVIK.Adjust.V1
 
         private void OnDestroy()
         {
+            WebviewEventDispatcher.AdjustEventAction -= LogAdjustEvent;
             Transmitter.instance.RemoveListener<LoginSuccessSC>(HandleSC);
         }
 
