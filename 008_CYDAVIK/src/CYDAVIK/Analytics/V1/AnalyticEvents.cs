@@ -37,8 +37,8 @@ namespace CYDAVIK.Analytics.V1
         }
 
         /// <summary>
-        /// Rebuilds kvp from the two lists before serialization. Extra items in the longer list are
-        /// ignored. A duplicate key keeps the last value.
+        /// Copies kvp into the two lists before serialization. Both lists end up the same
+        /// length. Each key appears once.
         /// </summary>
         public virtual void OnBeforeSerialize()
         {
@@ -47,16 +47,15 @@ namespace CYDAVIK.Analytics.V1
                 kvp = new Dictionary<string, string>();
             }
 
-            // Clearing first means keys already in kvp but absent from the lists are dropped at
+            // Rebuilding the lists first means entries no longer in kvp are dropped at
             // this point.
-            kvp.Clear();
+            kvpKeys = new List<string>();
+            kvpValues = new List<string>();
 
-            if (kvpKeys != null && kvpValues != null)
+            foreach (var pair in kvp)
             {
-                for (int i = 0; i < Math.Min(kvpKeys.Count, kvpValues.Count); ++i)
-                {
-                    kvp[kvpKeys[i]] = kvpValues[i];
-                }
+                kvpKeys.Add(pair.Key);
+                kvpValues.Add(pair.Value);
             }
         }
 
