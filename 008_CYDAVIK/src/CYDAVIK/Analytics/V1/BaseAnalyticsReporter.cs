@@ -316,6 +316,7 @@ namespace CYDAVIK.Analytics.V1
 				{
 					this.m_readPayloadList = this.m_writePayloadList;
 					this.ResetFileNumber();
+					this.WriteToFile(this.m_writePayloadList, this.m_writeFileName);
 					return;
 				}
 				// The next file is present, so the new read index is stored for restarts; a gap in
