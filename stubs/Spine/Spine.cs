@@ -127,6 +127,7 @@ namespace Spine
         internal TrackEntry next;
         public Animation Animation { get { return animation; } }
         public int TrackIndex { get { return trackIndex; } }
+        public bool Loop { get { return loop; } set { loop = value; } }
         public override string ToString() { return animation == null ? "<none>" : animation.name; }
     }
 

@@ -277,13 +277,19 @@ namespace CYDAVIK.AnimationLayer.V1
             if (_loopsForTracks[trackIndex] > 0)
             {
                 _loopsForTracks[trackIndex]--;
+                if (_loopsForTracks[trackIndex] == 0)
+                {
+                    trackEntry.Loop = false;
+                }
             }
 
             if (_loopsForTracks[trackIndex] == 0)
             {
                 if (_onCompleteCallback[trackIndex] != null)
                 {
-                    _onCompleteCallback[trackIndex]();
+                    var onComplete = _onCompleteCallback[trackIndex];
+                    _onCompleteCallback[trackIndex] = null;
+                    onComplete();
                 }
 
                 if (_onEventCallback[trackIndex] != null)
