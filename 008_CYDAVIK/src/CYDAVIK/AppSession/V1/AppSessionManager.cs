@@ -273,7 +273,12 @@ namespace CYDAVIK.AppSession.V1
 			}
 			else
 			{
-				// On a failed response m_error is read without a null check.
+				// A failed response without a payload or error object is reported as a failed response.
+				if (payload.m_payload == null || payload.m_payload.m_error == null)
+				{
+					HandleLoginFailure();
+					return;
+				}
 				OnLoginError(payload.m_payload.m_error.m_code);
 				Transmitter.instance.Send(new LoginErrorSC(payload.m_payload.m_error.m_code));
 			}
@@ -418,10 +423,17 @@ namespace CYDAVIK.AppSession.V1
 			// The hash stored is the one computed before the request; the response does not change
 			// it.
 			PlayerPrefs.SetString(CONTENT_HASH_PLAYER_PREFS, instance.GetLoginHash());
-			PlayerPrefs.SetString(TOKEN_PLAYER_PREFS, instance.GetToken());
+			string liveToken = instance.GetToken();
+			if (!String.IsNullOrEmpty(liveToken))
+			{
+				PlayerPrefs.SetString(TOKEN_PLAYER_PREFS, liveToken);
+			}
 			PlayerPrefs.Save();
 
-			MobilePluginControl.instance.SetXauthToken(instance.GetToken());
+			if (!String.IsNullOrEmpty(liveToken))
+			{
+				MobilePluginControl.instance.SetXauthToken(liveToken);
+			}
 
 			Transmitter.instance.Send(new ValidatedSessionSC(response.userDataPayload));
 			m_restoringSession = false;
