@@ -442,7 +442,7 @@ namespace CYDAVIK.Art.V1
                         nextCid += "&bid=" + m_navigateParameters["bid"];
                     }
                 }
-                else if (apiResponse.m_payload.nextMemberLessonActivityId != 0)
+                else if (apiResponse.m_payload.nextMemberLessonActivityId != 0 && apiResponse.m_payload.activityInfo != null && apiResponse.m_payload.activityInfo.ContainsKey(apiResponse.m_payload.nextMemberLessonActivityId))
                 {
                     nextCid = apiResponse.m_payload.activityInfo[apiResponse.m_payload.nextMemberLessonActivityId].m_url;
                     UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.SiteRootUrl), "member_lesson_id", m_navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);

@@ -321,7 +321,7 @@ namespace CYDAVIK.Puzzles.V1
                         nextUrl = nextUrl + "&bid=" + m_navigationParameters["bid"];
                     }
                 }
-                else if (apiResponse.m_payload.nextMemberLessonActivityId != 0)
+                else if (apiResponse.m_payload.nextMemberLessonActivityId != 0 && apiResponse.m_payload.activityInfo != null && apiResponse.m_payload.activityInfo.ContainsKey(apiResponse.m_payload.nextMemberLessonActivityId))
                 {
                     // Used when there is no next activity in this block but a next lesson activity
                     // id is set.
