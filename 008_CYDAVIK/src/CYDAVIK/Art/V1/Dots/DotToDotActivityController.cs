@@ -170,6 +170,12 @@ namespace CYDAVIK.Art.V1.Dots
         {
             CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>> webResponse = response as CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>>;
 
+            if (webResponse == null || !webResponse.m_success || webResponse.m_payload == null)
+            {
+                OnErrorOccured("Payload response failed!");
+                return;
+            }
+
             m_startActivityPayload = webResponse.m_payload;
         }
 
