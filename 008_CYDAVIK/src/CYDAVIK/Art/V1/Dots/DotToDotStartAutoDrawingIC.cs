@@ -20,12 +20,12 @@ namespace CYDAVIK.Art.V1.Dots
         }
 
         /// <summary>
-        /// This constructor leaves secondDotIndex at 0 rather than -1, so Execute takes the two-dot
-        /// path and fires only when firstDotIndex is -1 and the current dot is 0.
+        /// This constructor sets secondDotIndex to -1, so Execute takes the single-dot path.
         /// </summary>
         public DotToDotStartAutoDrawingIC(int dotIndex)
         {
             firstDotIndex = dotIndex;
+            secondDotIndex = -1;
         }
 
         public int firstDotIndex { get; set; }
@@ -119,9 +119,8 @@ namespace CYDAVIK.Art.V1.Dots
                 {
                     oldActivelayerTexture = activeLayer.texture;
                     activeLayer.texture = newLayerTexture;
-                    // This comparison always holds right after the assignment above, so
-                    // oldActivelayerTexture is cleared here and set again below.
-                    if (newLayerTexture == activeLayer.texture)
+                    // Nothing is kept for undo when the new texture is the same as the old one.
+                    if (newLayerTexture == oldActivelayerTexture)
                     {
                         oldActivelayerTexture = null;
                     }
@@ -142,7 +141,10 @@ namespace CYDAVIK.Art.V1.Dots
 
                 if (newLayerTexture != null)
                 {
-                    oldActivelayerTexture = activeLayer.texture;
+                    if (activeLayer.texture != newLayerTexture)
+                    {
+                        oldActivelayerTexture = activeLayer.texture;
+                    }
                     activeLayer.texture = newLayerTexture;
                     returnList.Add(new UpdateLayerTextureOC(activeLayer.id, activeLayer.texture, activeLayer.rect, activeLayer.textureRect));
                 }
