@@ -169,8 +169,8 @@ namespace CYDAVIK.Art.V1.EndDialog
         #region Implement Method
         void OnSaveButton()
         {
-            // The indicator is turned on before the readiness check, so it stays up if the art is
-            // not ready yet.
+            // The indicator is turned on before the readiness check and turned off again if the
+            // art is not ready yet.
             LoadingIndicatorHandler.instance.ShowProgressIndicator(true, null);
             InitArtActivitySaver();
             if (m_activitySaver != null && m_activitySaver.IsArtReady())
@@ -179,6 +179,10 @@ namespace CYDAVIK.Art.V1.EndDialog
                 // confirmation once.
                 m_activitySaver.ArtSaved += OnSaveArt;
                 m_activitySaver.SaveArtActivityToServer();
+            }
+            else
+            {
+                LoadingIndicatorHandler.instance.ShowProgressIndicator(false, null);
             }
         }
         void OnSaveArt(CYDAVIKWebServicesResponse<UserArtSavedPayload> payload)
@@ -257,6 +261,10 @@ namespace CYDAVIK.Art.V1.EndDialog
             {
                 m_activitySaver.ArtSaved += OnSaveArtMakePuzzle;
                 m_activitySaver.SaveArtActivityToServer();
+            }
+            else
+            {
+                CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.ShowProgressIndicator(false, null);
             }
         }
 
