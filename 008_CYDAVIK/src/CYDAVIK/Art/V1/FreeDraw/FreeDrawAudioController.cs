@@ -8,7 +8,7 @@ namespace CYDAVIK.Art.V1.FreeDraw
     /// <summary>
     /// Plays and stops background music on the activity start and end commands.
     /// </summary>
-    public class FreeDrawAudioController : UnityEngine.MonoBehaviour, IMonoListener<StartActivityOC>
+    public class FreeDrawAudioController : UnityEngine.MonoBehaviour, IMonoListener<StartActivityOC>, IMonoListener<EndActivityOC>
     {
         protected int m_currentLevel;
         protected string soundNowPlayingID;
@@ -37,8 +37,7 @@ namespace CYDAVIK.Art.V1.FreeDraw
         }
 
         /// <summary>
-        /// The listener interface above names only StartActivityOC, so this handler is reached only
-        /// if the framework dispatches EndActivityOC some other way.
+        /// Handles the EndActivityOC command, registered through the listener interface above.
         /// </summary>
         public float HandleOC(EndActivityOC command)
         {
