@@ -10,7 +10,7 @@ using CYDAVIK.Core.V1.UI;
 
 namespace CYDAVIK.Art.V1.PaintByMVC
 {
-    public class LayerViewParent : MonoBehaviour, IMonoListener<EndActivityOC>
+    public class LayerViewParent : MonoBehaviour, IMonoListener<EndActivityOC>, IMonoListener<PaintByEndDrawingOC>
     {
         [SerializeField]
         Image m_blocker;
@@ -30,8 +30,8 @@ namespace CYDAVIK.Art.V1.PaintByMVC
             
         public float HandleOC(PaintByEndDrawingOC command)
         {
-            // Enables the done button once a region has been filled.
-            ArtToolBox.Find().doneButtonEnable = true;
+            // Enables the side tray's done button again once an end dialog has closed.
+            FindObjectOfType<SideTray>().EnableButtonDone();
 
             return 0;
         }

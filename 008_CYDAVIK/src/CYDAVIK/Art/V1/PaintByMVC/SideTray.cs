@@ -182,6 +182,11 @@ namespace CYDAVIK.Art.V1.PaintByMVC
             }
         }
 
+        public void EnableButtonDone()
+        {
+            m_done.interactable = true;
+        }
+
         public void ResetButtonDone()
         {
             m_done.interactable = false;
