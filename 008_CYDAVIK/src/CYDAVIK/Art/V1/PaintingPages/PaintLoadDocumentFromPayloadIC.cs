@@ -29,7 +29,7 @@ namespace CYDAVIK.Art.V1.PaintingPages
         }
 
         /// <summary>
-        /// Variant with a preloaded main texture; assetBundle stays unset, yet Execute reads it for
+        /// Variant with a preloaded main texture; assetBundle stays unset, so Execute skips
         /// offsets and colour guides.
         /// </summary>
         public PaintLoadDocumentFromPayloadIC(StartPaintingActivityPayload paintPayload, Texture2D mainTexture)
@@ -113,7 +113,7 @@ namespace CYDAVIK.Art.V1.PaintingPages
                 colorGuideNames.Add(payload.m_engineInfo.m_contentInfo.m_colorGuide[i].Split('.')[0]);
             }
 
-            for (int i = 0; i < colorGuideCount; i++)
+            for (int i = 0; assetBundle != null && i < colorGuideCount; i++)
             {
                 Texture2D t = assetBundle.LoadAsset<Texture2D>(colorGuideNames[i]);
                 m_colorGuideTextures.Add(t);
@@ -135,7 +135,7 @@ namespace CYDAVIK.Art.V1.PaintingPages
         /// </summary>
         private void TryLoadOffsets()
         {
-            var offsets = assetBundle.LoadAsset("offsets") as TextAsset;
+            var offsets = assetBundle == null ? null : assetBundle.LoadAsset("offsets") as TextAsset;
             if (offsets == null)
             {
                 Debug.Log("Can't load offsets TextAsset from bundle!");
