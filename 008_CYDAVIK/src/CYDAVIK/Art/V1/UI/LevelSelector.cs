@@ -213,13 +213,15 @@ namespace CYDAVIK.Art.V1.UI
         /// <returns>The level selector if one exists, null otherwise</returns>
         public static LevelSelector Find()
         {
-            GameObject myGameObject = GameObject.Find(CONTAINER_NAME);
-
             LevelSelector levelSelector = null;
 
-            if (myGameObject != null)
+            foreach (LevelSelector candidate in FindObjectsOfType<LevelSelector>())
             {
-                levelSelector = myGameObject.GetComponent<LevelSelector>();
+                if (candidate.gameObject.name == CONTAINER_NAME)
+                {
+                    levelSelector = candidate;
+                    break;
+                }
             }
 
             return levelSelector;
