@@ -451,7 +451,7 @@ namespace CYDAVIK.Art.V1.UI
             rect.DOLocalMove(new Vector2(0, m_canvas.GetComponent<RectTransform>().rect.yMin), TWEEN_OUT_DURATION);
 
             // for blank spot under panel for placing text on canvas
-            m_imageHolderImageComponent.DOFade(TWEEN_OUT_DURATION, TWEEN_OUT_DURATION);
+            m_imageHolderImageComponent.DOFade(0.0f, TWEEN_OUT_DURATION);
             yield return new WaitForSeconds(TWEEN_OUT_DURATION);
             artToolbox.ActiveTextMode(false);
         }
