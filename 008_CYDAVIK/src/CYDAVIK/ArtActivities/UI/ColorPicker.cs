@@ -448,8 +448,13 @@ namespace CYDAVIK.ArtActivities.UI
             GameObject gameObject = Instantiate(Resources.Load(prefab_name)) as GameObject;
             gameObject.name = container_name;
             gameObject.transform.SetParent(parent, false);
-            // The script is added at runtime rather than taken from the prefab.
-            ColorPicker component = gameObject.AddComponent<ColorPicker>();
+            // The script is taken from the prefab, so its serialized references are kept; it is
+            // added at runtime only when the prefab lacks it.
+            ColorPicker component = gameObject.GetComponent<ColorPicker>();
+            if (component == null)
+            {
+                component = gameObject.AddComponent<ColorPicker>();
+            }
             return component;
         }
 
