@@ -44,7 +44,7 @@ namespace CYDAVIK.ArtActivities.UI
             GameObject container       = GameObject.Instantiate(Resources.Load(path)) as GameObject;
             container.name             = containerName;
             container.transform.SetParent(parent, false);
-            ShapePanel panel              = container.AddComponent<ShapePanel>();
+            ShapePanel panel              = container.GetComponent<ShapePanel>();
             return panel;
         }
 
