@@ -18,6 +18,8 @@ namespace CYDAVIK.ArtActivities.UI
         public void UpdateShapeColor()
         {
             // Indexes by currentToolId, so this throws if the tool id is beyond the shape list.
+            for (int i = 0; i < m_shapeList.Count; i++)
+                m_shapeList[i].enabled = false;
             m_shapeList[currentToolId].enabled = true;
         }
     }
