@@ -61,9 +61,12 @@ namespace CYDAVIK.ArtActivities.UI {
             pfToolSet.name = CONTAINER_NAME;
 
             pfToolSet.transform.SetParent(parent, false);
-            // AddComponent adds another TestToolSet even if the prefab already has one, and the
-            // new one's serialized fields are empty.
-            TestToolSet toolSet = pfToolSet.AddComponent<TestToolSet>();
+            // The prefab's own TestToolSet carries the serialized fields; a component is only
+            // added when the prefab has none.
+            TestToolSet toolSet = pfToolSet.GetComponent<TestToolSet>();
+            if (toolSet == null) {
+                toolSet = pfToolSet.AddComponent<TestToolSet>();
+            }
 
             return toolSet;
         }
