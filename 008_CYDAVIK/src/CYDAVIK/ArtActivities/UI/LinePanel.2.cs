@@ -47,9 +47,7 @@ namespace CYDAVIK.ArtActivities.UI
             GameObject container       = GameObject.Instantiate(Resources.Load(path)) as GameObject;
             container.name             = containerName;
             container.transform.SetParent(parent, false);
-            // The component is added at run time, so its serialized arrays stay empty unless the
-            // prefab already carries them.
-            LinePanel panel              = container.AddComponent<LinePanel>();
+            LinePanel panel              = container.GetComponent<LinePanel>();
             return panel;
         }
 

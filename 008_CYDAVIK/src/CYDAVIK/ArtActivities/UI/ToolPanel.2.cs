@@ -62,7 +62,7 @@ namespace CYDAVIK.ArtActivities.UI
             GameObject container       = Instantiate(Resources.Load(path)) as GameObject;
             container.name             = containerName;
             container.transform.SetParent(parent, false);
-            ToolPanel panel              = container.AddComponent<ToolPanel>();
+            ToolPanel panel              = container.GetComponent<ToolPanel>();
 
             return panel;
         }
