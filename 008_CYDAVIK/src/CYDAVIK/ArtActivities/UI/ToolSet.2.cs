@@ -227,8 +227,8 @@ namespace CYDAVIK.ArtActivities.UI
 		}
 
 		/// <summary>
-		/// Loads the tablet or phone prefab from Resources, chosen by device type, and adds a new
-		/// ToolSet to the instance.
+		/// Loads the tablet or phone prefab from Resources, chosen by device type, and returns the
+		/// ToolSet on the instance.
 		/// </summary>
 		public static ToolSet Create(Transform parent)
 		{
@@ -248,7 +248,7 @@ namespace CYDAVIK.ArtActivities.UI
 			// false keeps the prefab's local layout under the new parent instead of keeping its
 			// world placement.
 			container.transform.SetParent (parent, false);
-			var toolset = container.AddComponent<ToolSet> ();
+			var toolset = container.GetComponent<ToolSet> ();
 			return toolset;
 		}
 
