@@ -198,6 +198,7 @@ namespace CYDAVIK.ArtActivities.UI
         {
             // Only an exact palette match moves the selector; a color not in the list leaves it
             // where it was.
+            m_currentColor = color;
             for (int i = 0; i < m_colorPickList.Count; ++i)
             {
                 if (UtilsColor.CompareColor(m_colorPickList[i].color, color))
