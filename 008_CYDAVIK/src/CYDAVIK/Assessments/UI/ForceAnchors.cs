@@ -55,6 +55,12 @@ namespace CYDAVIK.Assessments.UI
             this.SetAnchors();
         }
 
+        protected override void OnTransformParentChanged()
+        {
+            base.OnTransformParentChanged();
+            this.SetAnchors();
+        }
+
         /// <summary>
         /// Applies inspector edits immediately in the editor.
         /// </summary>
