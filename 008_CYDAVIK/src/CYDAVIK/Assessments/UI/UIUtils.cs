@@ -64,7 +64,7 @@ namespace CYDAVIK.Assessments.UI
 
                 for (int colCount = 0; colCount < cols; colCount++)
                 {
-                    Vector2 pivotPoint = new Vector2((colCount * w) + Mathf.Floor(0.5f * w), (rowCount * h) + Mathf.Floor(0.5f * h));
+                    Vector2 pivotPoint = new Vector2(0.5f, 0.5f);
                     // Texture rects count from the bottom-left, so row 0 is the bottom strip. Each
                     // cell is inset one pixel at the top and bottom, e.g. h 32 yields a 30-high
                     // sprite.
