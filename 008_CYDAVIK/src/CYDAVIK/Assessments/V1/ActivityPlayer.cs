@@ -78,6 +78,9 @@ namespace CYDAVIK.Assessments.V1
 		{
 			CYDAVIKLog.Log("EndActvityCompleted, response = " + Newtonsoft.Json.JsonConvert.SerializeObject(response, Newtonsoft.Json.Formatting.Indented));
 
+			if ( response.m_payload == null )
+				return;
+
             string continueUrl = string.Empty;
             // The next URL is taken in order of preference: the next cid in the block, then the
             // next member lesson activity, then the "continueTo" navigation parameter, then an
