@@ -73,13 +73,14 @@ namespace CYDAVIK.Assessments.V1
         {
             _parentAssessmentNotificationPopup = ParentAssessmentNotificationPopupView.Create(UiLayer);
             _parentAssessmentNotificationPopup.BuildItems(_notificationService.CurrentPayload);
+            _parentAssessmentNotificationPopup.Closed += NotificationPopupOnClosed;
             UiLayer.ShowModal(_parentAssessmentNotificationPopup);
             _parentAssessmentNotificationPopup.Show();
             _assessmentModalService.AddActiveModal(_parentAssessmentNotificationPopup.gameObject, 10);
         }
 
         /// <summary>
-        /// Not subscribed in the shown code.
+        /// Subscribed when the notification popup is shown.
         /// </summary>
         void NotificationPopupOnClosed()
         {

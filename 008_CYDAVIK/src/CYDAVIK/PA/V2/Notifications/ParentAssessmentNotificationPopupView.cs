@@ -12,6 +12,8 @@ namespace CYDAVIK.PA.V2.Notifications
 	{
 		public static readonly string PREFAB_NAME = "ParentAssessmentNotificationPopup";
 
+		public event System.Action Closed;
+
 		private const string TOUR_MESSAGE = "Take a tour of the Assessment Center.";
 		private const string IN_PROGRESS_MESSAGE = "{0} has not finished the {1} assessment.";
 		private const string NEVER_STARTED_MESSAGE = "{0} has not started the {1} assessment.";
@@ -29,6 +31,15 @@ namespace CYDAVIK.PA.V2.Notifications
 		{
 			base.Awake();
 			m_closeButton.onClick.AddListener(OnCancelButton);
+		}
+
+		public override void Close()
+		{
+			if (Closed != null)
+			{
+				Closed.Invoke();
+			}
+			base.Close();
 		}
 
 		public static ParentAssessmentNotificationPopupView Create(UILayer uiLayer)
