@@ -70,9 +70,12 @@ namespace CYDAVIK.Assessments.V1
                     continue;
                 }
 
-                // A missing skill gives null here, and SkillName below would then throw. Only
-                // lesson info is null-checked.
+                // A missing skill gives null here, and that skill is skipped.
                 SkillInfoPayload skillInfo = _assessmentData.Payload.LessonInfo.GetSkillInfoById(skillId);
+                if (skillInfo == null)
+                {
+                    continue;
+                }
                 // If this returns null, the foreach below throws.
                 int[] recommendedLessonIds = _assessmentData.Payload.LessonInfo.GetLessonsBySkillId(skillId);
 
