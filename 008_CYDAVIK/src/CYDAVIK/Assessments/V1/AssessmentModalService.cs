@@ -57,7 +57,7 @@ namespace CYDAVIK.Assessments.V1
             {
                 Tuple<int, GameObject> tuple = new Tuple<int, GameObject>(priority, go);
 
-                // While a warning modal is open the new modal's active state is left alone; it
+                // While a warning modal is open the new modal is hidden; it
                 // becomes visible only through the restore in OnAssessmentWarningClosed or
                 // RemoveActiveModal, and then only if it is on top.
                 if (_assessmentCenterWarningModal == null)
@@ -80,6 +80,10 @@ namespace CYDAVIK.Assessments.V1
 
                         tuple.Second.SetActive(true);
                     }
+                }
+                else
+                {
+                    tuple.Second.SetActive(false);
                 }
 
                 // The modal is registered after the visibility decision, so index 0 above still
