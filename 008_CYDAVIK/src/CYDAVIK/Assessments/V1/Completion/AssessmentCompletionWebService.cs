@@ -22,15 +22,14 @@ namespace CYDAVIK.Assessments.V1.Completion {
             string[] supportedTemplates,
             Action<CYDAVIKWebServicesResponse<AssessmentCompleteScreenInfoPayload>> callback) {
             CYDAVIKLog.Log(AssessmentLogCat.WebServices, "GetAssessmentCompletionInfo");
-            // The failure and timeout handlers are passed as null, so only the success callback
-            // ever runs.
+            // On failure or timeout a warning is logged; the callback runs only with a response.
             _webServicesProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<AssessmentCompleteScreenInfoPayload>>(
                 AssessmentCenterConstants.ASMT_ENDPOINT_KEY,
                 "user_get_completion_screen_info",
                 GenerateParameters(memberId, assessmentId, instanceId, supportedTemplates),
                 callback,
-                null,
-                null);
+                StandardOnFailure,
+                StandardOnTimeout);
         }
 
         /// <summary>
