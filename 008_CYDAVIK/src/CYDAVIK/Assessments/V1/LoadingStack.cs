@@ -122,14 +122,14 @@ namespace CYDAVIK.Assessments.V1
 
                 if (_callbacksWhenNextReady != null)
                 {
-                    for (int i = 0; i < _callbacksWhenNextReady.Count; i++)
+                    List<Action> callbacks = _callbacksWhenNextReady;
+                    _callbacksWhenNextReady = null;
+                    for (int i = 0; i < callbacks.Count; i++)
                     {
-                        // A callback that registers another next-ready callback appends to this
-                        // list during the loop. Since no load is pending, that callback runs in
-                        // this same pass and is then cleared.
-                        _callbacksWhenNextReady[i]();
+                        // A callback that registers another next-ready callback while a load is
+                        // pending adds it to a new list, which runs when the count next reaches zero.
+                        callbacks[i]();
                     }
-                    _callbacksWhenNextReady.Clear();
                 }
             }
         }
