@@ -120,10 +120,9 @@ namespace CYDAVIK.Assessments.V1
                     OnMyActivityDataLoaded(payload) ;
 
                     CYDAVIKLog.Log(AssessmentLogCat.WebServices, "AssessmentMyActivityHomePayload loaded");
-                    // Set even when the response failed, so a failed load is not retried until a
-                    // profile change or assessment end clears the flag, and the old helper, or
-                    // null, stays in place.
-                    HasLoadedOnce = true;
+                    // Set only when the response succeeded, so a failed load is retried on the
+                    // next call; until then the old helper, or null, stays in place.
+                    HasLoadedOnce = payload.m_success && payload.m_payload != null;
                     // The callback also runs on failure, so callers must check
                     // MyActivityDataHelper rather than assume fresh data.
                     if (callback != null)
