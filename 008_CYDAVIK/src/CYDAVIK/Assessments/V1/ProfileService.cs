@@ -203,8 +203,13 @@ namespace CYDAVIK.Assessments.V1
 	        // null or stale when ChangeProfile and the callbacks read it.
 	        GetUserSubscriptionInfo();
 			
-            // The response's success flag is never checked; a null payload throws here and leaves
-            // the loading stack raised.
+            // A failed response or a missing payload lowers the loading stack and stops here.
+            if (familyData == null || !familyData.m_success || familyData.m_payload == null)
+            {
+                CYDAVIKLog.LogWarning(AssessmentLogCat.Core, "family data load failed");
+                _familyDataLoading.Remove();
+                return;
+            }
             _familyInfo = familyData.m_payload;
             _memberInfo = _familyInfo.m_member_info;
 	        
