@@ -90,9 +90,8 @@ namespace CYDAVIK.Assessments.V1
 
         public void BuildBreadcrumbs(List<Tuple<System.Action, string>> breadCrumbs)
         {
-            // Only the view's objects are cleared here. _registeredButtons keeps the buttons from
-            // earlier builds, so calling this twice makes the back index count the old entries
-            // too.
+            // The view's objects and _registeredButtons are cleared here, so the back index counts
+            // only the entries from this build.
             ClearBreadcrumbs();
             for (int i = 0; i < breadCrumbs.Count; i++)
             {
@@ -107,6 +106,11 @@ namespace CYDAVIK.Assessments.V1
 
         public void ClearBreadcrumbs()
         {
+            for (int i = 0; i < _registeredButtons.Count; i++)
+            {
+                _registeredButtons[i].onClick.RemoveAllListeners();
+            }
+            _registeredButtons.Clear();
             View.ClearBreadcrumbs();
         }
 
