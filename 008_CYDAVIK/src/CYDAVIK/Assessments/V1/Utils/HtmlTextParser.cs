@@ -79,8 +79,8 @@ namespace CYDAVIK.Assessments.V1.Utils {
 
 			if (_replaceOverrides.ContainsKey(_keyPass)) {
 				// When the charValue group is empty the match is a tag, and the value passed as
-				// isChar is true in that case.
-				return PerformOverride(_keyPass, match, string.IsNullOrEmpty(charValue), tagIsStart);
+				// isChar is false in that case.
+				return PerformOverride(_keyPass, match, !string.IsNullOrEmpty(charValue), tagIsStart);
 			}
 
 			switch (_keyPass) {
