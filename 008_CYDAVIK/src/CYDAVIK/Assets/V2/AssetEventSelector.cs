@@ -48,32 +48,32 @@ namespace CYDAVIK.Assets.V2
 
         public string DetectCurrentSeasonForEvent()
         {
-            // The null check covers only the date; the hemisphere reads below still dereference
-            // UserDataManager.instance and throw when it is null.
+            // When UserDataManager.instance is null, the local date is used and the user is
+            // treated as being in the northern hemisphere.
             DateTime now = (UserDataManager.instance == null) ? System.DateTime.Now : UserDataManager.instance.GetDate();
 
             // December through February; a southern-hemisphere user gets no theme here because it
             // is summer there.
             if ((now.Month == 12) | (now.Month <= 2))
             {
-                return (UserDataManager.instance.isUserCountrySouthernHemisphere) ? defaultEvent : "Winter";
+                return (UserDataManager.instance != null && UserDataManager.instance.isUserCountrySouthernHemisphere) ? defaultEvent : "Winter";
             }
 
             if ((now.Month >= 3) & (now.Month <= 5))
             {
-                return (UserDataManager.instance.isUserCountrySouthernHemisphere) ? "Autumn" : "Spring";
+                return (UserDataManager.instance != null && UserDataManager.instance.isUserCountrySouthernHemisphere) ? "Autumn" : "Spring";
             }
 
             if ((now.Month >= 6) & (now.Month <= 8))
             {
                 // Northern summer has no theme, so June to August only gives southern users a
                 // Winter theme.
-                return (UserDataManager.instance.isUserCountrySouthernHemisphere) ? "Winter" : defaultEvent;
+                return (UserDataManager.instance != null && UserDataManager.instance.isUserCountrySouthernHemisphere) ? "Winter" : defaultEvent;
             }
 
             if ((now.Month >= 9) & (now.Month <= 11))
             {
-                return (UserDataManager.instance.isUserCountrySouthernHemisphere) ? "Spring" : "Autumn";
+                return (UserDataManager.instance != null && UserDataManager.instance.isUserCountrySouthernHemisphere) ? "Spring" : "Autumn";
             }
 
             // Unreachable for valid dates, since the four ranges cover months 1 to 12.
@@ -85,9 +85,9 @@ namespace CYDAVIK.Assets.V2
         {
             DateTime checkTime = (UserDataManager.instance == null) ? System.DateTime.Now : UserDataManager.instance.GetDate();
 
-            // Like the season check, the country reads throw when UserDataManager.instance is
-            // null.
-            if (UserDataManager.instance.country != "CN")
+            // When UserDataManager.instance is null, no country is known and only the non-CN
+            // check applies.
+            if (UserDataManager.instance == null || UserDataManager.instance.country != "CN")
             {
                 if (checkTime.Month == 1)
                 {
@@ -96,7 +96,7 @@ namespace CYDAVIK.Assets.V2
                 }
             }
 
-            if (UserDataManager.instance.country == "CN")
+            if (UserDataManager.instance != null && UserDataManager.instance.country == "CN")
             {
                 // A single fixed date is checked, the same every year.
                 if (checkTime.Month == 2 && checkTime.Day == 8)
@@ -105,7 +105,7 @@ namespace CYDAVIK.Assets.V2
                 }
             }
 
-            if (UserDataManager.instance.country == "US")
+            if (UserDataManager.instance != null && UserDataManager.instance.country == "US")
             {
                 if (checkTime.Month == 5 && checkTime.Day == 5)
                 {
