@@ -31,7 +31,10 @@ namespace CYDAVIK.Assets.V2
 
             ParseJson(fileContentWithBundlefileName);
 
-            bundleMapDescription = ListToMap(bundleDescriptions);
+            if (bundleDescriptions != null)
+            {
+                bundleMapDescription = ListToMap(bundleDescriptions);
+            }
 
             if (bundleMapDescription == null)
             {
@@ -53,14 +56,14 @@ namespace CYDAVIK.Assets.V2
 
                     String[] splitPath = step.pathToBundle.Split('.');
                     step.pathToBundle = splitPath[0];
-                    // A path without '.' throws here; the catch only logs, leaving the earlier
-                    // entries rewritten and the rest unchanged.
+                    // A path without '.' throws here; the catch logs and drops the whole list.
                     step.keyTemp = splitPath[1];
                 }
             }
             catch (Exception ex)
             {
                 UnityEngine.Debug.LogException(ex);
+                bundleDescriptions = null;
             }
         }
 
@@ -68,7 +71,7 @@ namespace CYDAVIK.Assets.V2
         {
             Dictionary<string, BundleDescription> bundleMapDescription = new Dictionary<string, BundleDescription>();
 
-            // A null list from failed parsing throws here, and so does a duplicate path, because
+            // A null list throws here, and so does a duplicate path, because
             // Add rejects keys already present.
             foreach (BundleDescription step in list)
             {
