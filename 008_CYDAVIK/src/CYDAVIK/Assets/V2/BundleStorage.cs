@@ -121,6 +121,13 @@ namespace CYDAVIK.Assets.V2
                     {
                         // Wait for download to complete
                         yield return www;
+                        // Another request for the same key may have finished while this one was
+                        // waiting, so the cached bundle is kept and this one ends here.
+                        if (m_assetbundleRefsDictionary.ContainsKey(keyName))
+                        {
+                            Debug.Log("Key " + keyName + " already contained by m_assetbundleRefsDictionary");
+                            yield break;
+                        }
                         // A failed download throws and ends the coroutine before anything is
                         // cached. GetAssetBundle then returns null for this url and version.
                         if (www.error != null)
@@ -209,7 +216,7 @@ namespace CYDAVIK.Assets.V2
             {
                 if (callback != null)
                 {
-                    callback(isSuccess, Instantiate(gameObject), request);
+                    callback(isSuccess, gameObject != null ? Instantiate(gameObject) : null, request);
                 }
                 unityObjectRetrieved = true;
             };
@@ -730,11 +737,10 @@ namespace CYDAVIK.Assets.V2
 
                 try
                 {
-                    // The callback runs only on success. On failure the caller gets only the log
-                    // entries.
-                    if (callback != null && go != null)
+                    // The callback runs on every outcome, with success only when an instance was made.
+                    if (callback != null)
                     {
-                        callback(true, go, requestInfo);
+                        callback(go != null, go, requestInfo);
                     }
                 }
                 catch (Exception e)
@@ -798,9 +804,9 @@ namespace CYDAVIK.Assets.V2
 
                 try
                 {
-                    if (callback != null && obj != null)
+                    if (callback != null)
                     {
-                        callback(true, obj, requestInfo);
+                        callback(obj != null, obj, requestInfo);
                     }
                 }
                 catch (Exception e)
@@ -906,10 +912,11 @@ namespace CYDAVIK.Assets.V2
 
             try
             {
-                // The callback runs only when an asset of type T was loaded.
-                if (callback != null && obj != null)
+                // The callback runs on every outcome. A bundle-only request succeeds when the
+                // bundle loaded, any other when an asset of type T was loaded.
+                if (callback != null)
                 {
-                    callback(true, obj, requestInfo);
+                    callback(requestInfo.loadBundleOnlyDoNotInstantiate ? bundle != null : obj != null, obj, requestInfo);
                 }
             }
             catch (Exception e)
