@@ -166,8 +166,8 @@ namespace CYDAVIK.Assets.V2
 
             for (int i = 0; (i < perfectMatch.Count); i++)
             {
-                bool isDefault = (perfectMatch.Count - i < countOfDefaultParts);
-                result.Add(isDefault ? perfectMatch[i] : defaultMatch[i]);
+                bool isDefault = (perfectMatch.Count - i <= countOfDefaultParts);
+                result.Add(isDefault ? defaultMatch[i] : perfectMatch[i]);
             }
 
             return result;
