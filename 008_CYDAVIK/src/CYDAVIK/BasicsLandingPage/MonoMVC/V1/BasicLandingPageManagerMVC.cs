@@ -192,15 +192,21 @@ namespace CYDAVIK.BasicsLandingPage.MonoMVC.V1
 
         /// <summary>
         /// Falls back to the default-language key when the localized list carries no asset info. If
-        /// the default list is also empty, this requests it again each time.
+        /// the default list is also empty, this reports a failure.
         /// </summary>
         private void OnPayloadListLoaded(CYDAVIKWebServicesResponse<BasicsPayload> payload)
         {
             // fall back to the Default 
             if (payload.m_payload.m_assetInfo == null)
             {
-                m_payloadKey = "basics_payload_"
-                               + MarketAndLanguage.GetDefaultLanguageString();
+                string defaultKey = "basics_payload_"
+                                    + MarketAndLanguage.GetDefaultLanguageString();
+                if (m_payloadKey == defaultKey)
+                {
+                    OnGetAssetsFailed();
+                    return;
+                }
+                m_payloadKey = defaultKey;
                 LoadPayloadList();
             }
             else
