@@ -102,6 +102,7 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 		private Coroutine m_changeLanguageCoroutine;
 		private BasicsSubpageInfoPayload m_payload;
 		private BasicsSubpageInfoPayload m_oldPayload;
+		private LanguageType m_requestedLanguage;
 
 		private string sceneName;
 
@@ -171,7 +172,7 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 		/// <summary>
 		/// Restores the last stored page after a return via the shell back button. The flag is
 		/// cleared first, so a second call without a new click returns false. The top entry is
-		/// shown as if from the back button, then removed from the list.
+		/// removed, then shown as if from the back button, which puts it back on top of the list.
 		/// </summary>
 		public bool VerifyLastSubpage()
 		{
@@ -192,9 +193,9 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
                     {
                         if (m_pagesList.Count > 0)
                         {
-                            ShowSubpage(m_pagesList[m_pagesList.Count - 1], true);
                             BasicsSubpageTypes returnType = m_pagesList[m_pagesList.Count - 1];
                             m_pagesList.RemoveAt(m_pagesList.Count - 1);
+                            ShowSubpage(returnType, true);
                             if (returnType != BasicsSubpageTypes.NONE)
                             {
                                 return true;
@@ -451,6 +452,7 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 				languageStr = MarketAndLanguage.GetLocalizationLanguageString ();
 			}
 
+			m_requestedLanguage = language;
 			string serverPayloadName = PAYLOAD_KEY + languageStr;
 			WebservicesAssets.Get<CYDAVIKWebServicesResponse<BasicsPayload>> (  serverPayloadName,
 				OnPayloadListLoaded, 
@@ -493,9 +495,9 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 		private void OnPayloadListLoaded( CYDAVIKWebServicesResponse<BasicsPayload> payload )
 		{
 			// A response with no asset info for the learner's language retries once with the
-			// default language string; if that also has none, the default request repeats with no
-			// limit.
-			if (payload.m_payload.m_assetInfo == null) {
+			// default language string; if that also has none, the payload is loaded without asset
+			// info and falls back to the bundled resource.
+			if (payload.m_payload.m_assetInfo == null && m_requestedLanguage == LanguageType.LOCALIZED_LANGUAGE) {
 				GetBasicsPayload (LanguageType.DEFAULT_LANGUAGE);
 			} else {
 				StartCoroutine (LoadPayload (payload, m_payloadName));
