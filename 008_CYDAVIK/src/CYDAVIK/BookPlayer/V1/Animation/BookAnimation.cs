@@ -132,8 +132,8 @@ namespace CYDAVIK.BookPlayer.V1.Animation
             // An orthographic size of half the height in those units makes the camera frame
             // exactly the animation's height.
             camera.orthographicSize = bookAnim.m_graphicAnim.GetSize().y / 200;
-            // Width and height are replaced after construction with a square no bigger than the
-            // screen or 1024, or with 192 on low-end devices.
+            // Width and height are replaced after construction, keeping the animation's aspect, with
+            // the longer side no bigger than the screen or 1024, or 192 on low-end devices.
             int bestSizePossible = Mathf.Min(new[] { Screen.width,Screen.height, 1024 });
 
             if( BookContentManager.instance.IsLowEndDevice() )
@@ -141,8 +141,9 @@ namespace CYDAVIK.BookPlayer.V1.Animation
                 bestSizePossible = 192;
             }
 
-            renderTexture.width = bestSizePossible;
-            renderTexture.height = bestSizePossible;
+            float textureScale = bestSizePossible / Mathf.Max(bookAnim.m_graphicAnim.GetSize().x, bookAnim.m_graphicAnim.GetSize().y);
+            renderTexture.width = Mathf.RoundToInt(bookAnim.m_graphicAnim.GetSize().x * textureScale);
+            renderTexture.height = Mathf.RoundToInt(bookAnim.m_graphicAnim.GetSize().y * textureScale);
 
             // Return what we have created
             return bookAnim;
