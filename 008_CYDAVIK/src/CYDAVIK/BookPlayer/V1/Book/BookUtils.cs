@@ -54,9 +54,9 @@ namespace CYDAVIK.BookPlayer.V1.Book
 						JsonPage _page = p_bookData.Pages [i];
 						if (_page.BreakPos != null) {
 								if (__count == currentFlip) {
-										// A match on the first page maps to the start of the
-										// audio.
-										if (i < 1)
+										// A match on one of the first two pages maps to the
+										// start of the audio.
+										if (i < 2)
 												return 0;
 										else
 												return p_bookData.Pages [i - 2].BreakPos.Value;
