@@ -2643,7 +2643,8 @@ namespace CYDAVIK.BookPlayer.V1.Book
             if ( m_currentFlip != 0 )
             {
                 float l_time = m_audioPlayer.GetCurrentAudioTime();
-                if ( m_shouldPauseAfterPageFinish && !m_audioPlayer.m_disablePauseAfterPage )
+                if ( m_shouldPauseAfterPageFinish && !m_audioPlayer.m_disablePauseAfterPage &&
+                     m_currentFlip * 2 < m_bookData.Pages.Length )
                 {
                     // With pause-after-page active, highlights stop at 99.9% of the page's break
                     // time, so the last word of the page stays lit and the next page's first word
