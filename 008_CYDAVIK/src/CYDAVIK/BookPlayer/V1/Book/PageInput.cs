@@ -139,6 +139,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
                 m_mainUI.m_footer.SetButtonsEnable(false);
                 m_value = m_mainUI.m_footer.m_audioSlider.GetComponent<Slider>().value;
 
+                bool wasPlaying = m_audioPlayer.isPlaying;
                 m_audioPlayer.Pause(callbackNotifier: false);
                 // Positive x is the right half of the grabber, which turns the page forward.
                 if (m_beginDragPosition.x > 0)
@@ -153,6 +154,10 @@ namespace CYDAVIK.BookPlayer.V1.Book
                             m_validDrag = true;
                             m_canPlayAnimation = false;
                         }
+                        else if (wasPlaying)
+                        {
+                            m_audioPlayer.Play();
+                        }
                     }
                     else
                     {
@@ -165,6 +170,10 @@ namespace CYDAVIK.BookPlayer.V1.Book
                     {
                         m_validDrag = true;
                         m_canPlayAnimation = false;
+                    }
+                    else if (wasPlaying)
+                    {
+                        m_audioPlayer.Play();
                     }
                 }
             }
@@ -243,6 +252,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
                     m_mainUI.m_footer.SetButtonsEnable(false);
                     m_value = m_mainUI.m_footer.m_audioSlider.GetComponent<Slider>().value;
 
+                    bool wasPlaying = m_audioPlayer.isPlaying;
                     m_audioPlayer.Pause(callbackNotifier: false);
                     if ((m_audioPlayer != null && m_audioPlayer.CurrentAudioInfo != null && m_value <= m_audioPlayer.CurrentAudioInfo.DownloadedProgress - 0.1f) || (m_audioPlayer.CurrentAudioInfo != null && m_audioPlayer.CurrentAudioInfo.DownloadedProgress >= 1))
                     {
@@ -255,9 +265,22 @@ namespace CYDAVIK.BookPlayer.V1.Book
                             m_pageFlipAnimator.FinishPageChange(progress, () =>
                             {
                                 m_changing = false;
+                                m_canPlayAnimation = true;
                                 m_mainUI.m_footer.SetButtonsEnable(true);
                             });
                         }
+                        else
+                        {
+                            m_mainUI.m_footer.SetButtonsEnable(true);
+                            if (wasPlaying)
+                                m_audioPlayer.Play();
+                        }
+                    }
+                    else
+                    {
+                        m_mainUI.m_footer.SetButtonsEnable(true);
+                        if (wasPlaying)
+                            m_audioPlayer.Play();
                     }
                 }
                 // Left Side
@@ -267,6 +290,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
                     m_beginDragPosition = localPoint;
                     m_value = m_mainUI.m_footer.m_audioSlider.GetComponent<Slider>().value;
 
+                    bool wasPlaying = m_audioPlayer.isPlaying;
                     m_audioPlayer.Pause(callbackNotifier: false);
 
                     if (m_pageFlipAnimator.OnPageLeftClick())
@@ -277,8 +301,15 @@ namespace CYDAVIK.BookPlayer.V1.Book
                         m_pageFlipAnimator.FinishPageChange(progress, () =>
                         {
                             m_changing = false;
+                            m_canPlayAnimation = true;
                             m_mainUI.m_footer.SetButtonsEnable(true);
                         });
+                    }
+                    else
+                    {
+                        m_mainUI.m_footer.SetButtonsEnable(true);
+                        if (wasPlaying)
+                            m_audioPlayer.Play();
                     }
                 }
             }
