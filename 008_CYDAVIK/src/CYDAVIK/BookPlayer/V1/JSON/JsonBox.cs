@@ -25,9 +25,9 @@ namespace CYDAVIK.BookPlayer.V1.JSON
 
         public int Width {
             get {
-                // Reads add 2 to the stored width, so every consumer sees boxes 2 units wider. A
-                // value read and written back grows by 2 each time.
-                return m_width + 2;
+                // Reads return the stored width, so every consumer sees the saved box width. A
+                // value read and written back stays the same.
+                return m_width;
             }
             set {
                 m_width = value;
