@@ -178,9 +178,8 @@ namespace CYDAVIK.Bundles.V2 {
 
 		private void DownloadFinished(AssetBundle assetBundle, BundleManifest bundleManifest)
 		{
-			// Add throws if a bundle with this name is already registered. That happens before the
-			// success callback, so the callbacks stay bound.
-			AssetBundleContainer.Add(assetBundle.name, assetBundle);
+			// A bundle already registered under this name is replaced by the newly loaded one.
+			AssetBundleContainer[assetBundle.name] = assetBundle;
 			if (m_OnSuccess.ContainsKey(bundleManifest))
 			{
 				if (m_OnSuccess[bundleManifest] != null)
