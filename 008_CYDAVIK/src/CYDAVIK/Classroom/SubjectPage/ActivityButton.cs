@@ -35,6 +35,7 @@ namespace CYDAVIK.Classroom.SubjectPage
 
 		private int m_plays;
 		private bool m_hasPlaysCount;
+		private ActivityGroupInfo m_playCountSource;
 
 		private Sound playableSound;
 
@@ -150,11 +151,11 @@ namespace CYDAVIK.Classroom.SubjectPage
                 }
                 else
                 {
-                    // The source delegate is copied before adding the handler, so
-                    // OnPlayCountReceived is only on this button's copy and the source's own
-                    // delegate is unchanged.
+                    // The handler is added to the source's own delegate so the source invokes
+                    // OnPlayCountReceived; this button keeps a copy and the source to unsubscribe.
+                    sourceData.receivedPlayCount += OnPlayCountReceived;
                     receivedPlayCount = sourceData.receivedPlayCount;
-                    receivedPlayCount += OnPlayCountReceived;                    
+                    m_playCountSource = sourceData;
                 }
 			}
 
@@ -230,10 +231,15 @@ namespace CYDAVIK.Classroom.SubjectPage
 		}
 
 		/// <summary>
-		/// Unsubscribes from the copied delegate so a recycled button ignores late counts.
+		/// Unsubscribes from the source's and the copied delegate so a recycled button ignores late counts.
 		/// </summary>
 		public override void ClearActivity ()
         {
+            if (m_playCountSource != null)
+            {
+                m_playCountSource.receivedPlayCount -= OnPlayCountReceived;
+                m_playCountSource = null;
+            }
             receivedPlayCount -= OnPlayCountReceived;
 
 			base.ClearActivity ();
