@@ -254,8 +254,9 @@ namespace CYDAVIK.Classroom.V1 {
                 m_levelIcon.enabled = true;
                 string spriteName = LEVEL_PREFIX + level;
                 spriteName = spriteName.ToLower();
-                // SpritesManager.Find is not null-checked here, unlike in InitializeCalendar.
-                Sprite sprite = SpritesManager.Find(SPRITE_MANAGER).GetSprite(spriteName);
+                // SpritesManager.Find is null-checked here, as in InitializeCalendar.
+                var spritesManager = SpritesManager.Find(SPRITE_MANAGER);
+                Sprite sprite = (spritesManager != null) ? spritesManager.GetSprite(spriteName) : null;
                 if (sprite != null) {
                     m_levelIcon.sprite = sprite;
                     m_levelIcon.rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
