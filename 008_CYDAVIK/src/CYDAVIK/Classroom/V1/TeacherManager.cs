@@ -136,6 +136,12 @@ namespace CYDAVIK.Classroom.V1
 
 			System.Action<GameObject> teacherGLoaded = (GameObject teacher) => 
 			{
+				if (teacher == null)
+				{
+					Debug.LogError("Teacher prefab could not be loaded: " + prefabNamebuilder.ToString());
+					LoadingIndicatorHandler.instance.ShowProgressIndicator (false, "ClassroomLoader");
+					return;
+				}
 				ClassroomControl control = ClassroomControl.Find();
 				Classroom c = control != null ? control.GetClassroom() : null;
 				// Each step tolerates a null, so a missing classroom or placeholder falls back to
