@@ -6,8 +6,8 @@ using CYDAVIK.Core.V1.Bundles;
 namespace CYDAVIK.Core.Bundles.V1B
 {
 	/// <summary>
-	/// Singleton that keeps downloaded bundles and the main GameObject taken from each, both keyed
-	/// by URL.
+	/// Singleton that keeps downloaded bundles until their main GameObject is taken, and that
+	/// GameObject, both keyed by URL.
 	/// </summary>
 	public class BundleManager : MonoBehaviour
 	{
@@ -93,11 +93,15 @@ namespace CYDAVIK.Core.Bundles.V1B
 				{
 					// cache the bundle
 					bundle = www.assetBundle;
-					m_bundles.Add(www.url, bundle);
+					m_bundles.Add(data.m_url, bundle);
 				}
 				else
 				{
 					Debug.LogError("WWW request for url " + www.url + "\nreturn error: \n" + www.error);
+					m_downloads.Remove(data.m_url);
+					www.Dispose();
+					fail(data);
+					yield break;
 				}
 				// The URL is removed on both success and error, so a URL that failed can be
 				// requested again.
@@ -107,35 +111,35 @@ namespace CYDAVIK.Core.Bundles.V1B
 
 			BundlePackage bundledPackage = null;
 
-			if (m_pendingObjects.ContainsKey(data.m_url))
+			if (bundle != null)
 			{
 				switch ((BundledContentType)data.m_bundleType)
 				{
 					case BundledContentType.AUDIO:
 						yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-						bundledPackage = ExtractAssetComponent<AudioBundlePackage>(m_pendingObjects[data.m_url]);
+						bundledPackage = ExtractPendingComponent<AudioBundlePackage>(data.m_url);
 						break;
 					case BundledContentType.LAYOUT:
 						yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-						bundledPackage = ExtractAssetComponent<LayoutBundlePackage>(m_pendingObjects[data.m_url]);
+						bundledPackage = ExtractPendingComponent<LayoutBundlePackage>(data.m_url);
 						break;
 					case BundledContentType.TEXTURE:
 						yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-						bundledPackage = ExtractAssetComponent<TextureBundlePackage>(m_pendingObjects[data.m_url]);
+						bundledPackage = ExtractPendingComponent<TextureBundlePackage>(data.m_url);
 						break;
 					case BundledContentType.VIDEO:
 						yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-						bundledPackage = ExtractAssetComponent<VideoBundlePackage>(m_pendingObjects[data.m_url]);
+						bundledPackage = ExtractPendingComponent<VideoBundlePackage>(data.m_url);
 						break;
 
 					case BundledContentType.MIXED:
 						yield return StartCoroutine(ExtractMainAsset(bundle, data));
 
-						bundledPackage = ExtractAssetComponent<MixedBundlePackage>(m_pendingObjects[data.m_url]);
+						bundledPackage = ExtractPendingComponent<MixedBundlePackage>(data.m_url);
 						break;
 					default:
 						throw new System.NotSupportedException("This type of package is not supported");
@@ -151,6 +155,7 @@ namespace CYDAVIK.Core.Bundles.V1B
 				// Unload(false) frees the bundle's own data but keeps already loaded objects, such
 				// as the extracted GameObject, alive.
 				bundle.Unload(false);
+				m_bundles.Remove(data.m_url);
 			}
 		}
 
@@ -195,12 +200,23 @@ namespace CYDAVIK.Core.Bundles.V1B
 			return container.GetComponent<T>();
 		}
 
+		private T ExtractPendingComponent<T>(string url) where T:Component
+		{
+			GameObject container;
+			if (m_pendingObjects.TryGetValue(url, out container) && container != null)
+			{
+				return ExtractAssetComponent<T>(container);
+			}
+			return null;
+		}
+
 		public void UnloadAll()
 		{
 			foreach(KeyValuePair<string, AssetBundle> kvp in m_bundles)
 			{
 				kvp.Value.Unload(false);
 			}
+			m_bundles.Clear();
 		}
 	}
 }
