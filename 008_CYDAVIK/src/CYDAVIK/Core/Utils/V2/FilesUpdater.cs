@@ -16,6 +16,8 @@ namespace CYDAVIK.Core.Utils.V2
         protected override void Download(string url, string pathToSave) 
         {
             HTTPResponse response = new Uri(url).DownloadContent();
+            // A failed request has no response: this download thread ends there.
+            if (response == null) return;
             // The count goes up before the file is written, so progress reports a file as done
             // while its bytes are still being saved.
             m_downloadedFiles += 1;

@@ -17,7 +17,7 @@ namespace CYDAVIK.Core.Utils.V2
             HTTPRequest request = new HTTPRequest(url);
             request.Send();
 
-            while (request.Response == null || string.IsNullOrEmpty(request.Response.DataAsText))
+            while (request.State < HTTPRequestStates.Finished)
             {
                 Thread.Sleep(100);
             }

@@ -16,6 +16,8 @@ namespace CYDAVIK.Core.Utils.V2
         protected override void Download(string url, string pathToSave) 
         {
             HTTPResponse response = new Uri(url).DownloadContent();
+            // A failed request has no response: this download thread ends there.
+            if (response == null) return;
                         
             m_downloadedFiles += 1;
             CheckProgress();
