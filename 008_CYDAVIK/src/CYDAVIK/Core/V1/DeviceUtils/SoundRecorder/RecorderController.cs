@@ -413,7 +413,11 @@ namespace CYDAVIK.Core.V1.DeviceUtils.SoundRecorder
             m_audioSource.volume = 1.0f;
 			m_audioSource.clip = Microphone.Start(m_recorderParams.micName, false, m_recorderParams.recordingDuration, m_recorderParams.samplingFrequency);
 
-            while (Microphone.GetPosition(m_recorderParams.micName) <= 0);
+            // The wait for the first sample ends when the microphone stops, or after the recording's
+            // length if the device delivers no samples.
+            DateTime firstSampleDeadline = DateTime.Now.AddSeconds(m_recorderParams.recordingDuration);
+            while (Microphone.IsRecording(m_recorderParams.micName) && Microphone.GetPosition(m_recorderParams.micName) <= 0 &&
+                   DateTime.Now < firstSampleDeadline);
 
             m_audioSource.Play();
 
@@ -444,7 +448,7 @@ namespace CYDAVIK.Core.V1.DeviceUtils.SoundRecorder
             if(OnStartRecording != null)
                 OnStartRecording(m_recorderParams);
 
-            StartCoroutine(RecordingTimer(m_recorderParams.recordingDuration));
+            StartCoroutine("RecordingTimer", m_recorderParams.recordingDuration);
 
             print ("Recording started!");
         }
@@ -776,7 +780,7 @@ namespace CYDAVIK.Core.V1.DeviceUtils.SoundRecorder
 
         IEnumerator<float> ListenForAudioEnd()
         {
-            yield return Timing.WaitForSeconds(4.0f);
+            yield return Timing.WaitForSeconds(m_audioSource.clip.length);
             
             m_isPlaying = false;
             if(OnStopPlayback != null)
