@@ -33,7 +33,9 @@ namespace CYDAVIK.Core.V1.DeviceUtils.SoundRecorder
 
 	    TakeSettings takeSettings;
 		public RecorderTake()
-		{}
+		{
+			takeSettings = new TakeSettings();
+		}
 
 	    public RecorderTake(AudioClip clip, int index, string takeName, string session) 
 	    {
