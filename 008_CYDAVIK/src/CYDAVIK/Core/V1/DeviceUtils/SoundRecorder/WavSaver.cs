@@ -100,9 +100,9 @@ namespace CYDAVIK.Core.V1.DeviceUtils.SoundRecorder
 
 		public static byte[] GetByteData(AudioClip clip)
 		{
-			int sampleCount = clip.samples;
-			// clip.samples counts frames per channel, so this byte length covers one channel only,
-			// 2 bytes per sample.
+			int sampleCount = clip.samples * clip.channels;
+			// clip.samples counts frames per channel, so it is multiplied by the channel count to
+			// cover all interleaved samples, 2 bytes per sample.
 			int dataLength = sampleCount * BYTES_PER_SAMPLE;
 			
 			float[] clipSamples = new float[sampleCount]; // get data from the AudioClip
@@ -183,8 +183,8 @@ namespace CYDAVIK.Core.V1.DeviceUtils.SoundRecorder
 			byte[] datastring = System.Text.Encoding.UTF8.GetBytes("data");
 			wavStream.Write(datastring, 0, 4);
 			
-			// Data size here uses samples * channels * 2, which matches the written data only when
-			// the clip has one channel.
+			// Data size here uses samples * channels * 2, which matches the written data for any
+			// channel count.
 			byte[] subChunk2 = BitConverter.GetBytes(sampleCount * channelCount * BYTES_PER_SAMPLE);
 			wavStream.Write(subChunk2, 0, 4);
 		}
