@@ -103,8 +103,8 @@ namespace CYDAVIK.Core.V1.Doodle
 			}
 
 			// The previous selection is recorded only when the document has layers and a selection
-			// id above zero, so undo reselects it only then.
-			if (doc.layers.count > 0 && doc.selectedLayerId > 0)
+			// id of zero or above, so undo reselects it only then.
+			if (doc.layers.count > 0 && doc.selectedLayerId >= 0)
 			{
 				oldActiveLayerId = doc.GetActiveLayer().id;
 			}
