@@ -58,7 +58,7 @@ namespace CYDAVIK.Core.V1.Doodle
 			// Saved before overwriting so UnExecute can restore it.
 			oldIsHided = layer.isHided;
 			layer.isHided = newIsHided;
-			return	new List<OutputCommand>{new ChangeLayerVisibilityOC(layerId, layer.isHided)};
+			return	new List<OutputCommand>{new ChangeLayerVisibilityOC(layerId, !layer.isHided)};
 		}
 
 		protected override List<OutputCommand> UnExecute(Model modelBase)
@@ -67,7 +67,7 @@ namespace CYDAVIK.Core.V1.Doodle
 			var doc = model.GetDrawingDocument();
 			var layer = doc.layers.GetById(layerId);
 			layer.isHided = oldIsHided;
-			return new List<OutputCommand>{new ChangeLayerVisibilityOC(layerId, layer.isHided)};
+			return new List<OutputCommand>{new ChangeLayerVisibilityOC(layerId, !layer.isHided)};
 		}
     }
 }
