@@ -63,15 +63,15 @@ namespace CYDAVIK.Core.V1.Doodle
 			// The blank texture is made only on first run, so redo reuses the same texture.
 			if (newLayerTexture == null)
 			{
-				// An all-zero textureRect means the layer uses its whole texture; otherwise only
-				// the textureRect size is cleared.
+				// An all-zero textureRect means the layer uses its whole texture; otherwise the
+				// whole texture size is still cleared so the textureRect offset stays inside it.
 				if(layer.textureRect == new Rect(0,0,0,0))
 				{
 					newLayerTexture = Layer.CreateMonoColorTexture(layer.texture.width, layer.texture.height, new Color());
 				}
 				else
 				{
-					newLayerTexture = Layer.CreateMonoColorTexture((int)layer.textureRect.width, (int)layer.textureRect.height, new Color());
+					newLayerTexture = Layer.CreateMonoColorTexture(layer.texture.width, layer.texture.height, new Color());
 				}
 
 				// Keeps the old texture name so the swap does not rename the layer texture.
