@@ -33,6 +33,8 @@ namespace CYDAVIK.Core.V1.Doodle
 
         public Action OnLetterPrintFaled { get; set; }
 
+        private Action restoreLayer;
+
         public override string ToString()
         {
             return string.Format("{0}", GetType().Name);
@@ -55,11 +57,26 @@ namespace CYDAVIK.Core.V1.Doodle
             // A rasterized layer has no text to redraw, so it is only cleared.
             if (rasterized)
             {
+                var prevPixels = layer.texture.GetPixels32();
+                restoreLayer = () =>
+                {
+                    layer.texture.SetPixels32(prevPixels);
+                    layer.texture.Apply();
+                };
                 EditRasterizedTextLayer(layer);
             }
             else
             {
                 var txtLayer = layer as TextLayer;
+                var prevText = txtLayer.text;
+                var prevColor = txtLayer.color;
+                var prevTexture = txtLayer.texture;
+                restoreLayer = () =>
+                {
+                    txtLayer.text = prevText;
+                    txtLayer.color = prevColor;
+                    txtLayer.texture = prevTexture;
+                };
                 // The colour is set before drawing because EditDynamicTextLayer reads layer.color.
                 txtLayer.color = doc.primaryColor;
                 EditDynamicTextLayer(txtLayer, text, OnLetterPrintFaled);
@@ -110,6 +127,11 @@ namespace CYDAVIK.Core.V1.Doodle
             var model = modelBase as DrawingModel;
             var doc = model.GetDrawingDocument();
             var layer = doc.layers.GetById(origLayerId);
+
+            if (restoreLayer != null)
+            {
+                restoreLayer();
+            }
 
             return new List<OutputCommand>
             {
