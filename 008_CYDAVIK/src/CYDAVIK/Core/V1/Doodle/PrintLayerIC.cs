@@ -84,8 +84,8 @@ namespace CYDAVIK.Core.V1.Doodle
 
             var outputCommands = new List<OutputCommand>();
 
-            // Only layerBelow is checked; layerAbove is dereferenced next.
-            if (layerBelow == null)
+            // Missing layers make this a no-op with no output.
+            if (layerAbove == null || layerBelow == null)
                 return outputCommands;
 
             doc.selectedLayerId = layerAbove.id;
