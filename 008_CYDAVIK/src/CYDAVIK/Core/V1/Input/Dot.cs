@@ -147,6 +147,7 @@ namespace CYDAVIK.Core.V1.Input
                         DragSuccess(dots[currentIndex + 1]);
                     }
                     currentIndex++;
+                    m_validDrag = false;
                 }
                 else
                 {
