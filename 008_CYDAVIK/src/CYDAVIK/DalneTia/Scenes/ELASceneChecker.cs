@@ -253,7 +253,10 @@ namespace CYDAVIK.DalneTia.Scenes
         /// </summary>
         private void OnDestroy()
         {
-            instance = null;
+            if (instance == this)
+            {
+                instance = null;
+            }
         }
     }
 }

@@ -103,7 +103,10 @@ namespace CYDAVIK.Core.V1.Scenes
         void OnDestroy()
         {
             Transmitter.instance.RemoveListener<CheckSceneSC>(HandleSC);
-            instance = null;
+            if (instance == this)
+            {
+                instance = null;
+            }
         }
 
         public void RemapBlacklist(HashSet<string> blacklist) {
