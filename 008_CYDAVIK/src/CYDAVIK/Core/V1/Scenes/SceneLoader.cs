@@ -109,7 +109,7 @@ namespace CYDAVIK.Core.V1.Scenes
                 if (string.IsNullOrEmpty(command.payload.m_engineType))
                 {
                     string url = command.payload.m_url;
-                    if(url.Contains("html5") || url.Contains("https:/") || url.Contains("http:"))
+                    if(!string.IsNullOrEmpty(url) && (url.Contains("html5") || url.Contains("https:/") || url.Contains("http:")))
                     {
                         command.m_scene = command.payload.m_url;
                     }
