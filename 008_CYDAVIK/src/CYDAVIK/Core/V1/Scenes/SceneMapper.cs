@@ -150,6 +150,7 @@ namespace CYDAVIK.Core.V1.Scenes
                     toCheck = "/" + toCheck;
                 }
 
+                string unsectionedPath = toCheck;
                 foreach(KeyValuePair<string, int> section in m_sectionedUrls)
                 {
                     if(m_scenesMap.ContainsKey(section.Key + "/*"))
@@ -180,6 +181,7 @@ namespace CYDAVIK.Core.V1.Scenes
                 }
 
                 // An unmapped path is still loaded as a URL, with its query re-attached.
+                toCheck = unsectionedPath;
                 if (toCheck.StartsWith("/"))
                 {
                     if(splits.Length > 1)
