@@ -13,7 +13,7 @@ namespace CYDAVIK.Core.V1.TableFromsExamples
 
         public void HandleButtonPrevClick()
         {
-            Facade.instance.Run(new ShowNextTableIC(false));
+            Facade.instance.Run(new ShowNextTableIC(true));
         }
     }
 }
