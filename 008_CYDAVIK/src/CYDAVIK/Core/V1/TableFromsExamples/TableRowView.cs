@@ -66,9 +66,9 @@ namespace CYDAVIK.Core.V1.TableFromsExamples
             }
             if (this.textUserInput != null)
             {
-                // A fresh ColorBlock replaces the whole block, so any colour not set here, such as
-                // pressed or disabled, ends up at its default value.
-                ColorBlock colors = new ColorBlock();
+                // Starts from the field's current block, so any colour not set here, such as
+                // pressed or disabled, keeps its existing value.
+                ColorBlock colors = this.textUserInput.colors;
                 colors.highlightedColor=isSelected?Color.yellow:Color.gray;
                 colors.normalColor=isSelected?Color.red: Color.black;
                 this.textUserInput.colors=colors;
