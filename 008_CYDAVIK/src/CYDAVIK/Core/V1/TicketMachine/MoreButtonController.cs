@@ -203,6 +203,7 @@ namespace CYDAVIK.Core.V1.TicketMachine
                 }
 
                 Transmitter.instance.Send(new NavigationEventRequestedSC(link, new Dictionary<string, string>(), false));
+                return;
             }
             else
             {
@@ -288,10 +289,11 @@ namespace CYDAVIK.Core.V1.TicketMachine
                     }
                 }
                 Transmitter.instance.Send(new NavigationEventRequestedSC(link, new Dictionary<string, string>(), false));
+                return;
             }
 
-            // This block runs after both market branches, so it sends the subject page again as a
-            // message and a second navigation request.
+            // This block is not reached, since both market branches return after their own
+            // navigation request.
             if (Level >= 0)
             {
                 Debug.Log("More Button Type: " + m_ticketMachine.ticketMachineData.moreType);
