@@ -82,11 +82,11 @@ namespace CYDAVIK.Core.V1.TicketMachine
 
         private void OnBundlePathRequestComplete(CYDAVIKWebServicesResponse<MultiBundlePathPayload> jsonPayload)
         {
-            // A null response returns without calling the callback, so the caller never hears
-            // back.
+            // A null response passes null to the callback.
             if (jsonPayload == null)
             {
                 Debug.Log("OnBundlePathRequestComplete ==> DeserializeObject failed");
+                m_onFinishCallback(null);
                 return;
             }
 
@@ -95,14 +95,14 @@ namespace CYDAVIK.Core.V1.TicketMachine
             var url = cdnRootUrl + "/" + jsonPayload.m_payload.m_bundlePaths[m_bundleKey];
 
             var bundleInfo = jsonPayload.m_payload.m_bundleInfo[m_bundleKey];
-            // On partial success or failure only a log is written and the finish callback is never
-            // called.
+            // On partial success only a log is written; on failure the callback receives null.
             BundleLoadTool.instance.LoadBundle(bundleInfo, url, OnBundleLoadComplete, () =>
             {
                 Debug.Log("Partial success");
             }, () =>
             {
                 Debug.Log("Load TM bundle fail!");
+                m_onFinishCallback(null);
             });
         }
 
