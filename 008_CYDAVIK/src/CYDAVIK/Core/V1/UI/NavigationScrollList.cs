@@ -197,16 +197,25 @@ namespace CYDAVIK.Core.V1.UI
 		}
 
 		/// <summary>
-		/// Buttons are assigned to fields directly, bypassing the property setters, so listeners
-		/// are added only by OnEnable.
+		/// When the list is already enabled, buttons go through the property setters so listeners
+		/// move to them; otherwise they are assigned to fields and OnEnable adds the listeners.
 		/// </summary>
 		public void Initialize(NavigationMode navigation, Orientation orientation, Button previousButton, Button nextButton, Button selectButton, int itemSelected)
 		{
 			m_Orientation = orientation;
 			m_NavigationMode = navigation;
-			m_previousButton = previousButton;
-			m_nextButton = nextButton;
-			m_selectButton = selectButton;
+			if (isActiveAndEnabled)
+			{
+				this.previousButton = previousButton;
+				this.nextButton = nextButton;
+				this.selectButton = selectButton;
+			}
+			else
+			{
+				m_previousButton = previousButton;
+				m_nextButton = nextButton;
+				m_selectButton = selectButton;
+			}
 			m_ItemSelectedIndex = itemSelected;
 
 			addChildItens();
@@ -344,6 +353,7 @@ namespace CYDAVIK.Core.V1.UI
 		#region BUTTONS_CALLBACKS
 		public virtual void PreviousButtonClicked()
 		{
+			int previousIndex = m_ItemSelectedIndex;
 			m_ItemSelectedIndex--;
 
 			if (m_ItemSelectedIndex < 0)
@@ -361,10 +371,14 @@ namespace CYDAVIK.Core.V1.UI
 
 			selectItem(m_ItemSelectedIndex);
 			SetContentAnchoredPosition();
+			m_OnPrevious.Invoke();
+			if (m_ItemSelectedIndex != previousIndex)
+				m_OnChangeSelection.Invoke(m_ItemSelectedIndex);
 		}
 
 		private void NextButtonClicked()
 		{
+			int previousIndex = m_ItemSelectedIndex;
 			m_ItemSelectedIndex++;
 
 			// With an empty list CLAMPED sets the index to -1, and selectItem then fails.
@@ -382,6 +396,9 @@ namespace CYDAVIK.Core.V1.UI
 
 			selectItem(m_ItemSelectedIndex);
 			SetContentAnchoredPosition();
+			m_OnNext.Invoke();
+			if (m_ItemSelectedIndex != previousIndex)
+				m_OnChangeSelection.Invoke(m_ItemSelectedIndex);
 		}
 
 		private void SelectButtonClicked()
