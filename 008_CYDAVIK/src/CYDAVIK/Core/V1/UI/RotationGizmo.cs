@@ -287,9 +287,9 @@ namespace CYDAVIK.Core.V1.UI
 
         public void OnBeginDrag(PointerEventData ped)
         {
-            // Plain (not squared) distance, compared against the squared radius; with radius 8 a
-            // press up to 64 pixels from the centre selects movement.
-            float dragStartDistance = Mathf.Sqrt(Mathf.Pow(ped.pressPosition.x - m_center.x, 2f) + Mathf.Pow(ped.pressPosition.y - m_center.y, 2f));
+            // Squared distance, compared against the squared radius; with radius 8 a
+            // press up to 8 pixels from the centre selects movement.
+            float dragStartDistance = Mathf.Pow(ped.pressPosition.x - m_center.x, 2f) + Mathf.Pow(ped.pressPosition.y - m_center.y, 2f);
             var sqrRadium = Mathf.Pow(m_openRadius, 2);
             m_currentHandlingMode = dragStartDistance <= sqrRadium
                 ? GizmoHandlingModeEnum.Movement
@@ -366,7 +366,10 @@ namespace CYDAVIK.Core.V1.UI
                 // radius, measured in world units.
                 case GizmoHandlingModeEnum.None:
 
-                    Vector3 vec = ped.pressEventCamera.ScreenToWorldPoint(ped.position);
+                    Camera pressCamera = ped.pressEventCamera;
+                    Vector3 vec = pressCamera != null
+                        ? pressCamera.ScreenToWorldPoint(new Vector3(ped.position.x, ped.position.y, pressCamera.WorldToScreenPoint(transform.position).z))
+                        : new Vector3(ped.position.x, ped.position.y, transform.position.z);
                     float distance = (vec - transform.position).magnitude;
 
                     if (distance >= m_innerCircle.radius)
