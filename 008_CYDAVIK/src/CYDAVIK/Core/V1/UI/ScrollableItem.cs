@@ -192,8 +192,8 @@ namespace CYDAVIK.Core.V1.UI
         }
 
         /// <summary>
-        /// Handlers are added on every call, so calling it after Start subscribes twice and each
-        /// gesture then moves twice as far.
+        /// Handlers are removed and added again on every call, so calling it after Start keeps a
+        /// single subscription.
         /// </summary>
         public void Initialize(GameObject defaultTarget = null)
         {
@@ -206,6 +206,9 @@ namespace CYDAVIK.Core.V1.UI
                 defaultTarget = this.gameObject;
             }
 
+            EasyTouch.On_PinchIn -= OnPinchIn;
+            EasyTouch.On_PinchOut -= OnPinchOut;
+            EasyTouch.On_Swipe -= OnSwipe;
             EasyTouch.On_PinchIn += OnPinchIn;
             EasyTouch.On_PinchOut += OnPinchOut;
             EasyTouch.On_Swipe += OnSwipe;
