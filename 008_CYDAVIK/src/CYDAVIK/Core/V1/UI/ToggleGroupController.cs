@@ -74,7 +74,7 @@ namespace CYDAVIK.Core.V1.UI
 
         System.Collections.IEnumerator InvokeOnValueChanged(Toggle t, bool value)
         {
-            while (t.onValueChanged.GetPersistentEventCount() == 0) yield return null; 
+            yield return null;
             t.isOn = value;
             // Invoked by hand after setting isOn, so listeners get a second call with the same
             // value.
