@@ -81,6 +81,10 @@ namespace CYDAVIK.Core.V1.UI
 		}
 		public void SetBackButtonTexture(Texture2D tex)
 		{
+			if(m_backButton == null)
+			{
+				return;
+			}
 			if(m_backButton != null && m_backButton.image != null && m_backButton.image.sprite != null)
 			{
 				// Destroys the old sprite and its texture, so a texture passed in earlier is
