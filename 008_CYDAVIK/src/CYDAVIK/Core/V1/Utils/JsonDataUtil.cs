@@ -42,9 +42,10 @@ namespace CYDAVIK.Core.V1.Utils
 
 			try
 			{
-				// Only values stored as long convert; a value stored as double throws and the
+				// Values stored as long or double convert; any other type throws and the
 				// default is returned.
-				vValue = (float)(long)aJsonData [aKey];
+				JsonData vData = aJsonData [aKey];
+				vValue = vData.IsDouble ? (float)(double)vData : (float)(long)vData;
 			}
 			catch (System.Exception)
 			{
