@@ -58,9 +58,11 @@ namespace CYDAVIK.DDPS
 
         private void AddListeners(Transform p_prefab)
         {
-            // The null-coalescing operator skips Unity's fake-null check, so a destroyed Button
-            // may not be replaced.
-            m_button = m_localPathTransform.GetComponent<Button>() ?? m_localPathTransform.gameObject.AddComponent<Button>();
+            m_button = m_localPathTransform.GetComponent<Button>();
+            if (m_button == null)
+            {
+                m_button = m_localPathTransform.gameObject.AddComponent<Button>();
+            }
             if (m_button != null && m_clickActions != null && m_clickActions.Count > 0)
             {
                 for (int i = 0; i < m_clickActions.Count; i++)

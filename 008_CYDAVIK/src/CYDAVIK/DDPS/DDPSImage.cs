@@ -55,7 +55,11 @@ namespace CYDAVIK.DDPS
                 {
                     // Reuses an existing Image or adds one, so the prefab does not need to carry
                     // one.
-                    img =  m_localPathTransform.GetComponent<Image>() ?? m_localPathTransform.gameObject.AddComponent<Image>();
+                    img =  m_localPathTransform.GetComponent<Image>();
+                    if (img == null)
+                    {
+                        img = m_localPathTransform.gameObject.AddComponent<Image>();
+                    }
                 }
                 else
                 {
