@@ -73,6 +73,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 
 		private int currentPage;
 		private IEnumerator countByCoroutine;
+		private Coroutine pageFillCoroutine;
 
 		private string contentURL = "https://test-content.example";
 
@@ -119,7 +120,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 			_dotsArea = transform.Find("Content/MainContainer/MainPageUI/CountByUI/PagesCount").gameObject;
 
 			SelectBoyOrGirlClothingShop();
-			StartCoroutine(SetupCountByArea());
+			pageFillCoroutine = StartCoroutine(SetupCountByArea());
 		}
 
 		protected override void SetupPointerEventHandler(GameObject child, PointerEventHandler pointerEventHandler)
@@ -252,11 +253,17 @@ namespace CYDAVIK.DalneTia.AboutMe
 			yield return null;
 			SetCarouselDot(0);
 
-			StartCoroutine(UpdatePageTickets());
+			pageFillCoroutine = StartCoroutine(UpdatePageTickets());
 		}
 
 		IEnumerator StartCounting(int increment)
 		{
+			if (pageFillCoroutine != null)
+			{
+				StopCoroutine(pageFillCoroutine);
+				pageFillCoroutine = null;
+			}
+
 			// Waits one frame before clearing the area, so a counting coroutine started by a
 			// button press does not change the UI in the same frame as the press.
 			yield return null;
@@ -420,6 +427,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 					}
 				}
 			}
+			ticketsLoaded = true;
 			isCounting = false;
 		}
 
@@ -475,7 +483,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 			StopAllCoroutines();
 			SetCarouselDot(currentPage - 1);
 
-			StartCoroutine(UpdatePageTickets());
+			pageFillCoroutine = StartCoroutine(UpdatePageTickets());
 		}
 
 		void OnRightCarouselButtonPress()
@@ -488,7 +496,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 			StopAllCoroutines();
 			SetCarouselDot(currentPage + 1);
 
-			StartCoroutine(UpdatePageTickets());
+			pageFillCoroutine = StartCoroutine(UpdatePageTickets());
 		}
 
 		IEnumerator AddCarouselDot()
@@ -519,11 +527,15 @@ namespace CYDAVIK.DalneTia.AboutMe
 					return;
 				}
 
-				// Only counts as loaded once the current page is filled, so a page that is still
-				// loading cannot be switched away from.
+				// Stops the page that is still filling, so two UpdatePageTickets runs never add
+				// tickets to the same area.
+				if (pageFillCoroutine != null)
+				{
+					StopCoroutine(pageFillCoroutine);
+				}
 				SetCarouselDot(temp);
 
-				StartCoroutine(UpdatePageTickets());
+				pageFillCoroutine = StartCoroutine(UpdatePageTickets());
 			});
 
 			//set the default color for a gray dot
