@@ -20,13 +20,14 @@ namespace CYDAVIK.DalneTia.Activities.V1
         }
 
         /// <summary>
-        /// BuildStartActivityArgs returns null when args is null or has no "cid". A null is then
-        /// passed on and dereferenced by ToJSONString in the next overload.
+        /// BuildStartActivityArgs returns null when args is null or has no "cid". No request is
+        /// sent in that case.
         /// </summary>
         public void StartActivity<T>(Dictionary<string, string> args, Action<T> callback)
             where T : WebServicesResponse
         {
             var startActivityArgs = BuildStartActivityArgs(args);
+            if (startActivityArgs == null) return;
             this.StartActivity(startActivityArgs, callback);
         }
 
@@ -85,6 +86,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
             // The cancel is logged and any stored pet id is cleared even when this returns null
             // for null parameters.
             var args = BuildCancelActivityArgs(gameResultId, parameters);
+            if (args == null) return;
 
             this.CancelActivity(args, callback);
         }
@@ -108,6 +110,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
             where T : WebServicesResponse
         {
             var endActivityArgument = BuildEndActivityArgs(gameResultId, args);
+            if (endActivityArgument == null) return;
             this.EndActivity(endActivityArgument, callback);
         }
 
@@ -393,8 +396,8 @@ namespace CYDAVIK.DalneTia.Activities.V1
             EndActivityArgument.EndActivityArgumentsBuilder builder =
                 new EndActivityArgument.EndActivityArgumentsBuilder(gameResultId, 0, customPoints, 0, 0, 0);
 
-            // If the parameters carry a pet id and PlayerPrefs also has one, the second Add below
-            // throws, because the key already exists.
+            // If the parameters carry a pet id and PlayerPrefs also has one, the stored one below
+            // replaces it.
             if (parameters.ContainsKey(PET_ID_KEY))
             {
                 builder.optionalArgs.Add(PET_ID_KEY, pet_id);
@@ -407,7 +410,7 @@ namespace CYDAVIK.DalneTia.Activities.V1
                 // A stored pet id that is not a number is sent as 0. The stored key is then
                 // deleted, so it is reported for one end only.
                 long.TryParse(petIdString, out petIdLong);
-                builder.optionalArgs.Add(PET_ID_KEY, petIdLong);
+                builder.optionalArgs[PET_ID_KEY] = petIdLong;
                 UnityEngine.PlayerPrefs.DeleteKey(PET_ID_KEY);
             }
 
