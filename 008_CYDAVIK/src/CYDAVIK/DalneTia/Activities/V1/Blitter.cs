@@ -303,9 +303,9 @@ namespace CYDAVIK.DalneTia.Activities.V1
             RenderTexture.ReleaseTemporary(rt);
 
             RenderTexture.active = helperTexture;
-            // texture.Apply is not called here, so the GPU copy of the texture is not updated by
-            // this method.
+            // texture.Apply uploads the read pixels so the GPU copy of the texture is updated.
             texture.ReadPixels(new Rect(0, 0, texture.width, texture.height), 0, 0);
+            texture.Apply();
             RenderTexture.active = null;
             RenderTexture.ReleaseTemporary(helperTexture);
         }
