@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -178,16 +179,15 @@ namespace CYDAVIK.DalneTia.Activities.V1
                                 if( wordInfoElements[k].Attributes["n"].Value.EqualsIgnoreCase("start"))
                                 {
                                     float startTime = 0;
-                                    // If parsing fails the value stays 0. Parsing uses the current
-                                    // culture, so a decimal comma or point may be read differently
-                                    // on different machines.
-                                    float.TryParse(wordInfoElements[k].InnerText, out startTime);
+                                    // If parsing fails the value stays 0. Parsing uses the invariant
+                                    // culture, so a decimal point is expected on every machine.
+                                    float.TryParse(wordInfoElements[k].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out startTime);
                                     word.Add("start", startTime);
                                 }
                                 else if( wordInfoElements[k].Attributes["n"].Value.EqualsIgnoreCase("end"))
                                 {
                                     float endTime = 0;
-                                    float.TryParse(wordInfoElements[k].InnerText, out endTime);
+                                    float.TryParse(wordInfoElements[k].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out endTime);
                                     word.Add("end", endTime);
                                 }
                                 else if( wordInfoElements[k].Attributes["n"].Value.EqualsIgnoreCase("italic"))
