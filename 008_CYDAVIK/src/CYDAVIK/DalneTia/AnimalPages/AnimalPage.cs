@@ -456,7 +456,7 @@ namespace CYDAVIK.DalneTia.AnimalPages
                         continueURL += "&bid=" + SceneLoader.instance.navigateParameters["bid"];
                     }
                 }
-                else if (apiResponse.m_payload.nextMemberLessonActivityId != 0)
+                else if (apiResponse.m_payload.nextMemberLessonActivityId != 0 && apiResponse.m_payload.activityInfo != null)
                 {
                     continueURL = apiResponse.m_payload.activityInfo[apiResponse.m_payload.nextMemberLessonActivityId].m_url;
                     UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.SiteRootUrl), "member_lesson_id", SceneLoader.instance.navigateParameters["member_lesson_id"], UnityWebviewController.m_primaryDomain);
