@@ -74,7 +74,7 @@ namespace CYDAVIK.DalneTia.AppInit
 			filePath = Path.Combine(filePath, "LoadingScreen/dot.png");
 			Texture2D texture = null;
 
-			if(!File.Exists(filePath))
+			if(!filePath.Contains("://") && !File.Exists(filePath))
 			{
 				yield break;
 			}
@@ -83,7 +83,8 @@ namespace CYDAVIK.DalneTia.AppInit
 			{
 				WWW www = new WWW(filePath);
 				yield return www;
-				texture = www.CreateTexture(false, TextureFormat.ARGB32, false);
+				if(string.IsNullOrEmpty(www.error))
+					texture = www.CreateTexture(false, TextureFormat.ARGB32, false);
 			}
 
 			if(texture != null)
@@ -108,7 +109,7 @@ namespace CYDAVIK.DalneTia.AppInit
 			string filePath = Path.Combine(device_path, "locales");
 			filePath = Path.Combine(filePath, LanguageConverter.ToIsoCode(global::Core.Localization.LinguaFranca.Runtime.TranslationManager.instance.localizedLanguage));
 			filePath = Path.Combine(filePath, "LoadingScreen/ela_text.png");
-			if(!File.Exists(filePath))
+			if(!filePath.Contains("://") && !File.Exists(filePath))
 			{
 				yield break;
 			}
@@ -118,7 +119,8 @@ namespace CYDAVIK.DalneTia.AppInit
 			{
 				WWW www = new WWW(filePath);
 				yield return www;
-				texture = www.CreateTexture(false, TextureFormat.ARGB32, false);
+				if(string.IsNullOrEmpty(www.error))
+					texture = www.CreateTexture(false, TextureFormat.ARGB32, false);
 			}
 
 			if(texture != null)
