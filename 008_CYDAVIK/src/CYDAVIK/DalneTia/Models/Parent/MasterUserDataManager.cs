@@ -459,9 +459,8 @@ namespace CYDAVIK.DalneTia.Models.Parent
 
         /// <summary>
         /// Two-step request: family info first, then settings for each member with a non-empty ID.
-        /// A family-info error is only logged and the caller's errorCallback is not called for it,
-        /// so callers get no reply in that case. The settings request itself reports errors through
-        /// errorCallback.
+        /// A family-info error is logged and then passed to errorCallback. The settings request
+        /// itself reports errors through errorCallback.
         /// </summary>
         public void GetAllUserSettings(Action<CYDAVIK.DalneTia.Models.Parent.GetUserSettings> successCallback, Action<IEndpointError> errorCallback, bool p_autoManageLoadingIndicator = false)
         {
@@ -482,6 +481,10 @@ namespace CYDAVIK.DalneTia.Models.Parent
             Action<IEndpointError> innerErrorCallback = (error) =>
             {
                 Debug.LogError("GetAllUserSettings encountered an error: " + error.ToString());
+                if (errorCallback != null)
+                {
+                    errorCallback(error);
+                }
             };
 
             CYDAVIK.DalneTia.Client.Endpoints.User.GetFamilyInfo(innerSuccessCallback, innerErrorCallback, p_autoManageLoadingIndicator);
