@@ -16,14 +16,14 @@ namespace CYDAVIK.DalneTia.Models.Parent
         public UpdateAccountPassword() : base() { }
 
         /// <summary>
-        /// Calls ToString on both cookies and m_error directly, so it throws if either is null,
+        /// Formats both cookies and m_error; either prints as empty when null,
         /// such as on a reply without cookies.
         /// </summary>
         public override string ToString()
         {
             return string.Format("[UpdateAccountPassword] cookies:{0}\n[UpdateAccountPasswordErrorCode] m_error:{1}",
-                cookies.ToString(),
-                m_error.ToString());
+                cookies,
+                m_error);
         }
 
         public override IEndpointError GetErrorObject()
