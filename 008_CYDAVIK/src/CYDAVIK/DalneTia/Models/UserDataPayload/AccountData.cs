@@ -39,10 +39,10 @@ namespace CYDAVIK.DalneTia.Models.UserDataPayload
 		public string m_accountType;
 
 		/// <summary>
-		/// NullValueHandling.Include has Newtonsoft.Json assign a JSON null, which fails for a
-		/// non-nullable int.
+		/// NullValueHandling.Ignore has Newtonsoft.Json skip a JSON null, so this
+		/// non-nullable int keeps its default value.
 		/// </summary>
-		[JsonProperty("daily_points", NullValueHandling = NullValueHandling.Include)]
+		[JsonProperty("daily_points", NullValueHandling = NullValueHandling.Ignore)]
 		public int m_dailyPoints;
 
 		[JsonProperty("boy_features")]
