@@ -18,6 +18,7 @@ namespace CYDAVIK.DalneTia.MyRoom
     public class AssetManager
     {
         OrderedDictionary preload;
+        HashSet<AssetData> preloadFailed = new HashSet<AssetData>();
         Action preloadCallback;
 
         public OrderedDictionary assets;
@@ -52,7 +53,9 @@ namespace CYDAVIK.DalneTia.MyRoom
             if (!tempAssets.Contains(path))
             {
                 Debug.Log("AssetManager Does't Exists Temp = " + path + " " + Time.time);
-                AssetData newAssetData = AssetDataLoad(sku, bundleManifest, callback, callback_fail);
+                Action<AssetData> requestFailCallback = AssetLoadFail;
+                requestFailCallback += callback_fail;
+                AssetData newAssetData = AssetDataLoad(sku, bundleManifest, callback, requestFailCallback);
                 // The reference is registered even while the download is still running, so an
                 // early UnloadTemp can release it.
                 newAssetData.ReferenceRegister(refObject);
@@ -110,9 +113,8 @@ namespace CYDAVIK.DalneTia.MyRoom
             {
                 Debug.Log("AssetManager Loading via Preload = " + path + " " + Time.time);
                 var assetData = (AssetData)preload[path];
-                // Preloaded entries are returned even if their texture has not arrived yet;
-                // callback must not be null here.
-                callback(assetData);
+                // Preloaded entries are returned even if their texture has not arrived yet.
+                if (callback != null) { callback(assetData); }
                 return;
             }
 
@@ -242,7 +244,18 @@ namespace CYDAVIK.DalneTia.MyRoom
         }
 
         public void AssetLoadDone(AssetData assetData) { }
-        public void AssetLoadFail(AssetData assetData) { }
+        public void AssetLoadFail(AssetData assetData)
+        {
+            // A failed entry has already cleared its manifest, so it is found by value and dropped;
+            // the next request for its path downloads it again.
+            foreach (var table in new[] { assets, tempAssets })
+            {
+                for (int i = 0; table != null && i < table.Count; i++)
+                {
+                    if (table[i] == assetData) { table.RemoveAt(i); break; }
+                }
+            }
+        }
 
         public void AssetUsed(BundleManifest bundleManifest)
         {
@@ -282,8 +295,7 @@ namespace CYDAVIK.DalneTia.MyRoom
                 assetData.Request();
             }
 
-            // Polls every update until every preload texture is set; a failed preload keeps
-            // texture null, so the poll never ends for it.
+            // Polls every update until every preload texture is set or its download has failed.
             MyRoomManager.Instance.updateCallback += PreloadCheck;
         }
 
@@ -319,7 +331,11 @@ namespace CYDAVIK.DalneTia.MyRoom
             PreloadCheck();
         }
 
-        public void PreloadFail(AssetData assetData) { }
+        public void PreloadFail(AssetData assetData)
+        {
+            preloadFailed.Add(assetData);
+            PreloadCheck();
+        }
 
         public bool PreloadIsDone()
         {
@@ -328,7 +344,7 @@ namespace CYDAVIK.DalneTia.MyRoom
             for (int i = 0; i < cnt; i++)
             {
                 var assetData = (AssetData)preload[i];
-                if (assetData.texture == null)
+                if (assetData.texture == null && !preloadFailed.Contains(assetData))
                 {
                     done = false;
                     break;
@@ -397,6 +413,7 @@ namespace CYDAVIK.DalneTia.MyRoom
         public void Unload()
         {
             // keep unloads in reverse order to aovid removeAt calls being slow.
+            MyRoomManager.Instance.updateCallback -= PreloadCheck;
 
             // UNLOAD PRELOADS
             var cnt = preload.Count;
