@@ -20,9 +20,8 @@ namespace CYDAVIK.DalneTia.MyRoom.Data
 			images.AddRange(animationData.m_images);
 
 			this.states = new System.Collections.Generic.List<MAnimationDataState>();
-			// Bounded by the image count, so m_states must have at least as many entries as
-			// m_images or indexing throws.
-			for(int i = 0; i < animationData.m_images.Length; i++)
+			// Bounded by the state count, so every entry of m_states is converted.
+			for(int i = 0; i < animationData.m_states.Length; i++)
 			{
 				MAnimationDataState animationState = new MAnimationDataState(animationData.m_states[i]);
 				this.states.Add(animationState);
