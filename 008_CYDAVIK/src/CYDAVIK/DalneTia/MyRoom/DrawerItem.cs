@@ -72,6 +72,7 @@ namespace CYDAVIK.DalneTia.MyRoom
 		public override void RefreshCellView()
 		{
 			KillDownload();
+			imagePath = string.Empty;
 			CollapseCell(this.Data.isCollapsed);
 			CheckItemInUse();
 		}
