@@ -30,8 +30,8 @@ namespace CYDAVIK.DalneTia.MyRoom
 		}
 
 		/// <summary>
-		/// On failure isDone stays false and texture stays null, so a preload containing a failed
-		/// picture never reports done.
+		/// On failure isDone stays false and texture stays null; the failure callback lets the
+		/// manager drop the entry, so a later request downloads the picture again.
 		/// </summary>
 		public void ImageReceived(bool isSuccess, Texture2D assetLoaded, LoadWebAssetRequest<Texture2D> assetLoadRequest)
         {

@@ -111,6 +111,7 @@ namespace CYDAVIK.DalneTia.MyRoom
 				image.callback += ImageDrawerLoadDone;
 				image.callback += callback;
 				image.failureCallback += ImageDrawerLoadFail;
+				image.failureCallback += () => { if (this.drawerImages[path] == image) this.drawerImages.Remove(path); };
 				image.failureCallback += failureCallback;
 				this.drawerImages.Insert(0, path, image);
                 (this.drawerImages[path] as ImageData).ImageRequest();
@@ -238,6 +239,7 @@ namespace CYDAVIK.DalneTia.MyRoom
                 image.callback += ImageRoomLoadDone;
                 image.callback += callback;
                 image.failureCallback += ImageRoomLoadFail;
+                image.failureCallback += () => { if (this.roomImages[path] == image) this.roomImages.Remove(path); };
                 image.failureCallback += failureCallback;
                 this.roomImages.Insert(0, path, image);
                 (this.roomImages[path] as ImageData).ImageRequest();
@@ -306,6 +308,7 @@ namespace CYDAVIK.DalneTia.MyRoom
 				ImageData image = new ImageData();
 				image.path = path;
 				image.readable = readable;
+				image.failureCallback += () => { if (this.preloadedRoomImageData[path] == image) this.preloadedRoomImageData.Remove(path); };
 				// Duplicate paths are ignored, so each picture is preloaded once.
 				this.preloadedRoomImageData.Insert(0, path, image);
 			}
