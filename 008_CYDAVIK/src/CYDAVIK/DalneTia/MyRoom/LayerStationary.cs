@@ -111,8 +111,8 @@ namespace CYDAVIK.DalneTia.MyRoom
             Rect rect = new Rect(0, 0, texture.width, texture.height);
 
             // With assetData present, only the configured sub-rect of the texture is used.
-            // Otherwise the whole texture is used. A stale assetData from an earlier bundle load
-            // would crop a later plain image.
+            // Otherwise the whole texture is used. The plain image path clears assetData before
+            // loading, so a later plain image is not cropped.
             if (assetData != null)
             {
                 rect = new Rect(
@@ -211,6 +211,12 @@ namespace CYDAVIK.DalneTia.MyRoom
             }
             else
             {
+                if (assetData != null)
+                {
+                    MyRoomManager.Instance.assetManager.UnloadTempAsset(assetData.sku, this, assetData.bundleManifest);
+                }
+                assetData = null;
+
                 itemData = MyRoomManager.Instance.model.ItemDetailsGet(sku);
                 string image_path = itemData.itemRoomImagePath;
                 ImageLoad(image_path);
