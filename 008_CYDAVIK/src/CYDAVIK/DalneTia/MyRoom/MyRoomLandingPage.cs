@@ -17,6 +17,7 @@ namespace CYDAVIK.DalneTia.MyRoom
 		private bool hasEntered = false;
 		private bool memoryAudioLoaded;
 		private bool setupFailed;
+		private bool setupSucceeded;
 		private const string SOUND_WELCOME = "my_rooom_vo_welcome";
 
 		private const string INSUFFICIENT_MEMORY_MESSAGE = "There is not enough memory on this device to open My Room.\nYou can explore other features of DalneTia on this device, or access My Room on another device that has more memory.";
@@ -60,6 +61,7 @@ namespace CYDAVIK.DalneTia.MyRoom
 
 			if (setupSuccess)
 			{
+				setupSucceeded = true;
 				Enter ();
 			}
 			else if (memoryAudioLoaded)
@@ -99,7 +101,7 @@ namespace CYDAVIK.DalneTia.MyRoom
 		}
 
 		/// <summary>
-		/// Loading the welcome sound needs no action here; EnterDelay checks for it separately.
+		/// Once the welcome sound loads after a successful setup, entry is attempted again.
 		/// </summary>
 		protected override void OnSoundLoaded(bool success, string id)
 		{
@@ -107,6 +109,10 @@ namespace CYDAVIK.DalneTia.MyRoom
 			{
 				if (id == SOUND_WELCOME)
 				{
+					if (setupSucceeded)
+					{
+						Enter();
+					}
 				}
 				else if (id.Equals(INSUFFICIENT_MEMORY_AUDIO))
 				{
