@@ -44,10 +44,10 @@ namespace CYDAVIK.DalneTia.MyRoom
 		private const string SOUND_WELCOME = "my_rooom_vo_welcome";
 
 		/// <summary>The path to the category audio config json.</summary>
-		private const string CATEGORY_AUDIO = "!PrefabsForBuildOnly/MyRoom/MyRoomCategoryAudioConfig.json";
+		private const string CATEGORY_AUDIO = "!PrefabsForBuildOnly/MyRoom/MyRoomCategoryAudioConfig";
 
 		/// <summary>The path to the subcategory strings config json.</summary>
-		private const string SUBCATEGORY_STRINGS = "!PrefabsForBuildOnly/MyRoom/MyRoomSubcategoryStringsConfig.json";
+		private const string SUBCATEGORY_STRINGS = "!PrefabsForBuildOnly/MyRoom/MyRoomSubcategoryStringsConfig";
 
 		/// <summary>Generic handler</summary>
 		public System.Action updateCallback = null;
