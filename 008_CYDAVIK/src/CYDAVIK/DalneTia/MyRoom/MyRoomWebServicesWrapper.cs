@@ -63,11 +63,11 @@ namespace CYDAVIK.DalneTia.MyRoom
             RequestsInProgress.Add ( request.m_url, wwwReq );
             yield return wwwReq.Send();
 
-            // A missing key means the request was cancelled or cleaned up while in flight; no
-            // callback is made then.
-            if (RequestsInProgress.ContainsKey(request.m_url))
+            // A missing key, or one a later request for the same URL now holds, means this request
+            // was cancelled or cleaned up while in flight; no callback is made then.
+            if (RequestsInProgress.ContainsKey(request.m_url) && RequestsInProgress[request.m_url] == wwwReq)
             {
-                if ( !wwwReq.State.Equals ( HTTPRequestStates.Error ) )
+                if ( wwwReq.State.Equals ( HTTPRequestStates.Finished ) )
                 {
                     if ( request.m_callback != null )
                     {
@@ -98,7 +98,7 @@ namespace CYDAVIK.DalneTia.MyRoom
                 {
                     // The bytes are read as 4-byte floats, one channel at 44100 Hz, so the clip
                     // length is the byte count divided by 4.
-                    float[] clipData = ConvertByteToFloat(wwwReq.RawData);
+                    float[] clipData = ConvertByteToFloat(resp.Data);
                     output = AudioClip.Create(request.m_url, clipData.Length, 1, 44100, false);
                     ((AudioClip) output).SetData(clipData, 0);
 
@@ -179,7 +179,7 @@ namespace CYDAVIK.DalneTia.MyRoom
                 // read, so the input array is changed by this call.
                 if (BitConverter.IsLittleEndian)
                     Array.Reverse(array, i * 4, 4);
-                floatArr[i] = BitConverter.ToSingle(array, i * 4) / 0x80000000;
+                floatArr[i] = BitConverter.ToSingle(array, i * 4);
             }
             return floatArr;
         }

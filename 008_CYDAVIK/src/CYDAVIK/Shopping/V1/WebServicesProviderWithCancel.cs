@@ -105,7 +105,7 @@ namespace CYDAVIK.Shopping.V1
             {
                 if (typeof(AudioClip) == asset)
                 {
-                    float[] floatData = ConvertByteToFloat(wwwReq.RawData);
+                    float[] floatData = ConvertByteToFloat(resp.Data);
                     // The float data is treated as mono 44100 Hz audio, with one sample per 4
                     // bytes.
                     var audioClip = AudioClip.Create(wwwReq.Uri.AbsolutePath, floatData.Length, 1, 44100, false);
@@ -150,7 +150,7 @@ namespace CYDAVIK.Shopping.V1
             {
                 if (BitConverter.IsLittleEndian)
                     Array.Reverse(array, i * 4, 4);
-                floatArr[i] = BitConverter.ToSingle(array, i * 4) / 0x80000000;
+                floatArr[i] = BitConverter.ToSingle(array, i * 4);
             }
             return floatArr;
         }

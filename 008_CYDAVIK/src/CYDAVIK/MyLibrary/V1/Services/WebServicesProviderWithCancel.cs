@@ -154,7 +154,7 @@ namespace CYDAVIK.MyLibrary.V1.Services
                 if (typeof(AudioClip).Equals(Ttype))
                 {
 
-                    float[] clipData = ConvertByteToFloat(req.RawData);
+                    float[] clipData = ConvertByteToFloat(resp.Data);
 
                     // Create clip
                     AudioClip clip = AudioClip.Create(req.Uri.AbsolutePath, clipData.Length, 1, 44100, false);
@@ -211,8 +211,7 @@ namespace CYDAVIK.MyLibrary.V1.Services
                 if (BitConverter.IsLittleEndian)
                     Array.Reverse(array, i * 4, 4);
 
-                // Dividing by 2^31 scales the value read from the four bytes.
-                floatArr[i] = BitConverter.ToSingle(array, i * 4) / 0x80000000;
+                floatArr[i] = BitConverter.ToSingle(array, i * 4);
             }
 
             return floatArr;

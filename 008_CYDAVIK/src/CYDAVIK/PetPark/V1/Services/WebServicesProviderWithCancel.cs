@@ -140,7 +140,7 @@ namespace CYDAVIK.PetPark.V1.Services
                 if (typeof(AudioClip).Equals(t))
                 {
                     // Clips have been stored as floats
-                    float[] floatArray = ConvertByteToFloat(wwwReq.RawData);
+                    float[] floatArray = ConvertByteToFloat(response.Data);
                     // Data is treated as mono at 44100 Hz, so the clip length in samples equals
                     // the float count, e.g. 88200 floats give a 2 second clip.
                     AudioClip clip = AudioClip.Create(wwwReq.Uri.AbsolutePath, floatArray.Length, 1, 44100, false);
@@ -223,8 +223,7 @@ namespace CYDAVIK.PetPark.V1.Services
                     // little-endian hosts; this modifies the caller's array.
                     Array.Reverse(array, i * 4, 4);
                 }
-                // Divides by 2^31, e.g. a stored value of 1073741824 becomes 0.5.
-                floatArr[i] = BitConverter.ToSingle(array, i * 4) / 0x80000000;
+                floatArr[i] = BitConverter.ToSingle(array, i * 4);
             }
             return floatArr;
         }    
