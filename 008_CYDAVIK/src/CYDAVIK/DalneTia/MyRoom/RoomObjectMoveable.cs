@@ -342,9 +342,13 @@ namespace CYDAVIK.DalneTia.MyRoom
         public virtual Vector2 ConvertPositionAnchorToApi(Vector2 positionAnchor)
         {
             Vector2 positionApi = Vector2.zero;
-            // This is the inverse scaling only. The trim offset added in
-            // ConvertPositionApiToAnchor is not removed here, so a round trip through both shifts
-            // an item with asset data by that offset.
+            // This is the inverse of ConvertPositionApiToAnchor. The trim offset added there is
+            // removed here before scaling, so a round trip through both keeps the position.
+            if (assetData != null)
+            {
+                positionAnchor.x -= assetData.config.trimOffset.x;
+                positionAnchor.y -= assetData.config.trimOffset.y;
+            }
             positionApi.x = positionAnchor.x / RatioWidth();
             positionApi.y = -1 * positionAnchor.y / RatioWidth();
 
