@@ -174,9 +174,10 @@ namespace CYDAVIK.DalneTia.MyRoom
 
                 SpriteData spriteData = new SpriteData();
                 spriteData.atlasData = this;
-                // Each rect is in normalized UV space, because Texture2D.PackTextures returns
-                // normalized rects.
-                spriteData.rect = packedRect[textureDataCollectionIndex];
+                // Texture2D.PackTextures returns normalized rects, so each is scaled to atlas
+                // pixels.
+                Rect uvRect = packedRect[textureDataCollectionIndex];
+                spriteData.rect = new Rect(uvRect.x * packedTexture.width, uvRect.y * packedTexture.height, uvRect.width * packedTexture.width, uvRect.height * packedTexture.height);
                 spriteData.Build();
 
                 spriteDataCollection.Add(path, spriteData);
