@@ -203,9 +203,12 @@ namespace CYDAVIK.DalneTia.MyRoom.UI
 		/// </summary>
 		void Cleanup()
         {
-            acceptButtonHandler.OnHoldAction  -= OnAcceptHold;
+            if(acceptButtonHandler != null)
+            {
+                acceptButtonHandler.OnHoldAction  -= OnAcceptHold;
+            }
 
-            if(!isCloseHidden)
+            if(!isCloseHidden && closeButtonHandler != null)
             {
                 closeButtonHandler.OnTapAction -= OnCancelButton;
 				blockerHandler.OnTapAction     -= OnCancelButton;
