@@ -62,10 +62,10 @@ namespace CYDAVIK.DalneTia.MyRoom.UI
 			}
 			else
 			{
-				// Only the vertical scrollbar's images are used, so a list with only a horizontal
-				// scrollbar reaches this line with a null vertical scrollbar.
-				scrollbarTrackImage = verticalScrollbar.GetComponent<Image>();
-				scrollbarHandleImage = verticalScrollbar.handleRect.GetComponent<Image>();
+				// The vertical scrollbar's images are used when present, otherwise the horizontal one's.
+				Scrollbar scrollbar = verticalScrollbar != null ? verticalScrollbar : horizontalScrollbar;
+				scrollbarTrackImage = scrollbar.GetComponent<Image>();
+				scrollbarHandleImage = scrollbar.handleRect.GetComponent<Image>();
 
 				onValueChanged.AddListener(OnScrollValueChange);
 			}
