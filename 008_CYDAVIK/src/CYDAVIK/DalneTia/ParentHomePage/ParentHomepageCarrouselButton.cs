@@ -362,9 +362,13 @@ namespace CYDAVIK.DalneTia.ParentHomePage
 
         private void GoToCurrentPageLink()
         {
-            // Page index is used directly on the payload list, so it assumes loaded pages line up
-            // with payload order.
-            Transmitter.instance.Send(new NavigationEventRequestedSC(m_infoList[m_currentPage].link));
+            // Page index maps through the placed thumbnails to the payload item shown on that
+            // page.
+            if (m_currentPage < 0 || m_currentPage >= m_sortHelper.Count)
+            {
+                return;
+            }
+            Transmitter.instance.Send(new NavigationEventRequestedSC(m_infoList[m_sortHelper[m_currentPage]].link));
         }
 
         /// <summary>
