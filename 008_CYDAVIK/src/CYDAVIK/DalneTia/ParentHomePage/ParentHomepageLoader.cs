@@ -66,13 +66,16 @@ namespace CYDAVIK.DalneTia.ParentHomePage
       }
       else
       {
-        WebservicesAssets.Get<CYDAVIKWebServicesResponse<GetAssetsPayload>>(ASSETS_KEY, OnAudioAssetsDownloaded, OnGetAssetsFailed);
+        WebservicesAssets.Get<CYDAVIKWebServicesResponse<GetAssetsPayload>>(ASSETS_KEY, OnAudioAssetsDownloaded, OnGetAssetsFailed, OnGetAssetsFailed);
       }
     }
 
     private void OnGetAssetsFailed()
     {
       Debug.LogError("Failed to get assets for ParentHomepageLoader");
+
+      // loads the correct UI
+      StartGetMainUIPrefab(ASSET_BUNDLE_KEY, "NoVariant", null, BUNDLE_PACKAGE_NAME, m_additionalPrefabName, AssetSourceType.RESOURCES_ALWAYS_IN_BUILD);
     }
 
     private void OnAudioAssetsDownloaded(CYDAVIKWebServicesResponse<GetAssetsPayload> data)
