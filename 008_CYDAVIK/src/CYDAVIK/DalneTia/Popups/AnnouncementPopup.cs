@@ -136,12 +136,16 @@ namespace CYDAVIK.DalneTia.Popups
             {
                 audioPayloadInfo = response.m_payload.assetInfo;
             }
-            // Runs even when the request fails, so the dictionary may still be unset at playback.
+            // Runs even when the request fails; with the dictionary unset, nothing is played.
             PlaySoundForId(audioKey);
         }
         
         void PlaySoundForId(string audioId)
         {
+            if (audioPayloadInfo == null)
+            {
+                return;
+            }
             // The sound URL is the CDN root with the asset path appended, looked up by group and
             // then by audio id.
             string soundUrl = string.Format("{0}{1}", WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.CdnContentRootUrl), audioPayloadInfo[audioGroup][audioId]);
