@@ -242,8 +242,8 @@ namespace CYDAVIK.DalneTia.Popups
 
             Dictionary<string, string> arguments = new Dictionary<string, string>();
             // Builds a JSON-style array of two strings, e.g. ["42","pw"]. The values are
-            // concatenated as is, with no escaping.
-            arguments.Add("arguments", "[" + '"' + szUserId + '"' + "," + '"' + szUserPassword + '"' + "]");
+            // concatenated with quotes and backslashes escaped.
+            arguments.Add("arguments", "[" + '"' + EscapeJsonString(szUserId) + '"' + "," + '"' + EscapeJsonString(szUserPassword) + '"' + "]");
             m_PreventDoubleCall = false;
 
             // The request is sent only for a different user, but the popup closes either way.
@@ -252,7 +252,7 @@ namespace CYDAVIK.DalneTia.Popups
                 WebServicesWrapper.instance.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<UserDataModel>>(CHANGE_USER_ENDPOINT, arguments, OnChangeUser, null, null, 2);
             }
 
-            if (StudentHomepageControl.instance != null)
+            if (StudentHomepageControl.instance != null && UserDataManager.instance.GetCurrentUser().m_id != szUserId)
             {
                 StudentHomepageControl.instance.m_changingUser = true;
             }
@@ -260,6 +260,15 @@ namespace CYDAVIK.DalneTia.Popups
             // Closes right away without waiting for OnChangeUser, so the response arrives after
             // this window may already be gone.
             OnCloseButtonClick();
+        }
+
+        private static string EscapeJsonString(string p_value)
+        {
+            if (p_value == null)
+            {
+                return string.Empty;
+            }
+            return p_value.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
         void OnChangeUser(CYDAVIKWebServicesResponse<UserDataModel> p_type)
