@@ -47,6 +47,7 @@ namespace CYDAVIK.DalneTia.Popups {
         private float ROLLOVER_TIME = 0.5f;
         private bool m_isRollOverSoundTriggered = false;
         private Coroutine m_RollOverCoroutine = null;
+        private bool m_isDestroyed = false;
 
 
         public NewLevelAnnouncement() { }
@@ -78,8 +79,8 @@ namespace CYDAVIK.DalneTia.Popups {
 			// notification.
 			previousLanguage = MarketAndLanguage.GetLanguage();
 
-			// The observer is added only when the manager exists; removal in OnDestroy does not
-			// check for it.
+			// The observer is added only when the manager exists; removal in OnDestroy checks for
+			// it too.
 			if (TranslationManager.instance != null) { 
 				TranslationManager.instance.m_observerDelegates += OnToggleLanguage;
 			}
@@ -95,8 +96,11 @@ namespace CYDAVIK.DalneTia.Popups {
         /// so the downloaded audio does not outlive the window.
         /// </summary>
         protected override void OnDestroy() {
+            m_isDestroyed = true;
             Transmitter.instance.RemoveListener<NavigationEventRequestedSC>(HandleSC);
-            TranslationManager.instance.m_observerDelegates -= OnToggleLanguage;
+            if (TranslationManager.instance != null) {
+                TranslationManager.instance.m_observerDelegates -= OnToggleLanguage;
+            }
             //Stop ALL BGM and VO
             UnityAudioPlayerController.instance.StopAllSounds();
 
@@ -252,6 +256,7 @@ namespace CYDAVIK.DalneTia.Popups {
         }
 
         protected void OnReceivedData(CYDAVIKWebServicesResponse<GetAssetsPayload> response) {
+            if (m_isDestroyed) return;
             //parse asset and retrieve url for sound file
             string assetGroupKey = "LevelAnnouncement_" + MarketAndLanguage.GetDefaultLanguageString();
             // Throws if the response lacks this group key or any clip key listed in the audio
@@ -307,6 +312,7 @@ namespace CYDAVIK.DalneTia.Popups {
         }
 
         protected void OnReceivedData_Int(CYDAVIKWebServicesResponse<GetAssetsPayload> response) {
+            if (m_isDestroyed) return;
             //parse asset and retrieve url for sound file
             string assetGroupKey = "LevelAnnouncement_" + MarketAndLanguage.GetLocalizationLanguageString();
             Dictionary<string, string> assetData = response.m_payload.m_assets[assetGroupKey];
