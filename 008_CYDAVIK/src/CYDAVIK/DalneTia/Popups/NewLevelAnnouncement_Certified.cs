@@ -71,6 +71,7 @@ namespace CYDAVIK.DalneTia.Popups
         /// and destroys their clips, then empties the list.
         /// </summary>
         List<SoundConfigParamObject> currentSoundConfigs = new List<SoundConfigParamObject>();
+        bool m_isDestroyed = false;
 
         //Go to button / button sound variables-------------
         Button m_gotoButton;
@@ -130,10 +131,13 @@ namespace CYDAVIK.DalneTia.Popups
 
         protected override void OnDestroy()
         {
+            m_isDestroyed = true;
             Transmitter.instance.RemoveListener<NavigationEventRequestedSC>(HandleSC);
-            // This removal runs without the null check used when subscribing, so it throws if
-            // TranslationManager.instance is null at destroy time.
-            TranslationManager.instance.m_observerDelegates -= OnToggleLanguage;
+            // This removal uses the same null check as when subscribing.
+            if (TranslationManager.instance != null)
+            {
+                TranslationManager.instance.m_observerDelegates -= OnToggleLanguage;
+            }
 
             // All sounds are stopped before the clips below are released and destroyed, so no clip
             // is destroyed while still playing.
@@ -341,6 +345,7 @@ namespace CYDAVIK.DalneTia.Popups
 
 		protected void OnReceivedData(CYDAVIKWebServicesResponse<GetAssetsPayload> response)
 		{
+            if (m_isDestroyed) return;
 			string manifestKey = "LevelAnnouncement_" + MarketAndLanguage.GetDefaultLanguageString();
             // Throws if the response lacks the key or any asset named in the audio maps.
             Dictionary<string, string> assets = response.m_payload.m_assets [manifestKey];
@@ -392,6 +397,7 @@ namespace CYDAVIK.DalneTia.Popups
 
         protected void OnReceivedData_Int(CYDAVIKWebServicesResponse<GetAssetsPayload> response)
         {
+            if (m_isDestroyed) return;
             string manifestKey = "LevelAnnouncement_" + MarketAndLanguage.GetLocalizationLanguageString();
             Dictionary<string, string> assets = response.m_payload.m_assets[manifestKey];
 
