@@ -102,9 +102,8 @@ namespace CYDAVIK.DalneTia.Popups
 		private void OnSetUserSettingsError(IEndpointError error)
 		{
 			Debug.LogError($"UserTimeLimitDisableTimeLimitConfirmationPopup | OnSetUserSettingsError error: {error}");
-			// Retries right away on every error with no limit, so a server that keeps failing
-			// causes an endless loop of requests.
-			DisableUserTimeLimit();
+			// On error, returns to the popup that opened this one, as No does.
+			OnWindowButtonPressed("NoButton");
 		}
 
 		private void OpenTimeLimitExpiredPopup()
