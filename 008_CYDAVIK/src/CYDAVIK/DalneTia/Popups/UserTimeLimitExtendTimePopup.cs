@@ -11,7 +11,7 @@ namespace CYDAVIK.DalneTia.Popups
 {
   /// <summary>
   /// Lets the parent pick how much play time to add, in 15 to 60 minute steps. The amount is never
-  /// below 15 minutes and never past midnight local time. It is then sent to the server together
+  /// below 15 minutes and, beyond that minimum, never past midnight local time. It is then sent to the server together
   /// with any time the user still had left.
   /// </summary>
   public class UserTimeLimitExtendTimePopup : ELAWindow
@@ -236,9 +236,10 @@ namespace CYDAVIK.DalneTia.Popups
 
       // Minutes until local midnight, truncated. For example, at 23:20:30 this is 39.
       minutesLeftInTheDay = (int)(midnight - currentTime).TotalMinutes;
-      // The result is kept between 15 and the minutes left today. For example, at 23:20 with 15
+      // The result is kept between 15 and the minutes left today, but never below 15 even when fewer
+      // minutes remain. For example, at 23:20 with 15
       // selected, adding 60 gives 75, which is clamped to 40.
-      editableTimeLimitExtension = Mathf.Clamp(editableTimeLimitExtension += minutesToEdit, MINIMUM_EXTENSION_AMOUNT, minutesLeftInTheDay);
+      editableTimeLimitExtension = Mathf.Clamp(editableTimeLimitExtension += minutesToEdit, MINIMUM_EXTENSION_AMOUNT, Mathf.Max(MINIMUM_EXTENSION_AMOUNT, minutesLeftInTheDay));
 
       // A shake signals that the midnight cap was hit, including when the step was cut short.
       if(editableTimeLimitExtension >= minutesLeftInTheDay)
