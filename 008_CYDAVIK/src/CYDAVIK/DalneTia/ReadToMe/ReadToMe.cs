@@ -111,9 +111,8 @@ namespace CYDAVIK.DalneTia.ReadToMe
 			int newTicketGiven = 0;
 			string moreText = string.Empty;
 			string moreType = string.Empty;
-			// A non-null response is read even when m_success is false, so m_payload must be
-			// present here.
-			if (response != null)
+			// A response with a payload is read even when m_success is false.
+			if (response != null && response.m_payload != null)
 			{
 				newTicketGiven = response.m_payload.points;
 				moreText = "More " + response.m_payload.meta_type;
