@@ -237,7 +237,7 @@ namespace CYDAVIK.DalneTia.Scenes
         /// </summary>
         private string StripUntil(string str, char c)
         {
-            int 		index       = str.IndexOf(c);
+            int 		index       = str == null ? -1 : str.IndexOf(c);
             string      NewString 	= str;
 			
             if (index > 0)
