@@ -106,8 +106,7 @@ namespace CYDAVIK.DalneTia.Shopping
 
         private void OnTextureReceived(bool success, Texture2DReadable receivedTexture, LoadWebAssetRequest<Texture2DReadable> request)
         {
-            // On failure only an error is logged and the caller's callback is never invoked, so
-            // its chain stops.
+            // On failure an error is logged and the caller's callback is invoked with no texture.
             if (success == true)
             {
                 Action<bool, Texture2D, string> callback = (Action<bool, Texture2D, string>) request.GetParams("textureCallback")[0];
@@ -116,12 +115,16 @@ namespace CYDAVIK.DalneTia.Shopping
             else
             {
                 Debug.LogErrorFormat("There was an error downloading the Avatar Texture: {0}.", request.m_url);
+                Action<bool, Texture2D, string> failCallback = (Action<bool, Texture2D, string>) request.GetParams("textureCallback")[0];
+                failCallback.Invoke(false, null, request.m_url);
             }
         }
 
         protected string GetPlatform(){
             var platform = "ios";
+#if !UNITY_IOS
             platform = "android";
+#endif
             return platform;
         }
     }

@@ -27,16 +27,16 @@ namespace CYDAVIK.Shopping.V1
 
 		private void OnTextureReceived(bool success, Texture2DReadable receivedTexture, LoadWebAssetRequest<Texture2DReadable> request)
 		{
+			var callback = (Action<bool, Texture2D, string>)request.GetParams("textureCallback")[0];
 			if (success)
 			{
-				var callback = (Action<bool, Texture2D, string>)request.GetParams("textureCallback")[0];
 				callback(success, receivedTexture.texture, request.m_url);
 			}
 			else
 			{
-				// On failure the caller's callback is never invoked, so callers must not wait on
-				// it for cleanup.
+				// On failure the caller's callback is invoked with no texture.
 				Debug.LogErrorFormat("There was an error downloading the Avatar Texture: {0}.", request.m_url);
+				callback(false, null, request.m_url);
 			}
 		}
 	}

@@ -300,16 +300,17 @@ namespace CYDAVIK.StudentHomepage.V1
 
         private void OnTextureReceived(bool success, Texture2DReadable receivedTexture, LoadWebAssetRequest<Texture2DReadable> request)
         {
+            // The caller's callback travels inside the request parameters. On failure it is
+            // called with no texture.
+            var callback = (System.Action<bool, Texture2D, string>)request.GetParams("textureCallback")[0];
             if (success)
             {
-                // The caller's callback travels inside the request parameters. On failure it is
-                // never called.
-                var callback = (System.Action<bool, Texture2D, string>)request.GetParams("textureCallback")[0];
                 callback(success, receivedTexture.texture, request.m_url);
             }
             else
             {
                 Debug.LogErrorFormat("There was an error downloading the Avatar Texture: {0}.", request.m_url);
+                callback(false, null, request.m_url);
             }
         }
     }
