@@ -114,8 +114,7 @@ public class BoysClothingLandingPage : BasePageWithParameters
     /// </summary>
     private void AvatarDataFetchComplete(CYDAVIKWebServicesResponse<AvatarInfoPayload> payload)
     {
-    	// Assumes m_payload is present even when the request failed.
-    	if(payload.m_payload.m_avatarItems != null){
+    	if(payload.m_success && payload.m_payload != null && payload.m_payload.m_avatarItems != null){
            	
         	avatarInfoPayload = payload.m_payload;
         }

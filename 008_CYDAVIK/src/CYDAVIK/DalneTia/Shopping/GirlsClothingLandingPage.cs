@@ -118,7 +118,7 @@ namespace CYDAVIK.DalneTia.Shopping
         private void AvatarDataFetchComplete(CYDAVIKWebServicesResponse<AvatarInfoPayload> payload)
         {
         	// An empty avatar response keeps the store defaults in avatarInfoPayload.
-        	if(payload.m_payload.m_avatarItems != null){
+        	if(payload.m_success && payload.m_payload != null && payload.m_payload.m_avatarItems != null){
                	
             	avatarInfoPayload = payload.m_payload;
             }
