@@ -57,6 +57,7 @@ namespace CYDAVIK.DalneTia.Texture {
                 resizeTextureData = ResizeByScale(trimTextureData.texture, scale);
             } else {
                 resizeTextureData = trimTextureData;//PoT will re-create texture, prevent destroy original texture.
+                scale = 1.0f;
             }
 
             TextureData potTextureData = instance.PoT(resizeTextureData.texture);
@@ -65,7 +66,7 @@ namespace CYDAVIK.DalneTia.Texture {
             potTextureData.config.originalWidth = texture.width;
             potTextureData.config.originalHeight = texture.height;
             potTextureData.config.scale = resizeTextureData.config.scale;
-            // The offset uses the requested scale. config.scale holds the per-axis ratio after
+            // The offset uses the requested scale, or 1 when no resize occurred. config.scale holds the per-axis ratio after
             // rounding, which can differ slightly.
             potTextureData.config.trimOffset.x = trimTextureData.config.trimOffset.x * scale;
             potTextureData.config.trimOffset.y = trimTextureData.config.trimOffset.y * scale;
