@@ -90,9 +90,9 @@ namespace CYDAVIK.DalneTia.Webview.Components
 
 			foreach(string c in cookies)
 			{
-				// Splits on every '=', so only the text before the second '=' is kept; a pair with
+				// Splits on the first '=' only, so the value keeps any later '='; a pair with
 				// no '=' is skipped.
-				string[] values = c.Split('=');
+				string[] values = c.Split(new char[] { '=' }, 2);
 						
 				if(values.Length < 2)
 				{
