@@ -114,9 +114,9 @@ namespace CYDAVIK.DalneTia.Webview.Components
 
 			string jsMessage = "WebviewToSiteAudioMessage(";
 
-			// The float is joined with the current culture's formatting, so the number in the
-			// script follows that locale.
-			jsMessage += soundID + ", 'loaded', " + soundDuration + ")";
+			// The float is formatted with the invariant culture, so the number in the
+			// script does not follow the device locale.
+			jsMessage += soundID + ", 'loaded', " + soundDuration.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")";
 
 			PostEventToSite(jsMessage);
 		}
@@ -125,7 +125,7 @@ namespace CYDAVIK.DalneTia.Webview.Components
 		{
 			System.Text.StringBuilder jsMessage = new System.Text.StringBuilder("WebviewToSiteAudioMessage(");
 
-			jsMessage.Append(soundID).Append(", 'position', ").Append(soundPosition).Append(")");
+			jsMessage.Append(soundID).Append(", 'position', ").Append(soundPosition.ToString(System.Globalization.CultureInfo.InvariantCulture)).Append(")");
 			PostEventToSite(jsMessage.ToString());
 		}
 
