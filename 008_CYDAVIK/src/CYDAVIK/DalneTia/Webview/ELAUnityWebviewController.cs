@@ -387,8 +387,8 @@ namespace CYDAVIK.DalneTia.Webview
             widthDp = widthDp / DisplayMetricsAndroid.density;
             heightDp = heightDp / DisplayMetricsAndroid.density;
 
-            var valuePixels = Regex.Replace(m_Webview.userAgent, @"(.*)\|ctnt-size:(\d+)x(\d+)(.*)", "$1|ctnt-size:" + widthPixels + "x" + heightPixels + "$4", RegexOptions.Multiline);
-            var valueDp = Regex.Replace(valuePixels, @"(.*)\|ctnt-sizeDIP:(\d+)x(\d+)(.*)", "$1|ctnt-sizeDIP:" + widthDp + "x" + heightDp + "$4", RegexOptions.Multiline);
+            var valuePixels = Regex.Replace(m_Webview.userAgent, @"(.*)\|ctnt-size:(\d+)x(\d+)(.*)", "$1|ctnt-size:" + Mathf.RoundToInt(widthPixels) + "x" + Mathf.RoundToInt(heightPixels) + "$4", RegexOptions.Multiline);
+            var valueDp = Regex.Replace(valuePixels, @"(.*)\|ctnt-sizeDIP:(\d+)x(\d+)(.*)", "$1|ctnt-sizeDIP:" + Mathf.RoundToInt(widthDp) + "x" + Mathf.RoundToInt(heightDp) + "$4", RegexOptions.Multiline);
 
             m_Webview.SetUserAgent(valueDp);
 
@@ -402,14 +402,14 @@ namespace CYDAVIK.DalneTia.Webview
         protected override void LoadPopup(string popupUrl, string continueToCookie, string accountRedirectCookie) {
 			// Remembers whether the shell was showing before the popup, so closing the popup can
 			// bring it back.
-			m_shellOnUnderPopup = Shell.Shell.instance.isActive;
+			m_shellOnUnderPopup = Shell.Shell.instance != null && Shell.Shell.instance.isActive;
             base.LoadPopup(popupUrl, continueToCookie, accountRedirectCookie);
         }
 
         public override void CloseWebviewPopup() {
 			// A shell change is sent only when the state differs, which avoids a needless panel
 			// toggle.
-			if(m_shellOnUnderPopup != Shell.Shell.instance.isActive) {
+			if(Shell.Shell.instance != null && m_shellOnUnderPopup != Shell.Shell.instance.isActive) {
 				Transmitter.instance.Send(new ChangeShellPanelSC(m_shellOnUnderPopup));
 			}
 			base.CloseWebviewPopup();
