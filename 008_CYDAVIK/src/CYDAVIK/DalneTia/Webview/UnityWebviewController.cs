@@ -664,6 +664,8 @@ namespace CYDAVIK.DalneTia.Webview {
 
             if (m_Webview.currentUrl == ABOUT_BLANK && m_Webview.IsHidden())
             {
+                yield return null;
+                m_webviewLoadingCR = null;
                 yield break;
             }
 
@@ -672,6 +674,8 @@ namespace CYDAVIK.DalneTia.Webview {
             m_persistentSatus = WebviewStatus.Hidden;
             m_Webview.Load(ABOUT_BLANK);
             UnityAudioPlayerController.instance.WebviewReleaseAudioMemory();
+            yield return null;
+            m_webviewLoadingCR = null;
         }
 
         private void HideWebview()
@@ -702,6 +706,8 @@ namespace CYDAVIK.DalneTia.Webview {
 
             if (m_Webview.IsHidden())
             {
+                yield return null;
+                m_webviewLoadingCR = null;
                 yield break;
             }
 
@@ -709,6 +715,8 @@ namespace CYDAVIK.DalneTia.Webview {
             autoShowWhenLoadComplete = false;
             m_persistentSatus = WebviewStatus.Hidden;
             m_Webview.Hide();
+            yield return null;
+            m_webviewLoadingCR = null;
         }
 
         private void ShowWebview()
@@ -738,6 +746,8 @@ namespace CYDAVIK.DalneTia.Webview {
 
             if (!m_Webview.IsHidden())
             {
+                yield return null;
+                m_webviewLoadingCR = null;
                 yield break;
             }
 
@@ -746,6 +756,8 @@ namespace CYDAVIK.DalneTia.Webview {
             autoShowWhenLoadComplete = false;
             m_persistentSatus = WebviewStatus.WebviewPopupVisible;
             m_Webview.Show();
+            yield return null;
+            m_webviewLoadingCR = null;
         }
 
         public void HandleSC(HideWebViewSC command)
@@ -814,6 +826,7 @@ namespace CYDAVIK.DalneTia.Webview {
 
             yield return null;
             m_Webview.Load();
+            m_webviewLoadingCR = null;
         }
 
         //always load as pop-up with a new loading indicater
