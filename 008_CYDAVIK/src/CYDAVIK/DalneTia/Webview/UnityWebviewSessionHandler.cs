@@ -180,6 +180,7 @@ namespace CYDAVIK.DalneTia.Webview
 			// Cleared on every run so a ulog from an earlier cookie list cannot stop the plog
 			// fallback below.
 			hasUlogValue = false; // reset
+			m_PHPSessionID = null; // only a session id from the current list is pushed
 
 			m_currentCookies = UserDataManager.instance.GetCookiesList(); // get up-to-date cookies
 
