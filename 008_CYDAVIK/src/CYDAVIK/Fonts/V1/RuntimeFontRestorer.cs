@@ -191,9 +191,10 @@ namespace CYDAVIK.Fonts.V1 {
 		}
 
 		private void RestoreForeignFonts() {
-			// The indexer throws when the foreign key is absent, i.e. with a shared font set; the
-			// null checks do not cover that.
-			if( m_fontHolders != null && m_fontHolders[ FOREIGN_FONT_KEY ] != null && m_fontHolders[ FOREIGN_FONT_KEY ].m_isFontLoaded ) {
+			// With a shared font set there is no foreign key, so the shared holder under the English
+			// key is checked instead.
+			int foreignKey = ( m_fontHolders != null && m_fontHolders.ContainsKey( FOREIGN_FONT_KEY ) ) ? FOREIGN_FONT_KEY : ENG_FONT_KEY;
+			if( m_fontHolders != null && m_fontHolders[ foreignKey ] != null && m_fontHolders[ foreignKey ].m_isFontLoaded ) {
 				RestoreFontsOnPrefab( m_targetPrefab, m_foreignFonts, m_foreignFontAssets );
 			}
 		}
@@ -208,8 +209,8 @@ namespace CYDAVIK.Fonts.V1 {
 		#region PRIVATE_FUNCTIONS
 
 		/// <summary>
-		/// Includes inactive children. The English set is used whenever the font is found in either
-		/// set, is Arial or is forced to Arial.
+		/// Includes inactive children. The English set is used whenever the font is not found in the
+		/// foreign set, is Arial or is forced to Arial; otherwise the given set is used.
 		/// </summary>
 		private void RestoreFontsOnPrefab( GameObject prefabMainObj, Dictionary<string, Font> fonsDict, Dictionary<string, TMP_FontAsset> textMeshPropFonts ) {
 			FontInfo[] array = prefabMainObj.GetComponentsInChildren<FontInfo>(true);
@@ -226,13 +227,13 @@ namespace CYDAVIK.Fonts.V1 {
 					}
 				}
 
-				bool isEnglishFontNeeded = ( !m_isFontAbsentInAllDictionaries || fontInfo.m_fontName == ARIAL_FONT || fontInfo.m_forceToArial );
-				if( isEnglishFontNeeded) { // If font is present in a dictionary, is Arial or is forced to Arial
+				bool isEnglishFontNeeded = ( m_isNotFoundInNonEnglishDIctionary || fontInfo.m_fontName == ARIAL_FONT || fontInfo.m_forceToArial );
+				if( isEnglishFontNeeded) { // If font is absent in the non-English dictionary, is Arial or is forced to Arial
 					RestoreFontOnObject( fontInfo, m_englishFonts, m_englisFontAssets );
 				}
 				else {
 					if( !m_isNotFoundInNonEnglishDIctionary ) {
-						RestoreFontOnObject( fontInfo, m_foreignFonts, m_foreignFontAssets );
+						RestoreFontOnObject( fontInfo, fonsDict, textMeshPropFonts );
 					}
 				}
 			}
