@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using CYDAVIK.GraphicPlayer.V1.DataModel;
 using Newtonsoft.Json;
 
@@ -19,7 +20,7 @@ namespace CYDAVIK.GraphicPlayer.V1.Converter
                 // Format order is m00,m10,m01,m11,m02,m12, which matches the
                 // m00,m10,m01,m11,m20,m21 string read back.
                 var matrixString =
-                    String.Format ("matrix({0},{3},{1},{4},{2},{5})",
+                    String.Format (CultureInfo.InvariantCulture, "matrix({0},{3},{1},{4},{2},{5})",
                         jsMatrix.m00, jsMatrix.m01, jsMatrix.m02,
                         jsMatrix.m10, jsMatrix.m11, jsMatrix.m12);
                 writer.WriteValue (matrixString);
@@ -49,8 +50,8 @@ namespace CYDAVIK.GraphicPlayer.V1.Converter
             // the factory.
             var jsMatrix = JSMatrix3x2.GetMatrixWithDalneTiaFlashOrder
             (
-                decimal.Parse (values[1]), decimal.Parse(values[2]), decimal.Parse(values[3]),
-                decimal.Parse (values[4]), decimal.Parse(values[5]), decimal.Parse(values[6])
+                decimal.Parse (values[1], CultureInfo.InvariantCulture), decimal.Parse(values[2], CultureInfo.InvariantCulture), decimal.Parse(values[3], CultureInfo.InvariantCulture),
+                decimal.Parse (values[4], CultureInfo.InvariantCulture), decimal.Parse(values[5], CultureInfo.InvariantCulture), decimal.Parse(values[6], CultureInfo.InvariantCulture)
             );
 
             return jsMatrix;
