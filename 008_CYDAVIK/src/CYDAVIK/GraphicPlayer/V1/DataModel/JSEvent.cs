@@ -6,16 +6,17 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
         public string Event;
 
         /// <summary>
-        /// Every JSEvent compares equal to any object, including null.
+        /// Two JSEvents compare equal when their frame and event name match.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return true;
+            var other = obj as JSEvent;
+            return other != null && frame == other.frame && Event == other.Event;
         }
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked((frame * 397) ^ (Event != null ? Event.GetHashCode() : 0));
         }
     }
 }
