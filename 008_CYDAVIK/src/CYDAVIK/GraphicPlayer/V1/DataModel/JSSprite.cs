@@ -60,7 +60,7 @@ namespace CYDAVIK.GraphicPlayer.V1.DataModel
                 (frameRate == jsSprite.frameRate) &&
                 (images.ContentEquals(jsSprite.images)) &&
                 (frames.ContentEquals(jsSprite.frames)) &&
-                (events.Equals(jsSprite.events));
+                (events.ContentEquals(jsSprite.events));
 
         }
 
