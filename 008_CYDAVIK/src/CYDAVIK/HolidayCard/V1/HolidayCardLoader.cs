@@ -113,8 +113,8 @@ namespace CYDAVIK.HolidayCard.V1
         }
 
         /// <summary>
-        /// On a failed load the page only logs and stays where it is; no back message is sent and
-        /// the indicator is not hidden.
+        /// On a failed load the page logs and sends the native back message, like every other
+        /// failure path.
         /// </summary>
         protected virtual void OnGetInstantiatedGameObject(bool isSuccess, GameObject obj, AssetBundleRequest info)
         {
@@ -122,6 +122,7 @@ namespace CYDAVIK.HolidayCard.V1
             {
                 Debug.LogError("Can not load object " + (info != null ? info.bundleName : "null")
                                + "in class " + name);
+                GoBack();
                 return;
             }
             // Validation is sent only after a real object exists, before the player is built from
