@@ -26,7 +26,7 @@ public class BundleResolver : IBundleResolver, IDisposable
     private Dictionary<string, AssetBundle> _loadedAssetBundles = new Dictionary<string, AssetBundle>();
 	private Dictionary<string, BundleManifestPayload> _loadedManifests = new Dictionary<string, BundleManifestPayload>();
     /// <summary>
-    /// True only between starting a manifest or bundle load and the success callback. A key with
+    /// True only between starting a manifest or bundle load and the bundle's success or failure callback. A key with
     /// true here takes no new load; its callback only waits in _callbacks.
     /// </summary>
     private Dictionary<string, bool> _isLoading = new Dictionary<string, bool>();
@@ -38,7 +38,7 @@ public class BundleResolver : IBundleResolver, IDisposable
     }
 
     /// <summary>
-    /// Unloads every cached bundle and then drops all four dictionaries. Keys are copied to an
+    /// Unloads every cached bundle and then clears all four dictionaries. Keys are copied to an
     /// array first because entries are removed while iterating.
     /// </summary>
     public void UnloadAllBundles()
@@ -51,10 +51,10 @@ public class BundleResolver : IBundleResolver, IDisposable
             _loadedAssetBundles.Remove(key);
         }
 
-        _loadedManifests = null;
-        _loadedAssetBundles = null;
-        _isLoading = null;
-        _callbacks = null;
+        _loadedManifests.Clear();
+        _loadedAssetBundles.Clear();
+        _isLoading.Clear();
+        _callbacks.Clear();
 
         GC.Collect();
     }
@@ -76,8 +76,8 @@ public class BundleResolver : IBundleResolver, IDisposable
     }
 
     /// <summary>
-    /// The callback is queued before the state checks, so an already-cached bundle is passed to it
-    /// immediately and it also stays in the list.
+    /// The callback is queued before the state checks; an already-cached bundle is passed to it
+    /// immediately and it is taken back out of the list.
     /// </summary>
     public void LoadBundle(string bundleName, Action<AssetBundle> callback)
     {
@@ -99,6 +99,7 @@ public class BundleResolver : IBundleResolver, IDisposable
         {
             if (_loadedAssetBundles.ContainsKey(bundleName))
             {
+                _callbacks[bundleName].Remove(callback);
                 callback(_loadedAssetBundles[bundleName]);
             }
 
@@ -154,6 +155,7 @@ public class BundleResolver : IBundleResolver, IDisposable
                     }, () =>
                     {
                         UnityEngine.Debug.LogError("BundleResolver: Failed to load bundle: " + assetBundleKey);
+                        _isLoading[assetBundleKey] = false;
                     });
             }
         }

@@ -34,9 +34,7 @@ namespace CYDAVIK.LearningPath.V2.Utils {
     }
 
     /// <summary>
-    /// Unloads every cached bundle and then nulls all four dictionaries, so any later call to
-    /// LoadBundle, RemoveCallback or UnloadBundle throws NullReferenceException. Treat this as
-    /// terminal.
+    /// Unloads every cached bundle and then clears all four dictionaries.
     /// </summary>
     public void UnloadAllBundles () {
       // Keys are copied to an array first because removing entries while enumerating the live key
@@ -50,10 +48,10 @@ namespace CYDAVIK.LearningPath.V2.Utils {
         }
       }
 
-      _loadedManifests = null;
-      _loadedAssetBundles = null;
-      _isLoading = null;
-      _callbacks = null;
+      _loadedManifests.Clear ();
+      _loadedAssetBundles.Clear ();
+      _isLoading.Clear ();
+      _callbacks.Clear ();
 
       GC.Collect ();
     }
@@ -91,9 +89,8 @@ namespace CYDAVIK.LearningPath.V2.Utils {
         _callbacks.Add (bundleKey, new List<Action<AssetBundle>> ());
       }
 
-      // The callback is queued even when the bundle is already cached. It is then called directly
-      // here and stays in the list, so the next completed load for this key calls it a second
-      // time.
+      // The callback is queued even when the bundle is already cached; it is then taken back out
+      // of the list and called directly here.
       _callbacks[bundleKey].Add (callback);
 
 
@@ -101,6 +98,7 @@ namespace CYDAVIK.LearningPath.V2.Utils {
       if (!_isLoading[bundleKey]) {
 
         if (_loadedAssetBundles.ContainsKey(bundleKey)) {
+            _callbacks[bundleKey].Remove (callback);
             callback (_loadedAssetBundles[bundleKey]);
             return;
         }
@@ -147,9 +145,8 @@ namespace CYDAVIK.LearningPath.V2.Utils {
 
             _callbacks[bundleKey].Clear ();
           }, () => {
-              // On failure _isLoading stays true, so every later request for this key is only
-              // queued and never answered.
               Debug.LogError ("BundleResolver: Failed to load bundle: " +  bundleKey );     
+              _isLoading[bundleKey] = false;
           });
         }
       }
