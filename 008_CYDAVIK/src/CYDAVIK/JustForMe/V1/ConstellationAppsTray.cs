@@ -115,6 +115,10 @@ namespace CYDAVIK.JustForMe.V1
                 appButton.activityPressed += OnButtonPressed;
 
                 m_buttons.Add(appButton);
+                if (m_trayFirstOpen)
+                {
+                    appButton.LoadImage();
+                }
             }
         }
 
@@ -132,8 +136,7 @@ namespace CYDAVIK.JustForMe.V1
             {
                 Debug.Log("ConstellationAppTray opened first time");
 
-                // Buttons added after the first open will not load icons, because the flag is
-                // already set.
+                // Buttons added after the first open load their icons when they are created.
                 for(int i = 0; i < m_buttons.Count; i++)
                 {
                     m_buttons[i].LoadImage();
