@@ -177,15 +177,17 @@ namespace CYDAVIK.JustForMe.V1
         private void OnRequestFailure()
         {
             Debug.LogError("JustForMe Page did not get proper endpoint response  :(");
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
         }
 
         private void OnRequestTimeout()
         {
             Debug.LogError("JustForMe Page - no endpoint response  :(");
+            LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
         }
 
         /// <summary>
-        /// Failure and timeout only log; the progress indicator is hidden only on the success path.
+        /// Failure and timeout log and hide the progress indicator.
         /// </summary>
         private void OnRequestComplete(CYDAVIKWebServicesResponse<JustForMePayload> reponse)
         {
@@ -307,10 +309,14 @@ namespace CYDAVIK.JustForMe.V1
         }
 
         /// <summary>
-        /// Assumes allActivities is not empty and the stored centre index is in range.
+        /// Does nothing while allActivities is empty; assumes the stored centre index is in range.
         /// </summary>
         private void OnScroll()
         {
+            if (allActivities.Count == 0)
+            {
+                return;
+            }
             //START FROM LAST ACTIVE 
             JustForMeActivity currentCenterActvity = allActivities[m_centerVisibleActivityIndex];
             bool wasVisible = CheckActivityVisibility(currentCenterActvity);
