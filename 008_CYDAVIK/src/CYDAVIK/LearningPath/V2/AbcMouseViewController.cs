@@ -111,7 +111,14 @@ namespace CYDAVIK.LearningPath.V2
             else
             {
                 var soundClickOnPictures = _learningPathAudioManager.GetSound(SoundKeyClickOnThePictures);
-                soundClickOnPictures.PlaySound();
+                if (soundClickOnPictures != null)
+                {
+                    soundClickOnPictures.PlaySound();
+                }
+                else
+                {
+                    UnityEngine.Debug.LogWarning(string.Format("{0}.OnAnimationMouse(), audio manager doesn't contain sound. SoundKeyClickOnThePictures = {1}",ToString(), SoundKeyClickOnThePictures).LC_RED());
+                }
 
                 mouseSpkPath = string.Format(PathToSpkClickThePictures, _environmentKey);
             }
