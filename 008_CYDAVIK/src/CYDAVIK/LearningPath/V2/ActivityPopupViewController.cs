@@ -43,6 +43,7 @@ namespace CYDAVIK.LearningPath.V2
                 return;
             }
             
+            View.IsCompleted = false;
             // Show individual activity versus multiple activities
             if(activities.Length > 1)
             {
