@@ -87,6 +87,12 @@ namespace CYDAVIK.LearningPath.V2.Core
 
             _targetIndex = targetIndex;
 
+            // A hop toward the target is already running; its arrival completes the move.
+            if (_nextIndex == _targetIndex && _nextIndex != _lastArrivedAt)
+            {
+                return;
+            }
+
             // If the target is the current point, arrival fires at once, so commands are
             // dispatched again without any movement.
             if (_nextIndex == _targetIndex)
