@@ -164,7 +164,7 @@ namespace CYDAVIK.LearningPath.V2
                 // states match its destination.
                 UpdatePathVisuals(false);
 
-                _avatarNavigatonController.SetCurrentNavIndex(_currentAvatarPointIndex);
+                _avatarNavigatonController.SetCurrentNavIndex(_currentAvatarPointIndex + 1);
             }
             else
             {
