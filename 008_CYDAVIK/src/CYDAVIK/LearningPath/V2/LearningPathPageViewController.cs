@@ -148,6 +148,7 @@ namespace CYDAVIK.LearningPath.V2
 			if (avatar == null)
 			{
 				Debug.LogError("LearningPathPageViewController.OnEnvironmentResourcesLoaded - AvatarBuilder returned null");
+				LearningPathToggleLoadIndicator(false, true, false);
 				_commandDispatcher.Dispatch<ShowBuildPathErrorPopupCommand>(new ShowBuildPathErrorPopupCommand());
 				return;
 			}
