@@ -23,9 +23,17 @@ namespace CYDAVIK.LearningPath.V2
         [ChildReference("CurrentPoint")]
         GameObject _currentPoint;
 
-        public bool IsHighlightActive { get; set; }
+        public bool IsHighlightActive
+        {
+            get { return _highlight.activeSelf; }
+            set { _highlight.SetActive(value); }
+        }
 
-        public bool IsIconContainerActive { get; set; }
+        public bool IsIconContainerActive
+        {
+            get { return _iconContainer.activeSelf; }
+            set { _iconContainer.SetActive(value); }
+        }
 
         public Action PathDotClickedCallback { get; set; }
 
