@@ -26,8 +26,7 @@ namespace CYDAVIK.LearningPath.V2
         [ChildReference("ButtonContent/Icon", null)]
         private RawImage _image;
         /// <summary>
-        /// Set only in Init, and only when the icon has no fitter yet. If the icon already has one,
-        /// this field stays null and the Image setter would throw.
+        /// Set in Init, to the icon's existing fitter or to a newly added one.
         /// </summary>
         private AspectRatioFitter _arFitter;
 
@@ -55,15 +54,14 @@ namespace CYDAVIK.LearningPath.V2
 
                 _image.texture = value;
 
-                // Always 1 or less, for example 200x100 and 100x200 both give 0.5, so wide and
-                // tall images get the same ratio.
+                // Width divided by height, for example 200x100 gives 2 and 100x200 gives 0.5.
                 float aspectRatio = 1f;
 
                 float width = value.width;
                 float height = value.height;
                 if (width > height)
                 {
-                    aspectRatio = height / width;
+                    aspectRatio = width / height;
                 }
                 else  // height >= width
                 {
@@ -82,7 +80,8 @@ namespace CYDAVIK.LearningPath.V2
             _toggle.onValueChanged.RemoveAllListeners();
             _toggle.onValueChanged.AddListener(this.OnToggleValueChangedHandler);
 
-            if (_image.gameObject.GetComponent<AspectRatioFitter>() != null)
+            _arFitter = _image.gameObject.GetComponent<AspectRatioFitter>();
+            if (_arFitter != null)
             {
                 return;
             }
