@@ -1,3 +1,4 @@
+using System.Linq;
 using CYDAVIK.MyLessons.Sample;
 using CYDAVIK.MyLessons.V1.Interfaces;
 using UnityEngine;
@@ -33,6 +34,17 @@ namespace CYDAVIK.Tests.MyLessons
             var activities = model.MyLessons.GetModel(1).Activities;
             Assert.Equal(new[] { "a", "b" }, new[] { activities.GetModel(0).ActivityInfo.Id, activities.GetModel(1).ActivityInfo.Id });
             Assert.Equal("1", activities.GetModel(0).LessonId);
+        }
+
+        /// <summary>A failed lessons request takes the spinner down, so the page (and its back button) is not left blocked.</summary>
+        [Fact]
+        public void AFailedLessonsRequestHidesTheSpinner()
+        {
+            var server = Homepage.Tiles.Start(null, "api/student_get_lessons", "{ \"success\": false }");
+            Homepage.Tiles.OpenMyLessons();
+            App.RunTo("MyLessons");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/student_get_lessons"), "the lessons request");
+            App.Run(() => !CYDAVIK.UI.V1.LoadingIndicatorHandler.instance.IsShowing(), "the spinner hidden");
         }
     }
 }
