@@ -211,6 +211,21 @@ namespace CYDAVIK.Tests.Avatar
         }
 
         [Fact]
+        public void LayersWithNoSkinStillFinishDownloading()
+        {
+            m_service.images["/eyes.png"] = (1, 1, White);
+            m_service.images[AvatarDefaults.PANTS_IMAGE_PATH] = (1, 1, Green);
+            m_service.images[AvatarDefaults.SHIRT_IMAGE_PATH] = (1, 1, White);
+            AvatarLayerData layers = new AvatarLayerMaker(m_service).GetAvatar(new AvatarPayload(Item("eyes", "/eyes.png")));
+            AvatarLayerData done = null;
+
+            layers.DownloadAll(d => done = d);
+
+            Assert.Same(layers, done);
+            Assert.Equal(new[] { "/eyes.png", AvatarDefaults.PANTS_IMAGE_PATH, AvatarDefaults.SHIRT_IMAGE_PATH }, m_service.requested);
+        }
+
+        [Fact]
         public void DownloadingLayersStopsAtTheFirstFailure()
         {
             m_service.images["/skin.png"] = (1, 1, Blue);
