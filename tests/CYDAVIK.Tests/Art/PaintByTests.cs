@@ -95,6 +95,22 @@ namespace CYDAVIK.Tests.Art
         }
 
         [Fact]
+        public void ClosingTheEndDialogMakesTheTraysDoneButtonLiveAgain()
+        {
+            ServerStandIn server = Open();
+            Tap(UnityEngine.Object.FindObjectOfType<PaintByDrawingController>(), new Vector2(5, 15));
+            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 5, \"total_points\": 105, \"meta_type\": \"Art\" } }");
+            Button done = App.Find<Button>("m_done");
+            App.Tap(done.gameObject);
+            App.Run(() => UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>() != null, "the end dialog");
+            Assert.False(done.interactable);
+            var logged = App.Logged();
+            App.Tap(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>().GetComponentsInChildren<Button>(true).First(b => b.name == "m_closeButton").gameObject);
+            App.Run(() => done.interactable, "the done button live again");
+            Assert.Empty(logged);
+        }
+
+        [Fact]
         public void AnotherLevelCancelsTheActivityAndStartsItAgainAtThatLevelsRules()
         {
             ServerStandIn server = Open();

@@ -104,6 +104,21 @@ namespace CYDAVIK.Tests.Start
         }
 
         [Fact]
+        public void AFailedLoginAnswerWithoutAnErrorIsReportedAsAFailedLogin()
+        {
+            ServerStandIn server = Boot();
+            server.SetAnswer("api/member_login", "{ \"success\": false }");
+            GoToLoginPage();
+            var logged = App.Logged();
+            bool failed = false;
+            Transmitter.instance.AddListener<LoginFailedResponseSC>(c => failed = true);
+            Login("kid@example.test", "secret");
+            Run(() => failed, "the failed login");
+            Assert.Empty(logged);
+            Assert.Equal("LoginPage", Scene);
+        }
+
+        [Fact]
         public void EmptyFieldsAreRefusedBeforeAnyRequest()
         {
             ServerStandIn server = Boot();
