@@ -272,6 +272,33 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void MyActivityAsksAgainAfterAFailedLoad()
+        {
+            ServerStandIn server = OpenDashboard("homepage_build_parent", Build(0, 0));
+            server.SetAnswer("api/parent_get_subscription_info", AssessmentSubscription);
+            server.SetAnswer("api/user_get_assessment_center_home_info", AssessmentCenterTests.Home);
+            server.SetAnswer("api/user_get_assessment_activity_info", "{ \"success\": false }");
+            System.Func<Transform> grade = () => Object.FindObjectOfType<CYDAVIK.PA.V4.Center.AssessmentListElementGradeLevel>()?.transform;
+            System.Func<int> asked = () => server.Requests.Count(r => r.Path == "api/user_get_assessment_activity_info");
+            Tap("Assessments");
+            App.Run(() => grade() != null, "the center's grade");
+            EngineLoop.RunFrames(10);
+            App.Tap(App.Child(grade(), "_myActivityButton"));
+            App.Run(() => asked() > 0, "my activity's request");
+            EngineLoop.RunFrames(30);
+            int before = asked();
+            // Back to the center by the page's crumb, and to My Activity again: this time the answer comes.
+            App.Tap(Object.FindObjectsOfType<Button>().First(b => b.gameObject.activeInHierarchy && b.GetComponentsInParent<Transform>().Any(t => t.name == "MyActivityHome(Clone)")
+                && b.GetComponentInChildren<TextMeshProUGUI>()?.text == "Assessment Center").gameObject);
+            server.SetAnswer("api/user_get_assessment_activity_info", Activity);
+            App.Run(() => grade() != null && grade().gameObject.activeInHierarchy, "the center again");
+            EngineLoop.RunFrames(10);
+            App.Tap(App.Child(grade(), "_myActivityButton"));
+            App.Run(() => Object.FindObjectOfType<CYDAVIK.Assessments.V1.MyActivity.MyActivityAssessmentListElementShell>() != null, "my activity's assessments", 600);
+            Assert.True(asked() > before);
+        }
+
+        [Fact]
         public void ClickingMostRecentOnAGradesSortingLineListsItsNewestAssessmentFirst()
         {
             // Letters taken in January, Numbers in February.
