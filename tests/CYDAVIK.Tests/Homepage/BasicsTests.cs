@@ -71,6 +71,21 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("/html5/abc/games", asked.m_scene);
         }
 
+        /// <summary>Where neither the learner's language's nor the default language's Basics list names any assets, the landing
+        /// page asks once for each and then reports the failure, instead of asking again and again.</summary>
+        [Fact]
+        public void AListWithoutAssetsIsAskedForOncePerLanguage()
+        {
+            var server = Tiles.Start("{ \"success\": true, \"payload\": { \"path_info\": { \"level\": 3 } } }",
+                "api/unity_get_assets", "{ \"success\": true, \"payload\": { } }");
+            var errors = App.Logged();
+            Tiles.Tap(StudentHomepageButtonType.BASICS);
+            App.RunTo("BasicsLandingMain");
+            App.Run(() => errors.Contains("Failed to get assets for BasicLandingPageManagerMVC"), "the failure");
+            EngineLoop.RunFrames(30);
+            Assert.Equal(2, server.Requests.Count(r => r.Path == "api/unity_get_assets" && r.Form["arguments"].Contains("basics_payload_")));
+        }
+
         /// <summary>A Basics subpage: the landing page's Alphabet button sets the webview's return cookie, loads the subpage
         /// document and fills the grid; an item opens its activity and the visited subpages are kept for the way back.</summary>
         [Fact]
