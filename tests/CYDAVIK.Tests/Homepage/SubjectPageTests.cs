@@ -52,6 +52,21 @@ namespace CYDAVIK.Tests.Homepage
             Assert.EndsWith("/html5/abc/one", CYDAVIK.DalneTia.Webview.UnityWebviewController.instance.m_Webview.currentUrl);
         }
 
+        /// <summary>An activity whose location answer names it only by its type (no engine, no URL) opens the page of that type.</summary>
+        [Fact]
+        public void AnActivityNamedOnlyByItsTypeOpensThatPage()
+        {
+            var server = Tiles.Start(null);
+            server.SetAnswer("api/activity_location_info", "{ \"success\": true, \"payload\": { \"activity_info\": { \"id\": 31, \"name\": \"One\", \"type\": \"ReadToMe\", \"url\": null } } }");
+            Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
+            App.RunTo("SubjectPageMain");
+            App.Run(() => Object.FindObjectsOfType<CYDAVIK.SubjectPage.SubjectPageCategory>().Any(c => c.CategoryName == "Counting"), "the subject's categories");
+            App.Run(() => App.Find("m_activityParent").GetComponentInChildren<ActivityButton>() != null, "the category's activity");
+            EngineLoop.RunFrames(60);
+            App.Tap(App.Find("m_activityParent").GetComponentInChildren<ActivityButton>().gameObject);
+            App.RunTo("readtome");
+        }
+
         /// <summary>(With the stand-in's own documents.) The carousel's next arrow turns to the music page, which opens the music
         /// subject page; a tap on its Keyboard category (the category hears the press its button clicks) opens the keyboard with its notes.</summary>
         [Fact]
