@@ -71,6 +71,16 @@ namespace CYDAVIK.Tests.Pages
             App.Run(() => Playing("my_rooom_vo_welcome"), "the welcome");
         }
 
+        /// <summary>A room's bundle that does not load (the kitchen's art, not a bundle) holds up no other: my room still opens on the
+        /// bedroom with its avatar.</summary>
+        [Fact]
+        public void ARoomBundleThatFailsStillOpensMyRoom()
+        {
+            ServerStandIn server = Store.Stores.Open("MyRoom", 0, answers: s => s.SetAnswer("rooms/kitchen", new byte[] { 1, 2, 3 }));
+            App.Run(() => LocationSelector.Instance != null && LocationSelector.Instance.LocationCurrentGet()?.roomAvatar != null, "the bedroom with the avatar");
+            Assert.Contains(server.Requests, r => r.Path == "rooms/kitchen");
+        }
+
         static RoomItem Bed => UnityEngine.Object.FindObjectsOfType<RoomItem>().Single(i => i.itemId == 9001);
 
         /// <summary>The item's place that <paramref name="finger"/> makes the room save.</summary>
