@@ -33,5 +33,15 @@ namespace CYDAVIK.Tests.Parent
             Assert.Equal("/html5/parents/news/2", link);
             App.Run(() => App.Scene == "GenericEmptyWebview" && UnityWebviewController.instance.m_Webview.currentUrl.EndsWith("/html5/parents/news/2"), "the news page");
         }
+
+        /// <summary>The page's sounds list (get_assets) fails: the page is shown all the same.</summary>
+        [Fact]
+        public void ThePageShowsWhenItsSoundsListFails()
+        {
+            ServerStandIn server = ParentGateTests.EnterParentPassword("secret");
+            server.SetAnswer("api/unity_get_assets", "-");
+            App.RunTo("ParentHomepage");
+            App.Run(() => UnityEngine.Object.FindObjectOfType<CYDAVIK.DalneTia.ParentHomePage.ParentHomepage>() != null, "the parent homepage");
+        }
     }
 }

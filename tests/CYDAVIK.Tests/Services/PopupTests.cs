@@ -226,6 +226,21 @@ namespace CYDAVIK.Tests.Services
             Assert.Contains("\"site_time_limit_active\":False", server.Requests.Last(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
         }
 
+        /// <summary>The server refuses to turn the limit off: the confirmation goes back to the expiry popup and asks no more.</summary>
+        [Fact]
+        public void ARefusedDisableGoesBackToTheExpiryPopup()
+        {
+            (ServerStandIn server, UserTimeLimitExpiredPopup expired) = PlayTimeUp();
+            WithPassword(server, expired, "DisableTimeLimitButton");
+            UserTimeLimitDisableTimeLimitConfirmationPopup confirm = Open<UserTimeLimitDisableTimeLimitConfirmationPopup>();
+            server.SetAnswer("api/parent_set_user_settings", "{ \"success\": false, \"payload\": { \"error\": { \"code\": 100000 } } }");
+            Press(confirm, "YesButton");
+            App.Run(() => !confirm && UnityEngine.Object.FindObjectOfType<UserTimeLimitExpiredPopup>() != null, "the expiry popup again");
+            int asked = server.Requests.Count(r => r.Path == "api/parent_set_user_settings");
+            EngineLoop.RunFrames(60);
+            Assert.Equal(asked, server.Requests.Count(r => r.Path == "api/parent_set_user_settings"));
+        }
+
         [Fact]
         public void AWrongParentPasswordShowsTheErrorAndOpensNothing()
         {

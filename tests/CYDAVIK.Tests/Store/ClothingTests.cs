@@ -190,5 +190,18 @@ namespace CYDAVIK.Tests.Store
             if (button == null) return;
             Stores.Through(button, next);
         }
+
+        /// <summary>A layer whose picture is missing on the CDN is left out: the landing page still shows the avatar.</summary>
+        [Fact]
+        public void TheLandingPageShowsTheAvatarWithoutALayerWhosePictureIsMissing()
+        {
+            OpenClothing(100, "ShoppingPlaza", "{ \"skin\": " + Item("skin", 1, "/av/skin.png") + ", \"shirt\": " + Item("shirt", 700, "/av/none.png") + " }");
+            Stores.Through("BoysClothing", "BoysClothing");
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "Avatar_Platform"), "the landing page");
+            Image avatar = App.Find<Image>("Avatar_Platform");
+            App.Run(() => avatar.sprite != null, "the avatar");
+            // No shirt over the store's default pants.
+            Assert.Equal(new Color32(0, 255, 0, 255), avatar.sprite.texture.GetPixels32()[0]);
+        }
     }
 }
