@@ -237,6 +237,19 @@ namespace CYDAVIK.Tests.Homepage
             }
         }
 
+        /// <summary>A tap on the dot the avatar is walking to lets it walk on: the dot's activity pops up when it gets there, not before.</summary>
+        [Fact]
+        public void ATapOnTheDotBeingWalkedToWaitsForTheAvatar()
+        {
+            Tiles.Start(Homepage);
+            Tiles.Tap(StudentHomepageButtonType.MY_LEARNING_PATH);
+            App.RunTo("LearningPath");
+            App.Run(() => Object.FindObjectOfType<LearningPathAvatar>()?.GetComponent<Animator>().GetBool("IsMoving") == true, "the avatar walking");
+            Press(App.Find("Dot1"));
+            Assert.DoesNotContain(Object.FindObjectsOfType<ActivityTemplateView>(), t => Label(t) == "Circle Song");
+            App.Run(() => Object.FindObjectsOfType<ActivityTemplateView>().Any(t => Label(t) == "Circle Song"), "the current dot's activities");
+        }
+
         /// <summary>The header's back button leads home.</summary>
         [Fact]
         public void TheBackButtonLeadsHome()
