@@ -133,7 +133,7 @@ namespace CYDAVIK.LearningPath.V2
 
                 // claimedLessonPrize is only set when the lookup above succeeds. A lesson that is
                 // flagged as claimed but has no stored prize reaches this line with no prize.
-                _navInfo = PrizeGoToButtonHelper.GetNavScene(claimedLessonPrize.Shop);
+                _navInfo = claimedLessonPrize != null ? PrizeGoToButtonHelper.GetNavScene(claimedLessonPrize.Shop) : null;
                 View.IsGoToButtonVisible = _navInfo == null;
                 if(_navInfo == null)
                 {
@@ -149,7 +149,7 @@ namespace CYDAVIK.LearningPath.V2
 
                 var data = new ViewAnalyticsEvent(URL_CLAIMED, AREA_CLAIMED, PAGE_DETAIL_CLAIMED);
                 _analyticsDispatcher.SendPageView(data);
-                _analyticsDispatcher.SendLinkClick($"native learning path:native empty prize box:{claimedLessonPrize.Name}");
+                _analyticsDispatcher.SendLinkClick($"native learning path:native empty prize box:{claimedLessonPrize?.Name}");
             }
             else
             {
@@ -176,7 +176,7 @@ namespace CYDAVIK.LearningPath.V2
             // Confirm Prize and send a request to server
             var prize = _selectedPrize;
             // Cleared before the request so a second tap cannot send the same prize twice. The
-            // success handler then sees null here and skips setting the lesson flag.
+            // lesson flag is set from the local copy when the request succeeds.
             _selectedPrize = null;
             if(prize == null)
             {
@@ -184,7 +184,11 @@ namespace CYDAVIK.LearningPath.V2
             }
 
             // Request to server to set lesson as complete
-            _apiProxy.CompleteBiomeLesson(prize.Lesson, prize, OnCompleteBiomeLessonSuccess, OnCompleteBiomeLessonFail, OnCompleteBiomeLessonTimeOut);
+            _apiProxy.CompleteBiomeLesson(prize.Lesson, prize, response =>
+            {
+                prize.Lesson.HasPrizeBeenClaimed = true;
+                OnCompleteBiomeLessonSuccess(response);
+            }, OnCompleteBiomeLessonFail, OnCompleteBiomeLessonTimeOut);
         }
 
         private void GiftBoxContinueButtonHandler()
