@@ -117,18 +117,25 @@ namespace CYDAVIK.LearningPath.V2.Utils
                 var texture = receivedTexture.texture;
                 var key = iconRequest.IconKey;
 
-                // Add throws if the same key was fetched twice before the first fetch finished. An
+                // A key fetched twice before the first fetch finished keeps the later texture. An
                 // empty key or null texture is not cached, but the caller is still told it
                 // succeeded.
                 if (!string.IsNullOrEmpty(key) && null != texture)
                 {
-                    _iconPool.Add(key, texture);
+                    _iconPool[key] = texture;
                 }
                 iconRequest.OnRequestComplete(true, texture);
             }
             else
             {
                 Debug.Log(LogColorExtensions.LC_RED("IconManager.OnTextureReceived - Fail"));
+
+                var failedParam = request.GetParams( "icon_request" );
+                var failedRequest = failedParam != null ? failedParam[0] as IIconManagerRequest : null;
+                if (failedRequest != null)
+                {
+                    failedRequest.OnRequestComplete(false, null);
+                }
             }
         }
 
