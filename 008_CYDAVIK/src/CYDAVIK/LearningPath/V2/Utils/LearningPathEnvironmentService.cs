@@ -101,10 +101,12 @@ namespace CYDAVIK.LearningPath.V2.Utils
 				return;
 			}
 
-			_onCompleteAction(CurrentEnvironment);
+			Action<ILearningPathEnvironment> onCompleteAction = _onCompleteAction;
 
-			// Cleared after the call so a repeated response does not notify the caller twice.
+			// Cleared before the call so a repeated response does not notify the caller twice.
 			_onCompleteAction = null;
+
+			onCompleteAction(CurrentEnvironment);
 		}
 
 	}
