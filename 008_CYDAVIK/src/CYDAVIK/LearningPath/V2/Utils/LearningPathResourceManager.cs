@@ -91,8 +91,8 @@ namespace CYDAVIK.LearningPath.V2.Utils
     }
 
     /// <summary>
-    /// Reasserts _environmentKey when the load completes, in case another download changed it in
-    /// the meantime.
+    /// Sets _environmentKey when the load completes only if no key is set, so a load that finishes
+    /// late does not replace the key of a newer download.
     /// </summary>
     private class LoadBundleCallBackInfo
     {
@@ -110,7 +110,8 @@ namespace CYDAVIK.LearningPath.V2.Utils
 
         public void LoadBundleCallback(AssetBundle bundle)
         {
-            ResourceManager._environmentKey = BundleKey;
+            if (string.IsNullOrEmpty(ResourceManager._environmentKey))
+                ResourceManager._environmentKey = BundleKey;
 
             if (OnBundleLoaded != null)
                 OnBundleLoaded(bundle);
