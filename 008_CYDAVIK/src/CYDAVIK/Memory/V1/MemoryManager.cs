@@ -147,10 +147,10 @@ namespace CYDAVIK.Memory.V1
 
         private bool CompareWithThreshold(uint max, uint current)
         {
-            // Unsigned subtraction: if current exceeds max the result wraps to a huge value and
-            // the check fails. With max 200 MB, current 190 MB and threshold 16 MB, 10 ≤ 16 so
+            // If current reaches or exceeds max the difference is taken as zero, so the check
+            // passes. With max 200 MB, current 190 MB and threshold 16 MB, 10 ≤ 16 so
             // cleanup is requested.
-            m_diffHeap = max - current;
+            m_diffHeap = current >= max ? 0u : max - current;
             // A zero threshold turns the check off.
             if (m_memoryThreshold != 0)
             {
