@@ -194,6 +194,10 @@ namespace CYDAVIK.MovieTheater.V1
                 if (www.error != null)
                 {
                     Debug.LogError(www.error);
+                    if (m_isLowMemDevice == true)
+                    {
+                        LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+                    }
                 }
                 else
                 {
@@ -220,7 +224,15 @@ namespace CYDAVIK.MovieTheater.V1
                                     {
                                         // The id travels with the request because the callback is
                                         // shared and responses can arrive out of order.
-                                        OnReceivedTexture(assetLoaded, assetLoadRequest.GetParams("id")[0].ToString());
+                                        string iconId = assetLoadRequest.GetParams("id")[0].ToString();
+                                        if (isSuccess && assetLoaded != null && assetLoaded.texture != null)
+                                        {
+                                            OnReceivedTexture(assetLoaded, iconId);
+                                        }
+                                        else if (!m_buttonIconsMap.ContainsKey(iconId))
+                                        {
+                                            m_buttonIconsMap.Add(iconId, null);
+                                        }
                                     };
                                     WebServicesWrapper.instance.GetAsset(request);
                                 }
@@ -241,6 +253,10 @@ namespace CYDAVIK.MovieTheater.V1
                     {
                         Debug.LogError("Exception happened while trying to set up movie theater pages: " +
                             "{Content: " + www.text + "}, " + e);
+                        if (m_isLowMemDevice == true)
+                        {
+                            LoadingIndicatorHandler.instance.ShowProgressIndicator(false);
+                        }
                     }
                 }
             }
