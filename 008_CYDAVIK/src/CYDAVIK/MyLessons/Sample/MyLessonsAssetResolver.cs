@@ -81,6 +81,10 @@ namespace CYDAVIK.MyLessons.Sample {
 			using(var www = new WWW( WebServicesWrapper.instance.GetDomainWithKey( "site_root_url" ) + '/' + url ) ) {
 				yield return www;
 
+				if (!string.IsNullOrEmpty(www.error)) {
+					promise.Fail(new Exception(www.error));
+					yield break;
+				}
 				var texture = www.texture;
 				if (texture != null) {
 					promise.Resolve(texture);
