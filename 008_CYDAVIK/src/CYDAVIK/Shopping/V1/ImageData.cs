@@ -17,6 +17,7 @@ namespace CYDAVIK.Shopping.V1
         public bool readable;
 
 		public bool isDone;
+		public bool failed;
 
         public List<UnityEngine.Object> refList;
 
@@ -44,6 +45,7 @@ namespace CYDAVIK.Shopping.V1
 				ImageSet(assetLoaded);
 				isDone = true;
 			}else{
+				failed = true;
 				ImageFailed();
 			}
 		}

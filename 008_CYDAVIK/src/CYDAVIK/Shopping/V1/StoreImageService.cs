@@ -53,6 +53,12 @@ namespace CYDAVIK.Shopping.V1
                 {
                     imageData.callback += successCallback;
                     imageData.failureCallback += failureCallback;
+
+                    if (imageData.failed)
+                    {
+                        imageData.failed = false;
+                        imageData.ImageRequest(_webServicesProvider);
+                    }
                 }
                 else
                 {

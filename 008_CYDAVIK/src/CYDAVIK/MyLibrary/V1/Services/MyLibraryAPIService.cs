@@ -299,6 +299,12 @@ namespace CYDAVIK.MyLibrary.V1.Services
                         // later failure reaches every caller queued so far.
                         data.callback += successCallback;
                         data.failureCallback += failureCallback;
+
+                        if (data.failed)
+                        {
+                            data.failed = false;
+                            data.ImageRequest(_webServicesProvider);
+                        }
                     }
                     else
                     {
@@ -375,6 +381,7 @@ namespace CYDAVIK.MyLibrary.V1.Services
                 public Action<string> failureCallback;
                 public bool readable;
                 public bool isDone;
+                public bool failed;
                 /// <summary>
                 /// Counts callers that loaded this path; incremented on load, decremented on
                 /// unload.
@@ -403,13 +410,14 @@ namespace CYDAVIK.MyLibrary.V1.Services
                     if (isSuccess)
                     {
                         ImageSet(assetLoaded);
-                        // On failure, isDone stays false and the texture stays null, so a later
-                        // load on this path only queues callbacks and starts no new download.
+                        // On failure, isDone stays false and the entry is marked failed, so a later
+                        // load on this path starts a new download.
                         isDone = true;
                         _webServicesProvider = null;
                     }
                     else
                     {
+                        failed = true;
                         ImageFailed();
                     }
                 }
