@@ -1,5 +1,6 @@
 using CYDAVIK.MyLibrary.V1.Services.Interfaces;
 using System.Collections.Generic;
+using System.Threading;
 using CYDAVIK.UnityAudio.V1;
 
 namespace CYDAVIK.MyLibrary.V1.Services
@@ -16,6 +17,7 @@ namespace CYDAVIK.MyLibrary.V1.Services
         /// </summary>
         private HashSet<string> _loadedAudioIds;
         private string[] _domainMap;
+        private SynchronizationContext _mainContext;
 
         private MyLibraryAudioService(IWebServicesProviderWithCancel webServicesProvider)
         {
@@ -24,14 +26,21 @@ namespace CYDAVIK.MyLibrary.V1.Services
             // order must match that enum.
             _domainMap = new string[] { _webServicesProvider.GetCdnContentRootUrl, _webServicesProvider.GetCdnRootUrl, _webServicesProvider.GetRealCdnRootUrl };
             _loadedAudioIds = new HashSet<string>();
+            _mainContext = SynchronizationContext.Current;
         }
         ~MyLibraryAudioService()
         {
-            foreach(var id in _loadedAudioIds)
+            if (_mainContext == null)
+                return;
+            var ids = new List<string>(_loadedAudioIds);
+            // Posted from the finalizer thread to the context the service was created on.
+            _mainContext.Post(_ =>
             {
-                // Runs on the finalizer thread, when the garbage collector collects this object.
-                UnityAudioPlayerController.instance.ReleaseById(id);
-            }
+                foreach(var id in ids)
+                {
+                    UnityAudioPlayerController.instance.ReleaseById(id);
+                }
+            }, null);
         }
 
         /// <summary>
