@@ -200,7 +200,7 @@ namespace CYDAVIK.MyLibrary.V1.ViewControllers
       }
       else
       {
-        builder.Query = "?" + queryParams;
+        builder.Query = queryParams;
       }
 
       var analyticsData = new Dictionary<string, string> {
