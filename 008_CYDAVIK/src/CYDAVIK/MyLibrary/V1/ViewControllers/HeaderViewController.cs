@@ -158,6 +158,8 @@ namespace CYDAVIK.MyLibrary.V1.ViewControllers
 			// Alpha is zeroed so the fade in on success starts from transparent.
 			View.CategoryIcon.CrossFadeAlpha(0f, 0f, true);
 
+			_currentCategoryIconPath = path;
+
 			// Request image from API Service
 			_apiService.RequestImage(
 				APIDomain.CDN_CONTENT_ROOT,
