@@ -238,7 +238,7 @@ namespace CYDAVIK.MyLibrary.V1.ViewControllers
 		private void LoadCategory(string categoryKey)
 		{
 			_requestedCategory = categoryKey;
-			_apiService.GetCategory(categoryKey, OnGetCategoryPayloadSuccess, OnGetCategoryPayloadFailure, OnGetCategoryPayloadFailure);
+			_apiService.GetCategory(categoryKey, payload => { if (_requestedCategory == categoryKey) OnGetCategoryPayloadSuccess(payload); }, OnGetCategoryPayloadFailure, OnGetCategoryPayloadFailure);
 		}
 
 		private void OnGetCategoryPayloadSuccess(IGetCategoriesPayload payload)
