@@ -70,9 +70,9 @@ namespace CYDAVIK.OfflineExperience.Buttons
         { 
             float startingY = scrollContent.anchoredPosition.y;
             // Splits returnTime by how far the content has scrolled. For example, a startingY of
-            // 288 gives 288 / |288 − 288|, a division by zero. A startingY of 0 gives a ratio of
+            // 288 gives 288 / (288 + 288), half the time. A startingY of 0 gives a ratio of
             // 0, so the whole time goes to the drawer.
-            float scrollRatio = Mathf.Abs(startingY) / Mathf.Abs(startingY + DRAWER_OUT_POS);
+            float scrollRatio = Mathf.Abs(startingY) / (Mathf.Abs(startingY) + Mathf.Abs(DRAWER_OUT_POS));
             _scrollReturnTime = returnTime * scrollRatio;
             _drawerReturnTime = returnTime - _scrollReturnTime;
 
