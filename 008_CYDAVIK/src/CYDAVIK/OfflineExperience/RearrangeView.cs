@@ -99,13 +99,20 @@ namespace CYDAVIK.OfflineExperience
             AppSessionManager.instance.OnStoreSpecificConstellationGetAppInfo(appResponse);
 
             // A saved order exists: its entries are used as they are, and apps that are missing
-            // from it are never shown.
+            // from it are added after them.
             if (PlayerPrefs.HasKey(APP_ORDER_KEY) && !string.IsNullOrEmpty(PlayerPrefs.GetString(APP_ORDER_KEY)))
             {
                 AppOrderJson orderJson = JsonConvert.DeserializeObject<AppOrderJson>(PlayerPrefs.GetString(APP_ORDER_KEY));
                 foreach (string orderName in orderJson.m_apps)
                 {
                     m_currentOrderList.Add(orderName);
+                }
+                foreach (EnumeratedApp app in payload.m_apps)
+                {
+                    if (!m_currentOrderList.Contains(app.m_deep_link))
+                    {
+                        m_currentOrderList.Add(app.m_deep_link);
+                    }
                 }
 
                 InstatianteAppObjectsInOrder(payload.m_apps);;
@@ -322,10 +329,12 @@ namespace CYDAVIK.OfflineExperience
                 orderList.Add(activityObj.GetInfo());
             }
 
-            // The favourites object built here is not stored in PlayerPrefs; only the order list
-            // is updated.
+            // The favourites object built here is stored in PlayerPrefs along with the order list
+            // update.
             FavoriteActivitiesJson favActivitiesJson = new FavoriteActivitiesJson();
             favActivitiesJson.m_favorites = orderList;
+            PlayerPrefs.SetString(ACTIVITY_ORDER_KEY, JsonConvert.SerializeObject(favActivitiesJson));
+            PlayerPrefs.Save();
         }
         
         public void SaveOrderToServer(System.Action p_onComplete)
@@ -399,8 +408,8 @@ namespace CYDAVIK.OfflineExperience
 
         void OnOrderSaved(CYDAVIKWebServicesResponse<Payload> response)
         {
-            // When the save fails the callback is never called, so the caller is not told that it
-            // finished.
+            // The callback is called whether the save succeeds or fails, so the caller is told that
+            // it finished.
             if (response.m_success)
             {
                 Debug.Log("Setting order SUCCESS!");
@@ -409,6 +418,7 @@ namespace CYDAVIK.OfflineExperience
             else
             {
                 Debug.Log("Set order FAILED!");
+                m_onSavedOnServer();
             }
         }
 
