@@ -194,6 +194,7 @@ namespace CYDAVIK.OfflineExperience
                 if (renderTexture.width != screenWidth || renderTexture.height != screenHeight)
                 {
                     renderTexture.DiscardContents();
+                    renderTexture.Release();
                     renderTexture = CreateFullScreenRenderTexture(camera);
                 }
             }
