@@ -82,14 +82,16 @@ namespace CYDAVIK.OfflineExperience.V2
 		private void HandleBeginVideo(OfflineActivityVideoBeginSC command)
 		{	
 			Guid gameInstance = Guid.NewGuid();
-			_tracker.StartActivity(command.ActivityId, gameInstance);
+			_tracker = new OfflineExperienceTracker();
+			var tracker = _tracker;
+			tracker.StartActivity(command.ActivityId, gameInstance);
 
 			// The fresh Guid ties StartActivity and EndActivity to this one playback, so replays
 			// of the same activity are tracked as separate sessions.
 			VideoController.Instance.PlayVideo("file://" + command.VideoPath, command.Lyrics, () =>
 			{
 				Debug.Log("exiting video");
-				_tracker.EndActivity(command.ActivityId, gameInstance);
+				tracker.EndActivity(command.ActivityId, gameInstance);
 			}, false);
 		}
 
