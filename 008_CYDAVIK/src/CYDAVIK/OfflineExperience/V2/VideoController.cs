@@ -84,6 +84,8 @@ namespace CYDAVIK.OfflineExperience.V2
         private Coroutine m_lyricsUITransitioningCoroutine;
         private ScreenOrientation m_originalOrientation;
         private LyricsUIState m_lyricsUIState = LyricsUIState.HIDDEN;
+        private bool m_isScrubbing;
+        private bool m_wasPlayingBeforeScrub;
 
         private void Awake()
         {
@@ -130,18 +132,19 @@ namespace CYDAVIK.OfflineExperience.V2
                 SetLyricsButton(false);
             }
 
-            // The heart button is only ever hidden here, never reactivated, so it stays hidden for
-            // later videos that should show it.
-            if (heartButton != null && !displayFavoriteButton)
+            // The heart button is shown or hidden for each video as requested.
+            if (heartButton != null)
             {
-                heartButton.SetActive(false);
+                heartButton.SetActive(displayFavoriteButton);
             }
 
             Transmitter.instance.Send<PopupInstantiatedSC>(new PopupInstantiatedSC());
 
-            // Handlers are added on every call and never removed, so each replay stacks another
-            // OnReady and OnEnd subscription.
+            // Handlers are removed before being added, so a replay keeps a single OnReady and
+            // OnEnd subscription.
+            videoCtrl.OnReady -= OnVideoReady;
             videoCtrl.OnReady += OnVideoReady;
+            videoCtrl.OnEnd -= OnVideoEnd;
             videoCtrl.OnEnd += OnVideoEnd;
 
             videoCtrl.m_bLoop = false;
@@ -169,8 +172,8 @@ namespace CYDAVIK.OfflineExperience.V2
 
         public void MoveScrubber()
         {
-            // Each slider change restarts the seek loop. The restarted coroutine samples
-            // m_isPlaying after the earlier one paused it, so wasPlaying may come out false.
+            // Each slider change restarts the seek loop. The playing state is recorded once at the
+            // start of a drag and kept across restarts.
             StopCoroutine("SeekToFromScrubberPosition");
             StartCoroutine("SeekToFromScrubberPosition");
         }
@@ -314,7 +317,12 @@ namespace CYDAVIK.OfflineExperience.V2
 
         public IEnumerator SeekToFromScrubberPosition()
         {
-            var wasPlaying = m_isPlaying;
+            if (!m_isScrubbing)
+            {
+                m_wasPlayingBeforeScrub = m_isPlaying;
+                m_isScrubbing = true;
+            }
+            var wasPlaying = m_wasPlayingBeforeScrub;
             var isScrubbing = true;
             // Pausing during the drag stops playback from fighting the seek; playback resumes
             // afterwards only if it was playing before.
@@ -337,6 +345,7 @@ namespace CYDAVIK.OfflineExperience.V2
 
                 yield return null;
             }
+            m_isScrubbing = false;
             if (wasPlaying)
             {
                 PlayVideo();
@@ -348,6 +357,7 @@ namespace CYDAVIK.OfflineExperience.V2
             // Runs on natural end, EndVideo and the back button. The player is stopped and
             // unloaded, so IsVideoActive ends the meta loop.
             m_isPlaying = false;
+            m_isScrubbing = false;
 
             videoCtrl.Stop();
             videoCtrl.UnLoad();
@@ -360,10 +370,11 @@ namespace CYDAVIK.OfflineExperience.V2
 
             if (OnVideoEndUnityEvent != null)
             {
-                OnVideoEndUnityEvent();
-                // Cleared after invoking so a callback from this video does not run for the next
+                var onVideoEnd = OnVideoEndUnityEvent;
+                // Cleared before invoking so a callback from this video does not run for the next
                 // one.
                 OnVideoEndUnityEvent = null;
+                onVideoEnd();
             }
         }
 
