@@ -162,6 +162,7 @@ namespace CYDAVIK.PA.V1.UI
 
 			List<int> lessonsToAdd = new List<int>();
 			List<string> lessonsNames = new List<string>();
+			List<AssignLessonInfo> lessonsToMark = new List<AssignLessonInfo>();
 			// Mastery is checked only against the first instance payload.
 			InstanceInfoPayload instanceInfo = (InstanceInfoPayloads != null && InstanceInfoPayloads.Count > 0) ? InstanceInfoPayloads[0] : null;
 			foreach (AssignSkillAssessmentInfo assignSkillAssessment in m_assignLessonsResult.skillAssessmenList)
@@ -190,9 +191,8 @@ namespace CYDAVIK.PA.V1.UI
 						lessonsToAdd.Add(assignLesson.m_id);
 						lessonsNames.Add(assignLesson.m_label);
 
-						// The state is changed locally before the parent confirms, so cancelling
-						// the confirmation does not revert it.
-						assignLesson.m_lessonState = AssignLessonInfo.LessonState.NOT_STARTED;
+						// The state is changed locally only once the parent confirms.
+						lessonsToMark.Add(assignLesson);
 					}
 				}
 			}
@@ -205,6 +205,8 @@ namespace CYDAVIK.PA.V1.UI
 			{
 				// lessonsToAdd is captured by the closure and sent only if the confirmation is
 				// accepted.
+				foreach (AssignLessonInfo lesson in lessonsToMark)
+					lesson.m_lessonState = AssignLessonInfo.LessonState.NOT_STARTED;
 				m_assignLessonConfirmation(_lessonData.AssessmentData.Id, lessonsToAdd.ToArray());
 			};
 			parameters.m_acceptButtonText = "Confirm";
