@@ -191,6 +191,7 @@ namespace CYDAVIK.PA.V1.UI
             // Removes the Open listener so it is not added twice: Close adds it back on every
             // call.
             m_ControlBtn.onClick.RemoveListener(Open);
+            m_ControlBtn.onClick.AddListener(Close);
             this.m_ItemContainer.gameObject.SetActive(true);
             var tweener = this.m_ItemContainer.transform;
             // Scales from 0 to 1 on the Y axis over m_openTime seconds.
