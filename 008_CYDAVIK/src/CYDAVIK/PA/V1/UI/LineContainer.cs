@@ -57,6 +57,7 @@ namespace CYDAVIK.PA.V1.UI
             float KOEF = (stepSize * 12.0f) / 365f;
             RectTransform rectTransform = GetComponent<RectTransform>();
             bool isFirstDraw = true;
+            float addedHeight = 0f;
             foreach (var item in m_points)
             {
                 // The first point is measured from the last day of its month, so a point dated the
@@ -77,7 +78,7 @@ namespace CYDAVIK.PA.V1.UI
                     DrawLine(lastPoint, currentPoint, m_color, m_thikness);
                 }
                 isFirstDraw = false;
-                rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, rectTransform.sizeDelta.y + currentPoint.y);
+                addedHeight += currentPoint.y;
 
                 previousDate = item.Key;
                 lastPoint = currentPoint;
@@ -85,6 +86,7 @@ namespace CYDAVIK.PA.V1.UI
             // Draws a zero-length segment at the last point so its dot still appears. With a
             // single point this is the only dot drawn.
             DrawLine(lastPoint, currentPoint, m_color, m_thikness);
+            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, rectTransform.sizeDelta.y + addedHeight);
         }
 
         /// <summary>
