@@ -199,8 +199,8 @@ namespace CYDAVIK.PA.V1.UI
             m_dates.Sort();
 
             double totalDays = (m_dates[m_dates.Count - 1] - m_dates[0]).TotalDays;
-            // Pixel width of one day: stepSize times intervals over the total days spanned.
-            float stepLine = (float)(stepSize * m_intervalsCount / totalDays); 
+            // Pixel width of one day: stepSize per month times the months spanned, over the total days.
+            float stepLine = (float)(stepSize * (m_dates.Count - 1) / totalDays); 
             DateTime date = m_dates[0].AddDays(-1);
             IntervalType intervalType = IntervalType.month;
 
