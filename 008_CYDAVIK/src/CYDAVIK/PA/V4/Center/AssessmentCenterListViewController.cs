@@ -131,6 +131,7 @@ namespace CYDAVIK.PA.V4.Center
             // assessment data service. On initial data fetch we do a full build,
             // but after that we only update changed items.
             
+            List<int> previousRecommended = _assessmentsToRecommend;
             ExtractHighlightData();
 
             // Before the first build, IdsLoaded is ignored so that the full BuildPage path runs.
@@ -148,6 +149,11 @@ namespace CYDAVIK.PA.V4.Center
                         _scrollTargetAssessmentId = command.IdsLoaded[i];
                     }
                 }
+            }
+
+            if (_firstBuildComplete && _dirtyAssessmentIds.Count > 0)
+            {
+                _dirtyAssessmentIds = _dirtyAssessmentIds.Union(previousRecommended).ToList();
             }
 
             TryToBuildPage();
@@ -184,7 +190,7 @@ namespace CYDAVIK.PA.V4.Center
         {
             // The loading indicator shows even when nothing can be built yet. It stays until a
             // build or rebuild calls FinishLoading.
-            if (_isVisible)
+            if (_isVisible && _isDirty)
             {
                 StartLoading();
             }
