@@ -98,6 +98,7 @@ namespace CYDAVIK.PA.V4.Center
             else
             {
                 _lessonsButton.gameObject.SetActive(true);
+                _lessonsButton.enabled = true;
                 _noLessonsSection.SetActive(false);
 
                 // This is stored so the analytics hook can tell whether lessons were assigned at
