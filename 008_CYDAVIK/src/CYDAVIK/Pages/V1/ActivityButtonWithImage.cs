@@ -183,14 +183,15 @@ namespace CYDAVIK.Pages.V1
 		}
 
 		/// <summary>
-		/// Destroys the material's main texture, clears the sprite and makes the image transparent;
+		/// Destroys the sprite and its texture, clears the sprite and makes the image transparent;
 		/// does nothing when no sprite is set.
 		/// </summary>
 		protected void RemoveSprite(Image image)
 		{
 			if (image != null && image.sprite != null)
 			{
-				Destroy(image.material.mainTexture);
+				Destroy(image.sprite.texture);
+				Destroy(image.sprite);
 				Resources.UnloadAsset(image.material.mainTexture);
 				image.sprite = null;
 				image.color = Color.clear;
