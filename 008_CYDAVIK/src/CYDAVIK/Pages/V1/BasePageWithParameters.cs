@@ -199,7 +199,6 @@ namespace CYDAVIK.Pages.V1
             // HandleBaseParameters runs from AddAdditionalData before the additional content is
             // distributed, so button handlers and audio are set up first.
             m_isPersistent = parameters.m_isPersistent;
-            m_isPersistent = false;
             m_viewAnalyticsEvent = parameters.m_analytics;
             m_audio = parameters.m_audio;
             m_audioAssetsKey = parameters.m_audioAssetsKey;
