@@ -154,6 +154,11 @@ namespace CYDAVIK.Pages.V1
                         // remaining entries are queued.
                         m_pendingContent++;
                     }
+
+                    if (m_pendingContent == 0)
+                    {
+                        StartCoroutine(OnAllPendingContentInstantiated());
+                    }
                 }
                 else
                 {
@@ -170,6 +175,11 @@ namespace CYDAVIK.Pages.V1
             if (!isSuccess)
             {
                 Debug.LogErrorFormat("Could not instantiate game object from {0} - {1}", goRequest.bundleName, goRequest.assetName);
+                m_pendingContent--;
+                if (m_pendingContent == 0)
+                {
+                    StartCoroutine(OnAllPendingContentInstantiated());
+                }
                 return;
             }
 
@@ -208,8 +218,8 @@ namespace CYDAVIK.Pages.V1
 
             m_loadedContent.Add(content, gameObject);
 
-            // Completion runs only when the last successful piece arrives. A failed instantiate
-            // returns before the decrement, so the count never reaches zero.
+            // Completion runs when the last pending piece arrives. A failed instantiate also
+            // decrements the count and can trigger completion.
             if (m_pendingContent == 0)
             {
                 StartCoroutine(OnAllPendingContentInstantiated());
