@@ -63,8 +63,8 @@ public class ChildCard : MonoBehaviour {
 			}
 			
             ShowIconContainer();
-			// Each call to Init adds another click listener, so re-initialising a card calls the
-			// callback once per Init.
+			// The click listener is registered only once, so re-initialising a card calls the
+			// callback once per click.
 			RegisterButton();
 			// Truncation runs after translation so the text shortened is the one that will show.
 			_displayName.text = TruncateText.WithElipsis(_displayName);
@@ -171,6 +171,7 @@ public class ChildCard : MonoBehaviour {
         	var button = GetButton();
 			if (button != null)
 			{
+	            button.onClick.RemoveListener(OnButtonClicked);
 	            button.onClick.AddListener(OnButtonClicked);
 			}
 		}
