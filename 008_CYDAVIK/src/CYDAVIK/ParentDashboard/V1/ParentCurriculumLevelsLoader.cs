@@ -89,7 +89,7 @@ namespace CYDAVIK.ParentDashboard.V1
 				}
 
 				// Only base this off "pages loaded", not "prefabs loaded" as we might get all the prefabs loaded, but still have them not ready to show
-				if( m_pagesLoaded )
+				if( m_pagesLoaded && m_currentPage != command.m_page )
 					pages[m_currentPage].gameObject.SetActive(false);
 
 				m_currentPage = command.m_page;
