@@ -181,6 +181,7 @@ namespace CYDAVIK.ParentDashboard.V1
 			if(!isSuccess || obj == null)
 			{
 				Debug.LogError("Can not load object " + ((info != null) ? info.bundleName : "null") + "in class " + GetType().Name);
+				FinishInit(false);
 				return;
 			}
 
