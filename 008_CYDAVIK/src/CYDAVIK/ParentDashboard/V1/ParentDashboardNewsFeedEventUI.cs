@@ -143,8 +143,9 @@ namespace CYDAVIK.ParentDashboard.V1
 			// not keep it.
 			if (m_icon != null && m_icon.sprite != null)
 			{
-				Destroy(m_icon.material.mainTexture);
-				Resources.UnloadAsset(m_icon.material.mainTexture);
+				Texture2D oldTexture = m_icon.sprite.texture;
+				Destroy(m_icon.sprite);
+				Destroy(oldTexture);
 				m_icon.sprite = null;
 				m_icon.color = Color.clear;
 			}
@@ -166,6 +167,10 @@ namespace CYDAVIK.ParentDashboard.V1
 
 		private void OnImageDownloadComplete(HTTPRequest originalRequest, HTTPResponse response)
 		{
+			if (response == null)
+			{
+				return;
+			}
 			Texture2D original = response.DataAsTexture2D;
 			// The downloaded image is re-encoded to PNG and loaded into a new ARGB32 texture,
 			// which is used for the sprite.
@@ -175,8 +180,9 @@ namespace CYDAVIK.ParentDashboard.V1
 			{
 				if (m_icon != null && m_icon.sprite != null)
 				{
-					Destroy(m_icon.material.mainTexture);
-					Resources.UnloadAsset(m_icon.material.mainTexture);
+					Texture2D oldTexture = m_icon.sprite.texture;
+					Destroy(m_icon.sprite);
+					Destroy(oldTexture);
 					m_icon.sprite = null;
 					m_icon.color = Color.clear;
 				}
