@@ -270,13 +270,14 @@ namespace CYDAVIK.ParentDashboard.V1
 									string englishVideoTitle = string.Empty;
 									// Takes the title from the default-language FAQ with the same
 									// analyticsId. This relies on the element at index i being the
-									// same video in both languages, and it throws if that element
-									// or its videoContent is missing. When several FAQs match, the
+									// same video in both languages, and a match is skipped if that
+									// element or its videoContent is missing. When several FAQs match, the
 									// last match wins. When none matches, the title stays empty.
 									List<Faq> faqs = UserDataManager.instance.MasterUserData.GetDefaultLanguageFAQContentData.faqs;
 									foreach (Faq faq in faqs)
 									{
-										if (faq.analyticsId == p_data.analyticsId)
+										if (faq.analyticsId == p_data.analyticsId && faq.elements != null && i < faq.elements.Count &&
+											faq.elements[i] != null && faq.elements[i].videoContent != null)
 										{
 											englishVideoTitle = faq.elements[i].videoContent.title;
 										}
