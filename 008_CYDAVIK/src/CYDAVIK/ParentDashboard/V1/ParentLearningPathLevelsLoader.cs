@@ -107,7 +107,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 }
 
                 // The pages will not be loaded on the first time this function is called which is ok since the root will be set to inactive
-                if (m_pagesLoaded)
+                if (m_pagesLoaded && m_currentPage != command.m_page)
                 {
                     // Before all prefabs load, m_currentPage may not be a key in pages. This guard
                     // avoids that lookup.
