@@ -93,7 +93,7 @@ namespace CYDAVIK.ParentDashboard.V1
 
                 // Until all prefabs have loaded there may be no valid current page to hide, so
                 // hiding is skipped on the first loads.
-                if (m_pagesLoaded)
+                if (m_pagesLoaded && m_currentPage != command.m_page)
                 {
                     pages[m_currentPage].gameObject.SetActive(false);
                 }
