@@ -484,15 +484,14 @@ namespace CYDAVIK.ParentDashboard.V1
                     {
                         if (MusicToggle.gameObject.activeInHierarchy)
                         {
-                            // This copies the returned audio flags into allowLangToggle and
-                            // allowSpendTickets, not into the audio fields. The audio fields were
-                            // already set in UpdateAPI.
-                            userSettingsSource.allowLangToggle = userSetting.audioNoBackgroundMusic;
+                            // This copies the returned audio flags into the audio fields, which
+                            // UpdateAPI already set locally.
+                            userSettingsSource.audioNoBackgroundMusic = userSetting.audioNoBackgroundMusic;
                         }
 
                         if (TicketMachineSoundToggle.gameObject.activeInHierarchy)
                         {
-                            userSettingsSource.allowSpendTickets = userSetting.audioTicketEffects;
+                            userSettingsSource.audioTicketEffects = userSetting.audioTicketEffects;
                         }
                     }
                 }
