@@ -883,7 +883,7 @@ namespace CYDAVIK.ParentDashboard.V1
         }
 
         /// <summary>
-        /// Only clothing toggles that are both dirty and visible are written. They go into the
+        /// Only toggles that are both dirty and visible are written. They go into the
         /// cached setting passed in and into the request's optional fields; untouched fields stay
         /// unset in the request. Analytics runs once per member, so saving for three children logs
         /// three events for each changed toggle.
@@ -910,6 +910,25 @@ namespace CYDAVIK.ParentDashboard.V1
                 userSetting.clothingBoy = boyIsClothingOn;
                 opt.clothingBoy = boyIsClothingOn;
                 AnalyticsReceiver.instance.LogEvent(new CustomAnalyticsEvent("@familySettings:clothing boy:" + (boyIsClothingOn ? "on" : "off")));
+            }
+            // update the decoration toggle states if changed and active
+            if (HalloweenToggle.IsDirty && HalloweenToggle.gameObject.activeInHierarchy)
+            {
+                var halloweenIsOn = HalloweenToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On;
+                userSetting.decorationsHalloween = halloweenIsOn;
+                opt.decorationsHalloween = halloweenIsOn;
+            }
+            if (ThanksgivingToggle.IsDirty && ThanksgivingToggle.gameObject.activeInHierarchy)
+            {
+                var thanksgivingIsOn = ThanksgivingToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On;
+                userSetting.decorationsThanksgiving = thanksgivingIsOn;
+                opt.decorationsThanksgiving = thanksgivingIsOn;
+            }
+            if (WinterHolidaysToggle.IsDirty && WinterHolidaysToggle.gameObject.activeInHierarchy)
+            {
+                var winterHolidaysIsOn = WinterHolidaysToggle.ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On;
+                userSetting.decorationsWinterHolidays = winterHolidaysIsOn;
+                opt.decorationsWinterHolidays = winterHolidaysIsOn;
             }
 
             SetUserSettingsInput.UserSettings newUserSetting = new SetUserSettingsInput.UserSettings(req, opt);
