@@ -103,7 +103,7 @@ namespace CYDAVIK.ParentDashboard.V1
 				}
 				// Before all prefabs load, m_currentPage may not be a key in pages yet, so the
 				// previous page is only hidden once loading is done.
-				if (m_pagesLoaded)
+				if (m_pagesLoaded && m_currentPage != command.m_page)
 				{
 					pages[m_currentPage].gameObject.SetActive(value: false);
 				}
