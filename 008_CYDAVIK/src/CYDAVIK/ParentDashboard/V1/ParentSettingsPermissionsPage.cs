@@ -232,6 +232,7 @@ namespace CYDAVIK.ParentDashboard.V1
 			else if (AppData.Market == MarketInfo.JP)
 			{
 				if (!UserDataManager.instance.IsAllUsersAccount()
+				    && UserDataManager.instance.CurrentMasterUserSettings != null
 				    && !UserDataManager.instance.CurrentMasterUserSettings.isParent)
 				{
 					languageToggleTransform.gameObject.SetActive(true);
