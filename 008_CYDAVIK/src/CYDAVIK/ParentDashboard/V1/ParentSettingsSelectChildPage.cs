@@ -128,10 +128,10 @@ namespace CYDAVIK.ParentDashboard.V1
                 {
                     outOfDateAccountIds.Remove(account.m_id);
                 }
-                else
+                else if (account.m_type_of_user != _parentType || AppData.Market != MarketInfo.CN)
                 {
-                    // Children and parents alike are added here, with no market or type filter,
-                    // unlike the initial build.
+                    // Children and parents alike are added here, except parents in the CN market,
+                    // as in the initial build.
                     CreateUserAccountButton(account, i);
                 }
                 i++;
