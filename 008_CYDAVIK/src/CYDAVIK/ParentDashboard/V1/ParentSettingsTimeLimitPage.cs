@@ -315,7 +315,7 @@ namespace CYDAVIK.ParentDashboard.V1
             if (TimeLimitToggle != null)
             {
 
-                bool isActive = UserDataManager.instance.CurrentMasterUserSettings.siteTimeLimitActive;
+                bool isActive = UserDataManager.instance.CurrentMasterUserSettings != null && UserDataManager.instance.CurrentMasterUserSettings.siteTimeLimitActive;
 
                 //Show as active or inactive
                 ToggleButtonAnimatorController.ToggleStateValues state = isActive ? ToggleButtonAnimatorController.ToggleStateValues.On : ToggleButtonAnimatorController.ToggleStateValues.Off;
@@ -682,6 +682,23 @@ namespace CYDAVIK.ParentDashboard.V1
         private void OnSetUserSettingsError(IEndpointError error)
         {
             Debug.Log($"OnSetUserSettingsError | error contents: {error.ToString()}");
+
+            if (m_handleZeroCoroutine != null || m_handleFirstTimeAccountSavingCoroutine != null)
+            {
+                if (m_handleZeroCoroutine != null)
+                {
+                    StopCoroutine(m_handleZeroCoroutine);
+                    m_handleZeroCoroutine = null;
+                }
+
+                if (m_handleFirstTimeAccountSavingCoroutine != null)
+                {
+                    StopCoroutine(m_handleFirstTimeAccountSavingCoroutine);
+                    m_handleFirstTimeAccountSavingCoroutine = null;
+                }
+
+                m_hasFinishedInit = true;
+            }
         }
 
         /// <summary>
