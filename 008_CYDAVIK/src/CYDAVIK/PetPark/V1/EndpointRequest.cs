@@ -52,9 +52,14 @@ namespace CYDAVIK.PetPark.V1
 
         protected void RequestReturn(CYDAVIKWebServicesResponse<T> response)
         {
+            if (!response.m_success)
+            {
+                RequestFail();
+                return;
+            }
             if (onSuccess != null)
             {
-				// The payload is passed on without checking m_success, unlike the three-type
+				// The payload is passed on only after checking m_success, like the three-type
 				// version.
 				onSuccess((T2)response.m_payload);
             }
