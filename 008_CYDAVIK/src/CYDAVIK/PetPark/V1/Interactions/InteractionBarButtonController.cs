@@ -77,12 +77,18 @@ namespace CYDAVIK.PetPark.V1.Interactions
 		}
 
 		/// <summary>
-		/// On failure the setup callback is never called, so the bar's completion count never
+		/// On failure the setup callback is still called once, so the bar's completion count
 		/// reaches its total.
 		/// </summary>
 		private void OnImageDownloadFailure(string path)
 		{
 			Debug.LogErrorFormat("Image download from {0} failed.", path);
+
+			if (_setupCompleteCallback != null)
+			{
+				_setupCompleteCallback();
+				_setupCompleteCallback = null;
+			}
 		}
 
 		public void SetEnabled(bool isEnabled)
@@ -142,10 +148,11 @@ namespace CYDAVIK.PetPark.V1.Interactions
 		
 		private void OnHoldAction()
 		{
-			// Held is only checked for subscribers here, never raised; the hold plays the
+			// Held is raised for subscribers here; the hold also plays the
 			// interaction's rollover audio itself.
 			if (Held != null)
 			{
+				Held(InteractionType);
 				string audioPath = _model.InteractionInfo.Interactions[InteractionType].Rollover;
 				_audioService.PlayContentSoundByPath(audioPath, null, null);
 			}

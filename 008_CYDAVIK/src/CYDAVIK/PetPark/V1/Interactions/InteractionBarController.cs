@@ -186,7 +186,7 @@ namespace CYDAVIK.PetPark.V1.Interactions
 			_buttonSetupCompleteCounter++;
 
 			// The callback fires only when every button in the map has reported, for example 5 of
-			// 5; one failed image load leaves it unfired.
+			// 5; a failed image load reports too.
 			if (_buttonSetupCompleteCounter == _interactionButtonMap.Count && _setupCompleteCallback != null)
 			{
 				_setupCompleteCallback();
