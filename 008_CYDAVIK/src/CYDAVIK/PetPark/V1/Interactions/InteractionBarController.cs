@@ -100,10 +100,11 @@ namespace CYDAVIK.PetPark.V1.Interactions
 					}
 					else
 					{
-						// When there is no next activity, the Learn button never reports
-						// completion, so the setup callback is not called.
+						// When there is no next activity, the Learn button reports completion
+						// without loading an image.
 						Debug.LogError(
 							 "Next Activity Information for Pet is null. Check pet data for this user's account.");
+						OnInteractionButtonSetupComplete();
 					}
 				
 				}
