@@ -86,8 +86,8 @@ namespace CYDAVIK.PetPark.V1.Interactions
 		{
 			base.Begin(returnCallback);
 
-			// ActionStart runs only after the cursor texture loads. If it fails, the action never
-			// starts and the callback never fires.
+			// ActionStart runs only after the cursor texture load finishes. If it fails, the action
+			// still starts without the downloaded cursor image.
 			_imageService.LoadContentTexture(_interactionInfoData.Cursor.DefaultImage, View.GameObject, OnCursorImageFetchSuccess, OnCursorImageFetchFailed, false);
 		}
 
@@ -100,6 +100,7 @@ namespace CYDAVIK.PetPark.V1.Interactions
 		private void OnCursorImageFetchFailed(string message)
 		{
 			Debug.LogFormat("Cursor image for Feed interaction failed to download: {0}", message);
+			ActionStart();
 		}
 
 		protected override void ActionStart()
