@@ -83,6 +83,10 @@ namespace CYDAVIK.PetPark.V1.Modals
 
         private void OnAcceptClicked()
         {
+            if (_isBusy || _selectedPet == null)
+            {
+                return;
+            }
 
             // While busy, card clicks are ignored so the selected pet cannot change during an
             // AddPet request.
