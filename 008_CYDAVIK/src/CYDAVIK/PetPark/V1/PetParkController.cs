@@ -227,17 +227,21 @@ namespace CYDAVIK.PetPark.V1
         }
 
         /// <summary>
-        /// On asset failure or timeout the info request is never made, and the loading indicator
-        /// stays visible.
+        /// On asset failure or timeout the info request is still made, so setup continues without
+        /// preloaded audio.
         /// </summary>
         protected virtual void SetupAssetsFail()
         {
             Debug.LogError("Setup Assets Preload Fail" + Time.time);
+
+            SetupGetInfo();
         }
 
         protected virtual void SetupAssetsTimeout()
         {
             Debug.LogError("Setup Assets Preload Timeout " + Time.time);
+
+            SetupGetInfo();
         }
 
         protected virtual void SetupGetInfo()
@@ -784,7 +788,7 @@ namespace CYDAVIK.PetPark.V1
             }
             else
             {
-                builder.Query = "?" + query;
+                builder.Query = query;
             }
 
             return builder.Uri.PathAndQuery;
