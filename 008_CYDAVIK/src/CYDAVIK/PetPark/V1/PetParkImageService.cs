@@ -48,8 +48,7 @@ namespace CYDAVIK.PetPark.V1
 		public void LoadTexture(string fullPath, UnityEngine.Object refObject, Action<Texture2D> successCallback, Action<string> failureCallback, bool markNonReadable = false)
 		{
 			// For an entry still loading, callbacks are queued. A loaded one answers at once. An
-			// entry whose load failed has a null texture, so new callers are queued but never
-			// called back.
+			// entry whose load failed queues the callbacks and requests the texture again.
 			if(CachedImages.ContainsKey(fullPath))
 			{
 				var image = CachedImages[fullPath];
@@ -59,6 +58,10 @@ namespace CYDAVIK.PetPark.V1
 				{
 					image.callback += successCallback;
 					image.failureCallback += failureCallback;
+					if(image.failed)
+					{
+						image.ImageRequest(_webServicesProvider);
+					}
 				}
 				//Otherwise, invoke the callback of that, and return.
 				else if(successCallback != null)
@@ -120,6 +123,7 @@ namespace CYDAVIK.PetPark.V1
 		public Action<string> failureCallback;
 		public bool readable;
 		public bool isDone;
+		public bool failed;
 		private IWebServicesProviderWithCancel _webServicesProvider;
 
 		public event Action<Texture2D> callback;
@@ -139,6 +143,8 @@ namespace CYDAVIK.PetPark.V1
 		public void ImageRequest(IWebServicesProviderWithCancel webService)
 		{
 			_webServicesProvider = webService;
+			retryCount = 0;
+			failed = false;
 			webService.GetAsset<Texture2D>(path, ImageReceived, !readable);
 		}
 
@@ -183,9 +189,13 @@ namespace CYDAVIK.PetPark.V1
 
 		private void ImageFailed()
 		{
-			if(failureCallback != null)
+			failed = true;
+			var failedCallbacks = failureCallback;
+			failureCallback = null;
+			callback = null;
+			if(failedCallbacks != null)
 			{
-				failureCallback(path);
+				failedCallbacks(path);
 			}
 		}
 
