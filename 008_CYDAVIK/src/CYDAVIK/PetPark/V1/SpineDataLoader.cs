@@ -50,9 +50,9 @@ namespace CYDAVIK.PetPark.V1
             // Every entry must be added before any request starts, so a response that returns
             // straight away cannot find an empty list and finish early.
             checkList = new List<string>();
-            LoadCheckAdd(_animationInfo.Atlas);
-            LoadCheckAdd(_animationInfo.Skeleton);
-            LoadCheckAdd(_animationInfo.Texture);
+            LoadCheckAdd(new Uri(_webService.GetCdnContentRootUrl + _animationInfo.Atlas).AbsolutePath);
+            LoadCheckAdd(new Uri(_webService.GetCdnContentRootUrl + _animationInfo.Skeleton).AbsolutePath);
+            LoadCheckAdd(new Uri(_webService.GetCdnContentRootUrl + _animationInfo.Texture).AbsolutePath);
 
             // Starts true and only ever turns false, so a single failed asset fails the whole
             // load.
@@ -109,9 +109,8 @@ namespace CYDAVIK.PetPark.V1
         /// </summary>
         protected void LoadSpineDataAtlas()
         {
-            // The requested path is the CDN root plus the relative name, yet the checklist holds
-            // only the relative name; Remove finds a match only when the response path equals the
-            // list entry.
+            // The requested path is the CDN root plus the relative name, and the checklist holds
+            // that URL's path; Remove finds a match when the response path equals the list entry.
             string path = _webService.GetCdnContentRootUrl + _animationInfo.Atlas;
             _webService.GetAsset<RuntimeTextAsset>(path, LoadSpineDataAtlasReturn, false);
         }
@@ -165,9 +164,10 @@ namespace CYDAVIK.PetPark.V1
         {
             Texture = texture;
             string name = System.IO.Path.GetFileNameWithoutExtension(path);
-            // This runs before the success check, so texture must be non-null even when the
+            // This runs before the success check, so texture may be null when the
             // request fails.
-            texture.name = name;
+            if (texture != null)
+                texture.name = name;
             LoadCheck(isSuccess, path);
         }
 
