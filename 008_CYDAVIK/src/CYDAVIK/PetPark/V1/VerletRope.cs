@@ -119,7 +119,8 @@ namespace CYDAVIK.PetPark.V1
             Points[0].IsFree = false;
             Points[NumPoints - 1].IsFree = false;
 
-            // Calling this again starts a second coroutine without stopping the first.
+            // Calling this again stops the previous coroutine before starting a new one.
+            Timing.KillCoroutines(_tickHandle);
             _tickHandle = Timing.RunCoroutine(Tick());
         }
 
