@@ -161,10 +161,10 @@ namespace CYDAVIK.Puzzles.V1.Audio
 				m_indexer++;
 				if(m_gotoIndex != null)
                     m_gotoIndex.text = m_indexer.ToString();
-				// With clearing on, the offset moves by the previous word's length. Without it,
-				// the next word's length plus the opening tag length is added, because earlier
-				// tags stay in the text.
-				m_charIndexer += (m_clearHighlighting) ? m_words[m_indexer-1].Length : m_words[m_indexer].Length + m_colorHex.Length;
+				// The offset moves past the previous word and its following separator. Without
+				// clearing, that word's opening and closing tags stay in the text, so their
+				// lengths are added too.
+				m_charIndexer += m_words[m_indexer-1].Length + 1 + ((m_clearHighlighting) ? 0 : m_colorHex.Length + "</color>".Length);
 				HighlightWord(m_indexer);
 			}
 		}
@@ -174,7 +174,7 @@ namespace CYDAVIK.Puzzles.V1.Audio
 			if (m_indexer > 0)
 			{
 				ClearHighlighting(m_indexer);
-				m_charIndexer -= (m_clearHighlighting) ? m_words[m_indexer-1].Length : m_words[m_indexer].Length + m_colorHex.Length;
+				m_charIndexer -= m_words[m_indexer-1].Length + 1 + ((m_clearHighlighting) ? 0 : m_colorHex.Length + "</color>".Length);
 				m_indexer--;
 				if (m_gotoIndex)
 				{
@@ -196,13 +196,13 @@ namespace CYDAVIK.Puzzles.V1.Audio
 				ClearHighlighting(m_indexer);
 				m_indexer = index;
 				m_charIndexer = 0;
-				// The offset is the sum of word lengths before index. For "one two three" at index
-				// 2 it is 6; spaces and tags are not counted.
+				// The offset is the sum of word lengths and separators before index. For "one two
+				// three" at index 2 it is 8; tags are not counted.
 				List<string> list = new List<string>(index);
 				list = m_words.GetRange(0, index);
 				foreach (var word in list)
 				{
-					m_charIndexer += word.Length;
+					m_charIndexer += word.Length + 1;
 				}
 
 				HighlightWord(m_indexer);
