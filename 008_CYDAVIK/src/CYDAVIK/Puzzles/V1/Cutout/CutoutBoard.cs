@@ -31,9 +31,9 @@ namespace CYDAVIK.Puzzles.V1.Cutout
 
 		public List<PieceInfo> pieceInfo { get { return m_pieceInfo; } }
 		/// <summary>
-		/// This getter returns itself, so reading it recurses until the stack overflows.
+		/// This getter returns the stored piece locations.
 		/// </summary>
-		public List<UnityEngine.Vector2> pieceLocations { get { return pieceLocations; } }
+		public List<UnityEngine.Vector2> pieceLocations { get { return m_pieceLocations; } }
 		
 		private Texture2D m_puzzleTexture;
 
@@ -201,6 +201,7 @@ namespace CYDAVIK.Puzzles.V1.Cutout
 			m_boardImage.SetTexture(m_puzzleTexture);
 
 			//pieces
+			m_pieceTextures.Clear();
 			foreach(PieceInfo pieceInfo in m_pieceInfo)
 			{
 				// Piece textures are appended in m_pieceInfo order, so index i of pieceTextures
