@@ -473,6 +473,12 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
         protected void OnApiRequestUpdateGameResultId(CYDAVIKWebServicesResponse<StartPuzzleActivityPayload<JigsawLevel>> apiResponse)
         {
+            if (!apiResponse.m_success)
+            {
+                OnErrorOccured(JsonConvert.SerializeObject(apiResponse));
+                return;
+            }
+
             m_gameResultId = apiResponse.m_payload.m_game;
         }
 
