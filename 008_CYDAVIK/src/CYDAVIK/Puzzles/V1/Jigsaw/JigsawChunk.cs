@@ -31,16 +31,15 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
                 foreach (var piece in m_pieces)
                 {
-                    // Root-mean-square of the piece target positions per axis, not the plain mean.
-                    // It can only give non-negative values: pieces at x = -2 and x = 2 give 2, not
-                    // 0.
-                    avgPos.x += piece.worldPosition.x * piece.worldPosition.x;
-                    avgPos.y += piece.worldPosition.y * piece.worldPosition.y;
+                    // Plain mean of the piece target positions per axis: pieces at x = -2 and
+                    // x = 2 give 0.
+                    avgPos.x += piece.worldPosition.x;
+                    avgPos.y += piece.worldPosition.y;
                 }
 
                 // Divides by zero when the chunk is empty, so at least one piece is assumed.
-                avgPos.x = Mathf.Sqrt(avgPos.x / m_pieces.Count);
-                avgPos.y = Mathf.Sqrt(avgPos.y / m_pieces.Count);
+                avgPos.x = avgPos.x / m_pieces.Count;
+                avgPos.y = avgPos.y / m_pieces.Count;
 
                 return avgPos;
             }
@@ -135,7 +134,7 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
             //check if piece is near our position
             if (m_pieces.Any(p => Vector2.Distance(pos, p.worldPosition) < p.pieceWidth &&
-                    p.gameObject.transform.eulerAngles.z <= 5f))
+                    Mathf.Abs(Mathf.DeltaAngle(0f, p.gameObject.transform.eulerAngles.z)) <= 5f))
             {
                 m_pieces.ForEach(piece =>
                 {
