@@ -148,7 +148,10 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
         public void OnStartActivityPayloadComplete(CYDAVIKWebServicesResponse<StartPuzzleActivityPayload<JigsawLevel>> response)
         {
             // Log activity payload start time and activity info
-            UnityAnalyticsHandler.LogActivityStart(response.m_payload.m_engineInfo.m_activityInfo.m_id, response.m_payload.m_game, response.m_payload.m_engineInfo.m_activityInfo.m_type);
+            if (response.m_success)
+            {
+                UnityAnalyticsHandler.LogActivityStart(response.m_payload.m_engineInfo.m_activityInfo.m_id, response.m_payload.m_game, response.m_payload.m_engineInfo.m_activityInfo.m_type);
+            }
             OnJigsawPayloadRequestComplete(response);
         }
 
@@ -247,6 +250,10 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
                 Ref<Texture2D> puzzleTextureRef = new Ref<Texture2D>();
                 yield return StartCoroutine(LoadUserArtTexture(activity.m_backgroundImagePath, puzzleTextureRef));
                 puzzleTexture = puzzleTextureRef.reference;
+                if (puzzleTexture == null)
+                {
+                    yield break;
+                }
             }
             else
             {
@@ -303,9 +310,9 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
                 if (!string.IsNullOrEmpty(www.error))
                 {
-                    // Throwing ends this coroutine. InitializeBoard is waiting on it, so it never
-                    // reaches board.Initialize or onComplete.
-                    throw new Exception(string.Format("www error: {0}", www.error));
+                    // Reports the error and leaves the texture unset, so InitializeBoard stops
+                    // before board.Initialize and onComplete.
+                    OnErrorOccured(string.Format("www error: {0}", www.error));
                 }
                 else
                 {
