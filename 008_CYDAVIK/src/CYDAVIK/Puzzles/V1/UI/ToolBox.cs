@@ -86,7 +86,7 @@ namespace CYDAVIK.Puzzles.V1.UI
 			goToolBox.name = CONTAINER_NAME;
 			goToolBox.transform.SetParent (parent, false);
 
-			ToolBox toolBox = goToolBox.AddComponent<ToolBox> ();
+			ToolBox toolBox = goToolBox.GetComponent<ToolBox> ();
 			m_cachedInstance = toolBox;
 
 			return toolBox;
