@@ -112,7 +112,7 @@ namespace CYDAVIK.Shopping.V1
 
             ICategory currentCategory = Model.CategorySelectedGet();
 
-            if (newCategory == currentCategory) { return; }
+            if (newCategory == currentCategory) { _inputManager.ProcessRelease(PROCESS_CATEGORY_CHANGE); return; }
 
             // Deselect previous category if any.
 
