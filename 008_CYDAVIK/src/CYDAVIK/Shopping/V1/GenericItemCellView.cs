@@ -307,7 +307,8 @@ namespace CYDAVIK.Shopping.V1
 		}
 		
 		/// <summary>
-		/// hasBundle picks the path to stop; the bundle path does nothing.
+		/// hasBundle picks the path to stop; the bundle path also stops the texture load, since Load
+		/// always uses the texture path.
 		/// </summary>
 		private void KillDownload()
 		{
@@ -322,6 +323,7 @@ namespace CYDAVIK.Shopping.V1
 			if (itemToLoad.hasBundle)
 			{
 				KillDownloadAssetBundle();
+				KillDownloadTexture();
 			}
 			else
 			{
