@@ -271,11 +271,17 @@ namespace CYDAVIK.Shopping.V1
 		}
 
 		/// <summary>
-		/// Only the scroll listener is removed here; cart handlers stay subscribed.
+		/// The scroll listener and the cart handlers are removed here.
 		/// </summary>
 		public virtual void CleanUp()
 		{
 			Scroller.ScrollRect.onValueChanged.RemoveListener(OnScrollChanged);
+
+			if (_cartController != null)
+			{
+				_cartController.OnCartContentsUpdate -= OnCartContentsUpdate;
+				_cartController.OnCartInteraction -= OnCartInteraction;
+			}
 
 			if (_imageService != null)
 			{
