@@ -118,7 +118,7 @@ namespace CYDAVIK.Shopping.V1
                 EarnTicketsAction();
             }
 
-            base.Close();
+            Close();
         }
 
         protected void OnLeftButton()
@@ -130,7 +130,7 @@ namespace CYDAVIK.Shopping.V1
 				CloseOptionAction();
 			}
 
-			base.Close();
+			Close();
 		}
 
 		/// <summary>
