@@ -319,9 +319,8 @@ namespace CYDAVIK.Shopping.V1
             
             ContinueShoppingAction?.Invoke();
             
-            // base.Close is called directly, but it is virtual, so this override still runs and
-            // performs audio stop and cleanup.
-            base.Close();
+            // Close runs this class's override, which performs audio stop and cleanup.
+            Close();
         }
 
         protected void OnLeftButton()
@@ -339,7 +338,7 @@ namespace CYDAVIK.Shopping.V1
             
             GoToAction?.Invoke();
             
-            base.Close();
+            Close();
         }
 
         protected void OnCloseButton()
