@@ -72,7 +72,7 @@ namespace CYDAVIK.Shopping.V1
 			// With the default area this gives "member::shopping plaza::item shop::item shop
 			// main".
 			var pageName = "member::shopping plaza::" + LINK_NAME_AREA + "::" + LINK_NAME_AREA + " main";
-			SendView(pathArea, pathPage, pageName);
+			SendView(pageName, pathArea, pathPage);
 		}
 
 		/// <summary>
@@ -188,8 +188,8 @@ namespace CYDAVIK.Shopping.V1
 		// modal cart purchase view
 		public virtual void SendPageViewModalCartPurchase()
 		{
-			// From here on, page views pass pageName first and then the paths. This is a different
-			// argument order from SendPageViewStore.
+			// Page views pass pageName first and then the paths, the same argument order as
+			// SendPageViewStore.
 			var pageName = "member::popups::" + LINK_NAME_AREA + "::confirm purchase";
 			var pathArea = "member::" + LINK_NAME_AREA;
 			// The area appears twice in the page path, for example "member::item shop::item
