@@ -79,7 +79,9 @@ namespace CYDAVIK.Shopping.V1
                 Debug.Log("AssetManager Does't Exists Temp = " + asset_url + " " + Time.time);
                 // The request starts before the entry is stored; a callback fired synchronously
                 // inside Request runs before the url is in tempAssets.
-                IAssetData assetData = AssetDataLoad(sku, manifest, callback, callback_fail);
+                Action<IAssetData> callee_fail = AssetLoadFail;
+                callee_fail += callback_fail;
+                IAssetData assetData = AssetDataLoad(sku, manifest, callback, callee_fail);
                 assetData.ReferenceRegister(refObject);
                 tempAssets.Add(asset_url, assetData);
             }
@@ -258,7 +260,16 @@ namespace CYDAVIK.Shopping.V1
         }
         protected void AssetLoadFail(IAssetData assetData)
         {
-            Debug.Log("AssetLoadFail " + assetData.manifest.url + " " + Time.time);
+            Debug.Log("AssetLoadFail " + assetData.sku + " " + Time.time);
+            // A failed entry has already cleared its manifest, so it is found by value and dropped;
+            // the next request for its url downloads it again.
+            foreach (var table in new[] { assets, tempAssets })
+            {
+                for (int i = 0; table != null && i < table.Count; i++)
+                {
+                    if (table[i] == assetData) { table.RemoveAt(i); break; }
+                }
+            }
         }
 
         protected void AssetUsed(IAssetManifest manifest)
@@ -306,12 +317,16 @@ namespace CYDAVIK.Shopping.V1
                 IAssetData assetData = (IAssetData) preload[i];
                 assetData.Request(_webServicesProvider);
             }
+            if (count == 0)
+            {
+                PreloadCheck();
+            }
         }
 
         public void PreloadCheck()
         {
             // The callback fires on the completion that leaves no null textures. A failed item
-            // keeps its texture null, so the callback never fires.
+            // keeps its texture null, so the callback never fires. With no entries it fires at once.
             if (PreloadIsDone())
             {
                 PreloadDone();
