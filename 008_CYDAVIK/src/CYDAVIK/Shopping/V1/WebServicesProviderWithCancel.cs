@@ -51,7 +51,7 @@ namespace CYDAVIK.Shopping.V1
             // never invoked.
             if (!RequestsInProgress.ContainsKey(url))
             {
-                using (HTTPRequest wwwReq = new HTTPRequest(new Uri(url)))
+                HTTPRequest wwwReq = new HTTPRequest(new Uri(url));
                 {
                     wwwReq.Callback = (HTTPRequest req, HTTPResponse resp) =>
                     {

@@ -60,7 +60,7 @@ namespace CYDAVIK.MyLibrary.V1.Services
             if (!RequestsInProgress.ContainsKey(url))
             {
                 // Get URL
-                using (HTTPRequest wwwReq = new HTTPRequest(new Uri(url)))
+                HTTPRequest wwwReq = new HTTPRequest(new Uri(url));
                 {
                     // Wait for data to return
                     wwwReq.Callback = (delegate (HTTPRequest req, HTTPResponse resp)

@@ -57,7 +57,7 @@ namespace CYDAVIK.PetPark.V1.Services
             if (!RequestsInProgress.ContainsKey(url))
             {
                 // Setup request
-                using (BestHTTP.HTTPRequest wwwReq = new BestHTTP.HTTPRequest(new Uri(url)))
+                BestHTTP.HTTPRequest wwwReq = new BestHTTP.HTTPRequest(new Uri(url));
                 {
                     // The callback removes the entry itself, so a finished request frees its URL
                     // for a new GetAsset call.
