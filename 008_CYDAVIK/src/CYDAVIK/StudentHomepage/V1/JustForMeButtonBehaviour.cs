@@ -49,7 +49,7 @@ namespace CYDAVIK.StudentHomepage.V1
                 if (isPayloadValid)
                 {
                     // construct an array of params
-                    return "[" + payload.m_justForMeInfo.button_link + "]";
+                    return "[\"" + payload.m_justForMeInfo.button_link + "\"]";
                 }
 
                 return base.jsonParams;
@@ -137,6 +137,14 @@ namespace CYDAVIK.StudentHomepage.V1
             }
 
             var buttonLabel = view.GetButtonViewText();
+            if (m_formattedLabel != null && buttonLabel == m_formattedLabel)
+            {
+                buttonLabel = m_labelTemplate;
+            }
+            else
+            {
+                m_labelTemplate = buttonLabel;
+            }
 
             // The label is treated as a format string with the first name at {0}. A label that
             // already contains the name is not formatted twice, which matters when translation or
@@ -146,9 +154,13 @@ namespace CYDAVIK.StudentHomepage.V1
                 buttonLabel = string.Format(buttonLabel, studentAccount.m_firstname);
             }
             m_propetries.m_buttonLabel = buttonLabel;
+            m_formattedLabel = buttonLabel;
 
             view.SetButtonViewText(m_propetries.m_buttonLabel);
         }
+
+        private string m_labelTemplate;
+        private string m_formattedLabel;
 
         private void InitJustForMe()
         {
