@@ -138,6 +138,10 @@ namespace CYDAVIK.StudentHomepage.V1
 
                         SetCharacterPositionAsBackgroundPosition(characterTransform, backgroundTransform);
                     }
+                    else
+                    {
+                        m_instantiatedCharacters.Add(null);
+                    }
                 }
             }
 
