@@ -137,11 +137,16 @@ namespace CYDAVIK.StudentHomepage.V1
 	        }
 
 	        /// <summary>
-	        /// Unlike the three-type version, this one does not check m_success, so a failed
-	        /// response still reaches onSuccess.
+	        /// Like the three-type version, this one checks m_success, so a failed
+	        /// response goes to the failure path instead of onSuccess.
 	        /// </summary>
 	        protected void RequestReturn(global::CYDAVIK.WebServices.V1.CYDAVIKWebServicesResponse<T> response)
 	        {
+		        if (!response.m_success)
+		        {
+			        RequestFail();
+			        return;
+		        }
 		        if (onSuccess != null)
 			        onSuccess((T2)response.m_payload);
 		        // Callbacks are dropped after the first outcome, so a later return, fail or
