@@ -68,8 +68,8 @@ namespace CYDAVIK.StudentHomepage.V1
             string url, jsonParams;
             // Every check must pass to take the subject-page route. Any failure, including a link
             // with no comma, falls back to the base navigation.
-            if (currentPageId > -1 && currentPageId < payload.m_thingsToDo.Length && !string.IsNullOrEmpty(navigationId)
-                && isPayloadValid
+            if (currentPageId > -1 && isPayloadValid
+                && currentPageId < payload.m_thingsToDo.Length && !string.IsNullOrEmpty(navigationId)
                 && payload.m_thingsToDo[currentPageId].m_displayMethod == SP_DISPLAY_METHOD
                 && SplitUrl(payload.m_thingsToDo[currentPageId].m_navigationUrl, out url, out jsonParams))
             {
