@@ -557,7 +557,7 @@ namespace CYDAVIK.SubjectPage
         }
 
         /// <summary>
-        /// Index of the payload whose page id matches. If none matches, the result is 0.
+        /// Index of the payload whose page id matches. If none matches, the result is -1.
         /// </summary>
         int FindPageID(string PageID)
         {
@@ -568,7 +568,7 @@ namespace CYDAVIK.SubjectPage
                     return i;
                 }
             }
-            return 0;
+            return -1;
         }
 
         IEnumerator<float> ShowActivities(SubjectPageSubCategory subCategory, bool forceReload = false)
