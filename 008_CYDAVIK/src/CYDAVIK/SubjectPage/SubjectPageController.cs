@@ -833,10 +833,34 @@ namespace CYDAVIK.SubjectPage
                 string currentPageLoadURL = m_cdnContentRootURL + pageFile.m_pageUrl;
                 m_loadingPageIDs.Add(pageId);
 
-                HTTPRequest r = new HTTPRequest(new System.Uri(currentPageLoadURL), HTTPMethods.Get, OnPageDataLoaded);
+                HTTPRequest r = new HTTPRequest(new System.Uri(currentPageLoadURL), HTTPMethods.Get, (req, resp) =>
+                {
+                    int pendingBefore = m_loadingPageIDs.Count;
+                    try
+                    {
+                        OnPageDataLoaded(req, resp);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        Debug.LogException(ex);
+                    }
+                    if (m_loadingPageIDs.Count == pendingBefore)
+                    {
+                        OnPageDataFailed(pageId);
+                    }
+                });
                 r.Send();
             }
             yield return null;
+        }
+
+        private void OnPageDataFailed(string pageId)
+        {
+            m_loadingPageIDs.Remove(pageId);
+            if (m_loadingRoutine == null)
+            {
+                m_loadingRoutine = StartCoroutine(DataLoaded());
+            }
         }
 
         /// <summary>
