@@ -78,6 +78,8 @@ namespace CYDAVIK.UI.V1
 
 		bool m_ShowDraw = false;
 
+		bool m_hiddenByPause = false;
+
 		/// <summary>
 		/// Lock ids are deduplicated, so showing twice with one id needs only one hide to release
 		/// it. A hide with no lockId still defers to any outstanding locks.
@@ -186,8 +188,9 @@ namespace CYDAVIK.UI.V1
 		/// </summary>
 		void OnApplicationPause( bool paused )
 		{
-			if (m_ShowDraw) {
+			if (m_ShowDraw || (!paused && m_hiddenByPause)) {
 				ShowProgressIndicator (!paused);
+				m_hiddenByPause = paused && !m_ShowDraw;
 			}
 		}
 	}
