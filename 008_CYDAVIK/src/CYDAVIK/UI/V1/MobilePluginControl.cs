@@ -94,11 +94,13 @@ namespace CYDAVIK.UI.V1
         {
             WWW imageLoader = new WWW(imagePath);
             yield return imageLoader;
-            // On a download error the loading indicator is left showing, since the early exit
-            // skips the hide below.
+            // On a download error the loader is disposed and the loading indicator hidden before
+            // the early exit.
             if (!String.IsNullOrEmpty(imageLoader.error))
             {
                 Debug.LogError(imageLoader.error);
+                imageLoader.Dispose();
+                DisplayIndicator(false);
                 yield break;
             }
 
