@@ -115,7 +115,7 @@ namespace CYDAVIK.UI.V1
             for( int i = 0; i < certificate.Length; i++ )
             {
                 if( nameCapture[i].a > 0 ) {
-                    certificate[i] = Color32.Lerp( certificate[i], nameCapture[i], nameCapture[i].a );
+                    certificate[i] = Color32.Lerp( certificate[i], nameCapture[i], nameCapture[i].a / 255f );
                 }
             }
             return certificate;
