@@ -375,6 +375,7 @@ namespace CYDAVIK.UnityAudio.V1
 
         internal void Stop()
         {
+            StopAllCoroutines();
             if (m_audioSrc != null)
             {
                 m_audioSrc.Stop();

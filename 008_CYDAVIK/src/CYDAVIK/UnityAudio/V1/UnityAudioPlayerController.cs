@@ -909,6 +909,8 @@ namespace CYDAVIK.UnityAudio.V1
                 tempSound.m_stoppedPlayingCallback -= SoundNoLongerPlaying;
                 tempSound.m_finishedPlayingCallback -= SoundNoLongerPlaying;
                 m_soundsCurrentlyPlaying.Remove(tempSound);
+                // A sound stopped during its delay never starts, so it is no longer delayed either.
+                m_soundsCurrentlyDelayed.Remove(tempSound);
             }
         }
         /// returns if a sound is currently playing so it shouldn't play again. used for both rules about mutual exclusion, and for duplicate background music tracks playing.
