@@ -146,6 +146,7 @@ namespace CYDAVIK.UnityAudio.V1
                 m_pitch = m_pitch,
                 m_delay = m_delay,
                 m_uniqueId = m_uniqueId,
+                m_localizedKey = m_localizedKey,
                 m_isLocalized = m_isLocalized,
                 m_localizationContext = m_localizationContext,
 
@@ -157,7 +158,11 @@ namespace CYDAVIK.UnityAudio.V1
 
                 m_clip = m_clip,
                 m_finishedPlayingCallback = m_finishedPlayingCallback,
-                m_stoppedPlayingCallback = m_stoppedPlayingCallback
+                m_stoppedPlayingCallback = m_stoppedPlayingCallback,
+                m_downloadProgressCallback = m_downloadProgressCallback,
+
+                m_localizable = m_localizable,
+                m_language = m_language
             };
         }
 
