@@ -1282,7 +1282,7 @@ namespace CYDAVIK.UnityAudio.V1
             }
             ++m_currentPlaylistNameId;
 
-            if (forcePreloadAll)
+            if (forcePreloadAll && clonedConfigs.Count > 0)
             {
                 int currentPreload = 0;
                 int currentPreloadSuccess = 0;
@@ -1297,8 +1297,7 @@ namespace CYDAVIK.UnityAudio.V1
                         ++currentPreloadSuccess;
 
                     // Playback starts only after every preload has reported. An empty playlist
-                    // preloads nothing, so neither this callback nor the finished callback ever
-                    // fires.
+                    // preloads nothing and goes straight to the player, which reports it finished.
                     if (currentPreload == clonedConfigs.Count)
                     {
                         if (currentPreloadSuccess == currentPreload)

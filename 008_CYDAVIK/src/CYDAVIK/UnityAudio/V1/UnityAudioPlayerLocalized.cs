@@ -218,7 +218,7 @@ namespace CYDAVIK.UnityAudio.V1
         /// <param name="finishedCallback">Finished callback.</param>
         public void PlayPlaylist(SoundConfigParamObject[] configs, Action<bool> finishedCallback = null)
         {
-            if (configs == null)
+            if (configs == null || configs.Length == 0)
             {
                 if (finishedCallback != null)
                 {
@@ -276,8 +276,8 @@ namespace CYDAVIK.UnityAudio.V1
                                 validConfigs.Add(completedConfigs[j]);
                             }
                         }
-                        // With an empty configs array the count never reaches zero, so nothing
-                        // plays and finishedCallback is never called.
+                        // An empty configs array returns early above, so finishedCallback is
+                        // always answered.
                         UnityAudioPlayerController.instance.PlayPlaylist(validConfigs, finishedCallback, true);
                     }
                 };
