@@ -99,9 +99,9 @@ namespace CYDAVIK.WebServices.V1
             m_username  = JsonDataUtil.StringGet(aJsonData, JSON_KEY_USERNAME, m_username);
             m_password  = JsonDataUtil.StringGet(aJsonData, JSON_KEY_PASSWORD, m_password);
             // Only the exact lowercase text "true" counts as true. bool.ToString() gives "True",
-            // so a missing key turns a true default into false.
-            m_manuaLogin = JsonDataUtil.StringGet(aJsonData, JSON_KEY_MANUAL_LOGIN, m_manuaLogin.ToString()) == "true" ? true : false;
-            m_manualInit = JsonDataUtil.StringGet(aJsonData, JSON_KEY_MANUAL_INIT, m_manualInit.ToString()) == "true" ? true : false;
+            // so the default is lowercased before it is compared.
+            m_manuaLogin = JsonDataUtil.StringGet(aJsonData, JSON_KEY_MANUAL_LOGIN, m_manuaLogin.ToString().ToLowerInvariant()) == "true" ? true : false;
+            m_manualInit = JsonDataUtil.StringGet(aJsonData, JSON_KEY_MANUAL_INIT, m_manualInit.ToString().ToLowerInvariant()) == "true" ? true : false;
         } // JsonImport
 
         public override void JsonImportDebugOnly(JsonData aJsonData)
