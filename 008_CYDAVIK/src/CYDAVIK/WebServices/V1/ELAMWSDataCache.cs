@@ -102,17 +102,16 @@ namespace CYDAVIK.WebServices.V1
 		}
 
 		/// <summary>
-		/// Appends each response to m_animalsList. The first response leaves the list count equal
-		/// to its own asset count and returns. The second makes the count larger and triggers the
-		/// single info request. If the first response is empty, it too makes the counts match, so
-		/// the info request waits for the second reply.
+		/// Appends each response to m_animalsList and counts the replies. The info request is
+		/// sent once a reply has arrived for every enumerate endpoint, whatever each one holds.
 		/// </summary>
 		private void OnAnimalEnumeratePayloadReceived(CYDAVIKWebServicesResponse<AnimalEnumeratePayload> payload)
 		{
 			m_animalsList.AddRange(payload.m_payload.m_assets);
+			m_animalEnumerateResponses++;
 
 			//Don't call animal info until both requests are completed (farm & zoo)
-			if (m_animalsList.Count == payload.m_payload.m_assets.Count)
+			if (m_animalEnumerateResponses < ANIMALS_ENUMERATE_ENDPOINTS.Count)
 				return;
 
 			// The arguments value is a JSON array that wraps one array of all animal names, for
@@ -206,6 +205,7 @@ namespace CYDAVIK.WebServices.V1
 		/// duplicate names.
 		/// </summary>
 		private List<string> m_animalsList = new List<string>();
+		private int m_animalEnumerateResponses = 0;
 		private Dictionary<string, AnimalInfo> m_animalInfo = new Dictionary<string, AnimalInfo>();
 	}
 }
