@@ -65,9 +65,22 @@ namespace CYDAVIK.WebServices.V1.Network
                 var fileCount = remotefileInfoContainer.children.Values.Count;
                 var fileLoadedOK = 0;
                 var fileLoadedFail = 0;
+                // One pending slot is held by the request loop itself and released after it, so
+                // completion fires once, after the last request has finished.
+                var pendingRequests = 1;
+                Action finishOne = () =>
+                {
+                    if (--pendingRequests == 0 && compliteCallback != null)
+                    {
+                        // The completion point carries the failure count, not the finished count,
+                        // paired with the total.
+                        compliteCallback.Invoke(new Point((fileLoadedFail), fileCount));
+                    }
+                };
                 foreach (FileInfo info in remotefileInfoContainer.children.Values)
                 {
                     Debug.Log("Send request for file = " + info);
+                    pendingRequests++;
                     UpdateOneByteFileFromServer(info.modelName, info.subFolderName, info.documentName, info.fileName,
                         (loadedBytes2) =>
                         {
@@ -85,6 +98,7 @@ namespace CYDAVIK.WebServices.V1.Network
                                     // rejected, the last point is (3, 3).
                                     progressCallback.Invoke(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
                                 }
+                                finishOne();
                                 return;
                             }
                             FileSystem.instance.SaveBytesToFile(DocumentFolderType.STREAMING_ASSETS, partialFilePath, loadedBytes2);
@@ -94,6 +108,7 @@ namespace CYDAVIK.WebServices.V1.Network
                                 // saved.
                                 progressCallback.Invoke(new Point(++fileLoadedOK + fileLoadedFail, fileCount));
                             }
+                            finishOne();
                         },
                         (loadedText3) =>
                         {
@@ -103,15 +118,11 @@ namespace CYDAVIK.WebServices.V1.Network
                                 // successes and failures still reaches fileCount.
                                 progressCallback.Invoke(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
                             }
+                            finishOne();
                         });
                 }
 
-                if (compliteCallback != null)
-                {
-                    // The completion point carries the failure count, not the finished count,
-                    // paired with the total.
-                    compliteCallback.Invoke(new Point((fileLoadedFail), fileCount));
-                }
+                finishOne();
             },
              failCallback);
         }
@@ -133,9 +144,18 @@ namespace CYDAVIK.WebServices.V1.Network
                 var fileCount = remotefileInfoContainer.children.Values.Count;
                 var fileLoadedOK = 0;
                 var fileLoadedFail = 0;
+                var pendingRequests = 1;
+                Action finishOne = () =>
+                {
+                    if (--pendingRequests == 0 && compliteCallback != null)
+                    {
+                        compliteCallback.Invoke(new Point((fileLoadedFail), fileCount));
+                    }
+                };
                 foreach (FileInfo info in remotefileInfoContainer.children.Values)
                 {
                     Debug.Log("Send request for file = " + info);
+                    pendingRequests++;
                     UpdateOneConfigFileFromServer(info.modelName, info.subFolderName, info.documentName, info.fileName,
                         (loadedText2) =>
                         {
@@ -147,6 +167,7 @@ namespace CYDAVIK.WebServices.V1.Network
                                 {
                                     progressCallback.Invoke(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
                                 }
+                                finishOne();
                                 return;
                             }
                             FileSystem.instance.SaveFile(DocumentFolderType.STREAMING_ASSETS, partialFilePath, loadedText2);
@@ -154,6 +175,7 @@ namespace CYDAVIK.WebServices.V1.Network
                             {
                                 progressCallback.Invoke(new Point(++fileLoadedOK + fileLoadedFail, fileCount));
                             }
+                            finishOne();
                         },
                         (loadedText3) =>
                         {
@@ -161,13 +183,11 @@ namespace CYDAVIK.WebServices.V1.Network
                             {
                                 progressCallback.Invoke(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
                             }
+                            finishOne();
                         });
                 }
 
-                if (compliteCallback != null)
-                {
-                    compliteCallback.Invoke(new Point((fileLoadedFail), fileCount));
-                }
+                finishOne();
             },
             failCallback);
         }
@@ -182,6 +202,16 @@ namespace CYDAVIK.WebServices.V1.Network
             var fileCount = remoteFileInfoContainer.children.Values.Count;
             var fileLoadedOK = 0;
             var fileLoadedFail = 0;
+            // One pending slot is held by the request loop itself and released after it, so
+            // completion fires once, after the last request has finished.
+            var pendingRequests = 1;
+            Action finishOne = () =>
+            {
+                if (--pendingRequests == 0 && compliteCallback != null)
+                {
+                    compliteCallback.Invoke(new Point((fileLoadedFail), fileCount));
+                }
+            };
             foreach (FileInfo info in remoteFileInfoContainer.children.Values)
             {
                 // A null local container means there is no local state, so every remote file is
@@ -192,6 +222,7 @@ namespace CYDAVIK.WebServices.V1.Network
                 }
 
                 Debug.Log("Send request for file = " + info);
+                pendingRequests++;
                 UpdateOneByteFileFromServer(info.modelName, info.subFolderName, info.documentName, info.fileName,
                     (loadedBytes2) =>
                     {
@@ -203,6 +234,7 @@ namespace CYDAVIK.WebServices.V1.Network
                             {
                                 progressCallback.Invoke(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
                             }
+                            finishOne();
                             return;
                         }
                         FileSystem.instance.SaveBytesToFile(DocumentFolderType.STREAMING_ASSETS, partialFilePath, loadedBytes2);
@@ -210,6 +242,7 @@ namespace CYDAVIK.WebServices.V1.Network
                         {
                             progressCallback.Invoke(new Point(++fileLoadedOK + fileLoadedFail, fileCount));
                         }
+                        finishOne();
                     },
                     (loadedText3) =>
                     {
@@ -217,13 +250,11 @@ namespace CYDAVIK.WebServices.V1.Network
                         {
                             progressCallback.Invoke(new Point(++fileLoadedFail + fileLoadedOK, fileCount));
                         }
+                        finishOne();
                     });
             }
 
-            if (compliteCallback != null)
-            {
-                compliteCallback.Invoke(new Point((fileLoadedFail), fileCount));
-            }
+            finishOne();
         }
     }
 }
