@@ -307,9 +307,6 @@ namespace CYDAVIK.WebServices.V1
                     // Save the response under the resource key
                     _resourceEnumerateResponses[resourceKey] = resourceResponse;
 
-                    // Invoke any queued callbacks
-                    InvokeResourceEnumerateCallbacks(resourceKey);
-
                     if(!string.IsNullOrEmpty(resourceResponse.m_payload.m_token))
                     {
                         string deviceName = SystemInfo.deviceName;
@@ -345,6 +342,9 @@ namespace CYDAVIK.WebServices.V1
 
                     // Set the track cookie
                     SetTrackCookie(resourceResponse.m_payload);
+
+                    // Invoke any queued callbacks
+                    InvokeResourceEnumerateCallbacks(resourceKey);
 
                     // Alert anyone who is listening that we got the resource enumerate.
                     Transmitter.instance.Send<ResourceEnumerateSC>(new ResourceEnumerateSC(resourceResponse.m_payload, resourceResponse.m_layout));
@@ -549,7 +549,7 @@ namespace CYDAVIK.WebServices.V1
             // Check if we have a resource enumerate payload
             if(!_resourceEnumerateResponses.ContainsKey(apiEndpoint))
             {
-                UnityEngine.Debug.LogError("Resource enumerate payload not found. Cannot make an API call.");
+                LogApiRequestFailure(onFailure, "Resource enumerate payload not found. Cannot make an API call.");
                 return;
             }
 
@@ -578,7 +578,7 @@ namespace CYDAVIK.WebServices.V1
                     }
                     else
                     {
-                        UnityEngine.Debug.LogFormat("Could not find endpoint on dictionary");
+                        LogApiRequestFailure(onFailure, "Could not find endpoint on dictionary");
                     }
                 }
                 else
@@ -618,7 +618,7 @@ namespace CYDAVIK.WebServices.V1
                     }
                     else
                     {
-                        UnityEngine.Debug.LogFormat("Could not find endpoint on dictionary");
+                        LogApiRequestFailure(onFailure, "Could not find endpoint on dictionary");
                     }
                 }
                 else
@@ -628,7 +628,7 @@ namespace CYDAVIK.WebServices.V1
             }
             else
             {
-                UnityEngine.Debug.LogFormat("Can't make an API request without a Resource Enumerate Payload");
+                LogApiRequestFailure(onFailure, "Can't make an API request without a Resource Enumerate Payload");
             }
         }
 
