@@ -151,11 +151,13 @@ namespace CYDAVIK.WebServices.V1
 			}
 
 			/// <summary>
-			/// Unlike GetPath, this dereferences m_image without a null check, so an item sent with
-			/// an empty image array throws here.
+			/// Like GetPath, this returns a default (zero) when the image was absent or sent as an
+			/// empty array.
 			/// </summary>
 			public UnityEngine.Vector2 GetOffset()
 			{
+				if (m_image == null)
+					return Vector2.zero;
 				// Offsets are parsed as long and narrowed to float for the Vector2.
 				return new Vector2(m_image.x_offset, m_image.y_offset);
 			}
@@ -172,10 +174,12 @@ namespace CYDAVIK.WebServices.V1
 			}
 
 			/// <summary>
-			/// Also dereferences m_image unguarded; pivots are ints converted to floats.
+			/// Returns zero when m_image is missing; pivots are ints converted to floats.
 			/// </summary>
 			public UnityEngine.Vector2 GetPivot()
 			{
+				if (m_image == null)
+					return Vector2.zero;
 				return new Vector2(m_image.m_pivotX, m_image.m_pivotY);
 			}
 
