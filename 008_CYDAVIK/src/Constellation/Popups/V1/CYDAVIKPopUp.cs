@@ -173,12 +173,14 @@ namespace Constellation.Popups.V1
             PopUpArgs = popUpArgs;
 
             m_popupSFX.Add(new PopupSFX(POPUP_OPEN_SFX_PREFIX + popupType, "Audio/" + POPUP_OPEN_SFX_PREFIX + popupType));
+            PreloadPopupSFX();
         }
 
         public virtual void OpenPopup()
         {
             m_UIObject.SetActive(true);
             animator.Play(POPUP_OPEN_ANIMATION);
+            StartCoroutine(PlaySoundOnceLoaded(new PopupSFX(POPUP_OPEN_SFX_PREFIX + popupType, "Audio/" + POPUP_OPEN_SFX_PREFIX + popupType)));
             Transmitter.instance.AddListener<NativeBackButtonPressedSC>(HandleSC);
         }
 
