@@ -100,6 +100,7 @@ namespace Constellation.Popups.V1
 			// stack copies.
 			if (!IsPopupLoading(command.m_popup) && GetActivePopupOfType(command.m_popup) == null)
 			{
+				m_popupsLoading.Add(command.m_popup);
 				StartCoroutine(WaitForSceneLoadedThenShowPopup(command));
 			}
 		}
@@ -119,12 +120,9 @@ namespace Constellation.Popups.V1
 			if (PopupUIContainer.Instance == null)
 			{
 				Debug.LogError("PopupManager: No UI Container for popups to parent to. Not loading popup");
+				m_popupsLoading.Remove(prefabName);
 				yield break;
 			}
-
-			// Marked as loading only after the wait; from here on, repeat requests for this name
-			// are ignored.
-			m_popupsLoading.Add(prefabName);
 
 			// Matches by name substring, and the first disabled popup wins.
 			foreach (CYDAVIKPopUp popup in m_popupsDisabled)
@@ -148,7 +146,7 @@ namespace Constellation.Popups.V1
 		{
 			if ((!isSuccess) || instantiatedGO == null)
 			{
-				OnPopupFailedToOpen(assetRequest != null ? assetRequest.bundleName : "null",
+				OnPopupFailedToOpen(command.m_popup,
 					"Can not load object " + (assetRequest != null ? assetRequest.bundleName : "null") + "in class " +
 					GetType().Name);
 				return;
@@ -162,12 +160,12 @@ namespace Constellation.Popups.V1
 			CYDAVIKPopUp popup = instantiatedGO.GetComponentInChildren<CYDAVIKPopUp>();
 			if (popup == null)
 			{
-				OnPopupFailedToOpen(assetRequest != null ? assetRequest.bundleName : "null",
+				OnPopupFailedToOpen(command.m_popup,
 					"Popup instantiated but no CYDAVIKPopUp script was found on it.");
 				return;
 			}
 
-			OnPopupReadyToOpen(popup, assetRequest != null ? assetRequest.bundleName : "null", command.PopUpArgs);
+			OnPopupReadyToOpen(popup, command.m_popup, command.PopUpArgs);
 		}
 
 		private void OnPopupReadyToOpen(CYDAVIKPopUp inPopup, string inPrefabName, PopUpArgs popUpArgs)
