@@ -41,7 +41,7 @@ namespace ELA.Analytics
         {
             string tempText = m_pageArea ?? string.Empty;
 
-            if (m_pageArea.Contains("native"))
+            if (tempText.Contains("native"))
             {
                 var nativeLastIndex = m_pageArea.LastIndexOf("native") + 5;
                 tempText = m_pageArea.Substring(nativeLastIndex + 1);
