@@ -35,7 +35,6 @@ public class FactPlayer : MonoBehaviour
 		m_animalFacts = facts;
 		LoadFact(m_animalFacts[m_currentFactIndex], OnFactAudioLoaded);
 		SetFactText(m_animalFacts[m_currentFactIndex].m_text);
-		OnFactAudioLoaded();
 	}
 
 	public void OnPlayPauseButtonClick()
@@ -149,7 +148,6 @@ public class FactPlayer : MonoBehaviour
 	{
 		AudioClip audio = Resources.Load<AudioClip>("facts/" + animal + id);
 		Debug.Log(animal + id);
-        OnFactAudioLoaded();
 		return audio;
     }
     #endregion
