@@ -23,8 +23,9 @@ public class ForegroundController : MonoBehaviour
 
     public void Fade(bool p_in, System.Action p_onEnCallBack = null)
     {
-        // A new fade drops any pending callback; a second Fade within 0.4 s changes the target the
-        // first coroutine checks.
+        // A new fade drops any pending callback; a second Fade within 0.4 s stops the earlier
+        // fade's coroutine.
+        StopAllCoroutines();
         if (m_onFadeInEnd != null)
             m_onFadeInEnd = null;
 
