@@ -30,6 +30,7 @@ public class FullScreenPopupAnimation : MonoBehaviour
 
     public void MoveDown()
     {
+        StopAllCoroutines();
         gameObject.SetActive(true);
         this.transform.DOLocalMoveY(m_emptyNodeTransform.transform.localPosition.y, MOVE_DURATION, false);
         Transmitter.instance.Send(new OfflineLookingAtOtherAppsSC(true));
