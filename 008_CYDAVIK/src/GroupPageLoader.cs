@@ -194,10 +194,10 @@ public abstract class GroupedPagesLoader : BasePageLoader
         }
 
         // The flag is true on tablets, and line 198 then takes the landscape path. The checks
-        // above test the opposite field, so a page can pass them and still request an empty path.
+        // below test the same field that is then requested.
         bool isPortraitMode = QualityManager.GetDeviceType() == HandheldType.TABLET;
 
-        // A page name given in the navigation parameters wins. Otherwise the first listed page
+        // A page name given in the navigation parameters wins. Otherwise the first requested page
         // becomes current.
         if (SceneLoader.instance.navigateParameters.ContainsKey("pageName"))
         {
@@ -215,7 +215,7 @@ public abstract class GroupedPagesLoader : BasePageLoader
                 continue;
             }
 
-            if (isPortraitMode)
+            if (!isPortraitMode)
             {
                 if (string.IsNullOrEmpty(pagePrefab.m_portrait))
                 {
@@ -247,9 +247,8 @@ public abstract class GroupedPagesLoader : BasePageLoader
                 AssetSourceType.REGULAR,
                 false);
 
-            // Only the first list entry can become the default, even if it was skipped above. In
-            // that case no loaded page matches m_currentPage.
-            if (String.IsNullOrEmpty(m_currentPage) && i == 0)
+            // The first list entry that was not skipped above becomes the default.
+            if (String.IsNullOrEmpty(m_currentPage))
             {
                 m_currentPage = pagePrefab.m_pageName;
             }
@@ -282,7 +281,7 @@ public abstract class GroupedPagesLoader : BasePageLoader
         //Set the prefab's name to page's name to make it easier to search
         for (int i = 0; i < prefabs.Count; ++i)
         {
-            if (obj.name.Contains(prefabs[i].m_prefabUsed))
+            if (!string.IsNullOrEmpty(prefabs[i].m_prefabUsed) && obj.name.Contains(prefabs[i].m_prefabUsed))
             {
                 obj.name = prefabs[i].m_pageName;
                 break;
@@ -425,10 +424,10 @@ public abstract class GroupedPagesLoader : BasePageLoader
                 return;
             }
 
-            // Shows the new page first and then hides the old one. If both names are the same, the
-            // page ends up hidden.
-            pages[command.m_page].ShowPage(true);
+            // Hides the old page first and then shows the new one. If both names are the same, the
+            // page stays shown.
             pages[m_currentPage].ShowPage(false);
+            pages[command.m_page].ShowPage(true);
             m_currentPage = command.m_page;
 
             SceneLoader.instance.UpdateNavigateParameters("pageName", m_currentPage);
@@ -449,13 +448,13 @@ public abstract class GroupedPagesLoader : BasePageLoader
     }
 
     /// <summary>
-    /// Substring match on the additionalContent path. Entries with a null path throw here.
+    /// Substring match on the additionalContent path. Entries with no path are skipped.
     /// </summary>
     protected PagePrefabs GetPageDataByJSONFilename(string jsonFilename)
     {
         for (int i = 0; i < prefabs.Count; ++i)
         {
-            if (prefabs[i].m_additionalContent.Contains(jsonFilename))
+            if (!string.IsNullOrEmpty(prefabs[i].m_additionalContent) && prefabs[i].m_additionalContent.Contains(jsonFilename))
             {
                 return prefabs[i];
             }
@@ -466,7 +465,7 @@ public abstract class GroupedPagesLoader : BasePageLoader
 
     private void CleanPage(GroupedPage p_pageToClean)
     {
-        if (p_pageToClean.gameObject != null)
+        if (p_pageToClean != null)
         {
             GameObject.Destroy(p_pageToClean.gameObject);
         }
