@@ -19,7 +19,7 @@ public class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBehaviour
 	}
 	protected virtual void Awake()
 	{
-		if (MonoBehaviourSingleton<T>.m_instance == null)
+		if (MonoBehaviourSingleton<T>.m_instance == null || MonoBehaviourSingleton<T>.m_instance == (this as T))
 		{
 			MonoBehaviourSingleton<T>.m_instance = (this as T);
 			return;
