@@ -41,6 +41,7 @@ public class MusicButtonManager : MonoBehaviour
 				m_musicButtons.Add(newButton.GetComponent<MusicPlayButton>());
 			}
 			
+			m_musicButtons[i].gameObject.SetActive(true);
 			m_musicButtons[i].LoadMusicEntry(songJsonInfo);
 			
 			i++;
