@@ -31,9 +31,8 @@ public class MusicVideoAppPopup : LaunchConstellationAppPopup
                 break;
         }
 
-        // The value of gameObject is taken before the null check, so a missing container throws
-        // here instead of reaching the warning.
-        GameObject value = transform.Find("Content/UIPanel/Body/StoreIconContainer").gameObject;
+        // A missing container yields null here and reaches the warning.
+        GameObject value = transform.Find("Content/UIPanel/Body/StoreIconContainer")?.gameObject;
         GameObject iconToEnable;
         if (value == null)
         {
@@ -41,7 +40,7 @@ public class MusicVideoAppPopup : LaunchConstellationAppPopup
         }
         else
         {
-            iconToEnable = value.transform.Find(iconName).gameObject;
+            iconToEnable = value.transform.Find(iconName)?.gameObject;
             if (iconToEnable == null)
             {
                 UnityEngine.Debug.LogWarning("MVA Popup could not find the storeIcon");
@@ -52,16 +51,16 @@ public class MusicVideoAppPopup : LaunchConstellationAppPopup
             }
         }
 
-        // The button child is named after the store; with an empty storeName, Find matches nothing
-        // and .gameObject throws.
-        value = transform.Find("Content/UIPanel/Footer/LaunchButtonContainer").gameObject;
+        // The button child is named after the store; with an empty storeName no button is found
+        // and the warning is logged.
+        value = transform.Find("Content/UIPanel/Footer/LaunchButtonContainer")?.gameObject;
         if (value == null)
         {
             UnityEngine.Debug.LogWarning("MVA Popup Could not find the LaunchButtonContainer");
         }
         else
         {
-            iconToEnable = value.transform.Find(storeName).gameObject;
+            iconToEnable = value.transform.Find(storeName)?.gameObject;
             if (iconToEnable == null)
             {
                 UnityEngine.Debug.LogWarning("MVA Popup could not find the launchButton");
