@@ -207,7 +207,7 @@ public static class NavigationResolver
         //Check if the URL contains extra data
         if (result.Length > 1)
         {
-            StoreExtraInformation(cidValue, result[1]);
+            StoreExtraInformation(cidValue, string.Join(string.Empty, result, 1, result.Length - 1));
         }
 
         return info;
