@@ -99,7 +99,7 @@ public class NestedScrollRect : ScrollRect
         bool dragDeltaIsHorizontal = System.Math.Abs(eventData.delta.x) > System.Math.Abs(eventData.delta.y);
         // A drag across this rect's own axis goes to the parent. For example, a horizontal strip
         // hands vertical drags to the outer list.
-        if ((horizontal && !dragDeltaIsHorizontal) || (vertical && dragDeltaIsHorizontal))
+        if ((!horizontal && dragDeltaIsHorizontal) || (!vertical && !dragDeltaIsHorizontal))
         {
             _passThrough = true;
         }

@@ -143,8 +143,8 @@ namespace CYDAVIK.MyLibrary.V1.Utils
             var isHorizontal = (Mathf.Abs(diff.x) > Mathf.Abs(diff.y)); //horizontal or vertical?            
             
             // A drag that runs across this list's scroll axis is handed to the parent. A list that
-            // scrolls both ways hands over every drag.
-            if ((horizontal && !isHorizontal) || (vertical && isHorizontal))
+            // scrolls both ways keeps every drag.
+            if ((!horizontal && isHorizontal) || (!vertical && !isHorizontal))
             {
                 _passThrough = true;
             }
