@@ -58,8 +58,8 @@ public class OfflineActivityDataContainer : MonoBehaviour, IOfflineActivityDataC
         _activityText.text = readout;
         _activityAnimatedButton = GetComponentInChildren<OfflineExperienceAnimatedButton>();
 
-        // When the info file is missing, _activityInfoContainer stays unset, and the lyric check
-        // below and FireSynapseCommand both dereference it.
+        // When the info file is missing, _activityInfoContainer stays unset; the lyric check
+        // below skips it, but FireSynapseCommand dereferences it.
         if (File.Exists(infoPath))
         {
             var fileContents = File.ReadAllText(infoPath);
@@ -71,6 +71,7 @@ public class OfflineActivityDataContainer : MonoBehaviour, IOfflineActivityDataC
         // as is.
         if (lyricColorOverrides != null &&
             lyricColorOverrides.Count > 0 &&
+            _activityInfoContainer != null &&
             _activityInfoContainer.m_contentInfo != null &&
             _activityInfoContainer.m_contentInfo.m_lyrics != null)
         {
