@@ -7,7 +7,7 @@ using CYDAVIK.Core.ConnectivityManager;
 
 /// <summary>
 /// Singleton holding the pending offline changes. Every change regenerates the whole event string
-/// from the in-memory lists and appends it to the stored PlayerPrefs value.
+/// from the in-memory lists and stores it in the PlayerPrefs value in place of this session's previous one.
 /// </summary>
 public class OfflineEventsManager: MonoBehaviour
 {
@@ -47,6 +47,8 @@ public class OfflineEventsManager: MonoBehaviour
     private string m_eventsString = string.Empty;
     // Stores previously generated events
     private string m_persistentEventsString = string.Empty;
+    // Last batch saved in this session, replaced by the next one
+    private string m_savedEventsString = string.Empty;
 
     private void Awake()
     {
@@ -79,8 +81,8 @@ public class OfflineEventsManager: MonoBehaviour
         // field to be saved twice.
         m_eventsString = string.Empty;
         m_eventsString = SerializeEvents();
-        // Appends the full current snapshot every time. Three changes in a row store three growing
-        // batches separated by "|".
+        // Stores the full current snapshot in place of this session's previous one, so three changes
+        // in a row leave one batch.
         SaveOfflineEvents();
     }
 
@@ -88,15 +90,15 @@ public class OfflineEventsManager: MonoBehaviour
     public void SendOfflineEvents()
     {
         Debug.Log("Sending offline events...");
-        // Appends the current snapshot to storage before reading it, so the newest batch is both
+        // Stores the current snapshot before reading storage, so the newest batch is both
         // stored and held in m_eventsString.
         GenerateOfflineEvents();
         // Send previously saved events
         if (PlayerPrefs.HasKey(OFFLINE_EVENTS_KEY) && !string.IsNullOrEmpty(PlayerPrefs.GetString(OFFLINE_EVENTS_KEY)))
         {
             string eventsString = PlayerPrefs.GetString(OFFLINE_EVENTS_KEY);
-            // Check if multiple events are store in the event string and split them if they are
-            if (eventsString.Contains(MULTI_EVENTS_SEPARATOR))
+            // Split the event string into its stored batches, a single batch gives one part
+            if (!string.IsNullOrEmpty(eventsString))
             {
                 // Split on '|'. This depends on no event JSON containing that character.
                 string[] events = eventsString.Split(MULTI_EVENTS_SEPARATOR.ToCharArray());
@@ -120,8 +122,8 @@ public class OfflineEventsManager: MonoBehaviour
         {
             // Send event
             OfflineExperienceWebServices.instance.ProcessOffline(m_eventsString, null);
-            // The pending lists are not emptied here, so the next generation serializes the same
-            // changes again.
+            // The pending lists are emptied with the stored events, so the next generation holds
+            // only new changes.
             ClearPersistentOfflineEvents();
         }
     }
@@ -133,9 +135,15 @@ public class OfflineEventsManager: MonoBehaviour
         if (!string.IsNullOrEmpty(m_eventsString))
         {
             // Combine old events with the new ones
-            if (PlayerPrefs.HasKey(OFFLINE_EVENTS_KEY) && !string.IsNullOrEmpty(PlayerPrefs.GetString(OFFLINE_EVENTS_KEY)))
+            if (PlayerPrefs.HasKey(OFFLINE_EVENTS_KEY) && !string.IsNullOrEmpty(PlayerPrefs.GetString(OFFLINE_EVENTS_KEY)) && PlayerPrefs.GetString(OFFLINE_EVENTS_KEY) != m_savedEventsString)
             {
                 string eventsString = PlayerPrefs.GetString(OFFLINE_EVENTS_KEY);
+                // The batch saved earlier in this session is dropped, the new one already holds its changes
+                string savedSuffix = MULTI_EVENTS_SEPARATOR + m_savedEventsString;
+                if (!string.IsNullOrEmpty(m_savedEventsString) && eventsString.EndsWith(savedSuffix, System.StringComparison.Ordinal))
+                {
+                    eventsString = eventsString.Substring(0, eventsString.Length - savedSuffix.Length);
+                }
                 // Example: stored "A" plus new "B" becomes "A|B".
                 eventsString = eventsString + MULTI_EVENTS_SEPARATOR + m_eventsString;
                 PlayerPrefs.SetString(OFFLINE_EVENTS_KEY, eventsString);
@@ -144,6 +152,7 @@ public class OfflineEventsManager: MonoBehaviour
             {
                 PlayerPrefs.SetString(OFFLINE_EVENTS_KEY, m_eventsString);
             }
+            m_savedEventsString = m_eventsString;
             // Save
             PlayerPrefs.Save();
         }
@@ -154,6 +163,13 @@ public class OfflineEventsManager: MonoBehaviour
     {
         m_eventsString = string.Empty;
         m_persistentEventsString = string.Empty;
+        m_savedEventsString = string.Empty;
+        m_favoritesToAdd = new List<AddFavorite>();
+        m_favoritesToDelete = new List<DeleteFavorite>();
+        m_downloadsToAdd = new List<AddDownload>();
+        m_downloadsToDelete = new List<DeleteDownload>();
+        m_appsOrder = new List<string>();
+        m_favoritesOrder = new List<int>();
         PlayerPrefs.DeleteKey(OFFLINE_EVENTS_KEY);
         PlayerPrefs.Save();
     }
