@@ -18,8 +18,8 @@ public class BasicsSpanishButton : UnityEngine.UI.Button, IDragHandler, IBeginDr
 	// hold threshold in seconds
 	private readonly float HOLD_THRESHOLD = 0.5f;
 	/// <summary>
-	/// True between pointer down and up; the hold coroutine checks it so releasing before 0.5
-	/// seconds does not fire a hold.
+	/// True between pointer down and up or a drag start; the hold coroutine checks it so
+	/// releasing before 0.5 seconds does not fire a hold.
 	/// </summary>
 	private bool m_pointerDown =  false;
 	/// <summary>
@@ -28,6 +28,7 @@ public class BasicsSpanishButton : UnityEngine.UI.Button, IDragHandler, IBeginDr
 	/// </summary>
 	private bool m_canClick = false;
 	private ScrollRect m_parentScrollRect;
+	private Coroutine m_holdCoroutine;
 
 	/// <summary>
 	/// Values to be filled into the Settings pop up
@@ -58,6 +59,7 @@ public class BasicsSpanishButton : UnityEngine.UI.Button, IDragHandler, IBeginDr
 	public void OnBeginDrag(PointerEventData eventData)
 	{
 		m_canClick = false;
+		m_pointerDown = false;
 		if (m_parentScrollRect != null)
 		{
 			m_parentScrollRect.OnBeginDrag(eventData);
@@ -108,9 +110,9 @@ public class BasicsSpanishButton : UnityEngine.UI.Button, IDragHandler, IBeginDr
 	{
 		m_canClick = true;
 		m_pointerDown = true;
-		// Each press starts a new coroutine; a quick second press within 0.5 seconds leaves the
-		// earlier one running, and it may fire a hold for the new press.
-		StartCoroutine(OnHoldCoroutine());
+		// Each press stops the earlier hold coroutine and starts a new one.
+		if (m_holdCoroutine != null) StopCoroutine(m_holdCoroutine);
+		m_holdCoroutine = StartCoroutine(OnHoldCoroutine());
 		base.OnPointerDown(eventData);
 	}
 

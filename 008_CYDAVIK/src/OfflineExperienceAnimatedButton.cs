@@ -23,6 +23,7 @@ public class OfflineExperienceAnimatedButton : Button, IDragHandler, IBeginDragH
     private ScrollRect _scrollRect;
     private bool _canClick;
     private bool _pointerDown;
+    private Coroutine _holdCoroutine;
 
     private Animator _buttonAnimator;
     /// <summary>
@@ -56,9 +57,10 @@ public class OfflineExperienceAnimatedButton : Button, IDragHandler, IBeginDragH
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        // A drag cancels the pending click, so swiping a list that starts on this button does not
-        // also press it.
+        // A drag cancels the pending click and hold, so swiping a list that starts on this button
+        // does not also press it.
         _canClick = false;
+        _pointerDown = false;
 
         if (_scrollRect != null)
         {
@@ -100,9 +102,10 @@ public class OfflineExperienceAnimatedButton : Button, IDragHandler, IBeginDragH
     {
         _canClick = true;
         _pointerDown = true;
-        // One hold check per press. A new press within the threshold starts another coroutine, and
-        // the earlier one can still fire OnHold if the pointer is down again when it wakes.
-        StartCoroutine(OnHoldCoroutine());
+        // One hold check per press. A new press within the threshold stops the earlier coroutine
+        // before starting another.
+        if (_holdCoroutine != null) StopCoroutine(_holdCoroutine);
+        _holdCoroutine = StartCoroutine(OnHoldCoroutine());
 
         if (OnDown != null) OnDown();
 
@@ -123,8 +126,7 @@ public class OfflineExperienceAnimatedButton : Button, IDragHandler, IBeginDragH
     {
         yield return new WaitForSeconds(_holdThreshold);
 
-        // Only the down flag is checked, not how long it stayed down, so a release and a re-press
-        // within the threshold still counts as a hold.
+        // Only the down flag is checked; a re-press within the threshold restarts this coroutine.
         if (_pointerDown && OnHold != null)
         {
             OnHold();

@@ -19,6 +19,7 @@ namespace CYDAVIK.OfflineExperience.Buttons
     {
         // Used to determine if player is clicking or dragging and to start hold coroutine
         private bool m_pointerDown = false;
+        private Coroutine m_holdCoroutine;
         // Used to determine if clicks should be registered as clicks
         private bool m_canClick;
         // Scroll rect used to scroll parents if such exist
@@ -59,6 +60,7 @@ namespace CYDAVIK.OfflineExperience.Buttons
         {
             // Stop player from clicking without double clicking after scrolling
             m_canClick = false;
+            m_pointerDown = false;
             // Scroll the parent scroll rect
             if (m_parentScrollRect != null)
             {
@@ -126,12 +128,13 @@ namespace CYDAVIK.OfflineExperience.Buttons
         /// <param name="eventData">Pointer event data.</param>
         public override void OnPointerDown(PointerEventData eventData)
         {
-            // Each press resets click permission and starts a new hold timer. Earlier timers are
-            // not stopped, so rapid presses can leave several timers running.
+            // Each press resets click permission and starts a new hold timer, stopping the earlier
+            // one.
             m_canClick = true;
             m_pointerDown = true;
             // Start hold detection
-            StartCoroutine(OnHoldCoroutine());
+            if (m_holdCoroutine != null) StopCoroutine(m_holdCoroutine);
+            m_holdCoroutine = StartCoroutine(OnHoldCoroutine());
             base.OnPointerDown(eventData);
         }
         #endregion
@@ -186,8 +189,7 @@ namespace CYDAVIK.OfflineExperience.Buttons
             yield return new WaitForSeconds(HOLD_THRESHOLD);
             // No longer a click, but a hold
             m_canClick = false;
-            // A release followed by a new press within the wait also leaves this flag true, so an
-            // older timer can fire a hold early.
+            // A new press within the wait stops this timer and starts its own.
             if (m_pointerDown)
             {
                 OnHold();
