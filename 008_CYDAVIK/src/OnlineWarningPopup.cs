@@ -160,7 +160,7 @@ public class OnlineWarningPopup : Window {
         DebugLogging("m_isValidating = " + m_isValidating);
         if (m_isValidating)
         {
-            DebugLogging(string.Format("UserDataManager.instance = {0} \n UserDataManager.instance.GetCurrentUser () = {1}", UserDataManager.instance, UserDataManager.instance.GetCurrentUser()));
+            DebugLogging(string.Format("UserDataManager.instance = {0} \n UserDataManager.instance.GetCurrentUser () = {1}", UserDataManager.instance, UserDataManager.instance != null ? UserDataManager.instance.GetCurrentUser() : null));
 
             // If no user is loaded yet, the popup stays open and keeps waiting for a later
             // ValidatedSessionSC.
