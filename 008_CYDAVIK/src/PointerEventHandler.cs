@@ -49,7 +49,7 @@ public class PointerEventHandler : MonoBehaviour, IPointerDownHandler, IPointerU
 
         if(OnPointerEnterAction != null) OnPointerEnterAction();
 
-        // Hover fires only if no exit, or enter on another object, clears m_lastTouchedObject
+        // Hover fires only if no exit, or enter on another object, moves m_lastTouchedObject off this one
         // within the threshold.
         StartCoroutine(WaitForHover(this));
 
@@ -163,14 +163,14 @@ public class PointerEventHandler : MonoBehaviour, IPointerDownHandler, IPointerU
 
             // The shared field is checked, so a pointer entering any other handler also cancels
             // this hover.
-            if (m_lastTouchedObject == null)
+            if (m_lastTouchedObject != currentObject)
             {
                 yield break;
             }
 
         }
 
-        if (m_lastTouchedObject == null)
+        if (m_lastTouchedObject != currentObject)
         {
             yield break;
         }
