@@ -20,10 +20,17 @@ public class RandomUguiMaterialTiling : MonoBehaviour
         _targetGraphic = GetComponent<Graphic>();
         if (_targetGraphic != null )
         {
-            // Reading Graphic.material here captures the material once in Awake; later offsets are
-            // written to that captured material.
-            _material = _targetGraphic.material;
+            // A copy of Graphic.material is made once in Awake and assigned to this Graphic; later offsets are
+            // written to that copy.
+            _material = new Material(_targetGraphic.material);
+            _targetGraphic.material = _material;
         }
+    }
+
+    private void OnDestroy()
+    {
+        if (_material != null)
+            Destroy(_material);
     }
 
     /// <summary>
