@@ -124,6 +124,7 @@ public class ResizeBackground : MonoBehaviour
             else if (m_widthText >= m_MaxWidthHeight.x)
             {
                 m_widthText = m_MaxWidthHeight.x;
+                m_heightText = m_RectTransformText.rect.height;
                 if (m_heightText >= m_MaxWidthHeight.y)
                 {
                     m_heightText = m_MaxWidthHeight.y;
