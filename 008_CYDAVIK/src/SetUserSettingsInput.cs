@@ -38,8 +38,11 @@ public class SetUserSettingsInput : IEndpointInput
 				continue;
 			}
 
-			// Each setting is written as its own bracketed object, with member_id always first.
-			sb.Append("[{");
+			// Each setting is written as its own object, with member_id always first.
+			if (sb.Length > 0) {
+				sb.Append(comma);
+			}
+			sb.Append("{");
 			sb.Append("member_id".Quoted()); 
 			sb.Append(colon);
 			// memberID is appended without Quoted, unlike firstName and gender.
@@ -96,31 +99,31 @@ public class SetUserSettingsInput : IEndpointInput
 				sb.Append (comma);
 				sb.Append ("clothing_boy".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.clothingBoy);
+				sb.Append (setting.optional.clothingBoy.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.clothingGirl != null) {
 				sb.Append (comma);
 				sb.Append ("clothing_girl".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.clothingGirl);
+				sb.Append (setting.optional.clothingGirl.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.decorationsHalloween != null) {
 				sb.Append (comma);
 				sb.Append ("decorations_halloween".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.decorationsHalloween);
+				sb.Append (setting.optional.decorationsHalloween.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.decorationsThanksgiving != null) {
 				sb.Append (comma);
 				sb.Append ("decorations_thanksgiving".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.decorationsThanksgiving);
+				sb.Append (setting.optional.decorationsThanksgiving.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.decorationsWinterHolidays != null) {
 				sb.Append (comma);
 				sb.Append ("decorations_winter_holidays".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.decorationsWinterHolidays);
+				sb.Append (setting.optional.decorationsWinterHolidays.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.userNameVoiceOver != null) {
 				sb.Append (comma);
@@ -132,45 +135,45 @@ public class SetUserSettingsInput : IEndpointInput
 				sb.Append (comma);
 				sb.Append ("username_voiceover_enabled".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.userNameVoiceOverEnabled);
+				sb.Append (setting.optional.userNameVoiceOverEnabled.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.allowLangToggle != null) {
 				sb.Append (comma);
 				sb.Append ("allow_lang_toggle".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.allowLangToggle);
+				sb.Append (setting.optional.allowLangToggle.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.allowSpendTickets != null) {
 				sb.Append (comma);
 				sb.Append ("allow_spend_tickets".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.allowSpendTickets);
+				sb.Append (setting.optional.allowSpendTickets.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.audioNoBackgroundMusic != null) {
 				sb.Append (comma);
 				sb.Append ("audio_no_background_music".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.audioNoBackgroundMusic);
+				sb.Append (setting.optional.audioNoBackgroundMusic.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.audioMasterVolume != null) {
 				sb.Append (comma);
 				sb.Append ("audio_master_volume".Quoted ()); 
 				sb.Append (colon);
-				// audioMasterVolume is a double and is appended using the current culture's number
+				// audioMasterVolume is a double and is appended using the invariant culture's number
 				// format.
-				sb.Append (setting.optional.audioMasterVolume);
+				sb.Append (setting.optional.audioMasterVolume.Value.ToString (System.Globalization.CultureInfo.InvariantCulture));
 			}
 			if (setting.optional.audioTicketEffects != null) {
 				sb.Append (comma);
 				sb.Append ("audio_ticket_effects".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.audioTicketEffects);
+				sb.Append (setting.optional.audioTicketEffects.ToString ().ToLowerInvariant ());
 			}
 			if (setting.optional.siteTimeLimitActive != null) {
 				sb.Append (comma);
 				sb.Append ("site_time_limit_active".Quoted ()); 
 				sb.Append (colon);
-				sb.Append (setting.optional.siteTimeLimitActive);
+				sb.Append (setting.optional.siteTimeLimitActive.ToString ().ToLowerInvariant ());
 			}
 			// siteTimeLimitMinutes is sent on its own, independent of siteTimeLimitActive. Neither
 			// field checks the other.
@@ -181,10 +184,14 @@ public class SetUserSettingsInput : IEndpointInput
 				sb.Append (setting.optional.siteTimeLimitMinutes);
 			}
 
-			sb.Append("}]");
+			sb.Append("}");
 		}
 
-		// Applied once, after the loop, to the whole builder.
+		// The list of settings is bracketed, then bracketed again as the one argument of the
+		// request.
+		if (sb.Length > 0) {
+			sb.SquareBracketed ();
+		}
 		sb.SquareBracketed ();
 
 		return sb.ToString ();

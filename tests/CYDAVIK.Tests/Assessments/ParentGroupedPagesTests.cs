@@ -146,7 +146,7 @@ namespace CYDAVIK.Tests.Assessments
             ParentDashboardTests.Tap(App.Find("BackgroundMusicButton"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/parent_set_user_settings"), "the saved setting");
             Assert.Equal(ToggleButtonAnimatorController.ToggleStateValues.Off, music.ToggleState);
-            Assert.Equal("[[{\"member_id\":1001,\"audio_no_background_music\":True}]]", server.Requests.First(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
+            Assert.Equal("[[{\"member_id\":1001,\"audio_no_background_music\":true}]]", server.Requests.First(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
         }
 
         [Fact]
@@ -161,7 +161,7 @@ namespace CYDAVIK.Tests.Assessments
             EngineLoop.RunFrames(20);
             ParentDashboardTests.Tap(App.Find("SpendingTicketsButton"));
             App.Run(() => server.Requests.Any(r => r.Path == "api/parent_set_user_settings"), "the saved permission");
-            Assert.Equal("[[{\"member_id\":1001,\"allow_spend_tickets\":False}]]", server.Requests.First(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
+            Assert.Equal("[[{\"member_id\":1001,\"allow_spend_tickets\":false}]]", server.Requests.First(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
         }
 
         [Fact]

@@ -130,7 +130,7 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = OpenGeneral("parent_get_user_settings", Clothing);
             ParentDashboardTests.Tap(App.Find("GirlsClothingButton"));
             App.Run(() => Saved(server).Length > 0, "the saved clothing");
-            Assert.Equal(new[] { "[[{\"member_id\":1001,\"clothing_girl\":True}]]" }, Saved(server));
+            Assert.Equal(new[] { "[[{\"member_id\":1001,\"clothing_girl\":true}]]" }, Saved(server));
         }
 
         [Fact]
@@ -139,7 +139,7 @@ namespace CYDAVIK.Tests.Assessments
             ServerStandIn server = OpenGeneral("parent_get_user_settings", Clothing);
             ParentDashboardTests.Tap(App.Find("BoysClothingButton"));
             App.Run(() => Saved(server).Length > 0, "the saved clothing");
-            Assert.Equal(new[] { "[[{\"member_id\":1001,\"clothing_boy\":False,\"clothing_girl\":True}]]" }, Saved(server));
+            Assert.Equal(new[] { "[[{\"member_id\":1001,\"clothing_boy\":false,\"clothing_girl\":true}]]" }, Saved(server));
         }
 
         [Fact]
@@ -163,7 +163,7 @@ namespace CYDAVIK.Tests.Assessments
             EngineLoop.RunFrames(20);
             ParentDashboardTests.Tap(App.Find("BoysClothingButton"));
             App.Run(() => Saved(server).Length == 2, "the second save");
-            Assert.Equal("[[{\"member_id\":1001,\"clothing_boy\":False,\"clothing_girl\":True}]]", Saved(server)[1]);
+            Assert.Equal("[[{\"member_id\":1001,\"clothing_boy\":false,\"clothing_girl\":true}]]", Saved(server)[1]);
         }
 
         [Fact]

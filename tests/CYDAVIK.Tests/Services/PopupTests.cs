@@ -222,8 +222,8 @@ namespace CYDAVIK.Tests.Services
             server.SetAnswer("api/user_get_timer_activity", "{ \"success\": true, \"payload\": { \"active\": false, \"timeup\": false, \"timelimit\": 0, \"timeused\": 130 } }");
             Press(confirm, "YesButton");
             App.Run(() => disabled && !confirm, "the limit disabled");
-            // The setting goes as the code writes it (C#'s bool text).
-            Assert.Contains("\"site_time_limit_active\":False", server.Requests.Last(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
+            // The setting goes as JSON's bool text.
+            Assert.Contains("\"site_time_limit_active\":false", server.Requests.Last(r => r.Path == "api/parent_set_user_settings").Form["arguments"]);
         }
 
         /// <summary>The server refuses to turn the limit off: the confirmation goes back to the expiry popup and asks no more.</summary>
