@@ -109,10 +109,14 @@ public class SongsLoader : MonoBehaviour
 
         foreach (KeyValuePair<string, WWW> entry in wwwDict)
         {
-            // A failed request still reaches the parser below, which then receives its empty or
-            // error text.
+            // A failed request or an empty body is logged and skipped before the parser below.
             yield return entry.Value;
 			
+            if (!string.IsNullOrEmpty(entry.Value.error) || string.IsNullOrEmpty(entry.Value.text))
+            {
+                Debug.LogError("Error downloading song json: " + entry.Key);
+                continue;
+            }
 
             JsonSongInfo songInfo = JsonConvert.DeserializeObject<JsonSongInfo>(entry.Value.text);
             
