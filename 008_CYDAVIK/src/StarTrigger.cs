@@ -39,9 +39,9 @@ public class StarTrigger : MonoBehaviour
             {
                 alpha = 0;
                 p.remainingLifetime = 0.0f;
-                // DOTween.Clear kills every tween in the game, not only this punch, before the
-                // target is reset and punched again.
-                DOTween.Clear();
+                // Only the tweens on the target are killed before the target is reset and
+                // punched again.
+                _target.DOKill();
                 _target.localScale = Vector3.one;
                 _target.DOPunchScale(Vector3.one * 0.25f, 0.25f);
             }
