@@ -64,6 +64,11 @@ public class TextToTranslate_ParentDashboard : TextToTranslate
     /// </summary>
     private void RemoveFlipItalic()
     {
+        if( text == null )
+        {
+            return;
+        }
+
         if( MarketAndLanguage.GetParentLanguage() == Language.zh_CN )
         {
             text.fontStyle = m_originalStyle & ~FontStyles.Italic;
