@@ -217,6 +217,7 @@ public class TicketMachineManager : UnityEngine.MonoBehaviour
 	{
 		Transmitter.instance.RemoveListener<TicketMachineDataSC>(HandleSC);
 		// Clearing the instance allows Create to build a new manager later.
-		m_instance = null;
+		if (m_instance == this)
+			m_instance = null;
 	}
 }
