@@ -20,6 +20,7 @@ public class ToggleBounceTransition : MonoBehaviour
     private float _transitionTime = 5f;
 
     private CoroutineHandle _handle;
+    private Vector2 _sizeBeforeReset;
 
     private void Start()
     {
@@ -35,6 +36,7 @@ public class ToggleBounceTransition : MonoBehaviour
             {
                 Timing.KillCoroutines(_handle);
             }
+            _sizeBeforeReset = _transform.sizeDelta;
             _transform.sizeDelta = Vector2.zero;
             _handle = Timing.RunCoroutine(LerpIn());
         }
@@ -47,6 +49,11 @@ public class ToggleBounceTransition : MonoBehaviour
         yield return 0f;
 
         var targetSize = _transform.sizeDelta;
+        // No layout drove the size, so return to the size held before it was zeroed.
+        if (targetSize == Vector2.zero)
+        {
+            targetSize = _sizeBeforeReset;
+        }
         var startSize = targetSize;
         var bounceSize = targetSize + _bounceSize;
 
