@@ -79,9 +79,8 @@ public class ToggleDropdownAnimatorController : ButtonAnimatorController
 	/// <value><c>true</c> if this instance is animating; otherwise, <c>false</c>.</value>
 	public bool IsAnimating
 	{
-		// True only once the current state has played past its end and no transition is running,
-		// which is the reverse of what the name says.
-		get {return !m_animator.IsInTransition(0) && m_animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 1;}
+		// True while a transition is running or the current state has not yet played past its end.
+		get {return m_animator.IsInTransition(0) || m_animator.GetCurrentAnimatorStateInfo(0).normalizedTime <= 1;}
 	}
 
 	/// <summary>
