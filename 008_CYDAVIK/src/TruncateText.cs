@@ -28,7 +28,7 @@ public class TruncateText : MonoBehaviour
         TextGenerationSettings settings = p_text.GetGenerationSettings(p_text.rectTransform.sizeDelta);
 
         Single width = p_text.rectTransform.rect.size.x;
-        if (generator.GetPreferredWidth(text, settings) < width) return text;
+        if (generator.GetPreferredWidth(text, settings) / scaleFactor < width) return text;
 
         String suffix = "...";
         // Widths are divided by the canvas scale factor to compare with the unscaled rect width.
@@ -42,8 +42,8 @@ public class TruncateText : MonoBehaviour
             if (charWidth + suffixWidth > width)
             {
                 // Drops the last appended character to make room for the suffix; if nothing was
-                // appended yet this throws.
-                stringBuilder.Remove(stringBuilder.Length - 1, 1);
+                // appended yet only the suffix is returned.
+                if (stringBuilder.Length > 0) stringBuilder.Remove(stringBuilder.Length - 1, 1);
                 stringBuilder.Append(suffix);
                 break;
             }
