@@ -63,6 +63,7 @@ public class WebSound
     {
         if (!success || clip == null)
         {
+            isRequestSent = false;
             OnSoundLoadFailed("load failed");
             return;
         }
