@@ -3,6 +3,7 @@ using CYDAVIK.Core.V1.UI;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -292,9 +293,8 @@ public class Window : MonoBehaviour
 
       if ( panelContent == null)
       {
-        // The result of this search is discarded, so panelContent stays null and the blocker is
-        // parented at the root.
-        Extensions.FindChildrenWithName(thisRectTrans ,panelName );
+        // When Content is not a direct child, the whole hierarchy is searched for it.
+        panelContent = Extensions.FindChildrenWithName(thisRectTrans ,panelName, true ).FirstOrDefault();
       }
 
 
