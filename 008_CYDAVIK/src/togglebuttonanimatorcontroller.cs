@@ -29,6 +29,8 @@ public class ToggleButtonAnimatorController : ButtonAnimatorController
 	
 	private bool m_dirty = false;
 
+	private bool m_middleShown = false;
+
 	/// <summary>
 	/// Gets the state of the toggle.
 	/// </summary>
@@ -62,9 +64,10 @@ public class ToggleButtonAnimatorController : ButtonAnimatorController
 		{
 			// With updateDirty false the trigger fires even if the state already matches, which
 			// forces the animator back into sync without marking the toggle dirty.
-			if(m_toggleState == ToggleStateValues.Off || !updateDirty)
+			if(m_toggleState == ToggleStateValues.Off || !updateDirty || m_middleShown)
 			{
 				SetTrigger(m_animator, m_activeState, updateDirty);
+				m_middleShown = false;
 				m_toggleState = ToggleStateValues.On;
 				// Dirty stays set until ResetDirty is called; a sync-only call never clears it.
 				m_dirty = updateDirty ? true : m_dirty;
@@ -72,11 +75,11 @@ public class ToggleButtonAnimatorController : ButtonAnimatorController
 		}
 		else
 		{
-			// Middle is not On, so a Middle toggle set to Off still shows the Off objects but
-			// sends no trigger unless updateDirty is false.
-			if(m_toggleState == ToggleStateValues.On || !updateDirty)
+			// After SetMiddle the trigger always fires so the animator leaves the middle animation.
+			if(m_toggleState == ToggleStateValues.On || !updateDirty || m_middleShown)
 			{
 				SetTrigger(m_animator, m_inactiveState, updateDirty);
+				m_middleShown = false;
 				m_toggleState = ToggleStateValues.Off;
 				m_dirty = updateDirty ? true : m_dirty;
 			}
@@ -124,6 +127,7 @@ public class ToggleButtonAnimatorController : ButtonAnimatorController
 			return;
 		}
 
+		m_middleShown = true;
 		SetTrigger(m_animator, "ToggleMiddle", true);
 	}
 
