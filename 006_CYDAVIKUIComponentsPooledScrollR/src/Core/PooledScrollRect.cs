@@ -438,12 +438,13 @@ namespace CYDAVIK.UIComponents.PooledScrollRect.V1.Core {
         private int GetFirstVisibleIndex() {
             if (Mode == ScrollMode.Vertical) {
                 //(contentpos.y - paddingTop) / (itemheight + itemspacing)
-                return Mathf.RoundToInt((GetContentOffsetY() - Padding.top) / (ItemRect.height + ItemSpacing));
+                // Rounded down so a partly scrolled item counts; 0 while within the top padding.
+                return Mathf.Max(0, Mathf.FloorToInt((GetContentOffsetY() - Padding.top) / (ItemRect.height + ItemSpacing)));
             }
             else {
                 // Content x moves negative when scrolling right, so it is negated to get the
                 // distance scrolled.
-                return Mathf.RoundToInt((-1 * GetContentOffsetX() - Padding.left) / (ItemRect.width + ItemSpacing));
+                return Mathf.Max(0, Mathf.FloorToInt((-1 * GetContentOffsetX() - Padding.left) / (ItemRect.width + ItemSpacing)));
             }
         }
         /// <summary>Move item to new siblingindex, update the mutator</summary>

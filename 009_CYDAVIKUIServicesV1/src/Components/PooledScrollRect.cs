@@ -135,6 +135,11 @@ namespace CYDAVIK.UIServices.V1.Components
         {
             var viewportRect = _scrollRect.viewport.rect;
             
+            if (_modelProvider == null)
+            {
+                return;
+            }
+            
             UpdateNumItems();
         }
 
@@ -158,9 +163,10 @@ namespace CYDAVIK.UIServices.V1.Components
         public void RecreateItems()
         {
             UpdateScrollContentSize();
-            // Destroy is deferred until the end of the frame, so the destroyed children are still
-            // counted when InstantiateItems runs and its first index continues after them.
+            // Destroy is deferred until the end of the frame, so the destroyed children are
+            // detached first and InstantiateItems starts again from the first index.
             DestroyItems(_scrollRect.content.childCount);
+            _scrollRect.content.DetachChildren();
             InstantiateItems(GetNumItemsRequired());
         }
 
@@ -390,13 +396,13 @@ namespace CYDAVIK.UIServices.V1.Components
         {
             if (Mode == ScrollMode.Vertical)
             {
-                // Rounded to the nearest whole item, so a half-scrolled item counts as the next
-                // index.
-                return Mathf.RoundToInt(GetContentOffsetY() / (ItemRect.height + ItemSpacing));
+                // Rounded down to a whole item, so a partly scrolled item still counts as the
+                // first visible index.
+                return Mathf.FloorToInt(GetContentOffsetY() / (ItemRect.height + ItemSpacing));
             }
             else
             {
-                return Mathf.RoundToInt((-1 * GetContentOffsetX()) / (ItemRect.width + ItemSpacing));
+                return Mathf.FloorToInt((-1 * GetContentOffsetX()) / (ItemRect.width + ItemSpacing));
             }
         }
 
