@@ -102,9 +102,9 @@ namespace CYDAVIK.UIServices.V1.Core
                 }
             }
 
-            // Reached when every class is smaller than the screen; falls back to the smallest
+            // Reached when every class is smaller than the screen; falls back to the largest
             // class.
-            return _deviceFormFactors[0];
+            return _deviceFormFactors[_deviceFormFactors.Count - 1];
         }
     }
 }
