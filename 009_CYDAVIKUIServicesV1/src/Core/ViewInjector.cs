@@ -206,7 +206,7 @@ namespace CYDAVIK.UIServices.V1.Core
             List<FieldInfo> fields = new List<FieldInfo>();
             // GetFields omits private fields declared on base classes, so the walk up BaseType is
             // needed to reach them.
-            FieldInfo[] derivedFields = type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            FieldInfo[] derivedFields = type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
             for (int i = 0; i < derivedFields.Length; i++)
             {
                 // Only members with one of the two attributes are cached, keeping the per-view
@@ -240,7 +240,7 @@ namespace CYDAVIK.UIServices.V1.Core
             List<PropertyInfo> fields = new List<PropertyInfo>();
             // GetProperties likewise omits private properties of base classes, which the base walk
             // below picks up.
-            PropertyInfo[] derivedFields = type.GetProperties(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            PropertyInfo[] derivedFields = type.GetProperties(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
             for (int i = 0; i < derivedFields.Length; i++)
             {
                 if (derivedFields[i].GetCustomAttributes(typeof(ChildReferenceAttribute), true).Length > 0 ||

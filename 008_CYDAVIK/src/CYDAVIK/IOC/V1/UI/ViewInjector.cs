@@ -319,7 +319,7 @@ namespace CYDAVIK.IOC.V1.UI
 
             // GetFields does not return private fields of base types, so the recursion up the
             // hierarchy is needed to find them.
-            var typeCache = type.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+            var typeCache = type.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             for (int i = 0, fieldCount = typeCache.Length; i < fieldCount; i++)
             {
                 if (typeCache[i].GetCustomAttributes(typeof(ChildReferenceAttribute), true).Length > 0 ||
@@ -357,7 +357,7 @@ namespace CYDAVIK.IOC.V1.UI
             var properties = new List<PropertyInfo>();
 
             var typeCache =
-                    type.GetProperties(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+                    type.GetProperties(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             for (int i = 0, propCount = typeCache.Length; i < propCount; i++)
             {
                 if (typeCache[i].GetCustomAttributes(typeof(ChildReferenceAttribute), true).Length > 0 ||
