@@ -122,8 +122,7 @@ public class BundleResolver : IBundleResolver, IDisposable
 
     /// <summary>
     /// Loads every bundle path listed in the payload. Each completion adds to _loadedAssetBundles
-    /// under the same key, so the payload is expected to list one path. A second completion would
-    /// throw on the duplicate Add.
+    /// under the same key; a later completion replaces the stored entry.
     /// </summary>
     private void OnLoadAssetBundle(string assetBundleKey, BundleManifestPayload payload)
     {
@@ -140,9 +139,7 @@ public class BundleResolver : IBundleResolver, IDisposable
                 BundleLoadTool.Instance.LoadAllBundles(manifest, () =>
                     {
                         var assetBundle = BundleLoadTool.Instance.GetAssetBundle(manifest.Key);
-                        // Add throws if the key is already present, for example if this success
-                        // callback runs twice.
-                        _loadedAssetBundles.Add(assetBundleKey, assetBundle);
+                        _loadedAssetBundles[assetBundleKey] = assetBundle;
                         _isLoading[assetBundleKey] = false;
 
                         foreach (var callback in _callbacks[assetBundleKey])

@@ -124,7 +124,7 @@ namespace CYDAVIK.LearningPath.V2.Utils {
 
     /// <summary>
     /// Each entry in m_bundlePaths starts its own load that adds to _loadedAssetBundles under the
-    /// same bundleKey. A second completion for one key makes Dictionary.Add throw.
+    /// same bundleKey. A later completion for one key replaces the stored entry.
     /// </summary>
     private void OnLoadAssetBundle (string bundleKey, BundleManifestPayload payload) {
       if (payload.m_bundlePaths != null) {
@@ -137,7 +137,7 @@ namespace CYDAVIK.LearningPath.V2.Utils {
           BundleLoadTool.Instance.LoadAllBundles (temp, () => {
             var temp2 = BundleLoadTool.Instance.GetAssetBundle (temp.Key);
 
-            _loadedAssetBundles.Add (bundleKey, temp2);
+            _loadedAssetBundles[bundleKey] = temp2;
             _isLoading[bundleKey] = false;
             foreach (var callback in _callbacks[bundleKey]) {
               callback (temp2);
