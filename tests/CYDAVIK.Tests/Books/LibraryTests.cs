@@ -88,6 +88,24 @@ namespace CYDAVIK.Tests.Books
             App.Run(() => server.Requests.Count(r => r.Path.StartsWith("c/")) == 9, "the category's nine covers");
         }
 
+        /// <summary>The category's icon is not on the CDN when the selector's button asks for it; once it is, the category's header
+        /// asks for it again and shows it.</summary>
+        [Fact]
+        public void AnIconThatFailedIsDownloadedAgainWhenAskedAgain()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            foreach (string api in new[] { "api/my_library_build_library", "api/my_library_get_categories" })
+                server.SetAnswer(api, System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", api + ".json")).Replace("icons/animals.png", "icons/later.png"));
+            Image cover = OpenLibrary();
+            App.Run(() => server.Requests.Any(r => r.Path == "library/icons/later.png"), "the icon asked for");
+            EngineLoop.RunFrames(5);
+            server.SetAnswer("library/icons/later.png", System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "library", "icons", "animals.png")));
+
+            App.Tap(cover.transform.parent.parent.parent.parent.parent.Find("Plaque").gameObject);
+
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Image>().Any(i => i.name == "Icon" && i.transform.parent.name == "Category UI" && i.sprite != null), "the category's icon");
+        }
+
         [Fact]
         public void TheLibrarysBackButtonGoesToTheSiteMap()
         {
