@@ -60,6 +60,18 @@ namespace CYDAVIK.Tests.Offline
         }
 
         [Fact]
+        public void ASecondVideoIsLoggedToo()
+        {
+            OpenOfflineScreen();
+            Transform activity = App.Find("ABC Song");
+            App.Tap(activity.gameObject);
+            App.Run(() => Logged().Contains("\"event_type\":\"end_activity\""), "the first video's end");
+            App.Tap(activity.gameObject);
+            App.Run(() => Logged().Split("\"event_type\":\"end_activity\"").Length == 3, "the second video's end");
+            Assert.Equal(3, Logged().Split("\"event_type\":\"start_activity\"").Length);
+        }
+
+        [Fact]
         public void BackOnlineTheScreenRestoresTheSessionAndGoesBackToTheStudentsPlace()
         {
             ServerStandIn server = OpenOfflineScreen();
