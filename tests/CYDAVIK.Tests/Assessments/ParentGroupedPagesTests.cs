@@ -150,6 +150,22 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void TurningOffTheBackgroundMusicLeavesTheChildsPermissions()
+        {
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSettings", "parent_set_user_settings", "{ \"success\": true, \"payload\": { \"user_settings\": [ " +
+                "{ \"member_id\": \"1001\", \"allow_lang_toggle\": true, \"allow_spend_tickets\": true, \"audio_no_background_music\": true, \"audio_ticket_effects\": false } ] } }");
+            App.Run(() => Object.FindObjectOfType<ParentSettingsAudioPage>() != null
+                && App.Find("BackgroundMusicButton").GetComponent<ToggleButtonAnimatorController>().ToggleState == ToggleButtonAnimatorController.ToggleStateValues.On, "the audio settings");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("BackgroundMusicButton"));
+            App.Run(() => server.Requests.Any(r => r.Path == "api/parent_set_user_settings"), "the saved setting");
+            EngineLoop.RunFrames(20);
+            var child = CYDAVIK.DalneTia.UserData.UserDataManager.instance.CurrentMasterUserSettings;
+            Assert.True(child.audioNoBackgroundMusic);
+            Assert.True(child.allowSpendTickets && child.allowLangToggle);
+        }
+
+        [Fact]
         public void ForbiddingTicketSpendingSavesItForTheChild()
         {
             ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSettings");

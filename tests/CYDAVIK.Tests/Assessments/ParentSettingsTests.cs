@@ -143,6 +143,21 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void ForAllChildrenTurningOnHalloweenSavesItForEachChild()
+        {
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSelectChildPage");
+            App.Run(() => Object.FindObjectsOfType<ChildCard>().Any(c => c.AccountId == ChildCard.AllUsersAccountId), "the all users card");
+            EngineLoop.RunFrames(10);
+            App.Tap(Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == ChildCard.AllUsersAccountId).GetButton().gameObject);
+            App.RunTo("ParentSettings");
+            App.Run(() => Object.FindObjectsOfType<PointerEventHandler>().Any(p => p.name == "HalloweenButton"), "the decorations");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(App.Find("HalloweenButton"));
+            App.Run(() => Saved(server).Length == 2, "a save for each child");
+            Assert.All(Saved(server), a => Assert.Contains("\"decorations_halloween\":true", a));
+        }
+
+        [Fact]
         public void TheGeneralPageOpensTheTeacherAndTheLearningPathPages()
         {
             OpenGeneral("parent_get_user_settings", Clothing);
