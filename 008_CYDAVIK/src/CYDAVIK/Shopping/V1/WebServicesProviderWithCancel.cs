@@ -57,10 +57,12 @@ namespace CYDAVIK.Shopping.V1
                     {
                         if (!IsCleaning)
                         {
-                            // When there is no response the callback is skipped, but the URL entry
-                            // is still removed.
+                            // When there is no response the callback reports failure (an abort
+                            // reports nothing), and the URL entry is still removed.
                             if (resp != null)
                                 callback(resp.IsSuccess, GetAssetData<T>(req, markNonReadable), req.Uri.AbsolutePath);
+                            else if (req.State != HTTPRequestStates.Aborted)
+                                callback(false, null, req.Uri.AbsolutePath);
                             RequestsInProgress.Remove(url);
                         }
                     };

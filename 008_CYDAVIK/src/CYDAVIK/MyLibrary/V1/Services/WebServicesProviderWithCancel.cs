@@ -68,14 +68,18 @@ namespace CYDAVIK.MyLibrary.V1.Services
                         // Handle response
                         if (!IsCleaning)
                         {
-                            // A null response, as from an abort, calls no callback and only
-                            // removes the entry.
+                            // A null response from an abort calls no callback; from an error or
+                            // timeout it reports failure. Either way the entry is removed.
                             if (resp != null)
                             {
                                 T assetData = GetAssetData<T>(req, markNonReadable);
                                 // The url passed back is the path portion of the URI, not the full
                                 // URL requested.
                                 callback(resp.IsSuccess, assetData, req.Uri.AbsolutePath);
+                            }
+                            else if (req.State != HTTPRequestStates.Aborted)
+                            {
+                                callback(false, null, req.Uri.AbsolutePath);
                             }
                             RequestsInProgress.Remove(url);
                         }

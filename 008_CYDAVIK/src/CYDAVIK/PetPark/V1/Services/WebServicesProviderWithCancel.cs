@@ -70,10 +70,14 @@ namespace CYDAVIK.PetPark.V1.Services
                             // Data is valid, extract asset data
                             if (resp != null)
                             {
-                                // A null response skips the user callback, but the URL is still
-                                // removed from the dictionary.
+                                // A null response reports failure with no asset (an abort reports
+                                // nothing), and the URL is still removed from the dictionary.
                                 T responseAsset = GetAssetData<T>(req, markNonReadable);
                                 callback(resp.IsSuccess, responseAsset, req.Uri.AbsolutePath);
+                            }
+                            else if (req.State != BestHTTP.HTTPRequestStates.Aborted)
+                            {
+                                callback(false, null, req.Uri.AbsolutePath);
                             }
 
                             // Remove from collection
