@@ -57,6 +57,15 @@ namespace CYDAVIK.Tests.PetPark
             Assert.Contains(server.Requests, r => r.Path == "api/unity_get_assets" && r.Form["arguments"] == "[[\"pet_park\"]]");
         }
 
+        /// <summary>When the park's asset list is refused, the park still opens with its pet, only without its sounds.</summary>
+        [Fact]
+        public void ARefusedAssetListStillOpensThePark()
+        {
+            Store.Stores.Open("MyPetPark", 50, answers: server => server.SetAnswer("api/unity_get_assets", "{ \"success\": false }"));
+            App.Run(() => Bubble.alpha == 1f, "the thought bubble");
+            Assert.NotNull(App.Find("PetSpawn").GetComponentInChildren<AnimationLayer.V1.SpineAnimatedObject>());
+        }
+
         [Fact]
         public void BackLeavesForTheSiteMap()
         {
@@ -148,6 +157,18 @@ namespace CYDAVIK.Tests.PetPark
             App.Tap(App.Find("Accept").gameObject);
             App.Run(() => server.Requests.Any(r => r.Path == "api/pet_park_add_pet"), "the adopted pet");
             Assert.StartsWith("[501,", server.Requests.Single(r => r.Path == "api/pet_park_add_pet").Form["arguments"].Replace(" ", ""));
+        }
+
+        [Fact]
+        public void TappingAcceptTwiceAdoptsOnce()
+        {
+            ServerStandIn server = OpenPark(doc => NoPet);
+            App.Run(() => UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == "FirstPetModal"), "the first-pet modal");
+            App.Run(() => App.Find("Pet0").GetComponent<PointerEventHandler>() != null, "the pet cards");
+            App.Tap(App.Find("Accept").gameObject);
+            App.Tap(App.Find("Accept").gameObject);
+            App.Run(() => server.Requests.Count(r => r.Path == "api/pet_park_get_info") == 2, "the park with the new pet");
+            Assert.Single(server.Requests, r => r.Path == "api/pet_park_add_pet");
         }
 
         [Fact]
