@@ -104,6 +104,20 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("[[31,32]]", server.Requests.First(r => r.Path == "api/stats_activity_plays").Form["arguments"]);
         }
 
+        /// <summary>A category whose page of activities is missing on the CDN doesn't hold up the others: their play counts are
+        /// still asked for.</summary>
+        [Fact]
+        public void APageMissingOnTheCdnStillLetsThePlayCountsLoad()
+        {
+            var server = Tiles.Start(Homepage, "api/get_navigation_build", Navigation.Replace("} }, ", "}, \"10\": { \"page_id\": 10, \"page_name\": \"Shapes\", \"url\": \"/sp/shapes\" } }, ")
+                .Replace("\"page_id\": \"9\" }", "\"page_id\": \"9\" }, { \"key\": \"en-tk-ma-shape\", \"label\": \"Shapes\", \"page_id\": \"10\" }"), "sp/counting", Counting);
+            Tiles.Tap(StudentHomepageButtonType.THINGS_TO_DO);
+            App.RunTo("SubjectPageMain");
+            App.Run(() => server.Requests.Any(r => r.Path == "sp/shapes"), "the missing page's request");
+            App.Run(() => server.Requests.Any(r => r.Path == "api/stats_activity_plays"), "the activities' play counts");
+            Assert.Equal("[[31,32]]", server.Requests.First(r => r.Path == "api/stats_activity_plays").Form["arguments"]);
+        }
+
         /// <summary>The category's activities show as buttons in the page's grid, and stay there.</summary>
         [Fact]
         public void TheCategoryShowsItsActivitiesAsButtons()
