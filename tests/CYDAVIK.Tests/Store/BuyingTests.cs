@@ -84,6 +84,18 @@ namespace CYDAVIK.Tests.Store
             Assert.DoesNotContain(server.Requests, r => r.Path == "api/shopping_buy");
         }
     
+        /// <summary>Closing the earn-tickets modal by its left button stops the modal's voice.</summary>
+        [Fact]
+        public void ClosingTheEarnTicketsModalStopsItsVoice()
+        {
+            OpenStore(50);
+            TapTicket("Shark");
+            var audio = CYDAVIK.UnityAudio.V1.UnityAudioPlayerController.instance;
+            App.Run(() => audio.IsSoundPlayingDownloadingOrDelaying("insufficient_tickets30"), "the modal's voice");
+            App.Tap(App.Child(Modal("PurchaseInfoModal"), "ScaleAnchor/Modal UI/Left Button"));
+            Assert.False(audio.IsSoundPlayingDownloadingOrDelaying("insufficient_tickets30"));
+        }
+
         /// <summary>An item with variants shows its colour wheel; choosing a swatch makes the ticket buy that variant.</summary>
         [Fact]
         public void ChoosingASwatchBuysThatVariant()
