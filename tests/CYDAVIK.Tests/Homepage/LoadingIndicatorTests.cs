@@ -23,6 +23,18 @@ namespace CYDAVIK.Tests.Homepage
             Assert.False(indicator.IsShowing());
         }
 
+        /// <summary>Shown without a lock, the indicator goes while the app is in the background and comes back with it.</summary>
+        [Fact]
+        public void TheIndicatorComesBackWhenTheAppReturns()
+        {
+            var indicator = LoadingIndicatorHandler.instance;
+            indicator.ShowProgressIndicator(true);
+            EngineLoop.SetPaused(true);
+            Assert.False(indicator.IsShowing());
+            EngineLoop.SetPaused(false);
+            Assert.True(indicator.IsShowing());
+        }
+
         /// <summary>A lock taken with a timeout lets go by itself once the time has passed.</summary>
         [Fact]
         public void ATimedLockLetsGoByItself()
