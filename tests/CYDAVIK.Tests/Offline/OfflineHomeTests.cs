@@ -143,5 +143,39 @@ namespace CYDAVIK.Tests.Offline
             // (The app's other analytics use the same endpoint.)
             App.Run(() => server.Requests.Any(r => r.Path == "api/log_event" && r.Form["arguments"].Contains("offline_parentgate")), "the sent event log");
         }
+
+        const string EarlierBatch = "[{\"events\":[{\"favorites_to_add\":[{\"activity_id\":7}],\"event_type\":\"add_favorite\",\"master_id\":\"1000\",\"member_id\":\"1001\"}]},\"ios\"]";
+
+        static List<string> SentOfflineEvents(ServerStandIn server) =>
+            server.Requests.Where(r => r.Path == "api/event_offline").Select(r => r.Form["arguments"]).ToList();
+
+        /// <summary>The one batch of changes an earlier session queued offline is sent once the offline home is back online.</summary>
+        [Fact]
+        public void AChangeQueuedOfflineByAnEarlierSessionIsSentBackOnline()
+        {
+            PlayerPrefs.SetString("OfflineEventsJson", EarlierBatch);
+            ServerStandIn server = App.StartAsStudent();
+            GoOffline();
+            ConnectivityManager.Instance.OnConnectivityEvent("true");
+            App.Run(() => SentOfflineEvents(server).Contains(EarlierBatch), "the earlier session's offline change sent");
+        }
+
+        /// <summary>Back online, each queued change reaches the server once: the earlier session's and the new app order.</summary>
+        [Fact]
+        public void BackOnlineEachQueuedChangeIsSentOnce()
+        {
+            PlayerPrefs.SetString("OfflineEventsJson", EarlierBatch);
+            ServerStandIn server = App.StartAsStudent();
+            GoOffline();
+            Button toggle = App.Find<Button>("ModeToggle");
+            App.Tap(toggle.gameObject);
+            App.Run(() => UnityEngine.Object.FindObjectOfType<RearrangeView>().AppPositions?.Count > 1, "the reorder view");
+            App.Tap(toggle.gameObject);
+            ConnectivityManager.Instance.OnConnectivityEvent("true");
+            App.Run(() => SentOfflineEvents(server).Any(e => e.Contains("set_apps_order")), "the app order sent");
+            EngineLoop.RunFrames(30);
+            Assert.Equal(1, SentOfflineEvents(server).Count(e => e == EarlierBatch));
+            Assert.Equal(1, SentOfflineEvents(server).Count(e => e.Contains("set_apps_order")));
+        }
     }
 }
