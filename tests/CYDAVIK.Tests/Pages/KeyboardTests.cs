@@ -82,6 +82,17 @@ namespace CYDAVIK.Tests.Pages
             Assert.Equal(c.m_normalSprite, c.GetComponent<Image>().sprite);
         }
 
+        /// <summary>A song whose JSON the CDN doesn't have is left out; the songs after it still fill the buttons.</summary>
+        [Fact]
+        public void ASongThatFailsToDownloadLeavesTheOthers()
+        {
+            OpenFromTheMusicPage("api/unity_get_assets", "{ \"success\": true, \"payload\": { \"asset_info\": { \"Notes_Audio_en\": { \"Note_c\": \"/vo/next.wav\" }, " +
+                "\"Keyboard_Songs_en\": { \"Song_0\": \"/songs/missing.json\", \"Song_1\": \"/songs/twinkle.json\" } } } }");
+            Transform song = App.Find("SongButton");
+            App.Run(() => song.GetComponent<MusicPlayButton>().MusicEntry != null, "the song");
+            Assert.EndsWith("songs/twinkle.wav", song.GetComponent<MusicPlayButton>().MusicEntry.musicPath);
+        }
+
         [Fact]
         public void TheLabelButtonsShowAndHideTheKeysNames()
         {
