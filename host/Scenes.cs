@@ -59,8 +59,8 @@ namespace Host
             // The ticket machine a webview video activity's end shows (TicketMachinePersistentDataSC), on the canvas and scaler it uses.
             ("GenericEmptyWebview", new[] { "TicketMachineManagerPersistent: RectTransform, Canvas, CanvasScaler, TicketMachineManagerPersistent" }),
             ("StudentHomepageMain", new[] { "StudentHomepage: StudentHomeLandingPageLoader" }),
-            // Services (issue 6)
-            // Shell and landing pages (issue 7)
+            // Services
+            // Shell and landing pages
             // Scene names as the code and the pages' button data name them (SiteMap, ShoppingPlaza, FurnitureShopLanding, ZooMap
             // are literals; Zoo, Farm and AnimalPage are the names the site map's and the zoo's button data use).
             ("SiteMap", new[] { "SiteMap: SiteMapLandingPageLoader" }),
@@ -93,7 +93,7 @@ namespace Host
             ("ParentHomepage", new[] { "ParentHomepage: ParentHomepageLoader" }),
             // The upsell's subscription page ("SubscriptionPage" + market): the placeholder page (IMGUI buttons only).
             ("SubscriptionPageUS", new[] { "SubscriptionPage: SubscriptionPageController" }),
-            // Stores (issue 8)
+            // Stores
             // No store scene name is in the code (the plaza's buttons are prefab data); MyTicketsLandingPage names "AquariumShop".
             // Each store scene holds its context with the store UI under its shopping-centre object (Prefabs "Scenes/Stores/…").
             ("AquariumShop", new[] { "@Scenes/Stores/AquariumStore" }),
@@ -106,7 +106,7 @@ namespace Host
             // The clothing landing pages (the plaza's and MyTickets' buttons name them) with the avatar and the store entry.
             ("BoysClothing", new[] { "BoysClothing: BoysClothingLandingPageLoader" }),
             ("GirlsClothing", new[] { "GirlsClothing: GirlsClothingLandingPageLoader" }),
-            // Assessments and parent dashboard (issue 9)
+            // Assessments and parent dashboard
             // The assessment scene: its context, its loader, and the UILayer the zone views go under.
             ("AssessmentsMain", new[] { "UILayer: RectTransform, UILayer", "AssessmentsMain: AssessmentContext, AssessmentSceneLoader" }),
             // The parent dashboard home: its loader (instantiating the ParentsHome_<device> bundle prefab), the web-popup service and the WeChat page's loader.
@@ -127,7 +127,7 @@ namespace Host
             Parent("ParentLearningPathLevels", "ParentLearningPathLevelsLoader"),
             Parent("ParentCurriculumLanding", "ParentCurriculumLandingLoader"),
             Parent("ParentCurriculumLevels", "ParentCurriculumLevelsLoader"),
-            // Student homepage, learning path, lessons (issue 10)
+            // Student homepage, learning path, lessons
             ("MyLessons", new[] { "@Scenes/MyLessons/MyLessons" }),
             // Just For Me: the scene the homepage tile's server link names.
             ("JustForMe", new[] { "JustForMe: RectTransform, JustForMePageLoader" }),
@@ -143,7 +143,7 @@ namespace Host
             // The MonoMVC framework's table forms sample (no code names its scene): the card and row prototypes, the scene's view with its
             // controller and the table view builder.
             ("TableScene", new[] { "@Scenes/TableScene/ProtoViewFactory", "@Scenes/TableScene/TableScene" }),
-            // Art and puzzles (issue 11)
+            // Art and puzzles
             // GameController.instance finds its object by name (GameController.CONTAINER_NAME). Each activity's camera (and the
             // puzzles' main camera, which their pieces are dragged through) frames the 1024 x 768 screen one to one, orthographic.
             // An art activity's or a puzzle's end sends TicketMachineDataSC: the scene's ticket machine manager shows the tickets.
@@ -158,7 +158,7 @@ namespace Host
             ("FreeDrawMain", new[] { "FreeDraw: FreeDrawActivityController, ActivityCameraController, ActivityCameraController.cameraMain.orthographic=True, ActivityCameraController.cameraMain.orthographicSize=384, ActivityCameraController.cameraMain.transform.position=512 384 -100" }),
             // LoginPopupSystem's holiday popup opens it.
             ("HolidayCard", new[] { "HolidayCard: HolidayCardLoader" }),
-            // Pet park, offline, classroom (issue 12)
+            // Pet park, offline, classroom
             // The park (its context and art), its camera, which shows the park pixel for pixel, and the EventSystem (a card chosen in the first-pet modal is its selected object).
             ("MyPetPark", new[] { "Main Camera: Camera.orthographic=True, Camera.orthographicSize=384", "EventSystem: EventSystem", "@Scenes/MyPetPark/PetPark" }),
             // The pet park's "buy more pets" names the pet store so.
@@ -175,7 +175,7 @@ namespace Host
                 "OfflineAnalytics: ActivityAnalyticsTranslator, ActivityAnalyticsReporter" }),
             // No code names the classroom's scene: named after the context of its audio and texts.
             ("ClassroomMain", new[] { "ClassroomControl: RectTransform, ClassroomControl" }),
-            // Books, library, movies, video (issue 13)
+            // Books, library, movies, video
             // A video's, a read-to-me's and a book's end send TicketMachineDataSC: the scene's ticket machine manager shows the tickets.
             ("TheaterVideo", new[] { "TheaterVideo: TheaterVideoLoader", TicketMachine, UILayer }),
             ("readtome", new[] { "ReadToMe: ReadToMeLoader", TicketMachine, UILayer }),
@@ -320,7 +320,7 @@ namespace Host
                 "Content/SectionText:TextMeshProUGUI", "Content/ErrorText:TextMeshProUGUI,TextMeshProUGUI.text=The password was incorrect. Please try again.", "Content/PasswordInput:InputField",
                 "Content/SendButton:Image,Button", "Content/CloseButton:Image,Button", "Content/ForgotPasswordButton:Image,Button",
             }),
-            // Services (issue 6)
+            // Services
             // The debugger's init prefab (Resources SRDebugger.Init, which the wrapper loads in a debug build): the debugger's own init.
             ("SRDebugger.Init", "SRDebugger.Init:SRDebuggerInit", new string[0]),
             // The windows manager's popups ("WindowsManager/<style>": its m_windowsPrefabInBuild, keyed by the style ShowMessageSC
@@ -435,7 +435,7 @@ namespace Host
             ("WindowsManager/Popup_FeatureUnavailable", "Popup_FeatureUnavailable", new string[0]),
             // An app popup the server may name (OpenPopupSC): the popup and its UI.
             (VariantPath(Constellation.Popups.V1.AppPopups.OOPSPOPUP), Constellation.Popups.V1.AppPopups.OOPSPOPUP + ":GenericSingleButtonPopUp", new[] { "UI" }),
-            // Shell and landing pages (issue 7)
+            // Shell and landing pages
             // Landing pages: each button under its handler group ("Buttons/<group>/<button>"), as the pages' content data names them.
             (VariantPath("Pages/SiteMapLandingUI"), "SiteMapLandingUI", SiteMapButtons),
             // Outside the US the site map loads its "_CN" art, with the same buttons (the same content data names them).
@@ -559,7 +559,7 @@ namespace Host
             // My stats: each stat a button (its handler group, which the page's data names) whose count's text is "<Stat>Amount".
             (VariantPath("Pages/MyStatsUI"), "MyStatsUI", new[] { "BooksRead", "ArtCompletions", "PuzzlesCompleted", "SongsPlayed", "TotalActivities", "GamesPlayed",
                 "WhiteStars", "TicketsEarnedToday", "GoldStars" }.Select(c => "Content/Stats/ButtonHandler/" + c + "/" + c + "Amount:TextMeshProUGUI").ToArray()),
-            // Stores (issue 8)
+            // Stores
             // The clothing landing pages: the toggle to the other store, the store entry and the platform the avatar stands on.
             // (The Shop button's label names its font, which the font restorer puts back when the page comes from a downloaded bundle.)
             // The boys' landing is also in the Spanish art (the language variant a Spanish-speaking user gets).
@@ -615,7 +615,7 @@ namespace Host
                 "SpriteManager_ClassroomResSprites:SpritesManager,SpritesManager.spritesList=" + string.Join(";", Enumerable.Range(1, 12)
                 .Select(m => new DateTime(2000, m, 1).ToString("MMMM", System.Globalization.CultureInfo.InvariantCulture).ToLower())
                 .Concat(Enumerable.Range(1, 12).Select(l => "level" + l.ToString("00")))), new string[0]),
-            // Assessments and parent dashboard (issue 9)
+            // Assessments and parent dashboard
             // The parent dashboard home (tablet and phone) with its page.
             (VariantPath("ParentsHome_tablet"), "ParentsHome_tablet:ParentDashboardHome", ParentsHomeUI),
             (VariantPath("ParentsHome_phone"), "ParentsHome_phone:ParentDashboardHome", ParentsHomeUI),
@@ -924,7 +924,7 @@ namespace Host
             // The assessment center's breadcrumbs: a button with its title.
             ("Header/Crumb", "Crumb:Image,Button", new[] { "Text:TextMeshProUGUI" }),
             ("Header/CrumbDivider", "CrumbDivider", new string[0]),
-            // Student homepage, learning path, lessons (issue 10)
+            // Student homepage, learning path, lessons
             // The homepage's layout for the market (Resources): the page, which StudentHomepage.Create takes from it.
             // Its tiles, each with its behaviour (a tap's navigation id and link type; the server's payload fills the rest), view and
             // controller; the carousels (what's new, things to do) scroll. The international layout has its own things to do and
@@ -1063,7 +1063,7 @@ namespace Host
                 + "EnvironmentThumbnails._thumbnailGroups.0.thumbnailDataList.0.thumbnailKey=turtle.png", new string[0]),
             // The boy's avatar (a biome bundle's): its GAF animation (whose textures the bundle holds) and its colour material.
             (VariantPath("AvatarBoy"), "AvatarBoy:MeshRenderer,Animator,GAFAnimator,GAFAnimator.m_GAFAsset=AvatarBoy,MeshRenderer.sharedMaterial=AvatarColorChange", new string[0]),
-            // Art and puzzles (issue 11)
+            // Art and puzzles
             // The art toolbox (Resources), for each device: its panels are the placeholders of its fields, the colour
             // pickers' hue sliders hold an EventTrigger (no pointer handler above the tool row's tap), and it holds the active tool view.
             ("ArtToolBoxPhone", "ArtToolBoxPhone:Inactive,ArtToolBox", ToolBoxButtons),
@@ -1124,7 +1124,7 @@ namespace Host
             ("RotationGizmo", "RotationGizmo:RotationGizmo", new string[0]),
             // The holiday card (its bundle prefab): the card and its video player.
             (VariantPath("holidaycard"), "holidaycard:HolidayCardUI", new[] { "Video:MediaPlayerCtrl,BaseVideoPlayer" }),
-            // Pet park, offline, classroom (issue 12)
+            // Pet park, offline, classroom
             // Losing the connection: stay offline (the offline home), retry, close.
             ("WindowsManager/Popup_OfflineWarning", "Popup_OfflineWarning", new[] { "Content/UIPanel/OfflineButton:Image,Button",
                 "Content/UIPanel/RetryButton:Image,Button", "Content/UIPanel/CloseButton:Image,Button" }),
@@ -1224,7 +1224,7 @@ namespace Host
             ClassroomTeacher("Classroom_FirstGrade", "TeacherCaucasian1st"), ClassroomTeacher("Classroom_FirstGrade", "TeacherAfrican1st"),
             ClassroomTeacher("Classroom_FirstGrade", "TeacherAsian1st"), ClassroomTeacher("Classroom_FirstGrade", "TeacherHispanic1st"),
             (ClassroomAsset("Classroom_Assets", "ClassroomToggle"), "ClassroomToggle:Image,Button,ClassroomItem", new string[0]),
-            // Books, library, movies, video (issue 13)
+            // Books, library, movies, video
             // The video page: the player, time labels, the lyrics line in its animator, the buttons in their group; the scrubber is the
             // slider handle's own slider (the finger that presses the handle drags the slider: the page finds the slider as its first).
             (VariantPath("Pages/VideoPlayerUI"), "VideoPlayerUI", new[] { "MediaPlayer:MediaPlayerCtrl", "StartTimeText:TextMeshProUGUI",
