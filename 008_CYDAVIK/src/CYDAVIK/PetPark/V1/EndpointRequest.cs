@@ -61,7 +61,7 @@ namespace CYDAVIK.PetPark.V1
             {
 				// The payload is passed on only after checking m_success, like the three-type
 				// version.
-				onSuccess((T2)response.m_payload);
+				onSuccess(response.m_payload);
             }
             CleanUp();
         }
@@ -140,7 +140,7 @@ namespace CYDAVIK.PetPark.V1
 				{
 					// The caller's object is handed back with the payload so the callback can tell
 					// which request answered.
-					onSuccess((T2)response.m_payload, objectRef);
+					onSuccess(response.m_payload, objectRef);
 				}
 				CleanUp();
 			}

@@ -92,7 +92,7 @@ namespace CYDAVIK.PetPark.V1
         {
 			parent = ParentCheck(parent);
             GameObject prefab = Resources.Load<GameObject>(prefabPath);
-            prefab = GameObject.Instantiate(prefab) as GameObject;
+            prefab = GameObject.Instantiate(prefab);
 
             // Parenting happens before the view factory sees the instance, so the controller is
             // created on an object already in the hierarchy.

@@ -152,74 +152,74 @@ namespace CYDAVIK.Shopping.V1
         {
             IStoreWebServicesProvider storeWebServicesProvider = Container.Resolve<IStoreWebServicesProvider>();
             storeWebServicesProvider.CleanUp();
-            storeWebServicesProvider = (IStoreWebServicesProvider)null;
+            storeWebServicesProvider = null;
 
             CYDAVIK.Store.Interface.IStoreAnalyticsService storeAnalyticsService = Container.Resolve<CYDAVIK.Store.Interface.IStoreAnalyticsService>();
             storeAnalyticsService.CleanUp();
-            storeAnalyticsService = (CYDAVIK.Store.Interface.IStoreAnalyticsService)null;
+            storeAnalyticsService = null;
 
             IStoreAudioService storeAudioService = Container.Resolve<IStoreAudioService>();
             storeAudioService.CleanUp();
-            storeAudioService = (IStoreAudioService)null;
+            storeAudioService = null;
 
             IStoreImageService storeImageService = Container.Resolve<IStoreImageService>();
             storeImageService.CleanUp();
-            storeImageService = (IStoreImageService)null;
+            storeImageService = null;
 
             IStoreAssetService storeAssetService = Container.Resolve<IStoreAssetService>();
             storeAssetService.CleanUp();
-            storeAssetService = (IStoreAssetService)null;
+            storeAssetService = null;
 
             CYDAVIK.Store.Interface.IInputManager inputManager = Container.Resolve<CYDAVIK.Store.Interface.IInputManager>();
             inputManager.CleanUp();
-            inputManager = (CYDAVIK.Store.Interface.IInputManager)null;
+            inputManager = null;
 
             IStoreModalService storeModalService = Container.Resolve<IStoreModalService>();
             storeModalService.CleanUp();
-            storeModalService = (IStoreModalService)null;
+            storeModalService = null;
 
             IStoreAPIService storeAPIService = Container.Resolve<IStoreAPIService>();
             storeAPIService.CleanUp();
-            storeAPIService = (IStoreAPIService)null;
+            storeAPIService = null;
 
             IStoreCategoryFactory storeCategoryFactory = Container.Resolve<IStoreCategoryFactory>();
             storeCategoryFactory.CleanUp();
-            storeCategoryFactory = (IStoreCategoryFactory)null;
+            storeCategoryFactory = null;
 
             CYDAVIK.Store.Interface.IItemFactory itemFactory = Container.Resolve<CYDAVIK.Store.Interface.IItemFactory>();
             itemFactory.CleanUp();
-            itemFactory = (CYDAVIK.Store.Interface.IItemFactory)null;
+            itemFactory = null;
 
             IButtonFactory buttonFactory = Container.Resolve<IButtonFactory>();
             buttonFactory.CleanUp();
-            buttonFactory = (IButtonFactory)null;
+            buttonFactory = null;
 
             IScrollFactory scrollFactory = Container.Resolve<IScrollFactory>();
             scrollFactory.CleanUp();
-            scrollFactory = (IScrollFactory)null;
+            scrollFactory = null;
 
             IStoreModalDataFactory storeModalDataFactory = Container.Resolve<IStoreModalDataFactory>();
             storeModalDataFactory.CleanUp();
-            storeModalDataFactory = (IStoreModalDataFactory)null;
+            storeModalDataFactory = null;
 
             CYDAVIK.Store.Interface.IStoreConstants storeConstants = Container.Resolve<CYDAVIK.Store.Interface.IStoreConstants>();
             storeConstants.CleanUp();
-            storeConstants = (CYDAVIK.Store.Interface.IStoreConstants)null;
+            storeConstants = null;
 
             IFurnitureStoreConstants furnitureStoreConstants = Container.Resolve<IFurnitureStoreConstants>();
             furnitureStoreConstants.CleanUp();
-            furnitureStoreConstants = (IFurnitureStoreConstants)null;
+            furnitureStoreConstants = null;
 
             IStoreEndpoints storeEndpoints = Container.Resolve<IStoreEndpoints>();
             storeEndpoints.CleanUp();
-            storeEndpoints = (IStoreEndpoints)null;
+            storeEndpoints = null;
 
             IStoreConfig storeConfig = Container.Resolve<IStoreConfig>();
             storeConfig.CleanUp();
-            storeConfig = (IStoreConfig)null;
+            storeConfig = null;
 
             // Drops the reference to the store controller created in Setup.
-            storeController = (IGenericStoreController)null;
+            storeController = null;
         }
     }
 }

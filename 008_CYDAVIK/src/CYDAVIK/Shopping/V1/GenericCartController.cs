@@ -152,17 +152,17 @@ namespace CYDAVIK.Shopping.V1
             if (Model != null)
             {
                 Model.CleanUp();
-                Model = (ICartModel)null;
+                Model = null;
             }
 
-            _apiService = (IStoreAPIService)null;
-            _analyticsService = (IStoreAnalyticsService)null;
-            _constants = (IStoreConstants)null;
-            _audioService = (IStoreAudioService)null;
-            _modalService = (IStoreModalService)null;
-            _modalFactory = (IStoreModalDataFactory)null;
-            _inputManger = (IInputManager)null;
-            _buttonFactory = (IButtonFactory)null;
+            _apiService = null;
+            _analyticsService = null;
+            _constants = null;
+            _audioService = null;
+            _modalService = null;
+            _modalFactory = null;
+            _inputManger = null;
+            _buttonFactory = null;
         }
         #endregion
 

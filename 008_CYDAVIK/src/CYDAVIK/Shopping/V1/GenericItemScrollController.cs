@@ -153,7 +153,7 @@ namespace CYDAVIK.Shopping.V1
 			{
 				// Rounded up so a partly filled last row still shows; 10 items with 4 per row give
 				// 3 rows.
-				return Mathf.CeilToInt( (( float ) DataList.Count ) / ( ( float ) CellsPerRow ) );
+				return Mathf.CeilToInt( (( float ) DataList.Count ) / ( CellsPerRow ) );
 			}
 			return 0;
 		}

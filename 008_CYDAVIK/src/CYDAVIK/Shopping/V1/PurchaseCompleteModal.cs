@@ -547,7 +547,7 @@ namespace CYDAVIK.Shopping.V1
         {
             string prefabName = param.itemsToShow.Count > 1 ? MULTIPLE_PREFAB_NAME : SINGLE_PREFAB_NAME;
             var newModal = Instantiate(Resources.Load(prefabName)) as GameObject;
-            var component = newModal.AddComponent<PurchaseCompleteModal>() as PurchaseCompleteModal;
+            var component = newModal.AddComponent<PurchaseCompleteModal>();
             newModal.transform.SetParent(parent, false);
             component.Setup(param, analyticsService, imageService, audioService);
             component.Hide();

@@ -11,7 +11,7 @@ namespace CYDAVIK.Shopping.V1
         /// <summary> Finds child with name and add component. Returns added component. Null if error </summary>
         public static T FindObjectAddComponent <T>(this Transform transform, string objectToFind) where T : Component
         {
-            T addedComponent = (T)null;
+            T addedComponent = null;
             Transform found = transform.Find(objectToFind);
 
             if (found == null)
@@ -33,7 +33,7 @@ namespace CYDAVIK.Shopping.V1
         /// </summary>
         public static T FindObjectGetComponent<T>(this Transform transform, string objectToFind) where T : Component
         {
-            T gotComponent = (T) null;
+            T gotComponent = null;
             Transform found = transform.Find(objectToFind);
 
             if (found == null)

@@ -164,7 +164,7 @@ namespace CYDAVIK.Shopping.V1
 		{
 			var successful = response.m_success;
 			if (successful) {
-				this.onSuccess((T2)response.m_payload);
+				this.onSuccess(response.m_payload);
 				CleanUp ();
 			} else {
 				this.RequestFail();
@@ -236,7 +236,7 @@ namespace CYDAVIK.Shopping.V1
 		{
 			var successful = response.m_success;
 			if (successful) {
-				this.onSuccess((T2)response.m_payload, this.objectRef);
+				this.onSuccess(response.m_payload, this.objectRef);
 				CleanUp ();
 			} else {
 				this.RequestFail();

@@ -180,13 +180,11 @@ namespace CYDAVIK.Shopping.V1
                     assetData.callback -= callback;
                     assetData.callbackFail -= callback_fail;
                     // The chain equals AssetLoadDone alone only after every caller has removed its
-                    // callbacks; only then is the request cancelled and the entry dropped. This
-                    // relies on the provider also implementing IWebServicesProviderWithCancel,
-                    // otherwise the cast throws.
+                    // callbacks; only then is the request cancelled and the entry dropped.
                     if(assetData.callback == (Action<IAssetData>) AssetLoadDone){
                         assetData.callback -= AssetLoadDone;
                         assetData.callbackFail -= AssetLoadFail;
-                        ((IWebServicesProviderWithCancel)_webServicesProvider).CancelAssetRequest(asset_url);
+                        _webServicesProvider.CancelAssetRequest(asset_url);
                         assets.Remove(asset_url);
                     }
                 }

@@ -102,7 +102,7 @@ namespace CYDAVIK.BookPlayer.V1.Book
 			byte __g = (byte)((__v >>  8) & 0xFF);
 			byte __b = (byte)(__v & 0xFF);
 			// Alpha is always fully opaque, whatever the input.
-			return new Color32(__r, __g, __b, (byte)(255)); 
+			return new Color32(__r, __g, __b, 255); 
 
 		} 
 

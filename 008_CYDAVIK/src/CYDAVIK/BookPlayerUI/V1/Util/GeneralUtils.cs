@@ -12,8 +12,8 @@ namespace CYDAVIK.BookPlayerUI.V1.Util
         public static bool IsTablet()
         {
             // Get screen dimensions and dpi
-            float width = (float)Screen.width / Screen.dpi;
-            float height = (float)Screen.height / Screen.dpi;
+            float width = Screen.width / Screen.dpi;
+            float height = Screen.height / Screen.dpi;
 
             // Calculate screen size
             float screenSize = Mathf.Sqrt((width * width) + (height * height));

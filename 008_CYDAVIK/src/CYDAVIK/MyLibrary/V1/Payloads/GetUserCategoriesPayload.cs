@@ -35,7 +35,7 @@ namespace CYDAVIK.MyLibrary.V1.Payloads
                     // Values are re-keyed into the interface-typed dictionary; the concrete
                     // dictionary Json.NET built is emptied afterwards, so only CategoryInfo holds
                     // the entries.
-                    CategoryInfo.Add(info.Key, info.Value as ICategoryKeyInfo);
+                    CategoryInfo.Add(info.Key, info.Value);
                 }
                 categoryInfo.Clear();
             }

@@ -256,7 +256,7 @@ namespace CYDAVIK.PetPark.V1.Interactions
       {
         particles[i].velocity = Vector3.zero;
         // Range with int arguments returns a whole number from 40 to 44 seconds.
-        particles[i].remainingLifetime = (float)UnityEngine.Random.Range(40, 45);
+        particles[i].remainingLifetime = UnityEngine.Random.Range(40, 45);
       }
 
       particleSystem.SetParticles(particles, nParticles);
