@@ -280,7 +280,7 @@ namespace CYDAVIK.BookPlayerUI.V1.UI
         /// alpha; 0 if the palette is empty. Example: 0.5,0.5,0.5 is nearer FFFFFF (distance about
         /// 0.87) than most of the saturated colours.
         /// </summary>
-        public int GetColorIndex(Color obj1)
+        public int GetColorIndex(Color color)
         {
 
             float colorDistance = float.PositiveInfinity;
@@ -290,8 +290,8 @@ namespace CYDAVIK.BookPlayerUI.V1.UI
             {
                 Color curColor = m_default_colors[i];
 
-                float diffr = Mathf.Sqrt(Mathf.Pow(obj1.r - curColor.r, 2) + Mathf.Pow(obj1.g - curColor.g, 2) +
-                                         Mathf.Pow(obj1.b - curColor.b, 2));
+                float diffr = Mathf.Sqrt(Mathf.Pow(color.r - curColor.r, 2) + Mathf.Pow(color.g - curColor.g, 2) +
+                                         Mathf.Pow(color.b - curColor.b, 2));
 
                 // Strict less-than means the first of equally near colours wins.
                 if (diffr < colorDistance)
