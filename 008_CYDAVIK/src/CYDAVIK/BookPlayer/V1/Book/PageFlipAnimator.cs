@@ -1943,13 +1943,13 @@ namespace CYDAVIK.BookPlayer.V1.Book
             {
                 l_leftProgress = 0;
             }
-            m_borderAnimator.SetRightHeight(l_leftProgress * 4 + 520);
+            m_borderAnimator.SetRightHeight(l_leftProgress * BORDER_HEIGHT_INCREASE + 520);
             
             if (l_rightProgress < 0.25f)
             {
                 l_rightProgress = 0;
             }
-			m_borderAnimator.SetLeftHeight(l_rightProgress * 4 + 520);
+			m_borderAnimator.SetLeftHeight(l_rightProgress * BORDER_HEIGHT_INCREASE + 520);
             // These two fixed heights are set after the computed ones above, so they are the
             // values the borders keep.
             m_borderAnimator.SetLeftHeight(520.05f);
@@ -2029,12 +2029,11 @@ namespace CYDAVIK.BookPlayer.V1.Book
             {
                 m_borderAnimator.SetBottomRightHeight(BOTTOM_BORDER_BIGGER_HEIGHT, m_pageRightText, 18.0f);
 
-                // The "+ 10" equals COVER_ELEVATION: the closed and cover-open states are drawn at
-                // full spine elevation.
-                float containerCoverExtraHeight = PAGE_CONTAINER_ORIGINAL_POSITION + 10;
+                // The closed and cover-open states are drawn at full spine elevation.
+                float containerCoverExtraHeight = PAGE_CONTAINER_ORIGINAL_POSITION + COVER_ELEVATION;
                 GeneralUtils.SetAncPosY(m_pageContainer.GetComponent<RectTransform>(), containerCoverExtraHeight);
 
-                float middleSpineExtraHeight = MIDDLE_SPINE_ORIGINAL_POSITION + 10;
+                float middleSpineExtraHeight = MIDDLE_SPINE_ORIGINAL_POSITION + COVER_ELEVATION;
                 GeneralUtils.SetAncPosY(m_coverSpineMiddle.GetComponent<RectTransform>(), middleSpineExtraHeight);
 
                 m_coverBorderMiddleSkew.SetSkew(COVER_ELEVATION, 0);
@@ -2063,10 +2062,10 @@ namespace CYDAVIK.BookPlayer.V1.Book
 
             else if (m_currentFlip == 1)
             {
-                float containerCoverExtraHeight = PAGE_CONTAINER_ORIGINAL_POSITION + 10;
+                float containerCoverExtraHeight = PAGE_CONTAINER_ORIGINAL_POSITION + COVER_ELEVATION;
                 GeneralUtils.SetAncPosY(m_pageContainer.GetComponent<RectTransform>(), containerCoverExtraHeight);
 
-                float middleSpineExtraHeight = MIDDLE_SPINE_ORIGINAL_POSITION + 10;
+                float middleSpineExtraHeight = MIDDLE_SPINE_ORIGINAL_POSITION + COVER_ELEVATION;
                 GeneralUtils.SetAncPosY(m_coverSpineMiddle.GetComponent<RectTransform>(), middleSpineExtraHeight);
 
                 m_coverBorderMiddleSkew.SetSkew(COVER_ELEVATION, 0);
@@ -2093,10 +2092,10 @@ namespace CYDAVIK.BookPlayer.V1.Book
             }
             else if (m_currentFlip == m_bookData.Pages.Length / 2 - 1)
             {
-                float containerCoverExtraHeight = PAGE_CONTAINER_ORIGINAL_POSITION + 10;
+                float containerCoverExtraHeight = PAGE_CONTAINER_ORIGINAL_POSITION + COVER_ELEVATION;
                 GeneralUtils.SetAncPosY(m_pageContainer.GetComponent<RectTransform>(), containerCoverExtraHeight);
 
-                float middleSpineExtraHeight = MIDDLE_SPINE_ORIGINAL_POSITION + 10;
+                float middleSpineExtraHeight = MIDDLE_SPINE_ORIGINAL_POSITION + COVER_ELEVATION;
                 GeneralUtils.SetAncPosY(m_coverSpineMiddle.GetComponent<RectTransform>(), middleSpineExtraHeight);
 
                 m_coverBorderMiddleSkew.SetSkew(0, COVER_ELEVATION - 2);
@@ -2123,10 +2122,10 @@ namespace CYDAVIK.BookPlayer.V1.Book
             }
             else if (m_currentFlip == m_bookData.Pages.Length / 2)
             {
-                float containerCoverExtraHeight = PAGE_CONTAINER_ORIGINAL_POSITION + 10;
+                float containerCoverExtraHeight = PAGE_CONTAINER_ORIGINAL_POSITION + COVER_ELEVATION;
                 GeneralUtils.SetAncPosY(m_pageContainer.GetComponent<RectTransform>(), containerCoverExtraHeight);
 
-                float middleSpineExtraHeight = MIDDLE_SPINE_ORIGINAL_POSITION + 10;
+                float middleSpineExtraHeight = MIDDLE_SPINE_ORIGINAL_POSITION + COVER_ELEVATION;
                 GeneralUtils.SetAncPosY(m_coverSpineMiddle.GetComponent<RectTransform>(), middleSpineExtraHeight);
 
                 m_coverBorderMiddleSkew.SetSkew(0, COVER_ELEVATION - 2);
