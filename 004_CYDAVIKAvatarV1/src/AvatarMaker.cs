@@ -554,7 +554,7 @@ namespace CYDAVIK.Avatar.V1 {
                         setPixels[targetPixel] = oldPixels[oldIndex];
                     } else {
                         //fill that space with a clear pixel
-                        setPixels[targetPixel] = (Color32) tempPixel;
+                        setPixels[targetPixel] = tempPixel;
                     }
 
                     //if the top layer is shared by source, fill the setPixels using it

@@ -34,7 +34,7 @@ public class CartTicket : MonoBehaviour {
 		m_anim = transform.GetComponent<Animation>();
 		m_base = transform.Find(BASE_NAME).gameObject;
 		m_cart = transform.parent.Find(TOTAL_TICKET_NAME).GetComponent<CartTotal>();
-		m_priceText = (TextMeshProUGUI)(transform.Find(BASE_NAME + "/ItemPrice")).GetComponentInChildren<TextMeshProUGUI>();
+		m_priceText = transform.Find(BASE_NAME + "/ItemPrice").GetComponentInChildren<TextMeshProUGUI>();
 	}
 	
 	

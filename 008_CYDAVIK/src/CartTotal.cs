@@ -28,7 +28,7 @@ public class CartTotal : MonoBehaviour {
 		m_newPrice = 0;
 		m_base = transform.Find(BASE_NAME).gameObject;
 		m_anim = GetComponent<Animation>();
-		m_priceText = (TextMeshProUGUI)transform.Find(BASE_NAME+"/ItemPrice").GetComponent<TextMeshProUGUI>();
+		m_priceText = transform.Find(BASE_NAME+"/ItemPrice").GetComponent<TextMeshProUGUI>();
 	}
 	
 	// Update is called once per frame

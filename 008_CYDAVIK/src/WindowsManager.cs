@@ -356,7 +356,7 @@ public class WindowsManager : MonoBehaviour {
         }
 
 
-        GameObject msg = (GameObject)Instantiate(windowsPrefabSelected);
+        GameObject msg = Instantiate(windowsPrefabSelected);
 
         // UI prefabs use SetParent with worldPositionStays false to keep their layout values;
         // others use the plain parent setter.

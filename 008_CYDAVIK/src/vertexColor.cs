@@ -49,7 +49,7 @@ public class VertexColor : MonoBehaviour
                     // The skinned mesh is copied and the copy is assigned, so the shared asset is
                     // not recoloured.
                     m_oldMeshSkinnedMeshRenderer = colorObject.GetComponent<SkinnedMeshRenderer>().sharedMesh;
-                    m_meshObject = Instantiate(m_oldMeshSkinnedMeshRenderer) as Mesh;
+                    m_meshObject = Instantiate(m_oldMeshSkinnedMeshRenderer);
                     colorObject.GetComponent<SkinnedMeshRenderer>().sharedMesh = m_meshObject;
                 }
             }

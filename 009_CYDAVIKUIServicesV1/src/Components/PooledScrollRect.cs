@@ -195,7 +195,7 @@ namespace CYDAVIK.UIServices.V1.Components
             
             for (int i = 0; i < numItems; i++)
             {
-                var newItem = Instantiate(_itemPrefab, _scrollRect.content) as RectTransform;
+                var newItem = Instantiate(_itemPrefab, _scrollRect.content);
                 var newItemIndex = firstNewItemIndex + i;
 
                 UpdateItemPosition(newItem, newItemIndex);
