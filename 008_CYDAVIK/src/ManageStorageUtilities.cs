@@ -42,17 +42,17 @@ public class ManageStorageUtilities : MonoBehaviour
             return value.ToString("0.00") + " MB";
         }
 
-        long value2;
+        long megabytes;
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
             // Integer division truncates, so 1,999,999 bytes on iOS shows "1 MB".
-            value2 = size / 1000000;
+            megabytes = size / 1000000;
         }
         else
         {
-            value2 = size / (1024 * 1024);
+            megabytes = size / (1024 * 1024);
         }
-        return value2.ToString() + " MB";
+        return megabytes.ToString() + " MB";
     }
 
     public static float ConvertFromSliderToSize(float t)
