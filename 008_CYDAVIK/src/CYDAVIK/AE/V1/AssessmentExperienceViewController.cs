@@ -246,7 +246,7 @@ namespace CYDAVIK.AE.V1
             // Example: ScreenIndex 7 of TotalScreens 20 gives 100*(5/20) = 25. With ScreenIndex
             // below 2 the result is negative. With TotalScreens 0 the float division gives
             // infinity or NaN, with no exception.
-            var percentDone = 100*((float)(_assessmentPayloadData.ScreenIndex - 2) / (float)_assessmentPayloadData.TotalScreens);
+            var percentDone = 100*((float)(_assessmentPayloadData.ScreenIndex - 2) / _assessmentPayloadData.TotalScreens);
             _commandDispatcher.Dispatch(new AssessmentLifecycleUpdateCommand(_assessmentPayloadData.Id, _assessmentPayloadData.InstanceId, AssessmentLifecycleStatus.Cancel, percentDone));        
         }
         

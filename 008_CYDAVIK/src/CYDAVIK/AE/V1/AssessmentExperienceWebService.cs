@@ -50,7 +50,7 @@ namespace CYDAVIK.AE.V1
 				"user_submit_screen",
 				parameters,
 				r => { CheckForFialedResponse(r, callback);},
-				(Action)SubmitScreenFailed
+				SubmitScreenFailed
 				);
 		}
 

@@ -106,7 +106,7 @@ namespace CYDAVIK.AE.V1
       /// </summary>
       float AngleFromTime(int minutesFromMidnight, int minutesPerRotation)
       {
-        float secondsCircleConsumed = (float)(minutesFromMidnight) / (float)minutesPerRotation; //how many revolutions or spins is this 
+        float secondsCircleConsumed = (float)(minutesFromMidnight) / minutesPerRotation; //how many revolutions or spins is this 
         // Keeps only the fraction of a turn; 75 minutes on the minute hand gives 0.25, so -90
         // degrees.
         secondsCircleConsumed -= Mathf.FloorToInt(secondsCircleConsumed); //remove any overflow

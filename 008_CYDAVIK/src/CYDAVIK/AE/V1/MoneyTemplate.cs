@@ -271,7 +271,7 @@ namespace CYDAVIK.AE.V1
         {
           SetCoinRowWidth();
           HorizontalLayoutGroup group = row.GetComponent<HorizontalLayoutGroup>();
-          float spacing = (_coinRowWidth - layout.minWidth * binding.Config.MaxCount)/((float)(binding.Config.MaxCount-1));
+          float spacing = (_coinRowWidth - layout.minWidth * binding.Config.MaxCount)/(binding.Config.MaxCount-1);
           group.spacing = spacing;
         }
       }
