@@ -311,7 +311,7 @@ namespace CYDAVIK.ArtActivities.UI
 
             // Throws if the prefab for this device type is missing from Resources, because prefab
             // is then null.
-            GameObject toolBoxObj = Object.Instantiate(prefab) as GameObject;
+            GameObject toolBoxObj = Object.Instantiate(prefab);
             toolBoxObj.transform.SetParent(parent, false);
             toolBoxObj.name = ContainerName;
 

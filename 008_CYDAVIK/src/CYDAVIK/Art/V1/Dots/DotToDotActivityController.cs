@@ -127,7 +127,7 @@ namespace CYDAVIK.Art.V1.Dots
 
         public void OnStartActivityPayloadComplete(CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>> response)
         {
-            CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>> webResponse = response as CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>>;
+            CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>> webResponse = response;
 
             // On failure nothing is saved and no bundles are requested, so the activity stays
             // without a payload.
@@ -168,7 +168,7 @@ namespace CYDAVIK.Art.V1.Dots
         /// </summary>
         public void OnChangeLevelStartActivityPayloadComplete(CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>> response)
         {
-            CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>> webResponse = response as CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>>;
+            CYDAVIKWebServicesResponse<StartDotsActivityPayload<DotsLevel>> webResponse = response;
 
             if (webResponse == null || !webResponse.m_success || webResponse.m_payload == null)
             {
@@ -216,7 +216,7 @@ namespace CYDAVIK.Art.V1.Dots
         GameObject CreateRootUI()
         {
             GameObject dotToDotUIPrefab = null;
-            dotToDotUIPrefab = Resources.Load<GameObject>(MAIN_PREFAB_NAME) as GameObject;
+            dotToDotUIPrefab = Resources.Load<GameObject>(MAIN_PREFAB_NAME);
 
             GameObject uiRoot = GameObject.Instantiate(dotToDotUIPrefab);
             // The UI layer canvas is set up before CanvasScalerInitialization so scaling uses the

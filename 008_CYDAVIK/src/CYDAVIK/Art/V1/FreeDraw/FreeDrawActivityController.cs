@@ -121,7 +121,7 @@ namespace CYDAVIK.Art.V1.FreeDraw
             yield return null; //to let the UI initialze
             // Takes the first FreeDrawSceneController under the UI root. The prefab is expected to
             // contain one. If it has none, indexing the empty array throws.
-            FreeDrawSceneController freeDrawSceneController = (FreeDrawSceneController)m_uiLayerRootObject.GetComponentsInChildren<FreeDrawSceneController>()[0];
+            FreeDrawSceneController freeDrawSceneController = m_uiLayerRootObject.GetComponentsInChildren<FreeDrawSceneController>()[0];
             // m_userArtTexture is still null when no picture was downloaded. In that case the
             // document gets the default size and a blank layer.
             freeDrawSceneController.CreateModelAndDocument(m_userArtTexture);
