@@ -154,7 +154,7 @@ namespace CYDAVIK.PA.V1
 							if(skillResult.m_proficiencyLevel >= 3) totalProficiency++;
 							}
 							int totalInstanceSkills = instance.m_skillResults.Count;
-							elem.m_percentage = ((float)totalProficiency / (float)totalInstanceSkills);
+							elem.m_percentage = ((float)totalProficiency / totalInstanceSkills);
 						} else {
 							elem.m_percentage = instance.m_skillResults.Values.ToList()[0].m_percentage;
 						}
@@ -219,7 +219,7 @@ namespace CYDAVIK.PA.V1
 		/// When m_totalAnswers is 0 this float division gives NaN or Infinity; it does not throw.
 		/// </summary>
 		public float normalizeValue { get {
-				return (float)m_correctAnswers / (float)m_totalAnswers;
+				return (float)m_correctAnswers / m_totalAnswers;
 			}
 		}
 
