@@ -196,7 +196,7 @@ namespace CYDAVIK.ParentDashboard.V1
 						{
 							// Both prefabs come from asynchronous loads started in Start. Until
 							// they arrive, m_textPrefab and m_videoPrefab are null.
-							GameObject textElement = GameObject.Instantiate(m_textPrefab, m_contentTransform, false) as GameObject;
+							GameObject textElement = GameObject.Instantiate(m_textPrefab, m_contentTransform, false);
 
 							TextMeshProUGUI bodyText = textElement.GetComponentInChildren<TextMeshProUGUI> (); 
 							if (bodyText != null) 
@@ -221,7 +221,7 @@ namespace CYDAVIK.ParentDashboard.V1
 						if (p_data.elements [i].elementType == "VIDEO" && p_data.elements [i].videoContent != null) 
 						{
 							// Video - instantiate element
-							GameObject videoElement = GameObject.Instantiate(m_videoPrefab, m_contentTransform, false) as GameObject;
+							GameObject videoElement = GameObject.Instantiate(m_videoPrefab, m_contentTransform, false);
 
 							// Video - set length text
 							Transform videoLengthNode = videoElement.transform.Find (TIMING_PATH);

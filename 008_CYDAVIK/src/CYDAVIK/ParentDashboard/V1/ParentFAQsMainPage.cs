@@ -181,7 +181,7 @@ namespace CYDAVIK.ParentDashboard.V1
         private void AddFaq(Faq p_faq)
         {
             // Elements are parented under the scroll content in faq order.
-            GameObject questionElement = GameObject.Instantiate (m_questionPrefab, m_contentTransform, false) as GameObject;
+            GameObject questionElement = GameObject.Instantiate (m_questionPrefab, m_contentTransform, false);
 
             FaqContainer container = questionElement.AddComponent<FaqContainer> ();
             container.SetupData();
