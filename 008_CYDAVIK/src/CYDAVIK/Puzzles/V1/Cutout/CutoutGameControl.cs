@@ -221,7 +221,7 @@ namespace CYDAVIK.Puzzles.V1.Cutout {
 			InitializeAudio(puzzlePayload.m_engineInfo.m_contentInfo.m_genericPuzzleInfo.m_backgroundMusicPaths, puzzlePayload.m_engineInfo.m_contentInfo.m_puzzleCompletionAudioPath);
 
 			// Find the game area parent
-			PuzzleUiRoot uiRoot =(m_uiLayer.gameObject.GetComponent<PuzzleUiRoot>() as PuzzleUiRoot);
+			PuzzleUiRoot uiRoot =m_uiLayer.gameObject.GetComponent<PuzzleUiRoot>();
 			Transform actvityGameAreaParent = uiRoot.puzzleArea;
 
 			m_board = CutoutBoard.Create();
@@ -507,7 +507,7 @@ namespace CYDAVIK.Puzzles.V1.Cutout {
 				m_listenToIntroAudio = false;
 			}
 
-			PuzzleUiRoot uiRoot =(m_uiLayer.gameObject.GetComponent<PuzzleUiRoot>() as PuzzleUiRoot);
+			PuzzleUiRoot uiRoot =m_uiLayer.gameObject.GetComponent<PuzzleUiRoot>();
 
 			if (uiRoot.listenButton != null)
 			{
