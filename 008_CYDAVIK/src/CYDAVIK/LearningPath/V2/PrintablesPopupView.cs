@@ -296,9 +296,7 @@ namespace CYDAVIK.LearningPath.V2
 
             // Width over height, for example 800x600 gives about 1.33. A zero-height texture would
             // give Infinity or NaN.
-            float temp = image.width / (float)image.height;
-
-            _arFitter.aspectRatio = temp;
+            _arFitter.aspectRatio = image.width / (float)image.height;
             _arFitter.aspectMode = AspectRatioFitter.AspectMode.FitInParent;
 
             _printPreviewImage.texture = image;

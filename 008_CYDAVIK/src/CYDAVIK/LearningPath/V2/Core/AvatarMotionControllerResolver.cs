@@ -22,8 +22,7 @@ namespace CYDAVIK.LearningPath.V2.Core
         /// </summary>
         public IAvatarMotionController Resolve(GameObject obj, string category = "animator")
         {
-            var temp = _container.Resolve<IAvatarMotionController>(obj, category);
-            return temp;
+            return _container.Resolve<IAvatarMotionController>(obj, category);
         }
     }
 }
