@@ -60,17 +60,17 @@ namespace CYDAVIK.LearningPath.V2
 
             // The cookie domain is the last two dot parts of ServerURI, the same as in the
             // multi-activity controller. For example, a.b.c gives ".b.c".
-            string[] array = AppData.ServerURI.Split(new char[]
+            string[] uriParts = AppData.ServerURI.Split(new char[]
             {
                 '.'
             });
-            string value = array[array.Length - 2];
-            string value2 = array[array.Length - 1];
-            string text = string.Format(".{0}.{1}", value, value2);
+            string rootDomainUrl = uriParts[uriParts.Length - 2];
+            string domainExtension = uriParts[uriParts.Length - 1];
+            string cookieDomain = string.Format(".{0}.{1}", rootDomainUrl, domainExtension);
 
-            UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.SiteRootUrl), "pathid", activityInfo.PathId.ToString(), text);
-            UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.SiteRootUrl), "lessonid", activityInfo.LessonId.ToString(), text);
-            UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.SiteRootUrl), "lastactivityarea", "path", text);
+            UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.SiteRootUrl), "pathid", activityInfo.PathId.ToString(), cookieDomain);
+            UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.SiteRootUrl), "lessonid", activityInfo.LessonId.ToString(), cookieDomain);
+            UnityWebviewController.instance.m_Webview.SetCookie(WebServicesWrapper.instance.GetDomainWithKey(ServicesWrapperBase.DomainKey.SiteRootUrl), "lastactivityarea", "path", cookieDomain);
 
             NavigationEventRequestedSC setRequestVo = new NavigationEventRequestedSC(path, queryParameters);
             Transmitter.instance.Send(setRequestVo);
