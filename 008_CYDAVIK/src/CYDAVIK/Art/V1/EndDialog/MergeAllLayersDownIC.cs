@@ -95,7 +95,7 @@ namespace CYDAVIK.Art.V1.EndDialog
         {
             // The texture rect is turned into 0..1 UVs for GetPixelBilinear, e.g. x 64 on a
             // 256-wide texture gives 0.25.
-            var rect1 = new Rect(
+            var uvRect = new Rect(
                 upTexRect.x / texture.width,
                 upTexRect.y / texture.height,
                 upTexRect.width / texture.width,
@@ -111,8 +111,8 @@ namespace CYDAVIK.Art.V1.EndDialog
                 {
                     var dx = (x - upRect.x) / upRect.width;
                     var dy = (y - upRect.y) / upRect.height;
-                    var u = rect1.x + dx * rect1.width;
-                    var v = rect1.y + dy * rect1.height;
+                    var u = uvRect.x + dx * uvRect.width;
+                    var v = uvRect.y + dy * uvRect.height;
                     var c = texture.GetPixelBilinear(u, v);
                     c *= color;
                     texMerged.SetPixel(x, y, c);
@@ -123,7 +123,7 @@ namespace CYDAVIK.Art.V1.EndDialog
         void MergeTexture(Texture2D texture, Texture2D texMerged,
             Rect upRect, Rect upTexRect, Color color)
         {
-            var rect1 = new Rect(
+            var uvRect = new Rect(
                 upTexRect.x / texture.width,
                 upTexRect.y / texture.height,
                 upTexRect.width / texture.width,
@@ -139,8 +139,8 @@ namespace CYDAVIK.Art.V1.EndDialog
                 {
                     var dx = (x - upRect.x) / upRect.width;
                     var dy = (y - upRect.y) / upRect.height;
-                    var u = rect1.x + dx * rect1.width;
-                    var v = rect1.y + dy * rect1.height;
+                    var u = uvRect.x + dx * uvRect.width;
+                    var v = uvRect.y + dy * uvRect.height;
                     var cU = texture.GetPixelBilinear(u, v) * color;
                     var cD = texMerged.GetPixel(x, y);
                     // Blends the tinted upper pixel over what is already in the merged texture.
