@@ -408,25 +408,25 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
 
                 Blitter.Blur(outlines, 0, 2.0f, 2, Blitter.BlurType.StandardGauss);
 
-                var result2 = RenderTexture.GetTemporary(sourceTextureDef.Value.size.x, sourceTextureDef.Value.size.y, 0, RenderTextureFormat.ARGB32);
-                Graphics.Blit(mask, result2);
+                var resultRenderTexture = RenderTexture.GetTemporary(sourceTextureDef.Value.size.x, sourceTextureDef.Value.size.y, 0, RenderTextureFormat.ARGB32);
+                Graphics.Blit(mask, resultRenderTexture);
                 Destroy(mask);
                 mask = null;
 
                 // Alpha blending places the outline overlay over the picture that was copied into
-                // result2 just before.
-                Graphics.Blit(outlines, result2, Blitter.GetAdditiveBlitMaterial(Blitter.BlendEnum.SrcAlphaOneMinusSrcAlpha));
+                // resultRenderTexture just before.
+                Graphics.Blit(outlines, resultRenderTexture, Blitter.GetAdditiveBlitMaterial(Blitter.BlendEnum.SrcAlphaOneMinusSrcAlpha));
                 Destroy(outlines);
                 outlines = null;
 
                 result = new Texture2D(sourceTextureDef.Value.size.x, sourceTextureDef.Value.size.y, TextureFormat.ARGB32, false);
                 result.filterMode = FilterMode.Bilinear;
 
-                RenderTexture.active = result2;
+                RenderTexture.active = resultRenderTexture;
                 result.ReadPixels(new Rect(0, 0, result.width, result.height), 0, 0);
                 result.Apply();
                 RenderTexture.active = null;
-                RenderTexture.ReleaseTemporary(result2);
+                RenderTexture.ReleaseTemporary(resultRenderTexture);
             }
             else
             {
