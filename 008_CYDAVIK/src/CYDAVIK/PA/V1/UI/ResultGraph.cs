@@ -68,9 +68,9 @@ namespace CYDAVIK.PA.V1.UI
                     if (items.instanceInfo.m_skillResults.Count > 1)
                     {
                         int i = 0;
-                        foreach (var item2 in items.instanceInfo.m_skillResults.Values.ToList())
+                        foreach (var skillResult in items.instanceInfo.m_skillResults.Values.ToList())
                         {
-                            if (item2.m_proficiencyLevel >= 3)
+                            if (skillResult.m_proficiencyLevel >= 3)
                             {
                                 i++;
                             }
