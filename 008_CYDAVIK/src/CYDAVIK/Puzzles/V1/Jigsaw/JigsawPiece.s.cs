@@ -422,8 +422,8 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
             float angleInDeg = gameObject.transform.localRotation.eulerAngles.z;
             // At 90 and 270 degrees the piece's width and height swap on screen, so the border
             // math reads the other axis.
-            bool isWidthAndHeightSwapped = Mathf.Approximately(angleInDeg, 90) || Mathf.Approximately(angleInDeg, TWO_HUNDRED_SEVENTY_DEGREES);
-            bool isUpsideDown = Mathf.Approximately(angleInDeg, 180);
+            bool isWidthAndHeightSwapped = Mathf.Approximately(angleInDeg, NINETY_DEGREES) || Mathf.Approximately(angleInDeg, TWO_HUNDRED_SEVENTY_DEGREES);
+            bool isUpsideDown = Mathf.Approximately(angleInDeg, ONE_HUNDRED_EIGHTY_DEGREES);
 
             //Because piece can be in 4 rotated positions, width and height should be flipped when angle is (90 or 270) degrees.
             float width = isWidthAndHeightSwapped ? m_pieceHeight : m_pieceWidth;
@@ -531,11 +531,11 @@ namespace CYDAVIK.Puzzles.V1.Jigsaw
                 Vector2 newSnapToPos = p.gameObject.transform.position;
 
                 //Check difference depending on angle sides, transform coordinates depending on angle
-                if (Mathf.Approximately(pieceAngle, 0))
+                if (Mathf.Approximately(pieceAngle, ZERO_DEGREES))
                 {
                     newSnapToPos += difference;
                 } 
-                else if (Mathf.Approximately(pieceAngle, 90f))
+                else if (Mathf.Approximately(pieceAngle, NINETY_DEGREES))
                 {
                     // At 90 degrees the board offset is rotated a quarter turn, so an offset of
                     // (10, 0) becomes (0, 10) on screen before it is added to p's position.
