@@ -129,18 +129,18 @@ namespace CYDAVIK.LearningPath.V2.Utils {
     private void OnLoadAssetBundle (string bundleKey, BundleManifestPayload payload) {
       if (payload.m_bundlePaths != null) {
         foreach (var bundle in payload.m_bundlePaths) {
-          var temp = payload.m_bundleInfo[bundle.Key]["manifest"];
+          var bundleManifest = payload.m_bundleInfo[bundle.Key]["manifest"];
           // Each bundle URL is the CDN root followed by "/" and the relative path from the
           // payload.
-          temp.Url = WebServices.V1.WebServicesWrapper.instance.GetDomainWithKey ("cdn_content_root_url") + "/" + bundle.Value;
+          bundleManifest.Url = WebServices.V1.WebServicesWrapper.instance.GetDomainWithKey ("cdn_content_root_url") + "/" + bundle.Value;
 
-          BundleLoadTool.Instance.LoadAllBundles (temp, () => {
-            var temp2 = BundleLoadTool.Instance.GetAssetBundle (temp.Key);
+          BundleLoadTool.Instance.LoadAllBundles (bundleManifest, () => {
+            var assetBundle = BundleLoadTool.Instance.GetAssetBundle (bundleManifest.Key);
 
-            _loadedAssetBundles[bundleKey] = temp2;
+            _loadedAssetBundles[bundleKey] = assetBundle;
             _isLoading[bundleKey] = false;
             foreach (var callback in _callbacks[bundleKey]) {
-              callback (temp2);
+              callback (assetBundle);
             }
 
             _callbacks[bundleKey].Clear ();
