@@ -450,8 +450,7 @@ namespace CYDAVIK.Classroom.V1
         {
             Debug.Log("OnGroupInfoRequestComplete ==> " + jsonPayload);
 
-            // The argument already has this type, so the cast does not change anything.
-            ClassroomCYDAVIKWebServicesResponse<ActivityGroupInfoPayload> castplayload = (ClassroomCYDAVIKWebServicesResponse<ActivityGroupInfoPayload>)jsonPayload;
+            ClassroomCYDAVIKWebServicesResponse<ActivityGroupInfoPayload> castplayload = jsonPayload;
             StartCoroutine(m_activityGroupPopup.Initialize(castplayload.m_payload, m_groupActivityName));
         }
 

@@ -81,13 +81,13 @@ namespace CYDAVIK.DalneTia.AssetLoader
             // because the folder name alone is non-empty.
             if (!CheckParams<GetAssetCallback<T>>(loadRequest.m_partialAssetPath, callback))
             {
-                InvokeCallback((bool)false, default(T), sender, loadRequest, callback);
+                InvokeCallback(false, default(T), sender, loadRequest, callback);
                 yield break;
             }
 
             if (loadRequest != null)
             {
-                assetLoaded = (UnityEngine.Object)Resources.Load(loadRequest.m_partialAssetPath, typeof(T));
+                assetLoaded = Resources.Load(loadRequest.m_partialAssetPath, typeof(T));
             }
 
             // One frame is yielded so the callback never runs in the same frame as GetAsset.
@@ -108,11 +108,11 @@ namespace CYDAVIK.DalneTia.AssetLoader
 
             if (assetLoaded != null)
             {
-                InvokeCallback((bool)true, assetLoaded as T, sender, loadRequest, callback);
+                InvokeCallback(true, assetLoaded as T, sender, loadRequest, callback);
             }
             else
             {
-                InvokeCallback((bool)false, assetLoaded as T, sender, loadRequest, callback);
+                InvokeCallback(false, assetLoaded as T, sender, loadRequest, callback);
                 Debug.LogError("WaitAssetFromResources, texture not found = " + loadRequest.m_partialAssetPath);
             }
 
@@ -124,7 +124,7 @@ namespace CYDAVIK.DalneTia.AssetLoader
 
             if (!CheckParams<GetAssetCallback<T>>(partialPathFromJson, callback))
             {
-                InvokeCallback((bool)false, default(T), sender, loadRequest, callback);
+                InvokeCallback(false, default(T), sender, loadRequest, callback);
                 yield break;
             }
 
@@ -143,7 +143,7 @@ namespace CYDAVIK.DalneTia.AssetLoader
                     if (typeResultAsset == typeof(TextAsset))
                     {
                         Debug.LogError("DynamicAssetloader does not support to load TextAsset form LOAD_FROM_WEB");
-                        InvokeCallback((bool)false, assetLoaded as T, sender, loadRequest, callback);
+                        InvokeCallback(false, assetLoaded as T, sender, loadRequest, callback);
                         yield break;
                     }
                     else if (typeResultAsset == typeof(Texture2D))
@@ -164,7 +164,7 @@ namespace CYDAVIK.DalneTia.AssetLoader
                     else
                     {
                         Debug.LogError("Asset not found on web");
-                        InvokeCallback((bool)false, assetLoaded as T, sender, loadRequest, callback);
+                        InvokeCallback(false, assetLoaded as T, sender, loadRequest, callback);
                         yield break;
                     }
 
@@ -172,13 +172,13 @@ namespace CYDAVIK.DalneTia.AssetLoader
                     // becomes "star.png"; a path with no '/' keeps its full text because
                     // LastIndexOf returns -1.
                     assetLoaded.name = partialPathFromJson.Substring(partialPathFromJson.LastIndexOf('/') + 1);
-                    InvokeCallback((bool)true, assetLoaded as T, sender, loadRequest, callback);
+                    InvokeCallback(true, assetLoaded as T, sender, loadRequest, callback);
                 }
                 else
                 {
                     // The callback runs before the error is tracked, so a throwing callback is
                     // reported by InvokeCallback first.
-                    InvokeCallback((bool)false, assetLoaded as T, sender, loadRequest, callback);
+                    InvokeCallback(false, assetLoaded as T, sender, loadRequest, callback);
                     Debug.Log("WWW Error: " + www.error);
                     string messageError = this.GetType().Name + ": We have error when we download " + typeof(T) + " url = " + www.url;
                     ErrorHandler.TrackError(CYDAVIK.Error.V1.ErrorCategory.CAN_NOT_LOAD_RES

@@ -196,14 +196,14 @@ namespace CYDAVIK.DalneTia.MyRoom
 
 			// C# % keeps the sign, so a size below the base gives a negative remainder and a
 			// positive shift; e.g. width 296 gives -31 * -4 = 124.
-			int MofW1 = (int)(mPixyScale * ((mTexture1Width - mMinX) % 10));
-			int MofH1 = (int)(mMaxHmax1 - (mPixyScale * ((mTexture1Height - mMinY) % 10)));
+			int MofW1 = mPixyScale * ((mTexture1Width - mMinX) % 10);
+			int MofH1 = mMaxHmax1 - (mPixyScale * ((mTexture1Height - mMinY) % 10));
 
-			int MofW2 = (int)(mPixyScale * ((mTexture2Width - mMinX) % 10));
-			int MofH2 = (int)(mMaxHmax1 - (mPixyScale * ((mTexture2Height - mMinY) % 10)));
+			int MofW2 = mPixyScale * ((mTexture2Width - mMinX) % 10);
+			int MofH2 = mMaxHmax1 - (mPixyScale * ((mTexture2Height - mMinY) % 10));
 
-			int MofWBG = (int)(mPixyScale * ((mMaxWmax1 - mMinX) % 10));
-			int MofHBG = (int)(mPixyScale * ((mMaxHmax1 - mMinY) % 10));
+			int MofWBG = mPixyScale * ((mMaxWmax1 - mMinX) % 10);
+			int MofHBG = mPixyScale * ((mMaxHmax1 - mMinY) % 10);
 
 			// The canvas shift is stored so RoomAvatar can add it when placing the avatar and
 			// subtract it when saving.

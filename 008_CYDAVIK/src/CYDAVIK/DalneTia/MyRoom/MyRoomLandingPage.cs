@@ -94,7 +94,7 @@ namespace CYDAVIK.DalneTia.MyRoom
 			Transmitter.instance.Send(
 				new NavigationEventRequestedSC (
 					"StudentHomepageMain", 
-					(Dictionary<string, string>)null, 
+					null, 
 					false
 				)
 			);

@@ -166,7 +166,7 @@ namespace CYDAVIK.DalneTia.Popups
                     {
                         string tempKey = post.Name;
                         // A non-string value is sent as its JSON text.
-                        JToken targetIntent = (JToken)post.Value;
+                        JToken targetIntent = post.Value;
                         if (p_key == tempKey)
                         {
                             Transmitter.instance.Send(new NavigationEventRequestedSC(targetIntent.ToString()));

@@ -103,8 +103,8 @@ namespace CYDAVIK.DalneTia.Texture {
             TextureConfigScale scale = new TextureConfigScale();
             // This stores the real ratio after rounding. For example, 301 wide at 0.9 gives 271,
             // and 271/301 is about 0.9003.
-            scale.x = (float)newWidth / (float)texture.width;
-            scale.y = (float)newHeight / (float)texture.height;
+            scale.x = (float)newWidth / texture.width;
+            scale.y = (float)newHeight / texture.height;
 
             Debug.Log("scale.x "+scale.x);
             Debug.Log("scale.y "+scale.y);
@@ -135,8 +135,8 @@ namespace CYDAVIK.DalneTia.Texture {
             // The smaller ratio is used so both sides fit while keeping the aspect ratio. For
             // example, 1024x512 into 256x256 gives 0.25 and 0.5, so 0.25 is used, giving 256x128.
             // Limits larger than the texture scale it up.
-            float ratioWidth = (float)maxWidth / (float)texture.width;
-            float ratioHeight = (float)maxHeight / (float)texture.height;
+            float ratioWidth = (float)maxWidth / texture.width;
+            float ratioHeight = (float)maxHeight / texture.height;
 
             Debug.Log("ratioWidth " + ratioWidth);
             Debug.Log("ratioHeight " + ratioHeight);

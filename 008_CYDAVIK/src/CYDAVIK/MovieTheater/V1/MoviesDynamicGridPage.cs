@@ -68,7 +68,7 @@ namespace CYDAVIK.MovieTheater.V1
             m_buttonsList = new List<List<ThumbnailButton>>();
 			m_theatreScrollPrefab = Resources.Load("MovieTheaterScrollUI") as GameObject;
 			m_theatreItemPrefab = Resources.Load("TheatreItem") as GameObject;
-			GameObject theatreObj = Instantiate(m_theatreScrollPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject theatreObj = Instantiate(m_theatreScrollPrefab, Vector3.zero, Quaternion.identity);
 			m_theatreScroll = theatreObj.transform.Find("Content/MovieTheater/ScreenTarget/NavigationUI/TheatreScroll");
 			m_wrapper = m_theatreScroll.parent.gameObject;
 			m_theatreScroll.localScale = Vector3.one;

@@ -46,7 +46,7 @@ namespace CYDAVIK.StudentHomepage.V1
             GameObject prefab = ResourceLoader.Load(us ? PREFAB_HOMEPAGE_LAYOUT_US : PREFAB_HOMEPAGE_LAYOUT_INTERNATIONAL) as GameObject;
             // Instantiate throws when the prefab failed to load, so the null check does not cover
             // that case.
-            GameObject homePageGameObj = GameObject.Instantiate(prefab) as GameObject;
+            GameObject homePageGameObj = GameObject.Instantiate(prefab);
             if (homePageGameObj != null)
             {
                 StudentHomepage homepage = homePageGameObj.GetComponent<StudentHomepage>();

@@ -327,7 +327,7 @@ namespace CYDAVIK.DalneTia.MyRoom.UI
         public static SpendTicketsModal Create(RectTransform parent, SpendTicketsParameters parameters)
         {
             var prefab = Resources.Load(PREFAB_NAME) as GameObject;
-            var go = Instantiate(prefab) as GameObject;
+            var go = Instantiate(prefab);
             var icb = go.GetComponent<SpendTicketsModal>();
 
             go.transform.SetParent(parent, false);
