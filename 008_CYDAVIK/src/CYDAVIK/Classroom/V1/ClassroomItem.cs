@@ -450,8 +450,7 @@ namespace CYDAVIK.Classroom.V1
         {
             Debug.Log("OnGroupInfoRequestComplete ==> " + jsonPayload);
 
-            ClassroomCYDAVIKWebServicesResponse<ActivityGroupInfoPayload> castplayload = jsonPayload;
-            StartCoroutine(m_activityGroupPopup.Initialize(castplayload.m_payload, m_groupActivityName));
+            StartCoroutine(m_activityGroupPopup.Initialize(jsonPayload.m_payload, m_groupActivityName));
         }
 
         private void OnAudioReady(string id)

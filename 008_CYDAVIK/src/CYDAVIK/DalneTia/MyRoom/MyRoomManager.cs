@@ -683,8 +683,7 @@ namespace CYDAVIK.DalneTia.MyRoom
         public int MemoryItemCount()
         {
             int countLocations = model.LocationsItemCount();
-            int count = countLocations;
-            return count;
+            return countLocations;
         }
         
         /// <summary>
