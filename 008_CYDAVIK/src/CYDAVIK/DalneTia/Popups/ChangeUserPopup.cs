@@ -505,8 +505,8 @@ namespace CYDAVIK.DalneTia.Popups
             // on every close, including the one after ChangeUser.
             if (SceneManager.GetActiveScene().name == "TeacherLanding")
             {
-                TeacherLandingAnalytics tl9 = new TeacherLandingAnalytics();
-                tl9.SendAnalyticsChangeUserLogoutPrompt(false);
+                TeacherLandingAnalytics analytics = new TeacherLandingAnalytics();
+                analytics.SendAnalyticsChangeUserLogoutPrompt(false);
             }
 
             CloseWindow();

@@ -45,12 +45,12 @@ namespace CYDAVIK.DalneTia.TeacherLanding
                 // student".
                 m_allUsersToggle.gameObject.AddComponent<TeacherLandingDropdownItem>();
                 TeacherLandingDropdownItem component = m_allUsersToggle.GetComponent<TeacherLandingDropdownItem>();
-                ClassroomInfo component2 = new ClassroomInfo
+                ClassroomInfo allUsersInfo = new ClassroomInfo
                 {
                     name = "All Users",
                     id = "0"
                 };
-                component.m_itemInfo = component2;
+                component.m_itemInfo = allUsersInfo;
                 m_text.text = component.m_itemInfo.name;
                 m_text.GetComponent<TextToTranslate_ParentLanding>().RefreshDumpKeyAndTranslate();
                 m_classroomInfo = component.m_itemInfo;

@@ -716,14 +716,14 @@ namespace CYDAVIK.DalneTia.Texture {
             string[] argsList = argsLine.Split(splitToken);
             for (int loop=0; loop<argsList.Length; loop++) {
                 string argsString = argsList[loop].Trim();
-                string[] argsSet2 = argsString.Split(spaceToken);
+                string[] keyAndValue = argsString.Split(spaceToken);
                 string key = null;
                 string value = null;
-                if (argsSet2.Length>=1) {
-                    key = argsSet2[0];
+                if (keyAndValue.Length>=1) {
+                    key = keyAndValue[0];
                 }
-                if (argsSet2.Length>=2) {
-                    value = argsSet2[1];
+                if (keyAndValue.Length>=2) {
+                    value = keyAndValue[1];
                 }
 
                 Debug.Log("key="+key+"= "+value);
@@ -770,9 +770,9 @@ namespace CYDAVIK.DalneTia.Texture {
 
             for (int loop=0; loop<lines.Length; loop++) {
                 string line = lines[loop].Trim();
-                char[] splitToken2 = new char[]{' '};
+                char[] spaceToken = new char[]{' '};
 
-                string[] words = line.Split(splitToken2);
+                string[] words = line.Split(spaceToken);
                 TextureToolProcessTexture processTexture = new TextureToolProcessTexture();
                 if (words.Length>1) {
                     processTexture.m_uniqueId = words[0].Trim();

@@ -288,13 +288,13 @@ namespace CYDAVIK.MovieTheater.V1
 					Image tiTmnbImage = tempItem.transform.Find("Image").GetComponent<Image>();
 					tiTmnbImage.material = null;
 					Text tiNameText = tempItem.transform.Find("Text").GetComponent<Text>();
-					var comp1 = tempItem.AddComponent<ThumbnailButton>();
-					comp1.mvDynGridMenu = this;
+					var thumbnailButton = tempItem.AddComponent<ThumbnailButton>();
+					thumbnailButton.mvDynGridMenu = this;
 					var btnInfo = new MovieButtonInfo(tiTmnbImage, tiNameText, bs);
-					comp1.buttonInfo = btnInfo;
-					comp1.type = ThumbnailButton.ButtonType.ORDINARY;
+					thumbnailButton.buttonInfo = btnInfo;
+					thumbnailButton.type = ThumbnailButton.ButtonType.ORDINARY;
 					tiNameText.text = bs.iconText;
-					m_buttonsList[m_buttonsList.Count - 1].Add(comp1);
+					m_buttonsList[m_buttonsList.Count - 1].Add(thumbnailButton);
 					StartCoroutine(LoadAndSetSprite(btnInfo));
 				}
 				else

@@ -289,15 +289,15 @@ namespace CYDAVIK.DalneTia.Activities.V1
 
             builder.imagePath(image_path);
 
-            int parsed_pathId = 0;
-            if(int.TryParse(lessonId, out parsed_pathId)) {
-                builder.lessonId(parsed_pathId);
+            int parsed_lessonId = 0;
+            if(int.TryParse(lessonId, out parsed_lessonId)) {
+                builder.lessonId(parsed_lessonId);
             }
 
-            int parsed_pathId2 = 0;
-            if (int.TryParse(pathId, out parsed_pathId2))
+            int parsed_pathId = 0;
+            if (int.TryParse(pathId, out parsed_pathId))
             {
-                builder.pathId(parsed_pathId2);
+                builder.pathId(parsed_pathId);
             }
 
             int parsed_activityLevel = 0;
