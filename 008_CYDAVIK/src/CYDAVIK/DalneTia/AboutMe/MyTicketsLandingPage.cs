@@ -645,7 +645,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 				yield return BundleStorage.instance.WaitForGameObject(PREFAB_NAME, OnTicketLoaded, TICKET_PREFAB, this);
 
 				//Tick Row
-				if (currentTickCount % 5 == 0)
+				if (currentTickCount % TICKS_PER_ROW == 0)
 				{
 					BundleStorage.GetGameObjectCallback OnTallyLoaded = (isSuccess, gameObject, request) =>
 					{
@@ -654,7 +654,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 						currentTick = gameObject;
 						currentTick.transform.SetParent(_tallyArea.transform, false);
 
-						if (currentTickCount % 5 == 0)
+						if (currentTickCount % TICKS_PER_ROW == 0)
 						{
 							foreach (Transform t in currentTick.transform)
 							{
@@ -668,7 +668,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 				//orange ticks
 				if (currentTick != null)
 				{
-					currentTick.transform.GetChild(currentTickCount % 5).gameObject.SetActive( true );
+					currentTick.transform.GetChild(currentTickCount % TICKS_PER_ROW).gameObject.SetActive( true );
 					currentTickCount++;
 				}
 
