@@ -100,15 +100,15 @@ namespace CYDAVIK.DalneTia.Popups
 
         public override void SelectCustomEvent(string p_custom)
         {
-            string foo = string.Empty;
+            string customEvent = string.Empty;
             // The email-sent event is used only when there is no session token. Logged-in users
             // pass an empty string, which keeps the content's existing appear event.
             if(string.IsNullOrEmpty(AppSessionManager.instance.GetToken()))
             {
-                foo = p_custom;
+                customEvent = p_custom;
             }
 
-            base.SelectCustomEvent(foo);
+            base.SelectCustomEvent(customEvent);
         }
     }
 }
