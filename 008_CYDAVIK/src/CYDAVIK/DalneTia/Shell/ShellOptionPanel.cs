@@ -119,9 +119,7 @@ namespace CYDAVIK.DalneTia.Shell
                 // isParentDashboardActiveOnCom) || China || Japan || Taiwan. Example: an
                 // international zh_TW build gives true; an international build in any other
                 // language gives false.
-                bool isBool = !isIntl && isParentDashboardActiveOnCom || isChina || isJapan || isTaiwan;
-
-                return isBool;
+                return !isIntl && isParentDashboardActiveOnCom || isChina || isJapan || isTaiwan;
             }
         }
 
