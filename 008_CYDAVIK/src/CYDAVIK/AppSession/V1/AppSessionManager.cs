@@ -239,7 +239,7 @@ namespace CYDAVIK.AppSession.V1
 
 				if (m_data == null)
 					m_data = new SessionData();
-				m_data.loginData = (UserDataModel)payload.m_payload;
+				m_data.loginData = payload.m_payload;
 				UserDataManager.instance.Initialize(m_data.loginData);
 
 
@@ -269,7 +269,7 @@ namespace CYDAVIK.AppSession.V1
 				PlayerPrefs.SetString(CONTENT_HASH_PLAYER_PREFS, instance.GetLoginHash());
 				PlayerPrefs.Save();
 
-				Transmitter.instance.Send(new LoginSuccessSC((UserDataModel)payload.m_payload));
+				Transmitter.instance.Send(new LoginSuccessSC(payload.m_payload));
 			}
 			else
 			{

@@ -288,7 +288,7 @@ namespace CYDAVIK.UnityAudio.V1
             int clampedSamples = Mathf.Clamp(sample, 0, m_audioSrc.clip.samples);
             // Sample index mapped to seconds by fraction of the clip; e.g. 22050 of 44100 samples
             // in a 2 s clip gives 1 s.
-            float soundPosition = ((float)clampedSamples / (float)m_audioSrc.clip.samples) * m_audioSrc.clip.length;
+            float soundPosition = ((float)clampedSamples / m_audioSrc.clip.samples) * m_audioSrc.clip.length;
 
             SetCurrentPosition(soundPosition, forcePlay);
         }

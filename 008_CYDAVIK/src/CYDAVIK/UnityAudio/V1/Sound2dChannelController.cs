@@ -47,7 +47,7 @@ namespace CYDAVIK.UnityAudio.V1
 
 			m_groupDict = new Dictionary<AudioGroupType, AudioMixerGroup>();
 			var groupValues = Enum.GetValues(typeof (AudioGroupType)) as AudioGroupType[] ;
-			var masterAudioMixer = Resources.Load<AudioMixer>(AUDIO_MIXER_NAME) as AudioMixer;
+			var masterAudioMixer = Resources.Load<AudioMixer>(AUDIO_MIXER_NAME);
             if (masterAudioMixer == null)
             {
                 Debug.LogError(string.Format("{0} was not found. Audio will not work.", AUDIO_MIXER_NAME));

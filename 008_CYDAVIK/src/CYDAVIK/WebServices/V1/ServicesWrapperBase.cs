@@ -902,7 +902,7 @@ namespace CYDAVIK.WebServices.V1
             // runs, so requests made inside that callback already use the new token.
             if(payload is WebServicesResponse)
             {
-                WebServicesResponse response = payload as WebServicesResponse;
+                WebServicesResponse response = payload;
                 if(!string.IsNullOrEmpty(response.m_token))
                 {
                     AppSessionManager.instance.SetNewToken(response.m_token);

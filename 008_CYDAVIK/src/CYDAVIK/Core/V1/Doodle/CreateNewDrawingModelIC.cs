@@ -126,8 +126,8 @@ namespace CYDAVIK.Core.V1.Doodle
 			toolContainer.Add(new NgoneTool(i++, SHAPE_TOOLBOX_CONTAINER_ID, 0, false, false, 32));
 			// A five-pointed star and a four-pointed star, each with its own start angle, inner
 			// ratio and flag set.
-			toolContainer.Add(new StarTool(i++, SHAPE_TOOLBOX_CONTAINER_ID, (float)Mathf.PI/10, false, false, 5, 0.4f, 1f));
-			toolContainer.Add(new StarTool(i++, SHAPE_TOOLBOX_CONTAINER_ID, (float)Mathf.PI/4, true, false, 4, 0.33f, 1f));
+			toolContainer.Add(new StarTool(i++, SHAPE_TOOLBOX_CONTAINER_ID, Mathf.PI/10, false, false, 5, 0.4f, 1f));
+			toolContainer.Add(new StarTool(i++, SHAPE_TOOLBOX_CONTAINER_ID, Mathf.PI/4, true, false, 4, 0.33f, 1f));
 			toolContainer.Add(new RombTool(i++, SHAPE_TOOLBOX_CONTAINER_ID, 0, false, false));
 			toolContainer.Add(new TrapezeTool(i++, SHAPE_TOOLBOX_CONTAINER_ID, 0, false, false, 0.6f, 0.6f));
 			toolContainer.Add(new CircleTool(i++, SHAPE_TOOLBOX_CONTAINER_ID, false, false, 64));

@@ -33,7 +33,7 @@ namespace CYDAVIK.Core.V1.Utils
 			{
 			}
 
-			return (int)vValue;
+			return vValue;
 		}
 
 		public static float FloatGet (JsonData aJsonData, string aKey, float aValueDefault)

@@ -20,7 +20,7 @@ namespace CYDAVIK.Core.V1.Doodle.PaintByExample
             int count = 0;
             foreach (var element in children.Values)
             {
-                var pbElement = element as PaintByElement;
+                var pbElement = element;
                 
                 // Float positions are truncated to whole texels.
                 var currentPixel = currentlayerTexture.GetPixel((int) pbElement.pixelPosition.x, (int) pbElement.pixelPosition.y);

@@ -40,7 +40,7 @@ namespace CYDAVIK.Core.V1.Doodle.PaintByExample
         {
             foreach (var element in elements.children.Values)
             {
-                var pbElement = element as PaintByElement;
+                var pbElement = element;
                 
                 var newNumber = GameObject.Instantiate(m_numberPrefab);
                 m_numbers.Add(newNumber);

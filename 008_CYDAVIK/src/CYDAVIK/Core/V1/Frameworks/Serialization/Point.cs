@@ -32,8 +32,8 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
         /// </summary>
         public static Point Ceiling(Vector2  value)
         {
-            int x = checked((int)Math.Ceiling((double)value.x));
-            int y = checked((int)Math.Ceiling((double)value.y));
+            int x = checked((int)Math.Ceiling(value.x));
+            int y = checked((int)Math.Ceiling(value.y));
             return new Point(x, y);
         }
         /// <summary>
@@ -41,8 +41,8 @@ namespace CYDAVIK.Core.V1.Frameworks.Serialization
         /// </summary>
         public static Point Round(Vector2  value)
         {
-            int x = checked((int)Math.Round((double)value.x));
-            int y = checked((int)Math.Round((double)value.y));
+            int x = checked((int)Math.Round(value.x));
+            int y = checked((int)Math.Round(value.y));
             return new Point(x, y);
         }
         /// <summary>
