@@ -379,9 +379,8 @@ namespace CYDAVIK.Analytics.V1
 			}
 			private string GetAbsoluteFileName(int index)
 			{
-				string text = string.Format(this.m_fileNameFormat, index);
-				string text2 = Path.Combine(this.m_folderName, text);
-				return text2;
+				string fileName = string.Format(this.m_fileNameFormat, index);
+				return Path.Combine(this.m_folderName, fileName);
 			}
 		}
 		protected static JsonSerializerSettings jsonSSetting = new JsonSerializerSettings
