@@ -213,9 +213,9 @@ namespace CYDAVIK.Fonts.V1 {
 		/// foreign set, is Arial or is forced to Arial; otherwise the given set is used.
 		/// </summary>
 		private void RestoreFontsOnPrefab( GameObject prefabMainObj, Dictionary<string, Font> fonsDict, Dictionary<string, TMP_FontAsset> textMeshPropFonts ) {
-			FontInfo[] array = prefabMainObj.GetComponentsInChildren<FontInfo>(true);
+			FontInfo[] fontInfos = prefabMainObj.GetComponentsInChildren<FontInfo>(true);
 
-			foreach(var fontInfo in array) {
+			foreach(var fontInfo in fontInfos) {
 				// IsFontInfoOk also sets the two flags read on the following lines, so it must run
 				// first for each object.
 				if( !IsFontInfoOk(fontInfo) && m_isFontAbsentInAllDictionaries) {
