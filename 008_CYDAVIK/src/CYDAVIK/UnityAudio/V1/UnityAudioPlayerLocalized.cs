@@ -468,7 +468,7 @@ namespace CYDAVIK.UnityAudio.V1
         }
 
         /// <summary>
-        /// By instructions provided by @2021-05-13||NEWAT-1220||AssetTranslation, this parser will combine multiple 
+        /// This parser will combine multiple 
         /// context into a single resource request, then select a particular one.
         /// 
         /// As an example, the callback for this function will return a dictionary with keys not containing the language isocode from
