@@ -72,13 +72,13 @@ namespace CYDAVIK.UI.V1
             // The Camera is added alongside TextMeshToTexture on a temporary object; it is not
             // destroyed here.
             GameObject go = new GameObject("NameStamper", typeof(Camera), typeof (TextMeshToTexture));
-            TextMeshToTexture txt2 = go.GetComponent<TextMeshToTexture>();
+            TextMeshToTexture textMeshToTexture = go.GetComponent<TextMeshToTexture>();
 
             // The 1x1 size is replaced by LoadImage with the decoded image's real size.
             Texture2D imageTex = new Texture2D(1,1,TextureFormat.ARGB32,false);
             imageTex.LoadImage(Convert.FromBase64String(s));
             imageTex.Apply();
-            txt2.StampNameToTexture(imageTex, CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetUserName(), OnNameStamped);
+            textMeshToTexture.StampNameToTexture(imageTex, CYDAVIK.DalneTia.UserData.UserDataManager.instance.GetUserName(), OnNameStamped);
         }
 
         public void OnNameStamped(Texture2D tex)
