@@ -18,10 +18,8 @@ namespace CYDAVIK.Core.V1.Doodle.PaintByExample
         {
             var error = false;
             int count = 0;
-            foreach (var element in children.Values)
+            foreach (var pbElement in children.Values)
             {
-                var pbElement = element;
-                
                 // Float positions are truncated to whole texels.
                 var currentPixel = currentlayerTexture.GetPixel((int) pbElement.pixelPosition.x, (int) pbElement.pixelPosition.y);
                 var newPixel = newLayerTexture.GetPixel((int) pbElement.pixelPosition.x, (int) pbElement.pixelPosition.y);

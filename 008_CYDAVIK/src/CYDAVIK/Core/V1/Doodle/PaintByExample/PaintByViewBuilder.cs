@@ -38,10 +38,8 @@ namespace CYDAVIK.Core.V1.Doodle.PaintByExample
 
         private void BuildNumbers(PaintByElementContainer elements)
         {
-            foreach (var element in elements.children.Values)
+            foreach (var pbElement in elements.children.Values)
             {
-                var pbElement = element;
-                
                 var newNumber = GameObject.Instantiate(m_numberPrefab);
                 m_numbers.Add(newNumber);
                 
