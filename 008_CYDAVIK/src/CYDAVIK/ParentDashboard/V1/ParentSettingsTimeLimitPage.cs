@@ -207,7 +207,7 @@ namespace CYDAVIK.ParentDashboard.V1
                 {
                     UpdateAPI();
                 }
-                //As per PTL-2777, 0 hours and 0 minutes is an invalid choice, so set 15 minutes
+                //0 hours and 0 minutes is an invalid choice, so set 15 minutes
                 else if(SelectedHours == 0 && SelectedMinutes == 0 && m_handleZeroCoroutine == null)
                 {
                     // Clearing m_hasFinishedInit makes OnTimeLimitUpdated ignore the value-change

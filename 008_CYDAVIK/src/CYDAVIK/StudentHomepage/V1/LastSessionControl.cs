@@ -105,7 +105,7 @@ namespace CYDAVIK.StudentHomepage.V1
 				
 			}
         }
-		// Only for changing user, should no longer have logic in logout (for student) for OBC-1624
+		// Only for changing user, should no longer have logic in logout (for student)
 		public void ChangeUser()
 		{
             // Without a homepage control, nothing is saved and no flag is set.
