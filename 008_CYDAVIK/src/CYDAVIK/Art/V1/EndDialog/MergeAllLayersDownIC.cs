@@ -144,8 +144,7 @@ namespace CYDAVIK.Art.V1.EndDialog
                     var cU = texture.GetPixelBilinear(u, v) * color;
                     var cD = texMerged.GetPixel(x, y);
                     // Blends the tinted upper pixel over what is already in the merged texture.
-                    var temp = Layer.MixPixel(cU, cD);
-                    texMerged.SetPixel(x, y, temp);
+                    texMerged.SetPixel(x, y, Layer.MixPixel(cU, cD));
                 }
             }
         }

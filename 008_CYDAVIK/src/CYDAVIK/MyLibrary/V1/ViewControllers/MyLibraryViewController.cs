@@ -76,8 +76,7 @@ namespace CYDAVIK.MyLibrary.V1.ViewControllers
 		{
 			if (_model.SelectedCategory == null)
 			{
-				var temp = new NavigationEventRequestedSC("SiteMap", null);
-				Transmitter.instance.Send(temp);
+				Transmitter.instance.Send(new NavigationEventRequestedSC("SiteMap", null));
 			}
 			else
 			{
@@ -222,8 +221,7 @@ namespace CYDAVIK.MyLibrary.V1.ViewControllers
 
 		private void OnBookSelected(BookSelectedEventArgs eventArgs)
 		{
-			var temp = new NavigationEventRequestedSC(eventArgs.Url, eventArgs.NavigationArgs);
-			Transmitter.instance.Send(temp);
+			Transmitter.instance.Send(new NavigationEventRequestedSC(eventArgs.Url, eventArgs.NavigationArgs));
 		}
 
 		private void OnCategorySelected(string categoryKey)
