@@ -34,11 +34,11 @@ namespace CYDAVIK.AE.V1
 
                 foreach(TextQuestionSelectAWordAnswerView textAnswerView in textAnswerViews)
                 {
-                    float temp = LayoutUtility.GetPreferredWidth(textAnswerView._dropZone.transform as RectTransform);
+                    float preferredWidth = LayoutUtility.GetPreferredWidth(textAnswerView._dropZone.transform as RectTransform);
 
-                    if(temp > _prefWidth)
+                    if(preferredWidth > _prefWidth)
                     {
-                        _prefWidth = temp;
+                        _prefWidth = preferredWidth;
                     }
                 }
 

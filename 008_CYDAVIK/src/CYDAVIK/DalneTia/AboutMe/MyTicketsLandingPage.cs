@@ -519,7 +519,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 			go.transform.SetParent(_dotsArea.transform, false);
 			// Captures the page index at load time. Dots load one after another, so each dot's
 			// index matches its child position.
-			int temp = _totalPages;
+			int dotPageIndex = _totalPages;
 			go.GetComponent<Button>().onClick.AddListener(() =>
 			{
 				if (isCounting || !ticketsLoaded)
@@ -533,7 +533,7 @@ namespace CYDAVIK.DalneTia.AboutMe
 				{
 					StopCoroutine(pageFillCoroutine);
 				}
-				SetCarouselDot(temp);
+				SetCarouselDot(dotPageIndex);
 
 				pageFillCoroutine = StartCoroutine(UpdatePageTickets());
 			});

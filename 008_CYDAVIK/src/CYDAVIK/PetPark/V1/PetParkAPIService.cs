@@ -119,13 +119,13 @@ namespace CYDAVIK.PetPark.V1
         #region Utility API Calling
         public virtual void EndpointRequest<T, T2>(string endPoint, Dictionary<string, string> jsonParams, Action<T2> onSuccess, Action onFailure = null, Action onTimeout = null, int attempts = 2) where T : T2
         {
-			var temp = new EndpointRequest<T, T2>(_webServicesProvider, endPoint, jsonParams, onSuccess, onFailure, onTimeout, attempts);
+			var request = new EndpointRequest<T, T2>(_webServicesProvider, endPoint, jsonParams, onSuccess, onFailure, onTimeout, attempts);
         }
 		
 		
         public virtual void EndpointRequest<T, T2, T3>(T3 passedObject, string endPoint, Dictionary<string, string> jsonParams, Action<T2, T3> onSuccess, Action<T3> onFailure = null, Action<T3> onTimeout = null, int attempts = 2) where T : T2 
         {
-			var temp = new EndpointRequest<T, T2, T3>(_webServicesProvider, passedObject, endPoint, jsonParams, onSuccess, onFailure, onTimeout, attempts);
+			var request = new EndpointRequest<T, T2, T3>(_webServicesProvider, passedObject, endPoint, jsonParams, onSuccess, onFailure, onTimeout, attempts);
         }
         
         //Helper Method To Create Platform Store Key For Responses

@@ -90,14 +90,14 @@ namespace CYDAVIK.BookPlayerUI.V1.UI
             // The slider is created before the child lookups below, so AudioSlider.Create gets the
             // footer component itself and not a null reference.
             AudioSlider audioSlider = AudioSlider.Create(ret.GetComponent<UIFooterManager>());
-            UIFooterManager temp = ret.GetComponent<UIFooterManager>();
-            temp.m_audioSlider = audioSlider;
-            temp.m_glossaryButton = ret.transform.Find("Buttons").Find("ButtonGlossary").Find("Button").gameObject;
-            temp.m_showHideButtonTransform = ret.transform.Find("Buttons").Find("ButtonShowHide").gameObject.GetComponent<RectTransform>();
-            temp.m_pauseAfterPageToggle = ret.transform.Find("Buttons").Find("ButtonPauseToRead").Find("Button").gameObject.GetComponent<Toggle>();
-            temp.m_slowerToggle = ret.transform.Find("Buttons").Find("ButtonSlower").Find("Button").gameObject.GetComponent<Toggle>();
-            temp.m_settingsButton = ret.transform.Find("Buttons").Find("ButtonSettings").Find("Button").gameObject.GetComponent<Toggle>();
-            temp.m_settingsPanel = UISettingsPanelManager.Create(temp.m_settingsButton);
+            UIFooterManager footer = ret.GetComponent<UIFooterManager>();
+            footer.m_audioSlider = audioSlider;
+            footer.m_glossaryButton = ret.transform.Find("Buttons").Find("ButtonGlossary").Find("Button").gameObject;
+            footer.m_showHideButtonTransform = ret.transform.Find("Buttons").Find("ButtonShowHide").gameObject.GetComponent<RectTransform>();
+            footer.m_pauseAfterPageToggle = ret.transform.Find("Buttons").Find("ButtonPauseToRead").Find("Button").gameObject.GetComponent<Toggle>();
+            footer.m_slowerToggle = ret.transform.Find("Buttons").Find("ButtonSlower").Find("Button").gameObject.GetComponent<Toggle>();
+            footer.m_settingsButton = ret.transform.Find("Buttons").Find("ButtonSettings").Find("Button").gameObject.GetComponent<Toggle>();
+            footer.m_settingsPanel = UISettingsPanelManager.Create(footer.m_settingsButton);
             ret.GetComponent<UIFooterManager>().m_audioPlayer = p_audioplayer;
             return ret.GetComponent<UIFooterManager>();
         }
