@@ -58,14 +58,14 @@ namespace CYDAVIK.Assessments.V1
                 {
                     RecommendedLessonActivityInfo activity = _assessmentData.Payload.LessonInfo.GetActivityInfoById(activityId);
                     LessonActivityPlaysPayload activityPlays = _assessmentData.Payload.LessonInfo.GetActivityPlaysByIdWithAssessmentId(id, activityId);
-                    var thing = _assessmentData.Payload.LessonInfo.m_lessonActivities;
+                    var lessonActivities = _assessmentData.Payload.LessonInfo.m_lessonActivities;
                     if (activity == null)
                     {
                         continue;
                     }
                     
 
-                    if (thing != null)
+                    if (lessonActivities != null)
                     {
                         var assessmentSkills = _assessmentData.Payload.LessonInfo.GetAssessmentSkillsByIds(id);
                         List<int> lessonIdList = new List<int>();
@@ -78,7 +78,7 @@ namespace CYDAVIK.Assessments.V1
 
                         foreach (var lessonId in lessonIdList)
                         {
-                            if (thing.ContainsKey(lessonId.ToString()) && thing[lessonId.ToString()].Any(a => a == activityId))
+                            if (lessonActivities.ContainsKey(lessonId.ToString()) && lessonActivities[lessonId.ToString()].Any(a => a == activityId))
                             {
                                 var lessonMemberId = _assessmentData.Payload.LessonInfo
                                     .GetLessonActivityInfoById(lessonId).MemberLessonId;
