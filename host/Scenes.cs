@@ -421,6 +421,11 @@ namespace Host
             ("WindowsManager/Popup_KillSwitchInformative", "Popup_KillSwitchInformative", new[] { "title", "message", "Download/label_1", "Remind Me Later/label_0" }
                 .Select(c => "Content/UIPanel/" + c + ":TextMeshProUGUI,TextToTranslate_Popups")
                 .Prepend("Content/UIPanel/Remind Me Later:Image,Button").Prepend("Content/UIPanel/Download:Image,Button").ToArray()),
+            // The music video app's popup: the stores' icons and launch buttons (the store's own shown), confirm, close.
+            ("WindowsManager/Popup_MusicVideosApp", "Popup_MusicVideosApp", new[] { "Body/StoreIconContainer/Icon_Android:Image,Inactive",
+                "Body/StoreIconContainer/Icon_IOS:Image,Inactive", "Footer/LaunchButtonContainer/Google:Image,Inactive", "Footer/LaunchButtonContainer/Amazon:Image,Inactive",
+                "Footer/LaunchButtonContainer/Samsung:Image,Inactive", "Footer/LaunchButtonContainer/iOS:Image,Inactive", "Footer/ConfirmButton:Image,Button",
+                "CloseButton:Image,Button" }.Select(c => "Content/UIPanel/" + c).ToArray()),
             // An error occurred (the server's popup key): back home, close. The Just For Me message (a post-login popup): close.
             ("WindowsManager/Popup_ErrorOccured", "Popup_ErrorOccured", new[] { "BackButton", "CloseButton" }.Select(b => "Content/UIPanel/" + b + ":Image,Button").ToArray()),
             ("WindowsManager/AnnouncementPopup", "AnnouncementPopup", new[] { "Content/UIPanel/CloseButton:Image,Button" }),

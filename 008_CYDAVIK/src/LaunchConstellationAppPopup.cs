@@ -5,7 +5,8 @@ using CYDAVIK.UI.V1;
 using CYDAVIK.Deeplink.V1;
 
 /// <summary>
-/// Popup that launches the music video app by deep link once the confirm button is pressed.
+/// Popup that launches the music video app by deep link once the confirm button is pressed and
+/// the age gate is passed.
 /// </summary>
 public class LaunchConstellationAppPopup : ELAWindow
 {
@@ -34,8 +35,8 @@ public class LaunchConstellationAppPopup : ELAWindow
         System.Action agegateCallBack = AgeGateComplete;
         List<object> calbackObjects = new List<object>();
         calbackObjects.Add(agegateCallBack);
-        // The launch runs at once; the callback list is built but never handed to any age gate.
-        AgeGateComplete();
+        // The launch runs only once the age gate, handed the callback list, is passed.
+        CYDAVIK.Core.Synapse.V1.Transmitter.instance.Send(new ShowMessageSC("Popup_AgeGate", typeof(CYDAVIK.DalneTia.Popups.AgeGatePopup), calbackObjects));
     }
 
     public void AgeGateComplete()

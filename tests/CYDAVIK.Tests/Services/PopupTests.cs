@@ -491,6 +491,21 @@ namespace CYDAVIK.Tests.Services
             Assert.True(gate);
         }
     
+        /// <summary>The music video app's popup (its opener, which no page calls yet): confirm asks for the age gate, and only a
+        /// swipe across it launches the app.</summary>
+        [Fact]
+        public void TheMusicVideoAppPopupLaunchesTheAppOnlyPastTheAgeGate()
+        {
+            App.StartAsStudent();
+            var launched = App.Logged((message, type) => message.Contains("Launch the things"));
+            WindowsManager.instance.OpenMusicVideoAppPopup();
+            Press(Open<MusicVideoAppPopup>(), "ConfirmButton");
+            EngineLoop.RunFrames(2);
+            Assert.Empty(launched);
+            SwipeAcross(90);
+            Assert.Single(launched);
+        }
+    
         [Fact]
         public void WhenTheConnectionReturnsTheOnlineWarningRevalidatesTheSessionAndGoesHome()
         {
