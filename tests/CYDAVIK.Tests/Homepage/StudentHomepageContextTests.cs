@@ -75,6 +75,20 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Null(asked);
         }
 
+        /// <summary>The GS home module clears the back history on a verified homepage only: a verified site map keeps it.</summary>
+        [Fact]
+        public void OnlyAVerifiedHomepageClearsTheBackHistory()
+        {
+            Page("3");
+            int cleared = 0;
+            Transmitter.instance.AddListener<ClearActionStackSC>(c => cleared++);
+            // The scene checker's answer to a check of each scene (SceneVerifiedSC).
+            Transmitter.instance.Send(new CYDAVIK.Core.V1.Scenes.CheckSceneSC(new NavigationEventRequestedSC("SiteMap")));
+            Assert.Equal(0, cleared);
+            Transmitter.instance.Send(new CYDAVIK.Core.V1.Scenes.CheckSceneSC(new NavigationEventRequestedSC("StudentHomepageEnterprise")));
+            Assert.True(cleared > 0);
+        }
+
         /// <summary>More than 25 new lessons read "25+".</summary>
         [Fact]
         public void TheBadgeStopsAt25()

@@ -39,8 +39,13 @@ namespace CYDAVIK.Core.Rotations.V1.Modules
 
         public void HandleSC(SceneVerifiedSC command)
         {
-            // Runs on every verified scene. ClearActionStackSC is sent only when IsGsHome is true.
-            ClearStack();
+            // Only a verified homepage clears the stack, as the checkers registered in Start do.
+            // ClearActionStackSC is sent only when IsGsHome is true.
+            string scene = command.command.m_scene;
+            if (scene == HOMEPAGE_LINK1 || scene == HOMEPAGE_LINK2 || scene == NATIVE_HOMEPAGE)
+            {
+                ClearStack();
+            }
         }
 
         public bool ClearStack()
