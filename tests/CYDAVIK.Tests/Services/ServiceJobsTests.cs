@@ -418,6 +418,24 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
+        public void APopupTheServerNamesByItsOwnKeyGoesWhereItsKeyMapSends()
+        {
+            ServerStandIn server = App.Boot();
+            string enumerate = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "ws", "default", "Resource", "Enumerate", "init.json"));
+            server.SetAnswer("ws/default/Resource/Enumerate/init", enumerate.Replace("\"layout\": []", "\"layout\": { \"POPUP_KEY_MAPS\": { \"spring_promo\": \"SiteMap\" } }"));
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            server.SetAnswer("api/member_revalidate", Answer("member_revalidate").Replace("\"popup\": \"\"", "\"popup\": \"spring_promo\""));
+            var asked = new List<string>();
+            Transmitter.instance.AddListener<NavigationEventRequestedSC>(c => asked.Add(c.m_scene));
+            // The session is validated again (the page's refresh): its popup value is a key of the server's map, not a popup of the app's.
+            PageCalls("{\"action\":\"refreshUserInfo\"}");
+            App.RunTo("SiteMap");
+            Assert.DoesNotContain("HolidayCard", asked);
+        }
+
+        [Fact]
         public void ThePagesLoginFormLogsInAndGoesToTheHomepage()
         {
             App.Boot();

@@ -83,9 +83,9 @@ namespace CYDAVIK.DalneTia.Popups
                 UnityEngine.Debug.Log("UserPopupValue is empty in UserDataManager");
                 return;
             }
-            // A value that does not parse falls back to HOLIDAY, so an unknown key shows the
-            // holiday card rather than going to the endpoint map.
-            PopupType type = PopupType.HOLIDAY;
+            // A value that does not parse stays FALSE, which has no case of its own, so an unknown
+            // key goes to the endpoint map.
+            PopupType type = PopupType.FALSE;
             try
             {
                 // Upper-cased first, so "message_popup_rate" and "MESSAGE_POPUP_RATE" both match.
@@ -143,8 +143,8 @@ namespace CYDAVIK.DalneTia.Popups
                     HandleHolidayOverlay();
                     break;
                 default:
-                    // Reached only for enum values with no case of their own, since values that
-                    // fail to parse become HOLIDAY.
+                    // Reached for enum values with no case of their own and for values that fail
+                    // to parse, which stay FALSE.
                     GetPopupFromEndpoint(UserData.UserDataManager.instance.GetUserPopupValue());
                     break;
             }
