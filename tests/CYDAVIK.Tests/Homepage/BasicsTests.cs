@@ -107,6 +107,25 @@ namespace CYDAVIK.Tests.Homepage
             Assert.Equal("[0]", PlayerPrefs.GetString("SUBPAGE_PLAYER_PREFS"));
         }
     
+        /// <summary>The Alphabet button tapped twice opens its subpage once; back closes it, and a further back, with no subpage left,
+        /// stays on the landing page.</summary>
+        [Fact]
+        public void BackWithEverySubpageClosedStaysOnTheLandingPage()
+        {
+            Start();
+            Press("First");
+            Press("First");
+            App.Run(() => Object.FindObjectOfType<DynamicSubpageView>()?.GetComponent<CanvasGroup>().alpha == 1, "the alphabet subpage shown");
+            EngineLoop.RunFrames(30);
+            var errors = App.Logged((message, type) => type == LogType.Exception);
+            App.Back();
+            App.Run(() => Object.FindObjectOfType<DynamicSubpageView>() == null, "the subpage closed");
+            App.Back();
+            EngineLoop.RunFrames(30);
+            Assert.Empty(errors);
+            Assert.Equal("BasicsLandingMain", App.Scene);
+        }
+    
         /// <summary>(With the stand-in's own documents.) The landing page's Alphabet opens its subpage with its letters, and tells the
         /// analytics its page (wall, category and section).</summary>
         [Fact]

@@ -642,16 +642,19 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 		void OnBackButtonClicked()
 		{
 			Debug.Log ("m_pagesList.Count = " + m_pagesList.Count, this);
-			// This line reads the last element before any count check, so it throws if the list is
-			// empty.
-			Debug.Log ("mbf m_pagesList = " + m_pagesList [m_pagesList.Count - 1].ToString() + " " + Time.time);
+			// An empty list (all pages already closed) logs as empty.
+			Debug.Log ("mbf m_pagesList = " + (m_pagesList.Count > 0 ? m_pagesList [m_pagesList.Count - 1].ToString() : "empty") + " " + Time.time);
 			string activeSceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 			// In the owning scene the top page is removed and the previous one shown; an empty
-			// list closes all subpages. In another scene, the top page is reopened by navigating
-			// back with m_doNotStack set.
+			// list closes all subpages. In another scene, the top page, if any, is reopened by
+			// navigating back with m_doNotStack set.
 			if(sceneName == activeSceneName)
 			{
-		        m_subpageInstance.GetComponent<SubpageTitleSound>().Pause();
+				// No page is open once all were closed.
+				if (m_subpageInstance != null)
+				{
+					m_subpageInstance.GetComponent<SubpageTitleSound>().Pause();
+				}
 				
 				if (m_pagesList.Count > 0) 
 				{
@@ -669,7 +672,7 @@ namespace CYDAVIK.BasicsSubpages.MonoMVC.V1
 				}
 
 				UpdatePlayerPrefs();
-			}else{
+			}else if (m_pagesList.Count > 0){
 				BasicsSubpageTypes type = m_pagesList [m_pagesList.Count - 1];
 				string subpage = type.ToString ();
 				Debug.Log ("mbf sceneName = " + sceneName + " subpage = " + subpage + " " + Time.time);
