@@ -103,6 +103,39 @@ namespace CYDAVIK.Tests.Art
             Assert.Null(UnityEngine.Object.FindObjectOfType<ArtActivityEndDilaog>());
         }
 
+        /// <summary>
+        /// A layer printed onto the one below it (as the view builder prints typed text; no scene here holds the text panel), then
+        /// undone as UndoIC undoes a command (the page's history keeps strokes only, so its undo button never reaches this one): the
+        /// same layers, the page's stroke back on it, the layer below as it was.
+        /// </summary>
+        [Fact]
+        public void APrintedLayerIsUndoneWhole()
+        {
+            Open();
+            ToolSet toolSet = ArtToolBox.Find().GetComponentInChildren<ToolSet>(true);
+            var doc = (DrawingDocument)Facade.instance.currentModel.activeDocument;
+            Layer guide = doc.layers.GetById(doc.layers.GetMinId()), page = doc.GetActiveLayer();
+            App.Tap(toolSet.colorModeNavigationList.nextButton.gameObject);
+            ArtToolBoxTests.PickTool(ArtToolBox.Find(), 3);
+            EngineLoop.RunFrames(2);
+            Stroke(new Vector2(0, 1), new Vector2(39, 1));
+            Color stroke = page.texture.GetPixel(20, 1);
+            Assert.Equal(1f, stroke.a);
+            Color[] guideBefore = guide.texture.GetPixels();
+
+            var print = new PrintLayerIC(page.id, guide.id);
+            Facade.instance.Run(print);
+            Assert.Equal(0f, page.texture.GetPixel(20, 1).a);
+            Assert.NotEqual(guideBefore, guide.texture.GetPixels());
+
+            print.UnInvoke(Facade.instance.currentModel);
+            print.Release();
+            Assert.Equal(2, doc.layers.count);
+            Assert.True(page.texture != null);
+            Assert.Equal(stroke, page.texture.GetPixel(20, 1));
+            Assert.Equal(guideBefore, guide.texture.GetPixels());
+        }
+
         [Fact]
         public void TheDrawingModeRowGoesRoundThePagesModesAndFillingTakesItsOwnTools()
         {

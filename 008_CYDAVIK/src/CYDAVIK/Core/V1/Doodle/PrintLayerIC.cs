@@ -25,7 +25,7 @@ namespace CYDAVIK.Core.V1.Doodle
         public int layerBelowId { get; set; }
 
         [DestroyImmediateIfCommandReleaseUnExecuted] private Texture2D newTex;
-        [DestroyImmediateIfCommandReleaseUnExecuted] private Texture2D oldTexA;
+        [DestroyImmediateIfCommandReleaseExecuted] private Texture2D oldTexA;
         [DestroyImmediateIfCommandReleaseUnExecuted] private Texture2D oldTexB;
 
         [DestroyImmediateIfCommandReleaseExecuted] private Layer layerAbove;
@@ -63,10 +63,15 @@ namespace CYDAVIK.Core.V1.Doodle
                 return outputCommands;
             }
 
+            // The upper layer's texture and a copy of the lower one are kept for undo.
+            oldTexA = layerAbove.texture;
+            oldTexB = new Texture2D(layerBelow.texture.width, layerBelow.texture.height, TextureFormat.ARGB32, false);
+            oldTexB.SetPixels(layerBelow.texture.GetPixels());
+
             layerBelow.MergeUp(layerAbove.texture, BlendMode.NORMAL);
 
             // The upper layer keeps its size but becomes fully transparent.
-            layerAbove.texture = Layer.CreateMonoColorTexture(layerAbove.texture.width, layerAbove.texture.height, new Color(0.5f, 0.5f, 0.5f, 0f));
+            layerAbove.texture = newTex = Layer.CreateMonoColorTexture(layerAbove.texture.width, layerAbove.texture.height, new Color(0.5f, 0.5f, 0.5f, 0f));
 
             outputCommands.Add(new UpdateLayerTextureOC(layerBelow.id, layerBelow.texture, layerBelow.rect));
             outputCommands.Add(new UpdateLayerTextureOC(layerAbove.id, layerAbove.texture, layerAbove.rect));
@@ -75,7 +80,8 @@ namespace CYDAVIK.Core.V1.Doodle
         }
 
         /// <summary>
-        /// Re-adds both stored layers and selects the upper one.
+        /// Gives the upper layer its texture back, copies the kept pixels back into the lower one and
+        /// selects the upper one.
         /// </summary>
         protected override List<OutputCommand> UnExecute(Model modelBase)
         {
@@ -90,11 +96,12 @@ namespace CYDAVIK.Core.V1.Doodle
 
             doc.selectedLayerId = layerAbove.id;
 
-            doc.layers.Add(layerAbove);
-            doc.layers.Add(layerBelow);
+            layerAbove.texture = oldTexA;
+            layerBelow.texture.SetPixels(oldTexB.GetPixels());
+            layerBelow.texture.Apply();
 
-            outputCommands.Add(new AddLayerOC(layerAbove, doc.width, doc.height));
-            outputCommands.Add(new AddLayerOC(layerBelow, doc.width, doc.height));
+            outputCommands.Add(new UpdateLayerTextureOC(layerAbove.id, layerAbove.texture, layerAbove.rect));
+            outputCommands.Add(new UpdateLayerTextureOC(layerBelow.id, layerBelow.texture, layerBelow.rect));
 
             outputCommands.Add(new SelectLayerOC(doc.selectedLayerId));
 
