@@ -89,6 +89,24 @@ namespace CYDAVIK.Tests.Books
             return narration;
         }
 
+        /// <summary>A box that overlaps the one before it on its line is dropped as a duplicate; here the last box of page 1.</summary>
+        [Fact]
+        public void AWordWhoseLastBoxOverlapsTheOneBeforeItIsReadWithoutAnError()
+        {
+            ServerStandIn server = App.StartAsStudent();
+            var book = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "user_start_activity", "21645.json")));
+            ((Newtonsoft.Json.Linq.JArray)book.SelectToken("payload.engine_info.content_info.pages[1].highlight[0].boxes"))
+                .Add(Newtonsoft.Json.Linq.JObject.Parse("{ \"x\": 30, \"y\": 20, \"width\": 20, \"height\": 20 }"));
+            server.SetAnswer("api/user_start_activity", book.ToString());
+            BookplayerAudioPlayer narration = OpenBook();
+            List<string> errors = App.Logged();
+
+            // Page 1's word (2-3 s) read to its end, halfway through page 2's (3 s).
+            ReadTo(narration, 3.5f);
+            Assert.Empty(errors);
+            Assert.InRange(Assert.Single(LitWords()), 0.3f, 0.8f);
+        }
+
         [Fact]
         public void ABookWhoseGlossaryCannotBeHadIsReadWithoutItsGlossaryButton()
         {

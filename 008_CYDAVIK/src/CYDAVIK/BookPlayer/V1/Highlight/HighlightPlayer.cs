@@ -224,15 +224,6 @@ namespace CYDAVIK.BookPlayer.V1.Highlight
 					
 					for (p_boxCount = 0; p_boxCount <= p_boxIndex; p_boxCount++)
 					{
-						Highlight currentHighlight;
-						if (leftPage) {
-							currentHighlight = m_HighlightListLeft [p_currentIndex];
-						} else {
-							currentHighlight = m_HighlightListRight [p_currentIndex];
-						}
-
-						currentHighlight.m_highlightForeground.enabled = true;
-					
 						JsonBox box = page.Hilight [0] [p_highlightCount].Boxes [p_boxCount];
 					
 						int initialPos = box.X;
@@ -246,6 +237,15 @@ namespace CYDAVIK.BookPlayer.V1.Highlight
 								initialPos = (int)prev_x;
 							}
 						} 
+						
+						Highlight currentHighlight;
+						if (leftPage) {
+							currentHighlight = m_HighlightListLeft [p_currentIndex];
+						} else {
+							currentHighlight = m_HighlightListRight [p_currentIndex];
+						}
+
+						currentHighlight.m_highlightForeground.enabled = true;
 						
 						if (p_boxCount == p_boxIndex) {
 							currentHighlight.SetHighlightProgress (boxPosition);
