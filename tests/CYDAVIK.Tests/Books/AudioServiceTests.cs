@@ -35,6 +35,22 @@ namespace CYDAVIK.Tests.Books
         }
 
         [Fact]
+        public void AStreamedSoundWhoseDownloadFailsIsReportedNotLoaded()
+        {
+            Server.ServerStandIn server = App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+            bool? loaded = null;
+            // No such file on the server.
+            audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = server.Url + "/sounds/none.mp3", m_uniqueId = "none", m_isStreamed = true, m_isPlayOnAwake = false },
+                (success, id) => loaded = success);
+
+            App.Run(() => loaded != null, "the preload's answer", 200);
+            Assert.False(loaded.Value);
+            Assert.False(audio.IsSoundReady("none"));
+        }
+
+        [Fact]
         public void AContentSoundStopsAPlayingRolloverAndKeepsNewRolloversFromPlaying()
         {
             // On a native page (a webview page sets its own rules).

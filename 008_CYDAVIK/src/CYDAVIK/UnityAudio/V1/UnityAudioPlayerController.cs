@@ -463,12 +463,13 @@ namespace CYDAVIK.UnityAudio.V1
                     addClipToDict = false;
 
                     // For streamed clips, waiting for the full download is skipped. The sound is
-                    // created once the request passes 10% progress and the clip reports Loaded.
+                    // created once the request passes 10% progress and the clip reports Loaded;
+                    // a failed download or clip ends the wait too.
                     // The predicate reads clip, which is assigned just below, before the wait
                     // begins.
                     Func<bool> pred = () =>
                     {
-                        return (request.progress > 0.1f && clip.loadState == AudioDataLoadState.Loaded);
+                        return (request.progress > 0.1f && clip.loadState == AudioDataLoadState.Loaded) || !string.IsNullOrEmpty(request.error) || clip.loadState == AudioDataLoadState.Failed;
                     };
 
                     if (config.m_pathToClip.ToLower().EndsWith(".wav"))
@@ -495,6 +496,7 @@ namespace CYDAVIK.UnityAudio.V1
                     else
                     {
                         Debug.LogError(request.error);
+                        clip = null;
                     }
                 }
                 else
