@@ -162,5 +162,18 @@ namespace CYDAVIK.Tests.Art
             Assert.False(a.isPlaced || b.isPlaced);
             Assert.Same(a.transform.parent, b.transform.parent);
         }
+
+        /// <summary>A picture of the bundle the jigsaw loaded is also loaded asynchronously (GetAssetAsync, run on the loader), and handed
+        /// to the caller.</summary>
+        [Fact]
+        public void AnAssetOfTheLoadedBundleComesAsynchronouslyToItsCaller()
+        {
+            OpenBoard(Start, 40, 4);
+            Texture2D picture = null;
+            ActivityBundleLoader.Instance.StartCoroutine(ActivityBundleLoader.Instance.GetAssetAsync<Texture2D>("jigsaw4321", "picture.png", t => picture = t));
+            App.Run(() => picture != null, "the picture");
+            Assert.Equal(40, picture.width);
+            Assert.Equal(Color.green, picture.GetPixel(0, 0));
+        }
     }
 }

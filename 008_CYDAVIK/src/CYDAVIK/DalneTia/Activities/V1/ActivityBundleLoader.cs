@@ -303,12 +303,13 @@ namespace CYDAVIK.DalneTia.Activities.V1
         /// <param name="assetName"></param>
         /// <param name="onLoaded"></param>
         /// <returns></returns>
-        public IEnumerator GetAssetAsync<T>(string bundleId, string assetName, System.Action onLoaded)
+        public IEnumerator GetAssetAsync<T>(string bundleId, string assetName, System.Action<T> onLoaded) where T : UnityEngine.Object
         {
             if (m_loadedAssetBundles != null && m_loadedAssetBundles.ContainsKey(bundleId))
             {
                 var request = m_loadedAssetBundles[bundleId].LoadAssetAsync(assetName);
                 yield return request;
+                onLoaded(request.asset as T);
             }
         }
 
