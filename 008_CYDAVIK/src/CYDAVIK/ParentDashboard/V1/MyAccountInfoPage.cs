@@ -343,6 +343,7 @@ namespace CYDAVIK.ParentDashboard.V1
             { 
                 // The value is applied only once the field's text equals the value that was
                 // captured. This waits at least until the next frame for the field to settle.
+                yield return null;
                 while (val != m_newPhoneNumberTextField.text)
                 {
                     yield return null; 
