@@ -695,8 +695,6 @@ namespace CYDAVIK.Shopping.V1
 			
 			if (isItemAdded)
 			{
-				AvatarProcessRegister ();
-
 				var layer = AvatarLayersUtil.LayerForType(itemSku.item.category.Type);
 				
 				var item = new AvatarItem();
@@ -710,6 +708,7 @@ namespace CYDAVIK.Shopping.V1
 				// not drawn.
 				if (GetModel ().avatarLayerData != null)
 				{
+					AvatarProcessRegister ();
 					GetModel ().avatarLayerData.AddItem (layer, item);
 					GetModel ().avatarLayerData.DownloadAll (AvatarDownloadSuccess, AvatarDownloadFail);
 				}
