@@ -1,5 +1,7 @@
 using System.Linq;
 using CYDAVIK.Core.Synapse.V1;
+using CYDAVIK.IOC.V1.Assets;
+using CYDAVIK.KrakenIoc.Core.V1;
 using CYDAVIK.LearningPath.V2;
 using CYDAVIK.LearningPath.V2.Core;
 using CYDAVIK.StudentHomepage.V1;
@@ -183,6 +185,25 @@ namespace CYDAVIK.Tests.Homepage
             App.Run(() => Object.FindObjectsOfType<Transform>().Any(t => t.name == "PreviousButton"), "the previous button");
             Press(App.Find("BackgroundContainer"), "PreviousButton");
             App.Run(() => server.Requests.Any(r => r.Path == "api/biome_build_path" && r.Form["arguments"] == "[-1,\"android\",\"2017\"]"), "the biome before");
+        }
+
+        /// <summary>A bundle whose manifest request fails (the server answers nothing, twice) is asked for again by the path's bundle
+        /// resolver on the next request for it, which then gets the bundle.</summary>
+        [Fact]
+        public void ABundleWhoseManifestFailedIsAskedForAgain()
+        {
+            var server = Open();
+            var resolver = Context.GetContext<LearningPathPageContext>().Container.Resolve<IBundleResolver>();
+            server.SetAnswer("api/unity_get_bundles", "");
+            resolver.LoadBundle("activitiesbg.2017", bundle => { });
+            App.Run(() => server.Requests.Count(r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("activitiesbg")) == 2, "the manifest's two tries");
+            EngineLoop.RunFrames(10);
+
+            server.SetAnswer("api/unity_get_bundles", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "ServerData/api/unity_get_bundles/activitiesbg.json")));
+            AssetBundle loaded = null;
+            resolver.LoadBundle("activitiesbg.2017", bundle => loaded = bundle);
+            App.Run(() => loaded != null, "the bundle");
+            Assert.Equal(3, server.Requests.Count(r => r.Path == "api/unity_get_bundles" && r.Form["arguments"].Contains("activitiesbg")));
         }
 
         /// <summary>The learner's avatar (a boy's, from the biome's bundle) with its GAF animation's textures from that bundle, tinted with

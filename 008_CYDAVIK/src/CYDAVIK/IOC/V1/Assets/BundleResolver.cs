@@ -26,7 +26,7 @@ public class BundleResolver : IBundleResolver, IDisposable
     private Dictionary<string, AssetBundle> _loadedAssetBundles = new Dictionary<string, AssetBundle>();
 	private Dictionary<string, BundleManifestPayload> _loadedManifests = new Dictionary<string, BundleManifestPayload>();
     /// <summary>
-    /// True only between starting a manifest or bundle load and the bundle's success or failure callback. A key with
+    /// True only between starting a manifest or bundle load and the bundle's success or failure callback, or the manifest request's failure. A key with
     /// true here takes no new load; its callback only waits in _callbacks.
     /// </summary>
     private Dictionary<string, bool> _isLoading = new Dictionary<string, bool>();
@@ -175,7 +175,10 @@ public class BundleResolver : IBundleResolver, IDisposable
                 _loadedManifests.Add(assetBundleKey, payload.m_payload);
 
                 OnLoadAssetBundle(assetBundleKey, payload.m_payload);
-            });
+            },
+            // A failed or timed-out request ends the load, so a later request for the key asks again.
+            () => _isLoading[assetBundleKey] = false,
+            () => _isLoading[assetBundleKey] = false);
     }
 
 	public void Dispose()

@@ -171,14 +171,18 @@ namespace CYDAVIK.LearningPath.V2.Utils {
 
         var successCallback = new Action<CYDAVIKWebServicesResponse<BundleManifestPayload>> ((CYDAVIKWebServicesResponse<BundleManifestPayload> payload) => {
 
-              // If a manifest arrives twice for one key, this Add throws. No failure callback is
-              // passed below, so a failed request leaves the key loading forever.
+              // If a manifest arrives twice for one key, this Add throws.
               _loadedManifests.Add (bundleKey, payload.m_payload);
 
               OnLoadAssetBundle (bundleKey, payload.m_payload);
         });
 
-        _webServicesProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<BundleManifestPayload>> (GetBundlesEndpoint, argumentsDict, successCallback, null, null, 2);
+        // A failed or timed-out request ends the load, so a later request for the key asks again.
+        var failCallback = new Action (() => {
+              _isLoading[bundleKey] = false;
+        });
+
+        _webServicesProvider.ApiRequestWithEndpoint<CYDAVIKWebServicesResponse<BundleManifestPayload>> (GetBundlesEndpoint, argumentsDict, successCallback, failCallback, failCallback, 2);
     }
 
     public void Dispose () {
