@@ -140,6 +140,42 @@ namespace CYDAVIK.Tests.Assessments
             App.Run(() => server.Requests.Any(r => r.Path == "api/user_get_assessment_center_home_info" && r.Form["arguments"].StartsWith("[\"1002\",")), "the sibling's assessments");
         }
 
+        /// <summary>The child selector's flow layout in columns: a box 300 wide and 100 high, padding 10 left and 30 right, three 50 by 50
+        /// children (two to a column); the left edge of each child after the program's ManualUpdate, and the content width.</summary>
+        static (float[] left, float width) FlowColumns(TextAnchor alignment)
+        {
+            var box = new GameObject("Flow", typeof(RectTransform));
+            ((RectTransform)box.transform).sizeDelta = new Vector2(300, 100);
+            var flow = box.AddComponent<CYDAVIK.Assessments.UI.FlowLayoutGroup>();
+            flow.FlowByColumns = true;
+            flow.padding = new RectOffset(10, 30, 0, 0);
+            flow.childAlignment = alignment;
+            var children = new[] { "A", "B", "C" }.Select(n =>
+            {
+                var child = new GameObject(n, typeof(RectTransform));
+                child.transform.SetParent(box.transform, false);
+                var element = child.AddComponent<LayoutElement>();
+                element.preferredWidth = 50;
+                element.preferredHeight = 50;
+                return (RectTransform)child.transform;
+            }).ToArray();
+            flow.ManualUpdate();
+            return (children.Select(c => c.anchoredPosition.x - c.sizeDelta.x * c.pivot.x).ToArray(), flow.minWidth);
+        }
+
+        [Fact]
+        public void AFlowInColumnsStartsAtItsAlignedSideAndPadsEachSideOnce()
+        {
+            // Left: A and B in the first column at the left padding, C in the next; 10 + 50 + 50 + 30 wide.
+            var (left, width) = FlowColumns(TextAnchor.UpperLeft);
+            Assert.Equal(new[] { 10f, 10f, 60f }, left);
+            Assert.Equal(140f, width);
+            // Lower left: the columns still start at the left padding.
+            Assert.Equal(new[] { 10f, 10f, 60f }, FlowColumns(TextAnchor.LowerLeft).left);
+            // Right: walked from the last child, B and C in the column at the right padding (300 - 30 - 50), A left of it.
+            Assert.Equal(new[] { 170f, 220f, 220f }, FlowColumns(TextAnchor.UpperRight).left);
+        }
+
         [Fact]
         public void ResettingAnAssessmentInProgressCancelsItsInstanceAndShowsItUnstarted()
         {

@@ -369,7 +369,7 @@ namespace CYDAVIK.Assessments.UI
         {
             // Local variable for our horizontal offset, needs to know a few things
             float horizontalOffset =
-                this.IsRightAlign ? this.padding.left : this.padding.right;
+                this.IsRightAlign ? this.padding.right : this.padding.left;
 
             // The forced height of the layout, this is used to overflow items that don't fit in a single column 
             var finalLayoutHeight = 0f;
@@ -517,11 +517,11 @@ namespace CYDAVIK.Assessments.UI
         private float CalculateColumnHorizontalOffset(float containerWidth, float xOffset, float currentColumnWidth)
         {
             var horizontalOffset = 0f;
-            if (this.IsLowerAlign)
+            if (this.IsRightAlign)
             {
                 horizontalOffset = containerWidth - xOffset - currentColumnWidth;
             }
-            else if (this.IsMiddleAlign)
+            else if (this.IsCenterAlign)
             {
                 // Uses _contentWidth from the latest flow pass, the same way the row version
                 // centres with _contentHeight.
@@ -709,11 +709,11 @@ namespace CYDAVIK.Assessments.UI
 
                 var xPos = xOffset;
 
-                if (IsMiddleAlign)
+                if (IsCenterAlign)
                 {
                     xPos += (segmentWidth - dataXSize) * 0.5f;
                 }
-                else if (IsLowerAlign)
+                else if (IsRightAlign)
                 {
                     xPos += segmentWidth - dataXSize;
                 }
