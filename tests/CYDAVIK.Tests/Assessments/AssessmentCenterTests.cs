@@ -177,6 +177,25 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void ACollapsedAccordionWhoseToggleStartsOnHidesItsBodyButNotItsIgnoredChild()
+        {
+            // As a prefab holds it (the center's grade and skill groups): collapsed, its toggle on, a header, a body and a badge it leaves alone.
+            var accordion = new GameObject("Accordion", typeof(RectTransform));
+            accordion.SetActive(false);
+            var children = new[] { "Header", "Body", "Badge" }.Select(n => new GameObject(n, typeof(RectTransform))).ToArray();
+            foreach (GameObject child in children) child.transform.SetParent(accordion.transform, false);
+            var component = accordion.AddComponent<UICollapsibleAccordion>();
+            FieldInfo Field(string name) => typeof(UICollapsibleAccordion).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+            Field("m_currentState").SetValue(component, UICollapsibleAccordion.State.Collapsed);
+            Field("m_ignoreGameObjects").SetValue(component, new[] { children[2] });
+            ((Toggle)Field("m_hitArea").GetValue(component)).isOn = true;
+            accordion.SetActive(true);
+            Assert.True(children[0].activeSelf);
+            Assert.False(children[1].activeSelf);
+            Assert.True(children[2].activeSelf);
+        }
+
+        [Fact]
         public void ResettingAnAssessmentInProgressCancelsItsInstanceAndShowsItUnstarted()
         {
             string started = Home.Replace("\"Letters\", \"assessment_short_description\": \"Letter names\", \"assessment_instance_status\": \"NEW\"",

@@ -84,16 +84,17 @@ namespace CYDAVIK.PA.V1.UI {
 
             }
 
+            // The serialized array must not be null, or Awake throws here. It is listed before the
+            // toggle is set, because setting it can call the state setter, which skips these.
+            for (int i = 0; i < m_ignoreGameObjects.Length; i++)
+            {
+                m_ignoreGameObjectsList.Add(m_ignoreGameObjects[i]);
+            }
+
             if (m_hitArea != null)
             {
                 m_hitArea.onValueChanged.AddListener(OnValueChanged);
                 m_hitArea.isOn = m_currentState == State.Expanded;
-            }
-
-            // The serialized array must not be null, or Awake throws here.
-            for (int i = 0; i < m_ignoreGameObjects.Length; i++)
-            {
-                m_ignoreGameObjectsList.Add(m_ignoreGameObjects[i]);
             }
         }
 
