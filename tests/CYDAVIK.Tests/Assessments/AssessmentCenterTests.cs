@@ -301,6 +301,28 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void TabsWhoseToggleIsNotAssignedTakeTheirLabelsAndTheirOwnToggles()
+        {
+            // The report's tab bar, with tabs whose Toggle field the inspector left empty: each tab's own toggle (with its image) and its label's text.
+            var menu = new GameObject("Tabs", typeof(RectTransform)).AddComponent<TabMenu>();
+            var tabs = new[] { "Table", "Bars" }.Select(n =>
+            {
+                var tab = new GameObject(n, typeof(RectTransform)).AddComponent<TabElement>();
+                tab.transform.SetParent(menu.transform, false);
+                typeof(TabElement).GetField("m_button", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, null);
+                tab.GetComponent<Toggle>().image = tab.gameObject.AddComponent<Image>();
+                var label = new GameObject("Label", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+                label.transform.SetParent(tab.transform, false);
+                label.text = n;
+                return tab;
+            }).ToArray();
+            menu.Initialize(tabs);
+            Assert.Equal(new[] { "Table", "Bars" }, menu.tabItemsList.Select(t => t.label).ToArray());
+            Assert.Equal(new[] { tabs[0].GetComponent<Toggle>(), tabs[1].GetComponent<Toggle>() }, tabs.Select(t => t.tabButton).ToArray());
+            Assert.True(tabs[0].tabButton.isOn);
+        }
+
+        [Fact]
         public void AFullScoreLeavesNoLessonsToOpen()
         {
             OpenCenter("user_get_assessment_center_home_info", Taken(100));

@@ -46,11 +46,11 @@ namespace CYDAVIK.PA.V1.UI
         {
           if (GetComponentInChildren<TMPro.TextMeshProUGUI>() != null)
           {
-            m_label = m_button.GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
+            m_label = GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
           }
           else
           {
-            m_label = m_button.GetComponentInChildren<Text>().text;
+            m_label = GetComponentInChildren<Text>().text;
           }
         }
         return m_label;
