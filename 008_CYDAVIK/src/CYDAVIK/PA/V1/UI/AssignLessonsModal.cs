@@ -235,7 +235,8 @@ namespace CYDAVIK.PA.V1.UI
 				bool masteredInCurrentInstance = false;
 				//hided logic setting lesson with previous proficiency leftl 4, don't assign it
 				if (_lessonData.AssessmentData.InstanceId.HasValue
-					&& _lessonData.AssessmentData.PreviousInstanceProficiencyLevel == 4)
+					&& _lessonData.AssessmentData.ResultData.Exists(result => result.InstanceId == _lessonData.AssessmentData.InstanceId.Value
+						&& result.SkillResults.Exists(skill => skill.SkillId == assignSkillAssessment.skillId && skill.ProficiencyLevel == 4)))
 				{
 					masteredInCurrentInstance = true;
 				}
