@@ -119,7 +119,7 @@ namespace UnityEngine
             catch (HttpRequestException e) { Finish(null, "Cannot connect to destination host" + (e.InnerException != null ? ": " + e.InnerException.Message : "")); }
             catch (Exception e) { Finish(null, e.Message); }
         }
-        void Finish(byte[] bytes, string error) { m_Bytes = bytes ?? new byte[0]; m_Error = error; m_Progress = 1f; FillStreamedClips(); m_Done = true; }
+        void Finish(byte[] bytes, string error) { m_Bytes = bytes ?? new byte[0]; m_Error = error; FillStreamedClips(); m_Done = true; m_Progress = 1f; }
 
         public string url { get; }
         public bool isDone => m_Done;
