@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 using CYDAVIK.UI.V1;
 using CYDAVIK.Deeplink.V1;
+using CYDAVIK.DalneTia.Popups;
 
 /// <summary>
 /// Popup that launches the music video app by deep link once the confirm button is pressed and
@@ -35,8 +36,8 @@ public class LaunchConstellationAppPopup : ELAWindow
         System.Action agegateCallBack = AgeGateComplete;
         List<object> calbackObjects = new List<object>();
         calbackObjects.Add(agegateCallBack);
-        // The launch runs only once the age gate, handed the callback list, is passed.
-        CYDAVIK.Core.Synapse.V1.Transmitter.instance.Send(new ShowMessageSC("Popup_AgeGate", typeof(CYDAVIK.DalneTia.Popups.AgeGatePopup), calbackObjects));
+        // The launch runs only once the age gate is passed.
+        WindowsManager.instance.OpenAgeGate(agegateCallBack);
     }
 
     public void AgeGateComplete()
