@@ -7,7 +7,7 @@ using CYDAVIK.Core.V1.Settings;
 
 namespace CYDAVIK.ArtActivities.UI
 {
-	public class LinePanel : ArtToolBoxPanelBase
+	public partial class LinePanel : ArtToolBoxPanelBase
 	{
 		private const string PREFAB_NAME_TABLET         = "LinePanelTablet";
 		private const string PREFAB_NAME_PHONE          = "LinePanelPhone";

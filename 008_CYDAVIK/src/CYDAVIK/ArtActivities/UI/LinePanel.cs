@@ -5,7 +5,7 @@ namespace CYDAVIK.ArtActivities.UI
     /// <summary>
     /// Panel with icons to switch between line tools 
     /// </summary>
-    public class LinePanel : ArtToolBoxPanelBase
+    public partial class LinePanel : ArtToolBoxPanelBase
     {
 
     }
