@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using CYDAVIK.Assessments.V1;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -66,14 +68,14 @@ namespace CYDAVIK.PA.V1.UI
         /// Rebuilds the row list from scratch; previously created rows are only dropped from the
         /// list, not destroyed here.
         /// </summary>
-        public void Initialize(AssignLessonsResult assignLessonsResult)
+        public void Initialize(AssignLessonsResult assignLessonsResult, AssessmentAssignmentLessonData lessonData, Action<int, int[]> assignLessonConfirmation)
         {
             m_skillAssessmentList.Clear();
             var contentTransform = m_content.GetComponent<RectTransform>();
             foreach (AssignSkillAssessmentInfo skill in assignLessonsResult.skillAssessmenList)
             {
                 var skillAssessmentField = LessonListElement.Create(contentTransform, gameObject);
-                Debug.LogError("Why loop variable skill is never used? May be it is error? skill = " + skill);
+                skillAssessmentField.Initialize(skill, null, assignLessonConfirmation, lessonData);
                 m_skillAssessmentList.Add(skillAssessmentField);
 
 
