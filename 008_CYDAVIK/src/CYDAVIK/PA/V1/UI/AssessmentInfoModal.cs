@@ -45,8 +45,8 @@ namespace CYDAVIK.PA.V1.UI
             popup.m_title.text = param.m_title;
             // The message goes through ParseMarkup before display; the title is set as given.
             popup.m_messageText.text = param.m_message.ParseMarkup();
-            // AssessmentInfoParameters' callbacks are never read here, so neither runs on these
-            // buttons.
+            popup.Accept = param.m_acceptCallback;
+            popup.Cancel = param.m_cancelCallback;
             popup.m_cancelButton.onClick.AddListener(popup.Close);
             popup.Hide();
             return popup;
