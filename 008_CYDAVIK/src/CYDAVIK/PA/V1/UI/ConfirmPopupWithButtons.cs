@@ -53,6 +53,11 @@ namespace CYDAVIK.PA.V1.UI
 					// Parameters of any other type cast to null here.
 					ConfirmPoppupWithButtonsParameters _parms = parameters as ConfirmPoppupWithButtonsParameters;
 
+					if(!string.IsNullOrEmpty(_parms.m_title))
+					{
+						modal.m_title.text = _parms.m_title;
+					}
+
 					if(!string.IsNullOrEmpty(_parms.m_message))
 					{
 						modal.m_message.text = _parms.m_message;
