@@ -36,6 +36,10 @@ namespace CYDAVIK.PA.V1.UI
             {
                 // An object of another type becomes null here and the next line throws.
                 AssignLessonConfirmPopup.Parameters args = parameters as AssignLessonConfirmPopup.Parameters;
+                if (!string.IsNullOrEmpty(args.m_title))
+                {
+                    popup.m_title.text = args.m_title;
+                }
                 // An empty message keeps the prefab's default text.
                 if (!string.IsNullOrEmpty(args.m_message))
                 {
