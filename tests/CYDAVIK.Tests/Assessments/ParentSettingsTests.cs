@@ -260,6 +260,28 @@ namespace CYDAVIK.Tests.Assessments
         }
 
         [Fact]
+        public void TheProfileOpenedAgainAfterTheFamilyShrankToTwoHidesTheDeleteButton()
+        {
+            ServerStandIn server = ParentDashboardTests.OpenParentPage("ParentSelectChildPage", "user_get_family_info", FamilyOfThree);
+            App.Run(() => Object.FindObjectsOfType<ChildCard>().Length == 5, "the family's cards");
+            EngineLoop.RunFrames(10);
+            App.Tap(Object.FindObjectsOfType<ChildCard>().Single(c => c.AccountId == "1002").GetButton().gameObject);
+            App.RunTo("ParentSettings");
+            ParentDashboardTests.TapWhenReady("UserProfileButton");
+            App.Run(() => ParentDashboardTests.Ready("DeleteProfileButton"), "the delete button");
+            // The family is now the parent and one child; the same profile page is shown again.
+            server.SetAnswer("api/user_get_family_info", "{ \"success\": true, \"payload\": { \"member_info\": [ " +
+                "{ \"id\": \"1000\", \"firstname\": \"Parent\", \"type_of_user\": \"parent\" }, { \"id\": \"1002\", \"firstname\": \"Sibling\", \"type_of_user\": \"child\" } ] } }");
+            EngineLoop.RunFrames(20);
+            ParentDashboardTests.Tap(Object.FindObjectOfType<ParentSettingsUserProfilePage>().transform.Find("Content/UIPanel/ButtonWithParameters/BackButton"));
+            int asked = server.Requests.Count(r => r.Path == "api/user_get_family_info");
+            ParentDashboardTests.TapWhenReady("UserProfileButton");
+            App.Run(() => server.Requests.Count(r => r.Path == "api/user_get_family_info") > asked, "the profile's family");
+            EngineLoop.RunFrames(30);
+            Assert.False(Object.FindObjectOfType<ParentSettingsUserProfilePage>().transform.Find("Content/UIPanel/Footer_button/DeleteProfile").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void CancellingTheDeleteKeepsTheChild()
         {
             var (server, popup) = AskToDeleteTheSibling();

@@ -974,11 +974,11 @@ namespace CYDAVIK.ParentDashboard.V1
             Debug.LogError("Member count: " + response.m_payload.m_member_info.Count);
             _getFamilyPayload = response.m_payload;
             // The button is shown only when the family has more than two members, counting the
-            // master, so a deletion never leaves the account without a child profile. It is never
-            // hidden here.
-            if (_deleteProfileButton != null && response.m_payload.m_member_info.Count > 2)
+            // master, so a deletion never leaves the account without a child profile. Otherwise it
+            // is hidden, also when the page was shown before for a larger family.
+            if (_deleteProfileButton != null)
             {
-                _deleteProfileButton.gameObject.SetActive(true);
+                _deleteProfileButton.gameObject.SetActive(response.m_payload.m_member_info.Count > 2);
             }
         }
 
