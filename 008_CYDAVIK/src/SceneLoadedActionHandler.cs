@@ -25,8 +25,8 @@ public class SceneLoadedActionHandler: MonoBehaviour
     }
 
     /// <summary>
-    /// Actions for the mapped scene run first, then those for the original name; when both names
-    /// are the same, the actions run twice.
+    /// Actions for the mapped scene run first, then those for the original name when it differs;
+    /// when both names are the same, the actions run once.
     /// </summary>
     public void SceneLoaded(NavigationEventRequestedSC command) {
         //Iterate through list of actions and execute all the actions registered to it
@@ -39,7 +39,7 @@ public class SceneLoadedActionHandler: MonoBehaviour
             }
         }
 
-        if (m_sceneLoadActions.ContainsKey(command.m_originalSceneName))
+        if (command.m_originalSceneName != command.m_scene && m_sceneLoadActions.ContainsKey(command.m_originalSceneName))
         {
             foreach (Action action in m_sceneLoadActions[command.m_originalSceneName])
             {
