@@ -28,7 +28,6 @@ public class TestGizmo : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 
     public void OnEndDrag(PointerEventData ped)
     {
-        angle = 0;
         startAngle = 0;
     }
 
@@ -37,8 +36,8 @@ public class TestGizmo : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         pos = transform.position;
         Vector2 dir = ped.position - pos;
 
-        // Subtracts the angle kept from the drag in progress so the rotation continues without a
-        // jump; OnEndDrag clears it to zero.
+        // Subtracts the angle kept from the last drag so the rotation continues without a jump;
+        // OnEndDrag keeps it.
         startAngle = Mathf.Atan2(dir.y, dir.x) - angle * Mathf.Deg2Rad;
     }
 
@@ -48,8 +47,8 @@ public class TestGizmo : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
 
         angle = (Mathf.Atan2(dir.y, dir.x) - startAngle) * Mathf.Rad2Deg;
 
-        // startAngle is in radians while angle is in degrees, and the mix is applied as is.
-        Quaternion spriteRot = Quaternion.AngleAxis(angle - startAngle, transform.forward);
+        // angle is in degrees and already measured from startAngle.
+        Quaternion spriteRot = Quaternion.AngleAxis(angle, transform.forward);
         spriteRot.y = 0;
         spriteRot.eulerAngles = new Vector3(0, 0, spriteRot.eulerAngles.z);
         transform.rotation = originalRotation * spriteRot;
