@@ -117,6 +117,17 @@ namespace CYDAVIK.Tests.Art
             Assert.Null(picture.texture);
         }
 
+        /// <summary>Leaving the dots also destroys the layers' pictures themselves (they are the scene's, made for the board).</summary>
+        [Fact]
+        public void LeavingTheDotsForTheHomepageDestroysTheLayersPictures()
+        {
+            Open();
+            Texture2D picture = LayerViewSet.instance.GetAllLayers()[0].texture;
+            App.Tap(App.Find("HomeButton").gameObject);
+            App.RunTo("StudentHomepageMain");
+            Assert.True(picture == null);
+        }
+
         [Fact]
         public void TheLevelButtonSlidesTheLevelSelectorIn()
         {

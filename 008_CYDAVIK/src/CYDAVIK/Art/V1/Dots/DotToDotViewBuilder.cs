@@ -520,18 +520,18 @@ namespace CYDAVIK.Art.V1.Dots
         protected override void OnDestroy()
         {
             // Textures are collected first, then the references are cleared, then the textures are
-            // destroyed. This reads layerView.texture after it was set to null, so nothing
-            // collected is actually passed to Destroy.
+            // destroyed.
             var layerViewsArray = LayerViewSet.instance.GetAllLayers().ToArray();
+            var texturesArray = layerViewsArray.Select(layerView => layerView.texture).ToArray();
 
             foreach (var layerView in layerViewsArray)
             {
                 layerView.texture = null;
             }
 
-            foreach (var layerView in layerViewsArray)
+            foreach (var texture in texturesArray)
             {
-                Destroy(layerView.texture);
+                Destroy(texture);
             }
 
             base.OnDestroy();
