@@ -175,5 +175,16 @@ namespace CYDAVIK.Tests.Art
             Assert.Equal(40, picture.width);
             Assert.Equal(Color.green, picture.GetPixel(0, 0));
         }
+
+        /// <summary>A later batch asking again for the bundle the jigsaw loaded completes too, as a success.</summary>
+        [Fact]
+        public void ALaterBatchForTheLoadedBundleCompletesAsASuccess()
+        {
+            OpenBoard(Start, 40, 4);
+            ActivityBundleLoader.DownloadStatus? status = null;
+            ActivityBundleLoader.Instance.LoadBundles(new List<BundleLoadRequest> { new BundleLoadRequest("jigsaw4321", GameController.CID_VARIANT) }, s => status = s);
+            App.Run(() => status != null, "the second batch");
+            Assert.Equal(ActivityBundleLoader.DownloadStatus.SUCCESS, status);
+        }
     }
 }

@@ -168,9 +168,9 @@ namespace CYDAVIK.DalneTia.Activities.V1
         /// <param name="manifest">The manifest</param>
         private void OnBundleDownloadSuccess(BundleLoadRequest request, AssetBundle bundle, BundleManifest manifest)
         {
-            // Dictionary.Add throws if this Key is already cached, so loading the same bundle
-            // twice fails before the success callback runs.
-            m_loadedAssetBundles.Add(manifest.Key, bundle);
+            // A Key already cached is replaced by the newly loaded bundle, so loading the same
+            // bundle twice still reaches the success callback.
+            m_loadedAssetBundles[manifest.Key] = bundle;
 
             // Trigger bundle downloaded callback
             request.successCallback(request);
