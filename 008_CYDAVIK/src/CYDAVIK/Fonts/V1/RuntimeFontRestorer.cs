@@ -273,7 +273,7 @@ namespace CYDAVIK.Fonts.V1 {
 				// A name missing from the given dictionary leaves the current font unchanged.
 				if(	(fontInfo.m_fontName != ARIAL_FONT) && !fontInfo.m_forceToArial
 				){ // Found font in English or Non-English dictionary
-					if( fontsDict.ContainsKey(fontInfo.m_fontName)){
+					if( (fontsDict != null) && fontsDict.ContainsKey(fontInfo.m_fontName)){
 						fontComponent.font = fontsDict[fontInfo.m_fontName];
 					}
 				} else { // Arial
@@ -286,7 +286,7 @@ namespace CYDAVIK.Fonts.V1 {
 				}
 			}
 			else{ // TextMeshPro component
-				if(assetsDict.ContainsKey(fontInfo.m_fontName) && fontInfo.m_isTextMeshPro ) {
+				if((assetsDict != null) && assetsDict.ContainsKey(fontInfo.m_fontName) && fontInfo.m_isTextMeshPro ) {
 					var textMeshProComponent = fontInfo.gameObject.GetComponent<TextMeshProUGUI>();
 					if( textMeshProComponent == null){
 						textMeshProComponent = fontInfo.gameObject.AddComponent<TextMeshProUGUI>();
