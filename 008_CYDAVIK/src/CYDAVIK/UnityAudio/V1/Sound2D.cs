@@ -198,6 +198,8 @@ namespace CYDAVIK.UnityAudio.V1
 
         internal bool isPlayedThroughSceneLoad { get; private set; }
 
+        internal float configuredPitch { get; private set; }
+
         internal int clipKey { get; private set; }
 
         internal AudioClip audioClip
@@ -458,7 +460,7 @@ namespace CYDAVIK.UnityAudio.V1
             m_audioSrc.loop = config.m_isLooped;
             m_shouldDestroyAfterPlayed = config.m_destroyAfterPlaying;
             m_audioSrc.volume = config.m_volume;
-            m_audioSrc.pitch = config.m_pitch;
+            m_audioSrc.pitch = configuredPitch = config.m_pitch;
             m_audioSrc.playOnAwake = false;
 
             m_finishedPlayingCallback = config.m_finishedPlayingCallback;
