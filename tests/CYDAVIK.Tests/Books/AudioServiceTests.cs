@@ -51,6 +51,22 @@ namespace CYDAVIK.Tests.Books
         }
 
         [Fact]
+        public void ASoundWhoseDownloadFailsIsReportedNotLoadedOnce()
+        {
+            Server.ServerStandIn server = App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+            var answers = new List<bool>();
+            // No such file on the server; not streamed.
+            audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = server.Url + "/sounds/none.wav", m_uniqueId = "none", m_isPlayOnAwake = false },
+                (success, id) => answers.Add(success));
+
+            App.Run(() => answers.Count > 0, "the preload's answer", 200);
+            EngineLoop.RunFrames(5);
+            Assert.Equal(new[] { false }, answers);
+        }
+
+        [Fact]
         public void AContentSoundStopsAPlayingRolloverAndKeepsNewRolloversFromPlaying()
         {
             // On a native page (a webview page sets its own rules).
@@ -78,6 +94,45 @@ namespace CYDAVIK.Tests.Books
             Assert.False(audio.IsPlaying("rollover"));
         }
     
+        [Fact]
+        public void AReplayedSoundKeepsItsPitchScaledOnceByTheTimeScale()
+        {
+            Server.ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("sounds/slowed.wav", BookPlayerTests.Narration(2));
+            UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+            audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = server.Url + "/sounds/slowed.wav", m_uniqueId = "slowed", m_groupType = AudioGroupType.CONTENT_AUDIO, m_isPlayOnAwake = false });
+            App.Run(() => audio.IsSoundReady("slowed"), "the sound loaded");
+            Time.timeScale = 0.5f;
+
+            audio.PlaySoundById("slowed");
+            EngineLoop.RunFrames(2);
+            audio.StopSound("slowed");
+            audio.PlaySoundById("slowed");
+            EngineLoop.RunFrames(2);
+
+            Assert.True(audio.IsPlaying("slowed"));
+            Assert.Equal(0.5f, UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(a => a.gameObject.name == "[~Sound2D] slowed").pitch);
+        }
+
+        [Fact]
+        public void ASoundPlayedThroughSceneLoadsKeepsPlayingWhenThePageChanges()
+        {
+            Server.ServerStandIn server = App.StartAsStudent();
+            server.SetAnswer("sounds/through.wav", BookPlayerTests.Narration(30));
+            UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
+            audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = server.Url + "/sounds/through.wav", m_uniqueId = "through", m_isPlayedThroughSceneLoad = true, m_isPlayOnAwake = false });
+            App.Run(() => audio.IsSoundReady("through"), "the sound loaded");
+            audio.PlaySoundById("through");
+            EngineLoop.RunFrames(2);
+            Assert.True(audio.IsPlaying("through"));
+
+            // The nav bar's avatar opens about me.
+            App.Tap(App.Find("AvatarButton").gameObject);
+            App.RunTo("AboutMe");
+
+            Assert.True(audio.IsPlaying("through"));
+        }
+
         [Fact]
         public void CountingSaysANumberAsItsClipsInOrder()
         {

@@ -518,9 +518,6 @@ namespace CYDAVIK.UnityAudio.V1
                     else
                     {
                         Debug.LogError("Error loading sound from " + config.m_pathToClip);
-                        // This failure path invokes the callback here and again in the clip ==
-                        // null check below, so a caller can receive false twice.
-                        resultCallback?.Invoke(false, null);
                         clip = null;
                     }
 
@@ -998,9 +995,9 @@ namespace CYDAVIK.UnityAudio.V1
                 // earlier volume changes are overwritten. Looping comes from the group rule.
                 sound.volume = this.m_soundRules.GetVolumeReduction(alreadyPlayingGroups, sound.audioGroupType);
                 sound.isLooped = this.m_soundRules.GetIsLooped(sound.audioGroupType);
-                // Pitch is multiplied by the current time scale on every call. A sound replayed
-                // several times compounds the factor, for example 1 → 0.5 → 0.25 at timeScale 0.5.
-                sound.pitch *= Time.timeScale;
+                // Pitch is the sound's configured pitch scaled by the current time scale, set fresh
+                // on every call so replays do not compound it.
+                sound.pitch = sound.configuredPitch * Time.timeScale;
             }
         }
         #endregion
@@ -1606,7 +1603,7 @@ namespace CYDAVIK.UnityAudio.V1
             // sounds before memory is released, because only stopped sounds can be released.
             m_soundRules = new CYDAVIK.UnityAudio.V1.DefaultAudioRules();
             StopDownloads();
-            StopAllSounds();
+            StopAllSounds(true);
             // Sounds tagged with the target scene name are kept. All others are released, and then
             // the remaining unused memory is freed.
             ReleaseExceptTag(parameters.m_scene);
