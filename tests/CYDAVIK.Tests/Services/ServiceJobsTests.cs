@@ -126,6 +126,18 @@ namespace CYDAVIK.Tests.Services
         }
 
         [Fact]
+        public void ANativeAreaSeenOverTheWebviewIsSentAsItsHtml5AreaWithoutTheSeparator()
+        {
+            ClearAnalyticsQueue();
+            ServerStandIn server = App.Boot();
+            App.Run(App.OnNonMemberPage, "the non-member page");
+            // The non-member page is a webview page, so the area goes out as an html5 one.
+            AnalyticsReceiver.instance.LogEvent(new ViewAnalyticsEvent("native parents", "native member::native parents", "native parents", forceSend: true));
+            App.Run(() => Logged(server, "\"native parents\""), "the view at log_event");
+            Assert.Contains("\"html5 member::parents\"", server.Requests.Last(r => r.Path == "api/log_event").Form["arguments"]);
+        }
+
+        [Fact]
         public void QueuedEventsStayOnDiskAcrossARestartAndGoWithTheNextBatch()
         {
             ClearAnalyticsQueue();

@@ -43,7 +43,7 @@ namespace ELA.Analytics
 
             if (tempText.Contains("native"))
             {
-                var nativeLastIndex = m_pageArea.LastIndexOf("native") + 5;
+                var nativeLastIndex = m_pageArea.LastIndexOf("native") + 6;
                 tempText = m_pageArea.Substring(nativeLastIndex + 1);
             }
 
