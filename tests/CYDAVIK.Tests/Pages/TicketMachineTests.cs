@@ -74,6 +74,26 @@ namespace CYDAVIK.Tests.Pages
             Assert.Equal("/html5/abc/myfavorites", SceneLoader.instance.currentSceneName);
         }
 
+        /// <summary>A story's end whose server gives no total (total_points 0): the total counts up to the learner's stored tickets (120 at login).</summary>
+        [Fact]
+        public void WithNoTotalFromTheServerTheTotalCountsUpToTheStoredTickets()
+        {
+            ServerStandIn server = App.Boot();
+            server.SetAnswer("api/member_login", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "ServerData", "api", "member_login.json"))
+                .Replace("\"points\": 0", "\"points\": 120"));
+            server.SetAnswer("api/user_end_activity", "{ \"success\": true, \"payload\": { \"points\": 3, \"total_points\": 0 } }");
+            App.GoToLoginPage();
+            App.Login("kid@example.test", "secret");
+            App.RunTo("StudentHomepageMain");
+            LandingPagesTests.OpenSiteMap();
+            LandingPagesTests.Tap<SiteMapLandingPage>("Buttons/ButtonWithParameters/ReadToMe");
+            App.RunTo("readtome");
+            App.Run(() => TicketMachine.Find() != null && TicketMachine.Find().isShown, "the machine sliding in");
+            TicketMachine machine = TicketMachine.Find();
+            App.Run(() => !machine.awardingTickets && machine.iconText.text == "3", "the count-up");
+            Assert.Equal("120", machine.ticketsText.text);
+        }
+
         [Fact]
         public void GoShoppingOpensTheShoppingPlazaAndStayOnLearningPathTheLearningPath()
         {

@@ -539,13 +539,14 @@ namespace CYDAVIK.Core.V1.TicketMachine
 
 			int totalCount = m_ticketMachineData.totalNumOfTickets;
 			// A total of zero is treated as unset and replaced by the user's stored points when
-			// present. The count-up in ShowTicketNumbers still reads totalNumOfTickets from the
-			// data, not this fallback.
+			// present. The fallback is kept in the data, so the count-up in ShowTicketNumbers
+			// reaches the same total.
 			if(totalCount == 0)
 			{
 				if(UserDataManager.instance.GetCurrentUser().m_points.HasValue)
 				{
 					totalCount = UserDataManager.instance.GetCurrentUser().m_points.Value;
+					m_ticketMachineData.totalNumOfTickets = totalCount;
 				}
 			}
 
