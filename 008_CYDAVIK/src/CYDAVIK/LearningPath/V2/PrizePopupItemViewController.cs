@@ -44,6 +44,8 @@ namespace CYDAVIK.LearningPath.V2
 
         public void Reset()
         {
+            _prize = null;
+            View.Image = null;
         }
 
         public override void OnViewSetup(IView view)
