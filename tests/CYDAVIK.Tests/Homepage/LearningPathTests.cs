@@ -152,6 +152,27 @@ namespace CYDAVIK.Tests.Homepage
             App.RunTo("MyPetPark");
         }
 
+        /// <summary>A biome of two lessons with prizes (lesson 5's two, lesson 6's six): after lesson 6's six prizes, lesson 5's prize dot offers its
+        /// two, and the slots past them no longer show lesson 6's prizes.</summary>
+        [Fact]
+        public void APrizeDotWithFewerPrizesShowsNoneOfTheLastLessonsPrizes()
+        {
+            Open(Biome().Replace("\"point_index\": 0", "\"point_index\": 3")
+                .Replace("{ \"type\": \"lesson_prize\", \"lesson_id\": 5 } ]", "{ \"type\": \"lesson_prize\", \"lesson_id\": 5 }, { \"type\": \"activity\", \"block_id\": 11, \"lesson_id\": 6 }, { \"type\": \"lesson_prize\", \"lesson_id\": 6 } ]")
+                .Replace("\"lesson_info\": { ", "\"lesson_info\": { \"6\": { \"lesson_id\": 6, \"seq\": 5, \"name\": \"Colours\" }, ")
+                .Replace("\"lesson_prizes\": { \"5\": [", "\"lesson_prizes\": { \"5\": [ { \"id\": 7, \"name\": \"Starfish\", \"sku\": \"fish_3\", \"shop\": \"fish\", \"image\": \"/artwork/prizes/goldfish.png\" }, " +
+                    "{ \"id\": 8, \"name\": \"Bone\", \"sku\": \"pet_2\", \"shop\": \"pet\", \"image\": \"/artwork/prizes/ball.png\" } ], \"6\": ["));
+            App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "lesson 6's prize popup");
+            Transform choice = Popup("prizePopup").Find("DynamicContainer/PopupContainer/PrizeSelection");
+            RawImage Icon(int n) => choice.Find("PrizesPanel/PrizeContainer" + n + "/ButtonContent/Icon").GetComponent<RawImage>();
+            App.Run(() => Enumerable.Range(1, 6).All(n => Icon(n).texture != null), "lesson 6's prizes' pictures");
+            ClosePrizePopup();
+            Press(App.Find("Dot2"));
+            App.Run(() => Object.FindObjectsOfType<PrizePopupView>().Any(p => p.gameObject.activeSelf), "lesson 5's prize popup");
+            App.Run(() => Icon(1).texture != null && Icon(2).texture != null, "lesson 5's prizes' pictures");
+            Assert.All(Enumerable.Range(3, 4), n => Assert.Null(Icon(n).texture));
+        }
+
         /// <summary>Past the last biome's last lesson, the graduation dot congratulates the learner and leads to the graduation page.</summary>
         [Fact]
         public void TheGraduationDotLeadsToTheGraduationPage()

@@ -155,10 +155,14 @@ namespace CYDAVIK.LearningPath.V2
             {
                 // Show Prize Popup
                 var prizes = lesson.Prizes;
-                // Slots beyond the prize count are left as they were; Reset does not clear them.
                 for(int i = 0; i < prizes.Length; i++)
                 {
                     _items[i].Init(prizes[i]);
+                }
+                // Slots beyond the prize count are cleared, so they do not keep a previous lesson's prizes.
+                for(int i = prizes.Length; i < _items.Length; i++)
+                {
+                    _items[i].Reset();
                 }
 
                 View.AnimateUp(false);
