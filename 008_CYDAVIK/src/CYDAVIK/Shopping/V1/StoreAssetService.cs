@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using CYDAVIK.Shopping.V1.Interface;
 using CYDAVIK.Store.IOC.Interface;
@@ -15,6 +16,7 @@ namespace CYDAVIK.Shopping.V1
         protected IClothingWebServicesProvider _webServicesProvider;
 
         private OrderedDictionary preload;
+        private HashSet<IAssetData> preloadFailed = new HashSet<IAssetData>();
         private Action preloadCallback;
         public OrderedDictionary assets;
         public OrderedDictionary tempAssets;
@@ -323,8 +325,8 @@ namespace CYDAVIK.Shopping.V1
 
         public void PreloadCheck()
         {
-            // The callback fires on the completion that leaves no null textures. A failed item
-            // keeps its texture null, so the callback never fires. With no entries it fires at once.
+            // The callback fires on the completion or failure that leaves no item waiting for its
+            // texture. With no entries it fires at once.
             if (PreloadIsDone())
             {
                 PreloadDone();
@@ -358,7 +360,9 @@ namespace CYDAVIK.Shopping.V1
 
         protected void PreloadFail(IAssetData assetData)
         {
-            Debug.Log("PreloadFail - " + assetData.manifest.url + " " + Time.time);
+            Debug.Log("PreloadFail - " + assetData.sku + " " + Time.time);
+            preloadFailed.Add(assetData);
+            PreloadCheck();
         }
 
         protected bool PreloadIsDone()
@@ -368,7 +372,7 @@ namespace CYDAVIK.Shopping.V1
             for (int i = 0; i < count; i ++)
             {
                 IAssetData assetData = (IAssetData) preload[i];
-                if (assetData.texture == null)
+                if (assetData.texture == null && !preloadFailed.Contains(assetData))
                 {
                     ret = false;
                     break;
