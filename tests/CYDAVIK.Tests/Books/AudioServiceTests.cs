@@ -34,36 +34,23 @@ namespace CYDAVIK.Tests.Books
             Assert.False(audio.IsSoundReady("dropped"));
         }
 
-        [Fact]
-        public void AStreamedSoundWhoseDownloadFailsIsReportedNotLoaded()
-        {
-            Server.ServerStandIn server = App.Boot();
-            App.Run(App.OnNonMemberPage, "the non-member page");
-            UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
-            bool? loaded = null;
-            // No such file on the server.
-            audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = server.Url + "/sounds/none.mp3", m_uniqueId = "none", m_isStreamed = true, m_isPlayOnAwake = false },
-                (success, id) => loaded = success);
-
-            App.Run(() => loaded != null, "the preload's answer", 200);
-            Assert.False(loaded.Value);
-            Assert.False(audio.IsSoundReady("none"));
-        }
-
-        [Fact]
-        public void ASoundWhoseDownloadFailsIsReportedNotLoadedOnce()
+        [Theory]
+        [InlineData(true, "none.mp3")]
+        [InlineData(false, "none.wav")]
+        public void ASoundWhoseDownloadFailsIsReportedNotLoadedOnce(bool streamed, string file)
         {
             Server.ServerStandIn server = App.Boot();
             App.Run(App.OnNonMemberPage, "the non-member page");
             UnityAudioPlayerController audio = UnityAudioPlayerController.instance;
             var answers = new List<bool>();
-            // No such file on the server; not streamed.
-            audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = server.Url + "/sounds/none.wav", m_uniqueId = "none", m_isPlayOnAwake = false },
+            // No such file on the server.
+            audio.PreloadSound(new SoundConfigParamObject { m_pathToClip = server.Url + "/sounds/" + file, m_uniqueId = "none", m_isStreamed = streamed, m_isPlayOnAwake = false },
                 (success, id) => answers.Add(success));
 
             App.Run(() => answers.Count > 0, "the preload's answer", 200);
             EngineLoop.RunFrames(5);
             Assert.Equal(new[] { false }, answers);
+            Assert.False(audio.IsSoundReady("none"));
         }
 
         [Fact]
